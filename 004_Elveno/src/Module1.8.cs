@@ -1,0 +1,1254 @@
+using Mpl.Run;
+using Lorrevex;
+
+internal partial class Module1
+{
+	/// <summary>
+	/// Maps cu over every element of x and returns a new dense real matrix of the same shape. x may
+	/// be a view into a larger column-major array, so reading follows x's stride while writing is
+	/// packed.
+	/// </summary>
+	internal static MatVal td(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		// When either dimension is zero, count is zero, the loop is skipped and an empty result is
+		// returned.
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		// The result has no padding, so its leading dimension is exactly rows, whatever x's stride
+		// is.
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			// columnEnd is the target index at which the current column ends.
+			columnEnd = rows;
+			// Reading starts at m_offset rather than at zero, because x's data can start partway
+			// into m_rarr.
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			// ip is set only once. Each pass reassigns just rp, so every element is passed to cu
+			// as a value with a zero imaginary part.
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				cu(ref output, ref input);
+				// Only an infinite real part raises. A NaN result is stored as it is, and the
+				// imaginary part of output is never read.
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				// The end-of-column test comes after the write, so the last element of each column
+				// is stored first. The loop can run unconditionally only because count is known to
+				// be nonzero here.
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					// This skips the rows of padding between columns. With rows 3, m_anr 5 and
+					// offset 2, column 0 reads 2..4, source is then 5, and adding 2 moves it to 7,
+					// which is column 1's start.
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		// count / rows gives back the column count. The null second array makes the result
+		// real-only.
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same strided walk and checks as td, applying cv to each element.
+	/// </summary>
+	internal static MatVal te(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				cv(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying cy.
+	/// </summary>
+	internal static MatVal tj(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				cy(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying cz.
+	/// </summary>
+	internal static MatVal tk(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				cz(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying dc.
+	/// </summary>
+	internal static MatVal tp(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				dc(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying dd.
+	/// </summary>
+	internal static MatVal tq(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				dd(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying dg.
+	/// </summary>
+	internal static MatVal tv(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				dg(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying dh.
+	/// </summary>
+	internal static MatVal tw(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				dh(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying di.
+	/// </summary>
+	internal static MatVal tx(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				di(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying dj.
+	/// </summary>
+	internal static MatVal ty(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				dj(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying dm.
+	/// </summary>
+	internal static MatVal ud(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				dm(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying dn.
+	/// </summary>
+	internal static MatVal ue(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				dn(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying dt.
+	/// </summary>
+	internal static MatVal un(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				dt(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying du.
+	/// </summary>
+	internal static MatVal uo(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				du(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying dv.
+	/// </summary>
+	internal static MatVal up(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				dv(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying dw.
+	/// </summary>
+	internal static MatVal uq(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				dw(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying dx.
+	/// </summary>
+	internal static MatVal ur(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				dx(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying dy.
+	/// </summary>
+	internal static MatVal us(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				dy(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying dz.
+	/// </summary>
+	internal static MatVal ut(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				dz(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Same as td, applying ea.
+	/// </summary>
+	internal static MatVal uu(MatVal x)
+	{
+		int rows = x.Data.m_rows;
+		int source, target;
+		int count = x.Data.m_cols * rows;
+		int columnEnd;
+		double[] result = new double[count];
+		if (count != 0)
+		{
+			double[] values = x.m_rarr;
+			target = 0;
+			columnEnd = rows;
+			source = x.m_offset;
+			num_val output, input;
+			input = default(num_val);
+			output = default(num_val);
+			input.ip = 0.0;
+			while (true)
+			{
+				input.rp = values[source];
+				source++;
+				ea(ref output, ref input);
+				if (double.IsInfinity(output.rp))
+				{
+					AppException.Raise("floating point error");
+				}
+				result[target] = output.rp;
+				target++;
+				if (target >= columnEnd)
+				{
+					if (target >= count)
+					{
+						break;
+					}
+					columnEnd += rows;
+					source += x.Data.m_anr - rows;
+				}
+			}
+		}
+		return new MatVal(result, (double[])null, rows, count / rows);
+	}
+	/// <summary>
+	/// Combines two scalars with cq. The result takes its unit from a, and b's unit goes through
+	/// Dim.Id only when it is not the identity.
+	/// </summary>
+	internal static NumVal vj(NumVal a, NumVal b)
+	{
+		NumVal result = new NumVal();
+		Dim rightDim = ((DimVal)b).m_dim;
+		Dim leftDim = ((DimVal)a).m_dim;
+		// The return value of this call is discarded, so only the call itself matters. Identity
+		// units skip it entirely.
+		if (!object.ReferenceEquals(rightDim, Dim.identity))
+		{
+			Dim.Id(rightDim, 1u);
+		}
+
+		((DimVal)result).m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
+		// b is passed before a, so cq receives the operands in reverse order of this method's
+		// parameters.
+		cq(ref result.Data, ref b.Data, ref a.Data);
+		// The non-short-circuit | tests both parts. An infinite real or imaginary part raises, but
+		// NaN does not.
+		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
+		{
+			AppException.Raise("floating point error");
+		}
+		return result;
+	}
+	/// <summary>
+	/// a must be a single column before wz is applied. Any row count, including zero, passes this
+	/// check.
+	/// </summary>
+	internal static MatVal vk(MatVal a, NumVal b)
+	{
+		if (a.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 2u);
+		}
+		return wz(a, b);
+	}
+	/// <summary>
+	/// Both operands must be single columns of equal length before xa runs. The column checks come
+	/// first, so a length mismatch is reported only once both are vectors. The error index is 1 for
+	/// a, 2 for b, and uint.MaxValue for the mismatch.
+	/// </summary>
+	internal static MatVal vl(MatVal a, MatVal b)
+	{
+		if (a.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 1u);
+		}
+		if (b.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 2u);
+		}
+		if (a.Data.m_rows != b.Data.m_rows)
+		{
+			AppException.Raise("array size mismatch", uint.MaxValue);
+		}
+		return xa(a, b);
+	}
+	/// <summary>
+	/// Same unit handling and infinity check as vj, combining with cr.
+	/// </summary>
+	internal static NumVal vm(NumVal a, NumVal b)
+	{
+		NumVal result = new NumVal();
+		Dim rightDim = ((DimVal)b).m_dim;
+		Dim leftDim = ((DimVal)a).m_dim;
+		if (!object.ReferenceEquals(rightDim, Dim.identity))
+		{
+			Dim.Id(rightDim, 1u);
+		}
+		((DimVal)result).m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
+		cr(ref result.Data, ref b.Data, ref a.Data);
+		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
+		{
+			AppException.Raise("floating point error");
+		}
+		return result;
+	}
+	/// <summary>
+	/// Same single-column check as vk, then xb.
+	/// </summary>
+	internal static MatVal vn(MatVal a, NumVal b)
+	{
+		if (a.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 2u);
+		}
+		return xb(a, b);
+	}
+	/// <summary>
+	/// Same checks, in the same order, as vl, then xc.
+	/// </summary>
+	internal static MatVal vo(MatVal a, MatVal b)
+	{
+		if (a.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 1u);
+		}
+		if (b.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 2u);
+		}
+		if (a.Data.m_rows != b.Data.m_rows)
+		{
+			AppException.Raise("array size mismatch", uint.MaxValue);
+		}
+		return xc(a, b);
+	}
+	/// <summary>
+	/// Same as vj, combining with cw.
+	/// </summary>
+	internal static NumVal vp(NumVal a, NumVal b)
+	{
+		NumVal result = new NumVal();
+		Dim rightDim = ((DimVal)b).m_dim;
+		Dim leftDim = ((DimVal)a).m_dim;
+		if (!object.ReferenceEquals(rightDim, Dim.identity))
+		{
+			Dim.Id(rightDim, 1u);
+		}
+
+		((DimVal)result).m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
+		cw(ref result.Data, ref b.Data, ref a.Data);
+		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
+		{
+			AppException.Raise("floating point error");
+		}
+		return result;
+	}
+	/// <summary>
+	/// Same check as vk, then xd.
+	/// </summary>
+	internal static MatVal vq(MatVal a, NumVal b)
+	{
+		if (a.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 2u);
+		}
+		return xd(a, b);
+	}
+	/// <summary>
+	/// Same checks as vl, then xe.
+	/// </summary>
+	internal static MatVal vr(MatVal a, MatVal b)
+	{
+		if (a.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 1u);
+		}
+		if (b.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 2u);
+		}
+		if (a.Data.m_rows != b.Data.m_rows)
+		{
+			AppException.Raise("array size mismatch", uint.MaxValue);
+		}
+		return xe(a, b);
+	}
+	/// <summary>
+	/// Same as vj, combining with cx.
+	/// </summary>
+	internal static NumVal vs(NumVal a, NumVal b)
+	{
+		NumVal result = new NumVal();
+		Dim rightDim = ((DimVal)b).m_dim;
+		Dim leftDim = ((DimVal)a).m_dim;
+		if (!object.ReferenceEquals(rightDim, Dim.identity))
+		{
+			Dim.Id(rightDim, 1u);
+		}
+
+		((DimVal)result).m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
+		cx(ref result.Data, ref b.Data, ref a.Data);
+		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
+		{
+			AppException.Raise("floating point error");
+		}
+		return result;
+	}
+	/// <summary>
+	/// Same check as vk, then xf.
+	/// </summary>
+	internal static MatVal vt(MatVal a, NumVal b)
+	{
+		if (a.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 2u);
+		}
+		return xf(a, b);
+	}
+	/// <summary>
+	/// Same checks as vl, then xg.
+	/// </summary>
+	internal static MatVal vu(MatVal a, MatVal b)
+	{
+		if (a.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 1u);
+		}
+		if (b.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 2u);
+		}
+		if (a.Data.m_rows != b.Data.m_rows)
+		{
+			AppException.Raise("array size mismatch", uint.MaxValue);
+		}
+		return xg(a, b);
+	}
+	/// <summary>
+	/// Same as vj, combining with da.
+	/// </summary>
+	internal static NumVal vv(NumVal a, NumVal b)
+	{
+		NumVal result = new NumVal();
+		Dim rightDim = ((DimVal)b).m_dim;
+		Dim leftDim = ((DimVal)a).m_dim;
+		if (!object.ReferenceEquals(rightDim, Dim.identity))
+		{
+			Dim.Id(rightDim, 1u);
+		}
+
+		((DimVal)result).m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
+		da(ref result.Data, ref b.Data, ref a.Data);
+		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
+		{
+			AppException.Raise("floating point error");
+		}
+		return result;
+	}
+	/// <summary>
+	/// Same check as vk, then xh.
+	/// </summary>
+	internal static MatVal vw(MatVal a, NumVal b)
+	{
+		if (a.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 2u);
+		}
+		return xh(a, b);
+	}
+	/// <summary>
+	/// Same checks as vl, then xi.
+	/// </summary>
+	internal static MatVal vx(MatVal a, MatVal b)
+	{
+		if (a.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 1u);
+		}
+		if (b.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 2u);
+		}
+		if (a.Data.m_rows != b.Data.m_rows)
+		{
+			AppException.Raise("array size mismatch", uint.MaxValue);
+		}
+		return xi(a, b);
+	}
+	/// <summary>
+	/// Same as vj, combining with db.
+	/// </summary>
+	internal static NumVal vy(NumVal a, NumVal b)
+	{
+		NumVal result = new NumVal();
+		Dim rightDim = ((DimVal)b).m_dim;
+		Dim leftDim = ((DimVal)a).m_dim;
+		if (!object.ReferenceEquals(rightDim, Dim.identity))
+		{
+			Dim.Id(rightDim, 1u);
+		}
+
+		((DimVal)result).m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
+		db(ref result.Data, ref b.Data, ref a.Data);
+		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
+		{
+			AppException.Raise("floating point error");
+		}
+		return result;
+	}
+	/// <summary>
+	/// Same check as vk, then xj.
+	/// </summary>
+	internal static MatVal vz(MatVal a, NumVal b)
+	{
+		if (a.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 2u);
+		}
+		return xj(a, b);
+	}
+	/// <summary>
+	/// Same checks as vl, then xk.
+	/// </summary>
+	internal static MatVal wa(MatVal a, MatVal b)
+	{
+		if (a.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 1u);
+		}
+		if (b.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 2u);
+		}
+		if (a.Data.m_rows != b.Data.m_rows)
+		{
+			AppException.Raise("array size mismatch", uint.MaxValue);
+		}
+		return xk(a, b);
+	}
+	/// <summary>
+	/// Same as vj, combining with de.
+	/// </summary>
+	internal static NumVal wb(NumVal a, NumVal b)
+	{
+		NumVal result = new NumVal();
+		Dim rightDim = ((DimVal)b).m_dim;
+		Dim leftDim = ((DimVal)a).m_dim;
+		if (!object.ReferenceEquals(rightDim, Dim.identity))
+		{
+			Dim.Id(rightDim, 1u);
+		}
+
+		((DimVal)result).m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
+		de(ref result.Data, ref b.Data, ref a.Data);
+		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
+		{
+			AppException.Raise("floating point error");
+		}
+		return result;
+	}
+	/// <summary>
+	/// Same check as vk, then xl.
+	/// </summary>
+	internal static MatVal wc(MatVal a, NumVal b)
+	{
+		if (a.Data.m_cols != 1)
+		{
+			AppException.Raise("must be vector", 2u);
+		}
+		return xl(a, b);
+	}
+}

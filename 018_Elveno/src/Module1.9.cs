@@ -1,0 +1,1244 @@
+internal partial class Module1 {
+    /// <summary>
+    /// Combines a and b cell by cell into a new matrix shaped like a. Only a's rows and columns are
+    /// read, so b must have at least that many of each. Cells are visited column by column, top to
+    /// bottom. A scalar cell paired with a scalar cell uses awi. A scalar paired with a
+    /// single-column matrix uses uy or aog. Two matrix cells use awj. On any argument error the
+    /// partly filled result is returned at once, and cells not yet visited stay as the constructor
+    /// left them.
+    /// </summary>
+    internal static global::Lorrevex.MatVal azn( global::Lorrevex.MatVal a
+                                          , global::Lorrevex.MatVal b
+                                          )
+    {
+        int rows;
+        int cols;
+        int i;
+        int j;
+        global::Lorrevex.MatVal c;
+        global::Lorrevex.MatVal d;
+        global::Lorrevex.MatVal m;
+        global::Lorrevex.NumVal e;
+        global::Lorrevex.NumVal h;
+        object o;
+        object oi;
+        object ai;
+        rows = a.Data.m_rows;
+        cols = a.Data.m_cols;
+        c = new global::Lorrevex.MatVal(rows, cols);
+        for (j = 0; j < cols; j = j + 1)
+        {
+            for (i = 0; i < rows; i = i + 1)
+            {
+                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
+                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                h = ai as global::Lorrevex.NumVal;
+                if (h != null)
+                {
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        // Both cells are scalars, so no shape check is needed.
+                        o = awi(h, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            // b's cell is neither a scalar nor a matrix. This is reported as
+                            // argument 1.
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        // A scalar in a may only meet a single-column matrix in b. A 3x1 cell
+                        // passes; a 3x2 cell is rejected.
+                        if (m.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        // The vector is passed first and the scalar second, the reverse of the
+                        // argument order in a and b.
+                        o = uy(m, h);
+                    }
+                }
+                else
+                {
+                    d = ai as global::Lorrevex.MatVal;
+                    if (d == null)
+                    {
+                        // a's cell is neither a scalar nor a matrix. This is reported as argument
+                        // 2.
+                        Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
+                        return c;
+                    }
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        // The single-column rule applies to a's cell only when b's cell is a
+                        // scalar.
+                        if (d.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = aog(d, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        // When both cells are matrices, neither one's column count is checked
+                        // here.
+                        o = awj(d, m);
+                    }
+                }
+                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+            }
+        }
+        return c;
+    }
+
+    /// <summary>
+    /// Same cell-by-cell dispatch as azn, with awk, vb, aoi and awl as the four cell operations.
+    /// </summary>
+    internal static global::Lorrevex.MatVal azr( global::Lorrevex.MatVal a
+                                          , global::Lorrevex.MatVal b
+                                          )
+    {
+        int rows;
+        int cols;
+        int i;
+        int j;
+        global::Lorrevex.MatVal c;
+        global::Lorrevex.MatVal d;
+        global::Lorrevex.MatVal m;
+        global::Lorrevex.NumVal e;
+        global::Lorrevex.NumVal h;
+        object o;
+        object oi;
+        object ai;
+        rows = a.Data.m_rows;
+        cols = a.Data.m_cols;
+        c = new global::Lorrevex.MatVal(rows, cols);
+        for (j = 0; j < cols; j = j + 1)
+        {
+            for (i = 0; i < rows; i = i + 1)
+            {
+                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
+                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                h = ai as global::Lorrevex.NumVal;
+                if (h != null)
+                {
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        o = awk(h, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        if (m.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = vb(m, h);
+                    }
+                }
+                else
+                {
+                    d = ai as global::Lorrevex.MatVal;
+                    if (d == null)
+                    {
+                        Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
+                        return c;
+                    }
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        if (d.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = aoi(d, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        o = awl(d, m);
+                    }
+                }
+                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+            }
+        }
+        return c;
+    }
+
+    /// <summary>
+    /// Same cell-by-cell dispatch as azn, with awm, ve, aok and awn as the four cell operations.
+    /// </summary>
+    internal static global::Lorrevex.MatVal azv( global::Lorrevex.MatVal a
+                                          , global::Lorrevex.MatVal b
+                                          )
+    {
+        int rows;
+        int cols;
+        int i;
+        int j;
+        global::Lorrevex.MatVal c;
+        global::Lorrevex.MatVal d;
+        global::Lorrevex.MatVal m;
+        global::Lorrevex.NumVal e;
+        global::Lorrevex.NumVal h;
+        object o;
+        object oi;
+        object ai;
+        rows = a.Data.m_rows;
+        cols = a.Data.m_cols;
+        c = new global::Lorrevex.MatVal(rows, cols);
+        for (j = 0; j < cols; j = j + 1)
+        {
+            for (i = 0; i < rows; i = i + 1)
+            {
+                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
+                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                h = ai as global::Lorrevex.NumVal;
+                if (h != null)
+                {
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        o = awm(h, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        if (m.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = ve(m, h);
+                    }
+                }
+                else
+                {
+                    d = ai as global::Lorrevex.MatVal;
+                    if (d == null)
+                    {
+                        Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
+                        return c;
+                    }
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        if (d.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = aok(d, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        o = awn(d, m);
+                    }
+                }
+                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+            }
+        }
+        return c;
+    }
+
+    /// <summary>
+    /// Same cell-by-cell dispatch as azn, with awo, vh, aom and awp as the four cell operations.
+    /// </summary>
+    internal static global::Lorrevex.MatVal azz( global::Lorrevex.MatVal a
+                                          , global::Lorrevex.MatVal b
+                                          )
+    {
+        int rows;
+        int cols;
+        int i;
+        int j;
+        global::Lorrevex.MatVal c;
+        global::Lorrevex.MatVal d;
+        global::Lorrevex.MatVal m;
+        global::Lorrevex.NumVal e;
+        global::Lorrevex.NumVal h;
+        object o;
+        object oi;
+        object ai;
+        rows = a.Data.m_rows;
+        cols = a.Data.m_cols;
+        c = new global::Lorrevex.MatVal(rows, cols);
+        for (j = 0; j < cols; j = j + 1)
+        {
+            for (i = 0; i < rows; i = i + 1)
+            {
+                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
+                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                h = ai as global::Lorrevex.NumVal;
+                if (h != null)
+                {
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        o = awo(h, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        if (m.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = vh(m, h);
+                    }
+                }
+                else
+                {
+                    d = ai as global::Lorrevex.MatVal;
+                    if (d == null)
+                    {
+                        Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
+                        return c;
+                    }
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        if (d.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = aom(d, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        o = awp(d, m);
+                    }
+                }
+                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+            }
+        }
+        return c;
+    }
+
+    /// <summary>
+    /// Same cell-by-cell dispatch as azn, with awq, vk, aoo and awr as the four cell operations.
+    /// </summary>
+    internal static global::Lorrevex.MatVal bad( global::Lorrevex.MatVal a
+                                          , global::Lorrevex.MatVal b
+                                          )
+    {
+        int rows;
+        int cols;
+        int i;
+        int j;
+        global::Lorrevex.MatVal c;
+        global::Lorrevex.MatVal d;
+        global::Lorrevex.MatVal m;
+        global::Lorrevex.NumVal e;
+        global::Lorrevex.NumVal h;
+        object o;
+        object oi;
+        object ai;
+        rows = a.Data.m_rows;
+        cols = a.Data.m_cols;
+        c = new global::Lorrevex.MatVal(rows, cols);
+        for (j = 0; j < cols; j = j + 1)
+        {
+            for (i = 0; i < rows; i = i + 1)
+            {
+                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
+                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                h = ai as global::Lorrevex.NumVal;
+                if (h != null)
+                {
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        o = awq(h, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        if (m.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = vk(m, h);
+                    }
+                }
+                else
+                {
+                    d = ai as global::Lorrevex.MatVal;
+                    if (d == null)
+                    {
+                        Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
+                        return c;
+                    }
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        if (d.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = aoo(d, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        o = awr(d, m);
+                    }
+                }
+                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+            }
+        }
+        return c;
+    }
+
+    /// <summary>
+    /// Same cell-by-cell dispatch as azn, with aws, vn, aoq and awt as the four cell operations.
+    /// </summary>
+    internal static global::Lorrevex.MatVal bah( global::Lorrevex.MatVal a
+                                          , global::Lorrevex.MatVal b
+                                          )
+    {
+        int rows;
+        int cols;
+        int i;
+        int j;
+        global::Lorrevex.MatVal c;
+        global::Lorrevex.MatVal d;
+        global::Lorrevex.MatVal m;
+        global::Lorrevex.NumVal e;
+        global::Lorrevex.NumVal h;
+        object o;
+        object oi;
+        object ai;
+        rows = a.Data.m_rows;
+        cols = a.Data.m_cols;
+        c = new global::Lorrevex.MatVal(rows, cols);
+        for (j = 0; j < cols; j = j + 1)
+        {
+            for (i = 0; i < rows; i = i + 1)
+            {
+                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
+                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                h = ai as global::Lorrevex.NumVal;
+                if (h != null)
+                {
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        o = aws(h, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        if (m.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = vn(m, h);
+                    }
+                }
+                else
+                {
+                    d = ai as global::Lorrevex.MatVal;
+                    if (d == null)
+                    {
+                        Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
+                        return c;
+                    }
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        if (d.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = aoq(d, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        o = awt(d, m);
+                    }
+                }
+                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+            }
+        }
+        return c;
+    }
+
+    /// <summary>
+    /// Same cell-by-cell dispatch as azn, with awu, vq, aos and awv as the four cell operations.
+    /// </summary>
+    internal static global::Lorrevex.MatVal bal( global::Lorrevex.MatVal a
+                                          , global::Lorrevex.MatVal b
+                                          )
+    {
+        int rows;
+        int cols;
+        int i;
+        int j;
+        global::Lorrevex.MatVal c;
+        global::Lorrevex.MatVal d;
+        global::Lorrevex.MatVal m;
+        global::Lorrevex.NumVal e;
+        global::Lorrevex.NumVal h;
+        object o;
+        object oi;
+        object ai;
+        rows = a.Data.m_rows;
+        cols = a.Data.m_cols;
+        c = new global::Lorrevex.MatVal(rows, cols);
+        for (j = 0; j < cols; j = j + 1)
+        {
+            for (i = 0; i < rows; i = i + 1)
+            {
+                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
+                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                h = ai as global::Lorrevex.NumVal;
+                if (h != null)
+                {
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        o = awu(h, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        if (m.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = vq(m, h);
+                    }
+                }
+                else
+                {
+                    d = ai as global::Lorrevex.MatVal;
+                    if (d == null)
+                    {
+                        Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
+                        return c;
+                    }
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        if (d.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = aos(d, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        o = awv(d, m);
+                    }
+                }
+                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+            }
+        }
+        return c;
+    }
+
+    /// <summary>
+    /// Same cell-by-cell dispatch as azn, with aww, vt, aou and awx as the four cell operations.
+    /// </summary>
+    internal static global::Lorrevex.MatVal bap( global::Lorrevex.MatVal a
+                                          , global::Lorrevex.MatVal b
+                                          )
+    {
+        int rows;
+        int cols;
+        int i;
+        int j;
+        global::Lorrevex.MatVal c;
+        global::Lorrevex.MatVal d;
+        global::Lorrevex.MatVal m;
+        global::Lorrevex.NumVal e;
+        global::Lorrevex.NumVal h;
+        object o;
+        object oi;
+        object ai;
+        rows = a.Data.m_rows;
+        cols = a.Data.m_cols;
+        c = new global::Lorrevex.MatVal(rows, cols);
+        for (j = 0; j < cols; j = j + 1)
+        {
+            for (i = 0; i < rows; i = i + 1)
+            {
+                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
+                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                h = ai as global::Lorrevex.NumVal;
+                if (h != null)
+                {
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        o = aww(h, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        if (m.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = vt(m, h);
+                    }
+                }
+                else
+                {
+                    d = ai as global::Lorrevex.MatVal;
+                    if (d == null)
+                    {
+                        Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
+                        return c;
+                    }
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        if (d.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = aou(d, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        o = awx(d, m);
+                    }
+                }
+                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+            }
+        }
+        return c;
+    }
+
+    /// <summary>
+    /// Same cell-by-cell dispatch as azn, with awy, vw, aow and awz as the four cell operations.
+    /// </summary>
+    internal static global::Lorrevex.MatVal bat( global::Lorrevex.MatVal a
+                                          , global::Lorrevex.MatVal b
+                                          )
+    {
+        int rows;
+        int cols;
+        int i;
+        int j;
+        global::Lorrevex.MatVal c;
+        global::Lorrevex.MatVal d;
+        global::Lorrevex.MatVal m;
+        global::Lorrevex.NumVal e;
+        global::Lorrevex.NumVal h;
+        object o;
+        object oi;
+        object ai;
+        rows = a.Data.m_rows;
+        cols = a.Data.m_cols;
+        c = new global::Lorrevex.MatVal(rows, cols);
+        for (j = 0; j < cols; j = j + 1)
+        {
+            for (i = 0; i < rows; i = i + 1)
+            {
+                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
+                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                h = ai as global::Lorrevex.NumVal;
+                if (h != null)
+                {
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        o = awy(h, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        if (m.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = vw(m, h);
+                    }
+                }
+                else
+                {
+                    d = ai as global::Lorrevex.MatVal;
+                    if (d == null)
+                    {
+                        Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
+                        return c;
+                    }
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        if (d.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = aow(d, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        o = awz(d, m);
+                    }
+                }
+                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+            }
+        }
+        return c;
+    }
+
+    /// <summary>
+    /// Same cell-by-cell dispatch as azn, with axa, vz, aoy and axb as the four cell operations.
+    /// </summary>
+    internal static global::Lorrevex.MatVal bax( global::Lorrevex.MatVal a
+                                          , global::Lorrevex.MatVal b
+                                          )
+    {
+        int rows;
+        int cols;
+        int i;
+        int j;
+        global::Lorrevex.MatVal c;
+        global::Lorrevex.MatVal d;
+        global::Lorrevex.MatVal m;
+        global::Lorrevex.NumVal e;
+        global::Lorrevex.NumVal h;
+        object o;
+        object oi;
+        object ai;
+        rows = a.Data.m_rows;
+        cols = a.Data.m_cols;
+        c = new global::Lorrevex.MatVal(rows, cols);
+        for (j = 0; j < cols; j = j + 1)
+        {
+            for (i = 0; i < rows; i = i + 1)
+            {
+                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
+                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                h = ai as global::Lorrevex.NumVal;
+                if (h != null)
+                {
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        o = axa(h, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        if (m.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = vz(m, h);
+                    }
+                }
+                else
+                {
+                    d = ai as global::Lorrevex.MatVal;
+                    if (d == null)
+                    {
+                        Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
+                        return c;
+                    }
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        if (d.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = aoy(d, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            // If b's cell is neither a scalar nor a matrix, the error is reported
+                            // against argument 1, even though a's cell failing the same test is
+                            // reported against argument 2.
+                            return c;
+                        }
+                        o = axb(d, m);
+                    }
+                }
+                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+            }
+        }
+        return c;
+    }
+
+    /// <summary>
+    /// Same cell-by-cell dispatch as azn, with axc, wc, apa and axd as the four cell operations.
+    /// </summary>
+    internal static global::Lorrevex.MatVal bbb( global::Lorrevex.MatVal a
+                                          , global::Lorrevex.MatVal b
+                                          )
+    {
+        int rows;
+        int cols;
+        int i;
+        int j;
+        global::Lorrevex.MatVal c;
+        global::Lorrevex.MatVal d;
+        global::Lorrevex.MatVal m;
+        global::Lorrevex.NumVal e;
+        global::Lorrevex.NumVal h;
+        object o;
+        object oi;
+        object ai;
+        rows = a.Data.m_rows;
+        cols = a.Data.m_cols;
+        c = new global::Lorrevex.MatVal(rows, cols);
+        for (j = 0; j < cols; j = j + 1)
+        {
+            for (i = 0; i < rows; i = i + 1)
+            {
+                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
+                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                h = ai as global::Lorrevex.NumVal;
+                if (h != null)
+                {
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        o = axc(h, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        if (m.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = wc(m, h);
+                    }
+                }
+                else
+                {
+                    d = ai as global::Lorrevex.MatVal;
+                    if (d == null)
+                    {
+                        Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
+                        return c;
+                    }
+                    e = oi as global::Lorrevex.NumVal;
+                    if (e != null)
+                    {
+                        if (d.Data.m_cols != 1)
+                        {
+                            Mpl.Run.AppException.Raise("must be vector", 2u);
+                            return c;
+                        }
+                        o = apa(d, e);
+                    }
+                    else
+                    {
+                        m = oi as global::Lorrevex.MatVal;
+                        if (m == null)
+                        {
+                            Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
+                            return c;
+                        }
+                        o = axd(d, m);
+                    }
+                }
+                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+            }
+        }
+        return c;
+    }
+    
+    /// <summary>
+    /// Reads the first 8 bytes at handle as a pointer and passes that pointer to bdi. The handle
+    /// must therefore point to at least a 64-bit value.
+    /// </summary>
+    internal static unsafe void bbi(global::aa* handle)
+    {
+        bdi((void*)*(long*)handle);
+    }
+
+    /// <summary>
+    /// Variance of every value in args, where each argument is a scalar or a matrix whose cells are
+    /// all scalars. Values may be complex. Each value adds the squared distance from the complex
+    /// mean, (re - meanRe)^2 + (im - meanIm)^2. For example, the values 1, 2 and 3 have mean 2 and
+    /// a sum of squares of 2. When opt is 0 the sum is divided by n - 1, giving 2 / 2 = 1. For any
+    /// other opt it is divided by n, giving 2 / 3, about 0.667.
+    /// </summary>
+    internal static object var_imp( object[] args
+                                  , global::SP opt
+                                  )
+    {
+        int e = 0;
+        global::Lorrevex.MatVal f;
+        int g;
+        double h = 0D;
+        int j;
+        int i;
+        global::Lorrevex.NumVal l;
+        double m;
+        double n;
+        // The mean is taken over the same args before the loop, because every deviation needs it.
+        // The loop therefore makes a second pass over the data.
+        global::Lorrevex.NumVal q = global::Elveno.Statistics.mean(args) as global::Lorrevex.NumVal;
+        int r;
+        global::Lorrevex.NumVal s;
+        object item;
+        double rp;
+        double imagp;
+        double meanRp;
+        double meanIp;
+        meanRp = q.Data.rp;
+        meanIp = q.Data.ip;
+        for (g = 0; g < args.Length; g = g + 1)
+        {
+            item = args[g];
+            f = item as global::Lorrevex.MatVal;
+            l = item as global::Lorrevex.NumVal;
+            if (f == null && l == null)
+            {
+                // The error names the 1-based position of the bad argument. The loop then stops,
+                // so later arguments are not counted.
+                Mpl.Run.AppException.Raise("must be a scalar or a matrix", (uint)(g + 1));
+                break;
+            }
+
+            if (l != null)
+            {
+                rp = l.Data.rp;
+                imagp = l.Data.ip;
+                m = imagp - meanIp;
+                n = rp - meanRp;
+                // h accumulates the squared modulus of the deviation, and e counts the values.
+                h = n * n + m * m + h;
+                e = e + 1;
+            }
+            else
+            {
+                for (i = 0; i < f.Data.m_rows; i = i + 1)
+                {
+                    for (j = 0; j < f.Data.m_cols; j = j + 1)
+                    {
+                        // Each matrix cell is assumed to be a scalar. No type check is made here.
+                        s = f.aref_2(i, j) as global::Lorrevex.NumVal;
+                        rp = s.Data.rp;
+                        imagp = s.Data.ip;
+                        m = imagp - meanIp;
+                        n = rp - meanRp;
+                        h = n * n + m * m + h;
+                        e = e + 1;
+                    }
+                }
+            }
+        }
+
+        if (opt == 0)
+        {
+            // For the sample form, a count of 0 or 1 falls back to a divisor of 1. A single value
+            // therefore gives 0 rather than a division by zero.
+            r = e > 1 ? e - 1 : 1;
+        }
+        else
+        {
+            r = e;
+        }
+
+        // The result is always real. Its unit is the mean's unit squared; for example, metres give
+        // square metres.
+        return new global::Lorrevex.NumVal(h / r, 0D, global::Lorrevex.Dim.Pwr(((global::Lorrevex.DimVal)q).m_dim, 2D));
+    }
+
+    [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static bool bbj()
+    {
+        // True when __native_dllmain_reason is still uint.MaxValue, when __native_vcclrit_reason
+        // has been set away from uint.MaxValue, or when the dllmain reason is anything other than
+        // 0 or 1.
+        return __native_dllmain_reason == uint.MaxValue
+            || __native_vcclrit_reason != uint.MaxValue
+            || (__native_dllmain_reason != 1u && __native_dllmain_reason != 0u);
+    }
+
+    internal static unsafe void bbk( global::System.Exception innerException
+                                  , global::System.Exception nestedException
+                                  )
+    {
+        // Raised when a second exception occurs while the first load failure is being handled.
+        // Both exceptions are kept on the new one.
+        throw new global::f.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+    }
+
+    internal static unsafe void bbl(string errorMessage)
+    {
+        throw new global::f.ModuleLoadException(errorMessage);
+    }
+
+    internal static unsafe void bbl( string errorMessage
+                                   , global::System.Exception innerException
+                                   )
+    {
+        throw new global::f.ModuleLoadException(errorMessage, innerException);
+    }
+
+    internal static unsafe void bbm(global::System.EventHandler handler)
+    {
+        // bcn is registered through this method, so this is how the unload event reaches it.
+        global::f.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+    }
+
+    [global::System.Security.SecuritySafeCritical]
+    internal static unsafe int bbq(void* cookie)
+    {
+        // Nothing here depends on cookie, and the method always returns 0.
+        global::System.GC.KeepAlive(int.MaxValue);
+        return 0;
+    }
+
+    [global::System.Security.SecuritySafeCritical]
+    [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static bool bbt()
+    {
+        // True if bbr holds and fu is clear. Otherwise it is true only if bbs holds, fx is clear
+        // and the native startup state is still 0.
+        return (bbr() && !fu) || (bbs() && !fx && ((int)__native_startup_state) == 0);
+    }
+
+    [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool bbu()
+    {
+        return fw;
+    }
+
+    internal static unsafe void bbw()
+    {
+        // These reset methods each set one piece of module state back to 0 or false. bcn requires
+        // fs to be nonzero, so once fs is reset here, bcn does nothing.
+        fs = 0;
+    }
+
+    internal static unsafe void bbx()
+    {
+        // Resetting fq to 0 lets the single-run guard in bcn pass again.
+        fq = 0;
+    }
+
+    internal static unsafe void bby()
+    {
+        fh = false;
+    }
+
+    internal static unsafe void bbz()
+    {
+        ff = (global::f.Progress.State)0;
+    }
+
+    internal static unsafe void bca()
+    {
+        fn = (global::f.Progress.State)0;
+    }
+
+    internal static unsafe void bcb()
+    {
+        fv = (global::f.Progress.State)0;
+    }
+
+    internal static unsafe void bcc()
+    {
+        fk = (global::f.Progress.State)0;
+    }
+
+    [global::System.Security.SecurityCritical]
+    internal static unsafe void bce(global::f.LanguageSupport* languageSupport)
+    {
+        // The failure message is registered before bbv runs, so an error raised during that step
+        // is reported with this text.
+        bcu((global::ac*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        bbv();
+    }
+
+    [global::System.Diagnostics.DebuggerStepThrough]
+    [global::System.Security.SecurityCritical]
+    internal static unsafe void bci(global::f.LanguageSupport* languageSupport)
+    {
+        // The failure message is registered before bcn is added as an unload handler, so a failure
+        // while registering is reported with this text.
+        bcu((global::ac*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
+        bbm(new global::System.EventHandler(bcn));
+    }
+
+    [global::System.Security.SecurityCritical]
+    internal static void bck()
+    {
+        _app_exit_callback();
+    }
+
+    /// <summary>
+    /// Runs _exit_callback first. _cexit runs only when gb is set, and gb is then cleared so a
+    /// repeat call skips it. The startup state is reset to 0 in the same step.
+    /// </summary>
+    [global::System.Security.SecurityCritical]
+    internal static unsafe int bcl(void* cookie)
+    {
+        _exit_callback();
+        fu = false;
+        if (gb)
+        {
+            _cexit();
+            __native_startup_state = (__enative_startup_state)0;
+            gb = false;
+        }
+
+        // fx is cleared last, after the exit work has been done.
+        fx = false;
+        return 0;
+    }
+
+    [global::System.Runtime.ConstrainedExecution.PrePrepareMethod]
+    [global::System.Runtime.ConstrainedExecution.ReliabilityContract(global::System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, global::System.Runtime.ConstrainedExecution.Cer.Success)]
+    [global::System.Security.SecurityCritical]
+    internal static void bcn( object source
+                           , global::System.EventArgs arguments
+                           )
+    {
+        // Runs at most once. fs must be nonzero, and the exchange lets only the first caller that
+        // finds fq at 0 continue; later calls do nothing.
+        if (fs != 0 && global::System.Threading.Interlocked.Exchange(ref fq, 1) == 0)
+        {
+            // Only the caller that brings fy down to 0 runs bcm, and it does so after bck.
+            bool d = global::System.Threading.Interlocked.Decrement(ref fy) == 0;
+            bck();
+            if (d)
+            {
+                bcm();
+            }
+        }
+    }
+}

@@ -1,0 +1,1022 @@
+using System;
+using Mpl.Run;
+
+namespace McdTranslator
+{
+    public class values
+    {
+        public static object matrix0;
+        public static Delegate a;
+        public static Delegate b;
+        public static Delegate c;
+        public static object snd4;
+        public static Delegate d;
+        public static object one_;
+        public static object uninitialized_;
+        public static object default_;
+        public static object getrow6;
+        public static object op_matrow;
+        public static object getcol7;
+        public static object op_matcol;
+        public static object e;
+        public static object symbol_applyT;
+        public static object symbol_divT;
+        public static object symbol_multT;
+        public static object symbol_subT;
+        public static object symbol_addT;
+        public static object symbol_negateT;
+        public static object symbol_div;
+        public static object symbol_mult;
+        public static object symbol_sub;
+        public static object symbol_add;
+        public static object symbol_negate;
+        public static object sym_9;
+        public static object sym_8;
+        public static object sym_7;
+        public static object sym_6;
+        public static object sym_5;
+        public static object sym_4;
+        public static object sym_3;
+        public static object sym_2;
+        public static object sym_1;
+        public static object sym_0;
+        /// <summary>
+        /// Rebuilds the shared constants and symbol objects; op_matrow and op_matcol only alias
+        /// getrow6 and getcol7, so they are null if Update runs before the static constructor has
+        /// set those two.
+        /// </summary>
+        public static void Update()
+        {
+            one_ = (object)(Lorrevex.NumVal.One);
+            uninitialized_ = (object)(Lorrevex.NumVal.ZeroPoly);
+            // default_ is an empty matrix of size 0, fixed before it is shared.
+            default_ = (object)(new Lorrevex.MatVal(0).Fix());
+            // op_matrow and op_matcol hold the same objects as getrow6 and getcol7, not copies.
+            op_matrow = getrow6;
+            op_matcol = getcol7;
+            // The tagged operator symbols are distinct from the plain ones below; App nodes built
+            // from each set carry different heads.
+            symbol_applyT = (object)(WeldeMex.values.make_sym((object)"mcad_applyTagged"));
+            symbol_divT = (object)(WeldeMex.values.make_sym((object)"op_divTagged"));
+            symbol_multT = (object)(WeldeMex.values.make_sym((object)"op_multTagged"));
+            symbol_subT = (object)(WeldeMex.values.make_sym((object)"op_subTagged"));
+            symbol_addT = (object)(WeldeMex.values.make_sym((object)"op_addTagged"));
+            symbol_negateT = (object)(WeldeMex.values.make_sym((object)"op_negateTagged"));
+
+            symbol_div = (object)(WeldeMex.values.make_sym((object)"op_div"));
+            symbol_mult = (object)(WeldeMex.values.make_sym((object)"op_mult"));
+            symbol_sub = (object)(WeldeMex.values.make_sym((object)"op_sub"));
+            symbol_add = (object)(WeldeMex.values.make_sym((object)"op_add"));
+            symbol_negate = (object)(WeldeMex.values.make_sym((object)"op_negate"));
+            // The digit symbols 0 to 9 are built through make_sym_real from their decimal strings.
+            sym_9 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("9"));
+            sym_8 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("8"));
+            sym_7 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("7"));
+            sym_6 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("6"));
+            sym_5 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("5"));
+            sym_4 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("4"));
+            sym_3 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("3"));
+            sym_2 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("2"));
+            sym_1 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("1"));
+            sym_0 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("0"));
+            return;
+        }
+        
+        public static object tuple_to_matrix30(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix29(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix28(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix27(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix26(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix25(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix24(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix23(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix22(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix21(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix20(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix19(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix18(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix17(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix16(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix15(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix14(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix13(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix12(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix11(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix10(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix9(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix8(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix7(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix6(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix5(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix4(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix3(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        public static object tuple_to_matrix2(object k)
+        {
+            return (object)(new Lorrevex.MatVal((object[])k));
+        }          
+        
+        /// <summary>
+        /// A one-element tuple is passed through unchanged; every higher arity is wrapped in a
+        /// MatVal built from the array.
+        /// </summary>
+        public static object tuple_to_matrix1(object k)
+        {
+            return (object)(k);
+        }          
+        
+        /// <summary>
+        /// IsRange is set from the truth value of True.singleton via bi, and the same matrix is
+        /// returned.
+        /// </summary>
+        public static object set_IsRange(object k)
+        {
+            ((Lorrevex.MatVal)k).IsRange = (bool)(!(McdRun.values.bi((object)(True.singleton)) == 0));
+            return (object)(k);
+        }          
+        
+        /// <summary>
+        /// Note that the exception takes m before l.
+        /// </summary>
+        public static object error2(object k, int l, int m)
+        {
+            throw new AppException(k.ToString(), (uint)(m), (uint)(l));
+        }          
+        
+        public static object error0(object k)
+        {
+            return (object)(error2(k, 0, 0));
+        }          
+        
+        /// <summary>
+        /// The payload list is prefixed with m and turned into a vector before it is sent.
+        /// </summary>
+        public static object notify(int k, int l, int m, object n)
+        {
+            return (object)(Mathcad.Components.Efi.SendMessage((int)k, (int)l, (object[])(object)(MplPrelude.values.vector((object)(new Cons((object)(m), (object)(n)))))));
+        }          
+        
+        /// <summary>
+        /// NotNoValue is applied before the conversion; l is the format string for the host.
+        /// </summary>
+        public static object result(object k, object l)
+        {
+            return (object)(Mathcad.Automation.ValueFactory.ToAutomation((object)(Lorrevex.NumVal.NotNoValue((object)(k))), (string)(l)));
+        }          
+        
+        public static object op_result(object k)
+        {
+            return (object)(result((object)(k), (object)("V{}")));
+        }          
+        
+        /// <summary>
+        /// Progress callbacks send (k, code, l, payload) to the host: 8 numeric, 7 pause, 6 trace,
+        /// 4 solve, 3 integral, 2 symbolic. The numeric and symbolic callbacks return their input
+        /// so they can wrap an expression.
+        /// </summary>
+        public static object numericcb(int k, int l, object m)
+        {
+            notify(k, (int)8, l, (object)(new Cons((object)(op_result((object)(m))), (object)(null))));
+            return (object)(m);
+        }          
+        
+        public static object pausecb(int k, int l, object m)
+        {
+            return (object)(notify(k, (int)7, l, (object)(new Cons((object)(m), (object)(null)))));
+        }          
+        
+        public static object tracecb(int k, int l, object m)
+        {
+            return (object)(notify(k, (int)6, l, (object)(new Cons((object)(m), (object)(null)))));
+        }          
+        
+        public static object solvecb(int k, int l, int m)
+        {
+            return (object)(notify(k, (int)4, l, (object)(new Cons((object)(m), (object)(null)))));
+        }          
+        
+        public static object integralcb(int k, int l, object m)
+        {
+            return (object)(notify(k, (int)3, l, (object)(new Cons((object)(op_result((object)(m))), (object)(null)))));
+        }          
+        
+        public static object symboliccb(int k, int l, object m)
+        {
+            notify(k, (int)2, l, (object)(new Cons((object)(m), (object)(null))));
+            return (object)(m);
+        }          
+        
+        public static object mc_eval_3dplot_(object k, int l, int m, object n)
+        {
+            return (object)(Mathcad.Components.Efi.EvalComponent((string)(k), (int)l, (int)m, (object[])((object[])(Efi.Graphics.ProcessInputs((int)m, (object[])((object[])(n)))))));
+        }          
+        
+        /// <summary>
+        /// Returns a 1 by 2 matrix: the value itself, then its dimension as a string; SetShape
+        /// finalizes the shape after the two raw pushes.
+        /// </summary>
+        public static object dvprint(object k)
+        {
+            var l = (object)(k);
+            return (object)(Lorrevex.MatVal.reserve(1, 2).PushRaw((object)(l)).PushRaw((object)(new Lorrevex.StrVal(Lorrevex.DimVal.DimOf((object)(l)).ToString()))).SetShape());
+        }          
+        
+        public static object vprint(object k)
+        {
+            return (object)(dvprint((object)(k)));
+        }          
+        
+        /// <summary>
+        /// Display helper: for a matrix, the value from McdRun is tested for non-null; when it is
+        /// non-null the matrix is printed whole as value plus dimension; otherwise a new matrix of
+        /// the same Rows by Cols is built where each cell goes through f and is formatted one by
+        /// one.
+        /// </summary>
+        public static object dvpr(object k)
+        {
+            var _match_expr_34 = (object)(k);
+            switch (0)
+            {
+                case 0:
+                    if (_match_expr_34 is Lorrevex.MatVal)
+                    {
+                        var l = (Lorrevex.MatVal)(_match_expr_34);
+                        var _match_expr_36 = (object)(McdRun.values.__n3c2d6fdf63f4e787cb054191((object)(l)));
+                        switch (0)
+                        {
+                            case 0:
+                                if (_match_expr_36 is object)
+                                {
+                                    return (object)(vprint((object)(l)));
+                                }
+                                else
+                                {
+                                    var m = (object)(l);
+                                    // matrix0 receives the row and column counts as dimensionless
+                                    // values and a closure over the source matrix; closure arity 3
+                                    // matches f, which takes the matrix plus two indices.
+                                    return (object)(((Lorrevex.DimVal)(matrix0)).DynCall((object)(Lorrevex.NumVal.IntDv(l.Rows)), (object)(Lorrevex.NumVal.IntDv(l.Cols)), (object)(Function.closure<object>((Delegate)(a), (object)(m), 3))));
+                                }
+                        }
+                    }
+                    else
+                    {
+                        return (object)(vprint((object)(k)));
+                    }
+            }
+        }          
+
+        /// <summary>
+        /// Cell callback for dvpr: reads element (l, m) of matrix k and formats it recursively, so
+        /// nested matrices are expanded at every level.
+        /// </summary>
+        public static object f(object k, object l, object m)
+        {
+            return (object)(dvpr((object)(((Lorrevex.MatVal)(k)).mcd_get_2((uint)(((Lorrevex.DimVal)(l)).asDimlessInt()), (uint)(((Lorrevex.DimVal)(m)).asDimlessInt())))));
+        }          
+        
+        public static object dpr(object k)
+        {
+            return (object)(dvpr((object)(k)));
+        }          
+        
+        public static object cons(object k, object l)
+        {
+            return (object)(new Cons((object)(k), (object)(l)));
+        }          
+        
+        /// <summary>
+        /// Removes consecutive duplicates only: each element is compared with the one kept just
+        /// before it, so [1,1,2,1] becomes [1,2,1]. An empty list (null) returns null.
+        /// </summary>
+        public static object remove_duplicates(object k)
+        {
+            var _match_expr_37 = (object)(k);
+            switch (0)
+            {
+                case 0:
+                    if (_match_expr_37 == null)
+                    {
+                        return (object)(null);
+                    }
+                    else
+                    {
+                        var l = (Cons)(_match_expr_37);
+                        return (object)(new Cons((object)(l.Field1), (object)(g((object)(l.Field1), (object)(l.Field2)))));
+                    }
+            }
+        }          
+        
+        /// <summary>
+        /// k is the last element kept. Equal heads are skipped and k stays unchanged; a differing
+        /// head is kept and becomes the new k.
+        /// </summary>
+        public static object g(object k, object l)
+        {
+            var _match_expr_38 = (object)(l);
+            switch (0)
+            {
+                case 0:
+                    if (_match_expr_38 == null)
+                    {
+                        return (object)(null);
+                    }
+                    else
+                    {
+                        var m = (Cons)(_match_expr_38);
+                        // with_bool yields a non-null object for true, so the is object test reads
+                        // as "equal".
+                        var _match_expr_39 = (object)(Primitive.with_bool((object)(McdRun.values.op_eq((object)(k), (object)(m.Field1)))));
+                        switch (0)
+                        {
+                            case 0:
+                                if (_match_expr_39 is object)
+                                {
+                                    return (object)(g((object)(k), (object)(m.Field2)));
+                                }
+                                else
+                                {
+                                    return (object)(new Cons((object)(m.Field1), (object)(g((object)(m.Field1), (object)(m.Field2)))));
+                                }
+                        }
+                    }
+            }
+        }          
+        
+        public static object ttrd(object k)
+        {
+            var l = (object[])(k);
+            return (object)(l[2]);
+        }          
+        
+        public static object tsnd(object k)
+        {
+            var l = (object[])(k);
+            return (object)(l[1]);
+        }          
+        
+        public static object tfst(object k)
+        {
+            var l = (object[])(k);
+            return (object)(l[0]);
+        }          
+        
+        public static int unbox(object k)
+        {
+            var l = (int)(k);
+            return (int)(l);
+        }          
+        
+        /// <summary>
+        /// Zero-based list index by recursion: nth(2, [a,b,c]) returns c. Running past the end, or
+        /// any negative k, goes down to the null tail and throws a pattern match exception.
+        /// </summary>
+        public static object nth(int k, object l)
+        {
+            var _match_expr_40 = (int)(k);
+            switch (0)
+            {
+                case 0:
+                    if (_match_expr_40 == 0)
+                    {
+                        var _match_expr_41 = (object)(l);
+                        switch (0)
+                        {
+                            case 0:
+                                if (_match_expr_41 == null)
+                                {
+                                    throw new AppException("pattern match exception");
+                                }
+                                else
+                                {
+                                    var m = (Cons)(_match_expr_41);
+                                    return (object)(m.Field1);
+                                }
+                        }
+                    }
+                    else
+                    {
+                        var _match_expr_42 = (object)(l);
+                        switch (0)
+                        {
+                            case 0:
+                                if (_match_expr_42 == null)
+                                {
+                                    throw new AppException("pattern match exception");
+                                }
+                                else
+                                {
+                                    var n = (Cons)(_match_expr_42);
+                                    return (object)(nth((int)(k) - 1, (object)(n.Field2)));
+                                }
+                        }
+                    }
+            }
+        }          
+        
+        public static object list2vec(object k)
+        {
+            var l = (int)(MplPrelude.values.length((object)(k)));
+            return (object)(McdRun.values.init_vector((int)(l), (object)(k)));
+        }          
+        
+        /// <summary>
+        /// Quicksort over a cons list: the head is the pivot, elements for which predicate k(x,
+        /// pivot) holds go left through closure b, the rest go right through closure c (the negated
+        /// predicate), and the two parts are joined around the pivot. An empty list returns null.
+        /// </summary>
+        public static object sort_list(object k, object l)
+        {
+            var _match_expr_43 = (object)(l);
+            switch (0)
+            {
+                case 0:
+                    if (_match_expr_43 != null)
+                    {
+                        var m = (Cons)(_match_expr_43);
+                        // Each filter closure gets its own array holding the comparer and the
+                        // pivot; h and i read them as k[0] and k[1].
+                        var _match_expr_44 = new object[] { k, m.Field1 };
+                        var _match_expr_45 = new object[] { k, m.Field1 };
+                        return (object)(MplPrelude.values.__ncfc0c0607a3380f7975346b3((object)(sort_list((object)(k), (object)(MplPrelude.values.filter((object)(Function.closure<object[]>((Delegate)(b), (object)(_match_expr_44), 2)), (object)(m.Field2))))), (object)(new Cons((object)(m.Field1), (object)(sort_list((object)(k), (object)(MplPrelude.values.filter((object)(Function.closure<object[]>((Delegate)(c), (object)(_match_expr_45), 2)), (object)(m.Field2)))))))));
+                    }
+                    else
+                    {
+                        return null;
+                    }
+            }
+        }          
+        
+        /// <summary>
+        /// Filter predicate for the left partition: compares element l with the pivot in k[1] using
+        /// the function in k[0].
+        /// </summary>
+        public static object h(object[] k, object l)
+        {
+            var _match_expr_46 = (object)(k[0]);
+            var m = (Function)(_match_expr_46);
+            return (object)(m.Call_2<object, object, object>((object)(l), (object)(k[1])));
+        }          
+        
+        /// <summary>
+        /// Filter predicate for the right partition: the negation of h, so every element lands in
+        /// exactly one partition.
+        /// </summary>
+        public static object i(object[] k, object l)
+        {
+            var _match_expr_47 = (object)(k[0]);
+            var m = (Function)(_match_expr_47);
+            return (object)(MplPrelude.values.@not((object)(m.Call_2<object, object, object>((object)(l), (object)(k[1])))));
+        }          
+        
+        /// <summary>
+        /// Sorts m by the keys in l: the two lists are zipped into pairs, sorted by comparer k
+        /// applied to the first members through j, and snd4 then strips the keys off. Zip decides
+        /// what happens when the lengths differ.
+        /// </summary>
+        public static object sort_by_indices(object k, object l, object m)
+        {
+            var n = (object)(k);
+            return (object)(MplPrelude.values.map((object)(snd4), (object)(sort_list((object)(Function.closure<object>((Delegate)(d), (object)(n), 3)), (object)(((Function)(object)MplPrelude.values.zip).Call_2<object, object, object>((object)(l), (object)(m)))))));
+        }          
+        
+        /// <summary>
+        /// Compares two zipped pairs by their first members only; the payloads never reach the
+        /// comparer.
+        /// </summary>
+        public static object j(object k, object l, object m)
+        {
+            var n = (object[])(l);
+            var o = (object[])(m);
+            var _match_expr_50 = (object)(k);
+            var p = (Function)(_match_expr_50);
+            return (object)(p.Call_2<object, object, object>((object)(n[0]), (object)(o[0])));
+        }          
+        
+        public static object fix(object k)
+        {
+            var _match_expr_51 = (object)(k);
+            switch (0)
+            {
+                case 0:
+                    if (_match_expr_51 is Lorrevex.MatVal)
+                    {
+                        var l = (Lorrevex.MatVal)(_match_expr_51);
+                        return (object)(((Lorrevex.MatVal)(l)).Fix());
+                    }
+                    else
+                    {
+                        return (object)(k);
+                    }
+            }
+        }          
+        
+        /// <summary>
+        /// Adds l to a dimensionless integer; the cast fails if k is not a DimVal.
+        /// </summary>
+        public static int inc(object k, int l)
+        {
+            return (int)(((Lorrevex.DimVal)(k)).asDimlessInt() + l);
+        }          
+        
+        /// <summary>
+        /// Sets element (l, m) to n. An existing matrix is fixed first and then written; anything
+        /// else is replaced by a new matrix of (l+1) by (m+1), the smallest size that holds that
+        /// zero-based index. For example l=2, m=3 gives 3 by 4.
+        /// </summary>
+        public static object init_matrix_2(object k, object l, object m, object n)
+        {
+            var _match_expr_54 = (object)(k);
+            switch (0)
+            {
+                case 0:
+                    if (_match_expr_54 is Lorrevex.MatVal)
+                    {
+                        var o = (Lorrevex.MatVal)(_match_expr_54);
+                        var p = (object)(((Lorrevex.MatVal)(o)).Fix());
+                        return (object)(McdRun.values.set___nd4735e3a265e16eee03f5971((object)(p), (object)(l), (object)(m), (object)(n)));
+                    }
+                    else
+                    {
+                        var q = (object)(new Lorrevex.MatVal(inc((object)(l), (int)(1)), inc((object)(m), (int)(1))));
+                        return (object)(McdRun.values.set___nd4735e3a265e16eee03f5971((object)(q), (object)(l), (object)(m), (object)(n)));
+                    }
+            }
+        }          
+        
+        /// <summary>
+        /// One-index form of init_matrix_2: a value that is not a matrix becomes a vector of length
+        /// l+1.
+        /// </summary>
+        public static object init_matrix_1(object k, object l, object m)
+        {
+            var _match_expr_55 = (object)(k);
+            switch (0)
+            {
+                case 0:
+                    if (_match_expr_55 is Lorrevex.MatVal)
+                    {
+                        var n = (Lorrevex.MatVal)(_match_expr_55);
+                        var o = (object)(((Lorrevex.MatVal)(n)).Fix());
+                        return (object)(McdRun.values.set___n6b86b273ff34fce19d6b804e((object)(o), (object)(l), (object)(m)));
+                    }
+                    else
+                    {
+                        var p = (object)(new Lorrevex.MatVal(inc((object)(l), (int)(1))));
+                        return (object)(McdRun.values.set___n6b86b273ff34fce19d6b804e((object)(p), (object)(l), (object)(m)));
+                    }
+            }
+        }          
+        
+        public static object sym_op_upd_col(object k, object l, object m, object n)
+        {
+            // Same origin subtraction as op_upd_col, applied to the column being replaced in a
+            // symbolic matrix.
+            return (object)(((Lorrevex.MatVal)(l)).setcolumn((int)(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt()), (object)(k)));
+        }          
+        
+        public static object sym_op_set_col(object k, object l, object m, object n)
+        {
+            return (object)(Lorrevex.MatVal.mcd_setcolumn((object)(l), (int)(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt()), (object)(k)));
+        }          
+        
+        /// <summary>
+        /// Note the argument order: symgetm_col takes the matrix, then the index, then the origin.
+        /// </summary>
+        public static object sym_op_col(object k, object l, object m)
+        {
+            return (object)(WeldeMex.values.symgetm_col((object)(k), (object)(m), (object)(l)));
+        }          
+        
+        /// <summary>
+        /// Unlike op_realloc, the symbolic form passes both sizes without subtracting the origin,
+        /// and n is not used.
+        /// </summary>
+        public static object sym_op_realloc(object k, object l, object m, object n)
+        {
+            return (object)(WeldeMex.values.sym_realloc((object)(k), (int)(((Lorrevex.DimVal)(l)).asDimlessInt()), (int)(((Lorrevex.DimVal)(m)).asDimlessInt())));
+        }          
+        
+        /// <summary>
+        /// Symbolic element set goes through function e with matrix, row and column only; the new
+        /// value k and the origin m are not passed.
+        /// </summary>
+        public static object sym_op_set_elem_2(object k, object l, object m, object n, object o)
+        {
+            return (object)(((Function)(e)).Call_3<object, object, object, object>((object)(l), (object)(n), (object)(o)));
+        }          
+        
+        public static object sym_op_set_elem_1(object k, object l, object m, object n)
+        {
+            return (object)(WeldeMex.values.__n61c2d82f394eae75482e9d0c((object)(l), (object)(n), (object)(k)));
+        }          
+        
+        public static object sym_op_upd_elem_2(object k, object l, object m, object n, object o)
+        {
+            return (object)(((Function)(e)).Call_3<object, object, object, object>((object)(l), (object)(n), (object)(o)));
+        }          
+        
+        public static object sym_op_upd_elem_1(object k, object l, object m, object n)
+        {
+            return (object)(WeldeMex.values.__n61c2d82f394eae75482e9d0c((object)(l), (object)(n), (object)(k)));
+        }          
+        
+        public static object sym_op_elem_2(object k, object l, object m, object n)
+        {
+            return (object)(WeldeMex.values.symsubscript2((object)(k), (object)(m), (object)(n), (object)(l)));
+        }          
+
+        public static object sym_op_elem_1(object k, object l, object m)
+        {
+            return (object)(WeldeMex.values.symsubscript1((object)(k), (object)(m), (object)(l)));
+        }          
+        
+        /// <summary>
+        /// The op_ index helpers subtract the origin argument from each index before the call, so
+        /// with origin 1 the worksheet index 3 becomes 0-based 2.
+        /// </summary>
+        public static object op_upd_col(object k, object l, object m, object n)
+        {
+            return (object)(((Lorrevex.MatVal)(l)).setcolumn((int)(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt()), (object)(k)));
+        }          
+        
+        public static object op_set_col(object k, object l, object m, object n)
+        {
+            return (object)(Lorrevex.MatVal.mcd_setcolumn((object)(l), (int)(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt()), (object)(k)));
+        }          
+        
+        public static object op_col(object k, object l, object m)
+        {
+            return (object)(Lorrevex.MatVal.mcd_column((object)(k), (int)(((Lorrevex.DimVal)(m)).asDimlessInt() - ((Lorrevex.DimVal)(l)).asDimlessInt())));
+        }          
+        
+        /// <summary>
+        /// Sizes for realloc are shifted by the origin n in the same way as indices: with origin 1,
+        /// 3 by 4 gives 2 and 3.
+        /// </summary>
+        public static object op_realloc(object k, object l, object m, object n)
+        {
+            var o = (int)(((Lorrevex.DimVal)(n)).asDimlessInt());
+            return (object)(Lorrevex.MatVal.realloc((object)(k), (int)(((Lorrevex.DimVal)(l)).asDimlessInt() - o), (int)(((Lorrevex.DimVal)(m)).asDimlessInt() - o)));
+        }          
+        
+        public static object op_set_elem_2(object k, object l, object m, object n, object o)
+        {
+            var p = (int)(((Lorrevex.DimVal)(m)).asDimlessInt());
+            return (object)(Lorrevex.MatVal.mcd_setm_2((object)(l), (int)(((Lorrevex.DimVal)(n)).asDimlessInt() - p), (int)(((Lorrevex.DimVal)(o)).asDimlessInt() - p), (object)(k)));
+        }          
+        
+        public static object op_set_elem_1(object k, object l, object m, object n)
+        {
+            return (object)(Lorrevex.MatVal.mcd_setm_1((object)(l), (int)(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt()), (object)(k)));
+        }          
+        
+        public static object op_upd_elem_2(object k, object l, object m, object n, object o)
+        {
+            var p = (int)(((Lorrevex.DimVal)(m)).asDimlessInt());
+            return (object)(((Lorrevex.MatVal)(l)).mcd_upd_2((int)(((Lorrevex.DimVal)(n)).asDimlessInt() - p), (int)(((Lorrevex.DimVal)(o)).asDimlessInt() - p), (object)(k)));
+        }          
+        
+        public static object op_upd_elem_1(object k, object l, object m, object n)
+        {
+            return (object)(((Lorrevex.MatVal)(l)).mcd_upd_1((int)(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt()), (object)(k)));
+        }          
+        
+        public static object op_elem_2(object k, object l, object m, object n)
+        {
+            var o = (int)(((Lorrevex.DimVal)(l)).asDimlessInt());
+            return (object)(((Lorrevex.DimVal)(k)).matrix_get_2((int)(((Lorrevex.DimVal)(m)).asDimlessInt() - o), (int)(((Lorrevex.DimVal)(n)).asDimlessInt() - o)));
+        }          
+        
+        public static object op_elem_1(object k, object l, object m)
+        {
+            return (object)(((Lorrevex.DimVal)(k)).matrix_get_1((int)(((Lorrevex.DimVal)(m)).asDimlessInt() - ((Lorrevex.DimVal)(l)).asDimlessInt())));
+        }          
+        
+        /// <summary>
+        /// Mixed number k plus l/m: when k is negative the fraction is subtracted, so that -2 1/2
+        /// gives -2.5, not -1.5.
+        /// </summary>
+        public static object op_mixednum(object k, object l, object m)
+        {
+            var _match_expr_85 = (object)(McdRun.values.lt_b((object)(k), (object)(Lorrevex.NumVal.ZeroPoly)));
+            switch (0)
+            {
+                case 0:
+                    // lt_b returns a non-null object when the test holds.
+                    if (_match_expr_85 is object)
+                    {
+                        return (object)(Efi.Core.sub((object)(k), (object)(Efi.Matrix.div((object)(l), (object)(m)))));
+                    }
+                    else
+                    {
+                        return (object)(Efi.Core.@add((object)(k), (object)(Efi.Matrix.div((object)(l), (object)(m)))));
+                    }
+            }
+        }          
+        
+        public static object unify(object k, object l)
+        {
+            return (object)(MplPrelude.values.as_type_of((object)(k), (object)(l)));
+        }          
+        
+        public static object to_symbolic_vector(object k)
+        {
+            return (object)(new SolteBex.SMat((object)(k)));
+        }          
+        
+        public static object sym_op_range_eval(object k, object l)
+        {
+            return (object)(new SolteBex.SMat((object)(Efi.Plot.range_eval((Function)(k), (object)(l)))));
+        }          
+        
+        public static object sym_applyTagged(object k, object l)
+        {
+            return (object)(new SolteBex.App((object)(symbol_applyT), (object)(new Cons((object)(k), (object)(l)))));
+        }          
+        
+        public static object sym_op_divTagged(object k, object l, object m)
+        {
+            return (object)(new SolteBex.App((object)(symbol_divT), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(new Cons((object)(m), (object)(null)))))))));
+        }          
+        
+        public static object sym_op_multTagged(object k, object l, object m)
+        {
+            return (object)(new SolteBex.App((object)(symbol_multT), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(new Cons((object)(m), (object)(null)))))))));
+        }          
+        
+        public static object sym_op_subTagged(object k, object l, object m)
+        {
+            return (object)(new SolteBex.App((object)(symbol_subT), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(new Cons((object)(m), (object)(null)))))))));
+        }          
+        
+        public static object sym_op_addTagged(object k, object l, object m)
+        {
+            return (object)(new SolteBex.App((object)(symbol_addT), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(new Cons((object)(m), (object)(null)))))))));
+        }          
+        
+        public static object sym_op_negateTagged(object k, object l)
+        {
+            return (object)(new SolteBex.App((object)(symbol_negateT), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(null)))))));
+        }          
+        
+        public static object sym_op_div(object k, object l)
+        {
+            return (object)(new SolteBex.App((object)(symbol_div), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(null)))))));
+        }          
+        
+        public static object sym_op_mult(object k, object l)
+        {
+            return (object)(new SolteBex.App((object)(symbol_mult), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(null)))))));
+        }          
+        
+        public static object sym_op_sub(object k, object l)
+        {
+            return (object)(new SolteBex.App((object)(symbol_sub), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(null)))))));
+        }          
+        
+        public static object sym_op_add(object k, object l)
+        {
+            return (object)(new SolteBex.App((object)(symbol_add), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(null)))))));
+        }          
+        
+        public static object sym_op_negate(object k)
+        {
+            return (object)(new SolteBex.App((object)(symbol_negate), (object)(new Cons((object)(k), (object)(null)))));
+        }          
+        
+        /// <summary>
+        /// Splits a non-empty list into head and arguments; an empty list throws.
+        /// </summary>
+        public static object sym_exp_op_apply(object k)
+        {
+            var _match_expr_97 = (object)(k);
+            switch (0)
+            {
+                case 0:
+                    if (_match_expr_97 == null)
+                    {
+                        throw new AppException("pattern match exception");
+                    }
+                    else
+                    {
+                        var l = (Cons)(_match_expr_97);
+                        return (object)(new SolteBex.App((object)(l.Field1), (object)(l.Field2)));
+                    }
+            }
+        }          
+        
+        public static object sym_op_apply(object k)
+        {
+            var _match_expr_99 = (object)(k);
+            switch (0)
+            {
+                case 0:
+                    if (_match_expr_99 == null)
+                    {
+                        throw new AppException("pattern match exception");
+                    }
+                    else
+                    {
+                        var l = (Cons)(_match_expr_99);
+                        return (object)(new SolteBex.App((object)(l.Field1), (object)(l.Field2)));
+                    }
+            }
+        }          
+        
+        /// <summary>
+        /// The fixed-arity apply helpers build App(k, [args]) with arguments in the order given.
+        /// </summary>
+        public static object sym_op_apply4(object k, object l, object m, object n, object o)
+        {
+            return (object)(new SolteBex.App((object)(k), (object)(new Cons((object)(l), (object)(new Cons((object)(m), (object)(new Cons((object)(n), (object)(new Cons((object)(o), (object)(null)))))))))));
+        }          
+        
+        public static object sym_op_apply3(object k, object l, object m, object n)
+        {
+            return (object)(new SolteBex.App((object)(k), (object)(new Cons((object)(l), (object)(new Cons((object)(m), (object)(new Cons((object)(n), (object)(null)))))))));
+        }          
+        
+        public static object sym_op_apply2(object k, object l, object m)
+        {
+            return (object)(new SolteBex.App((object)(k), (object)(new Cons((object)(l), (object)(new Cons((object)(m), (object)(null)))))));
+        }          
+        
+        public static object sym_op_apply1(object k, object l)
+        {
+            return (object)(new SolteBex.App((object)(k), (object)(new Cons((object)(l), (object)(null)))));
+        }          
+        
+        /// <summary>
+        /// Forces a deferred value by calling it with null, then converts the result with
+        /// as_result.
+        /// </summary>
+        public static object op_eval(object k)
+        {
+            var l = (object)(k);
+            return (object)(Lorrevex.DimVal.as_result((object)(((Function)(l)).Call_1<object, object>((object)(null)))));
+        }          
+        
+        public static object macro(object k, object l)
+        {
+            var m = (object)(k);
+            return (object)(((Function)(m)).Call_1<object, object>((object)(l)));
+        }          
+        
+        /// <summary>
+        /// The affine unit is applied to the evaluated value before formatting, not simply divided
+        /// out as in op_result_unit.
+        /// </summary>
+        public static object op_result_affine(object k, object l)
+        {
+            return (object)(result((object)(McdRun.values.apply_affine_unit((object)(op_eval((object)(k))), (object)(l))), (object)("Value {}")));
+        }          
+        
+        public static object divide_by_unit(object k, object l)
+        {
+            return (object)(Efi.Matrix.div((object)(k), (object)(l)));
+        }          
+        
+        public static object op_result_unit(object k, object l)
+        {
+            return (object)(result((object)(divide_by_unit((object)(op_eval((object)(k))), (object)(l))), (object)("Value {a b-1}")));
+        }          
+        
+        public static object op_result_eval(object k)
+        {
+            return (object)(result((object)(op_eval((object)(k))), (object)("a")));
+        }          
+        
+        /// <summary>
+        /// Static constructor: the delegates and function objects must exist before Update runs,
+        /// because Update copies getrow6 and getcol7 into op_matrow and op_matcol; calling Update
+        /// first would leave both null.
+        /// </summary>
+        static values()
+        {
+            matrix0 = DelegateFunction.make((Delegate)(new F<object, object, object, object>(Efi.Matrix.matrix)), 3);
+            a = (Delegate)(new F<object, object, object, object>(f));
+            b = (Delegate)(new F<object, object[], object>(h));
+            c = (Delegate)(new F<object, object[], object>(i));
+            snd4 = DelegateFunction.make((Delegate)(new F<object, object>(MplPrelude.values.snd)), 1);
+            d = (Delegate)(new F<object, object, object, object>(j));
+            getrow6 = DelegateFunction.make((Delegate)(new F<object, object, object>(McdRun.values.getrow)), 2);
+            getcol7 = DelegateFunction.make((Delegate)(new F<object, object, object>(McdRun.values.getcol)), 2);
+            e = DelegateFunction.make((Delegate)(new F<object, object, object, object, object>(WeldeMex.values.__n347f5f953c1d29e22acfc944)), 4);
+            // Update runs last so every field it reads is already assigned; it can also be called
+            // again later to rebuild the constants and symbols.
+            Update();
+        }
+    }
+}

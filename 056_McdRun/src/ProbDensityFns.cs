@@ -1,0 +1,18 @@
+using System.Numerics;
+using Mpl;
+using Mpl.Run;
+using MplServer;
+
+namespace McdRun {
+/// <summary>
+/// Category marker for probability density functions; Tag id is 21.
+/// </summary>
+public class ProbDensityFns : Tag {
+  public static ProbDensityFns singleton;
+  public ProbDensityFns() : base(21) {}
+  public override string ToString() { return "ProbDensityFns"; }
+  static ProbDensityFns() {
+    singleton = new ProbDensityFns();
+  }
+}
+}

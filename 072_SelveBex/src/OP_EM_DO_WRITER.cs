@@ -1,0 +1,23 @@
+using _utl_mgd = Mpl.Run;
+namespace SelveBex
+{
+  /// <summary>
+  /// Operation tag 5. Field1 holds its one argument.
+  /// </summary>
+  public class OP_EM_DO_WRITER : Mpl.Run.Tag
+  {
+    public object Field1;
+
+    public OP_EM_DO_WRITER(object value)
+      : base(5)
+    {
+      Field1 = value;
+    }
+
+    public override string ToString()
+    {
+      return Mpl.Run.DynamicType.MplConcat3((object) "(OP_EM_DO_WRITER ", (object) Field1, (object) ")");
+    }
+
+  }
+}

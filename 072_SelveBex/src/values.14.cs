@@ -1,0 +1,50 @@
+using SolteBex;
+using DorroNia;
+
+namespace SelveBex {
+
+public class values {
+  public static object fDerivStyle(object @as) {
+    int tag = ((Mpl.Run.Tag)@as).m_tag;
+    if (tag == 4) {
+      SolteBex.App app = (SolteBex.App)@as;
+      int headTag = ((Mpl.Run.Tag)app.Field1).m_tag;
+      if (headTag >= 1 && headTag <= 15) {
+        return null;
+      }
+      SolteBex.Literal head = (SolteBex.Literal)app.Field1;
+      int opTag = ((Mpl.Run.Tag)(object)head.Field1).m_tag;
+      // Only head tags 175–179 or above 305 get past this; they recurse into the first argument.
+      if ((opTag >= 0 && opTag <= 174) || (opTag >= 180 && opTag <= 305)) {
+        return null;
+      }
+      object args = app.Field2;
+      // A null argument list is empty, so no style.
+      if (args != null) {
+        Mpl.Run.Cons first = (Mpl.Run.Cons)(args);
+        return fDerivStyle((object)first.Field1);
+      }
+      return null;
+    }
+    if (tag >= 1 && tag <= 15) {
+      return null;
+    }
+    SolteBex.Literal literal = (SolteBex.Literal)(@as);
+    int idTag = ((Mpl.Run.Tag)literal.Field1).m_tag;
+    // Prime only for identifier tags 1, 2 or above 305.
+    if (idTag == 0 || (idTag >= 3 && idTag <= 305)) {
+      return null;
+    }
+    return Prime.singleton;
+  }
+
+  public static object derivStyle(object @as, object term) {
+    // The first argument is only null-tested; the style always comes from term.
+    if ((@as) == null) {
+      return null;
+    }
+    return fDerivStyle((object)term);
+  }
+}
+
+}

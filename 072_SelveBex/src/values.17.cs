@@ -1,0 +1,250 @@
+namespace SelveBex
+ {
+  public partial class values
+   { public static object emitToken(object language,object token)
+      { int lang=((Mpl.Run.Tag)language).m_tag;
+        if (lang != 4)
+         { int tag=((Mpl.Run.Tag)token).m_tag;
+           // A token is read as labeled when its tag is 2 or lies outside 0..305; only such tokens
+           // may be cast to LabeledId in the default branches below.
+           bool labeledId=tag == 2 || tag < 0 || tag > 305;
+           switch (lang)
+            { case 0:
+                switch (tag)
+                 { case 0:return emitQuoted(emitString((object)((DorroNia.STok)token).Field1));
+                   case 1:return emitAsId(DorroNia.Axiom.singleton,(object)BrideTro.values.hxraw((object)BrideTro.values.to_axiom((object)null,(object)BrideTro.values.mangle_hex((object)((DorroNia.Id)token).Field1))));
+                   case 3:return ((Mpl.Run.Function)emitInt).Call_1<object,object>((object)((DorroNia.ITok)token).Field1);
+                   case 4:return emitString((object)((DorroNia.BigITok)token).Field1);
+                   case 5:return emitString((object)((DorroNia.Float)token).Field1);
+                   // Infinity tokens have a spelled-out form only for target 0; in target 1 they
+                   // reach the default branch.
+                   case 10:return emitString("plusInfinity()@MCInputInfinity()");
+                   case 11:return emitString("minusInfinity()@MCInputInfinity()");
+                   case 26:return emitString("..");
+                   case 111:return emitString("+");
+                   case 112:return emitString("-");
+                   case 113:return emitString("*");
+                   case 114:return emitString("/");
+                   case 115:return emitString("^");
+                   // Tags 112 and 116 both write "-", so binary minus and negation can only be
+                   // told apart by where they sit.
+                   case 116:return emitString("-");
+                   case 129:return emitString("<");
+                   case 130:return emitString(">");
+                   case 131:return emitString("=");
+                   case 132:return emitString("<=");
+                   case 133:return emitString(">=");
+                   case 134:return emitString("<>");
+                   case 141:return emitString(" and ");
+                   case 142:return emitString(" or ");
+                   case 143:return emitString(" xor ");
+                   case 144:return emitString("not ");
+                   case 151:return emitString(" in ");
+                   case 152:return emitString(" union ");
+                   case 153:return emitString(" intersect ");
+                   case 154:return emitString(" minus ");
+                   case 155:return emitString(" subset ");
+                   case 157:return emitAsId(DorroNia.Axiom.singleton,"op_element_of");
+                   // Tags 157 and 159 both map to op_element_of, written as an identifier rather
+                   // than an operator string.
+                   case 159:return emitAsId(DorroNia.Axiom.singleton,"op_element_of");
+                   case 182:return emitString("'");
+                   case 204:return emitString("|");
+                   case 205:return emitString("!");
+                   case 206:return emitString("!!");
+                   case 273:return emitString(" div ");
+                   case 274:return emitString(" mod ");
+                   case 275:return emitString("$");
+                   case 278:return emitString("...");
+                   case 286:return emitString("@@");
+                   case 293:return emitString("mcad_error");
+                   // Tag 301 is handled only in target 0; target 1 sends it to the default branch.
+                   case 301:return emitString("::");
+                   // Unlabeled tokens take their text from from_token, format it for this target,
+                   // and pass it through hxraw. Labeled tokens keep their label set for
+                   // emitIdMangled.
+                   default:
+                     { if (!labeledId)
+                          return emitAsId(DorroNia.Axiom.singleton,(object)BrideTro.values.hxraw(to_format(DorroNia.Axiom.singleton,(object)DorroNia.values.from_token(token))));
+                       DorroNia.LabeledId id=(DorroNia.LabeledId)token;
+                       return emitIdMangled(DorroNia.Axiom.singleton,(object)id.Field1,(object)id.Field2);}
+                 }
+              // Targets 0 and 1 never break, since every path in their switches returns. Only
+              // targets 3 and XML can fall through to the generic code.
+              case 1:
+                switch (tag)
+                 { case 0:return emitQuoted(emitString((object)((DorroNia.STok)token).Field1));
+                   case 1:return emitAsId(DorroNia.MuPad.singleton,(object)BrideTro.values.hxraw((object)BrideTro.values.to_mupad((object)null,(object)BrideTro.values.mangle_hex((object)((DorroNia.Id)token).Field1))));
+                   case 3:return ((Mpl.Run.Function)emitInt).Call_1<object,object>((object)((DorroNia.ITok)token).Field1);
+                   case 4:return emitString((object)((DorroNia.BigITok)token).Field1);
+                   // Target 1 wraps the float text in a floatFromString call, so the literal is
+                   // parsed from its exact string and does not go through a native float.
+                   case 5:return eThree(emitString("floatFromString(\""),emitString((object)((DorroNia.Float)token).Field1),emitString("\")"));
+                   case 26:return emitString("..");
+                   case 111:return emitString("+");
+                   case 112:return emitString("-");
+                   case 113:return emitString("*");
+                   case 114:return emitString("/");
+                   case 115:return emitString("^");
+                   case 116:return emitString("-");
+                   case 129:return emitString("<");
+                   case 130:return emitString(">");
+                   case 131:return emitString("=");
+                   case 132:return emitString("<=");
+                   case 133:return emitString(">=");
+                   case 134:return emitString("<>");
+                   case 141:return emitString(" and ");
+                   case 142:return emitString(" or ");
+                   case 143:return emitString(" xor ");
+                   case 144:return emitString("not ");
+                   case 151:return emitString(" in ");
+                   case 152:return emitString(" union ");
+                   case 153:return emitString(" intersect ");
+                   case 154:return emitString(" minus ");
+                   case 155:return emitString(" subset ");
+                   case 157:return emitAsId(DorroNia.MuPad.singleton,"op_element_of");
+                   case 159:return emitAsId(DorroNia.MuPad.singleton,"op_element_of");
+                   case 182:return emitString("'");
+                   case 204:return emitString("|");
+                   case 205:return emitString("!");
+                   case 206:return emitString("!!");
+                   case 273:return emitString(" div ");
+                   case 274:return emitString(" mod ");
+                   case 275:return emitString("$");
+                   case 278:return emitString("...");
+                   case 286:return emitString("@@");
+                   case 293:return emitString("mcad_error");
+                   default:
+                     { if (!labeledId)
+                          return emitAsId(DorroNia.MuPad.singleton,(object)BrideTro.values.hxraw(to_format(DorroNia.MuPad.singleton,(object)DorroNia.values.from_token(token))));
+                       DorroNia.LabeledId id=(DorroNia.LabeledId)token;
+                       return emitIdMangled(DorroNia.MuPad.singleton,(object)id.Field1,(object)id.Field2);}
+                 }
+              case 3:
+                switch (tag)
+                 { case 0:return emitWrapped("string",emitQuoted(emitString((object)((DorroNia.STok)token).Field1)));
+                   // Targets 3 and XML unmangle identifiers with translator_unmangle, while
+                   // targets 0 and 1 go through mangle_hex, map the name, and then take hxraw.
+                   case 1:return emitAsId(DorroNia.RL.singleton,Efi.Symbolics.translator_unmangle((string)(object)((DorroNia.Id)token).Field1));
+                   case 3:return emitWrapped("number",((Mpl.Run.Function)emitInt).Call_1<object,object>((object)((DorroNia.ITok)token).Field1));
+                   case 4:return emitWrapped("number",emitString((object)((DorroNia.BigITok)token).Field1));
+                   case 5:return emitWrapped("number",emitString((object)((DorroNia.Float)token).Field1));
+                   // Only target 3 and XML handle tag 9, written as the imaginary unit 1; targets
+                   // 0 and 1 send it to the generic fallback.
+                   case 9:return emitWrapped("number",emitString("1i"));
+                   case 157:return emitAsId(DorroNia.RL.singleton,"op_element_of");
+                   case 159:return emitAsId(DorroNia.RL.singleton,"op_element_of");
+                   case 175:return emitAsId(DorroNia.RL.singleton,"op_deriv_1");
+                   case 176:return emitAsId(DorroNia.RL.singleton,"op_deriv_2");
+                   case 177:return emitAsId(DorroNia.RL.singleton,"op_deriv_3");
+                   case 178:return emitAsId(DorroNia.RL.singleton,"op_deriv_4");
+                   case 179:return emitAsId(DorroNia.RL.singleton,"op_deriv_5");
+                   case 180:return emitAsId(DorroNia.RL.singleton,"op_deriv_n");
+                   // In target 3, tags 191 and 192 become the wrapped numbers 1 and 0.
+                   case 191:return emitWrapped("number",((Mpl.Run.Function)emitInt).Call_1<object,object>((object)1));
+                   case 192:return emitWrapped("number",((Mpl.Run.Function)emitInt).Call_1<object,object>((object)0));
+                   default:
+                     { if (!labeledId) break;
+                       DorroNia.LabeledId id=(DorroNia.LabeledId)token;
+                       // The label set goes to cb through a closure, and eBind joins its output to
+                       // the bare identifier.
+                       return eBind(emitAsId(DorroNia.RL.singleton,(object)id.Field1),Mpl.Run.Function.closure<object>(cb,(object)id.Field2,2));}
+                 }
+                break;
+              // Every value other than 0, 1, 3 and 4 selects XML markup.
+              default:
+                switch (tag)
+                 { case 0:return emitTaggedInl("ml:str",null,emitString((object)((DorroNia.STok)token).Field1));
+                   case 1:return emitAsId(DorroNia.XML.singleton,Efi.Symbolics.translator_unmangle((string)(object)((DorroNia.Id)token).Field1));
+                   case 3:return emitXMLNumToken("ml:real",token);
+                   case 4:return emitXMLNumToken("ml:real",token);
+                   case 5:return emitXMLNumToken("ml:real",token);
+                   case 9:return emitTaggedInl("ml:complex",null,emitTaggedInl("ml:imag",null,emitString("1")));
+                   case 15:return emitEmptyTag("ml:absval",null);
+                   case 17:return emitEmptyTag("ml:absval",null);
+                   case 19:return emitEmptyTag("ml:determinant",null);
+                   case 21:return emitEmptyTag("ml:absval",null);
+                   case 22:return emitEmptyTag("ml:determinant",null);
+                   // These two tags emit through the target-3 identifier form although the output
+                   // is XML.
+                   case 23:return emitAsId(DorroNia.RL.singleton,"norm");
+                   case 24:return emitAsId(DorroNia.RL.singleton,"Frobenius");
+                   case 38:return emitEmptyTag("ml:vectorSum",null);
+                   case 89:return emitEmptyTag("ml:transpose",null);
+                   case 110:return emitEmptyTag("ml:conjugate",null);
+                   case 111:return emitEmptyTag("ml:plus",null);
+                   case 112:return emitEmptyTag("ml:minus",null);
+                   case 113:return emitEmptyTag("ml:mult",null);
+                   case 114:return emitEmptyTag("ml:div",null);
+                   case 115:return emitEmptyTag("ml:pow",null);
+                   case 116:return emitEmptyTag("ml:neg",null);
+                   case 124:return emitEmptyTag("ml:scale",null);
+                   case 125:return emitEmptyTag("ml:polar",null);
+                   case 126:return emitEmptyTag("ml:percent",null);
+                   case 128:return emitEmptyTag("ml:crossProduct",null);
+                   case 129:return emitEmptyTag("ml:lessThan",null);
+                   case 130:return emitEmptyTag("ml:greaterThan",null);
+                   case 131:return emitEmptyTag("ml:equal",null);
+                   case 132:return emitEmptyTag("ml:lessOrEqual",null);
+                   case 133:return emitEmptyTag("ml:greaterOrEqual",null);
+                   case 134:return emitEmptyTag("ml:notEqual",null);
+                   // Relational tags 135..140 reuse the XML output of T_LT..T_NEQ through
+                   // recursion, so both families of tokens always give the same markup.
+                   case 135:return emitToken(DorroNia.XML.singleton,DorroNia.T_LT.singleton);
+                   case 136:return emitToken(DorroNia.XML.singleton,DorroNia.T_GT.singleton);
+                   case 137:return emitToken(DorroNia.XML.singleton,DorroNia.T_EQ.singleton);
+                   case 138:return emitToken(DorroNia.XML.singleton,DorroNia.T_LTEQ.singleton);
+                   case 139:return emitToken(DorroNia.XML.singleton,DorroNia.T_GTEQ.singleton);
+                   case 140:return emitToken(DorroNia.XML.singleton,DorroNia.T_NEQ.singleton);
+                   case 141:return emitEmptyTag("ml:and",null);
+                   case 142:return emitEmptyTag("ml:or",null);
+                   case 143:return emitEmptyTag("ml:xor",null);
+                   case 144:return emitEmptyTag("ml:not",null);
+                   case 157:return emitAsId(DorroNia.XML.singleton,str_xin);
+                   // The number-set tags recurse on stored tokens, so their XML form is whatever
+                   // those tokens produce.
+                   case 164:return emitToken(DorroNia.XML.singleton,doublestruck_Z);
+                   case 165:return emitToken(DorroNia.XML.singleton,doublestruck_Q);
+                   case 166:return emitToken(DorroNia.XML.singleton,doublestruck_R);
+                   case 167:return emitToken(DorroNia.XML.singleton,doublestruck_C);
+                   case 168:return emitAsId(DorroNia.XML.singleton,"root");
+                   case 169:return emitAsId(DorroNia.XML.singleton,"root");
+                   case 171:return emitEmptyTag("ml:sqrt",null);
+                   case 172:return emitEmptyTag("ml:nthRoot",null);
+                   // Tags 191 and 192 are emitted as the integer tokens 1 and 0, so they pass
+                   // through the ml:real path like any other integer.
+                   case 191:return emitToken(DorroNia.XML.singleton,new DorroNia.ITok((object)1));
+                   case 192:return emitToken(DorroNia.XML.singleton,new DorroNia.ITok((object)0));
+                   case 205:return emitEmptyTag("ml:factorial",null);
+                   // Tag 265 becomes a labeled identifier with a FUNCTION label; it recurses
+                   // because the LabeledId tag falls into the labeled default case.
+                   case 265:return emitToken(DorroNia.XML.singleton,new DorroNia.LabeledId(str_dirac,(object)VelriNix.values.make_labels((object)new Mpl.Run.Cons((object)VelriNix.FUNCTION.singleton,(object)null),(object)Mpl.Run.True.singleton)));
+                   case 293:return emitAsId(DorroNia.XML.singleton,"mc_error");
+                   default:
+                     { if (!labeledId) break;
+                       DorroNia.LabeledId id=(DorroNia.LabeledId)token;
+                       // Whether labels appear in symbolic output is decided globally, not by the
+                       // token; when it is off the label set is dropped and only the bare name is
+                       // written.
+                       if ((object)VelriNix.values.labels_in_symbolics((object)null) != null)
+                          {return emitTaggedInl("ml:id",new Mpl.Run.Cons((object)new object[]{"labels",Efi.LabelUtils.XmlLabelsAttributeValue((utl_mgd.LabelSet)(object)id.Field2)},(object)null),emitString((object)id.Field1));}
+                       else {return emitAsXMLIdUnlabeled((object)id.Field1);}}
+                 }
+                break;
+            }
+         }
+        // Reached when the target is 4, or when target 3 or the XML branch found no case and the
+        // token is not labeled; every other path returns inside the switch.
+        object text=DorroNia.values.from_token(token);
+        // The lookup runs on the unmangled name, while the unlabeled fallback below unmangles the
+        // formatted text instead, so the two paths take different inputs.
+        object name=BrideTro.values.unmangle_hex(text);
+        // A null result means the name carries no numeric labels; anything else is a Just whose
+        // Field1 holds the labels.
+        object labels=BrideTro.values.numeric_labels(name);
+        if (labels == null)
+           {return emitAsId(language,(object)BrideTro.values.unmangle_hex(to_format(language,text)));}
+        // Recursing with a LabeledId built from the unmangled name sends it through labeledId for
+        // every target except 4, since 4 bypasses the switch and would come back here.
+        return emitToken(language,new DorroNia.LabeledId(name,(object)((MplPrelude.Just)labels).Field1));}}
+ }

@@ -1,0 +1,6 @@
+namespace SelveBex
+{
+  public partial class values
+  {
+  }
+}

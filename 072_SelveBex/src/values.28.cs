@@ -1,0 +1,47 @@
+using Mpl.Run;
+
+namespace SelveBex
+{
+ public partial class values
+  {
+   /// <summary>
+   /// Returns True.singleton on a match, otherwise null. Source kinds 0, 1, 3 and 4 never match.
+   /// </summary>
+   public static object gp (object source ,object operand,object expression) {
+	   switch(((Tag)source).m_tag) {
+	   case 0:
+	   case 1:
+	   case 3:
+	   case 4:
+		   return null;
+	   }
+	   var expressionTag = ((Tag)expression).m_tag;
+	   // Only tag 4 (App) or a tag outside 0..15 goes on to the cast below.
+	   if (expressionTag >= 0 && expressionTag <= 15 && expressionTag != 4) return null;
+	   var app = ((SolteBex.App)expression);
+	   var head = app.Field1;
+	   var headTag = ((Tag)head).m_tag;
+	   if (headTag >= 1 && headTag <= 15) return null;
+	   var literal = ((SolteBex.Literal)head);
+	   var literalTag = ((Tag)(object)literal.Field1).m_tag;
+	   // Tags outside 0..305 also pass every range check here and in gq and count as a match.
+	   if (literalTag >= 0 && literalTag <= 305 && literalTag != 114) return null;
+	   var operandTag = ((Tag)operand).m_tag;
+	   if (operandTag >= 0 && operandTag <= 305 && (operandTag < 111 || operandTag > 113)) return null;
+	   return True.singleton;
+   }
+   public static object gq (object source ,object operand) {
+	   var operandTag = ((Tag)operand).m_tag;
+	   switch(operandTag) {
+	   case 111:
+	   case 113:
+	   case 141:
+	   case 142:
+		   return True.singleton;
+	   }
+	   // Any other tag within 0..305 is rejected.
+	   if (operandTag >= 0 && operandTag <= 305) return null;
+	   return True.singleton;
+   }
+    }
+}

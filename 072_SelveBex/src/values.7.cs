@@ -1,0 +1,55 @@
+using Mpl.Run;
+
+namespace SelveBex
+{
+    public partial class values
+    {
+        public static object simplifyImagLit(object @as)
+        {
+            if (((Tag)@as).m_tag != 4)
+                return @as;
+
+            SolteBex.App app = (SolteBex.App)@as;
+
+            if (!isLiteralWithTag(app.Field1, 113))
+                return @as;
+
+            object args = app.Field2;
+            if (args == null)
+                return @as;
+
+            Mpl.Run.Cons first = (Mpl.Run.Cons)args;
+            object rest = first.Field2;
+            if (rest == null)
+                return @as;
+
+            Mpl.Run.Cons second = (Mpl.Run.Cons)rest;
+            // Only exactly two arguments qualify; any third argument leaves the node unchanged.
+            if ((object)second.Field2 != null)
+                return @as;
+
+            object realPart;
+            // If both arguments are tag-9 literals, the second is taken as the unit and the first
+            // is simplified.
+            if (isLiteralWithTag(second.Field1, 9))
+                realPart = first.Field1;
+            else if (isLiteralWithTag(first.Field1, 9))
+                realPart = second.Field1;
+            else
+                return @as;
+
+            return new SolteBex.App((object)new SolteBex.Literal((object)DorroNia.T_MULT.singleton), (object)new Mpl.Run.Cons(simplifyRealLit(realPart), (object)new Mpl.Run.Cons((object)new SolteBex.Literal((object)DorroNia.TImagUnit.singleton), (object)null)));
+        }
+
+        private static bool isLiteralWithTag(object node, int tag)
+        {
+            // Checking tag 0 before the cast makes non-literal nodes return false instead of
+            // throwing.
+            if (((Tag)node).m_tag != 0)
+                return false;
+
+            SolteBex.Literal literal = (SolteBex.Literal)node;
+            return ((Tag)(object)literal.Field1).m_tag == tag;
+        }
+    } // class values
+} // namespace SelveBex

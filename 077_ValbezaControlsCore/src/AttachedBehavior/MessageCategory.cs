@@ -1,0 +1,31 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace Valbeza.Controls.Core.AttachedBehavior
+{
+    /// <summary>
+    /// Category of service message behavior.
+    /// </summary>
+    [SuppressMessage("Microsoft.Naming", "CA1711:IdentifiersShouldNotHaveIncorrectSuffix")]
+    public enum MessageCategory
+    {
+        /// <summary>
+        /// General is the default category, with no OLE-specific meaning.
+        /// </summary>
+        General,
+        /// <summary>
+        /// General error - depends on error code.
+        /// </summary>
+        OleServerError,
+
+        /// <summary>
+        /// Error message sent when an error occur when updating the OleObject fallback.
+        /// </summary>
+        Render,
+
+        /// <summary>
+        /// Warning message sent when OleObject fallback is not synchronized with the object.
+        /// Occurs when the object has not been updated after editing.
+        /// </summary>
+        UnsynchronizedResults
+    }
+}

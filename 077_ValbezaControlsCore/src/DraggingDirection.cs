@@ -1,0 +1,17 @@
+namespace Valbeza.Controls.Core;
+
+/// <summary>
+/// Direction of a drag, including diagonals, or a plain move.
+/// </summary>
+public enum DraggingDirection
+{
+    Left,
+    Right,
+    Up,
+    Down,
+    UpLeft,
+    UpRight,
+    DownLeft,
+    DownRight,
+    Move
+}

@@ -1,0 +1,22 @@
+#region Using directives
+
+using System;
+
+#endregion
+
+namespace Valbeza.Controls.Core
+{
+    /// <summary>
+    /// Bit flags, so options combine with bitwise OR; None is zero, meaning no option set.
+    /// </summary>
+    [Flags]
+    public enum FindOptions
+    {
+        None = 0,
+        FindInMath = 1,
+        FindInText = 2,
+        MatchCase = 4,
+        WholeWordOnly = 8,
+        HighlightAll = 16
+    }
+}

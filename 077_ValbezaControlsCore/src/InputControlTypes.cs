@@ -1,0 +1,20 @@
+namespace Valbeza.Controls.Core
+{
+    /// <summary>
+    /// Kinds of input controls; stored values depend on this order, so append new kinds at the end.
+    /// </summary>
+    public enum InputControlTypes
+    {
+        /// <summary>
+        /// Placeholder for when no control has been chosen.
+        /// </summary>
+        EmptyControl,
+        ListBoxScriptableControl,
+        ComboBoxControl,
+        SliderScriptableControl,
+        ButtonScriptableControl,
+        TextBoxScriptableControl,
+        CheckBoxScriptableControl,
+        RadioButtonScriptableControl
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using Valbeza.Controls.ExcelComponent.View;
+using Valbeza.PersistentData;
+using Valbeza.PersistentDataObjects;
+
+namespace Valbeza.Controls.Worksheet
+{
+    public class ChartContainerRegionPersistentData : RegionPersistentData
+    {
+        public ChartContainerRegionPersistentData(ChartContainer chartContainer) : base(chartContainer)
+        {
+        }
+
+        /// <summary>
+        /// Only the height is restored, after the nested data loads; the width is left as loading
+        /// sets it.
+        /// </summary>
+        protected override void Deserialize()
+        {
+            base.Deserialize();
+            DeserializeHeight();
+        }
+
+        public override object Accept(IVisitor visitor)
+        {
+            if (!(visitor is IVisitorFuncOfRegionPersistentData))
+                throw new ArgumentException("Unknown visitor type to ChartContainerRegionPersistentData");
+            return ((IVisitorFuncOfRegionPersistentData)visitor).Visit(this);
+        }
+    }
+}

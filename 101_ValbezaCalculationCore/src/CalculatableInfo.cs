@@ -1,0 +1,22 @@
+namespace Valbeza.Calculation.Core
+{
+    /// <summary>
+    /// The explicit values make NotComputing the larger of the two.
+    /// </summary>
+    public enum CalculatingStatus
+    {
+        NotComputing = 2,
+        Computing = 1
+    }
+
+    /// <summary>
+    /// Property name strings for calculatable status, kept as constants so notifications and
+    /// listeners use the same text.
+    /// </summary>
+    public static class CalculatableInfoProperties
+    {
+        public const string CalculatingStatus = "CalculatingStatus";
+        public const string SynchronizationStatus = "SynchronizationStatus";
+        public const string Error = "Error";
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Valbeza.Calculation.Core
+{
+	/// <summary>
+	/// Mixed means the values have different kinds. NaNs means every value is NaN.
+	/// </summary>
+	public enum ResultValueType
+	{
+		Empty,
+		Numeric,
+		String,
+		Mixed,
+		NaNs
+	}
+}

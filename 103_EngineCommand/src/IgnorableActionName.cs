@@ -1,0 +1,11 @@
+namespace Engine.Command
+{
+    public enum IgnorableActionName 
+    {
+        /// <summary>
+        /// Kinds of actions that may be skipped.
+        /// </summary>
+        Hurry,
+        Optional,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Engine.Command
+{
+    public enum MatrixDirectionName
+    {
+        /// <summary>
+        /// ColumnMajor is the default direction.
+        /// </summary>
+        RowMajor, ColumnMajor
+    }
+}

@@ -1,0 +1,13 @@
+namespace Spirit
+{
+    using DevComponents.WpfRibbon;
+
+    public partial class DocumentViewRibbonBar : RibbonBar
+    {
+        public DocumentViewRibbonBar()
+        {
+            // Creates the page mode and draft mode buttons declared in the XAML.
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Runtime.ConstrainedExecution;
+using Microsoft.Win32.SafeHandles;
+using System.Runtime.CompilerServices;
+using System.Runtime;
+
+namespace boost.numeric
+{
+	/// <summary>
+	/// Size fixes the native layout at 24 opaque bytes; the field is never read.
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential, Size=24)]
+	[NativeCppClass]
+	struct positive_overflow
+	{
+		private long _data ;
+	}
+}

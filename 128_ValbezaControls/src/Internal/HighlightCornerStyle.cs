@@ -1,0 +1,9 @@
+namespace Valbeza.Controls.Internal
+{
+    public enum HighlightCornerStyle
+    {
+        Rounded,
+        RoundedWithBorder,
+        Squared
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+
+namespace Valbeza.Controls.Internal
+{
+    internal interface IHistoryPopup
+    {
+        bool IsPopupOpen { get; }
+        
+        void Show();
+        
+        void Hide();
+
+        /// <summary>
+        /// Raised with an int identifying the chosen history item.
+        /// </summary>
+        event Action<int> HistoryItemSelected;
+    }
+}

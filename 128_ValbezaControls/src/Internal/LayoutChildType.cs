@@ -1,0 +1,8 @@
+namespace Valbeza.Controls.Internal
+{
+    public enum LayoutChildType
+    {
+        Child,
+        OperatorPart
+    }
+}

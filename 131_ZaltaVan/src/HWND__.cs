@@ -1,0 +1,11 @@
+using System.Runtime.InteropServices;
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// Opaque handle type used only as a pointer target for window handles.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
+internal struct HWND__
+{
+  private int unused;
+}
