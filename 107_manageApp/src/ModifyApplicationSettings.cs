@@ -186,7 +186,7 @@ namespace manageApp
 		/// <summary>
 		/// Constant variable, represents Valbeza_MathcadPrime_Automation_ValueResultTypes id.
 		/// </summary>
-		private const string Guid_Valbeza_MathcadPrime_Automation_ValueResultTypes = "{AF5935B2-9625-4639-8E46-6B9127CEA00DB}";
+		private const string Guid_Valbeza_MathcadPrime_Automation_ValueResultTypes = "{AF5935B2-9625-4639-8E46-6B9127CEA00D}";
 		
 		/// <summary>
 		/// Constant variable, represents IMathcadPrimeGetValueResult id.
@@ -298,6 +298,13 @@ namespace manageApp
 		/// Flag shows if it is Windchill install/upgrade or not.
 		/// </summary>
 		private static bool _isItInstallProcess = false;
+
+		/// <summary>
+		/// Flag shows if the keys belong to the machine-wide hive (HKLM) instead of the user's (HKCU).
+		/// The install verbs write under HKCU only, so nothing sets it.
+		/// </summary>
+		internal static bool IsOnPrem { get; }
+
 		private const string PrimeVersion = "10.0.0.0";
 		private const string Valbeza = "VALBEZA";
 		private const string MathcadPrime = "Mathcad Prime";
@@ -454,14 +461,10 @@ namespace manageApp
 		
 		private static void RemoveMathcadPrimeReg()
 		{
-			const string keyPath = @"Software\\VALBEZA\\Mathcad Prime\\Mathcad Prime 1.0";
+			// The same key CreateWindchillRegistries writes under HKCU, with its Addons subkey.
+			const string keyPath = @"Software\VALBEZA\Mathcad Prime\Mathcad Prime 1.0";
 
-			var key = Registry.LocalMachine.OpenSubKey(keyPath, true);
-
-			if (key != null)
-			{
-				key.DeleteSubKey(keyPath);
-			}
+			Registry.CurrentUser.DeleteSubKeyTree(keyPath, false);
 		}
 
 		private static void ApplyComRegistries(string installDir, bool isItInstallProcess = true)
@@ -597,10 +600,11 @@ namespace manageApp
 			if (key != null)
 			{
 				// During removal the value argument is ignored and the named value is deleted
-				// instead of written; a null name addresses the key's default value. Which branch
+				// instead of written; a null name addresses the key's default value, which
+				// DeleteValue takes as an empty name (Mono refuses null). Which branch
 				// runs depends only on the static flag, not on any parameter.
 				if(!_isItInstallProcess) 
-					key.DeleteValue(name);
+					key.DeleteValue(name ?? string.Empty);
                 else
                 {
 					key.SetValue(name, value);
@@ -728,8 +732,10 @@ namespace manageApp
                     //remove
                     foreach (var hppts in hiddenPidStrings)
 	                    if (fileName.Contains(hppts))
+	                    {
 		                    File.Delete(lnk);
-                    break;
+		                    break;
+	                    }
                 }
 			}
         }
