@@ -212,7 +212,7 @@ namespace Engine.Misc
             if (!str.EndsWith("\""))
                 return str;
 
-            return ExpandStringEscapes(str[1..(l - 1)]);
+            return ExpandStringEscapes(str.Substring(1, l - 2));
         }
 
         /// <summary>
