@@ -198,6 +198,19 @@ namespace Engine.Misc
         }
 
         /// <summary>
+        /// The boxed int that the whole of s spells (optional sign, decimal digits), or null when s
+        /// is not such a number.
+        /// </summary>
+        public static object ParseInt(string s)
+        {
+            int n;
+            if (int.TryParse(s, System.Globalization.NumberStyles.AllowLeadingSign,
+                             System.Globalization.CultureInfo.InvariantCulture, out n))
+                return n;
+            return null;
+        }
+
+        /// <summary>
         /// Only text at least two chars long that starts and ends with '"' is unquoted and has its
         /// escapes expanded. Anything else, including a lone '"', comes back unchanged.
         /// </summary>

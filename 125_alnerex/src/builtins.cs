@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using Engine;
 using utl=utl_mgd;
-using e=env_mgd;
-using pw=pw_mgd;
 namespace alnerex {
 
   public partial class StandardBuiltins {

@@ -670,7 +670,7 @@ namespace alnerex
 
             try
             {
-                Stream stream;
+                System.IO.Stream stream;
                 XmlDictionaryWriter writer;
                 DataContractSerializer ser;
 
@@ -683,7 +683,7 @@ namespace alnerex
                 if (!String.IsNullOrEmpty(dir))
                     Directory.CreateDirectory(dir);
 
-                stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
+                stream = new System.IO.FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
                 writer = XmlDictionaryWriter.CreateTextWriter(stream);
 
                 ser.WriteStartObject(writer, this);
@@ -885,7 +885,7 @@ namespace alnerex
 
                 // Local bindings shadow globals; a symbol with no local binding is resolved
                 // through its global value when executed.
-                v = env.lookup(sym);
+                v = (env != null) ? env.lookup(sym) : null;
                 if (v != null)
                 {
                     GC.KeepAlive(this);

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Reflection;
 using Engine;
+using utl_mgd;
 
 namespace alnerex {
     // this is for all function invocations, basically a list

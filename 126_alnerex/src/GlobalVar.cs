@@ -56,7 +56,7 @@ namespace alnerex {
                             TMA = true;
                         }
 			if (TMA) {
-			    f = new StaticMethod(t, s);
+			    f = new StaticOrInstanceMethod(t, s);
 			} else {
 			    mi = t.GetMember(s, any_flag);
 			    if (mi != null && mi.Length > 0) {

@@ -14,6 +14,16 @@ namespace alnerex {
 	Module1.aid("Bad ignore-errors form");
       }
     }
+    /// <summary>
+    /// The value of the forms, or nil when they raise an error.
+    /// </summary>
+    public virtual object execute(Env e) {
+      try {
+	return m_expr.execute(e);
+      } catch (Exception) {
+	return null;
+      }
+    }
     public override string ToString() {
       return string.Format("(ignore-errors {0})", m_expr);
     }

@@ -1,5 +1,6 @@
 using System;
 using Engine;
+using utl_mgd;
 
 namespace alnerex {
   /// this is for anonymous functions (lambdas)

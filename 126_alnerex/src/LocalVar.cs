@@ -16,6 +16,12 @@ namespace alnerex {
 	    index = i;
 	    name  = s;
 	}
+	public virtual object execute(Env e) {
+	    return e.lookup(this);
+	}
+	public virtual object set(object o, Env e) {
+	    return e.lookup(this) = o;
+	}
 	public override string ToString() {
 	    return string.Format("{0} {{{1} {2}}}", name, level, index);
 	}

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Runtime.InteropServices;
 using System.Threading;
+using utl_mgd;
 
 namespace Engine
 {

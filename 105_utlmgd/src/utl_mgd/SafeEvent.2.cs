@@ -1,0 +1,12 @@
+namespace utl_mgd {
+
+public unsafe partial class SafeEvent
+{
+  /// <summary>
+  /// A manual-reset event that starts unsignalled; it stays set until Reset.
+  /// </summary>
+  public SafeEvent(string name)
+    : base(name, NativeMethods.CreateEventW(null, 1, 0, null)) { }
+}
+
+}
