@@ -1,7 +1,6 @@
 using System.Numerics;
 using Mpl.Run;
 using Lorrevex;
-using static Mpl.Run.values;
 using static McdRun.values;
 
 namespace McdStaticUnitSystemNone
@@ -23,14 +22,14 @@ namespace McdStaticUnitSystemNone
         /// </summary>
         public static void Update()
         {
-            mc_D = 1;
-            mc_S = 1;
-            mc_C = 1;
-            mc_K = 1;
-            mc_Q = 1;
-            mc_T = 1;
-            mc_L = 1;
-            mc_M = 1;
+            mc_D = new NumVal(1);
+            mc_S = new NumVal(1);
+            mc_C = new NumVal(1);
+            mc_K = new NumVal(1);
+            mc_Q = new NumVal(1);
+            mc_T = new NumVal(1);
+            mc_L = new NumVal(1);
+            mc_M = new NumVal(1);
             // The eight base units are chained in order M, L, T, Q, K, C, S, D; each is scaled by
             // its mc_ field, so this line must run after those fields are set.
             system = unit_system_group(unit_system(new object[] { "none", 4, "B2D057CB-916D-4BBF-BA8E-9D67051C7F35", new Cons(unit(new object[] { "M", "M", "M", mc_M, "Value {Mass 60000}" }), new Cons(unit(new object[] { "L", "L", "L", mc_L, "Value {Length 60000}" }), new Cons(unit(new object[] { "T", "T", "T", mc_T, "Value {Time 60000}" }), new Cons(unit(new object[] { "Q", "Q", "Q", mc_Q, "Value {Current 60000}" }), new Cons(unit(new object[] { "K", "K", "K", mc_K, "Value {Temperature 60000}" }), new Cons(unit(new object[] { "C", "C", "C", mc_C, "Value {Luminosity 60000}" }), new Cons(unit(new object[] { "S", "S", "S", mc_S, "Value {Substance 60000}" }), new Cons(unit(new object[] { "D", "D", "D", mc_D, "Value {Money 60000}" }), null)))))))), null }));

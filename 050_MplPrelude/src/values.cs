@@ -1488,7 +1488,7 @@ namespace MplPrelude
             double left = (double)first;
             double right = (double)second;
             double quotient = left / right;
-            if (!double.IsFinite(quotient))
+            if (!Lorrevex.Utilities.IsFinite(quotient))
             {
                 throw new System.OverflowException();
             }

@@ -48,7 +48,7 @@ static values () {
 public static int is_f8 (object value) {
  var number = value as Lorrevex.NumVal;
  if (value is Lorrevex.NumVal) {
-   return (int)(number.IsPureReal ? 1 : 0);
+   return (int)(number.IsPureReal != null ? 1 : 0);
  }
  else {
    return  0;
@@ -224,8 +224,8 @@ public static object times_unit (object value, object unit) {
 public static object set_unit_system_details (object group, int index,
    object basis, object defaults) {
  var systems = (Lorrevex.UnitSystemGroup)(group);
- var basisUnits = (Lorrevex.Unit[])(MplPrelude.values.vector(basis));
- var defaultUnits = (Lorrevex.Unit[])(MplPrelude.values.vector(defaults));
+ var basisUnits = System.Array.ConvertAll((object[])MplPrelude.values.vector(basis), u => (Lorrevex.Unit)u);
+ var defaultUnits = System.Array.ConvertAll((object[])MplPrelude.values.vector(defaults), u => (Lorrevex.Unit)u);
  systems.changeMember(index, basisUnits, defaultUnits);
  return null;
 }
@@ -236,8 +236,8 @@ public static object set_unit_system_details (object group, int index,
 public static object set_unit_system_details_old (
    object system, object basis, object defaults) {
  var unitSystem = ((Lorrevex.UnitSystem)(system));
- unitSystem.Basis = ((Lorrevex.Unit[])(MplPrelude.values.vector(basis)));
- unitSystem.Defaults = ((Lorrevex.Unit[])(MplPrelude.values.vector(defaults)));
+ unitSystem.Basis = (System.Array.ConvertAll((object[])MplPrelude.values.vector(basis), u => (Lorrevex.Unit)u));
+ unitSystem.Defaults = (System.Array.ConvertAll((object[])MplPrelude.values.vector(defaults), u => (Lorrevex.Unit)u));
  return null;
 }
 
@@ -256,8 +256,8 @@ public static object unit_system (object fields) {
  var id = (int)((items[1]));
  var name = ((string)(items[0]));
  var label = ((string)(items[2]));
- var basisUnits = ((Lorrevex.Unit[])(MplPrelude.values.vector(items[3])));
- var defaultUnits = ((Lorrevex.Unit[])(MplPrelude.values.vector(items[4])));
+ var basisUnits = (System.Array.ConvertAll((object[])MplPrelude.values.vector(items[3]), u => (Lorrevex.Unit)u));
+ var defaultUnits = (System.Array.ConvertAll((object[])MplPrelude.values.vector(items[4]), u => (Lorrevex.Unit)u));
  var system = (object)(new Lorrevex.UnitSystem(name, (uint)id, label,
    basisUnits, defaultUnits));
  return system;
@@ -355,7 +355,7 @@ public static object cols (object matrix) {
 public static object as_vector_ma (object message, int argIndex, object value) {
  var matrix = (object)(values.as_matrix_ma(message, argIndex, value));
  var colCount = (object)(values.cols(matrix));
- var single = (object)(MplPrelude.values.__nf16474a9900a44186e87098f(colCount,
+ var single = (object)(MplPrelude.values.IsEqual(colCount,
    (object)(1)));
  if (single != null) {
    return matrix;
@@ -517,7 +517,7 @@ public static object sym_get_2 (object matrix, object row, object col) {
  var source = ((Lorrevex.DimVal)(matrix));
  var rowIndex = (((Lorrevex.DimVal)(row)).asDimlessInt());
  var colIndex = (((Lorrevex.DimVal)(col)).asDimlessInt());
- var result = (object)(source.sym_matrix_get_2(rowIndex, colIndex));
+ var result = (object)(source.matrix_get_2(rowIndex, colIndex));
  return result;
 }
 
@@ -542,7 +542,7 @@ public static object set_1 (object matrix, object index, object value) {
 public static object sym_get_1 (object matrix, object index) {
  var source = ((Lorrevex.DimVal)(matrix));
  var position = (((Lorrevex.DimVal)(index)).asDimlessInt());
- var result = (object)(source.sym_matrix_get_1(position));
+ var result = (object)(source.matrix_get_1(position));
  return result;
 }
 
@@ -583,11 +583,11 @@ public static object rv (object value) {
 /// </summary>
 public static object rmat (object rowCount, object items) {
  var length = (object)(MplPrelude.values.length(items));
- var colCount = (object)(MplPrelude.values.__n8a5edab282632443219e051e(length,
+ var colCount = (object)(MplPrelude.values.QuotientInts(length,
    rowCount));
- var product = (object)(MplPrelude.values.__n684888c0ebb17f374298b65e(rowCount,
+ var product = (object)(MplPrelude.values.MultiplyInts(rowCount,
    colCount));
- var matches = (object)(MplPrelude.values.__nf16474a9900a44186e87098f(product,
+ var matches = (object)(MplPrelude.values.IsEqual(product,
    length));
  if (matches != null) {
    var rows = (int)((rowCount));
@@ -891,7 +891,7 @@ public static int geq_i4 (object left, object right) {
 
 public static object geq (object left, object right) {
  var flag = (int)(values.geq_i4(left, right));
- var result = (object)(Lorrevex.NumVal.ibv(flag));
+ var result = (object)(Lorrevex.NumVal.OneIfNonZero(flag));
  return result;
 }
 
@@ -926,7 +926,7 @@ public static int leq_i4 (object left, object right) {
 
 public static object leq (object left, object right) {
  var flag = (int)(values.leq_i4(left, right));
- var result = (object)(Lorrevex.NumVal.ibv(flag));
+ var result = (object)(Lorrevex.NumVal.OneIfNonZero(flag));
  return result;
 }
 
@@ -955,13 +955,13 @@ public static int neq_i4 (object left, object right) {
 /// </summary>
 public static object op_neq (object left, object right) {
  var flag = (int)(values.neq_i4(left, right));
- var result = (object)(Lorrevex.NumVal.ibv(flag));
+ var result = (object)(Lorrevex.NumVal.OneIfNonZero(flag));
  return result;
 }
 
 public static object neq (object left, object right) {
  var flag = (int)(values.neq_i4(left, right));
- var result = (object)(Lorrevex.NumVal.ibv(flag));
+ var result = (object)(Lorrevex.NumVal.OneIfNonZero(flag));
  return result;
 }
 
@@ -994,7 +994,7 @@ public static int gt_i4 (object left, object right) {
 
 public static object gt (object left, object right) {
  var flag = (int)(values.gt_i4(left, right));
- var result = (object)(Lorrevex.NumVal.ibv(flag));
+ var result = (object)(Lorrevex.NumVal.OneIfNonZero(flag));
  return result;
 }
 
@@ -1016,7 +1016,7 @@ public static int lt_i4 (object left, object right) {
 
 public static object lt (object left, object right) {
  var flag = (int)(values.lt_i4(left, right));
- var result = (object)(Lorrevex.NumVal.ibv(flag));
+ var result = (object)(Lorrevex.NumVal.OneIfNonZero(flag));
  return result;
 }
 
@@ -1026,14 +1026,14 @@ public static object lt (object left, object right) {
 public static object op_eq (object left, object right) {
  var equal = (bool)(left.Equals(right));
  var flag = (int)(equal ? 1 : 0);
- var result = (object)(Lorrevex.NumVal.ibv(flag));
+ var result = (object)(Lorrevex.NumVal.OneIfNonZero(flag));
  return result;
 }
 
 public static object eq (object left, object right) {
  var equal = (bool)(left.Equals(right));
  var flag = (int)(equal ? 1 : 0);
- var result = (object)(Lorrevex.NumVal.ibv(flag));
+ var result = (object)(Lorrevex.NumVal.OneIfNonZero(flag));
  return result;
 }
 
@@ -1253,6 +1253,21 @@ public static object stdfunc (int mode, object fn) {
  var function = ((Mpl.Run.Function)(fn));
  var result = (object)(function.IgnoreVectorization());
  return result;
+}
+
+/// <summary>
+/// Builds the function value for an argument spec: StdArgs keeps impl as it is, OptArgs(min, max)
+/// lets it be called with min to max arguments, and VarArgs passes all arguments as one vector.
+/// </summary>
+public static object make_function (object spec, object impl) {
+ var options = spec as OptArgs;
+ if (options != null) {
+   return values.optfunc(0, impl, options.Field1, options.Field2);
+ }
+ if (spec is VarArgs) {
+   return values.varfunc(0, impl);
+ }
+ return values.stdfunc(0, impl);
 }
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System.Numerics;
 using Mpl;
-using MplServer;
 
 namespace McdRun {
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Numerics;
 using Mpl;
 using Mpl.Run;
-using MplServer;
 
 namespace McdRun {
 /// <summary>

@@ -1,4 +1,4 @@
-using mplrun;
+using Mpl.Run;
 using System;
 using System.Linq;
 

@@ -234,7 +234,7 @@ public static object null_or_quoted(object form) {
 public static object attach_list(object items, object tail) {
   if (tag_of(tail) == 8) {
     Mpl.Run.SList list = (Mpl.Run.SList) (tail);
-    return new Mpl.Run.SList(MplPrelude.values.__ncfc0c0607a3380f7975346b3(items, list.Field1), list.Field2);
+    return new Mpl.Run.SList(MplPrelude.values.Append(items, list.Field1), list.Field2);
   }
   // all_fn is partly applied on the predicate and then called on items. The tail is only checked
   // once every item has passed.

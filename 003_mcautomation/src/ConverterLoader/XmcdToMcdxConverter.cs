@@ -756,7 +756,7 @@ namespace ConverterLoader
                     // IMathcadApplication2 lets access to some new methods and properties like System
                     _mathcadConverterApplicationClass =
                         (mcautomation.Application)Activator.CreateInstance(
-                            Marshal.GetTypeFromCLSID(new Guid("E62DA93B-5050-41EC-8A8C-18F3AB1B40E9")));
+                            ComClassLocator.GetTypeFromCLSID(new Guid("E62DA93B-5050-41EC-8A8C-18F3AB1B40E9")));
                     _mathcadConverterdApplication2 = _mathcadConverterApplicationClass as mcautomation.IMathcadApplication2;
 
                     // Check Mathcad Converter COM capabilities
@@ -769,7 +769,7 @@ namespace ConverterLoader
                             {
                                 // Message boxes are turned off so the automated server does not
                                 // wait for user input during conversion.
-                                SetMathcad15ComServerProcessData(_mathcadConverterdApplication2.HWND);
+                                SetMathcad15ComServerProcessData(new IntPtr(_mathcadConverterdApplication2.HWND));
 
                                 // So start hiding the new MessageBox!
                                 _mathcadConverterdApplication2.SetOption(mcautomation.MCAppOption.mcShowMessageBoxes, false);

@@ -5,10 +5,9 @@ namespace mcautomation {
     using System;
 
     /// <summary>
-    /// Embedded interop type identified by GUID, so it matches the library's interface without a
-    /// separate assembly reference.
+    /// Interop type identified by GUID, so it matches the library's interface without a separate
+    /// interop assembly; it is a plain type of this assembly, so other assemblies can implement it.
     /// </summary>
-    [TypeIdentifier("562717B4-91AA-4A4B-B735-A4012217B9BD", "mcautomation.IMathcadApplication")]
     [ComImport, DefaultMember("Name"), Guid("562717B4-91AA-4A4B-B735-A4012217B9BD")]
     public interface IMathcadApplication {
         [DispId(0)]

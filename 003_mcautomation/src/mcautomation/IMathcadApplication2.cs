@@ -9,7 +9,6 @@ namespace mcautomation;
 /// for members not declared here.
 /// </summary>
 [Guid("16C591B0-91BB-46AD-88F4-394BF114D698")]
-[TypeIdentifier]
 [ComImport]
 [DefaultMember("Name")]
 public interface IMathcadApplication2 : IMathcadApplication

@@ -7,7 +7,6 @@ namespace mcautomation;
 /// Type sits at vtable slot 3; the gap methods around it keep that position.
 /// </summary>
 [Guid("A3A2D5B6-CDCB-4622-B190-98198543C41A")]
-[TypeIdentifier]
 [ComImport]
 public interface IMathcadRegion3 : IMathcadRegion2
 {

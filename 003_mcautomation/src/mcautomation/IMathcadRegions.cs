@@ -9,7 +9,6 @@ namespace mcautomation;
 /// Item is the default member, so indexing goes through DispId 0.
 /// </summary>
 [Guid("257BAE08-854F-4149-B61B-13712BA6DBA9")]
-[TypeIdentifier]
 [ComImport]
 [DefaultMember("Item")]
 public interface IMathcadRegions : IEnumerable

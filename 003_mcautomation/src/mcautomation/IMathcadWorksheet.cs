@@ -7,7 +7,6 @@ namespace mcautomation;
 /// Gap methods reserve slots so Regions, Close, SaveAs and SetValue land on their vtable positions.
 /// </summary>
 [Guid("0D36C201-3802-4E1D-8457-B62534DD6C2F")]
-[TypeIdentifier]
 [ComImport]
 public interface IMathcadWorksheet
 {

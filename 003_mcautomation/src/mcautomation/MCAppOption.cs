@@ -3,10 +3,8 @@ using System.Runtime.InteropServices;
 namespace mcautomation;
 
 /// <summary>
-/// Identified by the type-library GUID and name, so it stays type-equivalent with the embedded
-/// interop type.
+/// Sent to SetOption as a plain integer, so the values must match the type library's.
 /// </summary>
-[TypeIdentifier("DC6DF9DE-6CBF-4760-B610-BA84531A87C8", "mcautomation.MCAppOption")]
 public enum MCAppOption
 {
 	mcShowMessageBoxes = 0x0,

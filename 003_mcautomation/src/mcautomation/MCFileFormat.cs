@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 
 namespace mcautomation;
 
-[TypeIdentifier("DC6DF9DE-6CBF-4760-B610-BA84531A87C8", "mcautomation.MCFileFormat")]
 public enum MCFileFormat
 {
 	/// <summary>

@@ -108,7 +108,7 @@ public abstract class Iterator
 		}
 
 		public override object first()
-		  { return m_mat.get_2(m_row, m_col); }
+		  { return m_mat.GetAt(m_row, m_col); }
 
 		/// <summary>
 		/// Walks column by column: the row index runs fastest, so a 2x2 matrix gives (0,0), (1,0),

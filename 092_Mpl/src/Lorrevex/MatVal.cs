@@ -1139,6 +1139,21 @@ public sealed unsafe partial class MatVal : DimVal
 		return this;
 	}
 
+	/// <summary>
+	/// Appends an argument of a vector function: the elements of a matrix column by column, or the
+	/// value itself. It grows as Push does.
+	/// </summary>
+	public MatVal PushVectorArg(object o)
+	{
+		MatVal m = o as MatVal;
+		if (m == null) { return Push(o); }
+		MatVal r = this;
+		for (int j = 0; j < m.Cols; j++)
+		for (int i = 0; i < m.Rows; i++)
+		{ r = r.Push(m.GetAt(i, j)); }
+		return r;
+	}
+
 	public MatVal PushZero()
 	{
 		int idx = Data.m_rows++;
@@ -1182,6 +1197,15 @@ public sealed unsafe partial class MatVal : DimVal
 		Data.m_rows = r;
                 Data.RefCount = r;
 		Data.m_cols = c;
+		return PromoteDim();
+	}
+
+	/// <summary>
+	/// Makes the pushed elements a column vector; unlike SetShape the unused reserve stays out.
+	/// </summary>
+	public MatVal SetShape1()
+	{
+		Data.m_cols = 1;
 		return PromoteDim();
 	}
 
@@ -1295,6 +1319,9 @@ public sealed unsafe partial class MatVal : DimVal
 
 	public object GetLinear(int i) { return get_at(i + m_offset); }
 	public object GetAt(int i, int j) { return get_at(i + m_offset + j * Data.RefCount); }
+	// The names that compiled callers use for GetLinear and GetAt.
+	public object get___n6b86b273ff34fce19d6b804e(int i) { return GetLinear(i); }
+	public object get___nd4735e3a265e16eee03f5971(int i, int j) { return GetAt(i, j); }
 
 	public Dim get_1_dim(int i) { return get_dim(i + m_offset); }
 	public Dim get_2_dim(int i, int j) { return get_dim(i + m_offset + j * Data.RefCount); }
@@ -1721,6 +1748,9 @@ public sealed unsafe partial class MatVal : DimVal
 	//
 	public void SetLinear(int i, object x) { set_at(i + m_offset, x); }
 	public void SetAt(int i, int j, object x) { set_at(Index(i, j), x); }
+	// The names that compiled callers use for SetLinear and SetAt.
+	public void set___n6b86b273ff34fce19d6b804e(int i, object x) { SetLinear(i, x); }
+	public void set___nd4735e3a265e16eee03f5971(int i, int j, object x) { SetAt(i, j, x); }
 
 	private void set_at(int idx, object x)
 	{
@@ -2538,6 +2568,26 @@ public sealed unsafe partial class MatVal : DimVal
         //
         // MatVal arithmetic operations
         //
+	/// <summary>
+	/// Divides every element in place by scalar, as Utilities.ScaleVector does; pointer elements
+	/// are replaced by their quotient through Utilities.Divide.
+	/// </summary>
+	public MatVal Scale(double scalar)
+	{
+		for (int idx = 0; idx < m_rarr.Length; idx++)
+		{
+			if (IsPtrNan(ref m_rarr[idx]))
+			{
+				if (m_parr != null && m_parr[idx] != null)
+				{ m_parr[idx] = Utilities.Divide(m_parr[idx], scalar); }
+				continue;
+			}
+			m_rarr[idx] /= scalar;
+			if (m_iarr != null) { m_iarr[idx] /= scalar; }
+		}
+		return this;
+	}
+
 	public static MatVal operator /(MatVal matrix, double scalar)
 	{
 		// A packed, writable left operand is scaled in place and returned. Otherwise a packed copy

@@ -460,6 +460,14 @@ namespace Lorrevex
             return o == null ? Zero : One;
         }
 
+        /// <summary>
+        /// The integer a value holds, as DimVal.asInt; raises "must be integer" otherwise.
+        /// </summary>
+        public static int asInt(object o)
+        {
+            return ((DimVal)o).asInt();
+        }
+
         public static NumVal OneIfNonZero(int o)
         {
             return o != 0 ? One : Zero;
@@ -482,8 +490,8 @@ namespace Lorrevex
             if (show_dimension && Dim.IsDimensioned(m_dim))
             {
                 Units u = GetUnits(simplify);
-                r /= u.magnitude;
-                i /= u.magnitude;
+                r /= u.Magnitude;
+                i /= u.Magnitude;
                 unitsString = u.ToString();
             }
             // for some reason, regular Format chokes on our format, even though

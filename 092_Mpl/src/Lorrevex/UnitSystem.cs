@@ -24,6 +24,11 @@ namespace Lorrevex {
 		private Unit[] m_defaults_orig;
 
 		/// <summary>
+		/// Number of this variant within its UnitSystemGroup; 0 for the system a group starts with.
+		/// </summary>
+		public int RO_number { get; set; }
+
+		/// <summary>
 		/// Constructs a named dimension analysis system, with a basis of independent base
 		/// units, and with a set of special default units.
 		/// </summary>

@@ -453,7 +453,7 @@ namespace Lorrevex {
 	    // through an as cast; v is made immutable before it is stored.
 	    v.asImmutable();
 	    MatVal r = extend_1(i);
-	    r.set_1(i, v);
+	    r.SetLinear(i, v);
 	    return r;
 	}
 
@@ -482,7 +482,7 @@ namespace Lorrevex {
 	    // the matrix.
 	    v.asImmutable();
 	    MatVal r = extend_2(i,j);
-	    r.set_2(i, j, v);
+	    r.SetAt(i, j, v);
 	    return r;
 	}
 	public MatVal matrix_set_2(int i, int j, object v) {

@@ -1,6 +1,6 @@
 using System;
 
-namespace Dalvorix.Run
+namespace Mpl.Run
 {
     public class DelegateFunction : Function
     {

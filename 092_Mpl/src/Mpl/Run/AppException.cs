@@ -43,7 +43,7 @@ public class AppException : ApplicationException {
 	m_handle = handle;
 	// Every construction resets the stack depth counter, so building an exception also clears the
 	// ProbeStack budget.
-	Rts.ResetStackDepth();
+	RuntimeSupport.ResetStackDepth();
     }
 
     /* upper 16 bits */
@@ -164,12 +164,12 @@ public class AppException : ApplicationException {
 	public static void ProbeStack() {
 		// Each probe uses up one unit of depth and must be paired with RestoreStack on exit, or
 		// the budget leaks.
-		if (--Rts.m_stack_depth < 0)
+		if (--RuntimeSupport.m_stack_depth < 0)
 			FatalException("stack overflow");
 	}
 
 	public static void RestoreStack() {
-		Rts.m_stack_depth++;
+		RuntimeSupport.m_stack_depth++;
 	}
 } /* end AppException */
 } /* end namespace */

@@ -8,7 +8,7 @@ namespace Mpl.Run {
 public sealed class  Initializer : MarshalByRefObject
 {
 	public void InitializeAssemblyPath(string path)
-	  { Rts.AssemblyPath = path; }
+	  { RuntimeSupport.AssemblyPath = path; }
 }
 
 } /* end namespace */

@@ -1,4 +1,4 @@
-namespace Mpl.Run
+namespace Lorrevex
 {
   using System;
 

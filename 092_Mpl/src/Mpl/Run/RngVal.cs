@@ -1,6 +1,7 @@
-namespace Mpl.Run
+namespace Lorrevex
 {
   using System;
+  using Mpl.Run;
 
   public class RngVal : DimVal {
     protected double m_init;

@@ -4,6 +4,7 @@ using System.Reflection.Emit;
 using System.Reflection;
 using Lorrevex;
 using Microsoft.Win32;
+using Type = System.Type;
 
 namespace Mpl.Run
 {

@@ -1,0 +1,75 @@
+using System;
+using Valbeza.FunctionalitiesLimitation;
+using Valbeza.License;
+
+namespace Valbeza.Services
+{
+    public interface IFunctionalityService
+    {
+        bool IsFunctionalityEnabled(EnumFunctionalityKey functionalityKey);
+    }
+
+    /// <summary>
+    /// Which of the limited functionalities (<see cref="EnumFunctionalityKey"/>) the licence
+    /// allows: all of them under a valid licence from <see cref="LicenseManager"/>, none without.
+    /// </summary>
+    public class FunctionalityService : IFunctionalityService
+    {
+        public static FunctionalityService Instance { get; } = new FunctionalityService();
+
+        public bool IsFunctionalityEnabled(EnumFunctionalityKey functionalityKey)
+        {
+            var licenseManager = LicenseManager.Instance;
+            return licenseManager != null && licenseManager.HasValidLicense;
+        }
+    }
+
+    /// <summary>
+    /// <see cref="FunctionalityService"/> together with notice of the licence type changing.
+    /// </summary>
+    public class FunctionalityServiceWrapper : IFunctionalityService
+    {
+        private LicenseManager _subscribedTo;
+        private EventHandler _licenseTypeChanged;
+
+        public static FunctionalityServiceWrapper Instance { get; } = new FunctionalityServiceWrapper();
+
+        /// <summary>
+        /// Raised when the licence type changes, and so what is enabled may change.
+        /// </summary>
+        public event EventHandler FunctionalityServiceLicenseTypeChanged
+        {
+            add
+            {
+                Subscribe();
+                _licenseTypeChanged += value;
+            }
+            remove { _licenseTypeChanged -= value; }
+        }
+
+        public bool IsFunctionalityEnabled(EnumFunctionalityKey functionalityKey)
+        {
+            return FunctionalityService.Instance.IsFunctionalityEnabled(functionalityKey);
+        }
+
+        private void Subscribe()
+        {
+            var licenseManager = LicenseManager.Instance;
+            if (licenseManager == null || licenseManager == _subscribedTo)
+            {
+                return;
+            }
+            if (_subscribedTo != null)
+            {
+                _subscribedTo.LicenseTypeChanged -= OnLicenseTypeChanged;
+            }
+            _subscribedTo = licenseManager;
+            licenseManager.LicenseTypeChanged += OnLicenseTypeChanged;
+        }
+
+        private void OnLicenseTypeChanged(object sender, EventArgs e)
+        {
+            _licenseTypeChanged?.Invoke(this, e);
+        }
+    }
+}

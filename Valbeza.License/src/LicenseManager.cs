@@ -1,0 +1,132 @@
+using System;
+using System.ComponentModel;
+using System.Windows;
+
+namespace Valbeza.License
+{
+    /// <summary>
+    /// The program's licence state. Every answer comes from the licence source handed to
+    /// <see cref="CreateInstance"/>; without a licence granted by it the program runs unlicensed
+    /// and <see cref="HasValidLicense"/> stays false.
+    /// </summary>
+    public class LicenseManager : INotifyPropertyChanged
+    {
+        private readonly ILicenseProvider _provider;
+        private readonly ResourceDictionary _messages;
+        private LicenseType _licenseType = LicenseType.NotLicensed;
+        private DateTime? _expirationDate;
+        private bool _checkedOut;
+
+        private LicenseManager(ILicenseProvider provider, ResourceDictionary messages)
+        {
+            _provider = provider ?? throw new ArgumentNullException(nameof(provider));
+            _messages = messages;
+        }
+
+        public static LicenseManager Instance { get; private set; }
+
+        public static void CreateInstance(ILicenseProvider provider, ResourceDictionary messages)
+        {
+            Instance = new LicenseManager(provider, messages);
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public event EventHandler LicenseTypeChanged;
+
+        public event Action LicenseStatusChanged;
+
+        public event EventHandler EngNotebookConnectionStatusChanged;
+
+        public LicenseType LicenseType => _licenseType;
+
+        /// <summary>
+        /// True while a licence that has not expired is checked out.
+        /// </summary>
+        public bool HasValidLicense =>
+            _checkedOut && _licenseType != LicenseType.NotLicensed && _licenseType != LicenseType.Expired
+            && (_expirationDate == null || _expirationDate.Value >= DateTime.Today);
+
+        /// <summary>
+        /// Days until the licence expires; null for a licence without end or when there is none.
+        /// </summary>
+        public int? DaysLeft => _checkedOut && _expirationDate.HasValue
+            ? Math.Max(0, (int)(_expirationDate.Value.Date - DateTime.Today).TotalDays)
+            : (int?)null;
+
+        public bool IsEngNb => false;
+
+        public bool IsEngNbPlus => false;
+
+        /// <summary>
+        /// Asks the licence source for a licence and takes on what it answers.
+        /// </summary>
+        public void InitLicense()
+        {
+            RefreshLicense();
+        }
+
+        /// <summary>
+        /// Asks the licence source again; returns whether a licence is granted.
+        /// </summary>
+        public bool RefreshLicense()
+        {
+            var granted = _provider.CheckOutLicense(out var licenseType, out var expirationDate);
+            SetState(granted, granted ? licenseType : LicenseType.NotLicensed, granted ? expirationDate : null);
+            return granted;
+        }
+
+        /// <summary>
+        /// Returns a checked-out licence to the source; with <paramref name="appExiting"/> no
+        /// change is announced.
+        /// </summary>
+        public void ReleaseLicense(bool appExiting)
+        {
+            if (_checkedOut)
+            {
+                _provider.ReturnLicense();
+            }
+            if (appExiting)
+            {
+                _checkedOut = false;
+                return;
+            }
+            SetState(false, LicenseType.NotLicensed, null);
+        }
+
+        public byte[] GetEncryptionKey(EncryptorVersion version)
+        {
+            return HasValidLicense ? _provider.GetEncryptionKey(version) : null;
+        }
+
+        public byte[] GetEncryptionInitVector(EncryptorVersion version)
+        {
+            return HasValidLicense ? _provider.GetEncryptionInitVector(version) : null;
+        }
+
+        private void SetState(bool checkedOut, LicenseType licenseType, DateTime? expirationDate)
+        {
+            var typeChanged = licenseType != _licenseType;
+            var statusChanged = typeChanged || checkedOut != _checkedOut || expirationDate != _expirationDate;
+            _checkedOut = checkedOut;
+            _licenseType = licenseType;
+            _expirationDate = expirationDate;
+            if (typeChanged)
+            {
+                OnPropertyChanged(nameof(LicenseType));
+                LicenseTypeChanged?.Invoke(this, EventArgs.Empty);
+            }
+            if (statusChanged)
+            {
+                OnPropertyChanged(nameof(HasValidLicense));
+                OnPropertyChanged(nameof(DaysLeft));
+                LicenseStatusChanged?.Invoke();
+            }
+        }
+
+        private void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}

@@ -1,0 +1,394 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows;
+using System.Windows.Data;
+using System.Windows.Documents;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Media.Animation;
+using System.Windows.Threading;
+
+namespace Valbeza.Wpf
+{
+    /// <summary>
+    /// Helpers for WPF elements, units, colors and the dispatcher.
+    /// </summary>
+    public static class WpfUtils
+    {
+        private const double DipsPerInch = 96.0;
+        private const double PointsPerInch = 72.0;
+        private const double CmPerInch = 2.54;
+        private const double HimetricPerInch = 2540.0;
+
+        public static readonly Size SizeInfinity = new Size(double.PositiveInfinity, double.PositiveInfinity);
+
+        /// <summary>
+        /// The product name of the running program.
+        /// </summary>
+        public static string ApplicationFullName
+        {
+            get
+            {
+                var assembly = Assembly.GetEntryAssembly();
+                return assembly?.GetCustomAttribute<AssemblyProductAttribute>()?.Product ?? assembly?.GetName().Name;
+            }
+        }
+
+        #region Units
+
+        public static double InchesToDips(double inches) => inches * DipsPerInch;
+
+        public static double DipsToInches(double dips) => dips / DipsPerInch;
+
+        public static double CmToDips(double cm) => cm / CmPerInch * DipsPerInch;
+
+        public static double DipsToCm(double dips) => dips / DipsPerInch * CmPerInch;
+
+        public static double DipsToPoints(double dips) => dips / DipsPerInch * PointsPerInch;
+
+        public static double PointsToDips(this double points) => points / PointsPerInch * DipsPerInch;
+
+        public static double DipsToHIMETRIC(this double dips) => dips / DipsPerInch * HimetricPerInch;
+
+        #endregion
+
+        #region Colors and brushes
+
+        public static Color GdiToWpf(this System.Drawing.Color color) => Color.FromArgb(color.A, color.R, color.G, color.B);
+
+        public static System.Drawing.Color WpfToGdi(this Color color) => System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
+
+        /// <summary>
+        /// The color of a name ("Red") or of a "#AARRGGBB" text.
+        /// </summary>
+        public static Color WpfColorFromName(this string colorName) => (Color)ColorConverter.ConvertFromString(colorName);
+
+        public static SolidColorBrush CreateSolidWpfBrush(this Color color)
+        {
+            var brush = new SolidColorBrush(color);
+            brush.Freeze();
+            return brush;
+        }
+
+        public static SolidColorBrush CreateSolidWpfBrush(this System.Drawing.Color color) => color.GdiToWpf().CreateSolidWpfBrush();
+
+        /// <summary>
+        /// The brush itself when it already is a solid brush of that color, else a new solid brush.
+        /// </summary>
+        public static Brush ChangeBrushColor(this Brush brush, Color color)
+        {
+            if (brush is SolidColorBrush solid && solid.Color == color)
+            {
+                return brush;
+            }
+            return color.CreateSolidWpfBrush();
+        }
+
+        #endregion
+
+        #region Tree
+
+        public static bool HasLocalValue(this DependencyObject dependencyObject, DependencyProperty property)
+        {
+            return dependencyObject.ReadLocalValue(property) != DependencyProperty.UnsetValue;
+        }
+
+        /// <summary>
+        /// The first visual ancestor of type <typeparamref name="T"/>, the object itself first when
+        /// <paramref name="includeSelf"/> is set; null when there is none.
+        /// </summary>
+        public static T TryFindVisualAncestor<T>(this DependencyObject dependencyObject, bool includeSelf = false) where T : class
+        {
+            return Ancestors(dependencyObject, includeSelf).OfType<T>().FirstOrDefault();
+        }
+
+        public static T TryFindAncestorIncludingSelf<T>(this DependencyObject dependencyObject, bool includeSelf = true) where T : class
+        {
+            return Ancestors(dependencyObject, includeSelf).OfType<T>().FirstOrDefault();
+        }
+
+        public static T GetParent<T>(DependencyObject dependencyObject) where T : class
+        {
+            return Ancestors(dependencyObject, false).OfType<T>().FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The first ancestor whose type has the given name.
+        /// </summary>
+        public static DependencyObject TryFindVisualAncestorByString(string typeName, DependencyObject dependencyObject)
+        {
+            return Ancestors(dependencyObject, false).FirstOrDefault(a => a.GetType().Name == typeName || a.GetType().FullName == typeName);
+        }
+
+        public static bool IsAncestorOf(DependencyObject ancestor, DependencyObject descendant)
+        {
+            return descendant != null && Ancestors(descendant, false).Contains(ancestor);
+        }
+
+        /// <summary>
+        /// The adorners placed on the element and on its visual descendants.
+        /// </summary>
+        public static IEnumerable<Adorner> GetAdornersOfDescendants(UIElement element)
+        {
+            var result = new List<Adorner>();
+            var pending = new Stack<DependencyObject>();
+            pending.Push(element);
+            while (pending.Count > 0)
+            {
+                var current = pending.Pop();
+                if (current is UIElement uiElement)
+                {
+                    var adorners = AdornerLayer.GetAdornerLayer(uiElement)?.GetAdorners(uiElement);
+                    if (adorners != null)
+                    {
+                        result.AddRange(adorners);
+                    }
+                }
+                if (current is Visual)
+                {
+                    for (var i = 0; i < VisualTreeHelper.GetChildrenCount(current); i++)
+                    {
+                        pending.Push(VisualTreeHelper.GetChild(current, i));
+                    }
+                }
+            }
+            return result;
+        }
+
+        private static IEnumerable<DependencyObject> Ancestors(DependencyObject dependencyObject, bool includeSelf)
+        {
+            var current = includeSelf ? dependencyObject : ParentOf(dependencyObject);
+            while (current != null)
+            {
+                yield return current;
+                current = ParentOf(current);
+            }
+        }
+
+        private static DependencyObject ParentOf(DependencyObject dependencyObject)
+        {
+            if (dependencyObject is Visual || dependencyObject is System.Windows.Media.Media3D.Visual3D)
+            {
+                return VisualTreeHelper.GetParent(dependencyObject) ?? LogicalTreeHelper.GetParent(dependencyObject);
+            }
+            return dependencyObject == null ? null : LogicalTreeHelper.GetParent(dependencyObject);
+        }
+
+        #endregion
+
+        #region Focus and input
+
+        /// <summary>
+        /// The element that has focus in the focus scope of <paramref name="element"/>.
+        /// </summary>
+        public static IInputElement GetFocusedElementInSameScope(this DependencyObject element)
+        {
+            var scope = FocusManager.GetFocusScope(element);
+            return scope == null ? null : FocusManager.GetFocusedElement(scope);
+        }
+
+        /// <summary>
+        /// Binds the handlers to the preview phase of the command on the element, so that they
+        /// run before the element's own class handling of the command.
+        /// </summary>
+        /// <param name="markHandled">When set, the command is marked handled after <paramref name="executed"/> ran.</param>
+        public static void AddPreemptiveCommandBinding(this UIElement element, ICommand command,
+            ExecutedRoutedEventHandler executed, CanExecuteRoutedEventHandler canExecute = null, bool markHandled = false)
+        {
+            var binding = new CommandBinding(command);
+            if (executed != null)
+            {
+                binding.PreviewExecuted += markHandled
+                    ? (sender, args) =>
+                    {
+                        executed(sender, args);
+                        args.Handled = true;
+                    }
+                    : executed;
+            }
+            if (canExecute != null)
+            {
+                binding.PreviewCanExecute += canExecute;
+            }
+            element.CommandBindings.Add(binding);
+        }
+
+        /// <summary>
+        /// True when the mouse moved far enough from <paramref name="start"/> to start a drag.
+        /// </summary>
+        public static bool IsSignificantMouseMove(Point start, Point current)
+        {
+            return Math.Abs(current.X - start.X) >= SystemParameters.MinimumHorizontalDragDistance
+                || Math.Abs(current.Y - start.Y) >= SystemParameters.MinimumVerticalDragDistance;
+        }
+
+        /// <summary>
+        /// True when the current input language uses an input method editor (East Asian languages).
+        /// </summary>
+        public static bool ShouldSuspendInputMethod()
+        {
+            var language = InputLanguageManager.Current?.CurrentInputLanguage ?? CultureInfo.CurrentUICulture;
+            switch (language.TwoLetterISOLanguageName)
+            {
+                case "ja":
+                case "zh":
+                case "ko":
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        #endregion
+
+        #region Bindings and notification
+
+        /// <summary>
+        /// Binds <paramref name="property"/> of <paramref name="target"/> to the setting named
+        /// <paramref name="settingName"/> of <paramref name="settings"/>.
+        /// </summary>
+        public static BindingExpressionBase BindToSetting(this object settings, DependencyObject target, DependencyProperty property, string settingName)
+        {
+            var binding = new Binding(settingName) { Source = settings, Mode = BindingMode.OneWay };
+            return BindingOperations.SetBinding(target, property, binding);
+        }
+
+        /// <summary>
+        /// Sets the field and raises <paramref name="handler"/> when the value changes.
+        /// </summary>
+        public static void SetPropertyAndNotify<T>(ref T field, T value, object sender, PropertyChangedEventHandler handler, string propertyName)
+        {
+            if (EqualityComparer<T>.Default.Equals(field, value))
+            {
+                return;
+            }
+            field = value;
+            handler?.Invoke(sender, new PropertyChangedEventArgs(propertyName));
+        }
+
+        #endregion
+
+        #region Transforms and animation
+
+        public static Transform GroupTransformsAsFrozen(params Transform[] transforms)
+        {
+            var group = new TransformGroup();
+            foreach (var transform in transforms)
+            {
+                if (transform != null)
+                {
+                    group.Children.Add(transform);
+                }
+            }
+            group.Freeze();
+            return group;
+        }
+
+        /// <summary>
+        /// Makes the element blink: shown for half the period, hidden for the other half. A
+        /// period of 0 stops the blinking.
+        /// </summary>
+        public static void Blink(UIElement element, int periodMilliseconds)
+        {
+            if (periodMilliseconds <= 0)
+            {
+                element.BeginAnimation(UIElement.OpacityProperty, null);
+                return;
+            }
+            var animation = new DoubleAnimationUsingKeyFrames
+            {
+                Duration = TimeSpan.FromMilliseconds(periodMilliseconds),
+                RepeatBehavior = RepeatBehavior.Forever
+            };
+            animation.KeyFrames.Add(new DiscreteDoubleKeyFrame(1, KeyTime.FromTimeSpan(TimeSpan.Zero)));
+            animation.KeyFrames.Add(new DiscreteDoubleKeyFrame(0, KeyTime.FromTimeSpan(TimeSpan.FromMilliseconds(periodMilliseconds / 2.0))));
+            element.BeginAnimation(UIElement.OpacityProperty, animation);
+        }
+
+        #endregion
+
+        #region Dispatcher
+
+        public static void DoWork(Action work)
+        {
+            work();
+        }
+
+        /// <summary>
+        /// Runs the element's action once it is loaded (now, when it already is).
+        /// </summary>
+        public static void ExecuteOnLoad(this FrameworkElement element, Action action)
+        {
+            if (element.IsLoaded)
+            {
+                action();
+                return;
+            }
+            RoutedEventHandler handler = null;
+            handler = (sender, args) =>
+            {
+                element.Loaded -= handler;
+                action();
+            };
+            element.Loaded += handler;
+        }
+
+        /// <summary>
+        /// Runs the action after the element's next layout pass.
+        /// </summary>
+        public static void ExecuteOnLayoutUpdated(this UIElement element, Action action)
+        {
+            EventHandler handler = null;
+            handler = (sender, args) =>
+            {
+                element.LayoutUpdated -= handler;
+                action();
+            };
+            element.LayoutUpdated += handler;
+        }
+
+        /// <summary>
+        /// Processes the dispatcher's pending work down to background priority.
+        /// </summary>
+        public static void DoEvents()
+        {
+            Dispatcher.CurrentDispatcher.DoEvents();
+        }
+
+        public static void DoEvents(this Dispatcher dispatcher)
+        {
+            var frame = new DispatcherFrame();
+            dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => frame.Continue = false));
+            Dispatcher.PushFrame(frame);
+        }
+
+        /// <summary>
+        /// Waits until the dispatcher of <paramref name="thread"/> has nothing left to do;
+        /// false when the timeout passed first.
+        /// </summary>
+        public static bool WaitForIdle(Thread thread, TimeSpan? timeout = null)
+        {
+            var dispatcher = Dispatcher.FromThread(thread);
+            if (dispatcher == null)
+            {
+                return true;
+            }
+            if (dispatcher.CheckAccess())
+            {
+                var frame = new DispatcherFrame();
+                dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new Action(() => frame.Continue = false));
+                Dispatcher.PushFrame(frame);
+                return true;
+            }
+            var operation = dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new Action(() => { }));
+            return operation.Wait(timeout ?? TimeSpan.FromMilliseconds(-1)) == DispatcherOperationStatus.Completed;
+        }
+
+        #endregion
+    }
+}
