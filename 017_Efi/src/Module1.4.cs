@@ -1,17 +1,7 @@
 using Mpl;
 using Mpl.Run;
 using Microsoft.VisualC;
-using Extra;
-using Mmm;
-using Mmd;
-using Mms;
-using Mac;
 using System.Windows.Forms;
-using clistobj;
-using EXCEL;
-using stobj_sp;
-using texchsys;
-using Others;
 using Lorrevex;
 
 internal partial class Module1 {

@@ -12,13 +12,13 @@ internal partial class Module1 {
     var y = new Lorrevex.MatVal(r, c);
     for (int j=0; j<c; ++j) 
       for (int i=0; i<r; ++i)
-        switch (x.get(i,j)) {
+        switch (x.GetAt(i, j)) {
           case Lorrevex.NumVal n:
-            y.set(i, j, ez(n));
+            y.SetAt(i, j, ez(n));
             break;
           case Lorrevex.MatVal m:
             if (m.Data.m_cols != 1) Mpl.Run.AppException.Raise("must be vector", 1);
-            y.set(i, j, gf(m));
+            y.SetAt(i, j, gf(m));
             break;
           default:
             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
@@ -86,13 +86,13 @@ internal partial class Module1 {
     var y = new Lorrevex.MatVal(r, c);
     for (int j=0; j<c; ++j) 
       for (int i=0; i<r; ++i)
-        switch (x.get(i,j)) {
+        switch (x.GetAt(i, j)) {
           case Lorrevex.NumVal n:
-            y.set(i, j, fa(n));
+            y.SetAt(i, j, fa(n));
             break;
           case Lorrevex.MatVal m:
             if (m.Data.m_cols != 1) Mpl.Run.AppException.Raise("must be vector", 1);
-            y.set(i, j, gg(m));
+            y.SetAt(i, j, gg(m));
             break;
           default:
             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
@@ -149,7 +149,7 @@ internal partial class Module1 {
     for (int j=0; j<c; ++j) 
       for (int i=0; i<r; ++i) {
         object ii;
-        switch (a.get(i,j)) {
+        switch (a.GetAt(i, j)) {
           case Lorrevex.NumVal n:
             switch ((object)b) {
               case Lorrevex.NumVal m:
@@ -180,7 +180,7 @@ internal partial class Module1 {
             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
             return y;
         }
-        y.set(i, j, ii);
+        y.SetAt(i, j, ii);
       }
     return y;
   }
@@ -194,7 +194,7 @@ internal partial class Module1 {
     for (int j=0; j<c; ++j) 
       for (int i=0; i<r; ++i) {
         object ii;
-        switch (a.get(i,j)) {
+        switch (a.GetAt(i, j)) {
           case Lorrevex.NumVal n:
             switch ((object)b) {
               case Lorrevex.NumVal m:
@@ -228,7 +228,7 @@ internal partial class Module1 {
             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
             return y;
         }
-        y.set(i, j, ii);
+        y.SetAt(i, j, ii);
       }
     return y;
   }
@@ -244,8 +244,8 @@ internal partial class Module1 {
     for (int j=0; j<c; ++j) 
       for (int i=0; i<r; ++i) {
         object ii;
-        var ai = b.get(i,j);
-        switch (a.get(i,j)) {
+        var ai = b.GetAt(i, j);
+        switch (a.GetAt(i, j)) {
           case Lorrevex.NumVal n:
             switch (ai) {
               case Lorrevex.NumVal m:
@@ -280,7 +280,7 @@ internal partial class Module1 {
             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
             return y;
         }
-        y.set(i, j, ii);
+        y.SetAt(i, j, ii);
       }
     return y;
   }
@@ -294,7 +294,7 @@ internal partial class Module1 {
     for (int j=0; j<c; ++j) 
       for (int i=0; i<r; ++i) {
         object ii;
-        switch (a.get(i,j)) {
+        switch (a.GetAt(i, j)) {
           case Lorrevex.NumVal n:
             switch ((object)b) {
               case Lorrevex.NumVal m:
@@ -325,7 +325,7 @@ internal partial class Module1 {
             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
             return y;
         }
-        y.set(i, j, ii);
+        y.SetAt(i, j, ii);
       }
     return y;
   }
@@ -339,7 +339,7 @@ internal partial class Module1 {
     for (int j=0; j<c; ++j) 
       for (int i=0; i<r; ++i) {
         object ii;
-        switch (a.get(i,j)) {
+        switch (a.GetAt(i, j)) {
           case Lorrevex.NumVal n:
             switch ((object)b) {
               case Lorrevex.NumVal m:
@@ -371,7 +371,7 @@ internal partial class Module1 {
             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
             return y;
         }
-        y.set(i, j, ii);
+        y.SetAt(i, j, ii);
       }
     return y;
   }
@@ -385,8 +385,8 @@ internal partial class Module1 {
     for (int j=0; j<c; ++j) 
       for (int i=0; i<r; ++i) {
         object ii;
-        var ai = b.get(i,j);
-        switch (a.get(i,j)) {
+        var ai = b.GetAt(i, j);
+        switch (a.GetAt(i, j)) {
           case Lorrevex.NumVal n:
             switch (ai) {
               case Lorrevex.NumVal m:
@@ -419,7 +419,7 @@ internal partial class Module1 {
             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
             return y;
         }
-        y.set(i, j, ii);
+        y.SetAt(i, j, ii);
       }
     return y;
   }

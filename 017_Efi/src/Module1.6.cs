@@ -1,5 +1,4 @@
 using System;
-using Ea = Mpl.Run.ExArr;
 using Mpl.Run;
 internal partial class Module1
 {

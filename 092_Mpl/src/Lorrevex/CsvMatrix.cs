@@ -27,6 +27,8 @@ namespace Lorrevex {
   public struct mat_val {
 
     public int       RefCount;
+    /// <summary>The name that compiled callers read RefCount (the allocated rows per column) under.</summary>
+    public int m_anr { get { return RefCount; } set { RefCount = value; } }
 
     public Flags     m_flags;     /* status flags */
     public int       m_rows;     /* count of rows */

@@ -58,6 +58,7 @@ public sealed unsafe partial class MatVal : DimVal
 	/// m_offset + r + RowStride * c, so offset 2 and stride 5 put (1, 3) at 18.
 	/// </summary>
 	public int RowStride { get { return Data.RefCount; } }
+	public int Anr { get { return Data.RefCount; } }
 	public int Offset { get { return m_offset; } }
 
 	// Is it compactly
@@ -1322,6 +1323,8 @@ public sealed unsafe partial class MatVal : DimVal
 	// The names that compiled callers use for GetLinear and GetAt.
 	public object get___n6b86b273ff34fce19d6b804e(int i) { return GetLinear(i); }
 	public object get___nd4735e3a265e16eee03f5971(int i, int j) { return GetAt(i, j); }
+	public object aref_2(int i, int j) { return GetAt(i, j); }
+	public object this[int i, int j] { get { return GetAt(i, j); } set { SetAt(i, j, value); } }
 
 	public Dim get_1_dim(int i) { return get_dim(i + m_offset); }
 	public Dim get_2_dim(int i, int j) { return get_dim(i + m_offset + j * Data.RefCount); }

@@ -596,6 +596,8 @@ namespace Lorrevex
             return o;
         }
 
+        public static explicit operator NumVal(double d) { return new NumVal(d); }
+
         public static NumVal operator /(NumVal n, double scalar)
         {
             // Both parts are scaled, and the dimension of n is kept.

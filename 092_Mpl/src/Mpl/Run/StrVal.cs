@@ -5,6 +5,7 @@ namespace Lorrevex
   [Serializable] public class StrVal : DimVal {
 
     public StrVal(String str) { Field1 = str; m_dim = Dim.string_dim; }
+    public static explicit operator StrVal(String str) { return new StrVal(str); }
     public override string IsString {
       get { return Field1; }
     }
