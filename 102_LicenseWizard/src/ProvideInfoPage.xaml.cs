@@ -1,5 +1,5 @@
 using LicenseWizard.Model;
-using Ptc.License;
+using Valbeza.License;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -14,6 +14,7 @@ namespace LicenseWizard
         public ProvideInfoPage()
         {
             InitializeComponent();
+            HOST_ID.ItemsSource = NetworkInterfaces.GetHostIds();
         }
 
         public void SetPreferredHostId(string hostId)

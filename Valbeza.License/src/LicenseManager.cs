@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows;
 
 namespace Valbeza.License
@@ -102,6 +107,22 @@ namespace Valbeza.License
         public byte[] GetEncryptionInitVector(EncryptorVersion version)
         {
             return HasValidLicense ? _provider.GetEncryptionInitVector(version) : null;
+        }
+
+        /// <summary>
+        /// The hash code of each licence entry of a licence file (each line that is neither blank
+        /// nor a # comment): the upper-case hex MD5 of the trimmed line.
+        /// </summary>
+        public static IList<string> GetLicenseHashCodesFromFile(string licensePath)
+        {
+            using (var md5 = MD5.Create())
+            {
+                return File.ReadAllLines(licensePath)
+                    .Select(line => line.Trim())
+                    .Where(line => line.Length > 0 && !line.StartsWith("#"))
+                    .Select(line => string.Concat(md5.ComputeHash(Encoding.UTF8.GetBytes(line)).Select(b => b.ToString("X2"))))
+                    .ToList();
+            }
         }
 
         private void SetState(bool checkedOut, LicenseType licenseType, DateTime? expirationDate)

@@ -8,7 +8,7 @@ using System.ServiceModel;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows;
-using LicenseWizard.Valbeza.Account;
+using Valbeza.Account;
 
 namespace LicenseWizard.Model
 {

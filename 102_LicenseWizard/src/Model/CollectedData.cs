@@ -36,7 +36,7 @@ namespace LicenseWizard.Model
 
         #endregion
 
-        public ProductCode ProductCode { get; set; }
+        public global::Valbeza.License.ProductCode ProductCode { get; set; }
 
         public string HostId { get; set; }
 
