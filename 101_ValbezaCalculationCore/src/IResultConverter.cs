@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Valbeza.Media.GraphicsFramework;
 using JetBrains.Annotations;
 
 namespace Valbeza.Calculation.Core

@@ -1,4 +1,4 @@
-using Prime;
+using Valbeza;
 
 namespace Valbeza.Calculation.Core
 {

@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using Prime;
+using Valbeza;
 
 namespace Valbeza.Calculation.Core
 {

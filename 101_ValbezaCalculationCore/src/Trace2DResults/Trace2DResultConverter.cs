@@ -117,8 +117,8 @@ namespace Valbeza.Calculation.Core.Trace2DResults
             IList<IListResultNode> yResultVectors = yConverter.ReadVectors( yConverterMaxCount );
 
             return new TraceDataPoints(
-                rangeVectors: new VectorListResultNode(xResultVectors, maxLength: xResult.Rows, vectorType: VectorsType.Columns),
-                resultVectors: new VectorListResultNode( yResultVectors, maxLength: yMaxLength, vectorType: yVectorType));
+                rangeVectors: new VectorListResultNode(xResultVectors, singleVectorLength: xResult.Rows, vectorsType: VectorsType.Columns),
+                resultVectors: new VectorListResultNode( yResultVectors, singleVectorLength: yMaxLength, vectorsType: yVectorType));
         }
 
         private static string TryParseResult(

@@ -9,6 +9,11 @@ namespace Valbeza.Calculation.Core.Trace2DResults
 		/// The numbers match the kernel's values and must not change.
 		/// </summary>
 		Lines = 0,
+		/// <summary>
+		/// The type chosen when the owner sets none: lines for a single column (see
+		/// TraceTypeDefinitions.AutoTypeForSingleColumn).
+		/// </summary>
+		Auto = Lines,
 		Columns = 1,
 		Effects = 2,
 		Boxes = 3,
