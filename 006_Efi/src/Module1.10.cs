@@ -346,7 +346,7 @@ internal partial class Module1
 
             // Adding 1.5e-10 before Floor lifts a value that uj accepted from just below an
             // integer up to it. For example, 4.99999999995 gives index 5, not 4.
-            res.rp = avr((int)System.Math.Floor(real + 1.5e-10));
+            res.rp = MathNet.Numerics.SpecialFunctions.Factorial((int)System.Math.Floor(real + 1.5e-10));
             res.ip = 0;
         }
         else
@@ -363,7 +363,7 @@ internal partial class Module1
     {
         if (!(x < 0) && uj(x) != 1)
         {
-            return avr((int)System.Math.Floor(x + 1.5e-10));
+            return MathNet.Numerics.SpecialFunctions.Factorial((int)System.Math.Floor(x + 1.5e-10));
         }
 
         bp("domain error", 1u);

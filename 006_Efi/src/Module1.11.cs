@@ -17,6 +17,15 @@ partial class Module1
     }
 
     /// <summary>
+    /// The error raise of the native half: the NUL-terminated message is copied to a string and
+    /// raised against the argument position.
+    /// </summary>
+    internal static unsafe void bp(sbyte* message, ulong argument)
+    {
+        RaiseError(new string(message), argument);
+    }
+
+    /// <summary>
     /// Applies the two-argument rounding to each element of left against right, recursing into
     /// nested matrices. An element that is neither a number nor a matrix reports an error and
     /// returns the partly filled result.
@@ -872,7 +881,7 @@ partial class Module1
         switch (element) {
             case NumVal numLeft:switch ((object)right) {
                 case NumVal numRight:
-                    value=yb(numLeft,numRight);
+                    value=FloorScalars(numLeft,numRight);
                     break;
                 case MatVal matRight:
                     value=ux(matRight,numLeft);
@@ -889,7 +898,7 @@ partial class Module1
                     value=wv(matLeft,numRight);
                     break;
                 case MatVal matRight:
-                    value=ya(matLeft,matRight);
+                    value=FloorVectors(matLeft,matRight);
                     break;
                 default:
                     xx(xb(2UL));
@@ -1039,7 +1048,7 @@ partial class Module1
         if (left.Data.m_rows!=right.Data.m_rows) {
           bp("array size mismatch",0xffffffffffffffffUL);
         };
-        return yc(left,right);
+        return PairedMatrices(left,right);
     }
 
     /// <summary>

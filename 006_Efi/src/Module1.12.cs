@@ -924,10 +924,10 @@ internal partial class Module1
 						MatVal operandMat = operand as MatVal;
 						if (operandMat == null)
 						{
-							Module1.aaf(Module1.SwappedArgIndex(2UL));
+							Module1.ScalarOrVectorError(Module1.SwappedArgIndex(2UL));
 							return matVal;
 						}
-						result = Module1.aah(operandMat, elementNum);
+						result = Module1.LogbVectorValue(operandMat, elementNum);
 					}
 				}
 				else
@@ -935,7 +935,7 @@ internal partial class Module1
 					MatVal elementMat = element as MatVal;
 					if (elementMat == null)
 					{
-						Module1.aaf(Module1.SwappedArgIndex(1UL));
+						Module1.ScalarOrVectorError(Module1.SwappedArgIndex(1UL));
 						return matVal;
 					}
 					NumVal operandNum = operand as NumVal;
@@ -950,7 +950,7 @@ internal partial class Module1
 						MatVal operandMat = operand as MatVal;
 						if (operandMat == null)
 						{
-							Module1.aaf(Module1.SwappedArgIndex(2UL));
+							Module1.ScalarOrVectorError(Module1.SwappedArgIndex(2UL));
 							return matVal;
 						}
 						result = Module1.aag(elementMat, operandMat);

@@ -1,4 +1,3 @@
-using System.Collections.Immutable;
 using System.Dynamic;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -6,6 +5,7 @@ using Mpl.Run;
 using Lorrevex;
 internal partial class Module1
 {
+#if false // another copy of RaiseError(string, ulong); the one built is in Module1.cs
 	/// <summary>
 	/// Appends a terminating zero byte and pins the array with fixed, so the pointer handed to bp
 	/// stays valid and terminated for the whole call.
@@ -18,6 +18,7 @@ internal partial class Module1
 			bp((sbyte*)text, operand);
 		}
 	}
+#endif
 
 	/// <summary>
 	/// Same walk as ModNested, but each element pair goes through acd, acc, abf and acb, with
@@ -47,9 +48,9 @@ internal partial class Module1
 					}
 					else
 					{
-						aca(abi(2uL));
-						aca(abi(2uL));
-						aca(abi(1uL));
+						ReportModOperand(abi(2uL));
+						ReportModOperand(abi(2uL));
+						ReportModOperand(abi(1uL));
 						return result;
 					}
 				}
@@ -65,14 +66,14 @@ internal partial class Module1
 					}
 					else
 					{
-						aca(abi(2uL));
-						aca(abi(1uL));
+						ReportModOperand(abi(2uL));
+						ReportModOperand(abi(1uL));
 						return result;
 					}
 				}
 				else
 				{
-					aca(abi(1uL));
+					ReportModOperand(abi(1uL));
 					return result;
 				}
 				result.set___nd4735e3a265e16eee03f5971(row, col, value);

@@ -1,8 +1,5 @@
 using System.Runtime.CompilerServices;
 using Lorrevex;
-using static Lorrevex.MatOps;
-using static Lorrevex.NumOps;
-using static Mpl.Run.Bltn;
 using Mpl.Run;
 
 internal partial class Module1
@@ -650,7 +647,7 @@ internal partial class Module1
     // The scalar is passed to mcround as the second argument and the element as the third, which
     // is the reverse of air at 1141; swapping them changes which operand is rounded and which
     // gives the precision.
-    Lorrevex.NumOps.mcround(ref obj1.Data, ref b.Data, ref a.Data);
+    mcround(ref obj1.Data, ref b.Data, ref a.Data);
     ref num_val local = ref obj1.Data;
     // Overflow shows up as an infinite real or imaginary part, and is turned into an application
     // error rather than stored in the result.
@@ -696,7 +693,7 @@ internal partial class Module1
     else
       dim = Dim.Eq(m_dim, m_dim1);
     ((DimVal) obj1).m_dim = dim;
-    Lorrevex.NumOps.mcRound(ref obj1.Data, ref b.Data, ref a.Data);
+    mcRound(ref obj1.Data, ref b.Data, ref a.Data);
     ref num_val local = ref obj1.Data;
     if (double.IsInfinity(local.rp) || double.IsInfinity(local.ip))
       Mpl.Run.AppException.Raise("floating point error");
@@ -1200,7 +1197,7 @@ internal partial class Module1
     ((DimVal) obj1).m_dim = dim1;
     // Operand order here is a then b, the reverse of ahp at 639; keep each call as it is, because
     // the two paths hand the element and the scalar to mcRound in opposite positions.
-    Lorrevex.NumOps.mcRound(ref obj1.Data, ref a.Data, ref b.Data);
+    mcRound(ref obj1.Data, ref a.Data, ref b.Data);
     ref num_val local = ref obj1.Data;
     if (double.IsInfinity(local.rp) || double.IsInfinity(local.ip))
       Mpl.Run.AppException.Raise("floating point error");
@@ -1237,7 +1234,7 @@ internal partial class Module1
     else
       dim1 = Dim.Id(m_dim, 2u);
     ((DimVal) obj1).m_dim = dim1;
-    Lorrevex.NumOps.mcround(ref obj1.Data, ref a.Data, ref b.Data);
+    mcround(ref obj1.Data, ref a.Data, ref b.Data);
     ref num_val local = ref obj1.Data;
     if (double.IsInfinity(local.rp) || double.IsInfinity(local.ip))
       Mpl.Run.AppException.Raise("floating point error");

@@ -1,5 +1,6 @@
 internal partial class Module1
 {
+#if false // another copy of RaiseError(string, ulong); the one built is in Module1.cs
    // Passes a message to the native error reporter bp.
    private static unsafe void RaiseError(string message, ulong argNo)
    {
@@ -10,6 +11,7 @@ internal partial class Module1
          bp((sbyte*)p, argNo);
       }
    }
+#endif
 
    /// <summary>
    /// Applies the operation with scalar b to every entry of a, recursing into nested matrices. A

@@ -1,5 +1,6 @@
 internal partial class Module1
 {
+#if false // another copy of RaiseError(string, ulong); the one built is in Module1.cs
   /// <summary>
   /// The message is passed as a null-terminated ASCII byte string. argumentIndex selects which
   /// argument the error is attached to, and ulong.MaxValue marks none.
@@ -14,6 +15,7 @@ internal partial class Module1
       bp((sbyte*)pointer, argumentIndex);
     }
   }
+#endif
 
   internal static Lorrevex.MatVal AcotNested(Lorrevex.MatVal x)
   {
@@ -28,15 +30,15 @@ internal partial class Module1
         object value;
         if (element is Lorrevex.NumVal scalar)
         {
-          value = ch(scalar);
+          value = AcotScalar(scalar);
         }
         else if (element is Lorrevex.MatVal matrix)
         {
-          value = cg(matrix);
+          value = AcotVector(matrix);
         }
         else
         {
-          cf();
+          AcotElementError();
           return result;
         }
         result.set___nd4735e3a265e16eee03f5971(row, col, value);

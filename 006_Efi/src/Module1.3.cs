@@ -1,4 +1,4 @@
-using static Mcd;
+using Lorrevex;
 using Mpl.Run;
 
 partial class Module1
@@ -176,7 +176,7 @@ partial class Module1
               failure = 3;
               break;
             }
-            item = dk(matrix, num);
+            item = AddScalarToMatrix(matrix, num);
           }
         }
         else
@@ -270,7 +270,7 @@ partial class Module1
           NumVal rightNum = right as NumVal;
           if((object)rightNum != null)
           {
-            item = dk(leftMat, rightNum);
+            item = AddScalarToMatrix(leftMat, rightNum);
           }
           else
           {
@@ -289,15 +289,15 @@ partial class Module1
     // Same failure codes as ej. Here the positions come from ee and are reported through ed.
     if(failure >= 3)
     {
-      ed(ee(2uL));
+      ReversedAddOperandError(ReversedOperandIndex(2uL));
     }
     if(failure >= 2)
     {
-      ed(ee(2uL));
+      ReversedAddOperandError(ReversedOperandIndex(2uL));
     }
     if(failure >= 1)
     {
-      ed(ee(1uL));
+      ReversedAddOperandError(ReversedOperandIndex(1uL));
     }
     return rv;
   }
@@ -436,7 +436,7 @@ partial class Module1
               failure = 3;
               break;
             }
-            item = dk(rightMat, leftNum);
+            item = AddScalarToMatrix(rightMat, leftNum);
           }
         }
         else

@@ -2,9 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using Microsoft.Win32;
 using Mpl.Run;
-using Particeps;
-using Particeps.Rdb;
-using Particeps.MaxCore;
 
 internal unsafe partial class Module1
 {

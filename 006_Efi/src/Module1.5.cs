@@ -6,6 +6,7 @@ internal partial class Module1 {
         Element
     }
 
+#if false // another copy of RaiseError(string, ulong); the one built is in Module1.cs
     /// <summary>
     /// Appends a NUL and pins the ASCII bytes so the pointer handed to bp stays valid and
     /// terminated for the whole call; non-ASCII characters in message are not kept as written.
@@ -16,6 +17,7 @@ internal partial class Module1 {
             bp((sbyte*)pointer, argument);
         }
     }
+#endif
 
     /// <summary>
     /// Column vectors only: a matrix with more than one column is reported against argument 1
@@ -859,7 +861,7 @@ internal partial class Module1 {
         if (left.Data.m_rows != right.Data.m_rows) {
             RaiseError("array size mismatch", ulong.MaxValue);
         }
-        return kf(left, right);
+        return UnitlessMatrixMatrix(left, right);
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 internal partial class Module1 {
+#if false // another copy of RaiseError(string, ulong); the one built is in Module1.cs
     /// <summary>
     /// Marshals the message to an ANSI buffer for bp. The buffer is freed in finally, so it is
     /// released even when bp throws, which is how the errors raised here unwind.
@@ -13,6 +14,7 @@ internal partial class Module1 {
             global::System.Runtime.InteropServices.Marshal.FreeHGlobal(text);
         }
     }
+#endif
 
     /// <summary>
     /// Element-wise dispatch over two matrices. It uses the flat kernels when neither operand holds
@@ -84,17 +86,17 @@ internal partial class Module1 {
                 if ((leftNum is not null)) {
                     Lorrevex.NumVal rightNum = (right as Lorrevex.NumVal);
                     if ((rightNum is not null)) {
-                        element = ke(leftNum, rightNum);
+                        element = Atan2ScalarsInner(leftNum, rightNum);
                     }
 
                     else {
                         Lorrevex.MatVal rightMat = (right as Lorrevex.MatVal);
                         if ((rightMat is null)) {
-                            kc(jr(2ul));
+                            ReportInnerAtan2Element(MirrorArgumentIndex(2ul));
                             return result;
                         }
 
-                        element = it(rightMat, leftNum);
+                        element = Atan2ScalarVector(rightMat, leftNum);
                     }
 
                 }
@@ -102,23 +104,23 @@ internal partial class Module1 {
                 else {
                     Lorrevex.MatVal leftMat = (left as Lorrevex.MatVal);
                     if ((leftMat is null)) {
-                        kc(jr(1ul));
+                        ReportInnerAtan2Element(MirrorArgumentIndex(1ul));
                         return result;
                     }
 
                     Lorrevex.NumVal rightNum = (right as Lorrevex.NumVal);
                     if ((rightNum is not null)) {
-                        element = jp(leftMat, rightNum);
+                        element = Atan2VectorScalarReversed(leftMat, rightNum);
                     }
 
                     else {
                         Lorrevex.MatVal rightMat = (right as Lorrevex.MatVal);
                         if ((rightMat is null)) {
-                            kc(jr(2ul));
+                            ReportInnerAtan2Element(MirrorArgumentIndex(2ul));
                             return result;
                         }
 
-                        element = kd(leftMat, rightMat);
+                        element = Atan2VectorsInner(leftMat, rightMat);
                     }
 
                 }
@@ -1004,7 +1006,7 @@ internal partial class Module1 {
             return result;
         }
 
-        return mf(a, b);
+        return NestedBinaryB(a, b);
     }
 
     internal static Lorrevex.MatVal CeilScalarMatrix(Lorrevex.MatVal a, Lorrevex.NumVal b) {
@@ -1195,11 +1197,11 @@ internal partial class Module1 {
                     else {
                         Lorrevex.MatVal scalarMat = (scalar as Lorrevex.MatVal);
                         if ((scalarMat is null)) {
-                            nb(CeilFuzzySwappedArgumentIndex(2ul));
+                            CeilFuzzyNotScalarOrVector(CeilFuzzySwappedArgumentIndex(2ul));
                             return result;
                         }
 
-                        element = ng(scalarMat, itemNum);
+                        element = CeilFuzzyVectorScalar(scalarMat, itemNum);
                     }
 
                 }
@@ -1207,7 +1209,7 @@ internal partial class Module1 {
                 else {
                     Lorrevex.MatVal itemMat = (item as Lorrevex.MatVal);
                     if ((itemMat is null)) {
-                        nb(CeilFuzzySwappedArgumentIndex(1ul));
+                        CeilFuzzyNotScalarOrVector(CeilFuzzySwappedArgumentIndex(1ul));
                         return result;
                     }
 
@@ -1219,7 +1221,7 @@ internal partial class Module1 {
                     else {
                         Lorrevex.MatVal scalarMat = (scalar as Lorrevex.MatVal);
                         if ((scalarMat is null)) {
-                            nb(CeilFuzzySwappedArgumentIndex(2ul));
+                            CeilFuzzyNotScalarOrVector(CeilFuzzySwappedArgumentIndex(2ul));
                             return result;
                         }
 

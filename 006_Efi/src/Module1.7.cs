@@ -47,17 +47,17 @@ internal partial class Module1
                         {
                             if (right is Lorrevex.NumVal rightNumber)
                             {
-                                value = oh(leftNumber, rightNumber);
+                                value = CeilFuzzyScalarScalar(leftNumber, rightNumber);
                             }
                             else if (right is Lorrevex.MatVal rightMatrix)
                             {
-                                value = ky(rightMatrix, leftNumber);
+                                value = CeilFuzzyScalarVector(rightMatrix, leftNumber);
                             }
                             else
                             {
-                                oe(ni(2UL));
-                                oe(ni(2UL));
-                                oe(ni(1UL));
+                                CeilFuzzyNotScalarOrVector(CeilFuzzyArgumentIndex(2UL));
+                                CeilFuzzyNotScalarOrVector(CeilFuzzyArgumentIndex(2UL));
+                                CeilFuzzyNotScalarOrVector(CeilFuzzyArgumentIndex(1UL));
                                 return result;
                             }
                         }
@@ -65,22 +65,22 @@ internal partial class Module1
                         {
                             if (right is Lorrevex.NumVal otherNumber)
                             {
-                                value = ng(leftMatrix, otherNumber);
+                                value = CeilFuzzyVectorScalar(leftMatrix, otherNumber);
                             }
                             else if (right is Lorrevex.MatVal otherMatrix)
                             {
-                                value = og(leftMatrix, otherMatrix);
+                                value = CeilFuzzyVectorVector(leftMatrix, otherMatrix);
                             }
                             else
                             {
-                                oe(ni(2UL));
-                                oe(ni(1UL));
+                                CeilFuzzyNotScalarOrVector(CeilFuzzyArgumentIndex(2UL));
+                                CeilFuzzyNotScalarOrVector(CeilFuzzyArgumentIndex(1UL));
                                 return result;
                             }
                         }
                         else
                         {
-                            oe(ni(1UL));
+                            CeilFuzzyNotScalarOrVector(CeilFuzzyArgumentIndex(1UL));
                             return result;
                         }
                         result.set___nd4735e3a265e16eee03f5971(row, col, value);
@@ -122,17 +122,17 @@ internal partial class Module1
                         {
                             if (right is Lorrevex.NumVal rightNumber)
                             {
-                                value = oj(leftNumber, rightNumber);
+                                value = CeilScalarScalar(leftNumber, rightNumber);
                             }
                             else if (right is Lorrevex.MatVal rightMatrix)
                             {
-                                value = le(rightMatrix, leftNumber);
+                                value = CeilScalarVector(rightMatrix, leftNumber);
                             }
                             else
                             {
-                                of(nj(2UL));
-                                of(nj(2UL));
-                                of(nj(1UL));
+                                CeilNotScalarOrVector(CeilArgumentIndex(2UL));
+                                CeilNotScalarOrVector(CeilArgumentIndex(2UL));
+                                CeilNotScalarOrVector(CeilArgumentIndex(1UL));
                                 return result;
                             }
                         }
@@ -140,22 +140,22 @@ internal partial class Module1
                         {
                             if (right is Lorrevex.NumVal otherNumber)
                             {
-                                value = nd(leftMatrix, otherNumber);
+                                value = CeilVectorScalar(leftMatrix, otherNumber);
                             }
                             else if (right is Lorrevex.MatVal otherMatrix)
                             {
-                                value = oi(leftMatrix, otherMatrix);
+                                value = CeilVectorVector(leftMatrix, otherMatrix);
                             }
                             else
                             {
-                                of(nj(2UL));
-                                of(nj(1UL));
+                                CeilNotScalarOrVector(CeilArgumentIndex(2UL));
+                                CeilNotScalarOrVector(CeilArgumentIndex(1UL));
                                 return result;
                             }
                         }
                         else
                         {
-                            of(nj(1UL));
+                            CeilNotScalarOrVector(CeilArgumentIndex(1UL));
                             return result;
                         }
                         result.set___nd4735e3a265e16eee03f5971(row, col, value);

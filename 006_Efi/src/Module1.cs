@@ -50,51 +50,51 @@ internal partial class Module1
 	[DllImport("KERNEL32.dll", ExactSpelling = false, EntryPoint = "EncodePointer", PreserveSig = true, SetLastError = false)]
 	public unsafe extern static void* EncodePointer(void* _Ptr);
 	[SuppressUnmanagedCodeSecurity()]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
+	[DllImport("talnelin.dll", EntryPoint = "RaiseError", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe extern static void RaiseError(sbyte* message, ulong level);
 	[SuppressUnmanagedCodeSecurity()]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
+	[DllImport("msvcr120.dll", EntryPoint = "sinh", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal extern static double sinh(double p0);
 	[SuppressUnmanagedCodeSecurity()]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
+	[DllImport("msvcr120.dll", EntryPoint = "cosh", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal extern static double cosh(double p0);
 	[SuppressUnmanagedCodeSecurity()]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
+	[DllImport("msvcr120.dll", EntryPoint = "ldexp", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal extern static double ldexp(double p0, int p1);
 	[SuppressUnmanagedCodeSecurity()]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
+	[DllImport("msvcr120.dll", EntryPoint = "tanh", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal extern static double tanh(double p0);
 	[SuppressUnmanagedCodeSecurity()]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
+	[DllImport("msvcr120.dll", EntryPoint = "modf", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe extern static double modf(double p0, double* p1);
 	[SuppressUnmanagedCodeSecurity()]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
+	[DllImport("talnelin.dll", EntryPoint = "avr", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal extern static double avr(int p0);
 	[SuppressUnmanagedCodeSecurity()]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
+	[DllImport("msvcr120.dll", EntryPoint = "_isnan", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal extern static int _isnan(double p0);
 	[SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	internal unsafe extern static void* _getFiberPtrId();
 	[SuppressUnmanagedCodeSecurity()]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
+	[DllImport("msvcr120.dll", EntryPoint = "_cexit", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal extern static void _cexit();
 	[SuppressUnmanagedCodeSecurity()]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
+	[DllImport("KERNEL32.dll", EntryPoint = "Sleep", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal extern static void Sleep(uint p0);
 
 	[SuppressUnmanagedCodeSecurity()]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
+	[DllImport("msvcr120.dll", EntryPoint = "abort", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal extern static void abort();
 
@@ -102,7 +102,7 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	internal unsafe extern static void __security_init_cookie();
 	[SuppressUnmanagedCodeSecurity()]
-	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
+	[DllImport("msvcr120.dll", EntryPoint = "__FrameUnwindFilter", CallingConvention = CallingConvention.Cdecl, ExactSpelling = false, SetLastError = true, PreserveSig = true, BestFitMapping = false, ThrowOnUnmappableChar = false)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	internal unsafe extern static int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
@@ -944,11 +944,11 @@ internal partial class Module1
 	{
 		if (mx.HasPtrs)
 		{
-			return cj(mx);
+			return AcotNested(mx);
 		}
 		Lorrevex.Dim dim = ((Lorrevex.DimVal)mx).m_dim;
 		Lorrevex.Dim resultDim = (dim == Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id(dim, 1u);
-		Lorrevex.MatVal matVal = (mx.m_iarr == null) ? cl(mx) : ck(mx);
+		Lorrevex.MatVal matVal = (mx.m_iarr == null) ? AcotRealArray(mx) : AcotComplexArray(mx);
 		((Lorrevex.DimVal)matVal).m_dim = resultDim;
 		return matVal;
 	}

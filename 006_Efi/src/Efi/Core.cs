@@ -18,20 +18,20 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.bj(number);
+                result = Module1.AbsScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.bi(matrix);
+                    result = Module1.AbsVector(matrix);
                 }
                 else
                 {
                     // The argument is neither a scalar nor a matrix. The routine takes no argument
                     // index, and the method returns null.
-                    Module1.bh();
+                    Module1.AbsElementError();
                     result = null;
                 }
             }
@@ -45,18 +45,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.bs(number);
+                result = Module1.AcosScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.br(matrix);
+                    result = Module1.AcosVector(matrix);
                 }
                 else
                 {
-                    Module1.bq();
+                    Module1.AcosElementError();
                     result = null;
                 }
             }
@@ -70,18 +70,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.ca(number);
+                result = Module1.AcoshScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.bz(matrix);
+                    result = Module1.AcoshVector(matrix);
                 }
                 else
                 {
-                    Module1.bx();
+                    Module1.AcoshElementError();
                     result = null;
                 }
             }
@@ -95,18 +95,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.ch(number);
+                result = Module1.AcotScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.cg(matrix);
+                    result = Module1.AcotVector(matrix);
                 }
                 else
                 {
-                    Module1.cf();
+                    Module1.AcotElementError();
                     result = null;
                 }
             }
@@ -120,18 +120,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.co(number);
+                result = Module1.AcothScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.cn(matrix);
+                    result = Module1.AcothVectorElement(matrix);
                 }
                 else
                 {
-                    Module1.cm();
+                    Module1.AcothElementError();
                     result = null;
                 }
             }
@@ -145,18 +145,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.cv(number);
+                result = Module1.AcscScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.cu(matrix);
+                    result = Module1.AcscVectorElement(matrix);
                 }
                 else
                 {
-                    Module1.ct();
+                    Module1.AcscElementError();
                     result = null;
                 }
             }
@@ -170,18 +170,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.dc(number);
+                result = Module1.AcschScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.db(matrix);
+                    result = Module1.AcschVectorElement(matrix);
                 }
                 else
                 {
-                    Module1.da();
+                    Module1.AcschElementError();
                     result = null;
                 }
             }
@@ -202,19 +202,19 @@ namespace Efi
                 NumVal rightNumber = right as NumVal;
                 if (rightNumber != null)
                 {
-                    return Module1.dm(leftNumber, rightNumber);
+                    return Module1.AddScalars(leftNumber, rightNumber);
                 }
                 MatVal rightMatrix = right as MatVal;
                 if (rightMatrix != null)
                 {
                     // The operands are swapped: the matrix goes first even though it was the right
                     // argument.
-                    return Module1.dk(rightMatrix, leftNumber);
+                    return Module1.AddScalarToMatrix(rightMatrix, leftNumber);
                 }
                 // The right argument is unsupported. Execution falls through because left is a
                 // NumVal and not a MatVal, and then reaches the argument 1 report unless this
                 // report does not return.
-                Module1.dh(Module1.di(2ul));
+                Module1.AddOperandError(Module1.AddOperandIndex(2ul));
             }
             MatVal leftMatrix = left as MatVal;
             if (leftMatrix != null)
@@ -222,20 +222,20 @@ namespace Efi
                 NumVal rightNumber = right as NumVal;
                 if (rightNumber != null)
                 {
-                    return Module1.dl(leftMatrix, rightNumber);
+                    return Module1.AddMatrixScalar(leftMatrix, rightNumber);
                 }
                 MatVal rightMatrix = right as MatVal;
                 if (rightMatrix != null)
                 {
-                    return Module1.dj(leftMatrix, rightMatrix);
+                    return Module1.AddMatricesChecked(leftMatrix, rightMatrix);
                 }
                 // The left matrix is paired with an unsupported right argument. The same
                 // fall-through to the argument 1 report follows.
-                Module1.dh(Module1.di(2ul));
+                Module1.AddOperandError(Module1.AddOperandIndex(2ul));
             }
             // Reached when the left argument is neither a NumVal nor a MatVal, and also after
             // either argument 2 report above if that report returns.
-            Module1.dh(Module1.di(1ul));
+            Module1.AddOperandError(Module1.AddOperandIndex(1ul));
             return null;
         }
 
@@ -386,14 +386,14 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.hz(number);
+                result = Module1.AsinhScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.hy(matrix);
+                    result = Module1.AsinhVector(matrix);
                 }
                 else
                 {
@@ -411,18 +411,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.ih(number);
+                result = Module1.AtanScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.ig(matrix);
+                    result = Module1.AtanVector(matrix);
                 }
                 else
                 {
-                    Module1.ie();
+                    Module1.ReportAtanElement();
                     result = null;
                 }
             }
@@ -441,14 +441,14 @@ namespace Efi
                 NumVal rightNumber = right as NumVal;
                 if (rightNumber != null)
                 {
-                    return Module1.iv(leftNumber, rightNumber);
+                    return Module1.Atan2Scalars(leftNumber, rightNumber);
                 }
                 MatVal rightMatrix = right as MatVal;
                 if (rightMatrix != null)
                 {
-                    return Module1.it(rightMatrix, leftNumber);
+                    return Module1.Atan2ScalarVector(rightMatrix, leftNumber);
                 }
-                Module1.io(Module1.iq(2ul));
+                Module1.ReportAtan2Element(Module1.KeepArgumentIndex(2ul));
             }
             MatVal leftMatrix = left as MatVal;
             if (leftMatrix != null)
@@ -456,16 +456,16 @@ namespace Efi
                 NumVal rightNumber = right as NumVal;
                 if (rightNumber != null)
                 {
-                    return Module1.iu(leftMatrix, rightNumber);
+                    return Module1.Atan2VectorScalar(leftMatrix, rightNumber);
                 }
                 MatVal rightMatrix = right as MatVal;
                 if (rightMatrix != null)
                 {
-                    return Module1.ir(leftMatrix, rightMatrix);
+                    return Module1.Atan2Vectors(leftMatrix, rightMatrix);
                 }
-                Module1.io(Module1.iq(2ul));
+                Module1.ReportAtan2Element(Module1.KeepArgumentIndex(2ul));
             }
-            Module1.io(Module1.iq(1ul));
+            Module1.ReportAtan2Element(Module1.KeepArgumentIndex(1ul));
             return null;
         }
 
@@ -476,18 +476,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.km(number);
+                result = Module1.AtanhScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.kl(matrix);
+                    result = Module1.AtanhVector(matrix);
                 }
                 else
                 {
-                    Module1.kk();
+                    Module1.AtanhNotScalarOrVector();
                     result = null;
                 }
             }
@@ -501,18 +501,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.li(number);
+                result = Module1.CeilUnaryScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.lh(matrix);
+                    result = Module1.CeilUnaryVector(matrix);
                 }
                 else
                 {
-                    Module1.kw();
+                    Module1.CeilNotScalarOrVectorFirst();
                     result = null;
                 }
             }
@@ -531,14 +531,14 @@ namespace Efi
                 NumVal rightNumber = right as NumVal;
                 if (rightNumber != null)
                 {
-                    return Module1.lg(leftNumber, rightNumber);
+                    return Module1.CeilScalarScalar(leftNumber, rightNumber);
                 }
                 MatVal rightMatrix = right as MatVal;
                 if (rightMatrix != null)
                 {
-                    return Module1.le(rightMatrix, leftNumber);
+                    return Module1.CeilScalarVector(rightMatrix, leftNumber);
                 }
-                Module1.ku(Module1.kv(2ul));
+                Module1.CeilNotScalarOrVector(Module1.CeilArgumentIndex(2ul));
             }
             MatVal leftMatrix = left as MatVal;
             if (leftMatrix != null)
@@ -546,16 +546,16 @@ namespace Efi
                 NumVal rightNumber = right as NumVal;
                 if (rightNumber != null)
                 {
-                    return Module1.lf(leftMatrix, rightNumber);
+                    return Module1.CeilVectorScalar(leftMatrix, rightNumber);
                 }
                 MatVal rightMatrix = right as MatVal;
                 if (rightMatrix != null)
                 {
-                    return Module1.ld(leftMatrix, rightMatrix);
+                    return Module1.CeilVectorVector(leftMatrix, rightMatrix);
                 }
-                Module1.ku(Module1.kv(2ul));
+                Module1.CeilNotScalarOrVector(Module1.CeilArgumentIndex(2ul));
             }
-            Module1.ku(Module1.kv(1ul));
+            Module1.CeilNotScalarOrVector(Module1.CeilArgumentIndex(1ul));
             return null;
         }
 
@@ -566,18 +566,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.lc(number);
+                result = Module1.CeilFuzzyUnaryScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.lb(matrix);
+                    result = Module1.CeilFuzzyUnaryVector(matrix);
                 }
                 else
                 {
-                    Module1.kt();
+                    Module1.CeilFuzzyNotScalarOrVectorFirst();
                     result = null;
                 }
             }
@@ -596,14 +596,14 @@ namespace Efi
                 NumVal rightNumber = right as NumVal;
                 if (rightNumber != null)
                 {
-                    return Module1.la(leftNumber, rightNumber);
+                    return Module1.CeilFuzzyScalarScalar(leftNumber, rightNumber);
                 }
                 MatVal rightMatrix = right as MatVal;
                 if (rightMatrix != null)
                 {
-                    return Module1.ky(rightMatrix, leftNumber);
+                    return Module1.CeilFuzzyScalarVector(rightMatrix, leftNumber);
                 }
-                Module1.kr(Module1.ks(2ul));
+                Module1.CeilFuzzyNotScalarOrVector(Module1.CeilFuzzyArgumentIndex(2ul));
             }
             MatVal leftMatrix = left as MatVal;
             if (leftMatrix != null)
@@ -611,16 +611,16 @@ namespace Efi
                 NumVal rightNumber = right as NumVal;
                 if (rightNumber != null)
                 {
-                    return Module1.kz(leftMatrix, rightNumber);
+                    return Module1.CeilFuzzyVectorScalar(leftMatrix, rightNumber);
                 }
                 MatVal rightMatrix = right as MatVal;
                 if (rightMatrix != null)
                 {
-                    return Module1.kx(leftMatrix, rightMatrix);
+                    return Module1.CeilFuzzyVectorVector(leftMatrix, rightMatrix);
                 }
-                Module1.kr(Module1.ks(2ul));
+                Module1.CeilFuzzyNotScalarOrVector(Module1.CeilFuzzyArgumentIndex(2ul));
             }
-            Module1.kr(Module1.ks(1ul));
+            Module1.CeilFuzzyNotScalarOrVector(Module1.CeilFuzzyArgumentIndex(1ul));
             return null;
         }
 
@@ -631,18 +631,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.oy(number);
+                result = Module1.CnormScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.ox(matrix);
+                    result = Module1.CnormVector(matrix);
                 }
                 else
                 {
-                    Module1.ow();
+                    Module1.CnormShapeError();
                     result = null;
                 }
             }
@@ -656,18 +656,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.pf(number);
+                result = Module1.ConjugateScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.pe(matrix);
+                    result = Module1.ConjugateMatrix(matrix);
                 }
                 else
                 {
-                    Module1.pd();
+                    Module1.ConjugateShapeError();
                     result = null;
                 }
             }
@@ -681,18 +681,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.pl(number);
+                result = Module1.CosScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.pk(matrix);
+                    result = Module1.CosVector(matrix);
                 }
                 else
                 {
-                    Module1.pj();
+                    Module1.CosShapeError();
                     result = null;
                 }
             }
@@ -706,18 +706,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.ps(number);
+                result = Module1.CoshScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.pr(matrix);
+                    result = Module1.CoshVector(matrix);
                 }
                 else
                 {
-                    Module1.pq();
+                    Module1.CoshShapeError();
                     result = null;
                 }
             }
@@ -731,18 +731,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.pz(number);
+                result = Module1.CotScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.py(matrix);
+                    result = Module1.CotVector(matrix);
                 }
                 else
                 {
-                    Module1.px();
+                    Module1.CotShapeError();
                     result = null;
                 }
             }
@@ -1123,18 +1123,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.yo(number);
+                result = Module1.HeavisideScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.yn(matrix);
+                    result = Module1.HeavisideVector(matrix);
                 }
                 else
                 {
-                    Module1.ym();
+                    Module1.HeavisideArgError();
                     result = null;
                 }
             }
@@ -1173,18 +1173,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.ze(number);
+                result = Module1.Log0Scalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.zd(matrix);
+                    result = Module1.Log0Vector(matrix);
                 }
                 else
                 {
-                    Module1.yw();
+                    Module1.Log0ArgError();
                     result = null;
                 }
             }
@@ -1198,18 +1198,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.zc(number);
+                result = Module1.LogScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.zb(matrix);
+                    result = Module1.LogVector(matrix);
                 }
                 else
                 {
-                    Module1.yv();
+                    Module1.LogArgError();
                     result = null;
                 }
             }
@@ -1228,14 +1228,14 @@ namespace Efi
                 NumVal rightNumber = right as NumVal;
                 if (rightNumber != null)
                 {
-                    return Module1.za(leftNumber, rightNumber);
+                    return Module1.LogbScalars(leftNumber, rightNumber);
                 }
                 MatVal rightMatrix = right as MatVal;
                 if (rightMatrix != null)
                 {
-                    return Module1.yy(rightMatrix, leftNumber);
+                    return Module1.LogbVectorBase(rightMatrix, leftNumber);
                 }
-                Module1.yt(Module1.yu(2ul));
+                Module1.ScalarOrVectorError(Module1.ArgIndex(2ul));
             }
             MatVal leftMatrix = left as MatVal;
             if (leftMatrix != null)
@@ -1243,16 +1243,16 @@ namespace Efi
                 NumVal rightNumber = right as NumVal;
                 if (rightNumber != null)
                 {
-                    return Module1.yz(leftMatrix, rightNumber);
+                    return Module1.LogbVectorValue(leftMatrix, rightNumber);
                 }
                 MatVal rightMatrix = right as MatVal;
                 if (rightMatrix != null)
                 {
-                    return Module1.yx(leftMatrix, rightMatrix);
+                    return Module1.LogbVectors(leftMatrix, rightMatrix);
                 }
-                Module1.yt(Module1.yu(2ul));
+                Module1.ScalarOrVectorError(Module1.ArgIndex(2ul));
             }
-            Module1.yt(Module1.yu(1ul));
+            Module1.ScalarOrVectorError(Module1.ArgIndex(1ul));
             return null;
         }
 
@@ -1267,14 +1267,14 @@ namespace Efi
                 NumVal rightNumber = right as NumVal;
                 if (rightNumber != null)
                 {
-                    return Module1.abh(leftNumber, rightNumber);
+                    return Module1.ModScalars(leftNumber, rightNumber);
                 }
                 MatVal rightMatrix = right as MatVal;
                 if (rightMatrix != null)
                 {
                     return Module1.abf(rightMatrix, leftNumber);
                 }
-                Module1.abc(Module1.abd(2ul));
+                Module1.ReportModOperand(Module1.abd(2ul));
             }
             MatVal leftMatrix = left as MatVal;
             if (leftMatrix != null)
@@ -1287,11 +1287,11 @@ namespace Efi
                 MatVal rightMatrix = right as MatVal;
                 if (rightMatrix != null)
                 {
-                    return Module1.abe(leftMatrix, rightMatrix);
+                    return Module1.ModVectors(leftMatrix, rightMatrix);
                 }
-                Module1.abc(Module1.abd(2ul));
+                Module1.ReportModOperand(Module1.abd(2ul));
             }
-            Module1.abc(Module1.abd(1ul));
+            Module1.ReportModOperand(Module1.abd(1ul));
             return null;
         }
 
@@ -1302,18 +1302,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.aer(number);
+                result = Module1.NegateScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.aeq(matrix);
+                    result = Module1.NegateArray(matrix);
                 }
                 else
                 {
-                    Module1.aep();
+                    Module1.ReportNegateOperand();
                     result = null;
                 }
             }
@@ -2208,16 +2208,16 @@ namespace Efi
                 NumVal rightNumber = right as NumVal;
                 if (rightNumber != null)
                 {
-                    return Module1.adc(leftNumber, rightNumber);
+                    return Module1.MultiplyScalars(leftNumber, rightNumber);
                 }
                 MatVal rightMatrix = right as MatVal;
                 if (rightMatrix != null)
                 {
-                    return Module1.ada(rightMatrix, leftNumber);
+                    return Module1.MultiplyScalarByArray(rightMatrix, leftNumber);
                 }
                 // The right argument is unsupported, and control falls through to the argument 1
                 // report as in add.
-                Module1.acx(Module1.acy(2ul));
+                Module1.ReportProductOperand(Module1.ProductOperand(2ul));
             }
             MatVal leftMatrix = left as MatVal;
             if (leftMatrix != null)
@@ -2225,16 +2225,16 @@ namespace Efi
                 NumVal rightNumber = right as NumVal;
                 if (rightNumber != null)
                 {
-                    return Module1.adb(leftMatrix, rightNumber);
+                    return Module1.MultiplyArrayByScalar(leftMatrix, rightNumber);
                 }
                 MatVal rightMatrix = right as MatVal;
                 if (rightMatrix != null)
                 {
-                    return Module1.acz(leftMatrix, rightMatrix);
+                    return Module1.MultiplyArrays(leftMatrix, rightMatrix);
                 }
-                Module1.acx(Module1.acy(2ul));
+                Module1.ReportProductOperand(Module1.ProductOperand(2ul));
             }
-            Module1.acx(Module1.acy(1ul));
+            Module1.ReportProductOperand(Module1.ProductOperand(1ul));
             return null;
         }
 

@@ -13,10 +13,8 @@ using global::Microsoft.VisualBasic.CompilerServices;
 using global::Mpl;
 using global::Mpl.Run;
 using global::Lorrevex;
-using global::talnelin.Properties;
 using System.Runtime.CompilerServices;
 
-namespace talnelin;
 internal unsafe partial class Module1
 {
 	/// <summary>
