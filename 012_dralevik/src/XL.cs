@@ -159,8 +159,10 @@ namespace dralevik {
 
         public static int GetSharedStringId(string s, DocumentContext context) {
             if (!s_UseSharedStrings) AppException.Raise("GetSharedStringId called when s_UseSharedStrings is false.");
-            // This counts every request, including repeats. New ids come from the current
-            // dictionary size, so they extend the ids loaded from the file.
+            LoadStringDocIfNeeded(context);
+            // This counts every request, including repeats. New ids come from the size of the
+            // id-to-string table, which holds the strings loaded from the file, so they extend
+            // the loaded ids.
             context.sharedStringRunningTotalCount++;
             if (context.sharedStrings_StringToInt.ContainsKey(s)) {
                 return context.sharedStrings_StringToInt[s];
@@ -168,7 +170,7 @@ namespace dralevik {
 
             // New strings get ids in order of first use. If the table already has 5 entries, the
             // next new string gets id 5.
-            int n = context.sharedStrings_StringToInt.Count;
+            int n = context.sharedStrings_IntToString.Count;
 
             context.sharedStrings_StringToInt[s] = n;
             context.sharedStrings_IntToString[n] = s;
@@ -334,7 +336,7 @@ namespace dralevik {
                     rowNode = prowNode;
                     rowAddress = i;
                 } else if (i < rowAddress) {
-                    switch (desc.BlankRows) {
+                    switch ((uint)desc.BlankRows) {
                         case ((uint)BlankRows.Skip): break;
                         case ((uint)BlankRows.Warn):
                             // need to count the number of skipped rows

@@ -1,10 +1,5 @@
 using Lorrevex;
 using Mpl;
-using Mpls;
-using Mpl.Units.SI;
-using Mpl.Units.SI.Fixed;
-using Mpl.Units.ISQMechanics;
-using Mpl.Units.ISQChemistry;
 
 namespace EfiDebug {
 public class values {

@@ -166,7 +166,7 @@ namespace Efi
     //
     //  Matrix extension functions
     //
-    public struct Matrix
+    public partial struct Matrix
     {
         /// <summary>
         /// Raises for a non-square matrix and for anything that is not a matrix. The final return
@@ -441,7 +441,7 @@ namespace Efi
                         Dim d;
 
                         d = Dim.Mult(((DimVal)m).m_dim, ((DimVal)mb).m_dim);
-                        mret = ((DimVal)Module1.hd(m, mb)).dv(d);
+                        mret = (MatVal)((DimVal)Module1.hd(m, mb)).dv(d);
                     }
                     else
                     {
@@ -1078,6 +1078,11 @@ namespace Efi
     /// </summary>
     class eq_ignoreIp_pred : comparison_pred
     {
+        public eq_ignoreIp_pred(double rp, Dim dim, double tol)
+            : base(rp, dim, tol)
+        {
+        }
+
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public override bool eval(NumVal theNum)
         {

@@ -17,8 +17,8 @@ namespace Efi
         /// The argument starts as 0 in both parts with unit d, so each call only writes the real
         /// part.
         /// </summary>
-        private Fdelegate(Function f, Dim d) { m_f = (F<object, object>)f.AsDelegate_1(); m_arg = new NumVal(0.0, 0.0, d); }
-        private Fdelegate(Function f) { m_f = (F<object, object>)f.AsDelegate_1(); m_arg = new NumVal(); }
+        private Fdelegate(Function f, Dim d) { m_f = new F<object, object>(f.AsDelegate_1()); m_arg = new NumVal(0.0, 0.0, d); }
+        private Fdelegate(Function f) { m_f = new F<object, object>(f.AsDelegate_1()); m_arg = new NumVal(); }
 
         /// <summary>
         /// Returns whatever the function yields, unchecked, so the caller must handle non-numeric

@@ -809,5 +809,53 @@ namespace Efi
 
         [return: MarshalAs(UnmanagedType.U1)]
         public delegate bool predicate_nint(uint A_0);
+
+        public static unsafe double as_real(object v, uint param, string msg)
+        {
+            double ret = 0.0;
+            if (!is_real(v, &ret)) { je(msg, param); }
+            return ret;
+        }
+
+        public static double as_real(object v, uint param) { return as_real(v, param, "must be real"); }
+
+        public static double as_real(object v) { return as_real(v, uint.MaxValue, "must be real"); }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public static unsafe bool is_preal(object v)
+        {
+            double d = 0.0;
+            return is_real(v, &d) && d > 0.0;
+        }
+
+        public static double as_preal(object v, uint param, string msg)
+        {
+            double d = as_real(v, param, msg);
+            if (!(d > 0.0)) { je(msg, param); }
+            return d;
+        }
+
+        public static double as_preal(object v, uint param) { return as_preal(v, param, "must be positive"); }
+
+        public static double as_nnreal(object v, uint param, string msg)
+        {
+            double d = as_real(v, param, msg);
+            if (!(d >= 0.0)) { je(msg, param); }
+            return d;
+        }
+
+        public static double as_nnreal(object v, uint param) { return as_nnreal(v, param, "must be non-negative"); }
+
+        /// <summary>
+        /// A positive integer; the predicate_pint delegates take it as uint.
+        /// </summary>
+        public static unsafe uint as_pint(object v, uint param, string msg)
+        {
+            int i = 0;
+            if (!is_int(v, &i) || i <= 0) { je(msg, param); }
+            return (uint)i;
+        }
+
+        public static uint as_pint(object v, uint param) { return as_pint(v, param, "must be positive integer"); }
     }
 }
