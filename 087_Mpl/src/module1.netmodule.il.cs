@@ -47,7 +47,7 @@ internal partial class Module1
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void* _getFiberPtrId();
 
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("msvcr120.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_amsg_exit", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void _amsg_exit(int p0);
@@ -57,42 +57,42 @@ internal partial class Module1
     public static extern void __security_init_cookie();
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("KERNEL32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "Sleep", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public static extern void Sleep(uint p0);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("Efi.Finance.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ThrowModuleLoadException", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public static extern void ThrowModuleLoadException(string p0, Exception p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("Efi.Finance.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ThrowModuleLoadException", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void ThrowModuleLoadException(string p0);
 
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("Efi.Finance.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ReportModuleLoadFailure", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void ReportModuleLoadFailure();
 
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("Efi.Finance.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ThrowNestedModuleLoadException", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern void ThrowNestedModuleLoadException(Exception p0, Exception p1);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("Efi.Finance.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "RegisterModuleUninitializer", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public static extern void RegisterModuleUninitializer(EventHandler p0);
 
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("msvcr120.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_cexit", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public static extern void _cexit();
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("msvcr120.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__FrameUnwindFilter", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
@@ -125,11 +125,11 @@ internal partial class Module1
     public static extern unsafe double fvadj(double p0, Efi.aRealVec* p1);
 
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("msvcr120.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_isnan", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     public static extern int _isnan(double p0);
 
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("msvcr120.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_ftime64", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void _ftime64(__timeb64* p0);
@@ -175,18 +175,18 @@ internal partial class Module1
     public static extern double cumprn(double p0, uint p1, double p2, uint p3, uint p4, uint p5);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("Efi.Finance.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "ReleaseAllocator", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void ReleaseAllocator(Efi.ImcAllocator* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("Efi.Finance.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "GrowAllocator", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     public static extern unsafe void GrowAllocator(Efi.ImcAllocator* p0, uint p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
+    [DllImport("Efi.Finance.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "FreeSized", ExactSpelling = false, PreserveSig = true, SetLastError = true)]
     public static extern unsafe void FreeSized(sbyte* p0, uint p1);
 
     /// <summary>
