@@ -170,6 +170,16 @@ namespace Engine.Misc
             return sb.ToString();
         }
 
+        /// <summary>
+        /// Text made safe to put in XAML: the XML special characters become entities, and a
+        /// leading '{' is escaped so it is not read as a markup extension. "a<b" gives "a&lt;b".
+        /// </summary>
+        public static string MangleForXAML(string str)
+        {
+            string s = System.Security.SecurityElement.Escape(str);
+            return s.StartsWith("{") ? "{}" + s : s;
+        }
+
         public static string StringQuote(string str)
         {
             return StringQuote(str, '"', '\\');

@@ -67,6 +67,11 @@ object eval (string s);
 object eval (TextReader t);
 
 //
+// Read an object from a string; tf maps the tag of each tagged symbol.
+//
+object read (string s, Engine.TagFunction tf);
+
+//
 // Special Handling (mostly debugging):
 // This sets variables directly by namen regardless of packaging.
 //

@@ -62,6 +62,15 @@ namespace Engine
 		}
 
 		/// <summary>
+		/// The tag bound to the region it was read in: region 5 and tag "0x0000001A" give
+		/// "5/0x0000001A".
+		/// </summary>
+		public static string EncodeRegionID(int region_id, string tag)
+		{
+			return region_id.ToString(System.Globalization.CultureInfo.InvariantCulture) + "/" + tag;
+		}
+
+		/// <summary>
 		/// Given a string starting with "mc__2D_FONT", returns it with the font tag replaced by "mc_".
 		/// </summary>
 		public static string StripFontTag(string s)

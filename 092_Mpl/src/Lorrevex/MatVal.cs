@@ -1324,7 +1324,7 @@ public sealed unsafe partial class MatVal : DimVal
 	public object get___n6b86b273ff34fce19d6b804e(int i) { return GetLinear(i); }
 	public object get___nd4735e3a265e16eee03f5971(int i, int j) { return GetAt(i, j); }
 	public object aref_2(int i, int j) { return GetAt(i, j); }
-	public object this[int i, int j] { get { return GetAt(i, j); } set { SetAt(i, j, value); } }
+	public object this[int i, int j] { get { return GetAt(i, j); } set { SetAt(i, j, AsCell(value)); } }
 
 	public Dim get_1_dim(int i) { return get_dim(i + m_offset); }
 	public Dim get_2_dim(int i, int j) { return get_dim(i + m_offset + j * Data.RefCount); }

@@ -54,6 +54,17 @@ namespace Lorrevex
     public static UnitSystem s_default_unit_system;
 
     /// <summary>
+    /// The group of the unit system, and the number (RO number) that tells this options set's
+    /// variant of it apart in the group. Every options set gets a number of its own.
+    /// </summary>
+    public UnitSystemGroup m_unit_system_group = s_default_unit_system_group;
+    public int m_ro_number = System.Threading.Interlocked.Increment(ref s_ro_count);
+
+    static int s_ro_count;
+
+    public static UnitSystemGroup s_default_unit_system_group;
+
+    /// <summary>
     /// Copies this instance's settings into the current thread's statics, then reinitialises Dim
     /// for that thread. Any new setting must be added here and in SaveThreadOptions.
     /// </summary>
@@ -141,6 +152,7 @@ namespace Lorrevex
            "V{Current-60000 Length 120000 Mass 60000 Time-120000}"),
            new Unit("volt","V","Potential",1,
            "V{Current-60000 Length 120000 Mass 60000 Time-180000}")});
+      s_default_unit_system_group = new UnitSystemGroup(s_default_unit_system);
       s_init = new RuntimeOptionsInitializer();
     }
   }

@@ -90,8 +90,57 @@ namespace Lorrevex
         private Dim[] m_line;   // per row or per column
         private RC m_rc;
         private Dim[,] m_dims;  // per element
+        private int m_rows = 1, m_cols = 1;
 
         private MatDim() { }
+
+        /// <summary>Rows of the matrix this describes (1 where it was made from a single unit).</summary>
+        public int Rows { get { return m_rows; } }
+
+        /// <summary>
+        /// One unit per column: first for column start, the units of rest for the columns after it
+        /// (the units of an ODE solution table: x, then each state component).
+        /// </summary>
+        public static MatDim makeColDimension(Dim first, Dim[] rest, int start)
+        {
+            Dim[] cols = new Dim[start + 1 + rest.Length];
+            for (int j = 0; j < cols.Length; j++) cols[j] = j < start ? Dim.identity : (j == start ? first : rest[j - start - 1]);
+            return new MatDim { m_rc = RC.COL, m_line = cols, m_cols = cols.Length };
+        }
+
+        public static MatDim makeColDimension(Dim first, Dim rest, int start) { return makeColDimension(first, new[] { rest }, start); }
+
+        /// <summary>The units of column j, one per row.</summary>
+        public Dim[] ColDimensionArray(int j)
+        {
+            Dim[] dims = new Dim[m_rows];
+            for (int i = 0; i < m_rows; i++) dims[i] = dim(i, j);
+            return dims;
+        }
+
+        public static MatDim Transpose(MatDim d)
+        {
+            MatDim t = new MatDim { m_uniform = d.m_uniform, m_line = d.m_line, m_rc = d.m_rc == RC.ROW ? RC.COL : RC.ROW, m_rows = d.m_cols, m_cols = d.m_rows };
+            if (d.m_dims != null)
+            {
+                t.m_dims = new Dim[d.m_cols, d.m_rows];
+                for (int i = 0; i < d.m_rows; i++)
+                    for (int j = 0; j < d.m_cols; j++)
+                        t.m_dims[j, i] = d.m_dims[i, j];
+            }
+            return t;
+        }
+
+        /// <summary>The units of a's column 0 must equal b's row by row; a is returned. param is the argument position an error names.</summary>
+        public static MatDim Eq(MatDim a, MatDim b, uint param)
+        {
+            for (int i = 0; i < a.m_rows; i++)
+            {
+                Dim x = a.dim(i, 0), y = b.dim(i, 0);
+                if ((object)x != (object)y) Dim.Eq(x, y, param);
+            }
+            return a;
+        }
 
         public static MatDim make(Dim d) { return new MatDim { m_uniform = d }; }
 
@@ -99,12 +148,12 @@ namespace Lorrevex
 
         public static MatDim make(MatVal m)
         {
-            if (m.IsUniform) return make(m.m_dim);
+            if (m.IsUniform) return new MatDim { m_uniform = m.m_dim, m_rows = m.Rows, m_cols = m.Cols };
             Dim[,] dims = new Dim[m.Rows, m.Cols];
             for (int i = 0; i < m.Rows; i++)
                 for (int j = 0; j < m.Cols; j++)
                     dims[i, j] = m.get_2_dim(i, j);
-            return new MatDim { m_dims = dims };
+            return new MatDim { m_dims = dims, m_rows = m.Rows, m_cols = m.Cols };
         }
 
         /// <summary>The dimension of every element, or null when they differ.</summary>

@@ -7,7 +7,7 @@ using System.Runtime.Hosting;
 using System.Security.Policy;
 using System.Collections;
 
-namespace ManagedUtilities {
+namespace utl_mgd {
 public struct LabelUtils {
    public static char [] s_sharp;
 

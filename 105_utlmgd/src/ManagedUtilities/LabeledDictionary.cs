@@ -7,7 +7,7 @@ using System.Runtime.Hosting;
 using System.Security.Policy;
 using System.Collections;
 
-namespace ManagedUtilities {
+namespace utl_mgd {
 /// <summary>
 /// Hashtable whose keys are stored in canonical labeled form, so "p{b,a}" and "p{a,b}" are one
 /// entry. Reads with a wild key can match any stored key whose labels unify.

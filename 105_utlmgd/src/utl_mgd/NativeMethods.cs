@@ -25,12 +25,6 @@ internal static unsafe class NativeMethods
   [DllImport("kernel32.dll")]
   internal static extern int ReleaseMutex(void* handle);
 
-  /// <summary>
-  /// initialOwner is a Win32 BOOL; a null name gives an unnamed mutex.
-  /// </summary>
-  [DllImport("kernel32.dll", CharSet = CharSet.Unicode, ExactSpelling = true)]
-  internal static extern void* CreateMutexW(void* mutexAttributes, int initialOwner, string name);
-
   [DllImport("kernel32.dll")]
   internal static extern int SetEvent(void* handle);
 

@@ -6,7 +6,7 @@ public unsafe partial class SafeEvent
   /// A manual-reset event that starts unsignalled; it stays set until Reset.
   /// </summary>
   public SafeEvent(string name)
-    : base(name, NativeMethods.CreateEventW(null, 1, 0, null)) { }
+    : base(name, ManagedMethods.CreateEventW(null, 1, 0, null)) { }
 }
 
 }

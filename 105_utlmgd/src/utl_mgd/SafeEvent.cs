@@ -6,8 +6,8 @@ public unsafe partial class SafeEvent : SafeWaitHandle
   /// <summary>
   /// The results of SetEvent and ResetEvent are ignored.
   /// </summary>
-  public void Set() { NativeMethods.SetEvent(m_handle); }
-  public void Reset() { NativeMethods.ResetEvent(m_handle); }
+  public void Set() { ManagedMethods.SetEvent(m_handle); }
+  public void Reset() { ManagedMethods.ResetEvent(m_handle); }
 }
 
 }

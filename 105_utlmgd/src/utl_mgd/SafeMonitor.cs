@@ -44,7 +44,7 @@ public class SafeMonitor {
 	IntPtr q =
 	  Marshal.AllocHGlobal(40); // sizeof(_RTL_CRITICAL_SECTION)==40
 	p = q;
-	NativeMethods.InitializeCriticalSection(q);
+	ManagedMethods.InitializeCriticalSection(q);
 	csr = new CSecRecord(q.ToInt64(), inc);
 	s_csecmap[o] = csr; }
       else {
@@ -65,22 +65,22 @@ public class SafeMonitor {
     try {
       while (s_csecpool.Count != 0) {
 	IntPtr p = new IntPtr((long)s_csecpool.Pop());
-	NativeMethods.DeleteCriticalSection(p);
+	ManagedMethods.DeleteCriticalSection(p);
 	Marshal.FreeHGlobal(p); } }
     finally {s_mutex.Free();} }
   private static int on_exit() { Free(); return 0; }
   public static void Enter(object o) {
     IntPtr p = GetCriticalSection(o, 1);
-    NativeMethods.EnterCriticalSection(p); }
+    ManagedMethods.EnterCriticalSection(p); }
   public static bool TryEnter(object o) {
     IntPtr p = GetCriticalSection(o, 1);
-    if (NativeMethods.TryEnterCriticalSection(p) != 0) return true;
+    if (ManagedMethods.TryEnterCriticalSection(p) != 0) return true;
     // Undoes the count taken above, because the section was not entered.
     GetCriticalSection(o, -1);
     return false; }
   public static void Exit(object o) {
     IntPtr p = GetCriticalSection(o, -1);
-    NativeMethods.LeaveCriticalSection(p); }
+    ManagedMethods.LeaveCriticalSection(p); }
 }
 
 }

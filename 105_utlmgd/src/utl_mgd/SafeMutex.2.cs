@@ -3,17 +3,20 @@ namespace utl_mgd {
 public unsafe partial class SafeMutex
 {
   /// <summary>
-  /// The name labels the mutex (ToString); the system mutex itself is unnamed and unowned.
+  /// The name labels the mutex (ToString); the mutex itself is unnamed and unowned.
   /// </summary>
   public SafeMutex(string name)
-    : base(name, NativeMethods.CreateMutexW(null, 0, null)) { }
+    : base(name, ManagedMethods.CreateMutex(null)) { }
 
   /// <summary>
-  /// A nonzero named also gives the name to the system mutex, so every SafeMutex made with that
-  /// name shares one lock.
+  /// With named set the name is also given to the mutex, so every SafeMutex made with that name
+  /// shares one lock.
   /// </summary>
+  public SafeMutex(string name, bool named)
+    : base(name, ManagedMethods.CreateMutex(named ? name : null)) { }
+
   public SafeMutex(string name, int named)
-    : base(name, NativeMethods.CreateMutexW(null, 0, named != 0 ? name : null)) { }
+    : this(name, named != 0) { }
 }
 
 }

@@ -14,7 +14,7 @@ public unsafe partial class SafeMutex : SafeWaitHandle
   {
     // Should only used where the semantics of multiple Release calls are clear.
     // Normally you should use a EnsureReleased to worry about multiple releases.
-    NativeMethods.ReleaseMutex(m_handle);
+    ManagedMethods.ReleaseMutex(m_handle);
   }
   /// <summary>
   /// Releases until ReleaseMutex fails or max_tries releases succeed, and 0 releases nothing. For
@@ -26,14 +26,14 @@ public unsafe partial class SafeMutex : SafeWaitHandle
     if (max_tries != 0)
     {
       uint u = 0;
-      while (NativeMethods.ReleaseMutex(m_handle) != 0) if (++u == max_tries) break;
+      while (ManagedMethods.ReleaseMutex(m_handle) != 0) if (++u == max_tries) break;
     }
   }
   public void EnsureReleased()
   {
     // We make a best-effort to make sure that the mutex eventually gets released.
     uint u = 0;
-    while (NativeMethods.ReleaseMutex(m_handle) != 0)
+    while (ManagedMethods.ReleaseMutex(m_handle) != 0)
       if (++u == 1000) break;
   }
   [HandleProcessCorruptedStateExceptions]

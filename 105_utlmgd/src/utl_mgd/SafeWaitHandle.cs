@@ -13,17 +13,17 @@ public abstract unsafe class SafeWaitHandle : IDisposable
   protected void* m_handle;
   protected SafeWaitHandle(string name, void* handle)
     { m_name = name; m_handle = handle; }
-  private void finalize() { NativeMethods.CloseHandle(m_handle); }
-  private void dispose() { NativeMethods.CloseHandle(m_handle); }
-  public void WaitOne() { NativeMethods.WaitForSingleObject(m_handle, 0xFFFFFFFF); }
+  private void finalize() { ManagedMethods.CloseHandle(m_handle); }
+  private void dispose() { ManagedMethods.CloseHandle(m_handle); }
+  public void WaitOne() { ManagedMethods.WaitForSingleObject(m_handle, 0xFFFFFFFF); }
   /// <summary>
   /// -1 waits forever, and other negative values wrap to large unsigned timeouts. Only WAIT_TIMEOUT
   /// yields false; every other result counts as signalled.
   /// </summary>
   public bool WaitOneWithTimeout(int ms)
   {
-    if (ms == -1) {NativeMethods.WaitForSingleObject(m_handle, 0xFFFFFFFF); return true;}
-    uint n = NativeMethods.WaitForSingleObject(m_handle, (uint)ms);
+    if (ms == -1) {ManagedMethods.WaitForSingleObject(m_handle, 0xFFFFFFFF); return true;}
+    uint n = ManagedMethods.WaitForSingleObject(m_handle, (uint)ms);
     if (n == WAIT_TIMEOUT) return false;
     return true;
   }

@@ -20,7 +20,7 @@ public partial class MessageQueue<Owner, Data, Msg>
     Msg msg = default(Msg);
     for (;;) {
       // WAIT_OBJECT_0 (0): Stop has set the event.
-      if (death != (void*)(-1L) && NativeMethods.WaitForSingleObject(death, 0) == 0) break;
+      if (death != (void*)(-1L) && ManagedMethods.WaitForSingleObject(death, 0) == 0) break;
       if (!a.Item3.GetMessage(ref msg, 100)) continue;
       owner = a.Item1.Target as Owner;
       if (owner == null) break;
@@ -36,7 +36,7 @@ public partial class MessageQueue<Owner, Data, Msg>
   /// </summary>
   public unsafe void Stop()
   {
-    if (m_death_handle != (void*)(-1L)) NativeMethods.SetEvent(m_death_handle);
+    if (m_death_handle != (void*)(-1L)) ManagedMethods.SetEvent(m_death_handle);
   }
 }
 

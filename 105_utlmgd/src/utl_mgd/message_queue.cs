@@ -58,7 +58,7 @@ public partial class MessageQueue<Owner, Data, Msg> : Queue, IDisposable where O
     if (m_thread.Name == null)
       m_thread.Name = "MsgLoop(" + owner.ToString() + ")";
     if (bStopThreadOnFinalize)
-      m_death_handle = NativeMethods.CreateEventW(null, 1, 0, null);
+      m_death_handle = ManagedMethods.CreateEventW(null, 1, 0, null);
     m_thread.Start(Tuple.Create<WeakReference, Data, Mailbox<Msg>, OnInit, OnMessage, long>(
       new WeakReference(owner), data, m_mailbox, oi, om, (long)m_death_handle));
   }

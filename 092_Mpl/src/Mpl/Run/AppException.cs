@@ -136,6 +136,31 @@ public class AppException : ApplicationException {
 		throw new AppException(message, argument, handle);
 	}
 
+	/// <summary>
+	/// How severe a raised error is; each is raised as a plain AppException.
+	/// </summary>
+	public enum Fatal { singleRun, userError, systemIntegrity }
+
+	public static object Raise(string message, Fatal fatal) {
+		throw new AppException(message);
+	}
+
+	/// <summary>
+	/// What an error is about; each is raised as a plain AppException.
+	/// </summary>
+	public enum APP_CODE { CODE_ARGUMENT, CODE_NO_HANDLING }
+
+	public static object Raise(string message, APP_CODE code) {
+		throw new AppException(message);
+	}
+
+	/// <summary>
+	/// The first entry is the argument the error is reported at.
+	/// </summary>
+	public static object Raise(string message, uint[] arguments) {
+		throw new AppException(message, arguments[0]);
+	}
+
 	public static object Raise(string message, Exception inner) {
 		throw new AppException(message, inner);
 	}

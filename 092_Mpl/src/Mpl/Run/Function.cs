@@ -141,6 +141,44 @@ namespace Mpl.Run
         public override object Apply(object[] args) { object r; appVec<object>(out r, args); return r; }
         public override object DynApply(object[] args) { object r; appVec<object>(out r, args); return r; }
         public object Call(params object[] args) { return Apply(args); }
+        public object Apply1(object a) { return Apply(new object[] { a }); }
+
+        /// <summary>
+        /// A function whose value is the vector of the elements of v applied to its arguments;
+        /// an element that is not a function is taken as it is. It takes as many arguments as
+        /// the first function among them.
+        /// </summary>
+        public static Function VectorFunction(MatVal v) { return new VectorFn(v); }
+
+        [Serializable]
+        sealed class VectorFn : Function
+        {
+            readonly MatVal m_v;
+
+            public VectorFn(MatVal v) : base(FirstPurity(v), 0) { m_v = v; }
+
+            static int FirstPurity(MatVal v)
+            {
+                for (int i = 0; i < v.Isize; i++)
+                {
+                    Function f = v.GetLinear(i) as Function;
+                    if (f != null) return f.Purity;
+                }
+                return 0;
+            }
+
+            public override object InvokeVec(object[] args)
+            {
+                MatVal r = new MatVal(m_v.Rows, m_v.Cols);
+                for (int i = 0; i < m_v.Isize; i++)
+                {
+                    object e = m_v.GetLinear(i);
+                    Function f = e as Function;
+                    r.SetLinear(i, f != null ? f.Apply(args) : e);
+                }
+                return r;
+            }
+        }
 
         public override object VecCall(object b) { return VecApply(new object[] { b }); }
         public override object VecCall(object b, object c) { return VecApply(new object[] { b, c }); }

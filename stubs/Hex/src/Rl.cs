@@ -1,0 +1,530 @@
+// Stand-in for the native MPL interpreter "Hex": translation of the worksheet's RL into the MPL
+// source of a region, compilation of that source into an Mpl.IRegion, and evaluation of the region
+// with the runtime's values (Lorrevex.NumVal, strings, Mpl.Run.Function) and functions (the
+// primitives of Mpl.Run.Primitive, with the foreign methods they name; the members of the
+// imported MPL modules). The region source is itself an S-expression:
+//   (region (imports (x "type") ...) (exports f x _result ...) (body FORM ...))
+// with the forms (define x E), (function f (p ...) E), (result E) and (import "Module" "prefix").
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using Engine;
+using Lorrevex;
+using Mpl.Run;
+
+namespace Hex
+{
+    /// <summary>
+    /// A symbol of RL: a name, its labels ("{a,b}") and the tag the region put on it.
+    /// </summary>
+    class Sym
+    {
+        public string Name;
+        public string Labels;
+        public string Tag;
+
+        public string Full { get { return Labels == null ? Name : Name + Labels; } }
+
+        public override string ToString() { return Full; }
+    }
+
+    /// <summary>
+    /// The imported MPL modules, each under its prefix ("" for the unprefixed one).
+    /// </summary>
+    class ModuleTable
+    {
+        readonly List<KeyValuePair<string, System.Type>> m_modules = new List<KeyValuePair<string, System.Type>>();
+
+        public void Import(string module, string prefix)
+        {
+            System.Type t = System.Type.GetType(module + ".values, " + module);
+            if (t == null)
+                throw new Error("bad_import\t" + module);
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+            lock (m_modules)
+            {
+                m_modules.RemoveAll(p => p.Key == prefix);
+                m_modules.Add(new KeyValuePair<string, System.Type>(prefix, t));
+            }
+        }
+
+        /// <summary>
+        /// The member name of the module imported under prefix, or of any module when prefix is
+        /// null: a static field's value, or a static method as a function.
+        /// </summary>
+        public bool TryMember(string prefix, string name, out object value)
+        {
+            List<KeyValuePair<string, System.Type>> modules;
+            lock (m_modules) modules = new List<KeyValuePair<string, System.Type>>(m_modules);
+            foreach (KeyValuePair<string, System.Type> m in modules)
+            {
+                if (prefix != null && m.Key != prefix) continue;
+                FieldInfo f = m.Value.GetField(name, BindingFlags.Public | BindingFlags.Static);
+                if (f != null) { value = f.GetValue(null); return true; }
+                MethodInfo mi = m.Value.GetMethod(name, BindingFlags.Public | BindingFlags.Static);
+                if (mi != null) { value = new MethodFunction(mi); return true; }
+            }
+            value = null;
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// A static method of a module, called as a function.
+    /// </summary>
+    class MethodFunction : Function
+    {
+        readonly MethodInfo m_method;
+
+        public MethodFunction(MethodInfo m) : base(m.GetParameters().Length, 0) { m_method = m; Name = m.Name; }
+
+        public override object InvokeVec(object[] args) { return Rl.Invoke(m_method, args); }
+    }
+
+    /// <summary>
+    /// A function defined in the worksheet: its parameters and body, evaluated in the region's
+    /// environment.
+    /// </summary>
+    class UserFunction : Function
+    {
+        readonly string[] m_params;
+        readonly object m_body;
+        readonly Rl.Env m_env;
+
+        public UserFunction(string name, string[] ps, object body, Rl.Env env) : base(ps.Length, 0)
+        {
+            Name = name;
+            m_params = ps;
+            m_body = body;
+            m_env = env;
+        }
+
+        public override object InvokeVec(object[] args)
+        {
+            Rl.Env e = new Rl.Env(m_env);
+            for (int i = 0; i < m_params.Length; i++)
+                e.Locals[m_params[i]] = args[i];
+            return Rl.Eval(m_body, e);
+        }
+    }
+
+    /// <summary>
+    /// A compiled region: its body is evaluated with the imports bound to the parameters, and each
+    /// export is written to its slot of the results.
+    /// </summary>
+    class RlRegion : Mpl.IRegion
+    {
+        public Symbol[] Imports;
+        public Symbol[] Exports;
+        public List<object> Body;
+        public ModuleTable Modules;
+
+        public override Symbol[] GetImports() { return Imports; }
+
+        public override Symbol[] GetExports() { return Exports; }
+
+        public override void Evaluate(object[] parms, object[] rv)
+        {
+            Rl.Env env = new Rl.Env(Modules);
+            foreach (Symbol s in Imports)
+                env.Imports[s.name] = parms[(int)s.ordinal];
+            Dictionary<string, object> results = new Dictionary<string, object>();
+            foreach (object form in Body)
+            {
+                PCons c = (PCons)form;
+                string op = Rl.Name(c.hd);
+                if (op == "import")
+                    Modules.Import((string)c.tl.hd, (string)c.tl.tl.hd);
+                else if (op == "define")
+                    results[Rl.Name(c.tl.hd)] = env.Locals[Rl.Name(c.tl.hd)] = Rl.Eval(c.tl.tl.hd, env);
+                else if (op == "function")
+                {
+                    string name = Rl.Name(c.tl.hd);
+                    List<string> ps = new List<string>();
+                    for (PCons p = c.tl.tl.hd as PCons; p != null; p = p.tl) ps.Add(Rl.Name(p.hd));
+                    results[name] = env.Locals[name] = new UserFunction(name, ps.ToArray(), c.tl.tl.tl.hd, env);
+                }
+                else if (op == "result")
+                    results["_result"] = Rl.Eval(c.tl.hd, env);
+            }
+            foreach (Symbol s in Exports)
+            {
+                object v;
+                results.TryGetValue(s.name, out v);
+                rv[(int)s.ordinal] = v;
+            }
+        }
+    }
+
+    static class Rl
+    {
+        /// <summary>
+        /// The variables a body sees: its locals, the region's imports and the imported modules.
+        /// </summary>
+        public class Env
+        {
+            public readonly Dictionary<string, object> Locals = new Dictionary<string, object>();
+            public readonly Dictionary<string, object> Imports;
+            public readonly ModuleTable Modules;
+            readonly Env m_outer;
+
+            public Env(ModuleTable m) { Modules = m; Imports = new Dictionary<string, object>(); }
+
+            public Env(Env outer) { m_outer = outer; Modules = outer.Modules; Imports = outer.Imports; }
+
+            public bool TryGet(string name, out object v)
+            {
+                for (Env e = this; e != null; e = e.m_outer)
+                    if (e.Locals.TryGetValue(name, out v)) return true;
+                if (Imports.TryGetValue(name, out v)) return v != null;
+                return Modules.TryMember(null, name, out v);
+            }
+        }
+
+        /// <summary>
+        /// The operators of RL and the primitives of Mpl.Run.Primitive that compute them.
+        /// </summary>
+        static readonly Dictionary<string, string> s_operators = new Dictionary<string, string>
+        {
+            { "op_add", "add_v" }, { "op_sub", "sub_v" }, { "op_mult", "mul_v" }, { "op_div", "div_v" },
+            { "op_negate", "neg_v" }, { "op_power", "pwr_v" },
+        };
+
+        static readonly Dictionary<string, Func<double, double, bool>> s_comparisons = new Dictionary<string, Func<double, double, bool>>
+        {
+            { "op_eq", (x, y) => Mpl.Run.Primitive.ceq_f8(x, y) != 0 }, { "op_neq", (x, y) => Mpl.Run.Primitive.cne_f8(x, y) != 0 },
+            { "op_lt", (x, y) => Mpl.Run.Primitive.clt_f8(x, y) != 0 }, { "op_gt", (x, y) => Mpl.Run.Primitive.cgt_f8(x, y) != 0 },
+            { "op_leq", (x, y) => Mpl.Run.Primitive.cle_f8(x, y) != 0 }, { "op_geq", (x, y) => Mpl.Run.Primitive.cge_f8(x, y) != 0 },
+        };
+
+        static readonly HashSet<string> s_forms = new HashSet<string> { "number", "string", "unboxed", "qualified", "numeric" };
+
+        // ---- reading
+
+        public static object Read(string text)
+        {
+            Reader r = new Reader(s => MakeSym(s, null, null), (s, labels, tag) => MakeSym(s, labels, tag));
+            PushbackReader t = new PushbackReader(new StringReader(text));
+            try { return r.read(t, null); }
+            catch (ReaderException e) { throw new Error("bad_syntax\t" + e.Message); }
+        }
+
+        static object MakeSym(string s, string labels, string tag)
+        {
+            if (s.StartsWith("\"") && s.EndsWith("\"") && s.Length >= 2) return s.Substring(1, s.Length - 2);
+            return new Sym { Name = s, Labels = labels == "{}" ? null : labels, Tag = tag };
+        }
+
+        public static string Name(object o)
+        {
+            Sym s = o as Sym;
+            return s != null ? s.Full : o as string;
+        }
+
+        // ---- translation
+
+        /// <summary>
+        /// RL of one region into region source. The definitions it makes are its exports; every
+        /// other name it uses that no imported module holds is an import, whose type the
+        /// definition before it gives.
+        /// </summary>
+        public static string Translate(string rl, ModuleTable mods, Func<string, IDictionary> lookup)
+        {
+            List<string> body = new List<string>();
+            List<string> exports = new List<string>();
+            List<string> free = new List<string>();
+            Analyze(rl, body, exports, free, mods);
+            StringBuilder sb = new StringBuilder("(region (imports");
+            foreach (string v in free)
+            {
+                string key = "type " + v;
+                IDictionary d = lookup(key);
+                if (d == null || !(d.Contains(key) || d.Contains("%errors")))
+                    throw new Error("undefined_variable\t" + v);
+                sb.Append(" (").Append(v).Append(' ').Append(Quote(d[key] as string ?? "")).Append(')');
+            }
+            sb.Append(") (exports");
+            foreach (string e in exports) sb.Append(' ').Append(e);
+            sb.Append(") (body");
+            foreach (string b in body) sb.Append(' ').Append(b);
+            sb.Append("))");
+            return sb.ToString();
+        }
+
+        public static ICollection FreeNames(string rl, ModuleTable mods)
+        {
+            List<string> free = new List<string>();
+            Analyze(rl, new List<string>(), new List<string>(), free, mods);
+            return free;
+        }
+
+        static void Analyze(string rl, List<string> body, List<string> exports, List<string> free, ModuleTable mods)
+        {
+            PCons form = Read(rl) as PCons;
+            if (form == null) throw new Error("bad_syntax");
+            TranslateForm(form, body, exports, new HashSet<string>(), free, mods);
+        }
+
+        static void TranslateForm(PCons form, List<string> body, List<string> exports, HashSet<string> bound, List<string> free, ModuleTable mods)
+        {
+            string op = Tags.StripTag(Name(form.hd) ?? "");
+            switch (op)
+            {
+            case "define":
+            case "global":
+            case "define-eval":
+                {
+                    object target = form.tl.hd;
+                    object expr = form.tl.tl.hd;
+                    PCons sig = target as PCons;
+                    if (sig != null)
+                    {
+                        string f = Name(sig.hd);
+                        HashSet<string> locals = new HashSet<string>(bound);
+                        StringBuilder ps = new StringBuilder();
+                        for (PCons p = sig.tl; p != null; p = p.tl) { locals.Add(Name(p.hd)); ps.Append(' ').Append(Name(p.hd)); }
+                        locals.Add(f);
+                        body.Add("(function " + f + " (" + ps.ToString().Trim() + ") " + Expr(expr, locals, free, mods) + ")");
+                        bound.Add(f);
+                        exports.Add(f);
+                    }
+                    else
+                    {
+                        string x = Name(target);
+                        body.Add("(define " + x + " " + Expr(expr, bound, free, mods) + ")");
+                        bound.Add(x);
+                        exports.Add(x);
+                        if (op == "define-eval")
+                        {
+                            body.Add("(result " + x + ")");
+                            exports.Add("_result");
+                        }
+                    }
+                    break;
+                }
+            case "eval":
+            case "eval-top-top":
+                body.Add("(result " + Expr(form.tl.hd, bound, free, mods) + ")");
+                exports.Add("_result");
+                break;
+            case "import":
+                for (PCons p = form.tl; p != null; p = p.tl)
+                {
+                    PCons spec = (PCons)p.hd;
+                    string module = (string)spec.hd, prefix = (string)spec.tl.hd;
+                    mods.Import(module, prefix);
+                    body.Add("(import " + Quote(module) + " " + Quote(prefix) + ")");
+                }
+                break;
+            default:
+                body.Add("(result " + Expr(form, bound, free, mods) + ")");
+                exports.Add("_result");
+                break;
+            }
+        }
+
+        /// <summary>
+        /// An expression as region source, with the names it uses sorted into free ones.
+        /// </summary>
+        static string Expr(object e, HashSet<string> bound, List<string> free, ModuleTable mods)
+        {
+            if (e is string) return Quote((string)e);
+            Sym s = e as Sym;
+            if (s != null)
+            {
+                string n = s.Full;
+                object v;
+                if (!bound.Contains(n) && !IsNumber(n) && !mods.TryMember(null, n, out v) && !free.Contains(n))
+                    free.Add(n);
+                return n;
+            }
+            PCons c = e as PCons;
+            if (c == null) return e == null ? "()" : Convert.ToString(e, CultureInfo.InvariantCulture);
+            string op = Name(c.hd);
+            StringBuilder sb = new StringBuilder("(");
+            if (op != null && (s_forms.Contains(op) || s_operators.ContainsKey(op) || s_comparisons.ContainsKey(op)))
+            {
+                sb.Append(op);
+                if (op == "number" || op == "qualified")
+                {
+                    for (PCons p = c.tl; p != null; p = p.tl) sb.Append(' ').Append(Atom(p.hd));
+                    return sb.Append(')').ToString();
+                }
+                c = c.tl;
+            }
+            else
+            {
+                sb.Append(Expr(c.hd, bound, free, mods));
+                c = c.tl;
+            }
+            for (; c != null; c = c.tl) sb.Append(' ').Append(Expr(c.hd, bound, free, mods));
+            return sb.Append(')').ToString();
+        }
+
+        static string Atom(object o)
+        {
+            if (o is string) return Quote((string)o);
+            return Name(o) ?? Convert.ToString(o, CultureInfo.InvariantCulture);
+        }
+
+        static string Quote(string s) { return "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\""; }
+
+        static bool IsNumber(string s)
+        {
+            double d;
+            return double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d);
+        }
+
+        // ---- compilation
+
+        public static Mpl.IRegion Compile(string source, ModuleTable mods)
+        {
+            PCons region = Read(source) as PCons;
+            if (region == null || Name(region.hd) != "region") throw new Error("bad_syntax");
+            PCons imports = (PCons)region.tl.hd, exports = (PCons)region.tl.tl.hd, body = (PCons)region.tl.tl.tl.hd;
+            List<Mpl.IRegion.Symbol> imp = new List<Mpl.IRegion.Symbol>();
+            for (PCons p = imports.tl; p != null; p = p.tl)
+            {
+                PCons i = (PCons)p.hd;
+                imp.Add(new Mpl.IRegion.Symbol { name = Name(i.hd), type = (string)i.tl.hd, ordinal = (ulong)imp.Count });
+            }
+            List<Mpl.IRegion.Symbol> exp = new List<Mpl.IRegion.Symbol>();
+            for (PCons p = exports.tl; p != null; p = p.tl)
+                exp.Add(new Mpl.IRegion.Symbol { name = Name(p.hd), type = "Mcd.Value", ordinal = (ulong)exp.Count });
+            List<object> forms = new List<object>();
+            for (PCons p = body.tl; p != null; p = p.tl) forms.Add(p.hd);
+            return new RlRegion { Imports = imp.ToArray(), Exports = exp.ToArray(), Body = forms, Modules = mods };
+        }
+
+        // ---- evaluation
+
+        public static object Eval(object e, Env env)
+        {
+            if (e is string) return e;
+            if (e is int) return NumVal.RealDv((int)e);
+            Sym s = e as Sym;
+            if (s != null)
+            {
+                object v;
+                if (env.TryGet(s.Full, out v)) return v;
+                double d;
+                if (double.TryParse(s.Name, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) return NumVal.RealDv(d);
+                throw new Error("undefined_variable\t" + s.Full);
+            }
+            PCons c = (PCons)e;
+            string op = Name(c.hd);
+            switch (op)
+            {
+            case "number": return Number(c.tl.hd);
+            case "string": return Name(c.tl.hd) ?? c.tl.hd;
+            case "unboxed":
+            case "numeric": return Eval(c.tl.hd, env);
+            case "qualified":
+                {
+                    object v;
+                    if (env.Modules.TryMember(Name(c.tl.hd), Name(c.tl.tl.hd), out v)) return v;
+                    throw new Error("undefined_variable\t" + Name(c.tl.hd) + "." + Name(c.tl.tl.hd));
+                }
+            }
+            List<object> args = new List<object>();
+            for (PCons p = c.tl; p != null; p = p.tl) args.Add(Eval(p.hd, env));
+            string prim;
+            if (op != null && s_operators.TryGetValue(op, out prim)) return Prim(prim, args.ToArray());
+            Func<double, double, bool> cmp;
+            if (op != null && s_comparisons.TryGetValue(op, out cmp))
+                return NumVal.RealDv(cmp(Real(args[0]), Real(args[1])) ? 1 : 0);
+            Function f = Eval(c.hd, env) as Function;
+            if (f == null) throw new Error("bad_application\t" + Name(c.hd));
+            return f.Apply(args.ToArray());
+        }
+
+        static object Number(object o)
+        {
+            if (o is int) return NumVal.RealDv((int)o);
+            string s = Name(o);
+            bool imaginary = s.EndsWith("i") || s.EndsWith("j");
+            if (imaginary) s = s.Substring(0, s.Length - 1);
+            double d = double.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
+            return imaginary ? NumVal.NumDv(0, d) : NumVal.RealDv(d);
+        }
+
+        static double Real(object o)
+        {
+            NumVal n = o as NumVal;
+            if (n == null) throw new Error("bad_application");
+            return n.Data.rp;
+        }
+
+        public static object Invoke(MethodInfo m, object[] args)
+        {
+            try { return m.Invoke(null, args); }
+            catch (TargetInvocationException e) { throw AppException.asAppException(e.InnerException); }
+        }
+
+        static readonly Dictionary<string, MethodInfo> s_foreign = new Dictionary<string, MethodInfo>();
+
+        /// <summary>
+        /// The primitive's foreign method ("[assembly]Type::member"), when its assembly is there;
+        /// else the primitive computed on the numbers' real and imaginary parts with Mpl.Run's
+        /// double primitives and Lorrevex.Dim.
+        /// </summary>
+        static object Prim(string name, object[] args)
+        {
+            MethodInfo m;
+            lock (s_foreign)
+            {
+                if (!s_foreign.TryGetValue(name, out m))
+                {
+                    foreach (Mpl.Run.Primitive p in Mpl.Run.Primitive.m_primitive)
+                        if (p.m_name == name && p.m_foreign != null) { m = Foreign(p.m_foreign); break; }
+                    s_foreign[name] = m;
+                }
+            }
+            if (m != null) return Invoke(m, args);
+            NumVal a = args[0] as NumVal;
+            NumVal b = args.Length > 1 ? args[1] as NumVal : null;
+            if (a == null || (args.Length > 1 && b == null)) throw new Error("bad_application\t" + name);
+            double ar = a.Data.rp, ai = a.Data.ip;
+            Dim ad = DimVal.DimOf(a);
+            switch (name)
+            {
+            case "neg_v": return new NumVal(Mpl.Run.Primitive.neg_f8(ar), Mpl.Run.Primitive.neg_f8(ai), ad);
+            case "add_v": return new NumVal(Mpl.Run.Primitive.add_f8(ar, b.Data.rp), Mpl.Run.Primitive.add_f8(ai, b.Data.ip), Dim.Eq(ad, DimVal.DimOf(b)));
+            case "sub_v": return new NumVal(Mpl.Run.Primitive.sub_f8(ar, b.Data.rp), Mpl.Run.Primitive.sub_f8(ai, b.Data.ip), Dim.Eq(ad, DimVal.DimOf(b)));
+            case "mul_v":
+                return new NumVal(
+                    Mpl.Run.Primitive.sub_f8(Mpl.Run.Primitive.mul_f8(ar, b.Data.rp), Mpl.Run.Primitive.mul_f8(ai, b.Data.ip)),
+                    Mpl.Run.Primitive.add_f8(Mpl.Run.Primitive.mul_f8(ar, b.Data.ip), Mpl.Run.Primitive.mul_f8(ai, b.Data.rp)),
+                    Dim.Mult(ad, DimVal.DimOf(b)));
+            case "div_v":
+                {
+                    double br = b.Data.rp, bi = b.Data.ip;
+                    double q = Mpl.Run.Primitive.add_f8(Mpl.Run.Primitive.mul_f8(br, br), Mpl.Run.Primitive.mul_f8(bi, bi));
+                    double r = Mpl.Run.Primitive.div_f8(Mpl.Run.Primitive.add_f8(Mpl.Run.Primitive.mul_f8(ar, br), Mpl.Run.Primitive.mul_f8(ai, bi)), q);
+                    double i = Mpl.Run.Primitive.div_f8(Mpl.Run.Primitive.sub_f8(Mpl.Run.Primitive.mul_f8(ai, br), Mpl.Run.Primitive.mul_f8(ar, bi)), q);
+                    if (!Lorrevex.Utilities.IsFinite(r) || !Lorrevex.Utilities.IsFinite(i)) throw new Error("divide_by_zero");
+                    return new NumVal(r, i, Dim.Div(ad, DimVal.DimOf(b)));
+                }
+            case "pwr_v":
+                if (ai != 0 || b.Data.ip != 0) throw new Error("bad_application\t" + name);
+                return new NumVal(Math.Pow(ar, b.Data.rp), 0, Dim.Pwr(ad, b.Data.rp));
+            }
+            throw new Error("bad_application\t" + name);
+        }
+
+        static MethodInfo Foreign(string def)
+        {
+            int close = def.IndexOf(']'), sep = def.IndexOf("::", StringComparison.Ordinal);
+            if (def[0] != '[' || close < 0 || sep < 0) return null;
+            string assembly = def.Substring(1, close - 1), type = def.Substring(close + 1, sep - close - 1), member = def.Substring(sep + 2);
+            System.Type t;
+            try { t = System.Type.GetType(type + ", " + assembly); }
+            catch (IOException) { return null; }
+            return t == null ? null : t.GetMethod(member, BindingFlags.Public | BindingFlags.Static);
+        }
+    }
+}
