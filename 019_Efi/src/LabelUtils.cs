@@ -1,8 +1,6 @@
 using System;
 using Mpl.Run;
 using Lorrevex;
-using Mcd.Attribute;
-using Mcd.Calculus;
 using System.Runtime.InteropServices;
 using System.Text;
 using Efi;

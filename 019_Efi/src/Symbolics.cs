@@ -1,8 +1,6 @@
 using System;
 using Mpl.Run;
 using Lorrevex;
-using Mcd.Attribute;
-using Mcd.Calculus;
 using Microsoft.Win32;
 using System.Collections;
 using System.Collections.Generic;
@@ -138,7 +136,7 @@ public static string _mangle_hex( string s)
   {
     if (buffer[i] > 127)
     {
-           return string.Concat("hex_", utl_mgd._Hex.ToHex(buffer));
+           return string.Concat("hex_", ManagedUtilities.HexConverter.ToHex(buffer));
     }
   }
 
@@ -149,7 +147,7 @@ public static string _unmangle_hex( string s)
 { 
   // Inverse of _mangle_hex; an ASCII name that happens to begin with "hex_" is also decoded.
   if (s.StartsWith("hex_")) {
-    return System.Text.Encoding.UTF8.GetString(utl_mgd._Hex.FromHex(s.Substring(4)));
+    return System.Text.Encoding.UTF8.GetString(ManagedUtilities.HexConverter.FromHex(s.Substring(4)));
   }
   return s;
 }
@@ -277,6 +275,30 @@ public static MatVal _sym_new_matrix(int r , int c) { // used from legacy_style_
 public static object _dbg(object o) { // useful diagnostic function (during development / debugging)
     Console.WriteLine(o.ToString());
     return o;
+}
+
+// Reads a flag value under the product key; a missing value gives dflt.
+public static int bool_from_registry(string name, int dflt)
+{
+  object value = Registry.GetValue(s_regkey_productname, name, null);
+  if (value == null)
+    return dflt;
+  return Convert.ToInt32(value) != 0 ? 1 : 0;
+}
+
+public static bool GetMangleUnitsForMupad(int n)
+{
+  return RuntimeOptions.units_in_symbolics;
+}
+
+// The worksheet constants that the symbolic back ends know by name (pi, e, gamma, Catalan,
+// infinity), given with or without the mc_ prefix and hex-mangled or not.
+public static bool IsSymbolicConstant(string s)
+{
+  string name = _unmangle_hex(s);
+  if (name.StartsWith("mc_"))
+    name = name.Substring(3);
+  return name == "\u03C0" || name == "e" || name == "\u03B3" || name == "Catalan" || name == "\u221E";
 }
 
 }; //  Symbolics

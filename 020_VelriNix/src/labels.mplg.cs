@@ -1,8 +1,5 @@
-using Mpl.GenTypes;
 using Mpl.Run;
 using MplPrelude;
-using OP = Mpl.Run.Osi.OP;
-using M = Mpl.Run.Osi.Module;
 namespace VelriNix
 {
 public class values
@@ -18,32 +15,32 @@ public class values
   public static object mangle_units_for_mupad(object arg)
   { 
     // Predicates in this file return null for false and True.singleton for true, never a boolean.
-    if (!((bool)(Elveno.Symbolics.GetMangleUnitsForMupad(0))))
+    if (!((bool)(Efi.Symbolics.GetMangleUnitsForMupad(0))))
       {return null;}
     return True.singleton;
   }
   public static object constants_in_symbolics(object arg)
   {
     // Any nonzero setting counts as enabled, not only 1.
-    if ((int)Elveno.LabelUtils.GetConstantsInSymbolics(0) == 0)
+    if ((int)Efi.LabelUtils.GetConstantsInSymbolics(0) == 0)
       {return null;}
     return True.singleton;
   }
   public static object units_in_symbolics(object arg)
   {
-    if ((int)Elveno.LabelUtils.GetUnitsInSymbolics(0) == 0) 
+    if ((int)Efi.LabelUtils.GetUnitsInSymbolics(0) == 0) 
       {return null;}
     return True.singleton;
   }
   public static object labels_in_symbolics(object arg)
   {
-    if ((int)Elveno.LabelUtils.GetLabelsInSymbolics(0) == 0)
+    if ((int)Efi.LabelUtils.GetLabelsInSymbolics(0) == 0)
       {return null;}
     return True.singleton;
   }
   public static object is_unit_symbol(object symbol)
   {
-    if (!((bool)(Elveno.LabelUtils.IsUnitSymbol((string)symbol))))
+    if (!((bool)(Efi.LabelUtils.IsUnitSymbol((string)symbol))))
       {return null;}
     return True.singleton;
   }
@@ -61,7 +58,7 @@ public class values
   }
   public static object has_label(object label, object labels)
   {
-    if (!((bool)(Elveno.LabelUtils.HasLabel((string)label, (utl_mgd.LabelSet)labels))))
+    if (!((bool)(Efi.LabelUtils.HasLabel((string)label, (utl_mgd.LabelSet)labels))))
       {return null;}
     return True.singleton;
   }
@@ -73,12 +70,12 @@ public class values
   }
   public static object b(object labels)
   {
-    return MplPrelude.values.vfrom((object)((utl_mgd.LabelSet)labels).ToVector());
+    return MplPrelude.values.VectorFromList((object)((utl_mgd.LabelSet)labels).ToVector());
   }
   public static object intern_labels(object names, object flag)
   {
     // A nonzero flag passes true; zero passes false.
-    return utl_mgd.LabelTrie.InternLabels((string[])names, McdRun.values.bi(flag) != 0);
+    return utl_mgd.LabelTrie.InternLabels(System.Array.ConvertAll((object[])names, name => (string)name), McdRun.values.bi(flag) != 0);
   }
   public static object ltostr(object label)
   {
@@ -95,7 +92,7 @@ public class values
         return "UNIT";
       case 4:
         // Only tag 4 is a Label; the named label returns its own Field1, so it must already be a
-        // string for intern_labels' string[] cast to work.
+        // string for intern_labels' string cast to work.
         Label named = (Label)value;
         return named.Field1;
     }

@@ -280,14 +280,14 @@
          /// </summary>
          public static object using_labels_in_symbolics(object aa) {
              int value=((int)(aa));
-             if ((0 == Elveno.Symbolics.using_labels_in_symbolics(value))) {
+             if ((0 == Efi.Symbolics.using_labels_in_symbolics(value))) {
                  return null;
              }
              return True.singleton;
          }
          
          public static object bool_from_registry(object aa, object ab) {
-             if ((0 == Elveno.Symbolics.bool_from_registry(((string)(aa)), McdRun.values.bi(ab)))) {
+             if ((0 == Efi.Symbolics.bool_from_registry(((string)(aa)), McdRun.values.bi(ab)))) {
                  return null;
              }
              return True.singleton;

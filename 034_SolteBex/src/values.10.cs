@@ -1,6 +1,5 @@
 using System.Numerics;
 using Mpl;
-using AstLang;
 
 namespace SolteBex
 {

@@ -51,7 +51,7 @@ public partial class values {
 		dl = separator(@as, dk);
 		// Each argument is parsed at one above the separator's binding power, so a comma-level
 		// operator ends the argument instead of being absorbed into it.
-		return pbuild((pKeep1(pDelimited(parse(@as, MplPrelude.values.__na318c24216defe206feeb73e(lbp(@as, dl), 1)), null, pMatchTok(dl)), pMatchTok(match(@as, dk)))), ((Function)build_subscript17).Call_1<object,object>(by));
+		return pbuild((pKeep1(pDelimited(parse(@as, MplPrelude.values.AddInts(lbp(@as, dl), 1)), null, pMatchTok(dl)), pMatchTok(match(@as, dk)))), ((Function)build_subscript17).Call_1<object,object>(by));
 	}
 	public static object parse_call(object @as,object by,object dk) {
 		object dl = default(object);
@@ -62,7 +62,7 @@ public partial class values {
 		dn = by;
 		// The closing-token branch is tried first so an empty call builds an App with null
 		// arguments rather than needing at least one argument.
-		return pAlt(pBind(pMatchTok(dl), Function.closure<object>(o, dn, 2)), pbuild((pKeep1(pDelimited(parse(@as, MplPrelude.values.__na318c24216defe206feeb73e(lbp(@as, dm), 1)), null, pMatchTok(dm)), pMatchTok(dl))), ((Function)anonymous1920).Call_1<object,object>(by)));
+		return pAlt(pBind(pMatchTok(dl), Function.closure<object>(o, dn, 2)), pbuild((pKeep1(pDelimited(parse(@as, MplPrelude.values.AddInts(lbp(@as, dm), 1)), null, pMatchTok(dm)), pMatchTok(dl))), ((Function)anonymous1920).Call_1<object,object>(by)));
 	}
 	public static object bs(object @as,object by) {
 		return pempty(new App(@as, null));

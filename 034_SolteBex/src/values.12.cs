@@ -1,7 +1,7 @@
 using System;
 using System.Numerics;
 using Mpl.Run;
-using Elveno;
+using Efi;
 using DorroNia;
 
 namespace SolteBex
@@ -242,7 +242,7 @@ namespace SolteBex
         {
             return pDelimited
             (parse
-             (@as, ((object)MplPrelude.values.__na318c24216defe206feeb73e(lbp(@as, dk), (object)1)))
+             (@as, ((object)MplPrelude.values.AddInts(lbp(@as, dk), (object)1)))
              , by, pMatchTok(dk));
         }
         /// <summary>
@@ -330,7 +330,7 @@ namespace SolteBex
                 default:
                     {
                         {
-                            if (MplPrelude.values.__n62b67e1f685b7fef51102005(rbp(@as, dk), (object)0) != null)
+                            if (MplPrelude.values.IsGreater(rbp(@as, dk), (object)0) != null)
                             {
                                 return parse_binary(@as, (object)new Cons(by, null), dk);
                             }
@@ -382,7 +382,7 @@ namespace SolteBex
                 pBind
                 (parse
                  (@as,
-                  ((object)MplPrelude.values.__na318c24216defe206feeb73e
+                  ((object)MplPrelude.values.AddInts
                    (lbp(@as, T_COMMA.singleton), (object)1))), Function.closure<object>(t, dk, 2)))
                , null, pMatchTok(T_COMMA.singleton))), anonymous2829);
         }
@@ -398,7 +398,7 @@ namespace SolteBex
             pBind
             (parse
              (@as[1],
-              ((object)MplPrelude.values.__na318c24216defe206feeb73e
+              ((object)MplPrelude.values.AddInts
                (lbp(@as[1], match(@as[1], T_LBRACKET.singleton)), (object)1))), Function.closure<object>(r, dk, 2));
         }
         /// <summary>

@@ -106,7 +106,7 @@ public partial class values
         
         var context = @as[0];
         
-        return pBind(parse(@as[1], MplPrelude.values.__n3973e022e93220f9212c18d0( 0, 1)),  Function.closure<object>(u, context, 2));
+        return pBind(parse(@as[1], MplPrelude.values.SubtractInts( 0, 1)),  Function.closure<object>(u, context, 2));
     }
 
     public static object cb(object @as, object by)
@@ -215,7 +215,7 @@ public partial class values
         while (chars != null)
         {
             var cell = (Cons)chars;
-            if (MplPrelude.values.__nf16474a9900a44186e87098f(cell.Field1, 95) != null)
+            if (MplPrelude.values.IsEqual(cell.Field1, 95) != null)
             {
                 return null;
             }
@@ -242,7 +242,7 @@ public partial class values
     public static object parse_proc_body(object @as, object by)
     {
         
-        return pBind(parse(@as, MplPrelude.values.__n3973e022e93220f9212c18d0( 0, 1)),  Function.closure<object>(ac, by, 2));
+        return pBind(parse(@as, MplPrelude.values.SubtractInts( 0, 1)),  Function.closure<object>(ac, by, 2));
     }
 
     public static object cg(object @as, object by)

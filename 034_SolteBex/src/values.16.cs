@@ -79,7 +79,7 @@ namespace SolteBex
         public static object parseAnyTokens(object context, object tokens)
         {
             return parseWith(context,
-                parse(context, MplPrelude.values.__n3973e022e93220f9212c18d0((object) 0, (object) 1)),
+                parse(context, MplPrelude.values.SubtractInts((object) 0, (object) 1)),
                 new ParserState(tokens, null, null, null));
         }
 

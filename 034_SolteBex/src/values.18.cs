@@ -21,10 +21,10 @@ public static object is_mc_relation(object token){
 /// rbp. The same rule holds for the left side with lbp.
 /// </summary>
 public static object takes_right_operand(object mode,object token){
-                                                  return MplPrelude.values.@not((MplPrelude.values.__nf16474a9900a44186e87098f(rbp(mode, token), default_rbp(mode))));
+                                                  return MplPrelude.values.@not((MplPrelude.values.IsEqual(rbp(mode, token), default_rbp(mode))));
                                                   }
 public static object takes_left_operand(object mode,object token){
-                                                 return MplPrelude.values.@not((MplPrelude.values.__nf16474a9900a44186e87098f(lbp(mode, token), default_lbp(mode))));
+                                                 return MplPrelude.values.@not((MplPrelude.values.IsEqual(lbp(mode, token), default_lbp(mode))));
                                                  }
 public static object is_op(object mode,object token){
                                     int modeTag= ((Mpl.Run.Tag)(mode)).m_tag;
@@ -66,7 +66,7 @@ public static object remove_n_exprs(object count,object expr,object exprs){
                                                           }
                                                           Mpl.Run.Cons cell= ((Mpl.Run.Cons)(exprs));
                                                           if (expr_eq(expr,(cell.Field1)) != null) {
-                                                          return remove_n_exprs((MplPrelude.values.__n3973e022e93220f9212c18d0(count,(object)1)),expr,(cell.Field2));
+                                                          return remove_n_exprs((MplPrelude.values.SubtractInts(count,(object)1)),expr,(cell.Field2));
                                                           }
                                                           return new Mpl.Run.Cons((cell.Field1),remove_n_exprs(count,expr,(cell.Field2)));
                                                           }
@@ -224,7 +224,7 @@ public static object df(object folder,object acc,object expr){
                                                   // The matrix elements are packed into a flat object
                                                   // array and turned into a sequence before folding,
                                                   // so their order follows PackObjects.
-                                                  return de(folder,acc,MplPrelude.values.vfrom((object[])((Lorrevex.MatVal)(((SMat)(expr)).Field1)).PackObjects()));
+                                                  return de(folder,acc,MplPrelude.values.VectorFromList((object[])((Lorrevex.MatVal)(((SMat)(expr)).Field1)).PackObjects()));
                                                 case 4:
                                                   App app= ((App)(expr));
                                                   // The head of an application is folded before its
@@ -239,7 +239,7 @@ public static object df(object folder,object acc,object expr){
                                                 case 7:
                                                   return de(folder,acc,(((SList)(expr)).Field1));
                                                 case 8:
-                                                  object[] pieces= ((object[])(((Mpl.Run.Function)MplPrelude.values.unzip).Call_1<object,object>((((SPiecewise)(expr)).Field1))));
+                                                  object[] pieces= ((object[])(((Mpl.Run.Function)MplPrelude.values.UnzipPairsResult).Call_1<object,object>((((SPiecewise)(expr)).Field1))));
                                                   return de(folder,de(folder,acc,(pieces[ 0 ])),(pieces[ 1 ]));
                                                 case 9:
                                                   return de(folder,acc,(((Progn)(expr)).Field1));

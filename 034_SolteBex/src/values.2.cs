@@ -36,7 +36,7 @@ public partial class values {
 			case 3:
 			{
 				if (((Mpl.Run.Tag)by).m_tag == 3){
-					return MplPrelude.values.eq(((object)((DorroNia.ITok)@as).Field1), ((object)((DorroNia.ITok)by).Field1));}
+					return MplPrelude.values.IsEqual(((object)((DorroNia.ITok)@as).Field1), ((object)((DorroNia.ITok)by).Field1));}
 				break;
 			}
 			case 4:
@@ -62,7 +62,7 @@ public partial class values {
 				// The default branch does not check that @as is tag 316 before casting it to Op,
 				// so it relies on tags above 315 being only Op.
 				if (((Mpl.Run.Tag)by).m_tag == 316){
-					return MplPrelude.values.eq(((object)((DorroNia.Op)@as).Field1), ((object)((DorroNia.Op)by).Field1));}
+					return MplPrelude.values.IsEqual(((object)((DorroNia.Op)@as).Field1), ((object)((DorroNia.Op)by).Field1));}
 				break;
 			}
 		}

@@ -152,7 +152,7 @@ public partial class values
     /// </summary>
     public static object bp(object[] @as, object by)
     {
-        return parse(@as[0], MplPrelude.values.__na318c24216defe206feeb73e(lbp(@as[0], @as[1]), 1));
+        return parse(@as[0], MplPrelude.values.AddInts(lbp(@as[0], @as[1]), 1));
     }
     public static object anonymous13(object @as)
     {

@@ -39,5 +39,13 @@ namespace SolteBex
             // Neither side is a product, so no flattening applies.
             return multiply2(@as, by);
         }
+
+        /// <summary>
+        /// The product of two factors as it is written: an App of the T_MULT literal.
+        /// </summary>
+        public static object multiply2(object @as, object by)
+        {
+            return new App(new Literal(DorroNia.T_MULT.singleton), new Cons(@as, new Cons(by, null)));
+        }
     }
 }

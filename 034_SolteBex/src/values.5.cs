@@ -1,7 +1,4 @@
 using Mpl.Run;
-using static Mpl.Run.Values;
-using static MplLib;
-using static Lorrevex.Run.Mcd;
 using VelriNix;
 using ObriDex;
 using DorroNia;

@@ -1,7 +1,6 @@
 using Mpl;
 using Mpl.Run;
 using MplPrelude;
-using Rules = MplGlobals.Rules;
 using DorroNia;
 using ObriDex;
 using VelriNix;
@@ -18,7 +17,7 @@ public partial class values
       case 3:
         var intToken = (token as ITok);
         // Whole numbers are negated as zero minus the value.
-        return new DorroNia.ITok(MplPrelude.values.__n3973e022e93220f9212c18d0(0, intToken.Field1));
+        return new DorroNia.ITok(MplPrelude.values.SubtractInts(0, intToken.Field1));
       case 4:
         var bigToken = (token as BigITok);
         // Text holding big integers is negated by toggling a leading minus, so "-42" becomes "42"

@@ -28,7 +28,7 @@ namespace SolteBex {
                         // An empty product stands for one, so its negation is a literal built from
                         // 0 and 1.
                         if (args == null)
-                            return new Literal(new ITok((object)MplPrelude.values.__n3973e022e93220f9212c18d0((object)0, (object)1)));
+                            return new Literal(new ITok((object)MplPrelude.values.SubtractInts((object)0, (object)1)));
                         // A single-factor product is just that factor, so it is negated on its
                         // own.
                         if (args.Field2 == null)

@@ -15,7 +15,7 @@ namespace SolteBex
       int asTag = ((Mpl.Run.Tag)@as).m_tag;
       if (asTag == literalTag)
       {
-        object token = ((DorroNia.Literal)@as).Field1;
+        object token = ((Literal)@as).Field1;
         if (((Mpl.Run.Tag)token).m_tag == intTokenTag)
         {
           DorroNia.ITok x = (DorroNia.ITok)token;
@@ -26,13 +26,13 @@ namespace SolteBex
           }
           if (((Mpl.Run.Tag)by).m_tag == literalTag)
           {
-            object byToken = ((DorroNia.Literal)by).Field1;
+            object byToken = ((Literal)by).Field1;
             if (((Mpl.Run.Tag)byToken).m_tag == intTokenTag)
             {
               DorroNia.ITok y = (DorroNia.ITok)byToken;
               // Two integer literals fold into one, e.g. 2 and 3 give the literal 5.
-              object sum = MplPrelude.values.__na318c24216defe206feeb73e((object)x.Field1, (object)y.Field1);
-              return new object[] { Mpl.Run.True.singleton, new DorroNia.Literal(new DorroNia.ITok((object)sum)) };
+              object sum = MplPrelude.values.AddInts((object)x.Field1, (object)y.Field1);
+              return new object[] { Mpl.Run.True.singleton, new Literal(new DorroNia.ITok((object)sum)) };
             }
           }
           // Swaps the arguments so by gets its own chance to absorb the constant. This cannot
@@ -46,7 +46,7 @@ namespace SolteBex
         object head = app.Field1;
         if (((Mpl.Run.Tag)head).m_tag == literalTag)
         {
-          int op = ((Mpl.Run.Tag)((DorroNia.Literal)head).Field1).m_tag;
+          int op = ((Mpl.Run.Tag)((Literal)head).Field1).m_tag;
           object args = app.Field2;
           if (op == negateTokenTag && args != null)
           {
@@ -56,7 +56,7 @@ namespace SolteBex
               // Only a single-argument negation is handled. -t plus t cancels to the literal 0.
               if (expr_eq((object)x.Field1, by) != null)
               {
-                return new object[] { Mpl.Run.True.singleton, new DorroNia.Literal(new DorroNia.ITok((object)0)) };
+                return new object[] { Mpl.Run.True.singleton, new Literal(new DorroNia.ITok((object)0)) };
               }
               // A negation that does not cancel fails here, without reaching the general check at
               // the end.
@@ -84,9 +84,9 @@ namespace SolteBex
                   object x2;
                   // If the left side merged to 0, the operator is dropped: 0+r becomes r, and 0-r
                   // becomes the negation of r.
-                  if (expr_eq(p, new DorroNia.Literal(new DorroNia.ITok((object)0))) == null)
+                  if (expr_eq(p, new Literal(new DorroNia.ITok((object)0))) == null)
                   {
-                    x2 = new App(new DorroNia.Literal(opToken), new Mpl.Run.Cons(p, (object)new Mpl.Run.Cons(right, (object)null)));
+                    x2 = new App(new Literal(opToken), new Mpl.Run.Cons(p, (object)new Mpl.Run.Cons(right, (object)null)));
                   }
                   else
                   {
@@ -102,9 +102,9 @@ namespace SolteBex
                 {
                   object p = rightResult[1];
                   object x2;
-                  if (expr_eq(p, new DorroNia.Literal(new DorroNia.ITok((object)0))) == null)
+                  if (expr_eq(p, new Literal(new DorroNia.ITok((object)0))) == null)
                   {
-                    x2 = new App(new DorroNia.Literal(opToken), new Mpl.Run.Cons(left, (object)new Mpl.Run.Cons(p, (object)null)));
+                    x2 = new App(new Literal(opToken), new Mpl.Run.Cons(left, (object)new Mpl.Run.Cons(p, (object)null)));
                   }
                   else
                   {
@@ -124,7 +124,7 @@ namespace SolteBex
       // General case: any term cancels against its own negation.
       if (expr_eq(@as, negative(by)) != null)
       {
-        return new object[] { Mpl.Run.True.singleton, new DorroNia.Literal(new DorroNia.ITok((object)0)) };
+        return new object[] { Mpl.Run.True.singleton, new Literal(new DorroNia.ITok((object)0)) };
       }
       return new object[] { null, @as };
     }

@@ -4,7 +4,6 @@ using Mpl.Run;
 using DorroNia;
 using MplPrelude;
 using VelriNix;
-using efimatrix_;
 using ObriDex;
 namespace SolteBex {
 public partial class values {
@@ -52,7 +51,7 @@ if(((Mpl.Run.Tag)token).m_tag!=3)
 return @as;
 }
 ITok number = (ITok)token;
-return new Literal(new ITok((object)MplPrelude.values.__n3973e022e93220f9212c18d0(((object)0),number.Field1)));
+return new Literal(new ITok((object)MplPrelude.values.SubtractInts(((object)0),number.Field1)));
 }
 public static Object add(Object @as,Object by)
 {
@@ -69,7 +68,7 @@ return new App(new Literal(T_PLUS.singleton),new Cons(left,new Cons(right,(objec
 }
 public static Object predecessor(Object @as)
 {
-return add(@as,new Literal(new ITok((object)MplPrelude.values.__n3973e022e93220f9212c18d0(((object)0),((object)1)))));
+return add(@as,new Literal(new ITok((object)MplPrelude.values.SubtractInts(((object)0),((object)1)))));
 }
 }
 }

@@ -1,6 +1,6 @@
 namespace McdUnitSystemUS {
 using McdRun;
-using MplRun;
+using Mpl.Run;
 using McdUnitSystemSI;
 using McdStaticUnitSystemUS;
 

@@ -294,14 +294,14 @@ namespace McdUnitSystemCGS
 			McdUnitSystemCGS.values.permeability = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_μ_2E_0,"Value {Length-120000 Time 120000}");
 			McdUnitSystemCGS.values.permittivityAlias = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_ε_2E_0,"Value {}");
 			McdUnitSystemCGS.values.permeabilityAlias = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_μ_2E_0,"Value {Length-120000 Time 120000}");
-			// These six energy values come from source fields with opaque names. Only their shared
+			// These six energy values are the torque units N·mm, N·cm, N·m, in·ozf, in·lbf and ft·lbf. Only their shared
 			// dimension, cm²·g·s^-2, is stated here.
-			McdUnitSystemCGS.values.energyUnit1 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.__nebbc3eb8594a5fbe03c9e24c,"Value {Length 120000 Mass 60000 Time-120000}");
-			McdUnitSystemCGS.values.energyUnit2 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.__n55fcf9635b4df98dd02a5b58,"Value {Length 120000 Mass 60000 Time-120000}");
-			McdUnitSystemCGS.values.energyUnit3 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.__na27a88f5df484945ed781d55,"Value {Length 120000 Mass 60000 Time-120000}");
-			McdUnitSystemCGS.values.energyUnit4 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.__n69b891e3b4c9a2abc42adc35,"Value {Length 120000 Mass 60000 Time-120000}");
-			McdUnitSystemCGS.values.energyUnit5 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.__n37341d76d8346a3f414049e3,"Value {Length 120000 Mass 60000 Time-120000}");
-			McdUnitSystemCGS.values.energyUnit6 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.__n54aa9094e5b12dca08afe066,"Value {Length 120000 Mass 60000 Time-120000}");
+			McdUnitSystemCGS.values.energyUnit1 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.Nmm,"Value {Length 120000 Mass 60000 Time-120000}");
+			McdUnitSystemCGS.values.energyUnit2 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.Ncm,"Value {Length 120000 Mass 60000 Time-120000}");
+			McdUnitSystemCGS.values.energyUnit3 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.Nm,"Value {Length 120000 Mass 60000 Time-120000}");
+			McdUnitSystemCGS.values.energyUnit4 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.inOzf,"Value {Length 120000 Mass 60000 Time-120000}");
+			McdUnitSystemCGS.values.energyUnit5 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.inLbf,"Value {Length 120000 Mass 60000 Time-120000}");
+			McdUnitSystemCGS.values.energyUnit6 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.ftLbf,"Value {Length 120000 Mass 60000 Time-120000}");
 			// Angles and solid angles (rev, sr, rad, deg) are dimensionless, so they cancel in
 			// unit checks.
 			McdUnitSystemCGS.values.mc_rev = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_rev,"Value {}");
@@ -386,7 +386,7 @@ namespace McdUnitSystemCGS
 			McdUnitSystemCGS.values.mc_erg = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_erg,"Value {Length 120000 Mass 60000 Time-120000}");
 			McdUnitSystemCGS.values.mc_ehp = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_ehp,"Value {Length 120000 Mass 60000 Time-180000}");
 			McdUnitSystemCGS.values.mc_dyne = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_dyne,"Value {Length 60000 Mass 60000 Time-120000}");
-			McdUnitSystemCGS.values.dimensionlessUnit = McdRun.values.dnum(McdStaticUnitSystemCGS.values.__n947e1934cb4ad35c8c69ecee,"Value {}");
+			McdUnitSystemCGS.values.dimensionlessUnit = McdRun.values.dnum(McdStaticUnitSystemCGS.values.degreeSign,"Value {}");
 			McdUnitSystemCGS.values.mc_deg = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_deg,"Value {}");
 			McdUnitSystemCGS.values.mc_dcal = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_dcal,"Value {Length 120000 Mass 60000 Time-120000}");
 			McdUnitSystemCGS.values.mc_day = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_day,"Value {Time 60000}");
@@ -410,9 +410,9 @@ namespace McdUnitSystemCGS
 			McdUnitSystemCGS.values.mc_W = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_W,"Value {Length 120000 Mass 60000 Time-180000}");
 			// Sievert and gray are energy per mass, so mass cancels and leaves cm²·s^-2.
 			McdUnitSystemCGS.values.mc_Sv = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_Sv,"Value {Length 120000 Time-120000}");
-			// The temperature values from opaque source names all carry Temperature 60000. Only
+			// The Rankine and kelvin sign, degree and delta values all carry Temperature 60000. Only
 			// their dimension is set here; any offset between scales is not applied in this step.
-			McdUnitSystemCGS.values.temperatureUnit1 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.__n7823148d863d303a64ad4ce7,"Value {Temperature 60000}");
+			McdUnitSystemCGS.values.temperatureUnit1 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.rankineSign,"Value {Temperature 60000}");
 			McdUnitSystemCGS.values.mc_R = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_R,"Value {Temperature 60000}");
 			McdUnitSystemCGS.values.mc_Pa = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_Pa,"Value {Length-60000 Mass 60000 Time-120000}");
 			McdUnitSystemCGS.values.mc_N = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_N,"Value {Length 60000 Mass 60000 Time-120000}");
@@ -427,10 +427,10 @@ namespace McdUnitSystemCGS
 			McdUnitSystemCGS.values.mc_Gy = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_Gy,"Value {Length 120000 Time-120000}");
 			McdUnitSystemCGS.values.mc_GPa = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_GPa,"Value {Length-60000 Mass 60000 Time-120000}");
 			McdUnitSystemCGS.values.mc_GHz = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_GHz,"Value {Time-60000}");
-			McdUnitSystemCGS.values.temperatureUnit2 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.__n2dd1766a511b18b2f25c418d,"Value {Temperature 60000}");
-			McdUnitSystemCGS.values.temperatureUnit3 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.__n9008b54828c521a36d5f3f6c,"Value {Temperature 60000}");
-			McdUnitSystemCGS.values.temperatureUnit4 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.__n4c10d9aa8cd5ce13ece19cd0,"Value {Temperature 60000}");
-			McdUnitSystemCGS.values.temperatureUnit5 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.__n88ed07416a7de1a5e0598f84,"Value {Temperature 60000}");
+			McdUnitSystemCGS.values.temperatureUnit2 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.rankineDelta,"Value {Temperature 60000}");
+			McdUnitSystemCGS.values.temperatureUnit3 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.kelvinDelta,"Value {Temperature 60000}");
+			McdUnitSystemCGS.values.temperatureUnit4 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.rankineDegree,"Value {Temperature 60000}");
+			McdUnitSystemCGS.values.temperatureUnit5 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.kelvinDegree,"Value {Temperature 60000}");
 			McdUnitSystemCGS.values.mc_CBTU = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_CBTU,"Value {Length 120000 Mass 60000 Time-120000}");
 			McdUnitSystemCGS.values.mc_Bq = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_Bq,"Value {Time-60000}");
 			McdUnitSystemCGS.values.mc_BTU15 = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_BTU15,"Value {Length 120000 Mass 60000 Time-120000}");
@@ -439,7 +439,7 @@ namespace McdUnitSystemCGS
 			McdUnitSystemCGS.values.mc_Angstrom = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_Angstrom,"Value {Length 60000}");
 			McdUnitSystemCGS.values.mc_μs = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_μs,"Value {Time 60000}");
 			McdUnitSystemCGS.values.mc_μm = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_μm,"Value {Length 60000}");
-			McdUnitSystemCGS.values.currencyUnit = McdRun.values.dnum(McdStaticUnitSystemCGS.values.__ndde62ce1b319616614b80837,"Value {Money 60000}");
+			McdUnitSystemCGS.values.currencyUnit = McdRun.values.dnum(McdStaticUnitSystemCGS.values.baseCurrency,"Value {Money 60000}");
 			McdUnitSystemCGS.values.mc_mole = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_mole,"Value {Substance 60000}");
 			McdUnitSystemCGS.values.mc_cd = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_cd,"Value {Luminosity 60000}");
 			McdUnitSystemCGS.values.mc_K = McdRun.values.dnum(McdStaticUnitSystemCGS.values.mc_K,"Value {Temperature 60000}");

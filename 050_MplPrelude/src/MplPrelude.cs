@@ -25,6 +25,8 @@ public override string ToString() { return DynamicType.MplConcat3(DynamicType.Mp
 /// </summary>
 public class Just { // Just
 public object Content;
+/// <summary>The name that compiled modules read Content under.</summary>
+public object Field1 { get { return Content; } set { Content = value; } }
 public Just(object content) { Content = content; }
 public override string ToString() { return DynamicType.MplConcat3("(Just ", Content,")"); }
 }

@@ -1465,6 +1465,17 @@ namespace MplPrelude
             return True.singleton;
         }
 
+        public static object LessThanDouble(object first, object second)
+        {
+            double left = (double)first;
+            double right = (double)second;
+            if (!(left < right))
+            {
+                return null;
+            }
+            return True.singleton;
+        }
+
         public static object SubtractDouble(object first, object second)
         {
             double left = (double)first;

@@ -96,7 +96,7 @@ namespace McdStaticUnitSystemMKS {
                                 "base_currency",
                                 "¤",
                                 "Money",
-                                McdStaticUnitSystemSI.values.__ndde62ce1b319616614b80837,
+                                McdStaticUnitSystemSI.values.baseCurrency,
                                 "Value {Money 60000}"
                               }
                             ), null)))))))
@@ -287,7 +287,7 @@ namespace McdStaticUnitSystemMKS {
     /// step with that chain.
     /// </summary>
     public static object op_D( object a ) {
-      return McdRun.values.multiply_by_unit(a, McdStaticUnitSystemSI.values.__ndde62ce1b319616614b80837);
+      return McdRun.values.multiply_by_unit(a, McdStaticUnitSystemSI.values.baseCurrency);
     }
     public static object op_S( object a ) {
       return McdRun.values.multiply_by_unit(a, McdStaticUnitSystemSI.values.mc_mole);

@@ -1,6 +1,5 @@
 using System;
 using Mpl.Run;
-using ElvenoSymbolicsMap;
 using SolteBex;
 using VelriNix;
 

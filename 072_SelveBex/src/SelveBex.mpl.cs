@@ -16,12 +16,12 @@ namespace SelveBex {
                 }
                 case 3: {
                     object[] t28 = (object[])args;
-                    // A literal whose token has tag 13 in the condition slot marks an "otherwise"
+                    // A literal whose token has tag 14 in the condition slot marks an "otherwise"
                     // branch, which emits only the result; anything else falls through to a full
                     // if/then.
                     if (((Tag)t28[0]).m_tag == 0) {
                         Literal t29 = (Literal)t28[0];
-                        if (((Tag)(object)t29.Field1).m_tag == 13) {
+                        if (((Tag)(object)t29.Field1).m_tag == 14) {
                             return emitWrapped("otherwise", emitExpr(DorroNia.RL.singleton, t28[1]));
                         }
                     }
@@ -31,7 +31,7 @@ namespace SelveBex {
                     object[] t24 = (object[])args;
                     if (((Tag)t24[0]).m_tag == 0) {
                         Literal t26 = (Literal)t24[0];
-                        if (((Tag)(object)t26.Field1).m_tag == 13) {
+                        if (((Tag)(object)t26.Field1).m_tag == 14) {
                             // The result passes through separateProgramBar before XML emission, in
                             // both the otherwise and the if/then forms.
                             return emitTagged("ml:otherwise", null, emitExpr(DorroNia.XML.singleton, separateProgramBar(t24[1])));
@@ -62,7 +62,7 @@ namespace SelveBex {
             return emit_seq(new Cons(((object)SolteBex.values.expr_eq(t38[0], new Literal(DorroNia.T_OTHERWISE.singleton))) != null ? emitTaggedBreaking("ml:else", null, emitExpr(DorroNia.XML.singleton, t38[1])) : emitTaggedBreaking(more == null ? "ml:elseif" : "ml:also", null, eTwo(emitTagged("ml:test", null, emitExpr(DorroNia.XML.singleton, t38[0])), emitTaggedBreaking("ml:then", null, emitExpr(DorroNia.XML.singleton, t38[1])))), new Cons(emitPiecewiseXMLPrimeMore(more, (object)t37.Field2), null)));
         }
         public static object gl(object n) {
-            return MplPrelude.values.__na318c24216defe206feeb73e(n, 1);
+            return MplPrelude.values.AddInts(n, 1);
         }
         public static object gm(object args) {
             return new App(new Literal(new Id("unboxed")), new Cons(new Literal(args), null));

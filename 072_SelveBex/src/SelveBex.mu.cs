@@ -2,15 +2,14 @@ using System;
 using Mpl.Run;
 using MplPrelude;
 using utl_mgd;
-using efisymbolics_;
-using efimatrix_;
 using DorroNia;
 using Hashtable;
 using McdRun;
 using ObriDex;
 using SolteBex;
-using BrideTro;
+using BrideTro = EfiSymbolicsMap;
 using VelriNix;
+using Function = Mpl.Run.Function;
 namespace SelveBex
 {
 public partial class values
@@ -54,16 +53,16 @@ public partial class values
 			}
 			var suffixValue = (Just)suffix;
 			var env = new object[]{delimiter,target,suffixValue.Field1};
-			return eBind(((Function)ce).Call_2<object,object,object>(target,name),Function.closure<object[]>(cj,env,2));
+			return eBind(((Function)setValue6).Call_2<object,object,object>(target,name),Function.closure<object[]>(setFn8,env,2));
 		}
 		public static object fx(object target,object arg)
 		{
 			var labels = target;
-			return eBind(emitString("{"),Function.closure<object>(ca,labels,2));
+			return eBind(emitString("{"),Function.closure<object>(setFn3,labels,2));
 		}
 		public static object fy(object target,object arg)
 		{
-			return eBind(emitString(Efi.LabelUtils.RLLabelsValue((utl_mgd.LabelSet)target)),bz);
+			return eBind(emitString(Efi.LabelUtils.RLLabelsValue((utl_mgd.LabelSet)target)),setValue3);
 		}
 		public static object fz(object target)
 		{
@@ -77,13 +76,13 @@ public partial class values
 		{
 			switch (((Mpl.Run.Tag)(target)).m_tag) {
 				case 0:
-					return cd;
+					return setValue5;
 				case 2:
 				case 3:
 				case 4:
 					throw new Mpl.Run.AppException("pattern match exception");
 				default:
-					return cc;
+					return setValue4;
 			}
 		}
 		public static object gb(object label)
@@ -98,16 +97,16 @@ public partial class values
 		{
 			var pair = new object[]{env[0],env[1]};
 			var labelSet = env[2];
-			return eBind(emit_seq_map(Function.closure<object[]>(ch,pair,2),((Function)(object)VelriNix.values.label_list).Call_1<object,object>(env[2])),Function.closure<object>(ci,labelSet,2));
+			return eBind(emit_seq_map(Function.closure<object[]>(setFn6,pair,2),((Function)(object)VelriNix.values.label_list).Call_1<object,object>(env[2])),Function.closure<object>(setFn7,labelSet,2));
 		}
 		public static object ge(object [] env,object arg)
 		{
 			var next = new object[]{arg,env[1]};
-			return eBind(env[0],Function.closure<object[]>(cf,next,2));
+			return eBind(env[0],Function.closure<object[]>(setFn5,next,2));
 		}
 		public static object gf(object [] env,object arg)
 		{
-			return ((Function)ce).Call_2<object,object,object>(env[1],BrideTro.values.hxraw(BrideTro.values.mangle_hex(env[0])));
+			return ((Function)setValue6).Call_2<object,object,object>(env[1],BrideTro.values.hxraw(BrideTro.values.mangle_hex(env[0])));
 		}
 		public static object gg(object target,object arg)
 		{
@@ -121,7 +120,7 @@ public partial class values
 			else{
 				suffix=emitString(DorroNia.values.lexer_wild_suffix);
 			}
-			return eBind(suffix,cg);
+			return eBind(suffix,setValue7);
 		}
 		public static object gh(object target)
 		{
@@ -160,7 +159,7 @@ public partial class values
 			if(null!=emitters){
 				var cell = (Mpl.Run.Cons)list;
 				var rest = cell.Field2;
-				return eBind(cell.Field1,Function.closure<object>(ck,rest,2));
+				return eBind(cell.Field1,Function.closure<object>(spaceFn,rest,2));
 			}
 			return eempty(null);
 		}
@@ -188,7 +187,7 @@ public partial class values
 
 		/// <summary>
 		/// Emits one parsed expression for the target, switching first on the node tag and then on
-		/// the target tag; node tags 1, 12 and 13 are rejected.
+		/// the target tag; node tags 1, 13 and 14 are rejected.
 		/// </summary>
 		public static object emitExpr(object target,object expr)
 		{
@@ -199,7 +198,7 @@ public partial class values
 					{SolteBex.Literal literal = (SolteBex.Literal)node;
 					// Each literal first pushes a count step, so counting follows literal tokens
 					// in emission order.
-					return eTwo(eDoCount(cn),emitToken(target,literal.Field1));}
+					return eTwo(eDoCount(schemaValue),emitToken(target,literal.Field1));}
 				case 2:
 					{SolteBex.Parens parens = (SolteBex.Parens)node;
 					switch (((Mpl.Run.Tag)(target)).m_tag) {
@@ -226,11 +225,11 @@ public partial class values
 							// The matrix is transposed before being packed and split into
 							// column-count chunks, so each chunk fed to emitList is one column of
 							// the original matrix.
-							return eTwo(emitString("matrix"),emitParenthesized(emitList(target,MplPrelude.values.map(Function.closure<object[]>(co,rowEnv,2),partition(McdRun.values.cols(McdRun.values.as_matrix(mat.Field1)),MplPrelude.values.vfrom(((Lorrevex.MatVal)(Efi.Matrix.transpose(mat.Field1))).PackObjects()))))));}
+							return eTwo(emitString("matrix"),emitParenthesized(emitList(target,MplPrelude.values.map(Function.closure<object[]>(emitListFn,rowEnv,2),partition(McdRun.values.cols(McdRun.values.as_matrix(mat.Field1)),MplPrelude.values.VectorFromList(((Lorrevex.MatVal)(Efi.Matrix.transpose(mat.Field1))).PackObjects()))))));}
 						case 2:
 							// XML writes the rows and cols attributes and then every element of
 							// the untransposed matrix as a flat sequence.
-							return emitTagged("ml:matrix",new Mpl.Run.Cons(new object[]{"rows",((object)McdRun.values.rows(McdRun.values.as_matrix(mat.Field1))).ToString()},new Mpl.Run.Cons(new object[]{"cols",((object)McdRun.values.cols(McdRun.values.as_matrix(mat.Field1))).ToString()},null)),emitExprSeq(DorroNia.XML.singleton,MplPrelude.values.vfrom(((Lorrevex.MatVal)(object)mat.Field1).PackObjects())));
+							return emitTagged("ml:matrix",new Mpl.Run.Cons(new object[]{"rows",((object)McdRun.values.rows(McdRun.values.as_matrix(mat.Field1))).ToString()},new Mpl.Run.Cons(new object[]{"cols",((object)McdRun.values.cols(McdRun.values.as_matrix(mat.Field1))).ToString()},null)),emitExprSeq(DorroNia.XML.singleton,MplPrelude.values.VectorFromList(((Lorrevex.MatVal)(object)mat.Field1).PackObjects())));
 						default:
 							// The Lisp-like form rewrites the matrix as an op_matrix application
 							// taking rows, cols and a list of the packed elements, then emits that
@@ -238,7 +237,7 @@ public partial class values
 							return emitExpr(DorroNia.RL.singleton,new SolteBex.App(new SolteBex.Literal(new DorroNia.Id("op_matrix")),
 								new Mpl.Run.Cons(gm(new DorroNia.ITok(McdRun.values.rows(McdRun.values.as_matrix(mat.Field1)))),
 								new Mpl.Run.Cons(gm(new DorroNia.ITok(McdRun.values.cols(McdRun.values.as_matrix(mat.Field1)))),
-								new Mpl.Run.Cons(new SolteBex.App(new SolteBex.Literal(new DorroNia.Id("list")),MplPrelude.values.vfrom(((Lorrevex.MatVal)(object)mat.Field1).PackObjects())),null)))));
+								new Mpl.Run.Cons(new SolteBex.App(new SolteBex.Literal(new DorroNia.Id("list")),MplPrelude.values.VectorFromList(((Lorrevex.MatVal)(object)mat.Field1).PackObjects())),null)))));
 					}}
 				case 4:
 					{SolteBex.App app = (SolteBex.App)node;
@@ -256,10 +255,10 @@ public partial class values
 							// function.
 							return emitAsId(DorroNia.XML.singleton,"function");
 					}}
-				case 6:
+				case 7:
 					{SolteBex.SList list = (SolteBex.SList)node;
 					return emitList(target,MplPrelude.values.map(((Function)emitExpr98).Call_1<object,object>(target),list.Field1));}
-				case 7:
+				case 8:
 					{SolteBex.SPiecewise piecewise = (SolteBex.SPiecewise)node;
 					var pieces = piecewise.Field1;
 					if(pieces==null){
@@ -282,7 +281,7 @@ public partial class values
 						default:
 							return emitWrapped("progn",emitSequence(DorroNia.RL.singleton,MplPrelude.values.map(((Function)emitIfThen102).Call_1<object,object>(DorroNia.RL.singleton),piecewise.Field1)));
 					}}
-				case 8:
+				case 9:
 					{SolteBex.Progn progn = (SolteBex.Progn)node;
 					switch (((Mpl.Run.Tag)(target)).m_tag) {
 						case 0:
@@ -296,7 +295,7 @@ public partial class values
 						default:
 							return emitTagged("ml:program",null,emitExprSeq(DorroNia.XML.singleton,progn.Field1));
 					}}
-				case 9:
+				case 10:
 					{SolteBex.NLam nlam = (SolteBex.NLam)node;
 					switch (((Mpl.Run.Tag)(target)).m_tag) {
 						case 0:
@@ -312,12 +311,12 @@ public partial class values
 						default:
 							return emitAsId(DorroNia.XML.singleton,"function");
 					}}
-				case 10:
+				case 11:
 					{SolteBex.SNPair pair = (SolteBex.SNPair)node;
 					// Only the first part of the pair is emitted; the second part never reaches
 					// the output.
 					return emitExpr(target,pair.Field1);}
-				case 11:
+				case 12:
 					{SolteBex.SVec vec = (SolteBex.SVec)node;
 					switch (((Mpl.Run.Tag)(target)).m_tag) {
 						case 0:
@@ -331,7 +330,7 @@ public partial class values
 						default:
 							return emitTagged("ml:vectorize",null,emitExpr(DorroNia.XML.singleton,vec.Field1));
 					}}
-				case 14:
+				case 15:
 					{SolteBex.SRaw raw = (SolteBex.SRaw)node;
 					Mpl.Run.True match;
 					if(!(target).Equals((object)raw.Field1)){
@@ -347,12 +346,12 @@ public partial class values
 					// preformatted for this target and emitted again; only a matching target gets
 					// the text verbatim.
 					return emitExpr(target,((Function)preemit_fmt103).Call_2<object,object,object>(target,SolteBex.values.parseString(raw.Field1,raw.Field2)));}
-				case 15:
+				case 17:
 					{SolteBex.SAxiomTop top = (SolteBex.SAxiomTop)node;
 					return emitExpr(target,((Function)preemit_fmt103).Call_2<object,object,object>(target,SolteBex.values.parseAxiomTop(top.Field1)));}
 				case 1:
-				case 12:
 				case 13:
+				case 14:
 					throw new Mpl.Run.AppException("pattern match exception");
 			}
 		}

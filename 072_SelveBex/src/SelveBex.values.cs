@@ -44,14 +44,14 @@ namespace SelveBex {
         DorroNia.ITok itok = (literal != null) ? literal.Field1 as DorroNia.ITok : null;
         object showDegree;
         if (itok != null) {
-          showDegree = MplPrelude.values.__n62b67e1f685b7fef51102005(itok.Field1, 1);
+          showDegree = MplPrelude.values.IsGreater(itok.Field1, 1);
         } else {
           showDegree = SelveBex.values.hl(null);
         }
         // A null showDegree leaves out the ml:degree element entirely, so the derivative is
         // written with no degree child.
         object degreeSeq = (showDegree == null) ? null : new Cons((scrutinee_5_6), null);
-        return SelveBex.values.emitTagged("ml:apply", null, SelveBex.values.emitSequence(DorroNia.XML.singleton, new Cons(SelveBex.values.emitEmptyTag("ml:derivative", null), MplPrelude.values.__ncfc0c0607a3380f7975346b3(new Cons(SelveBex.values.emitXMLLam((by)), null), degreeSeq))));
+        return SelveBex.values.emitTagged("ml:apply", null, SelveBex.values.emitSequence(DorroNia.XML.singleton, new Cons(SelveBex.values.emitEmptyTag("ml:derivative", null), MplPrelude.values.Append(new Cons(SelveBex.values.emitXMLLam((by)), null), degreeSeq))));
       }
       // As above, anything that is not a one-parameter SLam is converted with asLam and retried.
       return SelveBex.values.emitXMLDerivLeibnizSimple(@as, SelveBex.values.asLam((by)));
@@ -66,7 +66,7 @@ namespace SelveBex {
       // The type attribute is attached only when the comparison with 0 returns null; for linear
       // convolution (0) no attribute is written, and for circular convolution (1) it reads
       // type="1".
-      object attributes = (MplPrelude.values.__nf16474a9900a44186e87098f((@do), 0) == null) ? new Cons(new [] { "type", ObriDex.values.int_to_str.Call_1<object, object>((@do)) }, null) : null;
+      object attributes = (MplPrelude.values.IsEqual((@do), 0) == null) ? new Cons(new [] { "type", ((Function)ObriDex.values.int_to_str).Call_1<object, object>((@do)) }, null) : null;
       return SelveBex.values.emitTagged("ml:apply", null, SelveBex.values.emitSequence(DorroNia.XML.singleton, new Cons(SelveBex.values.emitEmptyTag("ml:convolve", (attributes)), new Cons(SelveBex.values.emitExpr(DorroNia.XML.singleton, (@as)), new Cons(SelveBex.values.emitExpr(DorroNia.XML.singleton, (by)), null)))));
     }
     public static object emitXMLLimit(object @as, object by, object @do) {

@@ -147,7 +147,7 @@ namespace SelveBex {
                     new exprseq(stripParens(item(@do, 0)), new exprseq(stripParens(item(@do, 1)), null)));
             }
 
-            if (tok is DorroNia.T_CSGN) {
+            if (tok is DorroNia.T_SIGN_IM) {
                 if (arity != 1) {
                     return emitAnyDefaultApply(@as, by, @do);
                 }
@@ -157,7 +157,7 @@ namespace SelveBex {
                         new exprseq(SolteBex.values.timesI(item(@do, 0)), null))));
             }
 
-            if (tok is DorroNia.T_SIGNUM) {
+            if (tok is DorroNia.T_SIGNUM0) {
                 if (arity != 1) {
                     return emitAnyDefaultApply(@as, by, @do);
                 }
@@ -169,7 +169,7 @@ namespace SelveBex {
                         new exprseq(new SolteBex.Literal(new DorroNia.ITok(0)), null)));
             }
 
-            if (tok is DorroNia.T_LOGB) {
+            if (tok is DorroNia.T_XLOG) {
                 if (arity != 2) {
                     return emitAnyDefaultApply(@as, by, @do);
                 }
@@ -185,7 +185,7 @@ namespace SelveBex {
                     new exprseq(item(@do, 1), new exprseq(item(@do, 0), null)));
             }
 
-            if (tok is DorroNia.T_E1) {
+            if (tok is DorroNia.T_XEI) {
                 if (arity != 1) {
                     return emitAnyDefaultApply(@as, by, @do);
                 }
@@ -196,7 +196,7 @@ namespace SelveBex {
                         new exprseq(item(@do, 0), null)));
             }
 
-            if (tok is DorroNia.T_POLYGAMMA) {
+            if (tok is DorroNia.T_XPSI) {
                 if (arity == 1) {
                     return emitAnyApply(@as,
                         new SolteBex.Literal(DorroNia.T_PSI.singleton),
@@ -211,7 +211,7 @@ namespace SelveBex {
                 return emitAnyDefaultApply(@as, by, @do);
             }
 
-            if (tok is DorroNia.T_DELTA) {
+            if (tok is DorroNia.T_XDIRAC) {
                 if (arity == 1) {
                     return emitAnyApply(@as,
                         new SolteBex.Literal(DorroNia.T_DIRAC.singleton),
@@ -290,7 +290,7 @@ namespace SelveBex {
                 return emitAnyDefaultApply(@as, by, @do);
             }
 
-            if (tok is DorroNia.T_INT_RANGE) {
+            if (tok is DorroNia.T_MC_INTEGRAL) {
                 if (arity != 5 || @as != DorroNia.Axiom.singleton) {
                     return emitAnyDefaultApply(@as, by, @do);
                 }
@@ -311,7 +311,7 @@ namespace SelveBex {
                                     new exprseq(item(@do, 2), new exprseq(item(@do, 3), null))), null))), null)));
             }
 
-            if (tok is DorroNia.T_INT_LAMBDA) {
+            if (tok is DorroNia.T_MC_INDEF_INTEGRAL) {
                 if (arity != 2 || @as != DorroNia.Axiom.singleton) {
                     return emitAnyDefaultApply(@as, by, @do);
                 }
@@ -331,7 +331,7 @@ namespace SelveBex {
                     new exprseq(integrand, new exprseq(variable, null)));
             }
 
-            if (tok is DorroNia.T_INT) {
+            if (tok is DorroNia.T_INTEGRAL) {
                 // Only the first two arguments are kept; head and tail assume @do has at least two
                 // entries.
                 return emitAnyDefaultApply(@as,

@@ -5,12 +5,12 @@ using MplPrelude;
 using DorroNia;
 using SolteBex;
 using ObriDex;
-using BrideTro;
+using BrideTro = EfiSymbolicsMap;
 using VelriNix;
 using SelveBex;
 namespace SelveBex {
 using Mpl.Run;
-public class values {
+public partial class values {
   // true for a number literal, a parenthesized one, or one operator applied to a single number literal
   public static object isRealLit(object _c1) {
     object tok;
@@ -33,9 +33,9 @@ public class values {
         object op = app.Field1;
         if (((Tag)op).m_tag != 0)
           return null;
-        // Tag 116 is the only operator accepted here; any other operator literal makes the whole
+        // Tag 120 is the only operator accepted here; any other operator literal makes the whole
         // expression not a plain number.
-        if (((Tag)(object)((SolteBex.Literal)op).Field1).m_tag != 116)
+        if (((Tag)(object)((SolteBex.Literal)op).Field1).m_tag != 120)
           return null;
         object args = app.Field2;
         if (args == null)

@@ -11,7 +11,7 @@ namespace SelveBex
       if (((Mpl.Run.Tag)head).m_tag != 0)
         return null;
       SolteBex.Literal headLiteral = (SolteBex.Literal)head;
-      if (((Mpl.Run.Tag)(object)headLiteral.Field1).m_tag != 113)
+      if (((Mpl.Run.Tag)(object)headLiteral.Field1).m_tag != 117)
         return null;
       object args = app.Field2;
       if (args == null)
@@ -25,22 +25,22 @@ namespace SelveBex
       if ((object)secondCell.Field2 != null)
         return null;
 
-      // The second argument is tried first. When it is a tag-9 literal, the first argument's
+      // The second argument is tried first. When it is a tag-10 literal, the first argument's
       // real-literal test decides the result, even if that test returns null.
       object secondItem = secondCell.Field1;
       if (((Mpl.Run.Tag)secondItem).m_tag == 0)
       {
         SolteBex.Literal secondLiteral = (SolteBex.Literal)secondItem;
-        if (((Mpl.Run.Tag)(object)secondLiteral.Field1).m_tag == 9)
+        if (((Mpl.Run.Tag)(object)secondLiteral.Field1).m_tag == 10)
           return isRealLit((object)firstCell.Field1);
       }
 
-      // Reached only when the second argument is not a tag-9 literal, so the roles swap.
+      // Reached only when the second argument is not a tag-10 literal, so the roles swap.
       object firstItem = firstCell.Field1;
       if (((Mpl.Run.Tag)firstItem).m_tag != 0)
         return null;
       SolteBex.Literal firstLiteral = (SolteBex.Literal)firstItem;
-      if (((Mpl.Run.Tag)(object)firstLiteral.Field1).m_tag != 9)
+      if (((Mpl.Run.Tag)(object)firstLiteral.Field1).m_tag != 10)
         return null;
       return isRealLit((object)secondCell.Field1);
     }

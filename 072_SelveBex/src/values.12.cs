@@ -7,10 +7,10 @@ public partial class values
 	private const int TagLiteral = 0;
 	private const int TagParens = 2;
 	private const int TagApp = 4;
-	private const int TokenRangeA = 26;
-	private const int TokenRangeB = 27;
-	private const int TokenComplexA = 111;
-	private const int TokenComplexB = 112;
+	private const int TokenRangeA = 27;
+	private const int TokenRangeB = 28;
+	private const int TokenComplexA = 115;
+	private const int TokenComplexB = 116;
 
 	/// <summary>
 	/// Returns True.singleton or a non-null isRealLit result for a two-argument complex literal

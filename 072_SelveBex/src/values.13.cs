@@ -7,12 +7,12 @@ namespace SelveBex
     /// Helpers for taking apart and rebuilding expression values; every shape mismatch raises
     /// AppException("pattern match exception").
     /// </summary>
-    public class values
+    public partial class values
     {
 
         ///<summary>decodeValArg :: value -> (value , value)</summary>
         public static System.Object decodeValArg(System.Object _as) {
-          // Accepts only an App (tag 4) whose head is a Literal (tag 0) wrapping tag 131 and whose
+          // Accepts only an App (tag 4) whose head is a Literal (tag 0) wrapping tag 135 and whose
           // argument list holds exactly two items.
           if (((Mpl.Run.Tag)(_as)).m_tag != 4) {
             throw new Mpl.Run.AppException("pattern match exception");
@@ -26,7 +26,7 @@ namespace SelveBex
           }
 
           SolteBex.Literal literal = ((SolteBex.Literal)(head));
-          if (((Mpl.Run.Tag)((System.Object)(literal.Field1))).m_tag != 131) {
+          if (((Mpl.Run.Tag)((System.Object)(literal.Field1))).m_tag != 135) {
             throw new Mpl.Run.AppException("pattern match exception");
           }
 
@@ -77,7 +77,7 @@ namespace SelveBex
               return r;
             }
 
-            i = MplPrelude.values.__na318c24216defe206feeb73e(i,1);
+            i = MplPrelude.values.AddInts(i,1);
           }
 
         }
@@ -140,7 +140,7 @@ namespace SelveBex
                 }
               }
               break;
-            case 9 :
+            case 10 :
               {
                 SolteBex.NLam nlam = ((SolteBex.NLam)(_as));
                 if (nlam.Field2 != null) {

@@ -13,9 +13,9 @@ namespace SelveBex {
                 object head = app.Field1;
                 if (((Mpl.Run.Tag) head).m_tag == 0) {
                     SolteBex.Literal literal = (SolteBex.Literal) head;
-                    // Tag 199 marks the set-literal head; any other head falls through to the
+                    // Tag 209 marks the set-literal head; any other head falls through to the
                     // generic "not in" form.
-                    if (((Mpl.Run.Tag) (object) literal.Field1).m_tag == 199) {
+                    if (((Mpl.Run.Tag) (object) literal.Field1).m_tag == 209) {
                         object elements = app.Field2;
                         if (elements == null) {
                             // Empty element list ends the recursion, so the result is just the
@@ -37,7 +37,7 @@ namespace SelveBex {
         /// bound is checked first, so if both are such lists the upper one stays wrapped as a list.
         /// </summary>
         public static object build_rangePart(object @as, object by) {
-            if (((Mpl.Run.Tag) @as).m_tag == 6) {
+            if (((Mpl.Run.Tag) @as).m_tag == 7) {
                 SolteBex.SList lowerList = (SolteBex.SList) @as;
                 object lowerItems = lowerList.Field1;
                 if (lowerItems != null) {
@@ -47,7 +47,7 @@ namespace SelveBex {
                     }
                 }
             }
-            if (((Mpl.Run.Tag) by).m_tag == 6) {
+            if (((Mpl.Run.Tag) by).m_tag == 7) {
                 SolteBex.SList upperList = (SolteBex.SList) by;
                 object upperItems = upperList.Field1;
                 if (upperItems != null) {
@@ -61,17 +61,17 @@ namespace SelveBex {
             return new SolteBex.App(new SolteBex.Literal(DorroNia.T_MC_LTEQ.singleton), new Mpl.Run.Cons(@as, new Mpl.Run.Cons(by, null)));
         }
         /// <summary>
-        /// Returns True for the four tags 164 to 167 and null otherwise, so callers test for null
+        /// Returns True for the four tags 168 to 171 and null otherwise, so callers test for null
         /// rather than false.
         /// </summary>
         public static object isBasicSet(object @as) {
             if (((Mpl.Run.Tag) @as).m_tag == 0) {
                 SolteBex.Literal literal = (SolteBex.Literal) @as;
                 switch (((Mpl.Run.Tag) (object) literal.Field1).m_tag) {
-                    case 164:
-                    case 165:
-                    case 166:
-                    case 167:
+                    case 168:
+                    case 169:
+                    case 170:
+                    case 171:
                         return Mpl.Run.True.singleton;
                 }
             }

@@ -1,3 +1,4 @@
+using BrideTro = EfiSymbolicsMap;
 using Mpl.Run;
 namespace SelveBex {
   public partial class values {
@@ -13,15 +14,15 @@ namespace SelveBex {
         }
       }
       int byTag = ((Mpl.Run.Tag)by).m_tag;
-      // Tags 129 to 140 are checked before the wider 0 to 305 range, so they return true instead
+      // Tags 133 to 144 are checked before the wider 0 to 315 range, so they return true instead
       // of null.
-      if (byTag >= 129 && byTag <= 140) {
+      if (byTag >= 133 && byTag <= 144) {
         return Mpl.Run.True.singleton;
       }
-      if (byTag >= 0 && byTag <= 305) {
+      if (byTag >= 0 && byTag <= 315) {
         return null;
       }
-      // Any tag outside 0 to 305, including a negative one, counts as logical.
+      // Any tag outside 0 to 315, including a negative one, counts as logical.
       return Mpl.Run.True.singleton;
     }
     public static object to_format(object @as, object by) {
@@ -64,17 +65,17 @@ namespace SelveBex {
     }
     public static object emitEmptyTag(object @as, object by) {
       object[] env0 = new object[] {@as, by};
-      return eBind(emitString("<"), Mpl.Run.Function.closure(bx, env0, 2));
+      return eBind(emitString("<"), Mpl.Run.Function.closure(setFn2, env0, 2));
     }
     public static object ft(object[] env0, object by) {
       object by1 = env0[1];
-      return eBind(emitString(env0[0]), Mpl.Run.Function.closure(bw, by1, 2));
+      return eBind(emitString(env0[0]), Mpl.Run.Function.closure(setFn1, by1, 2));
     }
     public static object fu(object @as, object by) {
-      return eBind(emit_seq_map(emitAttr72, @as), bv);
+      return eBind(emit_seq_map(emitAttr72, @as), setValue2);
     }
     public static object fv(object @as) {
-      return eBind(emitString("/>"), bu);
+      return eBind(emitString("/>"), setValue1);
     }
     public static object fw(object @as) {
       return eempty(null);

@@ -1,6 +1,6 @@
 namespace SelveBex
 {
-    public class values
+    public partial class values
     {
         /// <summary>
         /// Folds stacked derivatives in one variable into a single T_DN node. The `by` argument
@@ -64,7 +64,7 @@ namespace SelveBex
                                 }
                                 // For example, d(d(f, x), x) gives a count of 2, with f as the new
                                 // body.
-                                count = MplPrelude.values.__na318c24216defe206feeb73e(count, (object)1);
+                                count = MplPrelude.values.AddInts(count, (object)1);
                                 body = args.Field1;
                                 continue;
                             }
@@ -131,7 +131,7 @@ namespace SelveBex
                                 }
                                 // For example, a count of 1 over a T_DN of order 3 gives a count
                                 // of 4.
-                                count = MplPrelude.values.__na318c24216defe206feeb73e(count, (object)order.Field1);
+                                count = MplPrelude.values.AddInts(count, (object)order.Field1);
                                 body = lambda.Field2;
                                 continue;
                             }

@@ -106,12 +106,31 @@ namespace SelveBex
         }
         }
     }
+    /// <summary>
+    /// Emits an application: an operator literal of the target's syntax is written in operator
+    /// form (one operand as prefix or postfix, more as infix); any other head goes through
+    /// emitAnyApply.
+    /// </summary>
+    public static object emitApply(object _as,object by,object _do)
+    {
+        SolteBex.Literal op = by as SolteBex.Literal;
+        if (op != null && SolteBex.values.is_op(_as, op.Field1) != null)
+        {
+            Cons args = _do as Cons;
+            if (args != null && args.Field2 == null)
+            {
+                return emitUnaryApply(_as, by, args.Field1);
+            }
+            return emitInfixApply(_as, by, _do);
+        }
+        return emitAnyApply(_as, by, _do);
+    }
     public static object emitAnyDefaultApply(object _as,object by,object _do)
     {
         switch (((Mpl.Run.Tag)(_as)).m_tag){
         case ModeRLTag:
         {
-        return emitRLApply((by),(_do));
+        return emitRLDefaultApply((by),(_do));
         }
         case ModeMuPadTag:
         {
@@ -129,7 +148,7 @@ namespace SelveBex
         }
         default:
         {
-        return emitXMLApply((by),(_do));
+        return emitXMLDefaultApply((by),(_do));
         }
         }
     }

@@ -23,11 +23,11 @@ namespace SelveBex
       switch (((Mpl.Run.Tag)(object)x0.Field1).m_tag)
       {
         // Tags 26 and 27 share the range emitter, which demands exactly two arguments.
-        case 26:
         case 27:
+        case 28:
           return emitMuPadRange2(xs);
-        case 186:
-          // Tag 186 is special-cased only with exactly three arguments; any other count falls
+        case 196:
+          // Tag 196 is special-cased only with exactly three arguments; any other count falls
           // through to the shared MuPad/Axiom path.
           if (xs != null)
           {
@@ -45,7 +45,7 @@ namespace SelveBex
                   object t3 = x11.Field1;
                   object u = null;
                   bool rewritten = false;
-                  // When the middle argument is an App headed by a tag-137 Literal, its head is
+                  // When the middle argument is an App headed by a tag-141 Literal, its head is
                   // swapped for an equality literal and its arguments kept; otherwise hd of the
                   // middle argument is emitted instead.
                   if (((Mpl.Run.Tag)t3).m_tag == 4)
@@ -55,7 +55,7 @@ namespace SelveBex
                     if (((Mpl.Run.Tag)t5).m_tag == 0)
                     {
                       SolteBex.Literal x14 = (SolteBex.Literal)t5;
-                      if (((Mpl.Run.Tag)(object)x14.Field1).m_tag == 137)
+                      if (((Mpl.Run.Tag)(object)x14.Field1).m_tag == 141)
                       {
                         u = new SolteBex.App(new SolteBex.Literal(DorroNia.T_EQ.singleton), x13.Field2);
                         rewritten = true;

@@ -5,13 +5,13 @@ namespace SelveBex {
       object isAxiom;
       switch (((Tag)token).m_tag) {
       case 0:
-        isAxiom = isMuPadAxiom((object)((DorroNia.STok)token).Field1);
+        isAxiom = he((object)((DorroNia.STok)token).Field1);
         break;
       case 1:
-        isAxiom = isMuPadAxiom((object)((DorroNia.Id)token).Field1);
+        isAxiom = he((object)((DorroNia.Id)token).Field1);
         break;
       case 2:
-        isAxiom = isMuPadAxiom((object)((DorroNia.LabeledId)token).Field1);
+        isAxiom = he((object)((DorroNia.LabeledId)token).Field1);
         break;
       // Tags 3 to 5 always count as axioms without a name check.
       case 3:
@@ -67,9 +67,9 @@ namespace SelveBex {
         if ((((Tag)(object)app.Field1).m_tag == 0)) {
           var literal = (SolteBex.Literal)(object)app.Field1;
           var op = ((Tag)(object)literal.Field1).m_tag;
-          // Only an application of operator tag 131 or 137 to exactly two operands counts as an
+          // Only an application of operator tag 135 or 141 to exactly two operands counts as an
           // equation here; anything else falls through to the "bad_syntax" raise.
-          if ((op == 131 || op == 137)) {
+          if ((op == 135 || op == 141)) {
             var operands = app.Field2;
             if ((operands != null)) {
               var left = (Cons)operands;

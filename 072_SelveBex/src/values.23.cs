@@ -1,8 +1,8 @@
 namespace SelveBex {
 public partial class values {
-private const int evalAtOperatorTag = 204;
-private const int equationOperatorTag = 137;
-private const int altEquationOperatorTag = 131;
+private const int evalAtOperatorTag = 214;
+private const int equationOperatorTag = 141;
+private const int altEquationOperatorTag = 135;
 
 /// <summary>
 /// Matches an application of the literal whose tag equals operatorTag. On success, returns its two
@@ -36,7 +36,7 @@ private static bool matchOperatorApp(object expr, int operatorTag, out object fi
 
 public static object emitEvalAt(object language,object body,object bindings) {
   if(language is DorroNia.RL) {
-  return emitWrapped("let",eThree(emitParenthesized(emitSequence(DorroNia.RL.singleton,MplPrelude.values.map(cs,bindings))),emitString(" "),emitExpr(DorroNia.RL.singleton,body)));
+  return emitWrapped("let",eThree(emitParenthesized(emitSequence(DorroNia.RL.singleton,MplPrelude.values.map(formatValue4,bindings))),emitString(" "),emitExpr(DorroNia.RL.singleton,body)));
 }
   // Only the RL and XML targets are handled; any other language throws.
   if(!(language is DorroNia.XML)) {
@@ -62,7 +62,7 @@ public static object emitEvalAt(object language,object body,object bindings) {
 }
   // If the body is not an evaluate-at with an equation condition, it is emitted unchanged after
   // the bindings, even when it has an evaluate-at form with some other condition.
-  return emitTagged("ml:program",null,eTwo(emitSequence(DorroNia.XML.singleton,MplPrelude.values.map(cr,bindings)),emitExpr(DorroNia.XML.singleton,body)));
+  return emitTagged("ml:program",null,eTwo(emitSequence(DorroNia.XML.singleton,MplPrelude.values.map(formatValue3,bindings)),emitExpr(DorroNia.XML.singleton,body)));
 }
 
 public static object emitXMLDefaultApply(object head,object args) {
@@ -93,7 +93,7 @@ public static object emitLam(object language,object parameters,object body) {
 public static object emitXMLBounds(object lower,object upper) {
   object[] captured = new object[]{lower,upper};
   // Bounds are emitted later, inside a closure bound to the schema fetched at emit time.
-  return eBind(eGetSchema,Mpl.Run.Function.closure<object[]>(ct,captured,2));
+  return eBind(eGetSchema,Mpl.Run.Function.closure<object[]>(formatFn1,captured,2));
 }
 
 public static object emitXMLLam(object expr) {
@@ -113,7 +113,7 @@ public static object emitXMLBasicConstraint(object element,object set) {
   // The membership token depends only on whether useUnicodeIdentifiers is null.
   object membership = useUnicodeIdentifiers==null?(object)DorroNia.T__IN.singleton:(object)DorroNia.T_XIN.singleton;
   object[] captured = new object[]{membership,element,set};
-  return eBind(eGetSchema,Mpl.Run.Function.closure<object[]>(cu,captured,2));
+  return eBind(eGetSchema,Mpl.Run.Function.closure<object[]>(formatFn2,captured,2));
 }
 }
 

@@ -13,25 +13,25 @@ public static object emitXMLNestedDeriv(object @as, object by, object @do, objec
       object token = literal.Field1;
       int kind = ((Tag)token).m_tag;
       object args = app.Field2;
-      if (kind >= 174 && kind <= 179) {
+      if (kind >= 178 && kind <= 183) {
         if (args != null) {
           var cell = (Cons)args;
           object rest = cell.Field2;
           if (rest == null) {
             object inner = cell.Field1;
-            if (kind == 174) {
-              // Tag 174 adds one order and resets the style to null, so the result can still take
+            if (kind == 178) {
+              // Tag 178 adds one order and resets the style to null, so the result can still take
               // the Leibniz branch below.
-              return emitXMLNestedDeriv(null, MplPrelude.values.__na318c24216defe206feeb73e(by, 1), inner, hq);
+              return emitXMLNestedDeriv(null, MplPrelude.values.AddInts(by, 1), inner, hq);
             }
             object style = derivStyle(@as, inner);
-            // Tags 175 to 179 carry their order in the tag itself: 177 gives 3, and 175 adds 1
-            // like 174 but keeps a style.
-            int order = kind - 174;
-            return emitXMLNestedDeriv(style, MplPrelude.values.__na318c24216defe206feeb73e(by, order), inner, hq);
+            // Tags 179 to 183 carry their order in the tag itself: 181 gives 3, and 179 adds 1
+            // like 178 but keeps a style.
+            int order = kind - 178;
+            return emitXMLNestedDeriv(style, MplPrelude.values.AddInts(by, order), inner, hq);
           }
         }
-      } else if (kind == 180) {
+      } else if (kind == 184) {
         if (args != null) {
           var first = (Cons)args;
           object rest = first.Field2;
@@ -47,7 +47,7 @@ public static object emitXMLNestedDeriv(object @as, object by, object @do, objec
                 if (((Tag)orderToken).m_tag == 3) {
                   var number = (DorroNia.ITok)orderToken;
                   object style = derivStyle(@as, first.Field1);
-                  return emitXMLNestedDeriv(style, MplPrelude.values.__na318c24216defe206feeb73e(by, number.Field1), first.Field1, hq);
+                  return emitXMLNestedDeriv(style, MplPrelude.values.AddInts(by, number.Field1), first.Field1, hq);
                 }
               }
             }

@@ -114,7 +114,7 @@ namespace SelveBex {
                                                 // the prime-chain recursion is not used. The whole
                                                 // case goes to the local-helper form, so the
                                                 // recursion below never runs for those orders.
-                                                if (MplPrelude.values.__ndabd3aff769f07eb2965401e(intToken.Field1, 0) != null) {
+                                                if (MplPrelude.values.IsNonPositive(intToken.Field1, 0) != null) {
                                                     return emitXMLDerivPrimeMessy(@as, by);
                                                 }
                                                 // Each step wraps one ml:functionDerivative tag
@@ -122,7 +122,7 @@ namespace SelveBex {
                                                 // integer literal built from the order and 1, so
                                                 // repeated primes become nested tags, ending at the
                                                 // order-zero case above.
-                                                return emitTagged("ml:apply", null, eThree(emitEmptyTag("ml:functionDerivative", null), emitNewline, emitXMLDerivPrime(new SolteBex.Literal(new DorroNia.ITok(MplPrelude.values.__n3973e022e93220f9212c18d0(intToken.Field1, 1))), by)));
+                                                return emitTagged("ml:apply", null, eThree(emitEmptyTag("ml:functionDerivative", null), emitNewline, emitXMLDerivPrime(new SolteBex.Literal(new DorroNia.ITok(MplPrelude.values.SubtractInts(intToken.Field1, 1))), by)));
                                             }
                                     }
                                 }

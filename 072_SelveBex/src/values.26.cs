@@ -9,10 +9,10 @@ namespace SelveBex
         public static
         object emitRangeAccumInternal(Object @as, Object by, Object @do) {
             Object arguments;
-            // Tags 0 to 15 other than 4 are treated as forms without a range, so only the body is
+            // Tags 0 to 17 other than 4 are treated as forms without a range, so only the body is
             // emitted. Only tag 4 is read as an App below.
             int doTag = ((Mpl.Run.Tag)@do).m_tag;
-            if (doTag >= 0 && doTag <= 15 && doTag != 4)
+            if (doTag >= 0 && doTag <= 17 && doTag != 4)
             {
                 arguments = hm(by, null);
             }
@@ -21,7 +21,7 @@ namespace SelveBex
                 SolteBex.App app = (SolteBex.App)@do;
                 Object head = app.Field1;
                 int headTag = ((Mpl.Run.Tag)head).m_tag;
-                if (headTag >= 1 && headTag <= 15)
+                if (headTag >= 1 && headTag <= 17)
                 {
                     arguments = hm(by, null);
                 }
@@ -30,8 +30,8 @@ namespace SelveBex
                     SolteBex.Literal literal = (SolteBex.Literal)head;
                     int literalTag = ((Mpl.Run.Tag)(literal.Field1)).m_tag;
                     // Only literal tags 26 and 27 go on to the range handling. Every other literal
-                    // tag in 0 to 305 falls back to a body-only emission.
-                    if (literalTag >= 0 && literalTag <= 305 && literalTag != 26 && literalTag != 27)
+                    // tag in 0 to 315 falls back to a body-only emission.
+                    if (literalTag >= 0 && literalTag <= 315 && literalTag != 27 && literalTag != 28)
                     {
                         arguments = hm(by, null);
                     }
@@ -115,9 +115,9 @@ namespace SelveBex
                         }
                         Object coefficient = first.Field1;
                         int coefficientTag = ((Mpl.Run.Tag)coefficient).m_tag;
-                        // Only tag 2 or values outside 0 to 15 are read as Parens here. Other
+                        // Only tag 2 or values outside 0 to 17 are read as Parens here. Other
                         // coefficients skip straight to the plain product at the end.
-                        if (coefficientTag < 0 || coefficientTag > 15 || coefficientTag == 2)
+                        if (coefficientTag < 0 || coefficientTag > 17 || coefficientTag == 2)
                         {
                             SolteBex.Parens parens = (SolteBex.Parens)coefficient;
                             // A parenthesised real literal is multiplied by the factor directly,
@@ -128,19 +128,19 @@ namespace SelveBex
                             }
                             Object inner = parens.Field1;
                             int innerTag = ((Mpl.Run.Tag)inner).m_tag;
-                            if (innerTag < 0 || innerTag > 15 || innerTag == 4)
+                            if (innerTag < 0 || innerTag > 17 || innerTag == 4)
                             {
                                 SolteBex.App app = (SolteBex.App)inner;
                                 Object head = app.Field1;
                                 int headTag = ((Mpl.Run.Tag)head).m_tag;
-                                if (headTag <= 0 || headTag > 15)
+                                if (headTag <= 0 || headTag > 17)
                                 {
                                     SolteBex.Literal literal = (SolteBex.Literal)head;
                                     int literalTag = ((Mpl.Run.Tag)(literal.Field1)).m_tag;
-                                    if (literalTag < 0 || literalTag > 305 || literalTag == 113)
+                                    if (literalTag < 0 || literalTag > 315 || literalTag == 117)
                                     {
-                                        // An inner App whose literal head has tag 113 or lies
-                                        // outside 0 to 305 is re-emitted as a full expression
+                                        // An inner App whose literal head has tag 117 or lies
+                                        // outside 0 to 315 is re-emitted as a full expression
                                         // instead of through the default apply.
                                         return emitExpr(DorroNia.XML.singleton, new SolteBex.App(new SolteBex.Literal(DorroNia.T_MULT.singleton), new Mpl.Run.Cons(parens.Field1, (new Mpl.Run.Cons(second.Field1, null)))));
                                     }

@@ -1,21 +1,10 @@
+using BrideTro = EfiSymbolicsMap;
 using System;
-using MetaData = Mpl.Run.MetaData;
-using Entry = Mpl.Run.Entry;
-using Match = Mpl.Run.Match;
-using Clause = Mpl.Run.Clause;
 using Tag = Mpl.Run.Tag;
-using Mtype = Mpl.Run.Mtype;
-using MplModule = Mpl.Run.MplModule;
 using Function = Mpl.Run.Function;
 using Cons = Mpl.Run.Cons;
 using True = Mpl.Run.True;
-using False = Mpl.Run.False;
-using Unit = Mpl.Run.Unit;
 using AppException = Mpl.Run.AppException;
-using AppExitException = MplPrelude.AppExitException;
-using AppIOException = MplPrelude.AppIOException;
-using AppUnhandled = MplPrelude.AppUnhandled;
-using AppEOFException = MplPrelude.AppEOFException;
 
 namespace SelveBex
 {
@@ -30,8 +19,8 @@ public static Object emitRLDefaultApply(Object @as, Object by) {
 object applyOp = new SolteBex.Literal(DorroNia.T_OP_APPLY.singleton);
 Object isMcApply = null;
 int exprTag = ((Tag)@as).m_tag;
-// Tags 1 to 15 are non-literal expression forms, so only other tags are treated as a literal.
-if (exprTag < 1 || exprTag > 15) {
+// Tags 1 to 17 are non-literal expression forms, so only other tags are treated as a literal.
+if (exprTag < 1 || exprTag > 17) {
 SolteBex.Literal literal = (SolteBex.Literal)@as;
 Object token = literal.Field1;
 int tokenTag = ((Tag)token).m_tag;
@@ -41,7 +30,7 @@ if (BrideTro.values.starts_with(labeledId.Field1, "mc_") != null) {
 isMcApply = True.singleton;
 }
 }
-else if (tokenTag == 0 || (tokenTag >= 3 && tokenTag <= 305)) {
+else if (tokenTag == 0 || (tokenTag >= 3 && tokenTag <= 315)) {
 // Operator and keyword tokens have no text of their own, so their name is found by a reverse
 // lookup in tok_id_map. A token with no entry never counts as "mc_".
 Object found = Hashtable.values.blookupInv(DorroNia.values.tok_id_map, literal.Field1);
@@ -59,7 +48,7 @@ isMcApply = True.singleton;
 }
 }
 if (isMcApply != null) {
-return emitRLApply(applyOp, new Cons(@as, by));
+return emitRLDefaultApply(applyOp, new Cons(@as, by));
 }
 return emitParenthesized(emitExprsDelimited(DorroNia.RL.singleton, new Cons(@as, by), " "));
 }
@@ -74,7 +63,7 @@ return eBracketed(emitString("proc"), emitParenthesized(emitExprsDelimited(@as, 
 public static Object emitXMLPiecewise(Object @as) {
 Object pieces = @as;
 // The pieces are captured in the closure so that emission can run after the schema is fetched.
-return eBind(eGetSchema, Function.closure<object>(cv, pieces, 2));
+return eBind(eGetSchema, Function.closure<object>(formatFn3, pieces, 2));
 }
 
 public static Object emitPiecewiseXMLClassic(Object @as) {

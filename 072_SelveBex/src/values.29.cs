@@ -16,7 +16,7 @@ break;
 default:
 if (((Mpl.Run.Tag)parent).m_tag == 0) {
 var parentTag = ((Mpl.Run.Tag)((SolteBex.Literal)parent).Field1).m_tag;
-if (parentTag == 114 || parentTag == 115 || parentTag < 0 || parentTag > 305) {
+if (parentTag == 118 || parentTag == 119 || parentTag < 0 || parentTag > 315) {
 return operand;
 }
 }
@@ -48,9 +48,9 @@ return operand;
 if (gq(syntax, parentToken) != null && SolteBex.values.tok_eq(parentToken, headToken) != null) {
 return operand;
 }
-// Brackets are added only when __ndabd3aff769f07eb2965401e holds for the head's left binding power
+// Brackets are added only when IsNonPositive holds for the head's left binding power
 // and the parent's right binding power.
-if (MplPrelude.values.__ndabd3aff769f07eb2965401e(SolteBex.values.lbp(syntax, headToken), SolteBex.values.rbp(syntax, parentToken)) != null) {
+if (MplPrelude.values.IsNonPositive(SolteBex.values.lbp(syntax, headToken), SolteBex.values.rbp(syntax, parentToken)) != null) {
 return new SolteBex.Parens(operand);
 }
 return operand;
@@ -77,7 +77,7 @@ public static object gt(object syntax, object parent, object operand) {
 return operand;
 }
 /// <summary>
-/// Mirror of gr for the right operand. Only token 114 is exempt here, and the binding-power test is
+/// Mirror of gr for the right operand. Only token 118 is exempt here, and the binding-power test is
 /// reversed: brackets are added when the test fails.
 /// </summary>
 public static object gu(object syntax, object parent, object operand) {
@@ -90,7 +90,7 @@ break;
 default:
 if (((Mpl.Run.Tag)parent).m_tag == 0) {
 var parentTag = ((Mpl.Run.Tag)((SolteBex.Literal)parent).Field1).m_tag;
-if (parentTag == 114 || parentTag < 0 || parentTag > 305) {
+if (parentTag == 118 || parentTag < 0 || parentTag > 315) {
 return operand;
 }
 }
@@ -118,7 +118,7 @@ return operand;
 if (gq(syntax, parentToken) != null && SolteBex.values.tok_eq(parentToken, headToken) != null) {
 return operand;
 }
-if (MplPrelude.values.__ndabd3aff769f07eb2965401e(SolteBex.values.lbp(syntax, parentToken), SolteBex.values.rbp(syntax, headToken)) != null) {
+if (MplPrelude.values.IsNonPositive(SolteBex.values.lbp(syntax, parentToken), SolteBex.values.rbp(syntax, headToken)) != null) {
 return operand;
 }
 return new SolteBex.Parens(operand);

@@ -5,18 +5,20 @@ namespace SelveBex
 {
     public partial class values
     {
-        public static Object _preemit19;
 
         public static Object sunbox (Object @as)
         {
             return new SolteBex.App((new SolteBex.Literal((new DorroNia.Id("unboxed")))),(new Mpl.Run.Cons(@as,null)));
         }
 
-        public static Delegate t;
-
-        public static Delegate u;
-
-        public static Delegate w;
+        /// <summary>
+        /// Prepares an application for the RL or XML target: the head, then the arguments, are
+        /// prepared in that target and the App is rebuilt from the results.
+        /// </summary>
+        public static Object preemitXApp (Object @as, Object head, Object args)
+        {
+            return pe_bind(_preemit(@as,head),Function.closure(preemitFn18,new Object[]{@as,args},2));
+        }
 
         public static Object _preemit (Object @as, Object by)
         {
@@ -25,15 +27,15 @@ namespace SelveBex
                 case 1:
                 case 2:
                 case 3:
-                case 6:
                 case 7:
                 case 8:
-                case 10:
+                case 9:
                 case 11:
                 case 12:
                 case 13:
                 case 14:
                 case 15:
+                case 17:
                     break;
                 case 4:
                     {
@@ -43,32 +45,32 @@ namespace SelveBex
                         if (headTag == 0) {
                             SolteBex.Literal il = (SolteBex.Literal)@is;
                             int ty = ((Tag)((object)(il.Field1))).m_tag;
-                            // A literal head outside the ordinary token range (tag 127, negative
-                            // or above 305) is dropped only in mode tag 2, and only when there is
+                            // A literal head outside the ordinary token range (tag 131, negative
+                            // or above 315) is dropped only in mode tag 2, and only when there is
                             // at least one argument; the first argument becomes the new head in
                             // XML mode.
-                            if ((ty == 127 || ty < 0 || ty > 305) && ie.Field2 != null && ((Tag)@as).m_tag == 2) {
+                            if ((ty == 131 || ty < 0 || ty > 315) && ie.Field2 != null && ((Tag)@as).m_tag == 2) {
                                 Mpl.Run.Cons im = (Mpl.Run.Cons)ie.Field2;
                                 return _preemit((DorroNia.XML.singleton),new SolteBex.App(im.Field1,im.Field2));
                             }
                         }
-                        else if (headTag == 9 || headTag < 0 || headTag > 15) {
+                        else if (headTag == 10 || headTag < 0 || headTag > 17) {
                             SolteBex.NLam @if = (SolteBex.NLam)@is;
                             Object ig = MplPrelude.values.length(ie.Field2);
                             Object ih = MplPrelude.values.length(@if.Field2);
                             // When the lambda takes no more parameters than the call supplies, the
                             // body is applied directly to the whole argument list and the result
                             // is preemitted again.
-                            if (MplPrelude.values.__nf16474a9900a44186e87098f(ih,ig) != null) {
+                            if (MplPrelude.values.IsEqual(ih,ig) != null) {
                                 return _preemit(@as,((Function)@if.Field1).Call_1<object, object>(ie.Field2));
                             }
                             Object ij = null;
                             // With fewer arguments than parameters, the parameters not yet
                             // supplied stay bound in a new SLam; for example three parameters and
                             // one argument leave two parameters.
-                            if (MplPrelude.values.__n62b67e1f685b7fef51102005(ih,ig) != null) {
+                            if (MplPrelude.values.IsGreater(ih,ig) != null) {
                                 ij = MplPrelude.values.drop(ig,@if.Field2);
-                                return _preemit(@as,new SolteBex.SLam(ij,((Function)@if.Field1).Call_1<object, object>(MplPrelude.values.__ncfc0c0607a3380f7975346b3(ie.Field2,ij))));
+                                return _preemit(@as,new SolteBex.SLam(ij,((Function)@if.Field1).Call_1<object, object>(MplPrelude.values.Append(ie.Field2,ij))));
                             }
                             // The message is tab-separated: the tag, then the parameter count ih,
                             // then the argument count ig.
@@ -86,7 +88,7 @@ namespace SelveBex
 
                                     // The head is preemitted first; the closure over the mode and
                                     // the arguments continues with the result through pe_bind.
-                                    return pe_bind(_preemit(@do,hq),Function.closure(u,hs,2));
+                                    return pe_bind(_preemit(@do,hq),Function.closure(preemitFn2,hs,2));
                                 }
                             case 2:
                                 {
@@ -110,9 +112,9 @@ namespace SelveBex
                         Object[] hz = new Object[]{@as,hy.Field2};
                         // Each bound name is mapped in the same mode before the body is handled by
                         // the w continuation.
-                        return pe_bind(pe_map(((Function)_preemit19).Call_1<object, object>(@as),hy.Field1),Function.closure(w,hz,2));
+                        return pe_bind(pe_map(((Function)_preemit19).Call_1<object, object>(@as),hy.Field1),Function.closure(preemitFn4,hz,2));
                     }
-                case 9:
+                case 10:
                     {
                         SolteBex.NLam ia = (SolteBex.NLam)@in;
                         Object ib = null;
@@ -135,9 +137,9 @@ namespace SelveBex
                     {
                         SolteBex.Literal hx = (SolteBex.Literal)@in;
                         int tg = ((Tag)((object)(hx.Field1))).m_tag;
-                        // Tag 11 and out-of-range tokens are not rewritten by omaptok; they are
+                        // Tag 12 and out-of-range tokens are not rewritten by omaptok; they are
                         // emitted as a unary-minus application to infinity instead.
-                        if (tg != 11 && tg >= 0 && tg <= 305) {
+                        if (tg != 12 && tg >= 0 && tg <= 315) {
                             return pe_return(new SolteBex.Literal(omaptok((@as),((object)(hx.Field1)))));
                         }
                         return preemitXApp(@as,new SolteBex.Literal(DorroNia.T_UMINUS.singleton),new Mpl.Run.Cons(new SolteBex.Literal(DorroNia.T_INFINITY.singleton),null));

@@ -1,3 +1,4 @@
+using BrideTro = EfiSymbolicsMap;
 using System;
 
 namespace SelveBex
@@ -29,9 +30,9 @@ namespace SelveBex
         object target = binding[0];
         object result;
         int targetTag = ((Tag)target).m_tag;
-        // Targets with tags 1 to 15, and literals whose value tag is 0 to 305 other than 1, go
+        // Targets with tags 1 to 17, and literals whose value tag is 0 to 315 other than 1, go
         // through gy. Only a literal holding an Id keeps its own name as the lambda parameter.
-        if (targetTag >= 1 && targetTag <= 15)
+        if (targetTag >= 1 && targetTag <= 17)
         {
           result = gy(arguments, null);
         }
@@ -40,7 +41,7 @@ namespace SelveBex
           SolteBex.Literal literal = (SolteBex.Literal)target;
           object value = literal.Field1;
           int valueTag = ((Tag)value).m_tag;
-          if (valueTag >= 0 && valueTag <= 305 && valueTag != 1)
+          if (valueTag >= 0 && valueTag <= 315 && valueTag != 1)
           {
             result = gy(arguments, null);
           }
@@ -76,7 +77,7 @@ namespace SelveBex
         Cons cell = (Cons)rest;
         if (SolteBex.values.expr_eq(current, cell.Field1) != null)
         {
-          return gz(current, MplPrelude.values.__na318c24216defe206feeb73e(count, (object)1), groups, cell.Field2);
+          return gz(current, MplPrelude.values.AddInts(count, (object)1), groups, cell.Field2);
         }
         return gz(cell.Field1, (object)1, new Cons(new object[] { current, count }, groups), cell.Field2);
       }
@@ -125,7 +126,7 @@ namespace SelveBex
     public static object hf(object text, object prefix)
     {
       object prefixLength = ((string)prefix).Length;
-      if (MplPrelude.values.__n62b67e1f685b7fef51102005((object)((string)text).Length, prefixLength) != null)
+      if (MplPrelude.values.IsGreater((object)((string)text).Length, prefixLength) != null)
       {
         return DorroNia.values.stringEqual(DorroNia.values.substr(text, (object)0, prefixLength), prefix);
       }
@@ -155,7 +156,7 @@ namespace SelveBex
     /// </summary>
     public static object hj(object[] bounds, object version)
     {
-      if (MplPrelude.values.__nf16474a9900a44186e87098f(version, (object)40) != null)
+      if (MplPrelude.values.IsEqual(version, (object)40) != null)
       {
         return emitTagged("ml:bounds", null, emitExprSeq(DorroNia.XML.singleton, new Cons(bounds[0], new Cons(bounds[1], null))));
       }
@@ -168,7 +169,7 @@ namespace SelveBex
     /// </summary>
     public static object hk(object[] operands, object version)
     {
-      if (MplPrelude.values.__nf16474a9900a44186e87098f(version, (object)40) != null)
+      if (MplPrelude.values.IsEqual(version, (object)40) != null)
       {
         return emitTagged("ml:apply", new Cons(new object[] { "fixity", "infix" }, null), emitExprSeq(DorroNia.XML.singleton, new Cons(new SolteBex.Literal(operands[0]), new Cons(operands[1], new Cons(operands[2], null)))));
       }
@@ -187,7 +188,7 @@ namespace SelveBex
 
     public static object hn(object pieces, object version)
     {
-      if (MplPrelude.values.__nf16474a9900a44186e87098f(version, (object)40) != null)
+      if (MplPrelude.values.IsEqual(version, (object)40) != null)
       {
         return emitPiecewiseXMLClassic(pieces);
       }
@@ -367,15 +368,15 @@ namespace SelveBex
     }
 
     /// <summary>
-    /// Parses and emits in the same format. Any exception, including the emitter-error raise, turns
-    /// into one generic message.
+    /// Parses with the MuPad string parser regardless of format, and format selects only the
+    /// output. Any exception, including the emitter-error raise, turns into one generic message.
     /// </summary>
     public static object showOutputForAny(object version, object format, object text)
     {
       object output;
       try
       {
-        output = emitToStringForAny(version, emitExpression(format, SolteBex.values.parseString(format, text)));
+        output = emitToStringForAny(version, emitExpression(format, parseMuPad(text)));
       }
       catch (Exception)
       {

@@ -163,13 +163,13 @@ namespace SelveBex
     }
 
     /// <summary>
-    /// Tags 1 through 15 pass through unchanged. Any other tag is treated as a Literal, and its
+    /// Tags 1 through 17 pass through unchanged. Any other tag is treated as a Literal, and its
     /// token is rebuilt through omaptok.
     /// </summary>
     public static object omap(object map, object expr)
     {
       int tag = ((_utl_mgd.Tag) expr).m_tag;
-      if (tag >= 1 && tag <= 15)
+      if (tag >= 1 && tag <= 17)
         return expr;
       SolteBex.Literal literal = (SolteBex.Literal) expr;
       return new SolteBex.Literal(omaptok(map, (object) literal.Field1));
@@ -184,13 +184,13 @@ namespace SelveBex
     public static object pe_lift(object value)
     {
       // Builds a closure of cx over value with arity 2.
-      return _utl_mgd.Function.closure<object>(cx, value, 2);
+      return _utl_mgd.Function.closure<object>(holdFn2, value, 2);
     }
 
     public static object ho(object function, object computation)
     {
       // Binds computation to a closure of cw over function, with arity 2.
-      return pe_bind(computation, _utl_mgd.Function.closure<object>(cw, function, 2));
+      return pe_bind(computation, _utl_mgd.Function.closure<object>(holdFn1, function, 2));
     }
 
     public static object hp(object function, object value)
@@ -212,23 +212,23 @@ namespace SelveBex
     }
 
     /// <summary>
-    /// Accepts only an App (tag 4 of the 0–15 range, or a tag outside that range). Its head must be
-    /// a Literal (tag 0 or outside 1–15), and the head's token must have tag 26 or a tag outside
-    /// 0–305. Anything else throws "pattern match exception". The argument is returned unchanged.
+    /// Accepts only an App (tag 4 of the 0–17 range, or a tag outside that range). Its head must be
+    /// a Literal (tag 0 or outside 1–17), and the head's token must have tag 27 or a tag outside
+    /// 0–315. Anything else throws "pattern match exception". The argument is returned unchanged.
     /// </summary>
     public static object simplifyRangearg(object arg)
     {
       int tag = ((_utl_mgd.Tag) arg).m_tag;
-      if (tag >= 0 && tag <= 15 && tag != 4)
+      if (tag >= 0 && tag <= 17 && tag != 4)
         throw new _utl_mgd.AppException("pattern match exception");
       SolteBex.App app = (SolteBex.App) arg;
       object head = app.Field1;
       tag = ((_utl_mgd.Tag) head).m_tag;
-      if (tag >= 1 && tag <= 15)
+      if (tag >= 1 && tag <= 17)
         throw new _utl_mgd.AppException("pattern match exception");
       SolteBex.Literal literal = (SolteBex.Literal) head;
       tag = ((_utl_mgd.Tag) (object) literal.Field1).m_tag;
-      if (tag >= 0 && tag <= 305 && tag != 26)
+      if (tag >= 0 && tag <= 315 && tag != 27)
         throw new _utl_mgd.AppException("pattern match exception");
       return arg;
     }
@@ -274,117 +274,117 @@ namespace SelveBex
     /// </summary>
     static values()
     {
-      a = new _utl_mgd.F<object, object, object>(cy);
-      b = new _utl_mgd.F<object, object[], object>(cz);
-      c = new _utl_mgd.F<object, object[], object, int, int, object>(da);
-      d = new _utl_mgd.F<object, object[], object>(db);
-      e = new _utl_mgd.F<object, object, object>(dd);
-      f = new _utl_mgd.F<object, object[], object>(dc);
-      g = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(de), 1);
-      h = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(df), 1);
-      i = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(dg), 1);
-      j = new _utl_mgd.F<object, object, object>(di);
-      k = new _utl_mgd.F<object, object[], object>(dh);
-      l = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(dj), 1);
-      m = new _utl_mgd.F<object, object, object>(dm);
-      n = new _utl_mgd.F<object, object[], object>(dl);
-      o = new _utl_mgd.F<object, object, object>(dk);
-      p = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(dn), 1);
-      q = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(dp), 1);
-      r = new _utl_mgd.F<object, object, object>(dr);
-      s = new _utl_mgd.F<object, object[], object>(dq);
+      pushResultFn = new _utl_mgd.F<object, object, object>(pushResult);
+      bindStepFn = new _utl_mgd.F<object, object[], object>(bindStep);
+      mapMatrixCellsFn = new _utl_mgd.F<object, object[], object, int, int, object>(mapMatrixCells);
+      mapMatrixNextFn = new _utl_mgd.F<object, object[], object>(mapMatrixNext);
+      consResultFn = new _utl_mgd.F<object, object, object>(consResult);
+      mapRestFn = new _utl_mgd.F<object, object[], object>(mapRest);
+      returnSeqFn = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(returnSeq), 1);
+      returnParensFn = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(returnParens), 1);
+      returnSMatFn = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(returnSMat), 1);
+      returnAppFn = new _utl_mgd.F<object, object, object>(returnApp);
+      mapAppArgsFn = new _utl_mgd.F<object, object[], object>(mapAppArgs);
+      returnSListFn = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(returnSList), 1);
+      returnPairFn = new _utl_mgd.F<object, object, object>(returnPair);
+      mapPieceConditionFn = new _utl_mgd.F<object, object[], object>(mapPieceCondition);
+      mapPieceFn = new _utl_mgd.F<object, object, object>(mapPiece);
+      returnPiecewiseFn = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(returnPiecewise), 1);
+      returnPrognFn = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(returnProgn), 1);
+      returnSVecFn = new _utl_mgd.F<object, object, object>(returnSVec);
+      mapVecRestFn = new _utl_mgd.F<object, object[], object>(mapVecRest);
       _preemit19 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object, object>(_preemit), 2);
-      t = new _utl_mgd.F<object, object, object>(dt);
-      u = new _utl_mgd.F<object, object[], object>(ds);
-      v = new _utl_mgd.F<object, object, object>(dv);
-      w = new _utl_mgd.F<object, object[], object>(du);
-      x = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(dw), 1);
-      y = new _utl_mgd.F<object, object, object>(dy);
-      z = new _utl_mgd.F<object, object[], object>(dx);
-      aa = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(dz), 1);
-      ab = new _utl_mgd.F<object, object[], object>(ec);
-      ac = new _utl_mgd.F<object, object[], object>(eb);
-      ad = new _utl_mgd.F<object, object[], object>(ea);
-      ae = new _utl_mgd.F<object, object, object>(ed);
-      af = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object, object>(ee), 2);
-      ag = new _utl_mgd.F<object, object, object>(ef);
-      ah = new _utl_mgd.F<object, object, object>(eh);
-      ai = new _utl_mgd.F<object, object, object>(eg);
-      aj = new _utl_mgd.F<object, object, object>(ei);
-      ak = new _utl_mgd.F<object, object, object>(ej);
-      al = new _utl_mgd.F<object, object, object>(ek);
-      am = new _utl_mgd.F<object, object, object>(em);
-      an = new _utl_mgd.F<object, object[], object>(el);
+      preemitFn1 = new _utl_mgd.F<object, object, object>(dt);
+      preemitFn2 = new _utl_mgd.F<object, object[], object>(ds);
+      preemitFn3 = new _utl_mgd.F<object, object, object>(dv);
+      preemitFn4 = new _utl_mgd.F<object, object[], object>(du);
+      preemitValue1 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(dw), 1);
+      preemitFn5 = new _utl_mgd.F<object, object, object>(dy);
+      preemitFn6 = new _utl_mgd.F<object, object[], object>(dx);
+      preemitValue2 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(dz), 1);
+      preemitFn7 = new _utl_mgd.F<object, object[], object>(ec);
+      preemitFn8 = new _utl_mgd.F<object, object[], object>(eb);
+      preemitFn9 = new _utl_mgd.F<object, object[], object>(ea);
+      preemitFn10 = new _utl_mgd.F<object, object, object>(ed);
+      preemitValue3 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object, object>(ee), 2);
+      preemitFn11 = new _utl_mgd.F<object, object, object>(ef);
+      preemitFn12 = new _utl_mgd.F<object, object, object>(eh);
+      preemitFn13 = new _utl_mgd.F<object, object, object>(eg);
+      preemitFn14 = new _utl_mgd.F<object, object, object>(ei);
+      preemitFn15 = new _utl_mgd.F<object, object, object>(ej);
+      preemitFn16 = new _utl_mgd.F<object, object, object>(ek);
+      preemitFn17 = new _utl_mgd.F<object, object, object>(em);
+      preemitFn18 = new _utl_mgd.F<object, object[], object>(el);
       pfunc43 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(pfunc), 1);
       preemit44 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object, object>(preemit), 2);
       identity45 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(_utl_mgd.Primitive.identity), 1);
-      ao = new _utl_mgd.F<object, object, object>(eo);
-      ap = new _utl_mgd.F<object, object, object>(eq);
-      aq = new _utl_mgd.F<object, object[], object>(ep);
-      ar = new _utl_mgd.F<object, object, object>(et);
-      at = new _utl_mgd.F<object, object, object>(es);
-      au = new _utl_mgd.F<object, object[], object>(er);
+      writerFn1 = new _utl_mgd.F<object, object, object>(eo);
+      writerFn2 = new _utl_mgd.F<object, object, object>(eq);
+      writerFn3 = new _utl_mgd.F<object, object[], object>(ep);
+      writerFn4 = new _utl_mgd.F<object, object, object>(et);
+      writerFn5 = new _utl_mgd.F<object, object, object>(es);
+      writerFn6 = new _utl_mgd.F<object, object[], object>(er);
       write52 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object, object>(write), 2);
-      av = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(eu), 1);
-      aw = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(ev), 1);
-      ax = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(ex), 1);
-      ay = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(ew), 1);
-      az = new _utl_mgd.F<object, object, object>(ey);
-      ba = new _utl_mgd.F<object, object[], object>(ez);
-      bb = new _utl_mgd.F<object, object[], object>(fb);
-      bc = new _utl_mgd.F<object, object[], object>(fa);
-      bd = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fe), 1);
-      be = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fd), 1);
-      bf = new _utl_mgd.F<object, object, object>(fc);
-      bg = new _utl_mgd.F<object, object, object>(fh);
-      bh = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fg), 1);
-      bi = new _utl_mgd.F<object, object, object>(ff);
-      bj = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fl), 1);
-      bk = new _utl_mgd.F<object, object, object>(fk);
-      bl = new _utl_mgd.F<object, object, object>(fj);
-      bm = new _utl_mgd.F<object, object[], object>(fi);
-      bn = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fp), 1);
+      writerValue = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(eu), 1);
+      get_indent = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(ev), 1);
+      indentAction = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(ex), 1);
+      give_up_28 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(ew), 1);
+      emitFn1 = new _utl_mgd.F<object, object, object>(ey);
+      emitFn2 = new _utl_mgd.F<object, object[], object>(ez);
+      emitFn3 = new _utl_mgd.F<object, object[], object>(fb);
+      emitFn4 = new _utl_mgd.F<object, object[], object>(fa);
+      emitValue1 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fe), 1);
+      emitValue2 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fd), 1);
+      emitFn5 = new _utl_mgd.F<object, object, object>(fc);
+      emitFn6 = new _utl_mgd.F<object, object, object>(fh);
+      emitValue3 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fg), 1);
+      emitFn7 = new _utl_mgd.F<object, object, object>(ff);
+      emitValue4 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fl), 1);
+      emitFn8 = new _utl_mgd.F<object, object, object>(fk);
+      emitFn9 = new _utl_mgd.F<object, object, object>(fj);
+      emitFn10 = new _utl_mgd.F<object, object[], object>(fi);
+      emitValue5 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fp), 1);
       emitAttr72 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(emitAttr), 1);
-      bo = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fo), 1);
-      bp = new _utl_mgd.F<object, object, object>(fn);
-      bq = new _utl_mgd.F<object, object[], object>(fm);
-      br = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fq), 1);
-      bs = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fr), 1);
-      bt = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fs), 1);
-      bu = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fw), 1);
-      bv = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fv), 1);
-      bw = new _utl_mgd.F<object, object, object>(fu);
-      bx = new _utl_mgd.F<object, object[], object>(ft);
-      bz = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fz), 1);
-      ca = new _utl_mgd.F<object, object, object>(fy);
-      cb = new _utl_mgd.F<object, object, object>(fx);
-      cc = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(gb), 1);
-      cd = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(gc), 1);
-      ce = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(ga), 1);
-      cf = new _utl_mgd.F<object, object[], object>(gf);
-      cg = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(gh), 1);
-      ch = new _utl_mgd.F<object, object[], object>(ge);
-      ci = new _utl_mgd.F<object, object, object>(gg);
-      cj = new _utl_mgd.F<object, object[], object>(gd);
-      ck = new _utl_mgd.F<object, object, object>(gi);
-      cl = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(gj), 1);
-      cm = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(gk), 1);
-      cn = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(gl), 1);
+      emitValue6 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fo), 1);
+      emitFn11 = new _utl_mgd.F<object, object, object>(fn);
+      emitFn12 = new _utl_mgd.F<object, object[], object>(fm);
+      decr = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fq), 1);
+      incr = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fr), 1);
+      emitInt_33 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fs), 1);
+      setValue1 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fw), 1);
+      setValue2 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fv), 1);
+      setFn1 = new _utl_mgd.F<object, object, object>(fu);
+      setFn2 = new _utl_mgd.F<object, object[], object>(ft);
+      setValue3 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(fz), 1);
+      setFn3 = new _utl_mgd.F<object, object, object>(fy);
+      setFn4 = new _utl_mgd.F<object, object, object>(fx);
+      setValue4 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(gb), 1);
+      setValue5 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(gc), 1);
+      setValue6 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(ga), 1);
+      setFn5 = new _utl_mgd.F<object, object[], object>(gf);
+      setValue7 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(gh), 1);
+      setFn6 = new _utl_mgd.F<object, object[], object>(ge);
+      setFn7 = new _utl_mgd.F<object, object, object>(gg);
+      setFn8 = new _utl_mgd.F<object, object[], object>(gd);
+      spaceFn = new _utl_mgd.F<object, object, object>(gi);
+      schemaMath50 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(gj), 1);
+      schemaDefault = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(gk), 1);
+      schemaValue = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(gl), 1);
       emitExpr98 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object, object>(emitExpr), 2);
       map99 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object, object>(_Prelude_mgd.values.map), 2);
       emitList100 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object, object>(emitList), 2);
-      co = new _utl_mgd.F<object, object[], object>(gn);
+      emitListFn = new _utl_mgd.F<object, object[], object>(gn);
       emitIfThen102 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object, object>(emitIfThen), 2);
       preemit_fmt103 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(preemit_fmt), 1);
-      cp = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object, object, object>(gr), 3);
-      cq = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(hc), 1);
-      cr = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(hg), 1);
-      cs = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(hh), 1);
-      ct = new _utl_mgd.F<object, object[], object>(hj);
-      cu = new _utl_mgd.F<object, object[], object>(hk);
-      cv = new _utl_mgd.F<object, object, object>(hn);
-      cw = new _utl_mgd.F<object, object, object>(hp);
-      cx = new _utl_mgd.F<object, object, object>(ho);
+      formatValue1 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object, object, object>(gr), 3);
+      formatValue2 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(hc), 1);
+      formatValue3 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(hg), 1);
+      formatValue4 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object>(hh), 1);
+      formatFn1 = new _utl_mgd.F<object, object[], object>(hj);
+      formatFn2 = new _utl_mgd.F<object, object[], object>(hk);
+      formatFn3 = new _utl_mgd.F<object, object, object>(hn);
+      holdFn1 = new _utl_mgd.F<object, object, object>(hp);
+      holdFn2 = new _utl_mgd.F<object, object, object>(ho);
       eTwo122 = _utl_mgd.DelegateFunction.make(new _utl_mgd.F<object, object, object>(eTwo), 2);
       // Update runs last, after every delegate field has been assigned.
       Update();

@@ -5,18 +5,18 @@ public partial class values {
 public static object ds(object[] d__, object continuation) {
 object k__ = continuation;
 return pe_bind(pe_map((_preemit19 as Mpl.Run.Function).Call_1<object,object>(d__[0]),d__[1]),
-Mpl.Run.Function.closure<object>(t,k__,2));}
+Mpl.Run.Function.closure<object>(preemitFn1,k__,2));}
 public static object dt(object d__,object continuation) {
 return pe_return(new SolteBex.App(d__,continuation));}
 public static object du(object[] d__, object continuation) {
 object k__ = continuation;
 return pe_bind(_preemit(d__[0],d__[1]),
-Mpl.Run.Function.closure<object>(v,k__,2));}
+Mpl.Run.Function.closure<object>(preemitFn3,k__,2));}
 public static object dv(object d__,object continuation) {
 return pe_return(new SolteBex.SLam(d__,continuation));}
 /// <summary>
-/// Returns True when the tag lies in 1..15, or when it is a Literal whose tag lies in 0..305,
-/// except 291 for a bare literal and 299 for a literal in the function position of an App. Anything
+/// Returns True when the tag lies in 1..17, or when it is a Literal whose tag lies in 0..315,
+/// except 301 for a bare literal and 309 for a literal in the function position of an App. Anything
 /// else returns null.
 /// </summary>
 public static object dw(object d__)
@@ -28,21 +28,21 @@ if (tag1 == 4)
 SolteBex.App e__App16 = ((SolteBex.App)(pls1));
 object pls17 = e__App16.Field1;
 var tag17 = (pls17 as Mpl.Run.Tag).m_tag;
-// Tags 1..15 count as non-literal nodes, so the cast to Literal below is reached only for other
+// Tags 1..17 count as non-literal nodes, so the cast to Literal below is reached only for other
 // tags.
-if (tag17 >= 1 && tag17 <= 15)
+if (tag17 >= 1 && tag17 <= 17)
 return Mpl.Run.True.singleton;
 SolteBex.Literal e__Literal18 = ((SolteBex.Literal)(pls17));
 var tag18 = (e__Literal18.Field1 as Mpl.Run.Tag).m_tag;
-if (tag18 >= 0 && tag18 <= 305 && tag18 != 299)
+if (tag18 >= 0 && tag18 <= 315 && tag18 != 309)
 return Mpl.Run.True.singleton;
 return null;
 }
-if (tag1 >= 1 && tag1 <= 15)
+if (tag1 >= 1 && tag1 <= 17)
 return Mpl.Run.True.singleton;
 SolteBex.Literal e__Literal4 = ((SolteBex.Literal)(pls1));
 var tag4 = (e__Literal4.Field1 as Mpl.Run.Tag).m_tag;
-if (tag4 >= 0 && tag4 <= 305 && tag4 != 291)
+if (tag4 >= 0 && tag4 <= 315 && tag4 != 301)
 return Mpl.Run.True.singleton;
 return null;
 }
@@ -52,7 +52,7 @@ return null;
 public static object dx(object[] d__, object continuation) {
 object k__ = continuation;
 return pe_bind(pe_map((_preemit19 as Mpl.Run.Function).Call_1<object,object>(d__[1]),d__[0]),
-Mpl.Run.Function.closure<object>(y,k__,2));}
+Mpl.Run.Function.closure<object>(preemitFn5,k__,2));}
 public static object dy(object d__,object continuation) {
 return pe_return(new SolteBex.App(d__,continuation));}
 /// <summary>
@@ -70,7 +70,7 @@ public static object ea(object[] d__, object continuation) {
 object[] tup0 = new object[]{continuation,d__[0],d__[1],d__[2],
 d__[3],d__[5]};
 return pe_bind(_preemit(d__[2],d__[4]),
-Mpl.Run.Function.closure<object[]>(ac,tup0,2));}
+Mpl.Run.Function.closure<object[]>(preemitFn8,tup0,2));}
 /// <summary>
 /// The body in d__[3] is prepared with a one-parameter SLam binding d__[5] over d__[4]; the first
 /// four inputs are carried to ab unchanged.
@@ -80,7 +80,7 @@ object[] tup0 = new object[]{continuation,d__[0],d__[1],d__[2]};
 return pe_bind(
 _preemit(d__[3],
 new SolteBex.SLam(new Mpl.Run.Cons(d__[5],null),
-d__[4])),Mpl.Run.Function.closure<object[]>(ab,tup0,2));}
+d__[4])),Mpl.Run.Function.closure<object[]>(preemitFn7,tup0,2));}
 /// <summary>
 /// Argument order in the list is d__[2], continuation, d__[1], d__[0], d__[3]; consumers of
 /// T_MC_INTEGRAL rely on this position order.
@@ -101,14 +101,14 @@ object pls1 = d__;
 return pe_return((pls1 as Mpl.Run.Function).Call_1<object,object>(
 continuation));}
 public static object eg(object d__,object continuation) {
-object f__0 = ((af as Mpl.Run.Function).Call_1<object,object>(
+object f__0 = ((preemitValue3 as Mpl.Run.Function).Call_1<object,object>(
 new SolteBex.Literal(
 DorroNia.T_MC_INTEGRAL.singleton)));
 object pls1 = f__0;
 return pe_bind(
-pe_return(MplPrelude.values.__ncfc0c0607a3380f7975346b3(continuation,
+pe_return(MplPrelude.values.Append(continuation,
 new Mpl.Run.Cons(sunbox(d__),null))),
-Mpl.Run.Function.closure<object>(ah,pls1,2));}
+Mpl.Run.Function.closure<object>(preemitFn12,pls1,2));}
 public static object eh(object d__,object continuation) {
 object pls1 = d__;
 return pe_return((pls1 as Mpl.Run.Function).Call_1<object,object>(
@@ -128,7 +128,7 @@ continuation));}
 public static object el(object[] d__, object continuation) {
 object k__ = continuation;
 return pe_bind(pe_map((_preemit19 as Mpl.Run.Function).Call_1<object,object>(d__[0]),d__[1]),
-Mpl.Run.Function.closure<object>(am,k__,2));}
+Mpl.Run.Function.closure<object>(preemitFn17,k__,2));}
 public static object em(object d__,object continuation) {
 return pe_return(new SolteBex.App(d__,continuation));}
 public static object pfunc(object preemit_g46) {

@@ -12,12 +12,12 @@ namespace SelveBex {
         if ((app.Field1 as Mpl.Run.Tag).m_tag != 0)
           return _star_;
         SolteBex.Literal literal = (SolteBex.Literal)app.Field1;
-        // Only an application whose head is a literal with tag 204 gets parenthesised; every other
+        // Only an application whose head is a literal with tag 214 gets parenthesised; every other
         // application prints as is.
-        if (((Mpl.Run.Tag)(object)literal.Field1).m_tag != 204)
+        if (((Mpl.Run.Tag)(object)literal.Field1).m_tag != 214)
           return _star_;
         return new SolteBex.Parens(_star_);
-      case 7:
+      case 8:
         SolteBex.SPiecewise piecewise = (SolteBex.SPiecewise)_star_;
         // Piecewise nodes are always parenthesised, whatever their contents.
         return new SolteBex.Parens(_star_);
@@ -37,7 +37,7 @@ namespace SelveBex {
     public static object epusher(object _e_)
     {
       object _e29_ = (_e_);
-      return Mpl.Run.Function.closure<object>(ao, _e29_, 2);
+      return Mpl.Run.Function.closure<object>(writerFn1, _e29_, 2);
     }
     public static object eo(object _x_, object _xs_)
     {
@@ -59,13 +59,13 @@ namespace SelveBex {
       object[] pair = new object[]{_f_, _e36_};
       // The step is stored with its continuation and later runs as OP_EM_BIND, so the continuation
       // sees the step's result.
-      return Mpl.Run.Function.closure<object[]>(aq, pair, 2);
+      return Mpl.Run.Function.closure<object[]>(writerFn3, pair, 2);
     }
     public static object ep(object[] _ef_, object _e_)
     {
       object _e36_ = _ef_[0];
       object _f_ = _ef_[1];
-      return ((Mpl.Run.Function)_f_).Call_1<object, object>(new Mpl.Run.Cons(new OP_EM_BIND(Mpl.Run.Function.closure<object>(ap, _e36_, 2)), _e_));
+      return ((Mpl.Run.Function)_f_).Call_1<object, object>(new Mpl.Run.Cons(new OP_EM_BIND(Mpl.Run.Function.closure<object>(writerFn2, _e36_, 2)), _e_));
     }
     public static object eq(object _f_, object _e_)
     {
@@ -75,17 +75,17 @@ namespace SelveBex {
     public static object eBracketed(object _l_, object _m_, object _r_)
     {
       object[] middleRight = new object[]{_m_, _r_};
-      return eBind(_l_, Mpl.Run.Function.closure<object[]>(au, middleRight, 2));
+      return eBind(_l_, Mpl.Run.Function.closure<object[]>(writerFn6, middleRight, 2));
     }
     public static object er(object[] _lmr_, object _e_)
     {
       object _r_ = _lmr_[1];
-      return eBind(_lmr_[0], Mpl.Run.Function.closure<object>(at, _r_, 2));
+      return eBind(_lmr_[0], Mpl.Run.Function.closure<object>(writerFn5, _r_, 2));
     }
     public static object es(object _e_, object _s_)
     {
       object _s_1_ = (_s_);
-      return eBind(_e_, Mpl.Run.Function.closure<object>(ar, _s_1_, 2));
+      return eBind(_e_, Mpl.Run.Function.closure<object>(writerFn4, _s_1_, 2));
     }
     public static object et(object _e_, object _a_)
     {
@@ -109,7 +109,7 @@ namespace SelveBex {
     }
     public static object emitString(object _s_)
     {
-      return eBind(eDoWriter(((Mpl.Run.Function)write52).Call_1<object, object>(_s_)), av);
+      return eBind(eDoWriter(((Mpl.Run.Function)write52).Call_1<object, object>(_s_)), writerValue);
     }
     public static object eu(object _x_)
     {
@@ -129,7 +129,7 @@ namespace SelveBex {
     }
     public static object ew(object _e_)
     {
-      return eBind(eGetIndent, ax);
+      return eBind(eGetIndent, indentAction);
     }
     public static object ex(object _i_)
     {
@@ -158,7 +158,7 @@ namespace SelveBex {
     public static object eTwo(object _e_, object _s_)
     {
       object _s_51_ = (_s_);
-      return eBind(_e_, Mpl.Run.Function.closure<object>(az, _s_51_, 2));
+      return eBind(_e_, Mpl.Run.Function.closure<object>(emitFn1, _s_51_, 2));
     }
     public static object ey(object _e_, object _x_)
     {
@@ -172,7 +172,7 @@ namespace SelveBex {
         return eempty(null);
       Mpl.Run.Cons cell = (Mpl.Run.Cons)(_l_);
       object[] rest = new object[]{_e_, cell.Field2};
-      return eBind(((Mpl.Run.Function)_e_).Call_1<object, object>(cell.Field1), Mpl.Run.Function.closure<object[]>(ba, rest, 2));
+      return eBind(((Mpl.Run.Function)_e_).Call_1<object, object>(cell.Field1), Mpl.Run.Function.closure<object[]>(emitFn2, rest, 2));
     }
     public static object ez(object[] _efxs_, object _e_)
     {
@@ -186,14 +186,14 @@ namespace SelveBex {
       object[] emitters = new object[]{_e0_, _e1_};
       // The first element is written bare, and every later element gets the delimiter emitter
       // before it, so [a, b, c] with "," gives "a,b,c". An empty list writes nothing.
-      return eTwo(((Mpl.Run.Function)_e0_).Call_1<object, object>(cell.Field1), emit_seq_map(Mpl.Run.Function.closure<object[]>(bc, emitters, 2), cell.Field2));
+      return eTwo(((Mpl.Run.Function)_e0_).Call_1<object, object>(cell.Field1), emit_seq_map(Mpl.Run.Function.closure<object[]>(emitFn4, emitters, 2), cell.Field2));
     }
     public static object fa(object[] _efe01_, object _e_)
     {
       object[] pair = new object[]{(_e_), _efe01_[0]};
       // The delimiter (_efe01_[1]) runs first, then bb writes the element, so no delimiter ever
       // trails the last element.
-      return eBind(_efe01_[1], Mpl.Run.Function.closure<object[]>(bb, pair, 2));
+      return eBind(_efe01_[1], Mpl.Run.Function.closure<object[]>(emitFn3, pair, 2));
     }
     public static object fb(object[] _fee_, object _fe_)
     {
@@ -225,15 +225,15 @@ namespace SelveBex {
     {
       object _s_79_ = (_s_);
       // Closes the tag as "</" + name + ">".
-      return eBind(emitString("</"), Mpl.Run.Function.closure<object>(bf, _s_79_, 2));
+      return eBind(emitString("</"), Mpl.Run.Function.closure<object>(emitFn5, _s_79_, 2));
     }
     public static object fc(object _s_, object _e_)
     {
-      return eBind(emitString(_s_), be);
+      return eBind(emitString(_s_), emitValue2);
     }
     public static object fd(object _e_)
     {
-      return eBind(emitString(">"), bd);
+      return eBind(emitString(">"), emitValue1);
     }
     public static object fe(object _s_)
     {
@@ -242,16 +242,16 @@ namespace SelveBex {
     public static object emitQuoted(object _s_)
     {
       object _s_87_ = (_s_);
-      return eBind(emitString("\""), Mpl.Run.Function.closure<object>(bi, _s_87_, 2));
+      return eBind(emitString("\""), Mpl.Run.Function.closure<object>(emitFn7, _s_87_, 2));
     }
     public static object ff(object _e_, object _s_)
     {
-      return eBind(_e_, bh);
+      return eBind(_e_, emitValue3);
     }
     public static object fg(object _s_)
     {
       object _s_93_ = (_s_);
-      return eBind(emitString("\""), Mpl.Run.Function.closure<object>(bg, _s_93_, 2));
+      return eBind(emitString("\""), Mpl.Run.Function.closure<object>(emitFn6, _s_93_, 2));
     }
     public static object fh(object _e_, object _s_)
     {
@@ -263,21 +263,21 @@ namespace SelveBex {
       object[] pair = new object[]{_kv_100_[0], _kv_100_[1]};
       // This writes an attribute as a leading space, the key, "=", and the value in double quotes,
       // e.g. (k, v) gives ` k="v"`.
-      return eBind(emitString(" "), Mpl.Run.Function.closure<object[]>(bm, pair, 2));
+      return eBind(emitString(" "), Mpl.Run.Function.closure<object[]>(emitFn10, pair, 2));
     }
     public static object fi(object[] _skv_, object _e_)
     {
       object _kv_ = _skv_[1];
-      return eBind(emitString(_skv_[0]), Mpl.Run.Function.closure<object>(bl, _kv_, 2));
+      return eBind(emitString(_skv_[0]), Mpl.Run.Function.closure<object>(emitFn9, _kv_, 2));
     }
     public static object fj(object _kv_, object _s_)
     {
       object _kv_110_ = (_kv_);
-      return eBind(emitString("="), Mpl.Run.Function.closure<object>(bk, _kv_110_, 2));
+      return eBind(emitString("="), Mpl.Run.Function.closure<object>(emitFn8, _kv_110_, 2));
     }
     public static object fk(object _v_, object _s_)
     {
-      return eBind(emitQuoted(emitString(_v_)), bj);
+      return eBind(emitQuoted(emitString(_v_)), emitValue4);
     }
     public static object fl(object _kv_)
     {
@@ -288,20 +288,20 @@ namespace SelveBex {
       object[] pair = new object[]{_a_, _kvs_};
       // The open tag is "<", the name, each attribute, then ">". With null attributes this gives
       // just "<name>".
-      return eBind(emitString("<"), Mpl.Run.Function.closure<object[]>(bq, pair, 2));
+      return eBind(emitString("<"), Mpl.Run.Function.closure<object[]>(emitFn12, pair, 2));
     }
     public static object fm(object[] _as_, object _e_)
     {
       object _kvs_ = _as_[1];
-      return eBind(emitString(_as_[0]), Mpl.Run.Function.closure<object>(bp, _kvs_, 2));
+      return eBind(emitString(_as_[0]), Mpl.Run.Function.closure<object>(emitFn11, _kvs_, 2));
     }
     public static object fn(object _kvs_, object _e_)
     {
-      return eBind(emit_seq_map(emitAttr72, _kvs_), bo);
+      return eBind(emit_seq_map(emitAttr72, _kvs_), emitValue6);
     }
     public static object fo(object _e_)
     {
-      return eBind(emitString(">"), bn);
+      return eBind(emitString(">"), emitValue5);
     }
     public static object fp(object _e_)
     {
@@ -314,11 +314,11 @@ namespace SelveBex {
     }
     public static object fq(object _a_)
     {
-      return MplPrelude.values.__n3973e022e93220f9212c18d0(_a_, (object)1);
+      return MplPrelude.values.SubtractInts(_a_, (object)1);
     }
     public static object fr(object _a_)
     {
-      return MplPrelude.values.__na318c24216defe206feeb73e(_a_, (object)1);
+      return MplPrelude.values.AddInts(_a_, (object)1);
     }
     public static object eIndented(object _e_)
     {
@@ -354,7 +354,7 @@ namespace SelveBex {
       case 5:
         SolteBex.SLam simpleLambda = (SolteBex.SLam)(_e_);
         return new object[]{simpleLambda.Field1, simpleLambda.Field2};
-      case 9:
+      case 10:
         SolteBex.NLam namedLambda = (SolteBex.NLam)(_e_);
         object[] result = new object[2];
         result[0] = namedLambda.Field2;
@@ -364,7 +364,7 @@ namespace SelveBex {
         result[1] = ((Mpl.Run.Function)_f_).Call_1<object, object>(namedLambda.Field2);
         return result;
       default:
-        // Only SLam (tag 5) and NLam (tag 9) can be split; any other node raises an emission
+        // Only SLam (tag 5) and NLam (tag 10) can be split; any other node raises an emission
         // failure instead of returning a pair.
         return Mpl.Run.AppException.Raise("emission failure: not lambda");
       }

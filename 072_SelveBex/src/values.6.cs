@@ -5,7 +5,7 @@ namespace SelveBex
 {
 public partial class values
 {
-const int MinusTokenTag = 116;
+const int MinusTokenTag = 120;
 
 /// <summary>
 /// Strips any number of Parens layers, then returns a Literal as is, or negates a unary minus

@@ -11,7 +11,7 @@ namespace SelveBex
 
             SolteBex.App app = (SolteBex.App)@as;
 
-            if (!isLiteralWithTag(app.Field1, 113))
+            if (!isLiteralWithTag(app.Field1, 117))
                 return @as;
 
             object args = app.Field2;
@@ -29,11 +29,11 @@ namespace SelveBex
                 return @as;
 
             object realPart;
-            // If both arguments are tag-9 literals, the second is taken as the unit and the first
+            // If both arguments are tag-10 literals, the second is taken as the unit and the first
             // is simplified.
-            if (isLiteralWithTag(second.Field1, 9))
+            if (isLiteralWithTag(second.Field1, 10))
                 realPart = first.Field1;
-            else if (isLiteralWithTag(first.Field1, 9))
+            else if (isLiteralWithTag(first.Field1, 10))
                 realPart = second.Field1;
             else
                 return @as;

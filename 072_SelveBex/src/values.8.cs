@@ -7,8 +7,6 @@ namespace SelveBex
     
     public partial class values
     {
-        public static object emitInt;
-        
         /// <summary>
         /// Converts the value with int_to_str and emits the resulting text.
         /// </summary>
@@ -80,7 +78,7 @@ namespace SelveBex
                         Literal L=((Literal)(head));
                         // Only a literal whose tag is 116 is taken as the head of a negation; any
                         // other literal head is rejected.
-                        if (((Tag)(object)(L.Field1)).m_tag == 116)
+                        if (((Tag)(object)(L.Field1)).m_tag == 120)
                         {
                             object args = A.Field2;
                             if (args is Cons)

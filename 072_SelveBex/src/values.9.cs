@@ -3,8 +3,8 @@ namespace SelveBex {
   public partial class values {
     /// <summary>
     /// Expects a two-element list: a real part (a literal, or parentheses around one) and an
-    /// imaginary part, which must be an application of a function literal with tag 113 to exactly
-    /// two arguments, the last a literal with tag 9. Any other shape throws AppException "pattern
+    /// imaginary part, which must be an application of a function literal with tag 117 to exactly
+    /// two arguments, the last a literal with tag 10. Any other shape throws AppException "pattern
     /// match exception".
     /// </summary>
     public static System.Object emitFullComplex(System.Object @as) {
@@ -32,7 +32,7 @@ namespace SelveBex {
                       case 0:{
                         SolteBex.Literal functionLiteral = ((SolteBex.Literal)(function));
                         switch(((Mpl.Run.Tag)(functionLiteral.Field1)).m_tag) {
-                          case 113:{
+                          case 117:{
                             System.Object appArgs = app.Field2;
                             if(appArgs != null) {
                               Mpl.Run.Cons appArgsCell = ((Mpl.Run.Cons)(appArgs));
@@ -41,14 +41,14 @@ namespace SelveBex {
                                 Mpl.Run.Cons appRestCell = ((Mpl.Run.Cons)(appRest));
                                 // The application must take exactly two arguments; the first
                                 // becomes the imaginary value and the second is only checked for
-                                // tag 9.
+                                // tag 10.
                                 if(appRestCell.Field2 == null) {
                                   System.Object lastArg = appRestCell.Field1;
                                   switch(((Mpl.Run.Tag)(lastArg)).m_tag) {
                                     case 0:{
                                       SolteBex.Literal lastLiteral = ((SolteBex.Literal)(lastArg));
                                       switch(((Mpl.Run.Tag)(lastLiteral.Field1)).m_tag) {
-                                        case 9:{
+                                        case 10:{
                                           // Null means "emit the real part"; any non-null result
                                           // drops it. Tokens other than ITok and Float give null,
                                           // so their real part is always emitted.
@@ -56,7 +56,7 @@ namespace SelveBex {
                                           switch(((Mpl.Run.Tag)(realLiteral.Field1)).m_tag) {
                                             case 3:{
                                               DorroNia.ITok intToken = ((DorroNia.ITok)(realLiteral.Field1));
-                                              realIsZero = MplPrelude.values.__nf16474a9900a44186e87098f(intToken.Field1, 0);
+                                              realIsZero = MplPrelude.values.IsEqual(intToken.Field1, 0);
                                               break;
                                               }
                                             case 5:{

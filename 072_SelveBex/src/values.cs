@@ -1,3 +1,4 @@
+using BrideTro = EfiSymbolicsMap;
 using Mpl; 
 
 
@@ -385,7 +386,7 @@ public partial class values
     {
       // Reached only after every cell has been mapped. The reversed list has Rows*Cols entries in
       // column-major order, and Rows and Cols are passed in with it.
-      return pe_return(McdRun.values.__n66bdf616953cbbc12ec1c522((int)info[1],
+      return pe_return(McdRun.values.init_array((int)info[1],
         (int)info[2], ((Mpl.Run.Function)(object)MplPrelude.values.reverse).
         Call_1<object, object>(results)));
         
@@ -482,12 +483,12 @@ public partial class values
     {
       case 0:
       case 5:
-      case 9:
       case 10:
-      case 12:
+      case 11:
       case 13:
       case 14:
       case 15:
+      case 17:
         throw new Mpl.Run.AppException("pattern match exception");
 
       case 2:
@@ -518,14 +519,14 @@ public partial class values
           2));
       }
 
-      case 6:
+      case 7:
       {
         SolteBex.SList slist = (SolteBex.SList)expr;
 
         return pe_bind(pe_map(fn, slist.Field1), returnSListFn);
       }
 
-      case 7:
+      case 8:
       {
         SolteBex.SPiecewise piecewise = (
           SolteBex.SPiecewise)expr;
@@ -535,14 +536,14 @@ public partial class values
           2), piecewise.Field1), returnPiecewiseFn);
       }
 
-      case 8:
+      case 9:
       {
         SolteBex.Progn progn = (SolteBex.Progn)expr;
 
         return pe_bind(pe_map(fn, progn.Field1), returnPrognFn);
       }
 
-      case 11:
+      case 12:
       {
         SolteBex.SVec svec = (SolteBex.SVec)expr;
 

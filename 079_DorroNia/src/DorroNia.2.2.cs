@@ -1,16 +1,6 @@
 using System.Collections;
 using System.Numerics;
-using Mpl.Prelude;
 using Mpl.Run;
-using Hashtable = Mpl.Run.Hashtable;
-using static Mpl.Prelude.Prelude;
-using static Mpl.Run.Kernel;
-using static Mpl.Run.State;
-using static Mpl.Run.ArgHandling;
-using static Mpl.Run.VStore;
-using static Mpl.Run.Scanner;
-using static Mpl.Run.Date;
-using static Mpl.Run.Break;
 
 namespace DorroNia
 {

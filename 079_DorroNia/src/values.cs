@@ -143,6 +143,8 @@ namespace DorroNia
         public static object muPadIdTailFn;
         public static object axiomTokenFn;
         public static object axiomIdTailFn;
+        public static object mathcadTokenFn;
+        public static object mathcadIdTailFn;
         public static System.Delegate negateDelegate;
         public static object zeroOrMoreWhileFn;
         public static object lexZeroOrMoreWhile;
@@ -542,7 +544,7 @@ namespace DorroNia
         public static object nextChar(object state)
         {
             LexState lexState = (LexState)state;
-            if ((object)MplPrelude.values.__n92a00d7d91da9f0f06c3f218(lexState.Field1, lexState.Field2) != null)
+            if ((object)MplPrelude.values.GreaterOrEqualInts(lexState.Field1, lexState.Field2) != null)
             {
                 return null;
             }
@@ -727,7 +729,7 @@ namespace DorroNia
 
         public static object is_char(object expected, object ch)
         {
-            return MplPrelude.values.__nf16474a9900a44186e87098f(ch, expected);
+            return MplPrelude.values.IsEqual(ch, expected);
         }
 
         public static object lexCharImpl(object ch)
@@ -1207,7 +1209,7 @@ namespace DorroNia
         public static object substr(object text, object start, object end)
         {
             int from = (int)start;
-            int length = (int)(object)MplPrelude.values.__n3973e022e93220f9212c18d0(end, start);
+            int length = (int)(object)MplPrelude.values.SubtractInts(end, start);
             return ((string)text).Substring(from, length);
         }
 
@@ -1296,7 +1298,7 @@ namespace DorroNia
 
         public static object digitValue(object ch)
         {
-            return MplPrelude.values.__n3973e022e93220f9212c18d0(ch, ascii_zero);
+            return MplPrelude.values.SubtractInts(ch, ascii_zero);
         }
 
         public static object lexSmallInt(object fmt)
@@ -1443,7 +1445,7 @@ namespace DorroNia
         {
             if (((Function)captured[1]).Call_1<object, object>(ch) != null)
             {
-                return MplPrelude.values.@not(MplPrelude.values.__nf16474a9900a44186e87098f(ch, captured[0]));
+                return MplPrelude.values.@not(MplPrelude.values.IsEqual(ch, captured[0]));
             }
             return null;
         }
@@ -1505,7 +1507,8 @@ namespace DorroNia
         /// The one-character path excludes a single '_', so underscores appear only in pairs: "__"
         /// for MuPad and "!_" for Axiom. A lone '_' therefore ends the identifier, which is where
         /// the "_1" label delimiter and the "_0" suffixes are found. The matched text is then
-        /// unmangled. Formats other than these two throw.
+        /// unmangled. Mathcad names are not mangled, so for Mathcad this lexer always fails. Other
+        /// formats throw.
         /// </summary>
         public static object lexMangledId(object fmt)
         {
@@ -1516,6 +1519,10 @@ namespace DorroNia
             if (fmt is MuPad)
             {
                 return lbuild(getMatchedString(lBind(lAlt(lex_two_underscores, lexIf(and_not(underscore, ((Function)is_id_start_fn).Call_1<object, object>(MuPad.singleton)))), muPadIdRestFn)), muPadUnmangleFn);
+            }
+            if (fmt is Mathcad)
+            {
+                return lFail;
             }
             throw new AppException("pattern match exception");
         }
@@ -1740,11 +1747,11 @@ namespace DorroNia
 
         public static object idRange(object start, object end)
         {
-            return lempty(new object[] { MplPrelude.values.__n3973e022e93220f9212c18d0(start, 1), end });
+            return lempty(new object[] { MplPrelude.values.SubtractInts(start, 1), end });
         }
 
         /// <summary>
-        /// Only Axiom and MuPad are accepted; any other format throws when the lexer is built.
+        /// Axiom, MuPad and Mathcad are accepted; any other format throws when the lexer is built.
         /// </summary>
         public static object lexId(object fmt)
         {
@@ -1755,6 +1762,10 @@ namespace DorroNia
             if (fmt is MuPad)
             {
                 return lBind(lexSimpleId(MuPad.singleton), muPadIdTailFn);
+            }
+            if (fmt is Mathcad)
+            {
+                return lBind(lexSimpleId(Mathcad.singleton), mathcadIdTailFn);
             }
             throw new AppException("pattern match exception");
         }
@@ -1800,6 +1811,19 @@ namespace DorroNia
         public static object axiomToken(object name)
         {
             return lempty(make_token(Axiom.singleton, name));
+        }
+
+        /// <summary>
+        /// Mathcad names, like Axiom names, go straight to make_token, which keeps them unchanged.
+        /// </summary>
+        public static object mathcadIdTail(object range)
+        {
+            return lBind(lexPairToString(range), mathcadTokenFn);
+        }
+
+        public static object mathcadToken(object name)
+        {
+            return lempty(make_token(Mathcad.singleton, name));
         }
 
         public static object negate(object predicate)
@@ -1872,9 +1896,9 @@ namespace DorroNia
         /// lexOp, so a matched pair of quotes becomes an STok, while an unmatched MuPad single
         /// quote still falls through to the T_XD operator. Float must come before both integer
         /// lexers, which would otherwise stop at the dot or the exponent. All seven lexers are
-        /// built eagerly, so only Axiom and MuPad are accepted. For any other format, lexLabeledId
-        /// and lexId throw "pattern match exception" here, when the lexer is built rather than when
-        /// it runs.
+        /// built eagerly, so only Axiom, MuPad and Mathcad are accepted. For any other format,
+        /// lexLabeledId and lexId throw "pattern match exception" here, when the lexer is built
+        /// rather than when it runs.
         /// </summary>
         public static object lexTok(object fmt)
         {
@@ -1979,7 +2003,7 @@ namespace DorroNia
         public static object lex_chars_remaining(object state)
         {
             LexState lexState = (LexState)state;
-            return MplPrelude.values.__n3973e022e93220f9212c18d0(lexState.Field2, lexState.Field1);
+            return MplPrelude.values.SubtractInts(lexState.Field2, lexState.Field1);
         }
 
         public static object lexAll(object lexer)
@@ -1997,7 +2021,7 @@ namespace DorroNia
             if (result != null)
             {
                 LexResult lexed = (LexResult)result;
-                if ((object)MplPrelude.values.__nf16474a9900a44186e87098f(lex_chars_remaining(lexed.Field1), 0) != null)
+                if ((object)MplPrelude.values.IsEqual(lex_chars_remaining(lexed.Field1), 0) != null)
                 {
                     return new LexResult(lexed.Field1, lexed.Field2);
                 }
@@ -2187,6 +2211,8 @@ namespace DorroNia
             muPadIdTailFn = DelegateFunction.make(new F<object, object>(muPadIdTail), 1);
             axiomTokenFn = DelegateFunction.make(new F<object, object>(axiomToken), 1);
             axiomIdTailFn = DelegateFunction.make(new F<object, object>(axiomIdTail), 1);
+            mathcadTokenFn = DelegateFunction.make(new F<object, object>(mathcadToken), 1);
+            mathcadIdTailFn = DelegateFunction.make(new F<object, object>(mathcadIdTail), 1);
             negateDelegate = new F<object, object, object>(negateStep);
             zeroOrMoreWhileFn = DelegateFunction.make(new F<object, object>(zeroOrMoreWhile), 1);
             makeStringFn = DelegateFunction.make(new F<object, object>(makeString), 1);

@@ -1,6 +1,6 @@
 using Mpl.Run;
 using Run = McdRun.values;
-using Units = McdStaticUnitSystem.values;
+using Units = QuameRia.values;
 using Prelude = MplPrelude.values;
 namespace McdStaticUnitSystemSI
 {
@@ -338,7 +338,7 @@ namespace McdStaticUnitSystemSI
             mc_tonne = Run.srv(Units.tonne);
             // Built from 2000 and pound_force through a Prelude helper rather than read from a
             // ready-made unit in Units.
-            mc_tonf = Run.srv(Prelude.__n9530b34502ce6a508eaf4f8f(2000d, Units.pound_force));
+            mc_tonf = Run.srv(Prelude.MultiplyDouble(2000d, Units.pound_force));
             mc_ton = Run.srv(Units.ton);
             mc_tesla = Run.srv(Units.tesla);
             mc_tcal = Run.srv(Units.calorie_thermo);
@@ -352,14 +352,14 @@ namespace McdStaticUnitSystemSI
             mc_sec = Run.srv(Units.second);
             // Rates such as rpm, psf, mph, gpm and cfm are built from two existing units through
             // the same Prelude helper, so changing either unit in Units changes the result.
-            mc_rpm = Run.srv(Prelude.__na5e260e5a708e9bc7beceb83(Units.revolution, Units.minute));
+            mc_rpm = Run.srv(Prelude.DivideDouble(Units.revolution, Units.minute));
             mc_rev = Run.srv(Units.revolution);
             mc_rad = Run.srv(Units.radian);
-            mc_psf = Run.srv(Prelude.__na5e260e5a708e9bc7beceb83(Units.pound_force, Units.square(Units.foot)));
+            mc_psf = Run.srv(Prelude.DivideDouble(Units.pound_force, Units.square(Units.foot)));
             mc_psi = Run.srv(Units.psi);
             mc_poise = Run.srv(Units.poise);
-            mc_pci = Run.srv(Prelude.__na5e260e5a708e9bc7beceb83(Units.pound_force, Units.cubic(Units.inch)));
-            mc_pcf = Run.srv(Prelude.__na5e260e5a708e9bc7beceb83(Units.pound_force, Units.cubic(Units.foot)));
+            mc_pci = Run.srv(Prelude.DivideDouble(Units.pound_force, Units.cubic(Units.inch)));
+            mc_pcf = Run.srv(Prelude.DivideDouble(Units.pound_force, Units.cubic(Units.foot)));
             mc_pF = Run.srv(Units.pico(Units.farad));
             mc_ozf = Run.srv(Units.ounce_force);
             mc_oz = Run.srv(Units.ounce);
@@ -370,7 +370,7 @@ namespace McdStaticUnitSystemSI
             mc_nF = Run.srv(Units.nano(Units.farad));
             mc_newton = Run.srv(Units.newton);
             mc_ms = Run.srv(Units.milli(Units.second));
-            mc_mph = Run.srv(Prelude.__na5e260e5a708e9bc7beceb83(Units.mile, Units.hour));
+            mc_mph = Run.srv(Prelude.DivideDouble(Units.mile, Units.hour));
             // Same source as mc_mole.
             mc_mol = Run.srv(Units.mole);
             mc_mm = Run.srv(Units.milli(Units.meter));
@@ -405,17 +405,17 @@ namespace McdStaticUnitSystemSI
             // mc_lbm and mc_lb both come from Units.pound.
             mc_lbm = Run.srv(Units.pound);
             mc_lb = Run.srv(Units.pound);
-            mc_ksi = Run.srv(Prelude.__na5e260e5a708e9bc7beceb83(Units.kilo(Units.pound_force), Units.square(Units.inch)));
-            mc_ksf = Run.srv(Prelude.__na5e260e5a708e9bc7beceb83(Units.kilo(Units.pound_force), Units.square(Units.foot)));
-            mc_kph = Run.srv(Prelude.__na5e260e5a708e9bc7beceb83(Units.kilo(Units.meter), Units.hour));
+            mc_ksi = Run.srv(Prelude.DivideDouble(Units.kilo(Units.pound_force), Units.square(Units.inch)));
+            mc_ksf = Run.srv(Prelude.DivideDouble(Units.kilo(Units.pound_force), Units.square(Units.foot)));
+            mc_kph = Run.srv(Prelude.DivideDouble(Units.kilo(Units.meter), Units.hour));
             mc_kPa = Run.srv(Units.kilo(Units.pascal));
             mc_knot = Run.srv(Units.knot);
             // Prefixed units are built by wrapping the base unit, for example kilo of meter, so
             // they follow any change to the base unit.
             mc_km = Run.srv(Units.kilo(Units.meter));
-            mc_plf = Run.srv(Prelude.__na5e260e5a708e9bc7beceb83(Units.pound_force, Units.foot));
-            mc_kpi = Run.srv(Prelude.__na5e260e5a708e9bc7beceb83(Units.kilo(Units.pound_force), Units.inch));
-            mc_klf = Run.srv(Prelude.__na5e260e5a708e9bc7beceb83(Units.kilo(Units.pound_force), Units.foot));
+            mc_plf = Run.srv(Prelude.DivideDouble(Units.pound_force, Units.foot));
+            mc_kpi = Run.srv(Prelude.DivideDouble(Units.kilo(Units.pound_force), Units.inch));
+            mc_klf = Run.srv(Prelude.DivideDouble(Units.kilo(Units.pound_force), Units.foot));
             mc_kip = Run.srv(Units.kilo(Units.pound_force));
             mc_kgf = Run.srv(Units.kilogram_force);
             mc_kcal = Run.srv(Units.kilo(Units.calorie));
@@ -425,9 +425,9 @@ namespace McdStaticUnitSystemSI
             mc_kV = Run.srv(Units.kilo(Units.volt));
             // kNmm, kNcm and kNm all pair kilo newton with a length through the same Prelude
             // helper. Nmm, Ncm and Nm below do the same with newton.
-            kNmm = Run.srv(Prelude.__n9530b34502ce6a508eaf4f8f(Units.kilo(Units.newton), Units.milli(Units.meter)));
-            kNcm = Run.srv(Prelude.__n9530b34502ce6a508eaf4f8f(Units.kilo(Units.newton), Units.centi(Units.meter)));
-            kNm = Run.srv(Prelude.__n9530b34502ce6a508eaf4f8f(Units.kilo(Units.newton), Units.meter));
+            kNmm = Run.srv(Prelude.MultiplyDouble(Units.kilo(Units.newton), Units.milli(Units.meter)));
+            kNcm = Run.srv(Prelude.MultiplyDouble(Units.kilo(Units.newton), Units.centi(Units.meter)));
+            kNm = Run.srv(Prelude.MultiplyDouble(Units.kilo(Units.newton), Units.meter));
             mc_tonnef = Run.srv(Units.tonne_force);
             mc_TN = Run.srv(Units.tera(Units.newton));
             mc_GN = Run.srv(Units.giga(Units.newton));
@@ -446,9 +446,9 @@ namespace McdStaticUnitSystemSI
             mc_hectare = Run.srv(Units.hectare);
             mc_gm = Run.srv(Units.gram);
             mc_gauss = Run.srv(Units.gauss);
-            mc_mgd = Run.srv(Prelude.__na5e260e5a708e9bc7beceb83(Units.mega(Units.gallon), Units.day));
-            mc_cfm = Run.srv(Prelude.__na5e260e5a708e9bc7beceb83(Units.cubic(Units.foot), Units.minute));
-            mc_gpm = Run.srv(Prelude.__na5e260e5a708e9bc7beceb83(Units.gallon, Units.minute));
+            mc_mgd = Run.srv(Prelude.DivideDouble(Units.mega(Units.gallon), Units.day));
+            mc_cfm = Run.srv(Prelude.DivideDouble(Units.cubic(Units.foot), Units.minute));
+            mc_gpm = Run.srv(Prelude.DivideDouble(Units.gallon, Units.minute));
             mc_galUK = Run.srv(Units.gallon_uk);
             mc_gal = Run.srv(Units.gallon);
             // mc_g comes from Units.g. Grams are in mc_gm, so do not confuse the two.
@@ -456,14 +456,14 @@ namespace McdStaticUnitSystemSI
             mc_furlong = Run.srv(Units.furlong);
             // The energy and moment products kWh, Wh, Ws, inOzf, inKip, inLbf, ftKip, ftLbf and
             // acreFt all use the same Prelude helper that kNm uses.
-            kWh = Run.srv(Prelude.__n9530b34502ce6a508eaf4f8f(Units.kilo(Units.watt), Units.hour));
-            Wh = Run.srv(Prelude.__n9530b34502ce6a508eaf4f8f(Units.watt, Units.hour));
-            Ws = Run.srv(Prelude.__n9530b34502ce6a508eaf4f8f(Units.watt, Units.second));
-            inOzf = Run.srv(Prelude.__n9530b34502ce6a508eaf4f8f(Units.inch, Units.ounce_force));
-            inKip = Run.srv(Prelude.__n9530b34502ce6a508eaf4f8f(Units.inch, Units.kilo(Units.pound_force)));
-            inLbf = Run.srv(Prelude.__n9530b34502ce6a508eaf4f8f(Units.inch, Units.pound_force));
-            ftKip = Run.srv(Prelude.__n9530b34502ce6a508eaf4f8f(Units.foot, Units.kilo(Units.pound_force)));
-            ftLbf = Run.srv(Prelude.__n9530b34502ce6a508eaf4f8f(Units.foot, Units.pound_force));
+            kWh = Run.srv(Prelude.MultiplyDouble(Units.kilo(Units.watt), Units.hour));
+            Wh = Run.srv(Prelude.MultiplyDouble(Units.watt, Units.hour));
+            Ws = Run.srv(Prelude.MultiplyDouble(Units.watt, Units.second));
+            inOzf = Run.srv(Prelude.MultiplyDouble(Units.inch, Units.ounce_force));
+            inKip = Run.srv(Prelude.MultiplyDouble(Units.inch, Units.kilo(Units.pound_force)));
+            inLbf = Run.srv(Prelude.MultiplyDouble(Units.inch, Units.pound_force));
+            ftKip = Run.srv(Prelude.MultiplyDouble(Units.foot, Units.kilo(Units.pound_force)));
+            ftLbf = Run.srv(Prelude.MultiplyDouble(Units.foot, Units.pound_force));
             mc_ft = Run.srv(Units.foot);
             mc_fortnight = Run.srv(Units.fortnight);
             mc_fl_5F_oz = Run.srv(Units.fluid_ounce);
@@ -497,7 +497,7 @@ namespace McdStaticUnitSystemSI
             mc_arcmin = Run.srv(Units.arcminute);
             mc_arcsec = Run.srv(Units.arcsecond);
             mc_amp = Run.srv(Units.ampere);
-            acreFt = Run.srv(Prelude.__n9530b34502ce6a508eaf4f8f(Units.acre, Units.foot));
+            acreFt = Run.srv(Prelude.MultiplyDouble(Units.acre, Units.foot));
             mc_acre = Run.srv(Units.acre);
             mc_ps = Run.srv(Units.pico(Units.second));
             mc_ns = Run.srv(Units.nano(Units.second));
@@ -515,9 +515,9 @@ namespace McdStaticUnitSystemSI
             mc_R = Run.srv(Units.rankine);
             mc_MPa = Run.srv(Units.mega(Units.pascal));
             mc_Oe = Run.srv(Units.oersted);
-            Nmm = Run.srv(Prelude.__n9530b34502ce6a508eaf4f8f(Units.newton, Units.milli(Units.meter)));
-            Ncm = Run.srv(Prelude.__n9530b34502ce6a508eaf4f8f(Units.newton, Units.centi(Units.meter)));
-            Nm = Run.srv(Prelude.__n9530b34502ce6a508eaf4f8f(Units.newton, Units.meter));
+            Nmm = Run.srv(Prelude.MultiplyDouble(Units.newton, Units.milli(Units.meter)));
+            Ncm = Run.srv(Prelude.MultiplyDouble(Units.newton, Units.centi(Units.meter)));
+            Nm = Run.srv(Prelude.MultiplyDouble(Units.newton, Units.meter));
             mc_MW = Run.srv(Units.mega(Units.watt));
             mc_MΩ = Run.srv(Units.mega(Units.ohm));
             mc_MHz = Run.srv(Units.mega(Units.hertz));

@@ -39,7 +39,7 @@ public static void Update() {
         "Luminous Intensity", McdStaticUnitSystemSI.values.mc_cd , 
         "Value {Luminosity 60000}"}), new Cons( McdRun.values.unit(new object[] { 
         "base_currency", "¤" , 
-        "Money", McdStaticUnitSystemSI.values.__ndde62ce1b319616614b80837 , 
+        "Money", McdStaticUnitSystemSI.values.baseCurrency , 
         "Value {Money 60000}"}), 
     new Cons( McdRun.values.unit(new object[] { 
         "mole", "mole" , 
@@ -111,13 +111,13 @@ public static void Update() {
 /// The argument is ignored; every call raises "unitsof is obsolete".
 /// </summary>
 public static object mc_UnitsOf(object a) {
-    return Mpl.Run.AppException.Raise("unitsof is obsolete", 0);
+    return Mpl.Run.AppException.Raise("unitsof is obsolete", (uint)0);
 }
 /// <summary>
 /// Multiplies the value by the Money base unit, the same object the base_currency entry uses.
 /// </summary>
 public static object op_D(object a) {
-    return McdRun.values.multiply_by_unit(a, McdStaticUnitSystemSI.values.__ndde62ce1b319616614b80837);
+    return McdRun.values.multiply_by_unit(a, McdStaticUnitSystemSI.values.baseCurrency);
 }
 /// <summary>
 /// Multiplies the value by the mole, the Substance base unit.

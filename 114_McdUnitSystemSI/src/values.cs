@@ -52,8 +52,8 @@ namespace McdUnitSystemSI
 			// angle units rad, deg, sr, rev, arcmin and arcsec, so angles combine with plain
 			// numbers without a unit error.
 			FineStructureConstant = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_α, "Value {}");
-			InverseLengthConstant = McdRun.values.dnum (McdStaticUnitSystemSI.values.__n5b90be7b7722a1115d72400a, "Value {Length-60000}");
-			InverseLengthConstantAlt = McdRun.values.dnum (McdStaticUnitSystemSI.values.__n5b90be7b7722a1115d72400a, "Value {Length-60000}");
+			InverseLengthConstant = McdRun.values.dnum (McdStaticUnitSystemSI.values.rydberg, "Value {Length-60000}");
+			InverseLengthConstantAlt = McdRun.values.dnum (McdStaticUnitSystemSI.values.rydberg, "Value {Length-60000}");
 			MolarGasConstant = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_R_2E_gas, "Value {Length 120000 Mass 60000 Substance-60000 Temperature-60000 Time-120000}");
 			AvogadroConstant = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_N_2E_A, "Value {Substance-60000}");
 			AtomicMassConstant = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_m_2E_u, "Value {Mass 60000}");
@@ -158,9 +158,9 @@ namespace McdUnitSystemSI
 			mc_kΩ = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_kΩ, "Value {Current-120000 Length 120000 Mass 60000 Time-180000}");
 			mc_kW = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_kW, "Value {Length 120000 Mass 60000 Time-180000}");
 			mc_kV = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_kV, "Value {Current-60000 Length 120000 Mass 60000 Time-180000}");
-			EnergyUnit1 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__n2f969c69b77a9cf81ebc391b, "Value {Length 120000 Mass 60000 Time-120000}");
-			EnergyUnit2 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__nf877e515875d7df85e9f6884, "Value {Length 120000 Mass 60000 Time-120000}");
-			EnergyUnit3 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__nbdb847ca9971dae10ed6b62f, "Value {Length 120000 Mass 60000 Time-120000}");
+			EnergyUnit1 = McdRun.values.dnum (McdStaticUnitSystemSI.values.kNmm, "Value {Length 120000 Mass 60000 Time-120000}");
+			EnergyUnit2 = McdRun.values.dnum (McdStaticUnitSystemSI.values.kNcm, "Value {Length 120000 Mass 60000 Time-120000}");
+			EnergyUnit3 = McdRun.values.dnum (McdStaticUnitSystemSI.values.kNm, "Value {Length 120000 Mass 60000 Time-120000}");
 			mc_tonnef = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_tonnef, "Value {Length 60000 Mass 60000 Time-120000}");
 			mc_TN = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_TN, "Value {Length 60000 Mass 60000 Time-120000}");
 			mc_GN = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_GN, "Value {Length 60000 Mass 60000 Time-120000}");
@@ -188,14 +188,14 @@ namespace McdUnitSystemSI
 			// acceleration, Length / Time².
 			StandardGravity = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_g, "Value {Length 60000 Time-120000}");
 			mc_furlong = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_furlong, "Value {Length 60000}");
-			EnergyUnit4 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__n8710fbdcc656929e8f5d4257, "Value {Length 120000 Mass 60000 Time-120000}");
-			EnergyUnit5 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__nbc76f29e54e0725a8a288fea, "Value {Length 120000 Mass 60000 Time-120000}");
-			EnergyUnit6 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__nb60f6a3a4759121bde9b9257, "Value {Length 120000 Mass 60000 Time-120000}");
-			EnergyUnit7 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__n69b891e3b4c9a2abc42adc35, "Value {Length 120000 Mass 60000 Time-120000}");
-			EnergyUnit8 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__nd764e2cd1c85b99cbad33a61, "Value {Length 120000 Mass 60000 Time-120000}");
-			EnergyUnit9 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__n37341d76d8346a3f414049e3, "Value {Length 120000 Mass 60000 Time-120000}");
-			EnergyUnit10 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__n832cf8a4870922836ce214b5, "Value {Length 120000 Mass 60000 Time-120000}");
-			EnergyUnit11 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__n54aa9094e5b12dca08afe066, "Value {Length 120000 Mass 60000 Time-120000}");
+			EnergyUnit4 = McdRun.values.dnum (McdStaticUnitSystemSI.values.kWh, "Value {Length 120000 Mass 60000 Time-120000}");
+			EnergyUnit5 = McdRun.values.dnum (McdStaticUnitSystemSI.values.Wh, "Value {Length 120000 Mass 60000 Time-120000}");
+			EnergyUnit6 = McdRun.values.dnum (McdStaticUnitSystemSI.values.Ws, "Value {Length 120000 Mass 60000 Time-120000}");
+			EnergyUnit7 = McdRun.values.dnum (McdStaticUnitSystemSI.values.inOzf, "Value {Length 120000 Mass 60000 Time-120000}");
+			EnergyUnit8 = McdRun.values.dnum (McdStaticUnitSystemSI.values.inKip, "Value {Length 120000 Mass 60000 Time-120000}");
+			EnergyUnit9 = McdRun.values.dnum (McdStaticUnitSystemSI.values.inLbf, "Value {Length 120000 Mass 60000 Time-120000}");
+			EnergyUnit10 = McdRun.values.dnum (McdStaticUnitSystemSI.values.ftKip, "Value {Length 120000 Mass 60000 Time-120000}");
+			EnergyUnit11 = McdRun.values.dnum (McdStaticUnitSystemSI.values.ftLbf, "Value {Length 120000 Mass 60000 Time-120000}");
 			mc_ft = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_ft, "Value {Length 60000}");
 			mc_fortnight = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_fortnight, "Value {Time 60000}");
 			mc_fl_5F_oz = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_fl_5F_oz, "Value {Length 180000}");
@@ -203,7 +203,7 @@ namespace McdUnitSystemSI
 			mc_erg = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_erg, "Value {Length 120000 Mass 60000 Time-120000}");
 			mc_ehp = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_ehp, "Value {Length 120000 Mass 60000 Time-180000}");
 			mc_dyne = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_dyne, "Value {Length 60000 Mass 60000 Time-120000}");
-			DimensionlessUnit = McdRun.values.dnum (McdStaticUnitSystemSI.values.__n947e1934cb4ad35c8c69ecee, "Value {}");
+			DimensionlessUnit = McdRun.values.dnum (McdStaticUnitSystemSI.values.degreeSign, "Value {}");
 			mc_deg = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_deg, "Value {}");
 			mc_dcal = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_dcal, "Value {Length 120000 Mass 60000 Time-120000}");
 			mc_day = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_day, "Value {Time 60000}");
@@ -229,7 +229,7 @@ namespace McdUnitSystemSI
 			mc_atm = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_atm, "Value {Length-60000 Mass 60000 Time-120000}");
 			mc_arcmin = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_arcmin, "Value {}");
 			mc_arcsec = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_arcsec, "Value {}");
-			VolumeUnit = McdRun.values.dnum (McdStaticUnitSystemSI.values.__nf3c1b7d8b81f8a97dd9b5a54, "Value {Length 180000}");
+			VolumeUnit = McdRun.values.dnum (McdStaticUnitSystemSI.values.acreFt, "Value {Length 180000}");
 			mc_acre = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_acre, "Value {Length 120000}");
 			mc_ps = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_ps, "Value {Time 60000}");
 			mc_ns = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_ns, "Value {Time 60000}");
@@ -250,14 +250,14 @@ namespace McdUnitSystemSI
 			// Temperature values are plain Temperature to the first power. Absolute offsets for
 			// Celsius and Fahrenheit are not stored in these fields; they are applied only by the
 			// conversion functions further down.
-			TemperatureUnit1 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__n7823148d863d303a64ad4ce7, "Value {Temperature 60000}");
+			TemperatureUnit1 = McdRun.values.dnum (McdStaticUnitSystemSI.values.rankineSign, "Value {Temperature 60000}");
 			mc_R = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_R, "Value {Temperature 60000}");
 			mc_MPa = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_MPa, "Value {Length-60000 Mass 60000 Time-120000}");
 			mc_Pa = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_Pa, "Value {Length-60000 Mass 60000 Time-120000}");
 			mc_Oe = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_Oe, "Value {Current 60000 Length-60000}");
-			EnergyUnit12 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__nebbc3eb8594a5fbe03c9e24c, "Value {Length 120000 Mass 60000 Time-120000}");
-			EnergyUnit13 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__n55fcf9635b4df98dd02a5b58, "Value {Length 120000 Mass 60000 Time-120000}");
-			EnergyUnit14 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__na27a88f5df484945ed781d55, "Value {Length 120000 Mass 60000 Time-120000}");
+			EnergyUnit12 = McdRun.values.dnum (McdStaticUnitSystemSI.values.Nmm, "Value {Length 120000 Mass 60000 Time-120000}");
+			EnergyUnit13 = McdRun.values.dnum (McdStaticUnitSystemSI.values.Ncm, "Value {Length 120000 Mass 60000 Time-120000}");
+			EnergyUnit14 = McdRun.values.dnum (McdStaticUnitSystemSI.values.Nm, "Value {Length 120000 Mass 60000 Time-120000}");
 			mc_N = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_N, "Value {Length 60000 Mass 60000 Time-120000}");
 			mc_MW = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_MW, "Value {Length 120000 Mass 60000 Time-180000}");
 			mc_MΩ = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_MΩ, "Value {Current-120000 Length 120000 Mass 60000 Time-180000}");
@@ -279,10 +279,10 @@ namespace McdUnitSystemSI
 			mc_F = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_F, "Value {Current 120000 Length-120000 Mass-60000 Time 240000}");
 			// TemperatureUnit4 and TemperatureUnit5 repeat the sources of TemperatureUnit2 and
 			// TemperatureUnit3 with the same dimension, so each pair holds equal values.
-			TemperatureUnit2 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__n4c10d9aa8cd5ce13ece19cd0, "Value {Temperature 60000}");
-			TemperatureUnit3 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__n88ed07416a7de1a5e0598f84, "Value {Temperature 60000}");
-			TemperatureUnit4 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__n4c10d9aa8cd5ce13ece19cd0, "Value {Temperature 60000}");
-			TemperatureUnit5 = McdRun.values.dnum (McdStaticUnitSystemSI.values.__n88ed07416a7de1a5e0598f84, "Value {Temperature 60000}");
+			TemperatureUnit2 = McdRun.values.dnum (McdStaticUnitSystemSI.values.rankineDegree, "Value {Temperature 60000}");
+			TemperatureUnit3 = McdRun.values.dnum (McdStaticUnitSystemSI.values.kelvinDegree, "Value {Temperature 60000}");
+			TemperatureUnit4 = McdRun.values.dnum (McdStaticUnitSystemSI.values.rankineDegree, "Value {Temperature 60000}");
+			TemperatureUnit5 = McdRun.values.dnum (McdStaticUnitSystemSI.values.kelvinDegree, "Value {Temperature 60000}");
 			mc_CBTU = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_CBTU, "Value {Length 120000 Mass 60000 Time-120000}");
 			mc_C = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_C, "Value {Current 60000 Time 60000}");
 			mc_Bq = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_Bq, "Value {Time-60000}");
@@ -301,7 +301,7 @@ namespace McdUnitSystemSI
 			mc_K = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_K, "Value {Temperature 60000}");
 			// FahrenheitDegree is a temperature step, a helper result of 5d and 9d times one
 			// kelvin. FromFahrenheit and ToFahrenheit scale by it.
-			FahrenheitDegree = Matrix.mult (McdRun.values.rv(MplPrelude.values.__na5e260e5a708e9bc7beceb83(5d,9d)), mc_K);
+			FahrenheitDegree = Matrix.mult (McdRun.values.rv(MplPrelude.values.DivideDouble(5d,9d)), mc_K);
 			// The Celsius zero point as an absolute temperature is 273.15 K. It is a dimensioned
 			// value, not a bare number, so it adds directly to kelvin quantities.
 			CelsiusZero = Matrix.mult (McdRun.values.rv(273.15), mc_K);
@@ -331,7 +331,7 @@ namespace McdUnitSystemSI
 			CelsiusAliasD = CelsiusUnit0;
 			// The currency unit uses its own Money dimension, so it never combines with physical
 			// units.
-			CurrencyUnit = McdRun.values.dnum (McdStaticUnitSystemSI.values.__ndde62ce1b319616614b80837, "Value {Money 60000}");
+			CurrencyUnit = McdRun.values.dnum (McdStaticUnitSystemSI.values.baseCurrency, "Value {Money 60000}");
 			mc_mole = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_mole, "Value {Substance 60000}");
 			mc_cd = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_cd, "Value {Luminosity 60000}");
 			mc_amp = McdRun.values.dnum (McdStaticUnitSystemSI.values.mc_amp, "Value {Current 60000}");
