@@ -39,7 +39,7 @@ internal class GenfitFuncWrap
             // guess values, then the original exception is rethrown.
             if (caught.Message.Equals("must be vector"))
             {
-                Module1.eo("number of guess values wrong", 3L);
+                Module1.RaiseError("number of guess values wrong", 3L);
             }
             // A bare throw keeps the original stack trace.
             throw;
@@ -133,7 +133,7 @@ internal class GenfitFuncWrap
             }
         }
         // Any other Purity value is reported as argument 4.
-        Module1.eo("argument function error", 4L);
+        Module1.RaiseError("argument function error", 4L);
         return null;
     }
 }

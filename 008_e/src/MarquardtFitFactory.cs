@@ -50,7 +50,7 @@ internal partial class MarquardtFitFactory
             return new Efi.genfit_delegate(new MarquardtFitFactory(function, 0).num_parameter);
         }
         // Reported as argument 4 when f_ is not a Function.
-        Module1.eo("must be function", 4L);
+        Module1.RaiseError("must be function", 4L);
         return null;
     }
 }

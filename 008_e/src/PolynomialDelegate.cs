@@ -12,21 +12,21 @@ public class Polynomial_N
     public int VariableCount;
     public int m_nterms;
     public double[] m_coef;
-    public Lorrevex.MatrixDimension InputDim;
-    public Lorrevex.Dimension OutputDim;
+    public Lorrevex.MatDim InputDim;
+    public Lorrevex.Dim OutputDim;
 
     /// <summary>
     /// The coefficient array is term-major in blocks of nterms. The first block holds the
     /// multipliers, then one block of exponents per variable. With 2 variables and 3 terms the
     /// array has 9 entries, and term 1 is coef[1] * x0^coef[4] * x1^coef[7].
     /// </summary>
-    public Polynomial_N(double[] coef, int param, Lorrevex.MatrixDimension xdim, Lorrevex.Dimension ydim)
+    public Polynomial_N(double[] coef, int param, Lorrevex.MatDim xdim, Lorrevex.Dim ydim)
     {
         this.m_param = param;
         this.m_coef = coef;
         // The input dimension is stored transposed, so Rows gives the variable count used for the
         // length check.
-        this.InputDim = Lorrevex.MatrixDimension.Transpose(xdim);
+        this.InputDim = Lorrevex.MatDim.Transpose(xdim);
         this.OutputDim = ydim;
         int rows = this.InputDim.Rows;
         this.VariableCount = rows;
@@ -47,7 +47,7 @@ public class Polynomial_N
         int termCount;
         int nterms;
         double[] values;
-        Lorrevex.MatrixDimension xdim;
+        Lorrevex.MatDim xdim;
         int param;
         string message = "must be real matrix";
         ExternalFunctions.Error.ErrorState state = default;
@@ -55,13 +55,13 @@ public class Polynomial_N
         point = Module1.fb(arg, uint.MaxValue, message, ref state);
         if (this.VariableCount != point.Rows)
         {
-            Module1.eo("unequal vector dimensions", (ulong) ((long) this.m_param));
+            Module1.RaiseError("unequal vector dimensions", (ulong) ((long) this.m_param));
         }
         param = this.m_param;
         xdim = this.InputDim;
         // This checks units as well as shape. The point's dimension must equal the fitted input
         // dimension.
-        Lorrevex.MatrixDimension.Eq(Lorrevex.MatrixDimension.make(point), xdim, (uint) param);
+        Lorrevex.MatDim.Eq(Lorrevex.MatDim.make(point), xdim, (uint) param);
         // Only column 0 is read, so the point is treated as a column vector of variable values.
         values = point.real_column(0);
         sum = 0.0;
@@ -104,36 +104,36 @@ public class Polynomial_N
     /// </summary>
     public static Mpl.Run.Function poly_n(Lorrevex.MatVal coef, int param)
     {
-        Lorrevex.Dimension identity = Lorrevex.Dimension.identity;
-        Lorrevex.MatrixDimension xdim = Lorrevex.MatrixDimension.make(Lorrevex.Dimension.identity);
+        Lorrevex.Dim identity = Lorrevex.Dim.identity;
+        Lorrevex.MatDim xdim = Lorrevex.MatDim.make(Lorrevex.Dim.identity);
         // PackReal flattens the coefficient matrix into the term-major layout the constructor
         // expects.
-        return Mpl.Run.DelegateFunction.make(new Mpl.Run.ObjectDelegate<object, object>(new Polynomial_N(coef.PackReal(), param, xdim, identity).eval_poly_n), 1);
+        return Mpl.Run.DelegateFunction.make(new Mpl.Run.ResultFunc<object, object>(new Polynomial_N(coef.PackReal(), param, xdim, identity).eval_poly_n), 1);
     }
 
-    public static Mpl.Run.Function poly_n(Lorrevex.MatVal coef, int param, Lorrevex.MatrixDimension xdim, Lorrevex.Dimension ydim)
+    public static Mpl.Run.Function poly_n(Lorrevex.MatVal coef, int param, Lorrevex.MatDim xdim, Lorrevex.Dim ydim)
     {
-        return Mpl.Run.DelegateFunction.make(new Mpl.Run.ObjectDelegate<object, object>(new Polynomial_N(coef.PackReal(), param, xdim, ydim).eval_poly_n), 1);
+        return Mpl.Run.DelegateFunction.make(new Mpl.Run.ResultFunc<object, object>(new Polynomial_N(coef.PackReal(), param, xdim, ydim).eval_poly_n), 1);
     }
 
     /// <summary>
     /// Delegate overloads skip the Function wrapper for callers that invoke eval_poly_n directly.
     /// </summary>
-    public static Mpl.Run.ObjectDelegate<object, object> poly_n(double[] coef)
+    public static Mpl.Run.ResultFunc<object, object> poly_n(double[] coef)
     {
         return poly_n(coef, 1);
     }
 
-    public static Mpl.Run.ObjectDelegate<object, object> poly_n(double[] coef, int param)
+    public static Mpl.Run.ResultFunc<object, object> poly_n(double[] coef, int param)
     {
-        Lorrevex.Dimension identity = Lorrevex.Dimension.identity;
-        Lorrevex.MatrixDimension xdim = Lorrevex.MatrixDimension.make(Lorrevex.Dimension.identity);
-        return new Mpl.Run.ObjectDelegate<object, object>(new Polynomial_N(coef, param, xdim, identity).eval_poly_n);
+        Lorrevex.Dim identity = Lorrevex.Dim.identity;
+        Lorrevex.MatDim xdim = Lorrevex.MatDim.make(Lorrevex.Dim.identity);
+        return new Mpl.Run.ResultFunc<object, object>(new Polynomial_N(coef, param, xdim, identity).eval_poly_n);
     }
 
-    public static Mpl.Run.ObjectDelegate<object, object> poly_n(double[] coef, int param, Lorrevex.MatrixDimension xdim, Lorrevex.Dimension ydim)
+    public static Mpl.Run.ResultFunc<object, object> poly_n(double[] coef, int param, Lorrevex.MatDim xdim, Lorrevex.Dim ydim)
     {
-        return new Mpl.Run.ObjectDelegate<object, object>(new Polynomial_N(coef, param, xdim, ydim).eval_poly_n);
+        return new Mpl.Run.ResultFunc<object, object>(new Polynomial_N(coef, param, xdim, ydim).eval_poly_n);
     }
 }
 
@@ -145,10 +145,10 @@ public class PolynomialScalar
     public int m_param;
     public int Degree;
     public double[] m_coef;
-    public Lorrevex.Dimension InputDim;
-    public Lorrevex.Dimension OutputDim;
+    public Lorrevex.Dim InputDim;
+    public Lorrevex.Dim OutputDim;
 
-    public PolynomialScalar(double[] coef, int param, Lorrevex.Dimension xdim, Lorrevex.Dimension ydim)
+    public PolynomialScalar(double[] coef, int param, Lorrevex.Dim xdim, Lorrevex.Dim ydim)
     {
         this.m_param = param;
         this.Degree = coef.Length - 1;
@@ -164,8 +164,8 @@ public class PolynomialScalar
         Lorrevex.MatVal vector;
         double[] coef;
         int degree;
-        Lorrevex.Dimension argDim;
-        Lorrevex.Dimension xdim;
+        Lorrevex.Dim argDim;
+        Lorrevex.Dim xdim;
         double real;
         // Real scalars take the fast path; anything else is read as a vector and only element 0 is
         // used.
@@ -176,9 +176,9 @@ public class PolynomialScalar
         else
         {
             vector = null;
-            if (!Module1.eu(arg, ref vector) && (vector.Rows == 1))
+            if (!Module1.TryGetRealMatrix(arg, ref vector) && (vector.Rows == 1))
             {
-                Module1.eo("must be real vector or scalar", (ulong) ((long) this.m_param));
+                Module1.RaiseError("must be real vector or scalar", (ulong) ((long) this.m_param));
             }
             real = vector.get_real(0);
         }
@@ -187,7 +187,7 @@ public class PolynomialScalar
         // The full dimension check is skipped when both refer to the same Dimension instance.
         if (!ReferenceEquals(xdim, argDim))
         {
-            Lorrevex.Dimension.Eq(xdim, argDim, (uint) this.m_param);
+            Lorrevex.Dim.Eq(xdim, argDim, (uint) this.m_param);
         }
         degree = this.Degree;
         coef = this.m_coef;
@@ -208,31 +208,31 @@ public class PolynomialScalar
 
     public static Mpl.Run.Function CreateScalarPolynomial(Lorrevex.MatVal coef, int param)
     {
-        Lorrevex.Dimension identity = Lorrevex.Dimension.identity;
-        Lorrevex.Dimension ydim = Lorrevex.Dimension.identity;
+        Lorrevex.Dim identity = Lorrevex.Dim.identity;
+        Lorrevex.Dim ydim = Lorrevex.Dim.identity;
         // Only column 0 of the coefficient matrix is used.
-        return Mpl.Run.DelegateFunction.make(new Mpl.Run.ObjectDelegate<object, object>(new PolynomialScalar(coef.real_column(0), param, identity, ydim).eval_poly_1), 1);
+        return Mpl.Run.DelegateFunction.make(new Mpl.Run.ResultFunc<object, object>(new PolynomialScalar(coef.real_column(0), param, identity, ydim).eval_poly_1), 1);
     }
 
-    public static Mpl.Run.Function CreateScalarPolynomial(Lorrevex.MatVal coef, int param, Lorrevex.Dimension xdim, Lorrevex.Dimension ydim)
+    public static Mpl.Run.Function CreateScalarPolynomial(Lorrevex.MatVal coef, int param, Lorrevex.Dim xdim, Lorrevex.Dim ydim)
     {
-        return Mpl.Run.DelegateFunction.make(new Mpl.Run.ObjectDelegate<object, object>(new PolynomialScalar(coef.real_column(0), param, xdim, ydim).eval_poly_1), 1);
+        return Mpl.Run.DelegateFunction.make(new Mpl.Run.ResultFunc<object, object>(new PolynomialScalar(coef.real_column(0), param, xdim, ydim).eval_poly_1), 1);
     }
 
-    public static Mpl.Run.ObjectDelegate<object, object> CreateScalarPolynomial(double[] coef)
+    public static Mpl.Run.ResultFunc<object, object> CreateScalarPolynomial(double[] coef)
     {
         return CreateScalarPolynomial(coef, 1);
     }
 
-    public static Mpl.Run.ObjectDelegate<object, object> CreateScalarPolynomial(double[] coef, int param)
+    public static Mpl.Run.ResultFunc<object, object> CreateScalarPolynomial(double[] coef, int param)
     {
-        Lorrevex.Dimension identity = Lorrevex.Dimension.identity;
-        Lorrevex.Dimension ydim = Lorrevex.Dimension.identity;
-        return new Mpl.Run.ObjectDelegate<object, object>(new PolynomialScalar(coef, param, identity, ydim).eval_poly_1);
+        Lorrevex.Dim identity = Lorrevex.Dim.identity;
+        Lorrevex.Dim ydim = Lorrevex.Dim.identity;
+        return new Mpl.Run.ResultFunc<object, object>(new PolynomialScalar(coef, param, identity, ydim).eval_poly_1);
     }
 
-    public static Mpl.Run.ObjectDelegate<object, object> CreateScalarPolynomial(double[] coef, int param, Lorrevex.Dimension xdim, Lorrevex.Dimension ydim)
+    public static Mpl.Run.ResultFunc<object, object> CreateScalarPolynomial(double[] coef, int param, Lorrevex.Dim xdim, Lorrevex.Dim ydim)
     {
-        return new Mpl.Run.ObjectDelegate<object, object>(new PolynomialScalar(coef, param, xdim, ydim).eval_poly_1);
+        return new Mpl.Run.ResultFunc<object, object>(new PolynomialScalar(coef, param, xdim, ydim).eval_poly_1);
     }
 }

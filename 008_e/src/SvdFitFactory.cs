@@ -7,15 +7,15 @@ internal partial class SvdFitFactory
     /// carries the input dimension.
     /// </summary>
     private Lorrevex.NumVal m_arg;
-    private Mpl.Run.ObjectDelegate<object, object> m_f;
+    private Mpl.Run.ResultFunc<object, object> m_f;
 
-    private SvdFitFactory(Mpl.Run.Function f, Lorrevex.Dimension @in, Lorrevex.MatrixDimension @out)
+    private SvdFitFactory(Mpl.Run.Function f, Lorrevex.Dim @in, Lorrevex.MatDim @out)
     {
         this.m_arg = new Lorrevex.NumVal(0.0, 0.0, @in);
         this.m_f = f.AsDelegate_1();
     }
 
-    private SvdFitFactory(Mpl.Run.Function f, Lorrevex.Dimension @in, Lorrevex.Dimension @out)
+    private SvdFitFactory(Mpl.Run.Function f, Lorrevex.Dim @in, Lorrevex.Dim @out)
     {
         this.m_arg = new Lorrevex.NumVal(0.0, 0.0, @in);
         this.m_f = f.AsDelegate_1();
@@ -35,17 +35,17 @@ internal partial class SvdFitFactory
         return new svdfit_delegate(new SvdFitFactory(f).compute);
     }
 
-    public static unsafe svdfit_delegate make_Real_delegate(Mpl.Run.Function f, Lorrevex.Dimension @in, Lorrevex.Dimension @out)
+    public static unsafe svdfit_delegate make_Real_delegate(Mpl.Run.Function f, Lorrevex.Dim @in, Lorrevex.Dim @out)
     {
         return new svdfit_delegate(new SvdFitFactory(f, @in, @out).compute_Real);
     }
 
-    public static unsafe svdfit_delegate make_Rvector_delegate(Mpl.Run.Function f, Lorrevex.Dimension @in, Lorrevex.Dimension @out)
+    public static unsafe svdfit_delegate make_Rvector_delegate(Mpl.Run.Function f, Lorrevex.Dim @in, Lorrevex.Dim @out)
     {
         return new svdfit_delegate(new SvdFitFactory(f, @in, @out).compute_Rvector);
     }
 
-    public static unsafe svdfit_delegate make_Lvector_delegate(Mpl.Run.Function f, Lorrevex.Dimension @in, Lorrevex.MatrixDimension @out)
+    public static unsafe svdfit_delegate make_Lvector_delegate(Mpl.Run.Function f, Lorrevex.Dim @in, Lorrevex.MatDim @out)
     {
         return new svdfit_delegate(new SvdFitFactory(f, @in, @out).compute_Lvector);
     }

@@ -57,7 +57,6 @@ internal unsafe partial class Module1
     [FixedAddressValueType]
     internal static unsafe delegate*<void>* __onexitbegin_app_domain;
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void _invalid_parameter_noinfo_noreturn();
@@ -66,7 +65,6 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void pzextr(Efi.EfiCallContext* context, int index, double x, double* estimates, double* extrapolated, double* errors, int count);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void _CxxThrowException(void* exceptionObject, _s__ThrowInfo* throwInfo);
@@ -79,12 +77,10 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void delete(void* pointer, ulong size);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void __std_exception_copy(__std_exception_data* source, __std_exception_data* destination);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void RaiseMessage(sbyte* message);
@@ -101,12 +97,10 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void FreeArray(void* pointer);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void __std_exception_destroy(__std_exception_data* data);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void* AllocatorAllocate(Efi.ImcAllocator* allocator, ulong size);
@@ -115,7 +109,6 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void MCADToNRdvector(double* vector, int low, int high, Efi.aMatrix* matrix, _MCADGetPrototypeTag* tag);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
@@ -125,32 +118,26 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void NRdvectorToMCAD(double* vector, int low, int high, Efi.aMatrix* matrix);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void AllocatorRelease(Efi.ImcAllocator* allocator, ulong size);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern Efi.ImcAllocator* AllocatorConstruct(Efi.ImcAllocator* allocator);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void AllocatorDestroy(Efi.ImcAllocator* allocator);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void LeaveCriticalSection(_RTL_CRITICAL_SECTION* section);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void EnterCriticalSection(_RTL_CRITICAL_SECTION* section);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void* memmove(void* destination, void* source, ulong count);
@@ -175,27 +162,22 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void lubksb(double** matrix, int size, int* index, double* vector);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int __CxxQueryExceptionSize();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int __CxxDetectRethrow(void* exception);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void __CxxUnregisterExceptionObject(void* frame, int state);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int __CxxExceptionFilter(void* exception, void* type, int adjustments, void* buildObject);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int __CxxRegisterExceptionObject(void* exception, void* frame);
@@ -208,7 +190,6 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void cblas_dgemv(CBLAS_LAYOUT layout, CBLAS_TRANSPOSE transpose, int m, int n, double alpha, double* a, int lda, double* x, int incX, double beta, double* y, int incY);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void DeleteCriticalSection(_RTL_CRITICAL_SECTION* section);
@@ -369,12 +350,10 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern int PdaeRun(PdaeSolver1d* solver);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void InitializeCriticalSection(_RTL_CRITICAL_SECTION* section);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void RaiseError(sbyte* message, ulong code);
@@ -467,22 +446,18 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern double contr5_(int* index, double* x, double* cont, int* length);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int __FrameUnwindFilter(_EXCEPTION_POINTERS* pointers);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void** __current_exception_context();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void terminate();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void** __current_exception();
@@ -491,17 +466,14 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void* _getFiberPtrId();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void _cexit();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void Sleep(uint milliseconds);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void abort();
@@ -637,7 +609,7 @@ internal unsafe partial class Module1
     [SecuritySafeCritical]
     internal static unsafe ODEFuncWrap GetFuncWrap(aw* slot)
     {
-        nint pointer = new IntPtr(*(long*)slot);
+        IntPtr pointer = new IntPtr(*(long*)slot);
         GCHandle handle = (GCHandle)pointer;
         return (ODEFuncWrap)handle.Target;
     }
@@ -645,7 +617,7 @@ internal unsafe partial class Module1
     [SecuritySafeCritical]
     internal static unsafe ODEFuncWrap GetFuncWrapTarget(aw* slot)
     {
-        nint pointer = new IntPtr(*(long*)slot);
+        IntPtr pointer = new IntPtr(*(long*)slot);
         GCHandle handle = (GCHandle)pointer;
         return (ODEFuncWrap)handle.Target;
     }
@@ -654,7 +626,7 @@ internal unsafe partial class Module1
     [DebuggerStepThrough]
     internal static unsafe aw* SetFuncWrap(aw* slot, ODEFuncWrap t)
     {
-        nint pointer = new IntPtr(*(long*)slot);
+        IntPtr pointer = new IntPtr(*(long*)slot);
         GCHandle handle = (GCHandle)pointer;
         handle.Target = (object)t;
         return slot;
@@ -668,7 +640,7 @@ internal unsafe partial class Module1
     [DebuggerStepThrough]
     internal static unsafe void FreeFuncWrap(aw* slot)
     {
-        nint pointer = new IntPtr(*(long*)slot);
+        IntPtr pointer = new IntPtr(*(long*)slot);
         GCHandle handle = (GCHandle)pointer;
         handle.Free();
         *(long*)slot = 0;
@@ -823,13 +795,13 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// The check is delegated to lj, not TryGetMatrix. The result is null after the error is
+    /// The check is delegated to TryGetMixedRealMatrix, not TryGetMatrix. The result is null after the error is
     /// raised.
     /// </summary>
     internal static Lorrevex.MatVal RequireMatrix(object v, uint param, string msg, ref Efi.Error.ab test)
     {
         Lorrevex.MatVal matrix = null;
-        if (!lj(v, ref matrix))
+        if (!TryGetMixedRealMatrix(v, ref matrix))
         {
             RaiseError(msg, (ulong)param);
         }
@@ -988,7 +960,7 @@ internal unsafe partial class Module1
     [SecuritySafeCritical]
     internal static unsafe Mpl.Run.Function GetFunction(bl* slot)
     {
-        nint pointer = new IntPtr(*(long*)slot);
+        IntPtr pointer = new IntPtr(*(long*)slot);
         GCHandle handle = (GCHandle)pointer;
         return (Mpl.Run.Function)handle.Target;
     }
@@ -997,7 +969,7 @@ internal unsafe partial class Module1
     [SecurityCritical]
     internal static unsafe bl* SetFunction(bl* slot, Mpl.Run.Function t)
     {
-        nint pointer = new IntPtr(*(long*)slot);
+        IntPtr pointer = new IntPtr(*(long*)slot);
         GCHandle handle = (GCHandle)pointer;
         handle.Target = (object)t;
         return slot;
@@ -1007,7 +979,7 @@ internal unsafe partial class Module1
     [DebuggerStepThrough]
     internal static unsafe void FreeFunction(bl* slot)
     {
-        nint pointer = new IntPtr(*(long*)slot);
+        IntPtr pointer = new IntPtr(*(long*)slot);
         GCHandle handle = (GCHandle)pointer;
         handle.Free();
         *(long*)slot = 0;
@@ -1021,7 +993,7 @@ internal unsafe partial class Module1
     [DebuggerStepThrough]
     internal static unsafe bl* AllocateFunctionHandle(bl* slot)
     {
-        nint pointer = (nint)GCHandle.Alloc(null!);
+        IntPtr pointer = (nint)GCHandle.Alloc(null!);
         *(void**)slot = pointer.ToPointer();
         return slot;
     }
@@ -1303,7 +1275,7 @@ internal unsafe partial class Module1
     [SecuritySafeCritical]
     internal static unsafe string GetMessage(bq* slot)
     {
-        nint pointer = new IntPtr(*(long*)slot);
+        IntPtr pointer = new IntPtr(*(long*)slot);
         GCHandle handle = (GCHandle)pointer;
         return (string)handle.Target;
     }
@@ -1312,7 +1284,7 @@ internal unsafe partial class Module1
     [DebuggerStepThrough]
     internal static unsafe bq* SetMessage(bq* slot, string t)
     {
-        nint pointer = new IntPtr(*(long*)slot);
+        IntPtr pointer = new IntPtr(*(long*)slot);
         GCHandle handle = (GCHandle)pointer;
         handle.Target = (object)t;
         return slot;
@@ -1322,7 +1294,7 @@ internal unsafe partial class Module1
     [SecurityCritical]
     internal static unsafe void FreeMessage(bq* slot)
     {
-        nint pointer = new IntPtr(*(long*)slot);
+        IntPtr pointer = new IntPtr(*(long*)slot);
         GCHandle handle = (GCHandle)pointer;
         handle.Free();
         *(long*)slot = 0;
@@ -1336,7 +1308,7 @@ internal unsafe partial class Module1
     [SecuritySafeCritical]
     internal static unsafe bq* AllocateMessage(bq* slot)
     {
-        nint pointer = (nint)GCHandle.Alloc(null!);
+        IntPtr pointer = (nint)GCHandle.Alloc(null!);
         *(void**)slot = pointer.ToPointer();
         return slot;
     }
@@ -1347,7 +1319,7 @@ internal unsafe partial class Module1
     {
         if (lockHandle != null)
         {
-            nint pointer = new IntPtr(lockHandle);
+            IntPtr pointer = new IntPtr(lockHandle);
             return (ValueType)GCHandle.FromIntPtr(pointer);
         }
 
@@ -1476,7 +1448,7 @@ internal unsafe partial class Module1
         int result = 0;
         if (InitializeLock() == expected)
         {
-            nint heap = Marshal.AllocHGlobal(256);
+            IntPtr heap = Marshal.AllocHGlobal(256);
             jc = (delegate*<void>*)EncodePointer(heap.ToPointer());
             jg = jc;
             jd = 32;
@@ -1497,7 +1469,7 @@ internal unsafe partial class Module1
         bool expected = true;
         if (InitializeLock() == expected)
         {
-            nint heap = Marshal.AllocHGlobal(256);
+            IntPtr heap = Marshal.AllocHGlobal(256);
             __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(heap.ToPointer());
             __onexitend_app_domain = __onexitbegin_app_domain;
             __exit_list_size_app_domain = 32;
@@ -1520,7 +1492,7 @@ internal unsafe partial class Module1
     [DebuggerStepThrough]
     internal static unsafe delegate*<void*> ResolveMethodPointer(delegate*<void*> methodToken)
     {
-        nint pointer;
+        IntPtr pointer;
         RuntimeMethodHandle method;
         ModuleHandle module = GetThisModuleHandle();
         method = module.ResolveMethodHandle((int)(nint)methodToken);

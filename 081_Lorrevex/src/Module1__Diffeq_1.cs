@@ -1,7 +1,5 @@
 using Lorrevex;
 using Mpl.Run;
-using cs1;
-using multidouble;
 
 internal partial class DiffEqFunc
 {
@@ -66,7 +64,7 @@ internal class PdeDims
         NumVal num = x as NumVal;
         if (num == null)
         {
-            Module1.jr("must be real", 0UL);
+            Module1.RaiseError("must be real", 0UL);
         }
         System.GC.KeepAlive(this);
         return num.m_dim;
@@ -89,7 +87,7 @@ internal class PdeDims
             }
             else
             {
-                Module1.jr("function value mismatch", 0UL);
+                Module1.RaiseError("function value mismatch", 0UL);
             }
         }
         MatDim result = MatDim.make(stuff);
@@ -106,7 +104,7 @@ internal class PdeDims
             System.GC.KeepAlive(this);
             return result;
         }
-        Module1.jr("must be integer", ulong.MaxValue);
+        Module1.RaiseError("must be integer", ulong.MaxValue);
         return 0;
     }
 

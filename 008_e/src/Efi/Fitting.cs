@@ -4,7 +4,7 @@ namespace Efi
     using Mpl.Run;
     using System.Runtime.CompilerServices;
 
-    public struct Fitting
+    public partial struct Fitting
     {
         public static object interp(object A_0, object A_1, object A_2, object A_3)
         {
@@ -22,7 +22,7 @@ namespace Efi
             // and 3, so errors name the right input.
             if (!Module1.et(A_0, ref vectorError, ref vector))
             {
-                Module1.eo(vectorMessage, 1UL);
+                Module1.RaiseError(vectorMessage, 1UL);
             }
             matrixAMessage = "must be real matrix";
             matrixA = Module1.fb(A_1, 2, matrixAMessage, ref matrixAError);

@@ -1,5 +1,3 @@
-using cs1;
-using multidouble;
 using Lorrevex;
 using Mpl.Run;
 using Dbg = System.Diagnostics.Debug;
@@ -228,7 +226,7 @@ internal class DiffEqBase
             MatVal mat = arg as MatVal;
             if (mat == null)
             {
-                Module1.jr("nvar finder failed", ulong.MaxValue);
+                Module1.RaiseError("nvar finder failed", ulong.MaxValue);
                 return;
             }
 
@@ -247,7 +245,7 @@ internal class DiffEqBase
 
 namespace Efi
 {
-    public struct DiffEq
+    public partial struct DiffEq
     {
         /// <summary>
         /// The error codes passed to jr (5, 6, 7) are argument positions. A Jacobian given without
@@ -257,11 +255,11 @@ namespace Efi
         {
             if (dfdt_func == null)
             {
-                Module1.jr("must be function", 5UL);
+                Module1.RaiseError("must be function", 5UL);
             }
             if ((dfdt_func as Function) == null)
             {
-                Module1.jr("must be function", 5UL);
+                Module1.RaiseError("must be function", 5UL);
             }
             Function jfunc = null;
             Function cfunc = null;
@@ -269,7 +267,7 @@ namespace Efi
             {
                 if (cond_func == null)
                 {
-                    Module1.jr(string.Format("too_few_arguments\t7\t{0}", 6), ulong.MaxValue);
+                    Module1.RaiseError(string.Format("too_few_arguments\t7\t{0}", 6), ulong.MaxValue);
                 }
 
                 if (cond_func != null)
@@ -277,13 +275,13 @@ namespace Efi
                     jfunc = jacobian_func as Function;
                     if (jfunc == null)
                     {
-                        Module1.jr("must be function", 6UL);
+                        Module1.RaiseError("must be function", 6UL);
                     }
 
                     cfunc = cond_func as Function;
                     if (cfunc == null)
                     {
-                        Module1.jr("must be function", 7UL);
+                        Module1.RaiseError("must be function", 7UL);
                     }
                 }
             }
@@ -314,7 +312,7 @@ namespace Efi
                 jfunc = jacobian_func as Function;
                 if (jfunc != null)
                 {
-                    if (Module1.lc(mass_matrix_m, ref mat) && (mat.Rows == mat.Cols))
+                    if (Module1.TryGetRealMatrix(mass_matrix_m, ref mat) && (mat.Rows == mat.Cols))
                     {
                         jacobian = mass_matrix_m;
                     }
@@ -336,7 +334,7 @@ namespace Efi
                 jfunc = jacobian_func as Function;
                 if (jfunc == null)
                 {
-                    if (Module1.lc(jacobian_func, ref mat) && (mat.Rows == mat.Cols))
+                    if (Module1.TryGetRealMatrix(jacobian_func, ref mat) && (mat.Rows == mat.Cols))
                     {
                         jacobian = jacobian_func;
                     }
@@ -505,15 +503,15 @@ namespace Efi
             string msg = "invalid bc_func matrix";
             MatVal0 = null;
             Error.ab err = default;
-            if (!Module1.ll(A_0, ref err, ref MatVal0))
+            if (!Module1.TryGetMatrix(A_0, ref err, ref MatVal0))
             {
-                Module1.jr(msg, 9UL);
+                Module1.RaiseError(msg, 9UL);
             }
 
             MatVal1 = MatVal0;
             if (MatVal0.Cols < 3)
             {
-                Module1.jr("invalid bc_func matrix", 9UL);
+                Module1.RaiseError("invalid bc_func matrix", 9UL);
             }
 
             double[] tmp11 = new double[MatVal1.Rows * 2];
@@ -537,7 +535,7 @@ namespace Efi
                 str = ((DimVal)MatVal1.get___nd4735e3a265e16eee03f5971(tmp0, 2)).IsString;
                 if (str == null)
                 {
-                    Module1.jr("invalid bc_func matrix", 9UL);
+                    Module1.RaiseError("invalid bc_func matrix", 9UL);
                     break;
                 }
 
@@ -570,7 +568,7 @@ namespace Efi
 
                 if (!valid)
                 {
-                    Module1.jr("invalid bc_func matrix", 9UL);
+                    Module1.RaiseError("invalid bc_func matrix", 9UL);
                     break;
                 }
             }
@@ -595,15 +593,15 @@ namespace Efi
             string text0 = "invalid bc_func matrix";
             MatVal1 = null;
             Error.ab err = default;
-            if (!Module1.ll(A_2, ref err, ref MatVal1))
+            if (!Module1.TryGetMatrix(A_2, ref err, ref MatVal1))
             {
-                Module1.jr(text0, 9UL);
+                Module1.RaiseError(text0, 9UL);
             }
 
             MatVal = MatVal1;
             if (MatVal1.Cols < 3)
             {
-                Module1.jr("invalid bc_func matrix", 9UL);
+                Module1.RaiseError("invalid bc_func matrix", 9UL);
             }
 
             stuff = new double[MatVal.Rows];
@@ -613,7 +611,7 @@ namespace Efi
                 str = ((DimVal)MatVal.get___nd4735e3a265e16eee03f5971(tmp1, 2)).IsString;
                 if (str == null)
                 {
-                    Module1.jr("invalid bc_func matrix", 9UL);
+                    Module1.RaiseError("invalid bc_func matrix", 9UL);
                     return new MatVal();
                 }
 
