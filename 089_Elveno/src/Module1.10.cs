@@ -4,6 +4,7 @@ using Mpl.Run;
 
 partial class Module1
 {
+#if CORE_DISPATCHERS // out of the build (README): only the CoreExports routines below compile
 	/// <summary>
 	/// Applies the operation to a matrix and a scalar. Matrices that hold nested elements take the
 	/// element-by-element path. Flat matrices go to a kernel chosen by the storage (m_iarr) and by
@@ -836,6 +837,7 @@ partial class Module1
 		}
 	}
 
+#endif
 	/// <summary>
 	/// Real base raised to an integer power; the imaginary part is always 0. Small exponents and
 	/// every negative base use afh. Only non-negative bases with n &gt;= 32 go to Math.Pow.
@@ -1014,6 +1016,7 @@ partial class Module1
 		}
 		return P;
 	}
+#if CORE_DISPATCHERS
 
 	/// <summary>
 	/// Element-wise unary operation. Nested matrices recurse through afm, and flat ones use a
@@ -1534,4 +1537,5 @@ partial class Module1
 			}
 		}
 	}
+#endif
 }

@@ -3,7 +3,7 @@
 //
 // binary arithmetic operators
 //*****************************************************************************
-using System;using System.Runtime.InteropServices;using Mpl.Run;using SUB=Mcd.PtrSub;using NUM=Mcd.NumVal;using MAT=Mcd.MatVal;
+using System;using System.Runtime.InteropServices;using Mpl.Run;using NUM=Lorrevex.NumVal;using MAT=Lorrevex.MatVal;
 #pragma warning disable 109,169
 internal partial class Module1
 {

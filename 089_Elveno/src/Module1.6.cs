@@ -4,6 +4,7 @@ using Mpl.Run;
 
 partial class Module1
 {
+#if CORE_DISPATCHERS // out of the build (README): only the CoreExports routines below compile
 	/// <summary>
 	/// Element-wise operation over a column vector: raw numeric storage with m_iarr null, with
 	/// m_iarr set, or nested elements (HasPtrs) each handled by its own routine.
@@ -837,6 +838,7 @@ partial class Module1
 		return matVal;
 	}
 
+#endif
 	internal static void mcdiv(ref num_val res, ref num_val a, ref num_val b)
 	{
 		// Divisor purely real: divide each part by b.rp; a zero numerator returns 0 even when b.rp
@@ -878,6 +880,7 @@ partial class Module1
 			res.ip = (a.ip * num - a.rp) / num2;
 		}
 	}
+#if CORE_DISPATCHERS
 
 	internal static unsafe void mcerfc(ref num_val res, double* unit, ref num_val y)
 	{
@@ -1216,4 +1219,5 @@ partial class Module1
 		}
 		return result;
 	}
+#endif
 }

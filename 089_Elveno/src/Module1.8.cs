@@ -1,6 +1,6 @@
-using MatVal = Mcd.MatVal;
-using NumVal = Mcd.NumVal;
-using num_val = Mcd.num_val;
+using MatVal = Lorrevex.MatVal;
+using NumVal = Lorrevex.NumVal;
+using num_val = Lorrevex.num_val;
 
 internal partial class Module1 {
     /// <summary>

@@ -1,4 +1,5 @@
 internal partial class Module1 {
+#if CORE_DISPATCHERS // out of the build (README): only the CoreExports routines below compile
   /// <summary>
   /// Checks that both arguments are column vectors of equal length, then dispatches. The uint
   /// passed to Raise marks which argument failed: 1 for a, 2 for b, and 4294967295 (uint.MaxValue)
@@ -748,6 +749,7 @@ internal partial class Module1 {
     return c;
   }
   
+#endif
   internal static void
   mcmult(ref Lorrevex.num_val r, ref Lorrevex.num_val a, ref Lorrevex.num_val b)
   {
@@ -775,6 +777,7 @@ internal partial class Module1 {
       r.ip = ri;
     }
   }
+#if CORE_DISPATCHERS
   
   internal static void
   adh(ref Lorrevex.num_val r, ref Lorrevex.num_val a)
@@ -920,4 +923,5 @@ internal partial class Module1 {
       return ady(a, ref b.Data);
     }
   }
+#endif
 }

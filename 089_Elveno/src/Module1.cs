@@ -16,6 +16,7 @@ using System.Threading;
 
 internal partial class Module1
 {
+#if CORE_DISPATCHERS // out of the build (README): only the CoreExports routines below compile
 	[FixedAddressValueType]
 	internal static int uninitializedFlag;
 
@@ -448,6 +449,7 @@ internal partial class Module1
 		return (delegate*<void*>)functionPointer.ToPointer();
 	}
 
+#endif
 	internal static void mcabs(ref num_val result, ref num_val value)
 	{
 		// Computes |z| with the scaled form max * sqrt(1 + (min/max)^2), so the squares cannot
@@ -476,6 +478,7 @@ internal partial class Module1
 		ratio = value.rp / value.ip;
 		result.rp = Math.Sqrt(ratio * ratio + 1.0) * absImag;
 	}
+#if CORE_DISPATCHERS
 
 	internal static MatVal MapVector1(MatVal mx)
 	{
@@ -1028,4 +1031,5 @@ internal partial class Module1
 		}
 		return result;
 	}
+#endif
 }

@@ -100,6 +100,113 @@ namespace Efi
         }
 
         /// <summary>
+        /// The text FIF reads back: feet, whole inches and the rest to the nearest 1/64 inch,
+        /// reduced, for example 1.6129 m gives "5' 3 1/2\"". A negative length takes one sign.
+        /// </summary>
+        public static object FIF_inverse(object a)
+        {
+            double len = Module1.gs(a, 1);
+            long sixtyfourths = (long)Math.Round(Math.Abs(len) / 0.0254 * 64.0);
+            long num = sixtyfourths % 64;
+            long den = 64;
+            while (num != 0 && num % 2 == 0)
+            {
+                num /= 2;
+                den /= 2;
+            }
+            string fif = String.Format(CultureInfo.InvariantCulture, "{0}{1}' {2}", len < 0.0 ? "-" : "", sixtyfourths / 768, sixtyfourths % 768 / 64);
+            if (num != 0)
+                fif += String.Format(CultureInfo.InvariantCulture, " {0}/{1}", num, den);
+            return new StrVal(fif + "\"");
+        }
+
+        /// <summary>
+        /// Builds a time from hours, minutes and seconds. A lone text argument is parsed as
+        /// "h:mm:ss"; otherwise a, b and c are hours, minutes and seconds, each with its own sign.
+        /// </summary>
+        public static unsafe object HMS(object a, object b, object c)
+        {
+            double hours = 0.0;
+            double minutes = 0.0;
+            double seconds = 0.0;
+            bool neg = false;
+            if (Module1.gp(a) && b == null && c == null)
+            {
+                string hms = Module1.gq(a, uint.MaxValue, "must be string");
+                Match m = s_hms.Match(hms);
+                if (m.Value.Length != hms.Length)
+                    AppException.Raise("bad_hms_string", 1);
+                GroupCollection gc = m.Groups;
+                parse(gc, "h", &hours);
+                parse(gc, "m", &minutes);
+                parse(gc, "s", &seconds);
+                parse(gc, "b", &neg);
+            }
+            else
+            {
+                hours = Module1.gs(a, 1);
+                if (b != null)
+                    minutes = Module1.gs(b, 2);
+                if (c != null)
+                    seconds = Module1.gs(c, 3);
+            }
+            double time = hours * 3600.0 + minutes * 60.0 + seconds;
+            return new NumVal(neg ? -time : time, 0.0, s_Time);
+        }
+
+        /// <summary>
+        /// The "h:mm:ss" text HMS reads back, seconds to the microsecond: 3725.5 s gives "1:02:05.5".
+        /// </summary>
+        public static object HMS_inverse(object a)
+        {
+            double time = Module1.gs(a, 1);
+            double[] hms = Sexagesimal(time / 3600.0);
+            return new StrVal(String.Format(CultureInfo.InvariantCulture, "{0}{1}:{2:00}:{3:00.######}", time < 0.0 ? "-" : "", hms[0], hms[1], hms[2]));
+        }
+
+        /// <summary>
+        /// Builds an angle in radians from degrees, minutes and seconds of arc, each with its own sign.
+        /// </summary>
+        public static object DMS(object a, object b, object c)
+        {
+            double degrees = Module1.gs(a, 1);
+            if (b != null)
+                degrees += Module1.gs(b, 2) / 60.0;
+            if (c != null)
+                degrees += Module1.gs(c, 3) / 3600.0;
+            return new NumVal(degrees * Math.PI / 180.0, 0.0, Dim.identity);
+        }
+
+        /// <summary>
+        /// The degrees, minutes and seconds DMS takes, as a vector whose parts all carry the
+        /// angle's sign, seconds to the microsecond.
+        /// </summary>
+        public static object DMS_inverse(object a)
+        {
+            double angle = Module1.gs(a, 1);
+            double[] dms = Sexagesimal(angle * 180.0 / Math.PI);
+            if (angle < 0.0)
+                for (int i = 0; i < dms.Length; i++)
+                    dms[i] = -dms[i];
+            MatVal v = new MatVal(dms);
+            v.m_dim = Dim.identity;
+            return v;
+        }
+
+        /// <summary>
+        /// Whole units, whole sixtieths and the rest in 3600ths of |x|, rounded to 1e-6 of a
+        /// 3600th so that a value built from whole parts gives them back.
+        /// </summary>
+        static double[] Sexagesimal(double x)
+        {
+            double rest = Math.Round(Math.Abs(x) * 3600.0, 6);
+            double whole = Math.Floor(rest / 3600.0);
+            rest -= whole * 3600.0;
+            double sixtieths = Math.Floor(rest / 60.0);
+            return new double[] { whole, sixtieths, rest - sixtieths * 60.0 };
+        }
+
+        /// <summary>
         /// Sets *pval to true only when the group matched a minus sign. If the group did not match,
         /// the caller's default is kept.
         /// </summary>

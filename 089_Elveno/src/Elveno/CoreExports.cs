@@ -1,8 +1,7 @@
-using MasterDecl207;
 using System.Text.RegularExpressions;
 
 
-namespace Elveno
+namespace Efi
 {
     /// <summary>
     /// Thin forwarding layer over Module1; holds no state, so every call's behaviour, including
