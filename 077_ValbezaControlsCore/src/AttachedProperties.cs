@@ -6,8 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using Valbeza.Core;
 using Valbeza.Controls.Core.Protection;
-using Valbeza.Controls.Core.Shapes;
-using Valbeza.Controls.Core.Shapes.View;
 using Valbeza.Controls.Core.Whiteboard;
 using Valbeza.Controls.Core.IORegions;
 using Valbeza.Wpf;

@@ -1,5 +1,6 @@
 using System.Windows;
 using Net.Sgoliver.NRtfTree.Core;
+using Net.Sgoliver.NRtfTree.Util;
 
 namespace Valbeza.Controls.Core
 {

@@ -89,7 +89,7 @@ namespace Valbeza.Controls.Core
                 }
 
                 // Cleanup
-                UnsafeNativeMethods.ImmReleaseContext(hIMC, helper.Handle);
+                UnsafeNativeMethods.ImmReleaseContext(helper.Handle, hIMC);
             }
         }
     }

@@ -69,7 +69,7 @@ namespace Valbeza.Controls.Core
             else
             {
                 // A dialog without a message control may only be given empty text.
-                DebugTools.DevAssert(IEnumeratorExtension.IsNullOrEmpty(messageText));
+                DebugTools.DevAssert(EnumerableExtensions.IsNullOrEmpty(messageText));
             }
             if (Image != null)
             {

@@ -1,6 +1,5 @@
 using Valbeza.Matrices;
 using Valbeza.Serialization;
-using Valbeza.Sets;
 
 namespace Valbeza.Controls.Core
 {

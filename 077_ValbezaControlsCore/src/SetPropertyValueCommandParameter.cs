@@ -44,6 +44,14 @@ namespace Valbeza.Controls.Core
         {
         }
 
+        /// <summary>
+        /// The dependency property of the target object that PropertyName names; null when there
+        /// is none.
+        /// </summary>
+        public DependencyProperty DependencyProp => TargetObject is DependencyObject target
+            ? System.ComponentModel.DependencyPropertyDescriptor.FromName(PropertyName, target.GetType(), target.GetType())?.DependencyProperty
+            : null;
+
         public IPropertyAggregate TargetObject
         {
             get => (IPropertyAggregate)GetValue(TargetObjectProperty);

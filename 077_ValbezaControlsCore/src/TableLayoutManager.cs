@@ -392,7 +392,7 @@ namespace Valbeza.Controls.Core
         /// </summary>
         public void Measure(bool isResultMatrix, params LayoutMetrics[] cells)
         {
-            this.Measure(cells, null, isResultMatrix ? ColumnAlignments.DecimalPointAlign : ColumnAlignments.MidWay);
+            this.Measure(cells, null, isResultMatrix ? ColumnAlignments.DecimalPointAlign : ColumnAlignments.CenterAlign);
         }
 
         /// <summary>

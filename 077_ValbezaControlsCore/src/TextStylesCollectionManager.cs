@@ -11,7 +11,6 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using JetBrains.Annotations;
 using Valbeza.Core;
-using Valbeza.Math;
 
 namespace Valbeza.Controls.Core
 {
@@ -21,7 +20,7 @@ namespace Valbeza.Controls.Core
     /// </summary>
     public class TextStylesCollectionManager : ITextStylesManager, INotifyPropertyChanged
     {
-        public event StyleCollectionChanged StyleCollectionChanged;
+        public event Delegate0 StyleCollectionChanged;
         public event PropertyChangedEventHandler PropertyChanged;
 
         private ObservableCollection<TextStyleData> _stylesCollection = new ObservableCollection<TextStyleData>();

@@ -10,6 +10,10 @@ namespace Valbeza.Calculation.Core
 		/// compare the raw numbers.
 		/// </summary>
 		Pending = 0,
+		/// <summary>
+		/// The result is shown; the status that results saved without one are read with.
+		/// </summary>
+		RenderingDone = 2,
 		Synchronized = 3
 	}
 }

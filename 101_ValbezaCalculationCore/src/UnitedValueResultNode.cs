@@ -6,6 +6,10 @@ namespace Valbeza.Calculation.Core
 	public enum UnitSystems
 	{
 		/// <summary>
+		/// No unit system (0, the default).
+		/// </summary>
+		None,
+		/// <summary>
 		/// Built-in unit systems. Custom covers user-defined units.
 		/// </summary>
 		SI,

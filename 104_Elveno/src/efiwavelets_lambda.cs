@@ -1,11 +1,11 @@
 internal class double_to_double_lambda
 {
     private string m_msg;
-    private Elveno.delegate_dbl_to_dbl m_func;
+    private Efi.delegate_dbl_to_dbl m_func;
     public double_to_double_lambda(Mpl.Run.Function f)
     {
         this.m_msg = null;
-        this.m_func = Elveno.Fdelegate.dbl_to_dbl(f);
+        this.m_func = Efi.Fdelegate.dbl_to_dbl(f);
     }
     public bool has_error()
     {
@@ -44,11 +44,11 @@ internal class double_to_double_lambda
 internal class double_to_cplx_lambda
 {
     private string m_msg;
-    private Elveno.delegate_dbl_to_cplx m_func;
+    private Efi.delegate_dbl_to_cplx m_func;
     public double_to_cplx_lambda(Mpl.Run.Function f)
     {
         this.m_msg = null;
-        this.m_func = Elveno.Fdelegate.dbl_to_cplx(f);
+        this.m_func = Efi.Fdelegate.dbl_to_cplx(f);
     }
     public bool has_error()
     {

@@ -200,4 +200,15 @@ namespace Valbeza
             return args == null || args.Length == 0 || message == null ? message : string.Format(message, args);
         }
     }
+
+    public static class DebugToolsExtensions
+    {
+        /// <summary>
+        /// <see cref="DebugTools.AssertNotNull(object)"/> in extension form.
+        /// </summary>
+        public static AssertionResult AssertNotNull(this object value)
+        {
+            return DebugTools.AssertNotNull(value);
+        }
+    }
 }

@@ -114,6 +114,11 @@ namespace Valbeza
                 : value.IsGreaterThan(low) && value.IsLessThan(high);
         }
 
+        public static double Floor(this double value)
+        {
+            return Math.Floor(value);
+        }
+
         public static int IntRound(this double value)
         {
             return (int)Math.Round(value);

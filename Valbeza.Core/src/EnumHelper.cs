@@ -79,16 +79,26 @@ namespace Valbeza
         }
 
         /// <summary>
-        /// Returns the parsed value, or the default value after logging the message.
+        /// Returns the member of that name, in any letter case, or the default value after
+        /// logging the message.
         /// </summary>
         public static T TryParseLogError<T>(string value, string errorMessage) where T : struct
         {
-            if (TryParse(value, out T result))
+            if (TryParse(value, out T result, true))
             {
                 return result;
             }
             DebugTools.LogError(errorMessage + ": '" + value + "'");
             return default(T);
+        }
+
+        /// <summary>
+        /// Converts a value of one enum type into the member of the same name (in any letter case)
+        /// of another, or the default value after logging the message.
+        /// </summary>
+        public static T TryParseLogError<T>(Enum value, string errorMessage) where T : struct
+        {
+            return TryParseLogError<T>(value?.ToString(), errorMessage);
         }
 
         private static bool IsDefinedOrFlags<T>(T value)

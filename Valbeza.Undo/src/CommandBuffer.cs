@@ -60,6 +60,15 @@ namespace Valbeza.Undo
         }
 
         /// <summary>
+        /// Does the named command made of the three actions (see
+        /// <see cref="Execute(IUndoableCommand)"/>).
+        /// </summary>
+        public static bool Execute(string name, DelegateFunction0<bool> execute, Delegate0 undo, Delegate0 redo = null)
+        {
+            return Execute(new UndoableCommand(name, execute, undo, redo));
+        }
+
+        /// <summary>
         /// Does the command and joins it to the last undo step, so that both undo together.
         /// </summary>
         public static bool ExecuteAndAttach(IUndoableCommand command)

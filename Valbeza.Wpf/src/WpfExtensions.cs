@@ -14,6 +14,15 @@ namespace Valbeza
                 && thickness.Right.IsEqualTo(other.Right) && thickness.Bottom.IsEqualTo(other.Bottom);
         }
 
+        /// <summary>
+        /// True when each side differs by no more than the tolerance.
+        /// </summary>
+        public static bool IsEqualTo(this Thickness thickness, Thickness other, double tolerance)
+        {
+            return thickness.Left.IsEqualTo(other.Left, tolerance) && thickness.Top.IsEqualTo(other.Top, tolerance)
+                && thickness.Right.IsEqualTo(other.Right, tolerance) && thickness.Bottom.IsEqualTo(other.Bottom, tolerance);
+        }
+
         public static bool IsNotEmpty(this TextRange range)
         {
             return range != null && !range.IsEmpty;

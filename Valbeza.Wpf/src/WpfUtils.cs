@@ -93,6 +93,22 @@ namespace Valbeza.Wpf
 
         #region Tree
 
+        /// <summary>
+        /// Clears the property's local value; a property set by a binding keeps the binding and
+        /// takes the given value instead.
+        /// </summary>
+        public static void ClearValuePreserveBinding(this DependencyObject dependencyObject, DependencyProperty property, object value)
+        {
+            if (BindingOperations.IsDataBound(dependencyObject, property))
+            {
+                dependencyObject.SetCurrentValue(property, value);
+            }
+            else
+            {
+                dependencyObject.ClearValue(property);
+            }
+        }
+
         public static bool HasLocalValue(this DependencyObject dependencyObject, DependencyProperty property)
         {
             return dependencyObject.ReadLocalValue(property) != DependencyProperty.UnsetValue;
@@ -275,6 +291,24 @@ namespace Valbeza.Wpf
 
         #region Transforms and animation
 
+        /// <summary>
+        /// The transforms applied one after the other (null ones left out), as one frozen
+        /// transform.
+        /// </summary>
+        public static GeneralTransform GroupTransformsAsFrozen(params GeneralTransform[] transforms)
+        {
+            var group = new GeneralTransformGroup();
+            foreach (var transform in transforms)
+            {
+                if (transform != null)
+                {
+                    group.Children.Add(transform);
+                }
+            }
+            group.Freeze();
+            return group;
+        }
+
         public static Transform GroupTransformsAsFrozen(params Transform[] transforms)
         {
             var group = new TransformGroup();
@@ -320,13 +354,22 @@ namespace Valbeza.Wpf
         }
 
         /// <summary>
-        /// Runs the element's action once it is loaded (now, when it already is).
+        /// Runs the element's action once it is loaded. When it already is, the action runs now,
+        /// or (without <paramref name="executeNowIfLoaded"/>) from the dispatcher at Loaded
+        /// priority.
         /// </summary>
-        public static void ExecuteOnLoad(this FrameworkElement element, Action action)
+        public static void ExecuteOnLoad(this FrameworkElement element, Action action, bool executeNowIfLoaded = true)
         {
             if (element.IsLoaded)
             {
-                action();
+                if (executeNowIfLoaded)
+                {
+                    action();
+                }
+                else
+                {
+                    element.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, action);
+                }
                 return;
             }
             RoutedEventHandler handler = null;
@@ -360,10 +403,13 @@ namespace Valbeza.Wpf
             Dispatcher.CurrentDispatcher.DoEvents();
         }
 
-        public static void DoEvents(this Dispatcher dispatcher)
+        /// <summary>
+        /// Processes the dispatcher's pending work down to the given priority.
+        /// </summary>
+        public static void DoEvents(this Dispatcher dispatcher, DispatcherPriority priority = DispatcherPriority.Background)
         {
             var frame = new DispatcherFrame();
-            dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => frame.Continue = false));
+            dispatcher.BeginInvoke(priority, new Action(() => frame.Continue = false));
             Dispatcher.PushFrame(frame);
         }
 

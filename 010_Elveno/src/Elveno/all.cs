@@ -8,8 +8,9 @@ using Microsoft.VisualC;
 using Mpl.Run;
 using Lorrevex;
 using Elveno.Managed;
-namespace Elveno {
-    public struct Graphics {
+using Type = System.Type;
+namespace Efi {
+    public partial struct Graphics {
         public static System.Object CreateMesh(System.Int32 argOffset, Function function, Function mapping, System.Object[] args) {
             double s0 = -5d;
             double s1 = 5d;

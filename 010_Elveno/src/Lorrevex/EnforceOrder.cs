@@ -1,5 +1,3 @@
-using LannoRa;
-using VallaLin;
 
 namespace Lorrevex {
     internal struct EnforceOrder {

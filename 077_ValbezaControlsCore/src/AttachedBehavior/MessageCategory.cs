@@ -17,6 +17,8 @@ namespace Valbeza.Controls.Core.AttachedBehavior
         /// </summary>
         OleServerError,
 
+        ServerBusy,
+
         /// <summary>
         /// Error message sent when an error occur when updating the OleObject fallback.
         /// </summary>

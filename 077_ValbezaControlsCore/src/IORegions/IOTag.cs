@@ -65,12 +65,12 @@ namespace Valbeza.Controls.Core.IORegions
             element.ClearValue(IOTagProperty);
         }
 
-        public static IOTagType GetIOTag(DependencyObject element)
+        public static IOTagType GetIOTag(this DependencyObject element)
         {
             return (IOTagType)element.GetValue(IOTagProperty);
         }
 
-        public static bool IsIOTagged(DependencyObject element)
+        public static bool IsIOTagged(this DependencyObject element)
         {
             return (GetIOTag(element) != IOTagType.None);
         }

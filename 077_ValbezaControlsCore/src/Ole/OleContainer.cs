@@ -9,24 +9,12 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using JetBrains.Annotations;
 using Microsoft.Win32.SafeHandles;
-using Valbeza.AttachedBehavior;
-using Valbeza.AttachedBehavior.Actions;
-using Valbeza.AttachedBehavior.Designer;
-using Valbeza.AttachedProperties;
 using Valbeza.OLE;
 using Valbeza.PersistentData;
 using Valbeza.Serialization;
 using Valbeza.Wpf;
-using Valbeza.Controls.Core.Ole.StandardOleContainer;
-using Valbeza.Serialization.Streaming;
 using Valbeza.Controls.Core.AttachedBehavior;
-using Valbeza.Controls.Core.PortableContent.PluginService;
-using Valbeza.Controls.Core.PortableContent.PluginService.PortablePlugin;
-using Valbeza.Controls.Core.PortableContent.RtfNode;
-using Valbeza.Controls.Core.PortableContent.Util;
 using Valbeza.Core;
-using Valbeza.Serialization.Serializers;
-using Valbeza.String;
 
 namespace Valbeza.Controls.Core.Ole
 {

@@ -1,4 +1,3 @@
-using Valbeza.Controls.Core.Logging;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -4,17 +4,16 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using Valbeza.Controls.Core.AttachedBehavior;
-using Valbeza.Controls.Core.Extensions;
 using Valbeza.OLE;
 using Valbeza.Serialization;
-using Valbeza.Sets;
 using Valbeza.Wpf;
 
 namespace Valbeza.Controls.Core.Ole
 {
-    public abstract partial class OleContainerModel : IPublicOleContainerModel
+    public abstract partial class OleContainerModel<TPersistentData> : IPublicOleContainerModel<TPersistentData>
     {
         #region Consts
 
@@ -69,6 +68,8 @@ namespace Valbeza.Controls.Core.Ole
             OleViewChangedSync += () => { if (OleViewChangedAsync != null) Dispatcher.BeginInvoke(OleViewChangedAsync, OleEventPriority); };
             OleShownSync += () => { if (OleShownAsync != null) Dispatcher.BeginInvoke(OleShownAsync, OleEventPriority); };
             OleClosedSync += () => { if (OleClosedAsync != null) Dispatcher.BeginInvoke(OleClosedAsync, OleEventPriority); };
+            _oleSiteManager.EditingStarted += () => { if (OleEditingStartedAsync != null) Dispatcher.BeginInvoke(OleEditingStartedAsync, OleEventPriority); };
+            _oleSiteManager.EditingEnded += () => { if (OleEditingEndedAsync != null) Dispatcher.BeginInvoke(OleEditingEndedAsync, OleEventPriority); };
         }
 
         protected void AssertDispatcherAccess()
@@ -175,7 +176,7 @@ namespace Valbeza.Controls.Core.Ole
 
         public virtual bool CreateSiteFromProgID()
         {
-            return _oleSiteManager.CreateSiteFromProgID(ProgID);
+            return _oleSiteManager.CreateSiteFromProgID(ProgId);
         }
 
         public bool IsOutOfPlaceActive
@@ -201,7 +202,7 @@ namespace Valbeza.Controls.Core.Ole
             get { return _oleSiteManager.SiteCreated; }
         }
 
-        public abstract string ProgID { get; }
+        public abstract string ProgId { get; }
 
         public void CreateOle(Action onServerBusy)
         {
@@ -214,13 +215,20 @@ namespace Valbeza.Controls.Core.Ole
                 OnStartRunning();
         }
 
-        protected abstract void OnStartRunning();
+        /// <summary>
+        /// Runs once the object's server is running; the server learns the names of the
+        /// application and the worksheet.
+        /// </summary>
+        protected virtual void OnStartRunning()
+        {
+            UpdateHostNames();
+        }
 
         public abstract void HideOleObject();
 
-        public abstract IList<IRegionPersistentData> SetRegionPersistentData(IDeS11NProvider d11NProvider, object data);
+        public abstract IList<IRegionPersistentData> SetRegionPersistentData(IDeS11NProvider d11NProvider, TPersistentData data);
 
-        public abstract object GetRegionPersistentData(IS11NProvider s11NProvider, string uniqueId, Action onServerBusy);
+        public abstract TPersistentData GetRegionPersistentData(IS11NProvider s11NProvider, string uniqueId, Action onServerBusy);
 
         public bool SetVisibleSize(Size newSize, bool shouldRun)
         {
@@ -243,7 +251,7 @@ namespace Valbeza.Controls.Core.Ole
             return false;
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             _oleSiteManager.Dispose();
         }
@@ -281,11 +289,12 @@ namespace Valbeza.Controls.Core.Ole
         /// Runs only if the lock is free at once and the object is not active out of place.
         /// Otherwise the call returns without activating and without deferring.
         /// </summary>
-        public virtual void Activate()
+        public virtual void Activate(bool show = false)
         {
             DoActionWithLock(() =>
             {
                 if (!BeforeActivate()) return;
+                _showOnActivate = show;
                 DoActivate();
                 AfterActivate();
             });
@@ -293,14 +302,14 @@ namespace Valbeza.Controls.Core.Ole
 
         /// <summary>
         /// Any pending deferred deactivation is removed first, so it is never queued twice. With
-        /// mustTakeLock and a held lock, deactivation is deferred to the next Unlock. Without
-        /// mustTakeLock it runs at once, even without the lock. The active-state check is off, so
+        /// takeLock and a held lock, deactivation is deferred to the next Unlock. Without
+        /// takeLock it runs at once, even without the lock. The active-state check is off, so
         /// an out-of-place active object can still be deactivated.
         /// </summary>
-        public void Deactivate(bool mustTakeLock)
+        public void Deactivate(bool takeLock)
         {
             Unlocked -= DoDeactivate;
-            var res = DoActionWithLock(DoDeactivate, false, mustTakeLock);
+            var res = DoActionWithLock(DoDeactivate, false, takeLock);
             if (!res)
                 Unlocked += DoDeactivate;
         }
@@ -316,7 +325,7 @@ namespace Valbeza.Controls.Core.Ole
 
         protected virtual void DoActivate()
         {
-            WpfUtils.DoWork(() => _oleSiteManager.ActivateOutOfPlace());
+            WpfUtils.DoWork(() => _oleSiteManager.ActivateOutOfPlace(_showOnActivate));
         }
 
         protected virtual void AfterActivate()
@@ -339,7 +348,7 @@ namespace Valbeza.Controls.Core.Ole
             Unlocked -= DoDeactivate;
         }
  
-        public string SaveBitmap(Func<ImageSource> imageSource)
+        public string SaveBitmap(Func<BitmapSource> imageSource)
         {
             _temporaryStorageHelper.SaveIfFileNameNullOrEmpty(imageSource);
             return StorageFileName;
@@ -361,7 +370,7 @@ namespace Valbeza.Controls.Core.Ole
             return result;
         }
 
-        public ImageSource LoadBitmap(string filename)
+        public BitmapSource LoadBitmap(string filename)
         {
             var result = _temporaryStorageHelper.LoadBitmap(filename);
             return result;

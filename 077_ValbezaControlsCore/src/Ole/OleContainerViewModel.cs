@@ -8,7 +8,6 @@ namespace Valbeza.Controls.Core.Ole
     using JetBrains.Annotations;
     using PersistentData;
     using Undo;
-    using ViewModels;
 
     #region class OleContainerViewModel
 

@@ -8,7 +8,7 @@ namespace Valbeza.Controls.Core.Protection
         /// <summary>
         /// Whether a locked area is shown expanded or collapsed.
         /// </summary>
-        Expanded,
+        Normal,
         Collapsed        
     }
 }

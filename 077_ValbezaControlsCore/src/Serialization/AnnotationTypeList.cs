@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Valbeza.PersistentDataObjects;
-using IFreezable = Valbeza.Serialization.IFreezable;
+using IFreezable = Valbeza.Controls.Core.Serialization.IFreezable;
 
 namespace Valbeza.Controls.Core.Serialization
 {

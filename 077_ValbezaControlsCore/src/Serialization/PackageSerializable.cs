@@ -7,7 +7,6 @@ using Valbeza.Core;
 using System.IO.Packaging;
 using Valbeza.Serialization;
 using Valbeza.IO;
-using Valbeza.Core.OpenXml;
 
 namespace Valbeza.Controls.Core.Serialization
 {

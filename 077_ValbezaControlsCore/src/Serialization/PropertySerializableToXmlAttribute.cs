@@ -5,7 +5,6 @@ using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Schema;
 using Valbeza.Serialization;
-using Valbeza.Globalization;
 
 namespace Valbeza.Controls.Core.Serialization
 {

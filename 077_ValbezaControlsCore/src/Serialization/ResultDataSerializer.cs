@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using Valbeza.Calculation.Core;
 using Valbeza.Core;
 using Valbeza.IO;
-using Valbeza.Logging;
 
 namespace Valbeza.Controls.Core.Serialization
 {

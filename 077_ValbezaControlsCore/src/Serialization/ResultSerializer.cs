@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
-using Valbeza.Exceptions;
-using Valbeza.Globalization;
 using Valbeza.Calculation.Core;
 using Enum = System.Enum;
 

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Xml.Linq;
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core.Serialization;
-using Valbeza.Controls.Core.Worksheet;
-using Valbeza.SemanticMath;
 using Valbeza.Serialization;
 using Valbeza.Xml;
 

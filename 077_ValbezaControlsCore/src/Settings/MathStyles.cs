@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core.Serialization;
-using Valbeza.Controls.Core.Worksheet;
 using Valbeza.Xml;
 using Valbeza.Serialization;
 

@@ -6,7 +6,6 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core.Serialization;
-using Valbeza.SemanticMath;
 using System.Windows.Input;
 using Valbeza.Xml;
 using System.ComponentModel;

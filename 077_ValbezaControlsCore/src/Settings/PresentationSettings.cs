@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using System.Xml.Schema;
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core.Serialization;
-using Valbeza.SemanticMath;
 using Valbeza.Serialization;
 using Valbeza.Xml;
 

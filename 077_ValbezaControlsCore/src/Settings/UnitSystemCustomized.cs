@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using Valbeza.Calculation.CalculationEngine;
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core.Serialization;
 

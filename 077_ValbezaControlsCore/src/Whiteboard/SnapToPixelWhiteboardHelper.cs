@@ -2,7 +2,6 @@ using System.Windows;
 using System.Linq;
 
 using Valbeza.Core;
-using Valbeza.ViewModelInterfaces;
 
 namespace Valbeza.Controls.Core.Whiteboard
 {

@@ -3,13 +3,8 @@
 using System.Windows;
 using Valbeza.Calculation;
 using Valbeza.Calculation.Core;
-using Valbeza.Controls.Core.Diagram;
 using Valbeza.Controls.Core.Serialization;
-using Valbeza.Controls.Core.Tools.SymbolicMath;
-using Valbeza.Controls.Core.Viewer;
 using Valbeza.Core;
-using Valbeza.Helpers;
-using Valbeza.ViewModelInterfaces;
 using Point = System.Windows.Point;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using Valbeza.Calculation.Core;
-using Valbeza.SemanticMath;
 
 namespace Valbeza.Controls.Core.Whiteboard;
 

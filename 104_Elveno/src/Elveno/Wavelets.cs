@@ -1,4 +1,4 @@
-namespace Elveno
+namespace Efi
 {
     public partial struct Wavelets
     {
@@ -79,7 +79,7 @@ namespace Elveno
         /// f and i both null runs dwt3; only i null runs dwt4; i given runs dwt5 and passes f as it
         /// stands, null or not.
         /// </summary>
-        public static object DiscreteWaveletTransform(object a, object b, object c, object f, object i)
+        public static object dwt(object a, object b, object c, object f, object i)
         {
             if (f == null && i == null)
             {
@@ -132,10 +132,10 @@ namespace Elveno
             return father2d6(a, b, c, f, i, j);
         }
         /// <summary>
-        /// Mirrors DiscreteWaveletTransform's dispatch so a forward call and its inverse split the
+        /// Mirrors dwt's dispatch so a forward call and its inverse split the
         /// same optional arguments in the same way.
         /// </summary>
-        public static object InverseDiscreteWaveletTransform(object a, object b, object c, object f, object i)
+        public static object idwt(object a, object b, object c, object f, object i)
         {
             if (f == null && i == null)
             {
@@ -148,9 +148,9 @@ namespace Elveno
             return idwt5(a, b, c, f, i);
         }
         /// <summary>
-        /// Follows the same three-way split on f and i as WaveletPacketTransform.
+        /// Follows the same three-way split on f and i as wpt.
         /// </summary>
-        public static object InverseWaveletPacketTransform(object a, object b, object c, object f, object i)
+        public static object iwpt(object a, object b, object c, object f, object i)
         {
             if (f == null && i == null)
             {
@@ -205,7 +205,7 @@ namespace Elveno
             }
             return waveterp2d9(a, b, c, f, i, j, m, n, r);
         }
-        public static object WaveletPacketTransform(object a, object b, object c, object f, object i)
+        public static object wpt(object a, object b, object c, object f, object i)
         {
             if (f == null && i == null)
             {

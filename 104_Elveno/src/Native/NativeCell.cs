@@ -10,7 +10,7 @@ namespace Native
     /// Fixed 28-byte sequential layout for the native type; the managed size has to match it.
     /// </summary>
     [MiscellaneousBits(64), NativeCppClass, DebugInfoInPDB, StructLayout(LayoutKind.Sequential, Size = 28)]
-    internal struct NativeCell
+    internal partial struct NativeCell
     {
         /// <summary>
         /// CopyFrom assigns _b into _a through the native string assignment.

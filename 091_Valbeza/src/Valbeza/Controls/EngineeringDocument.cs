@@ -11,6 +11,7 @@ using Valbeza.PersistentDataObjects;
 using Valbeza.Serialization;
 using Valbeza.Xml;
 using MCDXSerializer;
+using PackageSerializable = Valbeza.Controls.Serialization.PackageSerializable;
 
 namespace Valbeza.Controls
 {	

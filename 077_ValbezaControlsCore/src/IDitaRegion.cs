@@ -1,0 +1,9 @@
+namespace Valbeza.Controls.Core
+{
+    /// <summary>
+    /// A region that has a help topic of its own.
+    /// </summary>
+    public interface IDitaRegion
+    {
+    }
+}

@@ -1,0 +1,95 @@
+using System;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Input;
+
+namespace Valbeza.Controls.Core
+{
+    /// <summary>
+    /// How a matrix result is shown: the size of the shown part and its offset into the matrix,
+    /// the index origin, whether indices are shown and nested matrices collapsed, and the formats
+    /// of nested matrices by position.
+    /// </summary>
+    public class MatrixFormat : PropertyAggregate, IPropertyAggregate
+    {
+        private static readonly Type _typeOfThis = typeof(MatrixFormat);
+
+        /// <summary>
+        /// Sets one property of a matrix format (a SetPropertyValueCommandParameter) as an undoable
+        /// command.
+        /// </summary>
+        public static readonly RoutedCommand SetMatrixFormatFieldCommand = new RoutedCommand("SetMatrixFormatField", _typeOfThis);
+
+        public static readonly DependencyProperty SizeProperty = DependencyProperty.Register(
+            MatrixFormatPropertyNames.Size, typeof(TableSize), _typeOfThis,
+            new PropertyMetadata(new TableSize(MatrixFormatCommonConstants.DefaultHeight, MatrixFormatCommonConstants.DefaultWidth)));
+
+        public static readonly DependencyProperty OffsetProperty = DependencyProperty.Register(
+            MatrixFormatPropertyNames.Offset, typeof(TableCoordinate), _typeOfThis,
+            new PropertyMetadata(new TableCoordinate(MatrixFormatCommonConstants.DefaultTopRow, MatrixFormatCommonConstants.DefaultTopCol)));
+
+        public static readonly DependencyProperty OriginProperty = DependencyProperty.Register(
+            MatrixFormatPropertyNames.Origin, typeof(int), _typeOfThis, new PropertyMetadata(0));
+
+        public static readonly DependencyProperty ShowIndicesProperty = DependencyProperty.Register(
+            MatrixFormatPropertyNames.ShowIndices, typeof(bool), _typeOfThis, new PropertyMetadata(false));
+
+        public static readonly DependencyProperty CollapseNestedMatricesProperty = DependencyProperty.Register(
+            MatrixFormatPropertyNames.CollapseNestedMatrices, typeof(bool), _typeOfThis, new PropertyMetadata(true));
+
+        private readonly NestedMatrixFroamts _nestedMatrixFormats = new NestedMatrixFroamts();
+
+        public TableSize Size
+        {
+            get { return (TableSize)GetValue(SizeProperty); }
+            set { SetValue(SizeProperty, value); }
+        }
+
+        public TableCoordinate Offset
+        {
+            get { return (TableCoordinate)GetValue(OffsetProperty); }
+            set { SetValue(OffsetProperty, value); }
+        }
+
+        public int Origin
+        {
+            get { return (int)GetValue(OriginProperty); }
+            set { SetValue(OriginProperty, value); }
+        }
+
+        public bool ShowIndices
+        {
+            get { return (bool)GetValue(ShowIndicesProperty); }
+            set { SetValue(ShowIndicesProperty, value); }
+        }
+
+        public bool CollapseNestedMatrices
+        {
+            get { return (bool)GetValue(CollapseNestedMatricesProperty); }
+            set { SetValue(CollapseNestedMatricesProperty, value); }
+        }
+
+        /// <summary>
+        /// The formats of the matrices nested in this one, by position.
+        /// </summary>
+        public NestedMatrixFroamts NestedMatrixFormats
+        {
+            get { return _nestedMatrixFormats; }
+        }
+
+        public object GetValueByName(string propertyName)
+        {
+            return GetValue(GetProperty(propertyName));
+        }
+
+        public void SetValueByName(string propertyName, object value)
+        {
+            SetValue(GetProperty(propertyName), value);
+        }
+
+        private static DependencyProperty GetProperty(string propertyName)
+        {
+            return DependencyPropertyDescriptor.FromName(propertyName, _typeOfThis, _typeOfThis).DependencyProperty;
+        }
+    }
+}

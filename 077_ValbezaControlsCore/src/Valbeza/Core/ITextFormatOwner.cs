@@ -1,0 +1,32 @@
+using System.ComponentModel;
+using System.Windows;
+
+namespace Valbeza.Core
+{
+    /// <summary>
+    /// A region that shows the text format of its current text (or selection).
+    /// </summary>
+    public interface ICurrentTextFormatProperty : INotifyPropertyChanged
+    {
+        TextFormat CurrentTextFormat { get; set; }
+    }
+
+    /// <summary>
+    /// A region whose text takes a format property set from outside (a group edit).
+    /// </summary>
+    public interface ITextFormatOwner
+    {
+        /// <summary>
+        /// Sets the format property on the owner's text; isPending is true when the change
+        /// replays an undo or redo.
+        /// </summary>
+        void SetTextFormatPropertyValue(DependencyProperty property, object value, bool isPending);
+    }
+
+    /// <summary>
+    /// A text region whose format requests can create new text styles.
+    /// </summary>
+    public interface ITextFormatCreation
+    {
+    }
+}

@@ -1,0 +1,299 @@
+// The worksheet file format's classes of the Valbeza.PersistentData namespace (schema
+// worksheet50): areas, spec tables, spreadsheet (Excel) components and containers, chart
+// containers, OLE objects, header/footer fields and protected items. The region classes of
+// Valbeza.PersistentDataObjects (106_ValbezaPersistentDataObjects/Schema, compiled with this
+// assembly) hold them as items.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.Serialization;
+using Valbeza.Controls.Core.Protection;
+using Valbeza.PersistentDataObjects;
+using Valbeza.Serialization;
+
+namespace Valbeza.PersistentData
+{
+    /// <summary>
+    /// The saved state of a collapsible area.
+    /// </summary>
+    public interface IAreaType
+    {
+        bool IsCollapsed { get; set; }
+
+        bool IsBorderVisible { get; set; }
+
+        ProtectionData ProtectionDataWrapper { get; set; }
+    }
+
+    /// <summary>
+    /// A collapsible area: its regions, height and state.
+    /// </summary>
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public class AreaType : RegionCollectionPreSerializer, IAreaType
+    {
+        [XmlArray("regions")]
+        [XmlArrayItem("region")]
+        public worksheetRegionType[] regions
+        {
+            get { return Regions?.Cast<worksheetRegionType>().ToArray(); }
+            set { Regions = value; }
+        }
+
+        [XmlAttribute("area-height")]
+        public double AreaHeight { get; set; }
+
+        [XmlAttribute("is-collapsed")]
+        [DefaultValue(false)]
+        public bool IsCollapsed { get; set; }
+
+        [XmlAttribute("is-border-visible")]
+        [DefaultValue(false)]
+        public bool IsBorderVisible { get; set; }
+
+        [XmlIgnore]
+        public ProtectionData ProtectionDataWrapper { get; set; }
+    }
+
+    /// <summary>
+    /// A spec table: a list of definitions.
+    /// </summary>
+    [XmlType(AnonymousType = true, Namespace = RegionSerialization.WorksheetNamespace)]
+    public class worksheetRegionTypeSpectable : IMC14AnnotationProvider
+    {
+        [XmlElement("math")]
+        public mathType[] math { get; set; }
+
+        [XmlIgnore]
+        public List<string> MC14ConversionLossAnnotationsLocal { get; set; } = new List<string>();
+
+        public void AddMC14ConversionLossAnnotations(MC14ConversionAnnotationType annotation)
+        {
+            AddMC14ConversionLossAnnotations(new[] { annotation });
+        }
+
+        public void AddMC14ConversionLossAnnotations(IEnumerable<MC14ConversionAnnotationType> annotations)
+        {
+            MC14ConversionLossAnnotationsLocal.AddRange(annotations.Select(annotation => annotation.ToString()).Where(name => !MC14ConversionLossAnnotationsLocal.Contains(name)).Distinct());
+        }
+    }
+
+    /// <summary>
+    /// Whether a section of a spreadsheet component is shown.
+    /// </summary>
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public enum OleComponentSectionVisibility
+    {
+        Show,
+        Hide,
+        HideAndDisable
+    }
+
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public class oleComponentSectionType
+    {
+        [XmlAttribute("visibility")]
+        public OleComponentSectionVisibility Visibility { get; set; }
+    }
+
+    /// <summary>
+    /// A spreadsheet component: its container and the definitions of its input and output cells.
+    /// </summary>
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public class excelComponentType : ICalculationHideable
+    {
+        [XmlArray("regions")]
+        [XmlArrayItem("region")]
+        public excelComponentRegionType[] regions { get; set; }
+
+        [XmlElement("inputSection")]
+        public oleComponentSectionType InputSection { get; set; }
+
+        [XmlElement("outputSection")]
+        public oleComponentSectionType OutputSection { get; set; }
+
+        [XmlAttribute("disable-calc")]
+        [DefaultValue(false)]
+        public bool disablecalc { get; set; }
+
+        /// <summary>
+        /// Height of the stacked regions made by the legacy conversion.
+        /// </summary>
+        [XmlIgnore]
+        public double HeightAfterConversion { get; set; }
+
+        [XmlIgnore]
+        public bool IsCalculationDisabled => disablecalc;
+    }
+
+    /// <summary>
+    /// A region of a spreadsheet component: its container or a cell definition.
+    /// </summary>
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public class excelComponentRegionType : regionBase
+    {
+        [XmlElement("excelContainer", typeof(excelContainerType))]
+        [XmlElement("math", typeof(mathType))]
+        public object ItemElement
+        {
+            get { return ItemValue; }
+            set { ItemValue = value; }
+        }
+    }
+
+    /// <summary>
+    /// An embedded OLE object kept in a storage file that is packed when written.
+    /// </summary>
+    public abstract class oleStorageType : S11NProviderLink
+    {
+        private string _itemidref;
+
+        /// <summary>
+        /// The file holding the object's storage.
+        /// </summary>
+        [XmlIgnore]
+        public string StorageFileName { get; set; }
+
+        /// <summary>
+        /// Id of the part that holds the packed storage; packs the storage file on first read.
+        /// </summary>
+        [XmlAttribute("item-idref")]
+        public string itemidref
+        {
+            get
+            {
+                if (_itemidref == null && !string.IsNullOrEmpty(StorageFileName) && File.Exists(StorageFileName))
+                {
+                    _itemidref = ((IS11NProvider)this).PackExternalObject(StorageFileName, Guid.NewGuid().ToString("N"), ExternalObjectType.File);
+                }
+                return _itemidref;
+            }
+            set { _itemidref = value; }
+        }
+    }
+
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public class excelContainerType : oleStorageType
+    {
+        [XmlAttribute("is-icon")]
+        [DefaultValue(false)]
+        public bool IsIcon { get; set; }
+    }
+
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public class chartContainerType : oleStorageType
+    {
+    }
+
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public class chartComponentType
+    {
+        [XmlArray("regions")]
+        [XmlArrayItem("region")]
+        public excelComponentRegionType[] regions { get; set; }
+    }
+
+    /// <summary>
+    /// An OLE object region.
+    /// </summary>
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public class oleObjectRegionType : oleStorageType
+    {
+        [XmlAttribute("auto-resize")]
+        [DefaultValue(false)]
+        public bool AutoResize { get; set; }
+    }
+
+    /// <summary>
+    /// Kinds of header and footer fields.
+    /// </summary>
+    [XmlType(IncludeInSchema = false, Namespace = RegionSerialization.WorksheetNamespace)]
+    public enum ItemChoiceType1
+    {
+        datefield,
+        filenamefield,
+        filepathfield,
+        pagenumberfield,
+
+        /// <summary>
+        /// The same value as <see cref="datefield"/>.
+        /// </summary>
+        [XmlIgnore]
+        dateSaved = datefield,
+
+        /// <summary>
+        /// The same value as <see cref="filenamefield"/>.
+        /// </summary>
+        [XmlIgnore]
+        fileName = filenamefield,
+
+        /// <summary>
+        /// The same value as <see cref="filepathfield"/>.
+        /// </summary>
+        [XmlIgnore]
+        filePath = filepathfield,
+
+        /// <summary>
+        /// The same value as <see cref="pagenumberfield"/>.
+        /// </summary>
+        [XmlIgnore]
+        pageNumber = pagenumberfield
+    }
+
+    /// <summary>
+    /// A header or footer field (date, file name, file path or page number) and its formatted
+    /// text.
+    /// </summary>
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public class fieldType
+    {
+        [XmlElement("text")]
+        public textType text { get; set; }
+
+        [XmlAttribute("kind")]
+        public ItemChoiceType1 ItemElementName { get; set; }
+
+        [XmlIgnore]
+        public object Item { get; set; }
+    }
+
+    /// <summary>
+    /// Data that can be stored protected.
+    /// </summary>
+    public interface IProtectableDataType
+    {
+        bool Protect { get; }
+
+        /// <summary>
+        /// Name of the element the data is written as.
+        /// </summary>
+        string XmlRootElementName { get; }
+    }
+
+    /// <summary>
+    /// Protected data, kept in a part of its own (see IS11NProvider.PackProtectedPart).
+    /// </summary>
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public class ProtectedItemType
+    {
+        /// <summary>
+        /// Element name of the protected data.
+        /// </summary>
+        [XmlAttribute("item-type")]
+        public string itemtype { get; set; }
+
+        /// <summary>
+        /// Id of the part holding the data.
+        /// </summary>
+        [XmlAttribute("item-idref")]
+        public string itemidref { get; set; }
+
+        [XmlIgnore]
+        public IDeS11NProvider DeS11NProvider { get; set; }
+
+        [XmlIgnore]
+        public IProtectableDataType DataToProtect { get; set; }
+    }
+}

@@ -1,0 +1,103 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Text;
+using System.Windows;
+using System.Windows.Interop;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using Size = System.Windows.Size;
+
+namespace Valbeza.Wpf
+{
+    /// <summary>
+    /// Helpers for images: system icons as image sources, PNG encoding and the hexadecimal form
+    /// of an image that RTF embeds.
+    /// </summary>
+    public static class ImageUtils
+    {
+        /// <summary>
+        /// The system icon shown for a message box image; null for none.
+        /// </summary>
+        public static Icon MessageBoxImageToIcon(MessageBoxImage image)
+        {
+            switch (image)
+            {
+                case MessageBoxImage.Error:
+                    return SystemIcons.Error;
+                case MessageBoxImage.Question:
+                    return SystemIcons.Question;
+                case MessageBoxImage.Warning:
+                    return SystemIcons.Warning;
+                case MessageBoxImage.Information:
+                    return SystemIcons.Information;
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>
+        /// The icon as an image source, <paramref name="size"/> pixels square (the icon's own size
+        /// for 0); null for no icon.
+        /// </summary>
+        public static ImageSource GetImageSourceFromIcon(Icon icon, int size = 0)
+        {
+            if (icon == null)
+            {
+                return null;
+            }
+            var sizeOptions = size > 0 ? BitmapSizeOptions.FromWidthAndHeight(size, size) : BitmapSizeOptions.FromEmptyOptions();
+            return Imaging.CreateBitmapSourceFromHIcon(icon.Handle, Int32Rect.Empty, sizeOptions);
+        }
+
+        /// <summary>
+        /// The scale from device-independent units to the pixels of the window the visual is shown
+        /// in (1 at 96 DPI), with that window's source; an empty size when it is not shown.
+        /// </summary>
+        public static Size DpiScaleForVisual(Visual visual, out HwndSource hwndSource)
+        {
+            hwndSource = PresentationSource.FromVisual(visual) as HwndSource;
+            if (hwndSource?.CompositionTarget == null)
+            {
+                return Size.Empty;
+            }
+            var toDevice = hwndSource.CompositionTarget.TransformToDevice;
+            return new Size(toDevice.M11, toDevice.M22);
+        }
+
+        /// <summary>
+        /// The size of the image in pixels, whatever resolution it was made for.
+        /// </summary>
+        public static Size GetArchitectureIndependentSize(this BitmapSource bitmap)
+        {
+            return new Size(bitmap.PixelWidth, bitmap.PixelHeight);
+        }
+
+        /// <summary>
+        /// Writes the image to the stream as PNG.
+        /// </summary>
+        public static void EncodePngImage(this BitmapSource bitmap, Stream stream)
+        {
+            var encoder = new PngBitmapEncoder();
+            encoder.Frames.Add(BitmapFrame.Create(bitmap));
+            encoder.Save(stream);
+        }
+
+        /// <summary>
+        /// The image's PNG bytes as hexadecimal digits (two a byte).
+        /// </summary>
+        public static string BitmapToB16String(this BitmapSource bitmap)
+        {
+            using (var stream = new MemoryStream())
+            {
+                bitmap.EncodePngImage(stream);
+                var builder = new StringBuilder((int)stream.Length * 2);
+                foreach (var b in stream.ToArray())
+                {
+                    builder.Append(b.ToString("x2"));
+                }
+                return builder.ToString();
+            }
+        }
+    }
+}
