@@ -301,6 +301,89 @@ public static bool IsSymbolicConstant(string s)
   return name == "\u03C0" || name == "e" || name == "\u03B3" || name == "Catalan" || name == "\u221E";
 }
 
+// The format (DorroNia's Axiom or MuPad) in which symbolic text is written and read back. The
+// evaluator that WeldeMex builds sets it; set returns the format it sets, get ignores its argument.
+static object s_symbolic_format;
+
+public static object get_symbolic_format(object ignored)
+{
+  return s_symbolic_format;
+}
+
+public static object set_symbolic_format(object format)
+{
+  s_symbolic_format = format;
+  return format;
+}
+
+// The text of a worksheet value in the symbolic syntax that the parser reads back: real numbers as
+// they are, complex ones with the imaginary unit I, matrices as matrix([[row], ...]), strings quoted.
+public static string to_symbolic_string(object value)
+{
+  NumVal num = value as NumVal;
+  if (num != null) {
+    string re = num.Data.rp.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
+    if (num.Data.ip == 0)
+      return re;
+    string im = num.Data.ip.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
+    return num.Data.rp == 0 ? String.Format("({0}*I)", im) : String.Format("({0}+({1})*I)", re, im);
+  }
+  MatVal m = value as MatVal;
+  if (m != null) {
+    StringBuilder result = new StringBuilder("matrix([");
+    for (int row = 0; row < m.Rows; row++) {
+      result.Append(row == 0 ? "[" : ",[");
+      for (int col = 0; col < m.Cols; col++) {
+        if (col > 0)
+          result.Append(",");
+        result.Append(to_symbolic_string(m.GetAt(row, col)));
+      }
+      result.Append("]");
+    }
+    return result.Append("])").ToString();
+  }
+  StrVal str = value as StrVal;
+  if (str != null)
+    value = str.m_string;
+  if (value is string)
+    return "\"" + _mupad_escape((string)value) + "\"";
+  return value.ToString();
+}
+
+// Threads whose symbolic evaluation is to stop (depman's Aborter requests it before it aborts the
+// thread): an evaluation asked for on such a thread raises instead of going to the engine.
+static readonly HashSet<int> s_interrupt_requests = new HashSet<int>();
+
+public static void RequestInterrupt(int threadId)
+{
+  lock (s_interrupt_requests) { s_interrupt_requests.Add(threadId); }
+}
+
+public static void UnRequestInterrupt(int threadId)
+{
+  lock (s_interrupt_requests) { s_interrupt_requests.Remove(threadId); }
+}
+
+static string symbolic_eval(string engine, string input)
+{
+  lock (s_interrupt_requests) {
+    if (s_interrupt_requests.Contains(System.Threading.Thread.CurrentThread.ManagedThreadId))
+      AppException.Raise("interrupted");
+  }
+  return SymbolicEngines.Kernel.Evaluate(engine, input);
+}
+
+// Evaluates symbolic text in the MuPAD or Axiom engine and returns the engine's output text.
+public static string mc_mupad_eval(object input)
+{
+  return symbolic_eval("mupad", (string)input);
+}
+
+public static string mc_axiom_eval(object input)
+{
+  return symbolic_eval("axiom", (string)input);
+}
+
 }; //  Symbolics
 
 } // ~namespace Efi

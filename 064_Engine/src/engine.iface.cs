@@ -6,6 +6,7 @@ namespace Engine
 	using System.Runtime.InteropServices;
 
 	public delegate void NodeCallback(int h, NodeStatus s, int client_cookie, int trigger_handle, int trigger_cookie);
+	public delegate void BooleanCallback([MarshalAs(UnmanagedType.U1)] bool b);
 	/// <summary>
 	/// COM interface laid out as IUnknown-only, so callers bind through the vtable; member order
 	/// here fixes slot order and must not be rearranged.
@@ -103,10 +104,10 @@ namespace Engine
 		/// The overload that takes a handle comes before the one without, which fixes their slot
 		/// order.
 		/// </summary>
-		int RegisterComponent(ITormevelComponent component, int handle);
-		int RegisterComponent(ITormevelComponent component);
-		ITormevelComponent LookupComponent(int handle);
-		ITormevelComponent UnregisterComponent(int handle);
+		int RegisterComponent(IMathcadComponent component, int handle);
+		int RegisterComponent(IMathcadComponent component);
+		IMathcadComponent LookupComponent(int handle);
+		IMathcadComponent UnregisterComponent(int handle);
 		void RecalculateAll();
 		void CalculateNow(int h);
 	}
@@ -159,7 +160,13 @@ namespace Engine
 		NODE_COMPUTING,
 		NODE_NOT_COMPUTING,
 		NODE_READY,
-		NODE_TREATED_READY
+		NODE_TREATED_READY,
+		NOTIFY,
+		QUEUE_NOTIFY,
+		CALENDAR_BUSY,
+		CALENDAR_UP_TO_DATE,
+		CALENDAR_ERROR,
+		CALENDAR_UNMARKED
 	};
 
 	[InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]

@@ -1,8 +1,8 @@
-using Elveno;
+using Efi;
 using Lorrevex;
 using ElvenoLexer = DorroNia;
 using ElvenoParser = SolteBex;
-using ElvenoMap = WeldeMexMap;
+using ElvenoMap = EfiSymbolicsMap;
 using ElvenoEmitter = SelveBex;
 using ElvenoLabels = VelriNix;
 using ElvenoHash = Hashtable;
@@ -65,7 +65,7 @@ namespace WeldeMex
             symeval_mupad_default = ((Function)symeval_fn).Call_2<object, object, object>(ElvenoLexer.MuPad.singleton, default_symbolic_environment);
             symeval_axiom = ((Function)symeval_fn).Call_1<object, object>(ElvenoLexer.Axiom.singleton);
             symeval_mupad = ((Function)symeval_fn).Call_1<object, object>(ElvenoLexer.MuPad.singleton);
-            default_matrix = McdRun.values.__n824e9f58c5d7bc64a620ac4c;
+            default_matrix = McdRun.values.empty_matrix;
             sym_zero_ = new ElvenoParser.Literal(new ElvenoLexer.ITok(0));
             sym = to_symbolic_fn;
             default_symbolic_evaluator = Symbolics.set_symbolic_format(ElvenoLexer.Axiom.singleton);
@@ -210,7 +210,7 @@ namespace WeldeMex
                 return fillmat_cells(env, row + 1, 0);
             }
             object fn = env[3];
-            ((MatVal)env[0]).mcd_upd_2(row, col, ((Function)fn).Call_2<object, int, int>(row, col));
+            ((MatVal)env[0]).UpdateMatrixElement(row, col, ((Function)fn).Call_2<object, int, int>(row, col));
             return fillmat_cells(env, row, col + 1);
         }
 
@@ -268,8 +268,8 @@ namespace WeldeMex
             {
                 return vsize(cell.Field2, new object[] { current[0], current[1] });
             }
-            if ((object)MplPrelude.values.__nf16474a9900a44186e87098f(current[0], elementSize[0]) != null
-                && (object)MplPrelude.values.__nf16474a9900a44186e87098f(current[1], elementSize[1]) != null)
+            if ((object)MplPrelude.values.IsEqual(current[0], elementSize[0]) != null
+                && (object)MplPrelude.values.IsEqual(current[1], elementSize[1]) != null)
             {
                 return vsize(cell.Field2, new object[] { current[0], current[1] });
             }
@@ -658,7 +658,7 @@ namespace WeldeMex
                                     // The shifted index must be a dimensionless integer for
                                     // asDimlessInt, and the column or row it selects is processed
                                     // again by pse.
-                                    return pse(fn, new ElvenoParser.SMat(MatVal.mcd_sym_column(columnMatrix.Field1, ((DimVal)subs[0]).asDimlessInt())));
+                                    return pse(fn, new ElvenoParser.SMat(MatVal.mcd_column(columnMatrix.Field1, ((DimVal)subs[0]).asDimlessInt())));
                                 }
                                 return pse_args(fn, app);
                             }
@@ -671,7 +671,7 @@ namespace WeldeMex
                                 subs = subscripts(mapped[1], new Cons(mapped[0], null), 1);
                                 if (subs != null)
                                 {
-                                    return pse(fn, new ElvenoParser.SMat(MatVal.mcd_sym_row(rowMatrix.Field1, ((DimVal)subs[0]).asDimlessInt())));
+                                    return pse(fn, new ElvenoParser.SMat(MatVal.mcd_row(rowMatrix.Field1, ((DimVal)subs[0]).asDimlessInt())));
                                 }
                                 return pse_args(fn, app);
                             }
@@ -751,7 +751,7 @@ namespace WeldeMex
             object precision = ElvenoParser.values.foldTokens(max_float_prec_fn, 0, expr);
             object digits = env[0];
             object environment;
-            if ((object)MplPrelude.values.__n62b67e1f685b7fef51102005(precision, 20) == null)
+            if ((object)MplPrelude.values.IsGreater(precision, 20) == null)
             {
                 environment = env[2];
             }
@@ -1028,7 +1028,7 @@ namespace WeldeMex
         {
             if (expr is ElvenoParser.SMat matrix)
             {
-                object flag = (object)MplPrelude.values.__nf16474a9900a44186e87098f(McdRun.values.cols(McdRun.values.as_matrix(matrix.Field1)), 1) == null ? (object)0 : (object)1;
+                object flag = (object)MplPrelude.values.IsEqual(McdRun.values.cols(McdRun.values.as_matrix(matrix.Field1)), 1) == null ? (object)0 : (object)1;
                 return new ElvenoParser.Literal(new ElvenoLexer.ITok(flag));
             }
             if (expr is ElvenoParser.SRaw raw)
@@ -1292,7 +1292,7 @@ namespace WeldeMex
                 object token = literal.Field1;
                 if (token is ElvenoLexer.ITok itok)
                 {
-                    return MplPrelude.values.@not(MplPrelude.values.__nf16474a9900a44186e87098f(itok.Field1, 0));
+                    return MplPrelude.values.@not(MplPrelude.values.IsEqual(itok.Field1, 0));
                 }
                 if (token is ElvenoLexer.BigITok bigItok)
                 {
@@ -1349,7 +1349,7 @@ namespace WeldeMex
         {
             object useVariable;
             if ((object)ElvenoLabels.values.labels_in_symbolics(null) != null
-                && (object)MplPrelude.values.@null(MplPrelude.values.vfrom(labels)) != null
+                && (object)MplPrelude.values.@null(MplPrelude.values.VectorFromList(labels)) != null
                 && (object)MplPrelude.values.@not(ElvenoMap.values.is_axiom_name(null, ElvenoMap.values.mangle_hex(name))) != null)
             {
                 object isUnit = (object)ElvenoLabels.values.units_in_symbolics(null) == null ? null : (object)ElvenoLabels.values.is_unit_symbol(name);
@@ -1411,7 +1411,7 @@ namespace WeldeMex
             }
             if (eqn is ElvenoParser.SMat matrix)
             {
-                return MplPrelude.values.foldr(solve_eqn_fn, rest, MplPrelude.values.vfrom((object[])((MatVal)matrix.Field1).PackObjects()));
+                return MplPrelude.values.foldr(solve_eqn_fn, rest, MplPrelude.values.VectorFromList((object[])((MatVal)matrix.Field1).PackObjects()));
             }
             if (eqn is ElvenoParser.SRaw raw)
             {

@@ -909,7 +909,7 @@ namespace Engine.Command
             else
             {
                 Mathcad.Automation.IScalarValueProxy scalarValueProxy = CommandUtils.ToScalarValueProxy(element, simplify);
-                if ((scalarValueProxy != null) && (ssm == ShowScalarModeName.SeparateRealUnits))
+                if ((scalarValueProxy != null) && (ssm == ShowScalarModeName.Multiple))
                 {
                     StringBuilder tempResult = new StringBuilder("assert realpart {0}@");
                     if (superIndex.Length != 0)

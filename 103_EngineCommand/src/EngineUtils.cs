@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using Automation;
 using Engine;
 
 namespace Engine.Command
@@ -148,6 +147,19 @@ namespace Engine.Command
             }
 
             return lst.Values;
+        }
+        #endregion
+
+        #region Builtin Utils
+        /// <summary>
+        /// Retrieve the engine's builtin variables. IEngine has no such member; the engine front
+        /// end answers it through its public GetBuiltins method.
+        /// </summary>
+        /// <param name="engine">The IEngine instance </param>
+        /// <returns>An IList of the builtin variables</returns>
+        public static IList GetBuiltins(IEngine engine)
+        {
+            return (IList)engine.GetType().GetMethod("GetBuiltins").Invoke(engine, null);
         }
         #endregion
 

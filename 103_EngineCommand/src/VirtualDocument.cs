@@ -29,8 +29,8 @@ namespace Engine.Command
 		
 		static int s_DefaultWorkerThreads = 1;
 		
-		Hashtable m_EngineHandleTable = new Hashtable();
-		Hashtable m_AliasTable = new Hashtable();
+		System.Collections.Hashtable m_EngineHandleTable = new System.Collections.Hashtable();
+		System.Collections.Hashtable m_AliasTable = new System.Collections.Hashtable();
 
 		/// <summary>
 		/// The current user position in the active scope.  An int from 0 to ActiveSize.  If n < ActiveSize, 
@@ -2233,7 +2233,7 @@ namespace Engine.Command
 					bool simply = m_Supervisor.DisplayMode != DisplayModeName.UnsimplifiedXML;
 					Mathcad.Automation.MatrixValue matrix_value = result as Mathcad.Automation.MatrixValue;
 					Mathcad.Automation.IScalarValueProxy scalar_value = CommandUtils.ToScalarValueProxy(result, simply);
-					if (matrix_value != null && m_Supervisor.ShowMatrixMode == ShowMatrixModeName.Multiline)
+					if (matrix_value != null && m_Supervisor.ShowMatrixMode == ShowMatrixModeName.Multiple)
 					{
 						List<string> vrs = new List<string>();
 						StringBuilder sb = new StringBuilder();
@@ -2244,7 +2244,7 @@ namespace Engine.Command
 							asserter(string.Format(s, ipos));
 						}
 					}
-					else if (scalar_value != null && m_Supervisor.ShowScalarMode == ShowScalarModeName.Multiline)
+					else if (scalar_value != null && m_Supervisor.ShowScalarMode == ShowScalarModeName.Multiple)
 					{
 						asserter(string.Format("assert realpart {0} {1} {2}", ipos, assert_predicate, CommandUtils.scalarPartXML(scalar_value, true)));
 						asserter(string.Format("assert imagpart {0} {1} {2}", ipos, assert_predicate, CommandUtils.scalarPartXML(scalar_value, false)));
@@ -2326,7 +2326,7 @@ namespace Engine.Command
 		{
 			// This keeps draining until CheckMessages returns false, which ends the mailbox
 			// thread. StopCheckingMailbox then joins the thread.
-			do {} while (m_Mailbox.CheckMessages(new Engine.Misc.NodeCallback(OnNodeEvent), true));
+			do {} while (m_Mailbox.CheckMessages(new NodeCallback(OnNodeEvent), true));
 		}
 
 		private void StartCheckingMailbox()

@@ -1,6 +1,4 @@
 using Engine.Command;
-using Engine.Documents;
-using Engine.Error;
 using Engine.Misc;
 using System;
 using System.Collections;
@@ -14,7 +12,7 @@ namespace Engine.Command
         #region default parameters
 
         private static string s_DefaultAppData = "";
-        private static string s_DefaultAssemblyPath = @"M:\mcd\sources\bin";
+        private static string s_DefaultAssemblyPath = AppDomain.CurrentDomain.BaseDirectory;
         private static bool s_DefaultBatchMode = true;
         private static Queue<CommandPair> s_DefaultCommandQueue = new Queue<CommandPair>();
         private static bool s_DefaultPrefixSuccess = false;

@@ -1,7 +1,6 @@
 using System;
 
 using Engine.Misc;
-using Engine.EngineCommands;
 
 namespace Engine.Command {
 
@@ -22,6 +21,10 @@ namespace Engine.Command {
                 }
                 return;
             }
+
+            // The show options run the language modules on this thread: give it the runtime's
+            // options (unit system) before they first touch a value, as the engine does on its threads.
+            new Lorrevex.RuntimeOptions().SyncToThread();
 
             CommandKernel kernel = new CommandKernel();
 
@@ -81,7 +84,7 @@ namespace Engine.Command {
                 } else if (arg.Equals("--debug")) {
                     kernel.DebugMode = true;
                 } else if (arg.Equals("--xml")                  || arg.Equals("--XML")                 || arg.Equals("--Xml")) {
-                    kernel.DisplayMode = DisplayModeName.XmlWrap;
+                    kernel.DisplayMode = DisplayModeName.SimplifiedXML;
                 } else if (arg.Equals("--eval")                 || arg.Equals("-e")) {
                     kernel.EnqueueRequest(args[++i], kernel.InputMode);
                 } else if (arg.Equals("--RLeval")               || arg.Equals("--rleval")              || arg.Equals("-rle")) {
@@ -90,9 +93,9 @@ namespace Engine.Command {
                     kernel.InputMode = InputModeName.RL;
                 } else if (arg.Equals("--mathcad")              || arg.Equals("--Mathcad")             || arg.Equals("-mc")) {
                     Console.WriteLine("Experimental/unsupported Mathcad mode enabled.");
-                    kernel.InputMode = InputModeName.McML;
+                    kernel.InputMode = InputModeName.Mathcad;
                 } else if (arg.Equals("--mcEval")               || arg.Equals("--mceval")              || arg.Equals("-mce")) {
-                    kernel.EnqueueRequest(args[++i], InputModeName.McML);
+                    kernel.EnqueueRequest(args[++i], InputModeName.Mathcad);
                 } else if (arg.Equals("--mcRL")                 || arg.Equals("--mcrl")                || arg.Equals("-mcr")) {
                     // The show options print their result as soon as the option is parsed, not
                     // when the queued requests run. Their output therefore comes before any --eval
@@ -103,7 +106,7 @@ namespace Engine.Command {
                     String xml = (String)SelveBex.values.mcshowXML(args[++i]);
                     Console.WriteLine(xml);
                 } else if (arg.Equals("--muEval")               || arg.Equals("--mueval")              || arg.Equals("-mue")) {
-                    kernel.EnqueueRequest(args[++i], InputModeName.MuPAD);
+                    kernel.EnqueueRequest(args[++i], InputModeName.MuPad);
                 } else if (arg.Equals("--muRL")                 || arg.Equals("--murl")                || arg.Equals("-mur")) {
                     String rl = (String)SelveBex.values.showRL(args[++i]);
                     Console.WriteLine(rl);

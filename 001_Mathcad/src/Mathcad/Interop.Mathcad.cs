@@ -10,7 +10,7 @@ namespace Mathcad
     /// Type and AsString are declared again in each derived interface so their dispatch IDs 1 and 2
     /// line up with the base IValue layout; keep these IDs in step with IValue.
     /// </summary>
-    [ComImport, Guid("7BDE9063-0A1A-11E0-BA2A-11F8E2A8C36C"), TypeIdentifier]
+    [ComImport, Guid("7BDE9063-0A1A-11E0-BA2A-11F8E2A8C36C")]
     public interface IMatrixValue : IValue
     {
         string Type
@@ -54,7 +54,7 @@ namespace Mathcad
     /// DefaultMember maps DISPID 0 to Real, so late-bound access to the object itself reads or
     /// writes the real part.
     /// </summary>
-    [ComImport, TypeIdentifier, Guid("7BDE6956-0A1A-11E0-8F53-11F8E2A8C36C"), DefaultMember("Real")]
+    [ComImport, Guid("7BDE6956-0A1A-11E0-8F53-11F8E2A8C36C"), DefaultMember("Real")]
     public interface INumericValue : IValue
     {
         string Type
@@ -103,7 +103,7 @@ namespace Mathcad
     /// Value is the default member through DISPID 0, so late-bound callers see the string contents
     /// directly.
     /// </summary>
-    [ComImport, Guid("7BDE6957-0A1A-11E0-9F09-11F8E2A8C36C"), DefaultMember("Value"), TypeIdentifier]
+    [ComImport, Guid("7BDE6957-0A1A-11E0-9F09-11F8E2A8C36C"), DefaultMember("Value")]
     public interface IStringValue : IValue
     {
         string Type
@@ -133,7 +133,7 @@ namespace Mathcad
     /// Base for every value kind; derived interfaces must keep DISPID 1 as Type and DISPID 2 as
     /// AsString.
     /// </summary>
-    [ComImport, Guid("7BDE6955-0A1A-11E0-91D4-11F8E2A8C36C"), TypeIdentifier]
+    [ComImport, Guid("7BDE6955-0A1A-11E0-91D4-11F8E2A8C36C")]
     public interface IValue
     {
         string Type

@@ -7,13 +7,13 @@ namespace MathcadAutomationPrivate
     /// IUnknown-only interface: early-bound calls follow vtable order, so the members must never be
     /// reordered.
     /// </summary>
-    [ComImport, Guid("7BEEE415-0A1A-11E0-AD06-11F8E2A8C36C"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [ComImport, Guid("7BEEE415-0A1A-11E0-AD06-11F8E2A8C36C"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IFunctionValue
     {
         int Arity { get; }
     }
 
-    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier, Guid("7BEEBD05-0A1A-11E0-B6F6-11F8E2A8C36C")]
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("7BEEBD05-0A1A-11E0-B6F6-11F8E2A8C36C")]
     public interface IValuePrivate
     {
         int Size { get; }
@@ -28,5 +28,34 @@ namespace MathcadAutomationPrivate
         /// </summary>
         void Save([In, MarshalAs(UnmanagedType.Interface)] IStream pstm);
         void Load([In, MarshalAs(UnmanagedType.Interface)] IStream pstm);
+    }
+
+    // The private automation interfaces below were not in the sources; they carry the members their
+    // implementers in Mathcad.Automation declare.
+    public interface IStream : System.Runtime.InteropServices.ComTypes.IStream
+    {
+    }
+
+    public interface INumericValuePrivate
+    {
+    }
+
+    public interface IMatrixValuePrivate
+    {
+    }
+
+    public interface ISymbolicValue
+    {
+    }
+
+    public interface IValueFactory
+    {
+        object EngineToAutomation(object eng);
+        object VariantToAutomation(object real, object imag);
+        object WrapperToAutomation(object wrap);
+        object VSDataToAutomation(object vs);
+        object AutomationToEngine(object auto);
+        object AutomationToWrapper(object auto);
+        object AutomationToVSData(object auto);
     }
 }

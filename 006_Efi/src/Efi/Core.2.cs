@@ -25,6 +25,20 @@ namespace Efi
         }
 
         /// <summary>
+        /// The real number that the whole text reads as (invariant culture), as the symbolic module
+        /// (078) reads numeric tokens; text that is no number raises.
+        /// </summary>
+        public static unsafe double parse_number(string text)
+        {
+            double number;
+            if (try_parse_number(CultureInfo.InvariantCulture, text, &number) == 0)
+            {
+                Mpl.Run.AppException.Raise("must be a number");
+            }
+            return number;
+        }
+
+        /// <summary>
         /// Reads a real or complex literal such as "2.5", "3i", "1-2j" or "-1e3+4.5i" (the imaginary
         /// unit is i or j; a bare "i" is 1i). On success number holds the value.
         /// </summary>

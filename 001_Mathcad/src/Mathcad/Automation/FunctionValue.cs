@@ -1,7 +1,6 @@
 using System;
 
-using Mcd = Mathcad;
-using Mpl = MathcadPrime;
+using Mcd = Lorrevex;
 
 namespace Mathcad.Automation
 {

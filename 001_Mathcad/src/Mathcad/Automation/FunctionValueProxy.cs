@@ -1,5 +1,4 @@
-using Mcd = Mathcad;
-using Mpl = MathcadPrime;
+using Mcd = Lorrevex;
 
 namespace Mathcad.Automation
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Numerics;
 using System.IO;
 using Mathcad;
-using Mathcad.Automation.Matrix;
 using MathcadAutomationPrivate;
 
 namespace Mathcad.Automation

@@ -3,7 +3,7 @@ using System.IO;
 using System.Collections;
 using System.Xml;
 
-using Mcd = Mathcad;
+using Mcd = Lorrevex;
 
 namespace Mathcad.Automation
 {

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mcd = Mathcad;
-using Mpl = MathcadPrime;
+using Mcd = Lorrevex;
 
 namespace Mathcad.Automation
 {
@@ -121,7 +120,7 @@ namespace Mathcad.Automation
         {
             // Values are scaled by the unit magnitude, so plain doubles come out in the unit the
             // proxy carries.
-            var scale = Unit.magnitude;
+            var scale = Unit.Magnitude;
             return new MatrixValueData(this, options, scale);
         }
 

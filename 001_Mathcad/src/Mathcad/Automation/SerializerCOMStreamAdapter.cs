@@ -4,7 +4,7 @@ using System.Runtime.InteropServices.ComTypes;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using Selnozo.Utils;
-using Mcd = Mathcad;
+using Mcd = Lorrevex;
 
 
 namespace Mathcad.Automation
@@ -18,10 +18,10 @@ namespace Mathcad.Automation
         public override Type BindToType(string assemblyName, string typeName)
         {
             Type type = null;
-            string sharedAssemblyName = typeof(Mathcad.MatVal).Assembly.FullName;
+            string sharedAssemblyName = typeof(Mcd.MatVal).Assembly.FullName;
             if (assemblyName.Equals(sharedAssemblyName))
             {
-                type = typeof(Mathcad.MatVal).Assembly.GetType(typeName);
+                type = typeof(Mcd.MatVal).Assembly.GetType(typeName);
             }
             return type;
         }

@@ -3,7 +3,7 @@ using System.IO;
 using System.Xml;
 using System.Diagnostics;
 
-using Mcd = Mathcad;
+using Mcd = Lorrevex;
 
 namespace Mathcad.Automation
 {

@@ -1,5 +1,5 @@
 using System;
-using Mcd = Mathcad;
+using Mcd = Lorrevex;
 
 namespace Mathcad.Automation
 {

@@ -1,5 +1,5 @@
 using System;
-using Mcd = Mathcad;
+using Mcd = Lorrevex;
 
 namespace Mathcad.Automation
 {
@@ -223,7 +223,7 @@ namespace Mathcad.Automation
             {
                 return new StringValue(s, options);
             }
-            MathcadPrime.Run.Function f = eng as MathcadPrime.Run.Function;
+            Mpl.Run.Function f = eng as Mpl.Run.Function;
             if (f != null)
             {
                 return new FunctionValue(f, options);
