@@ -1008,7 +1008,7 @@ internal partial class Module1 {
         double n;
         // The mean is taken over the same args before the loop, because every deviation needs it.
         // The loop therefore makes a second pass over the data.
-        global::Lorrevex.NumVal q = global::Elveno.Statistics.mean(args) as global::Lorrevex.NumVal;
+        global::Lorrevex.NumVal q = global::Efi.Statistics.mean(args) as global::Lorrevex.NumVal;
         int r;
         global::Lorrevex.NumVal s;
         object item;
@@ -1141,38 +1141,38 @@ internal partial class Module1 {
     {
         // These reset methods each set one piece of module state back to 0 or false. bcn requires
         // fs to be nonzero, so once fs is reset here, bcn does nothing.
-        fs = 0;
+        ProgressCount2 = 0;
     }
 
     internal static unsafe void bbx()
     {
         // Resetting fq to 0 lets the single-run guard in bcn pass again.
-        fq = 0;
+        ProgressCount1 = 0;
     }
 
     internal static unsafe void bby()
     {
-        fh = false;
+        ProgressFlag = false;
     }
 
     internal static unsafe void bbz()
     {
-        ff = (global::f.Progress.State)0;
+        ProgressState1 = (global::f.Progress.State)0;
     }
 
     internal static unsafe void bca()
     {
-        fn = (global::f.Progress.State)0;
+        ProgressState3 = (global::f.Progress.State)0;
     }
 
     internal static unsafe void bcb()
     {
-        fv = (global::f.Progress.State)0;
+        ProgressState4 = (global::f.Progress.State)0;
     }
 
     internal static unsafe void bcc()
     {
-        fk = (global::f.Progress.State)0;
+        ProgressState2 = (global::f.Progress.State)0;
     }
 
     [global::System.Security.SecurityCritical]
@@ -1230,7 +1230,7 @@ internal partial class Module1 {
     {
         // Runs at most once. fs must be nonzero, and the exchange lets only the first caller that
         // finds fq at 0 continue; later calls do nothing.
-        if (fs != 0 && global::System.Threading.Interlocked.Exchange(ref fq, 1) == 0)
+        if (ProgressCount2 != 0 && global::System.Threading.Interlocked.Exchange(ref ProgressCount1, 1) == 0)
         {
             // Only the caller that brings fy down to 0 runs bcm, and it does so after bck.
             bool d = global::System.Threading.Interlocked.Decrement(ref fy) == 0;

@@ -1,22 +1,22 @@
-namespace Elveno {
+namespace Efi {
     /// <summary>
     /// Entry points for the worksheet statistics functions. Each function either forwards its
     /// arguments unchanged to Module1 or dispatches on whether each argument is a scalar (NumVal)
     /// or a matrix (MatVal).
     /// </summary>
-    public struct Statistics {
+    public partial struct Statistics {
         /// <summary>
         /// Three- and four-argument functions pass their arguments untyped to Module1, which does
         /// its own type checks and dispatch.
         /// </summary>
         public static object Dbeta(object a,object b,object c) {
-            return global::Module1.ja(a,b,c);
+            return global::Module1.DispatchTernary1(a,b,c);
         }
         public static object Dbinom(object a,object b,object c) {
-            return global::Module1.jb(a,b,c);
+            return global::Module1.DispatchTernary2(a,b,c);
         }
         public static object Dcauchy(object a,object b,object c) {
-            return global::Module1.jc(a,b,c);
+            return global::Module1.DispatchTernary3(a,b,c);
         }
         /// <summary>
         /// Two-argument distribution functions share one pattern. There are four routines, one for
@@ -88,7 +88,7 @@ namespace Elveno {
             return null;
         }
         public static object DF(object a,object b,object c) {
-            return global::Module1.jd(a,b,c);
+            return global::Module1.DispatchTernary4(a,b,c);
         }
         public static object Dgamma(object a,object b) {
             var _t13=a as Lorrevex.NumVal;
@@ -151,19 +151,19 @@ namespace Elveno {
             return null;
         }
         public static object Dhypergeom(object a,object b,object c,object d) {
-            return global::Module1.je(a,b,c,d);
+            return global::Module1.DispatchQuaternary(a,b,c,d);
         }
         public static object Dlnorm(object a,object b,object c) {
-            return global::Module1.jf(a,b,c);
+            return global::Module1.DispatchTernary5(a,b,c);
         }
         public static object Dlogis(object a,object b,object c) {
-            return global::Module1.jg(a,b,c);
+            return global::Module1.DispatchTernary6(a,b,c);
         }
         public static object Dnbinom(object a,object b,object c) {
-            return global::Module1.jh(a,b,c);
+            return global::Module1.DispatchTernary7(a,b,c);
         }
         public static object Dnorm(object a,object b,object c) {
-            return global::Module1.ji(a,b,c);
+            return global::Module1.ElementwiseFunction1(a,b,c);
         }
         public static object Dpois(object a,object b) {
             var _t25=a as Lorrevex.NumVal;
@@ -226,7 +226,7 @@ namespace Elveno {
             return null;
         }
         public static object Dunif(object a,object b,object c) {
-            return global::Module1.jj(a,b,c);
+            return global::Module1.ElementwiseFunction2(a,b,c);
         }
         public static object Dweibull(object a,object b) {
             var _t37=a as Lorrevex.NumVal;
@@ -259,13 +259,13 @@ namespace Elveno {
             return null;
         }
         public static object Pbeta(object a,object b,object c) {
-            return global::Module1.jk(a,b,c);
+            return global::Module1.ElementwiseFunction3(a,b,c);
         }
         public static object Pbinom(object a,object b,object c) {
-            return global::Module1.jl(a,b,c);
+            return global::Module1.ElementwiseFunction4(a,b,c);
         }
         public static object Pcauchy(object a,object b,object c) {
-            return global::Module1.jm(a,b,c);
+            return global::Module1.ElementwiseFunction5(a,b,c);
         }
         public static object Pchisq(object a,object b) {
             var _t43=a as Lorrevex.NumVal;
@@ -328,7 +328,7 @@ namespace Elveno {
             return null;
         }
         public static object PF(object a,object b,object c) {
-            return global::Module1.jn(a,b,c);
+            return global::Module1.ElementwiseFunction6(a,b,c);
         }
         public static object Pgamma(object a,object b) {
             var _t55=a as Lorrevex.NumVal;
@@ -391,19 +391,19 @@ namespace Elveno {
             return null;
         }
         public static object Phypergeom(object a,object b,object c,object d) {
-            return global::Module1.jo(a,b,c,d);
+            return global::Module1.ScalarParametersFunction(a,b,c,d);
         }
         public static object Plnorm(object a,object b,object c) {
-            return global::Module1.jp(a,b,c);
+            return global::Module1.ElementwiseFunction7(a,b,c);
         }
         public static object Plogis(object a,object b,object c) {
-            return global::Module1.jq(a,b,c);
+            return global::Module1.ElementwiseFunction8(a,b,c);
         }
         public static object Pnbinom(object a,object b,object c) {
-            return global::Module1.jr(a,b,c);
+            return global::Module1.ElementwiseFunction9(a,b,c);
         }
         public static object Pnorm(object a,object b,object c) {
-            return global::Module1.js(a,b,c);
+            return global::Module1.ElementwiseFunction10(a,b,c);
         }
         public static object Ppois(object a,object b) {
             var _t67=a as Lorrevex.NumVal;
@@ -466,7 +466,7 @@ namespace Elveno {
             return null;
         }
         public static object Punif(object a,object b,object c) {
-            return global::Module1.jt(a,b,c);
+            return global::Module1.ElementwiseFunction11(a,b,c);
         }
         public static object Pweibull(object a,object b) {
             var _t79=a as Lorrevex.NumVal;
