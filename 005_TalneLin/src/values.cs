@@ -184,11 +184,11 @@ using Lorrevex;
 	public static object mc_concat(object i) {
 		object result;
 		try {
-			result = (object)new StrVal(string.Concat((string[])(object)MplPrelude.values.vector((object)MplPrelude.values.map(as_string3, (object)MplPrelude.values.vfrom(i)))));
+			result = (object)new StrVal(string.Concat((object[])MplPrelude.values.vector((object)MplPrelude.values.map(as_string3, (object)MplPrelude.values.VectorFromList(i)))));
 		}
 		catch (System.Exception) {
 			// The error code passed here is that position, e.g. for ("a", "b", 3) it is 3.
-			result = AppException.Raise("must be string", (uint)count_strings(1, (object)MplPrelude.values.vfrom(i)));
+			result = AppException.Raise("must be string", (uint)count_strings(1, (object)MplPrelude.values.VectorFromList(i)));
 		}
 		return result;
 	}
@@ -236,9 +236,9 @@ using Lorrevex;
 		object val = i;
 		if (val is NumVal) {
 			NumVal numVal = (NumVal)val;
-			// The sum of the two flags is passed to ibv, so a NaN in either the real or the
+			// The sum of the two flags is passed to OneIfNonZero, so a NaN in either the real or the
 			// imaginary part marks the value as NaN; non-numeric values are reported as not NaN.
-			return (object)NumVal.ibv(Efi.Core.isnan(numVal.Real) + Efi.Core.isnan(numVal.Imag));
+			return (object)NumVal.OneIfNonZero(Efi.Core.isnan(numVal.Real) + Efi.Core.isnan(numVal.Imag));
 		}
 		return (object)NumVal.Zero;
 	}
@@ -254,7 +254,7 @@ using Lorrevex;
 			result = (object)NumVal.Zero;
 		}
 		else {
-			result = (object)NumVal.ibv(McdRun.values.is_i4(i));
+			result = (object)NumVal.OneIfNonZero(McdRun.values.is_i4(i));
 		}
 		return result;
 	}
@@ -265,7 +265,7 @@ using Lorrevex;
 			result = (object)NumVal.Zero;
 		}
 		else {
-			result = (object)NumVal.ibv(McdRun.values.is_f8(i));
+			result = (object)NumVal.OneIfNonZero(McdRun.values.is_f8(i));
 		}
 		return result;
 	}
@@ -321,32 +321,32 @@ using Lorrevex;
 	}
 
 	public static object op_geq(object i, object j) {
-		return McdRun.values.__n05d74926df38a9836ef89602(geq9, i, j);
+		return McdRun.values.vectorize_2_args(geq9, i, j);
 	}
 
 	public static object op_leq(object i, object j) {
-		return McdRun.values.__n05d74926df38a9836ef89602(leq10, i, j);
+		return McdRun.values.vectorize_2_args(leq10, i, j);
 	}
 
 	public static object op_gt(object i, object j) {
-		return McdRun.values.__n05d74926df38a9836ef89602(gt11, i, j);
+		return McdRun.values.vectorize_2_args(gt11, i, j);
 	}
 
 	public static object op_lt(object i, object j) {
-		return McdRun.values.__n05d74926df38a9836ef89602(lt12, i, j);
+		return McdRun.values.vectorize_2_args(lt12, i, j);
 	}
 
 	public static object op_and(object i, object j) {
 		// Both operands are converted to booleans before either is tested, so there is no
 		// short-circuit on the value, and the result is always 0 or 1.
 		int value = ((object)Primitive.with_bool(i) == null) ? 0 : (((object)Primitive.with_bool(j) == null) ? 0 : 1);
-		return (object)NumVal.ibv(value);
+		return (object)NumVal.OneIfNonZero(value);
 	}
 
 	public static object op_or(object i, object j) {
 		// Yields 1 when either operand converts to true, otherwise 0.
 		int value = ((object)Primitive.with_bool(i) == null) ? (((object)Primitive.with_bool(j) == null) ? 0 : 1) : 1;
-		return (object)NumVal.ibv(value);
+		return (object)NumVal.OneIfNonZero(value);
 	}
 
 	public static object op_not(object i) {

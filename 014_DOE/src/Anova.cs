@@ -536,13 +536,9 @@ namespace DOE
 				return false;
 			}
 
-			// Blocks SS is the block-mean deviation scaled by the product of level counts, taken
-			// as the observations per block.
-			m_blocks_ssb = 1;
-			for (int fi = 0; fi < m_nfacts; ++fi) {
-				FactorAnova effect = (FactorAnova)m_factorInfo.GetValue (fi); ;
-				m_blocks_ssb *= effect.m_nlevels;
-			}
+			// Blocks SS is the sum of squared block-mean deviations times the observations per
+			// block (runs per block times replicates), i.e. sum(B_k^2) / n_b - G^2 / N.
+			m_blocks_ssb = m_blocksz * m_nYdups;
 
 			double dev = 0.0;
 			for (int i = 0; i < m_nblocks; ++i) {

@@ -78,7 +78,7 @@ namespace DOE
                 FactorInfo effect = new FactorInfo();
 		        // Factor c is stored in column c + 2, after the columns ahead of the factors.
 		        effect.m_name = (m_A.get___(0, c+2) as StrVal).m_string;
-                effect.m_unit = m_A.get___(1, c+2);
+                effect.m_unit = m_A.get_unit(1, c+2);
 
                 // The check uses row 1, the first run, so the whole column is treated as text if
                 // that cell is text; later rows are cast with 'as' and must also be text.

@@ -47,7 +47,7 @@ namespace DOE
                     if (lv + 1 >= Vals.Cols)
                         AppException.Raise("missing level value", 2);
 
-                    Value v = Vals[f, lv + 1];
+                    object v = Vals[f, lv + 1];
                     NumVal nv = v as NumVal;
                     if (nv != null)
                     {
@@ -86,7 +86,7 @@ namespace DOE
 
                 for (int l = 0; l < finfo.m_nlevels; l++)
                 {
-                    Value v = Vals[f, l + 1];
+                    object v = Vals[f, l + 1];
                     NumVal nv = v as NumVal;
 
                     if (nv != null)

@@ -232,7 +232,7 @@ namespace DOE
             if (m_udist)
             {
                 if (m_distfn[vidx] == null)
-                    return Elveno.StatisticsExports.normal();
+                    return Efi.StatisticsExports.normal();
                 else
                 {
                     NumVal res = m_distfn[vidx].Apply1(new NumVal(1)) as NumVal;
@@ -241,7 +241,7 @@ namespace DOE
                     return res.Data.rp;
                 }
             }
-            return Elveno.StatisticsExports.normal();
+            return Efi.StatisticsExports.normal();
         }
 
         public MatVal Sample_()
@@ -259,7 +259,7 @@ namespace DOE
                     // Updating the shared argument array here is what passes the accepted value to
                     // G.
                     m_nomvals[var].Data.rp = rv;
-                    m_T[i + 1, var] = new NumVal(rv, m_nomvals[var].m_dim);
+                    m_T[i + 1, var] = new NumVal(rv, 0.0, m_nomvals[var].m_dim);
                     break;
                 }while(true);
 

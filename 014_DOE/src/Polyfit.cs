@@ -670,9 +670,9 @@ namespace DOE
 				ones.m_rarr[i] = 1.0;
 			double temp1, temp2, yy;
 			// temp1 = t(C)*t(X)*Y
-			temp1 = ((DimVal)(Efi.Matrix.mult(Efi.Matrix.mult(coeff_v_, X_tr), m_RHS) as NumVal)).asReal();
-			temp2 = ((DimVal)(Efi.Matrix.mult(Efi.Matrix.mult(Y_rv_, ones), m_RHS) as NumVal)).asReal() / m_nruns;
-			yy = ((DimVal)(Efi.Matrix.mult(Y_rv_, m_RHS) as NumVal)).asReal();
+			temp1 = ((DimVal)(Efi.Matrix.mult(Efi.Matrix.mult(coeff_v_, X_tr), m_RHS) as MatVal)[0]).asReal();
+			temp2 = ((DimVal)(Efi.Matrix.mult(Efi.Matrix.mult(Y_rv_, ones), m_RHS) as MatVal)[0]).asReal() / m_nruns;
+			yy = ((DimVal)(Efi.Matrix.mult(Y_rv_, m_RHS) as MatVal)[0]).asReal();
 			double ss_model = temp1 - temp2;
 			double ss_error = yy - temp1;
 			double ss_total = yy - temp2;
@@ -732,7 +732,7 @@ namespace DOE
 					else {
 						MatVal left_p = m_LHS_ns.SubMatrix(0, (uint)m_nruns, 0, (uint)i);
 						MatVal right_p = m_LHS_ns.SubMatrix(0, (uint)m_nruns, (uint)(i + 1), (uint)m_nterms);
-						LHS_tmp = Efi.Matrix.augment(left_p, right_p) as MatVal;
+						LHS_tmp = Efi.Matrix.augment(new object[] { left_p, right_p }) as MatVal;
 					}
 					MatVal c_tmp = m_LHS_ns.Column(i);
 					MatVal t_c = Efi.IntelMKL.lsolve(LHS_tmp, c_tmp) as MatVal;
@@ -740,11 +740,11 @@ namespace DOE
 					MatVal c_tr = c_tmp.Transpose();
 					MatVal tr = Efi.Matrix.transpose(LHS_tmp) as MatVal;
 					// SSErr_with = t(t_c)*_T(_2X)*c_tmp
-					double SSErr_w = ((DimVal)(Efi.Matrix.mult(Efi.Matrix.mult(t_t, tr), c_tmp) as NumVal)).asReal();
+					double SSErr_w = ((DimVal)(Efi.Matrix.mult(Efi.Matrix.mult(t_t, tr), c_tmp) as MatVal)[0]).asReal();
 					// SSTot_with = t(c_tmp)*ones*c_tmp/n
-					double SSTot_w = ((DimVal)(Efi.Matrix.mult(Efi.Matrix.mult(c_tr, ones), c_tmp) as NumVal)).asReal() / m_nruns;
+					double SSTot_w = ((DimVal)(Efi.Matrix.mult(Efi.Matrix.mult(c_tr, ones), c_tmp) as MatVal)[0]).asReal() / m_nruns;
 					// SSTot_without = t(c_tmp)*c_tmp
-					double SSTot_wo = ((DimVal)(Efi.Matrix.mult(c_tr, c_tmp) as NumVal)).asReal();
+					double SSTot_wo = ((DimVal)(Efi.Matrix.mult(c_tr, c_tmp) as MatVal)[0]).asReal();
 					double SSRegr = SSErr_w - SSTot_w;
 					double SSErr_wo = SSTot_wo - SSTot_w;
 					double tol = 1;
@@ -803,12 +803,12 @@ namespace DOE
 				else {
 					MatVal left_p = m_LHS_ns.SubMatrix(0, (uint)m_nruns, 0, (uint)i);
 					MatVal right_p = m_LHS_ns.SubMatrix(0, (uint)m_nruns, (uint)(i + 1), (uint)m_nterms);
-					LHS_tmp = Efi.Matrix.augment(left_p, right_p) as MatVal;
+					LHS_tmp = Efi.Matrix.augment(new object[] { left_p, right_p }) as MatVal;
 				}
 				MatVal lhs_s = Efi.IntelMKL.lsolve(LHS_tmp, m_RHS) as MatVal;
 				MatVal lhs_s_v = lhs_s.Transpose();
 				MatVal lhs_tr = LHS_tmp.Transpose();
-				double SSE_r = ((DimVal)(Efi.Matrix.mult(Efi.Matrix.mult(lhs_s_v, lhs_tr), m_RHS) as NumVal)).asReal();
+				double SSE_r = ((DimVal)(Efi.Matrix.mult(Efi.Matrix.mult(lhs_s_v, lhs_tr), m_RHS) as MatVal)[0]).asReal();
 				double SSx = temp1 - SSE_r;
 				double MSx = Double.MaxValue, fx = 0.0;
 				if (E_mse > 0.0) {

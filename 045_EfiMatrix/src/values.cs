@@ -117,11 +117,11 @@ return global::Efi.Matrix.div(x, (object)global::TalneLin.values.mc__25_);
 }
 public static object mc_vec_2(object x, object y)
 {
-return global::Efi.Matrix.vec0((object)global::Lorrevex.RngVal.mkVec2((global::Lorrevex.DimVal)x, (global::Lorrevex.DimVal)y));
+return global::Efi.Matrix.vec0((object)global::Lorrevex.RngVal.mkRange2((global::Lorrevex.DimVal)x, (global::Lorrevex.DimVal)y));
 }
 public static object mc_vec_3(object x, object y, object z)
 {
-return global::Efi.Matrix.vec0((object)global::Lorrevex.RngVal.mkVec3((global::Lorrevex.DimVal)x, (global::Lorrevex.DimVal)y, (global::Lorrevex.DimVal)z));
+return global::Efi.Matrix.vec0((object)global::Lorrevex.RngVal.mkRange3((global::Lorrevex.DimVal)x, (global::Lorrevex.DimVal)y, (global::Lorrevex.DimVal)z));
 }
 
 

@@ -85,7 +85,7 @@ namespace EvsaTo {
           object @r=McdRun.values.as_real_vector_a(1 ,@i);
           // A row count other than 3 raises instead of reading past or ignoring elements, so a 2-
           // or 4-element vector is rejected.
-          if(MplPrelude.values.@__nf16474a9900a44186e87098f(McdRun.values.rows(@r) ,3) != null){
+          if(MplPrelude.values.IsEqual(McdRun.values.rows(@r) ,3) != null){
             return(new object[]{RealAt(@r ,0) ,RealAt(@r ,1) ,RealAt(@r ,2)});
           }else {
             return(AppException.Raise("must be a 3 element vector" ,1));
@@ -105,7 +105,7 @@ namespace EvsaTo {
       }
       // Reached when only j is null-free but k is null, or when j is null but k is not; both count
       // as too few arguments.
-      return(AppException.Raise("too_few_arguments\t3\t2" ,0));
+      return(AppException.Raise("too_few_arguments\t3\t2" ,0u));
 
     }
     /// <summary>
@@ -113,9 +113,9 @@ namespace EvsaTo {
     /// </summary>
     public static object mc_cyl2xyz(object @i, object @j, object @k) {
       object[] @l=(object[])(ToCoords3(@i ,@j ,@k));
-      return(McdRun.values.rvec(new Cons(MplPrelude.values.@__n9530b34502ce6a508eaf4f8f
+      return(McdRun.values.rvec(new Cons(MplPrelude.values.MultiplyDouble
         (@l[0] ,MplPrelude.values.cos(@l[1])) ,
-        new Cons(MplPrelude.values.@__n9530b34502ce6a508eaf4f8f(@l[0] ,
+        new Cons(MplPrelude.values.MultiplyDouble(@l[0] ,
           MplPrelude.values.sin(@l[1])) ,new Cons(@l[2] ,null)))));
     }
     /// <summary>
@@ -126,22 +126,22 @@ namespace EvsaTo {
       object[] @l=(object[])(ToCoords3(@i ,@j ,@k));
       // r times the sine of the polar angle is the distance from the z axis, shared by the x and y
       // terms.
-      object @m=MplPrelude.values.@__n9530b34502ce6a508eaf4f8f(@l[0] ,
+      object @m=MplPrelude.values.MultiplyDouble(@l[0] ,
         MplPrelude.values.sin(@l[2]));
-      return(McdRun.values.rvec(new Cons(MplPrelude.values.@__n9530b34502ce6a508eaf4f8f
+      return(McdRun.values.rvec(new Cons(MplPrelude.values.MultiplyDouble
         (@m ,MplPrelude.values.cos(@l[1])) ,
-        new Cons(MplPrelude.values.@__n9530b34502ce6a508eaf4f8f(@m ,
-          MplPrelude.values.sin(@l[1])) ,new Cons(MplPrelude.values.@__n9530b34502ce6a508eaf4f8f
+        new Cons(MplPrelude.values.MultiplyDouble(@m ,
+          MplPrelude.values.sin(@l[1])) ,new Cons(MplPrelude.values.MultiplyDouble
         (@l[0] ,MplPrelude.values.cos(@l[2])) ,null)))));
     }
     public static object mc_Polyhedron(object @i) {
       return((object)(new Lorrevex.StrVal((string)(McdRun.values.as_string_a(1 ,@i)))));
     }
     public static object Magnitude3(object @i, object @j, object @k) {
-      return(MplPrelude.values.sqrt(MplPrelude.values.@__n5fa6534d1d4dd879ff7924a8
-        (MplPrelude.values.@__n5fa6534d1d4dd879ff7924a8(MplPrelude.values
-          .@__n9530b34502ce6a508eaf4f8f(@i ,@i) ,MplPrelude.values.@__n9530b34502ce6a508eaf4f8f
-          (@j ,@j)) ,MplPrelude.values.@__n9530b34502ce6a508eaf4f8f(@k ,@k))));
+      return(MplPrelude.values.sqrt(MplPrelude.values.AddDouble
+        (MplPrelude.values.AddDouble(MplPrelude.values
+          .MultiplyDouble(@i ,@i) ,MplPrelude.values.MultiplyDouble
+          (@j ,@j)) ,MplPrelude.values.MultiplyDouble(@k ,@k))));
     }
     public static object mc_xyz2sph(object @i, object @j, object @k) {
       object[] @l=(object[])(ToCoords3(@i ,@j ,@k));
@@ -150,7 +150,7 @@ namespace EvsaTo {
       // it is 0 and for (1, 0, 0) it is pi/2.
       return(McdRun.values.rvec(new Cons(@m ,new Cons(MplPrelude.values.atan2(
         @l[1] ,@l[0]) ,new Cons(MplPrelude.values.acos(MplPrelude.values
-        .@__na5e260e5a708e9bc7beceb83(@l[2] ,@m)) ,null)))));
+        .DivideDouble(@l[2] ,@m)) ,null)))));
     }
     public static object mc_xyz2cyl(object @i, object @j, object @k) {
       object[] @l=(object[])(ToCoords3(@i ,@j ,@k));
@@ -163,7 +163,7 @@ namespace EvsaTo {
       object @k=@j;
       if((@j == null)){
         object @l=McdRun.values.as_real_vector_a(1 ,@i);
-        if(MplPrelude.values.@__nf16474a9900a44186e87098f(McdRun.values.rows(@l) ,2) != null){
+        if(MplPrelude.values.IsEqual(McdRun.values.rows(@l) ,2) != null){
           return(new object[]{RealAt(@l ,0) ,RealAt(@l ,1)});
         }else {
           return(AppException.Raise("must be a 2 element vector" ,1));
@@ -181,16 +181,16 @@ namespace EvsaTo {
       object @l=MplPrelude.values.atan2(@k[1] ,@k[0]);
       // atan2 results below zero are shifted by adding pi twice, mapping the angle into [0, 2pi);
       // for example an angle of -pi/2 becomes 3pi/2.
-      object @m=(MplPrelude.values.@__n12ff27f82eb1fec60296d1e0(@l ,0.0) == null ?
-        @l : MplPrelude.values.@__n5fa6534d1d4dd879ff7924a8(MplPrelude.values
-        .@__n5fa6534d1d4dd879ff7924a8(@l ,3.141592653589793) ,3.141592653589793));
+      object @m=(MplPrelude.values.LessThanDouble(@l ,0.0) == null ?
+        @l : MplPrelude.values.AddDouble(MplPrelude.values
+        .AddDouble(@l ,3.141592653589793) ,3.141592653589793));
       return(McdRun.values.rvec(new Cons(Magnitude3(@k[0] ,@k[1] ,0.0) ,new Cons(@m ,null))));
     }
     public static object mc_pol2xy(object @i, object @j) {
       object[] @k=(object[])(ToCoords2(@i ,@j));
-      return(McdRun.values.rvec(new Cons(MplPrelude.values.@__n9530b34502ce6a508eaf4f8f
+      return(McdRun.values.rvec(new Cons(MplPrelude.values.MultiplyDouble
         (@k[0] ,MplPrelude.values.cos(@k[1])) ,new Cons(
-        MplPrelude.values.@__n9530b34502ce6a508eaf4f8f(@k[0] ,MplPrelude.values
+        MplPrelude.values.MultiplyDouble(@k[0] ,MplPrelude.values
           .sin(@k[1])) ,null))));
     }
     /// <summary>

@@ -821,6 +821,14 @@ public static object is_matrix (object value) {
  return matrix;
 }
 
+/// <summary>
+/// Returns the matrix when it has one column, or null.
+/// </summary>
+public static object is_vector (object value) {
+ var matrix = value as Lorrevex.MatVal;
+ return (matrix != null && matrix.IsVector) ? matrix : null;
+}
+
 public static object as_number_m (object message, object value) {
  var number = (object)(values.cast(message, 0, value as Lorrevex.NumVal));
  return number;

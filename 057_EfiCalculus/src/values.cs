@@ -3,8 +3,6 @@ namespace EfiCalculus
   using System;
   using Mpl;
   using Lorrevex;
-  using Fmt;
-  using Str;
 
   /// <summary>
   /// Operator entry points for the worksheet engine: derivative operators of order zero to five, a

@@ -242,6 +242,8 @@ namespace DOE
 			return c;
 		}
 	}
+#if DOE_093_DOEANLYZ
+	// Second copy of DOE.DoeAnlyz, out of the build: 014_DOE/src/DoeAnlyz.cs is the one built.
 	/// <summary>
 	///** This class performs the important task of analyzing effects throguh
 	///* a division and averaging for each factor. The modular design of this
@@ -703,5 +705,6 @@ namespace DOE
 			}
 		}
 	}
+#endif
 
 }

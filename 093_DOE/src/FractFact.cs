@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Mcd = MathCore.DataPrv.Matrix;
 
 namespace DOE
 {
@@ -29,8 +28,9 @@ namespace DOE
         // list of all defining words sorted by length
         SortedDictionary<int, List<string>> m_sdefRel;
         List<string> m_defRel;
+        private bool m_keepOldOrder;
 
-        public FractFact(int nfacts, int q)
+        public FractFact(int nfacts, int q, bool keepOldOrder)
         {
             // only english chars are available for factor names
             if (nfacts > 26)
@@ -60,6 +60,7 @@ namespace DOE
             }
 
             m_q = q;
+            m_keepOldOrder = keepOldOrder;
             m_gens = new string[q];
             m_gens_sgn = new int[q];
             for (int i = 0; i < q; i++)
@@ -82,8 +83,9 @@ namespace DOE
             }
         }
 
-        public FractFact(string gens)
+        public FractFact(string gens, bool keepOldOrder)
         {
+            m_keepOldOrder = keepOldOrder;
             // if defined, generators vector can be separated by any number
             // of spaces, ',', tabs etc.
             string[] m_separators = new string[] { " ", ",", "\t", ":", ";" };
@@ -308,7 +310,7 @@ namespace DOE
             double[,] dm = new double[m_nruns, m_nfacts];
 
             // design matrix for main factors
-            Permutations p = new Permutations(m_nfacts - m_gens.Length);
+            Permutations p = new Permutations(m_nfacts - m_gens.Length, m_keepOldOrder);
             double[,] tdm_perms = p.getAllPermutations();
 
             for (int i = 0; i < tdm_perms.GetLength(0); i++)

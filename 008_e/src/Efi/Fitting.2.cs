@@ -256,6 +256,82 @@ namespace Efi
             }
         }
 
+        /// <summary>
+        /// Levenberg-Marquardt fit of a polynomial in the columns of A (one row a run) to the
+        /// responses Y: each row of P is a term, its column 0 the starting coefficient and columns
+        /// 1.. the powers of A's columns. The fitted coefficients, in P's row order.
+        /// </summary>
+        public static unsafe MatVal polylmfit(double tol, MatVal A, MatVal Y, MatVal P)
+        {
+            int runs = A.Rows, terms = P.Rows;
+            double[,] basis = new double[runs, terms];
+            double[] rows = new double[runs], y = new double[runs], guess = new double[terms];
+            for (int i = 0; i < runs; i++)
+            {
+                rows[i] = i;
+                y[i] = Y.get_real_mixed(i);
+                for (int k = 0; k < terms; k++)
+                {
+                    double t = 1.0;
+                    for (int j = 0; j < A.Cols; j++) t *= Math.Pow(A.get_real_mixed(i, j), P.get_real_mixed(k, j + 1));
+                    basis[i, k] = t;
+                }
+            }
+            for (int k = 0; k < terms; k++) guess[k] = P.get_real_mixed(k, 0);
+            return new MatVal(Module1.MarquardtFit(tol, rows, y, guess, (r, a, value, dyda, na) =>
+            {
+                *value = 0.0;
+                for (int k = 0; k < na; k++)
+                {
+                    dyda[k] = basis[(int)r, k];
+                    *value += a[k] * dyda[k];
+                }
+            }));
+        }
+
+        /// <summary>
+        /// Levenberg-Marquardt fit of the parameters P of F(x, P) to the runs A (x a row of A, as a
+        /// vector) and the responses Y; the derivatives are taken by differences.
+        /// </summary>
+        public static unsafe MatVal multidfit(double tol, MatVal A, MatVal Y, MatVal P, Function F)
+        {
+            int runs = A.Rows;
+            double[] rows = new double[runs], y = new double[runs], guess = new double[P.Rows * P.Cols];
+            for (int i = 0; i < runs; i++)
+            {
+                rows[i] = i;
+                y[i] = Y.get_real_mixed(i);
+            }
+            for (int k = 0; k < guess.Length; k++) guess[k] = P.get_real_mixed(k);
+            MultiGenfitFuncWrap.Target = F;
+            MultiGenfitFuncWrap.InputCount = A.Cols;
+            MultiGenfitFuncWrap.Inputs = new MatVal(new double[A.Cols]);
+            MultiGenfitFuncWrap.Parameters = new MatVal((double[])guess.Clone(), null, P.Rows, P.Cols);
+            MultiGenfitFuncWrap.m_rarrx = MultiGenfitFuncWrap.Inputs.m_rarr;
+            MultiGenfitFuncWrap.m_rarrp = MultiGenfitFuncWrap.Parameters.m_rarr;
+            try
+            {
+                return new MatVal(Module1.MarquardtFit(tol, rows, y, guess, (r, a, value, dyda, na) =>
+                {
+                    double[] p = MultiGenfitFuncWrap.m_rarrp;
+                    for (int j = 0; j < MultiGenfitFuncWrap.InputCount; j++) MultiGenfitFuncWrap.m_rarrx[j] = A.get_real_mixed((int)r, j);
+                    for (int i = 0; i < na; i++) p[i] = a[i];
+                    *value = Scalar(MultiGenfitFuncWrap.Target.Call(MultiGenfitFuncWrap.Inputs, MultiGenfitFuncWrap.Parameters));
+                    for (int i = 0; i < na; i++)
+                    {
+                        double h = 1e-7 * Math.Max(1.0, Math.Abs(a[i]));
+                        p[i] = a[i] + h;
+                        dyda[i] = (Scalar(MultiGenfitFuncWrap.Target.Call(MultiGenfitFuncWrap.Inputs, MultiGenfitFuncWrap.Parameters)) - *value) / h;
+                        p[i] = a[i];
+                    }
+                }));
+            }
+            finally
+            {
+                MultiGenfitFuncWrap.release();
+            }
+        }
+
         static double Scalar(object v)
         {
             NumVal n = v as NumVal;

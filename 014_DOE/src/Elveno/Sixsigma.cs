@@ -1,7 +1,6 @@
 using Lorrevex;
-using Mpl.Cmd;
+using Efi;
 using Mpl.Run;
-using Mpl.Syntax;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -192,9 +191,9 @@ public struct Sixsigma
 				if(!double.IsNaN(Y.get_real_mixed(i,j))) {
 					if(first) {
 						first=false;
-						newDim=Y.get___n7c3641feda78af3684f0df82(i,j); 
+						newDim=Y.get_2_dim(i,j); 
 					} else {
-						Dim dj=Y.get___n7c3641feda78af3684f0df82(i,j);
+						Dim dj=Y.get_2_dim(i,j);
 						if(!Dim.Eq_b(newDim,dj)) return false;
 					}
 				}
@@ -930,7 +929,7 @@ public struct Sixsigma
 			// The confidence level defaults to 0.95; as_preal must accept arg4 when it is given.
 			double p = 0.95; // in arg4 possiamo passare il confidence level richiesto nell'analisi
 			if(arg4 != null) p = Utl.as_preal(arg4, 4, "this value must be a real between 0 and 1");
-			return polyfit.getFitStatistics(p);
+			return polyfit.getFitStatistics(p, true);
 		}
 		public static MatVal PolyfitStat(double tol, object arg1, object arg2, object arg3, object arg4)
 		{
@@ -969,7 +968,7 @@ public struct Sixsigma
 
 			double p = 0.95; // in arg4 possiamo passare il confidence level richiesto nell'analisi
 			if(arg4 != null) p = Utl.as_preal(arg4, 4, "this value must be a real between 0 and 1");
-			return polyfit.getFitStatistics(p, true);
+			return polyfit.getFitStatistics(p, false);
 		}
 		/// <summary>
 		/// Levenberg-Marquardt fit of user-given terms with scaling off. Only the response

@@ -3,8 +3,6 @@ using Mpl.Run;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Mpl.Prim;
-using Mpl.Sys;
 
 namespace Efi
 {

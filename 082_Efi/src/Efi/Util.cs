@@ -1,8 +1,6 @@
 using Lorrevex;
 using Mpl.Run;
 using System;
-using Mpl.Sys;
-using Mpl.Prim;
 
 namespace Efi
 {

@@ -46,9 +46,8 @@ namespace Efi
                 }
 
             }
-            // base.Adjust reads its first argument as the value, so the y stats need y passed as
-            // the first argument.
-            base.Adjust (x, y, nCurrentTrace, nCurrentPoint);
+            // base.Adjust reads its first argument as the value, so y goes first.
+            base.Adjust (y, x, nCurrentTrace, nCurrentPoint);
         }
     }
 }

@@ -4,10 +4,9 @@ using System.Linq;
 using Lorrevex;
 using Mpl.Run;
 using System.Threading;
-using Elveno;
-using Elveno.CalculationAssistant;
+using Efi.CalculationAssistant;
 
-namespace Elveno
+namespace Efi
 {
     public class ContourMain
     {
@@ -180,7 +179,7 @@ namespace Elveno
 
                 // The units are taken from the first element before canonicalization. The
                 // matrix-level units are restored onto the canonical data below.
-                m_Fdim = m_mdata[0, 0].m_dim;
+                m_Fdim = ((DimVal)m_mdata[0, 0]).m_dim;
                 MatVal rv = m_mdata.Canonicalize();
                 if (isUgly)
                     // That's right, we're throwing away the new vertex x and y's if there were no interpolation.

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using Lorrevex;
 using Mpl.Run;
-using Intl = Resources.Strings;
 
-namespace Elveno
+namespace Efi
 {
     /// <summary>
     /// Helpers for contour plots: which side of a closed contour holds the extreme value, signed
@@ -294,7 +293,7 @@ namespace Elveno
         /// coordinate along that side with j as the side code, or xmin with code 1 when no contour
         /// touches a side.
         /// </summary>
-        public NumVal BGpoint(List<List<Mpl.Run.shpPoint3D>> allcontours, List<int> bCntrIdx, LRect3 rect)
+        public NumVal BGpoint(List<List<shpPoint3D>> allcontours, List<int> bCntrIdx, LRect3 rect)
         {
             if (bCntrIdx.Count == 0)
                 return new NumVal(rect.xmin, 1);
@@ -552,9 +551,9 @@ namespace Elveno
     /// <summary>
     /// Orders contours by the z of their first point.
     /// </summary>
-    public class CntrComparer : IComparer<List<Mpl.Run.shpPoint3D>>
+    public class CntrComparer : IComparer<List<shpPoint3D>>
     {
-        public int Compare(List<Mpl.Run.shpPoint3D> c1, List<Mpl.Run.shpPoint3D> c2)
+        public int Compare(List<shpPoint3D> c1, List<shpPoint3D> c2)
         {
             if (c1[0].Z() > c2[0].Z())
                 return 1;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Mpl.Run;
 using Lorrevex;
-namespace Elveno {
+namespace Efi {
     // - holds plot state (a Trace[] + stats) for one Engine instance
     // - iterates the Trace.Point list, building Pair<double>'s to be fed 
     //	 into the graphics program, and computing statistics along

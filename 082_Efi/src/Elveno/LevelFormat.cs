@@ -1,6 +1,6 @@
 using System;
 
-namespace Elveno {
+namespace Efi {
     internal class LevelFormat {
         public LevelFormat() {
         }

@@ -2,9 +2,9 @@ using System;
 using Mpl;
 using Mpl.Run;
 using Lorrevex;
-using txt = Resources.Strings;
+using ElvenoMatrix = EfiMatrix;
 
-namespace Elveno
+namespace Efi
 {
     /// <summary>
     /// Entry points called by the worksheet engine to build plot data.

@@ -3,12 +3,12 @@ using System.Diagnostics;
 using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
-using Elveno.CalculationAssistant;
+using Efi.CalculationAssistant;
 using Lorrevex;
 using Mpl;
 using Mpl.Run;
 
-namespace Elveno
+namespace Efi
 {
     // A holder class for 2D plot functionality
 
@@ -148,10 +148,10 @@ namespace Elveno
             // stored in its place.
             res[1] = xmin == double.PositiveInfinity ? no_min_max : xmin;
             res[2] = xmax == double.NegativeInfinity ? no_min_max : xmax;
-            res.set_d_or_I(3, 1.0, xval_save_dim);
+            res.set_1(3, 1.0, xval_save_dim);
             res[4] = ymin == double.PositiveInfinity ? no_min_max : ymin;
             res[5] = ymax == double.NegativeInfinity ? no_min_max : ymax;
-            res.set_d_or_I(6, 1.0, yval_save_dim);
+            res.set_1(6, 1.0, yval_save_dim);
 
             return res;
         }
@@ -186,9 +186,9 @@ namespace Elveno
                     // range in that slot is collapsed to a single zero entry, and a nested matrix
                     // is rejected.
                     if (MatVal.IsPtrNan(ref d)) {
-                        object o = x_mat.get_ptrs_1(i, j);
+                        object o = x_mat.GetAt(i, j);
                         if (o is RngVal)
-                            x_mat.set_ptr_2(i, j, MatVal.Singleton(NumVal.ZeroId));
+                            x_mat.set_ptrs_2(i, j, MatVal.Singleton(NumVal.ZeroId));
                         else if (o is MatVal)
                             AppException.Raise("may not be nested");
                     }
@@ -202,9 +202,9 @@ namespace Elveno
                         ymin = d;
                     }
                     if (MatVal.IsPtrNan(ref d)) {
-                        object o = y_mat.get_ptrs_1(i, j);
+                        object o = y_mat.GetAt(i, j);
                         if (o is RngVal)
-                            y_mat.set_ptr_2(i, j, MatVal.Singleton(NumVal.ZeroId));
+                            y_mat.set_ptrs_2(i, j, MatVal.Singleton(NumVal.ZeroId));
                         else if (o is MatVal)
                             AppException.Raise("may not be nested");
                     }
@@ -225,10 +225,10 @@ namespace Elveno
             res.set_ptrs_1(1, (object) y_mat);
             res[2] = xmin == double.PositiveInfinity ? no_min_max : xmin;
             res[3] = xmax == double.NegativeInfinity ? no_min_max : xmax;
-            res.set_d_or_I(4, 1.0, xsave_dim);
+            res.set_1(4, 1.0, xsave_dim);
             res[5] = ymin == double.PositiveInfinity ? no_min_max : ymin;
             res[6] = ymax == double.NegativeInfinity ? no_min_max : ymax;
-            res.set_d_or_I(7, 1.0, ysave_dim);
+            res.set_1(7, 1.0, ysave_dim);
             res[8] = kind;
 
             return res;
@@ -613,7 +613,7 @@ namespace Elveno
         /// </summary>
         private IEnumerator<object[]> MultiRangeEnumerator(IEnumerator<double>[] arguments)
         {
-            Trace.Assert(arguments != null);
+            System.Diagnostics.Trace.Assert(arguments != null);
             yield return BuildArguments(arguments);
             while (true)
             {
@@ -644,7 +644,7 @@ namespace Elveno
         /// </summary>
         private IEnumerator<object[]> ArgumentEnumerator(object[] ranges)
         {
-            Trace.Assert(ranges != null);
+            System.Diagnostics.Trace.Assert(ranges != null);
             IEnumerator<double>[] enumerators = new IEnumerator<double>[ranges.Length];
             int size = 1;
             for (int i = 0; i < ranges.Length; i++)
@@ -855,7 +855,7 @@ namespace Elveno
                 y = y.ReAllocate(x_rows, y_cols);
                 for (int i = 0; i < y_cols; ++i) {
                     for (int j = y_rows; j < x_rows; ++j) {
-                        y.set_real(j, i, double.NaN);
+                        y.set_2(j, i, double.NaN);
                     }
                 }
             } else {            // y_rows > x_rows
@@ -863,7 +863,7 @@ namespace Elveno
                 x = x.ReAllocate(y_rows, x_cols);
                 for (int i = 0; i < x_cols; ++i) {
                     for (int j = x_rows; j < y_rows; ++j) {
-                        x.set_real(j, i, double.NaN);
+                        x.set_2(j, i, double.NaN);
                     }
                 }
             }
@@ -927,7 +927,7 @@ namespace Elveno
                 return;   // the function seems to be undefined outside the plotting region
 
             // SPECIAL: ys should be a matrix of numerical values at this stage
-            if (!(ys.get_ptrs_1(0) is NumVal))
+            if (!(ys.GetLinear(0) is NumVal))
                 return;
 
             //  build an index array for inserting NaNs
@@ -1052,8 +1052,8 @@ namespace Elveno
                 // A NaN pair is pushed right after each marked index i, which splits the curve
                 // between samples i and i+1.
                 for (int i = 0; i < ys.Rows; i++) {
-                    ys_res.PushRaw(ys.get_ptrs_1(i));
-                    xs_res.PushRaw(xs.get_ptrs_1(i));
+                    ys_res.PushRaw(ys.GetLinear(i));
+                    xs_res.PushRaw(xs.GetLinear(i));
                     if (ind[i] == 1) {
                         ys_res.PushRaw(NumVal.mcNaN);
                         xs_res.PushRaw(NumVal.mcNaN);

@@ -5,9 +5,9 @@ using System.Threading;
 
 using Mpl.Run;
 using Lorrevex;
-using ElvenoMatrix;
+using ElvenoMatrix = EfiMatrix;
 
-namespace Elveno
+namespace Efi
 {
 	/// <summary>
 	/// Turns a plot input into 3D plot data. The constructor classifies the input and picks a plot
@@ -639,8 +639,8 @@ namespace Elveno
 						max = x;
 				}
 			}
-			m_limits.set(idx, min, dim);
-			m_limits.set(idx + 1, max, dim);
+			m_limits.set_1(idx, min, dim);
+			m_limits.set_1(idx + 1, max, dim);
 		}
 
 		private MatVal explicitSurface()
@@ -744,10 +744,10 @@ namespace Elveno
 			setLimits(m_data.get(2) as MatVal, 4);
 
 			MatVal r = new MatVal(4);
-			r.set(0, (double)m_plotType, Dim.identity);
+			r.set_1(0, (double)m_plotType, Dim.identity);
 			r.set(1, m_data);
 			r.set(2, m_limits);
-			r.set(3, (double)m_fullyConstrained, Dim.identity);
+			r.set_1(3, (double)m_fullyConstrained, Dim.identity);
 			return r;
 		}
 
@@ -879,9 +879,9 @@ namespace Elveno
 						{
 							for(int k = 0; k < grid[i].index_end - grid[i].index_start + 1; k++)
 							{
-								X.set(r, c, XX[i].get(r, k));
-								Y.set(r, c, YY[i].get(r, k));
-								Z.set(r, c++, ZZ[i].get(r, k));
+								X.SetAt(r, c, XX[i].get(r, k));
+								Y.SetAt(r, c, YY[i].get(r, k));
+								Z.SetAt(r, c++, ZZ[i].get(r, k));
 							}
 						}
 					}
@@ -970,8 +970,8 @@ namespace Elveno
 					// x is the row index and y is the column index, both offset by the origin. For
 					// example, a 3x4 matrix with origin 0 gives x limits of 0 to 2 and y limits of
 					// 0 to 3.
-					x_.set(row, c, (double)(row + m_origin));
-					y_.set(row, c, (double)(c + m_origin));
+					x_.set_2(row, c, (double)(row + m_origin));
+					y_.set_2(row, c, (double)(c + m_origin));
 				}
 			}
 			// A 1x1 matrix is treated as a single scattered point
@@ -1001,10 +1001,10 @@ namespace Elveno
 			m_limits.set(3, (double)(m_mdata.Cols - 1 + m_origin));
 			setLimits(m_mdata, 4);
 			MatVal r = new MatVal(4);
-			r.set(0, (double)m_plotType, Dim.identity);
+			r.set_1(0, (double)m_plotType, Dim.identity);
 			r.set(1, m_data);
 			r.set(2, m_limits);
-			r.set(3, (double)m_fullyConstrained, Dim.identity);
+			r.set_1(3, (double)m_fullyConstrained, Dim.identity);
 			return r;
 		}
 
@@ -1182,10 +1182,10 @@ namespace Elveno
 			setLimits(Z, 4);
 
 			MatVal r = new MatVal(4);
-			r.set(0, (double)m_plotType, Dim.identity);
+			r.set_1(0, (double)m_plotType, Dim.identity);
 			r.set(1, m_data);
 			r.set(2, m_limits);
-			r.set(3, (double)m_fullyConstrained, Dim.identity);
+			r.set_1(3, (double)m_fullyConstrained, Dim.identity);
 			return r;
 		}
 

@@ -2,7 +2,7 @@ using System.Collections;
 using Lorrevex;
 using mpl = Mpl.Run;
 
-namespace Elveno
+namespace Efi
 {
   // --------------------------------------------------------------
 
@@ -165,7 +165,7 @@ namespace Elveno
         // A function
         case 2:
           return new ContourMain(
-            (Lorrevex.MatVal)m_F,
+            m_F,
             (Lorrevex.MatVal)m_gridn,
             m_limits,
             m_scale).getContours(m_levels);

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Elveno;
 using Mpl.Run;
 
-namespace Elveno {
+namespace Efi {
     /// <summary>
     /// One grid cell used to follow a single contour level across the surface. It holds the four
     /// normalized corner heights, the case index, the entry and exit edges, and the growing trace

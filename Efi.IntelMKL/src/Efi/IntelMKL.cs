@@ -33,11 +33,22 @@ namespace Efi
             return Args.Vector(c);
         }
 
+        /// <summary>
+        /// x with a x = b; for more rows than columns (the runs by terms matrices of 014's
+        /// regressions) the least-squares x, by QR.
+        /// </summary>
         public static object lsolve(object a, object b)
         {
-            Matrix<double> m = Square(a, 1);
+            Matrix<double> m = Real(a, 1);
+            if (m.RowCount < m.ColumnCount) AppException.Raise("must be square", 1);
             double[] v = Args.RealVector(b, 2);
             if (v.Length != m.RowCount) AppException.Raise("array size mismatch", uint.MaxValue);
+            if (m.RowCount > m.ColumnCount)
+            {
+                var qr = m.QR();
+                if (!qr.IsFullRank) AppException.Raise("singular matrix", 1);
+                return Args.Vector(qr.Solve(Vector<double>.Build.DenseOfArray(v)).ToArray());
+            }
             var lu = m.LU();
             if (lu.Determinant == 0d) AppException.Raise("singular matrix", 1);
             return Args.Vector(lu.Solve(Vector<double>.Build.DenseOfArray(v)).ToArray());
