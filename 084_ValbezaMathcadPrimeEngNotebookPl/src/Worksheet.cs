@@ -1,8 +1,6 @@
 using System;
 using Valbeza.MathcadPrime.Automation;
 using System.Runtime.InteropServices;
-using Valbeza.MathcadPrime.Automation.Attributes;
-using Valbeza.MathcadPrime.EngNotebookPlus.Automation.Attributes;
 using System.ComponentModel;
 
 namespace Valbeza.MathcadPrime.EngNotebookPlus.Automation

@@ -1,7 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Valbeza.MathcadPrime.Automation.Attributes;
-using Valbeza.MathcadPrime.EngNotebookPlus.Automation.Attributes;
 using System.ComponentModel;
 
 namespace Valbeza.MathcadPrime.EngNotebookPlus.Automation

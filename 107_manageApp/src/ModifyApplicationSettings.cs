@@ -555,7 +555,7 @@ namespace manageApp
 			CreateRecordRegistryKeys(PrimeVersion, "Valbeza.MathcadPrime.Automation.MathcadPrimeEvents", Guid_Valbeza_MathcadPrime_Automation_MathcadPrimeEvents);
 			CreateRecordRegistryKeys(PrimeVersion, "Valbeza.MathcadPrime.Automation.ValueResultTypes", Guid_Valbeza_MathcadPrime_Automation_ValueResultTypes);
 			CreateRecordRegistryKeys(PrimeVersion, "Valbeza.MathcadPrime.Automation.WorksheetReadonlyOptionNames", Guid_Valbeza_MathcadPrime_Automation_WorksheetReadonlyOptionNames);
-			CreateRecordRegistryKeys(PrimeVersion, "Valbeza.MathcadPrime.Automation.WorksheetOperation", Guid_Valbeza_MathcadPrime_Automation_WorksheetOperation);
+			CreateRecordRegistryKeys(PrimeVersion, "Valbeza.MathcadPrime.Automation.WorksheetOperations", Guid_Valbeza_MathcadPrime_Automation_WorksheetOperation);
 
 
 			// The Windchill keys follow the COM keys and obey the same install or removal flag.

@@ -16,6 +16,13 @@ namespace Spirit.MruFiles
         /// <summary>
         /// Equals 7, all three single bits set.
         /// </summary>
-        MruFileTypeThatIsBothRegularAndTemplate = MruFileTypeForTemplates+RegularMruFileType
+        MruFileTypeThatIsBothRegularAndTemplate = MruFileTypeForTemplates+RegularMruFileType,
+        /// <summary>
+        /// The bits by file kind, as the MRU manager sets them: a worksheet is a regular file, a
+        /// template is both a regular template and one that new worksheets are made from.
+        /// </summary>
+        MXCD = RegularMruFileType,
+        MCTX = RegularTemplateMruFileType,
+        Template = NewFromTemplatesMruFileType
     }
 }

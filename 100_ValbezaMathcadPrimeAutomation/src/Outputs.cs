@@ -1,0 +1,61 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+
+namespace Valbeza.MathcadPrime.Automation
+{
+    /// <summary>
+    /// Forwards every call to the real subject.
+    /// </summary>
+    [ComVisibleAttribute(true)]
+    [ClassInterfaceAttribute(ClassInterfaceType.None)]
+    [ComDefaultInterfaceAttribute(typeof(IMathcadPrimeOutputs))]
+    [DescriptionAttribute("Mathcad Prime Outputs Object")]
+    public class Outputs : IMathcadPrimeOutputs
+    {
+        private readonly IMathcadPrimeOutputs _realSubjectInstance;
+        private IMathcadPrimeOutputs RealSubjectInstance
+        {
+            get { return _realSubjectInstance; }
+        }
+
+        private Outputs()
+        {
+        }
+
+        public Outputs(IMathcadPrimeOutputs mathcadPrimeOutputs)
+        {
+            _realSubjectInstance = mathcadPrimeOutputs;
+            if (_realSubjectInstance == null)
+            {
+                throw new Exception("The real subject cannot be null.");
+            }
+        }
+
+        [Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
+        ~Outputs()
+        {
+            try
+            {
+                if (RealSubjectInstance != null && Marshal.IsComObject(RealSubjectInstance))
+                {
+                    Marshal.FinalReleaseComObject(RealSubjectInstance);
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        public int Count
+        {
+            get { return RealSubjectInstance.Count; }
+        }
+
+        [return: MarshalAs(UnmanagedType.BStr)]
+        public string GetAliasByIndex([In] int indexArg)
+        {
+            return RealSubjectInstance.GetAliasByIndex(indexArg);
+        }
+    }
+}
