@@ -44,6 +44,16 @@ namespace Efi
 			return string.Format(str, rest);
 		}
 
+		/// <summary>
+		/// format with all its arguments in one array: the first, then the rest.
+		/// </summary>
+		public static Object formatV(Object[] args)
+		{
+			Object[] rest = new Object[args.Length - 1];
+			Array.Copy(args, 1, rest, 0, rest.Length);
+			return Debug.format(args[0], rest);
+		}
+
 		public static Object trace(Function func, Object arg, Object[] rest)
 		{
 			if (RuntimeOptions.debugging_enabled)

@@ -150,17 +150,18 @@ namespace Efi
 			if (range != null)
 			{
 				NumVal end = null;
-				if (!AsScalar(range.Field4, ref end))
+				if (!AsScalar(range.Iterator, ref end))
 				{
 					Raise("must be scalar", uint.MaxValue);
 				}
-				// Field2 is the step; a step of 1 is omitted, giving "1..10", while a step of 2
-				// from 1 gives "1,3..10".
-				if (range.Field2 == 1d)
+				// Mpl.Range (063) holds the fields in order: the start, the step (its second field,
+				// named Stop there) and the end value (its fourth, named Iterator there). A step of 1
+				// is omitted, giving "1..10", while a step of 2 from 1 gives "1,3..10".
+				if (range.Stop == 1d)
 				{
-					return string.Format("{0}..{1}", range.Field1, end.Real);
+					return string.Format("{0}..{1}", range.Start, end.Real);
 				}
-				return string.Format("{0},{1}..{2}", range.Field1, range.Field2 + range.Field1, end.Real);
+				return string.Format("{0},{1}..{2}", range.Start, range.Stop + range.Start, end.Real);
 			}
 			// Any value type not listed above is rejected with an ArgumentException.
 			throw new ArgumentException();

@@ -1,6 +1,5 @@
 using System;
 
-using Ch.CS;
 
 using Engine;
 using utl;

@@ -4,7 +4,7 @@ namespace depman
     /// Wraps a native position and reads the region id and shared context through it on every call,
     /// so the position must outlive this object.
     /// </summary>
-    class DepTrackingEnv
+    partial class DepTrackingEnv
     {
         public unsafe DepTrackingEnv(Position* p)
         {

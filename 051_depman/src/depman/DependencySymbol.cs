@@ -5,7 +5,7 @@ namespace depman
         public DependencySymbol(string s)
             : this()
         {
-            name = Engine.Labels.SplitName(s);
+            name = utl_mgd.LabelUtils.SplitName(s);
             labels = utl_mgd.LabelTrie.InternLabels(s);
         }
 

@@ -8,10 +8,8 @@ namespace depman
 
 	using utl_mgd;
 	using Engine;
-	using mcdDepMan;
 
-	using Scope = mcdDepMan.Scope;
-	using Mailbox = utl_mgd.Mailbox<NQMessages.Msg>;
+	using Mailbox = utl_mgd.Mailbox<Msg>;
 
 
 	class NodeCallbackF
@@ -350,7 +348,7 @@ namespace depman
 				return null ;
 
 			Scope sc = q->get_comp_env () ;
-			DSym ds = new DSym (name) ;
+			DependencySymbol ds = new DependencySymbol (name) ;
 
 			if (sc != null)
 			{
@@ -411,7 +409,7 @@ namespace depman
 
 				res = 0 ;
 				sc = q->get_comp_env () ;
-				DSym ds = new DSym (name) ;
+				DependencySymbol ds = new DependencySymbol (name) ;
 				while (sc != null)
 				{
 					// The first scope giving a nonzero status decides the result. 0 means the name
@@ -477,7 +475,7 @@ namespace depman
 			{
 				Position* q = GetPosition (h);
 				sc = ((PositionBase*)q)->get_comp_env();
-				DSym ds = new DSym(name);
+				DependencySymbol ds = new DependencySymbol (name);
 				while (sc != null)
 				{
 					// BEFORE excludes the node's own binding, so a node asking for a name it

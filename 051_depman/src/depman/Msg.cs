@@ -1,19 +1,12 @@
 namespace depman
 {
     /// <summary>
-    /// Message passed between threads through mailboxes. Code decides which of Data1, Data2 and
-    /// Data3 is meaningful, and the unset ones keep their default values.
+    /// Message passed between threads through mailboxes. Code decides which of Data1 and
+    /// Data2 is meaningful, and the unset ones keep their default values.
     /// </summary>
     struct Msg
     {
-        public Msg(MsgCode c, object data3, NQThreadData sender)
-            : this()
-        {
-            Code = c;
-            Data3 = data3;
-            Sender = sender;
-        }
-        public Msg(MsgCode c, long data1, int data2, NQThreadData sender)
+        public Msg(MsgCode c, long data1, long data2, NQThreadData sender)
             : this()
         {
             Code = c;
@@ -32,8 +25,7 @@ namespace depman
 
         public MsgCode Code;
         public long Data1;
-        public int Data2;
-        public object Data3;
+        public long Data2;
         public NQThreadData Sender;
     }
 

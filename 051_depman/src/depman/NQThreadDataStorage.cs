@@ -2,8 +2,7 @@ namespace depman
 {
 	using utl_mgd ;
 	using System.Threading ;
-	using Scope = mcdDepMan.Scope ;
-	using Mailbox = utl_mgd.Mailbox <NQMessages.Msg> ;
+	using Mailbox = utl_mgd.Mailbox <Msg> ;
 
 	unsafe class NQThreadDataStorage
 	{

@@ -181,7 +181,7 @@ namespace depman
 				Module1.ahd((PositionBase*)P);
 				Msg ready;
 				ready.Code = MsgCode.WorkerReady;
-				ready.Data1 = P;
+				ready.Data1 = (long)P;
 				ready.Data2 = 0;
 				ready.Sender = td;
 				m.Sender.Inbox.PutMessage(ready);
@@ -191,18 +191,18 @@ namespace depman
 				if (Module1.ContainsSafeAbort(e)) {
 					Msg aborted;
 					aborted.Code = MsgCode.WorkerOutOfMemory;
-					aborted.Data1 = P;
+					aborted.Data1 = (long)P;
 					aborted.Data2 = 0;
 					aborted.Sender = td;
 					m.Sender.Inbox.PutMessage(aborted);
 				} else if (Module1.ContainsDepNeeded(e)) {
-					Position *p2 = Module1.GetDepNeededException(e).loc();
+					Position *p2 = Module1.GetDepNeededException(e).GetLocation();
 					Msg failed;
 					failed.Code = MsgCode.WorkerException;
-					failed.Data1 = P;
+					failed.Data1 = (long)P;
 					// Data2 carries the node whose value was needed, so the sorter can order it
 					// first.
-					failed.Data2 = p2;
+					failed.Data2 = (long)p2;
 					failed.Sender = td;
 					m.Sender.Inbox.PutMessage(failed);
 				}
@@ -295,7 +295,7 @@ namespace depman
 			m.Code = (c != EnqueueCode.MAKE_RECALCULATE_PENDING)
 				? MsgCode.MarkAveRecalcEnqueueRequest
 				: MsgCode.MarkRecalcEnqueueRequest;
-			m.Data1 = p;
+			m.Data1 = (long)p;
 			m.Data2 = 0;
 			m.Sender = d;
 			m_queue_thread.Inbox.PutMessage(m);
@@ -336,7 +336,7 @@ namespace depman
 			NQThreadData d = NQThreadDataStorage.s_data.Value;
 			Msg m;
 			m.Code = MsgCode.DequeueRequest;
-			m.Data1 = p;
+			m.Data1 = (long)p;
 			m.Data2 = 0;
 			m.Sender = d;
 			m_queue_thread.Inbox.PutMessage(m);
@@ -362,7 +362,7 @@ namespace depman
 
 			Msg m;
 			m.Code = MsgCode.SetPriority;
-			m.Data1 = p;
+			m.Data1 = (long)p;
 			m.Data2 = priority;
 			m.Sender = d;
 			m_queue_thread.Inbox.PutMessage(m);

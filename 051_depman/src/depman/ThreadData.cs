@@ -10,7 +10,7 @@ namespace depman
     /// interrupt_mutex guards interruptible_task and coop_interrupt_only while a helper thread is
     /// being set up.
     /// </summary>
-    unsafe class ThreadData: IDisposable
+    unsafe partial class ThreadData: IDisposable
     {
         public Thread interruptible_task;
         public bool coop_interrupt_only;

@@ -106,6 +106,8 @@ public class LispEval : Action {
 /// result.
 /// </summary>
 public class LispEvalWithState : LispEval {
+    public LispEvalWithState(ICollection defs, Function func, Function finalizer) : base(defs, func, finalizer) {
+    }
 
     public override ActionResult Invoke(Environment env, object state)
     {

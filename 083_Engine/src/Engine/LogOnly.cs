@@ -3,7 +3,6 @@ using Mathcad.Automation;
 using Lorrevex;
 using Mpl.Run;
 using MathcadAutomationPrivate;
-using ucf;
 using utl_mgd;
 using Engine;
 using Engine.Misc;

@@ -6,11 +6,11 @@ using System.IO;
 using utl_mgd;
 using depman;
 using alnerex;
-using mspcons_mgd;
-using Mathcad.Engine.EngineCom;
 using Mpl.Run;
 using System.Collections.Generic;
 using s_Exception = System.Exception;
+using Function = utl_mgd.Function;
+using Engine.Misc;
 
 namespace Engine
 {

@@ -2,18 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Immutable;
 using System.Collections.Generic;
-using MSPL; // for StringList, DString
-using DString = MSPL.DString;
-using StringList = MSPL.StringList;
 using depman;
-using KPFLib;
-using MPF;
-using pcb5;
-using DBView;
-using Kit;
-using Common = Kit.Common;
-using Generics;
-using PCBArray;
 
 
 

@@ -533,7 +533,7 @@ public class PreprocessBindings
         {
             object[] args = new object[1];
             args[0] = c.tl.hd;
-            output.Push(m_func(args));
+            output.Push(m_func.Invoke(args));
             GC.KeepAlive(this);
             return true;
         }

@@ -5,7 +5,7 @@ using utl_mgd;
 
 namespace Engine
 {
-    class ReadWithRegionID : FunctionBase
+    partial class ReadWithRegionID : FunctionBase
     {
         public Interpreter m_interpreter;
 

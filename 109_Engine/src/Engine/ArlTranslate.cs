@@ -2,7 +2,7 @@ using Lorrevex;
 
 namespace Engine
 {
-  public class ArlTranslate : depman.Action
+  public partial class ArlTranslate : depman.Action
   {
     private object m_core;
     private object m_source;

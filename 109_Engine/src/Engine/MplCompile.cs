@@ -2,7 +2,7 @@ using System.Collections;
 
 namespace Engine
 {
-  public class MplCompile : depman.Action
+  public partial class MplCompile : depman.Action
   {
     private string m_source;
     private string m_module_name;

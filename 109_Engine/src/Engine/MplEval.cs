@@ -3,7 +3,7 @@ using System.Collections;
 
 namespace Engine
 {
-  public class MplEval : depman.Action
+  public partial class MplEval : depman.Action
   {
     private Mpl.IRegion m_reg;
     private IDictionary m_result;

@@ -115,8 +115,8 @@ namespace Hex
         }
 
         /// <summary>
-        /// The names of the worksheet that the RL uses and does not define itself, nor finds in an
-        /// imported module: those Translate looks up.
+        /// The names that the RL uses and does not define itself: those Translate looks up among
+        /// the worksheet's definitions before it tries the imported modules.
         /// </summary>
         public ICollection FreeNames(string rl)
         {

@@ -53,6 +53,16 @@ namespace Hex
         }
 
         /// <summary>
+        /// A name of the worksheet as the imported modules hold it: under "mc_" + name (their
+        /// names for the worksheet's built-in functions and units), else under the name itself. A
+        /// field that holds a bare delegate is a module's own helper, not a value.
+        /// </summary>
+        public bool TryName(string name, out object value)
+        {
+            return (TryMember(null, "mc_" + name, out value) || TryMember(null, name, out value)) && !(value is Delegate);
+        }
+
+        /// <summary>
         /// The member name of the module imported under prefix, or of any module when prefix is
         /// null: a static field's value, or a static method as a function.
         /// </summary>
@@ -181,7 +191,7 @@ namespace Hex
                 for (Env e = this; e != null; e = e.m_outer)
                     if (e.Locals.TryGetValue(name, out v)) return true;
                 if (Imports.TryGetValue(name, out v)) return v != null;
-                return Modules.TryMember(null, name, out v);
+                return Modules.TryName(name, out v);
             }
         }
 
@@ -229,8 +239,9 @@ namespace Hex
 
         /// <summary>
         /// RL of one region into region source. The definitions it makes are its exports; every
-        /// other name it uses that no imported module holds is an import, whose type the
-        /// definition before it gives.
+        /// other name it uses that a definition before it gives is an import, of that
+        /// definition's type (so the worksheet's definitions hide the imported modules' members);
+        /// the others must be members of an imported module.
         /// </summary>
         public static string Translate(string rl, ModuleTable mods, Func<string, IDictionary> lookup)
         {
@@ -243,8 +254,12 @@ namespace Hex
             {
                 string key = "type " + v;
                 IDictionary d = lookup(key);
+                object member;
                 if (d == null || !(d.Contains(key) || d.Contains("%errors")))
+                {
+                    if (mods.TryName(v, out member)) continue;
                     throw new Error("undefined_variable\t" + v);
+                }
                 sb.Append(" (").Append(v).Append(' ').Append(Quote(d[key] as string ?? "")).Append(')');
             }
             sb.Append(") (exports");
@@ -300,7 +315,7 @@ namespace Hex
                         exports.Add(x);
                         if (op == "define-eval")
                         {
-                            body.Add("(result " + x + ")");
+                            body.Add(Result(x, mods));
                             exports.Add("_result");
                         }
                     }
@@ -308,7 +323,7 @@ namespace Hex
                 }
             case "eval":
             case "eval-top-top":
-                body.Add("(result " + Expr(form.tl.hd, bound, free, mods) + ")");
+                body.Add(Result(Expr(form.tl.hd, bound, free, mods), mods));
                 exports.Add("_result");
                 break;
             case "import":
@@ -321,10 +336,21 @@ namespace Hex
                 }
                 break;
             default:
-                body.Add("(result " + Expr(form, bound, free, mods) + ")");
+                body.Add(Result(Expr(form, bound, free, mods), mods));
                 exports.Add("_result");
                 break;
             }
+        }
+
+        /// <summary>
+        /// The region's result: the value handed to the host through the translator module's
+        /// op_result (which makes it a value of the host's automation interface), when a module
+        /// imported so far holds it; else the value itself.
+        /// </summary>
+        static string Result(string expr, ModuleTable mods)
+        {
+            object v;
+            return mods.TryMember(null, "op_result", out v) ? "(result (op_result " + expr + "))" : "(result " + expr + ")";
         }
 
         /// <summary>
@@ -337,8 +363,7 @@ namespace Hex
             if (s != null)
             {
                 string n = s.Full;
-                object v;
-                if (!bound.Contains(n) && !IsNumber(n) && !mods.TryMember(null, n, out v) && !free.Contains(n))
+                if (!bound.Contains(n) && !IsNumber(n) && !free.Contains(n))
                     free.Add(n);
                 return n;
             }

@@ -1,0 +1,176 @@
+using System.Globalization;
+using System.Linq;
+using System.Text;
+
+namespace Valbeza.EquationEditor.Tree.Transform
+{
+    /// <summary>
+    /// Writes a math tree as the RL the engine computes: "f(x):=x^2+1" becomes
+    /// "(define (f x) (op_add (op_power x (number 2)) (number 1)))", "a=" becomes "(eval a)". A node
+    /// with a tag gives it to the engine after its head ("define:0x00000001"), so the errors the
+    /// engine reports point back at the node. Math that still holds a placeholder is not complete
+    /// and gives <see cref="NilRl"/>; a node the engine has no RL for throws
+    /// <see cref="InvalidSExpression"/>.
+    /// </summary>
+    public class MathNodeToRlTransformer
+    {
+        /// <summary>
+        /// The RL of math that gives the engine nothing to compute.
+        /// </summary>
+        public const string NilRl = "nil";
+
+        public static MathNodeToRlTransformer Default { get; } = new MathNodeToRlTransformer();
+
+        /// <summary>
+        /// Whether rl is something to give the engine: not empty, not <see cref="NilRl"/>, and with
+        /// balanced parentheses outside its strings.
+        /// </summary>
+        public static bool IsValidRl(string rl)
+        {
+            if (string.IsNullOrWhiteSpace(rl) || rl.Trim() == NilRl)
+            {
+                return false;
+            }
+            int depth = 0;
+            bool inString = false;
+            for (int i = 0; i < rl.Length; i++)
+            {
+                char c = rl[i];
+                if (inString)
+                {
+                    if (c == '\\')
+                    {
+                        i++;
+                    }
+                    else if (c == '"')
+                    {
+                        inString = false;
+                    }
+                }
+                else if (c == '"')
+                {
+                    inString = true;
+                }
+                else if (c == '(')
+                {
+                    depth++;
+                }
+                else if (c == ')' && --depth < 0)
+                {
+                    return false;
+                }
+            }
+            return depth == 0 && !inString;
+        }
+
+        public string Transform(MathNode node)
+        {
+            if (HasPlaceholder(node))
+            {
+                return NilRl;
+            }
+            var rl = new StringBuilder();
+            Write(node, rl);
+            return rl.ToString();
+        }
+
+        /// <summary>
+        /// A placeholder anywhere but in the unit slot of an evaluation leaves the math incomplete.
+        /// </summary>
+        private static bool HasPlaceholder(MathNode node)
+        {
+            if (node.IsPlaceholder)
+            {
+                return true;
+            }
+            var children = node.DescriptorName == "EVALUATION" ? node.Children.Take(1) : node.Children;
+            return children.Any(HasPlaceholder);
+        }
+
+        private static void Write(MathNode node, StringBuilder rl)
+        {
+            var descriptor = node.Descriptor;
+            switch (descriptor.Name)
+            {
+                case DefaultDescriptorTable.Id:
+                    rl.Append(node.Text);
+                    AppendTag(node, rl);
+                    return;
+                case DefaultDescriptorTable.Numeric:
+                    rl.Append("(number").Append(' ').Append(node.Text).Append(')');
+                    return;
+                case DefaultDescriptorTable.String:
+                    rl.Append("(string ").Append(MathNodeToSExpressionTransform.Quote(node.Text ?? string.Empty)).Append(')');
+                    return;
+                case "PARENS":
+                    Write(node.Children[0], rl);
+                    return;
+                case DefaultDescriptorTable.Apply:
+                    rl.Append('(');
+                    Write(node.Children[0], rl);
+                    WriteChildren(node, rl, 1, node.Children.Count - 1);
+                    rl.Append(')');
+                    return;
+                case "EVALUATION":
+                    // The unit slot is given only when it holds units.
+                    int count = node.Children.Count > 1 && !node.Children[1].IsPlaceholder ? 2 : 1;
+                    Open(node, "eval", rl);
+                    WriteChildren(node, rl, 0, count);
+                    rl.Append(')');
+                    return;
+                case "INDEX":
+                    // One index or two (row and column).
+                    Open(node, node.Children.Count == 2 ? "op_elem_1" : "op_elem_2", rl);
+                    WriteChildren(node, rl, 0, node.Children.Count);
+                    rl.Append(')');
+                    return;
+                case DefaultDescriptorTable.Matrix:
+                    // The engine takes the size and the elements column by column.
+                    Open(node, descriptor.RlName, rl);
+                    rl.Append(' ').Append(node.Rows.ToString(CultureInfo.InvariantCulture))
+                      .Append(' ').Append(node.Columns.ToString(CultureInfo.InvariantCulture)).Append(" (list");
+                    for (int column = 0; column < node.Columns; column++)
+                    {
+                        for (int row = 0; row < node.Rows; row++)
+                        {
+                            rl.Append(' ');
+                            Write(node.Children[row * node.Columns + column], rl);
+                        }
+                    }
+                    rl.Append("))");
+                    return;
+            }
+
+            if (descriptor.RlName == null || descriptor.IsLeaf)
+            {
+                throw new InvalidSExpression("The engine has no RL for " + descriptor.Name + ".");
+            }
+            Open(node, descriptor.RlName, rl);
+            WriteChildren(node, rl, 0, node.Children.Count);
+            rl.Append(')');
+        }
+
+        private static void Open(MathNode node, string head, StringBuilder rl)
+        {
+            rl.Append('(').Append(head);
+            AppendTag(node, rl);
+        }
+
+        private static void AppendTag(MathNode node, StringBuilder rl)
+        {
+            if (node.Tag != 0)
+            {
+                rl.Append(":0x").Append(node.Tag.ToString("x8", CultureInfo.InvariantCulture));
+            }
+        }
+
+        private static void WriteChildren(MathNode node, StringBuilder rl, int first, int count)
+        {
+            for (int i = first; i < first + count; i++)
+            {
+                rl.Append(' ');
+                Write(node.Children[i], rl);
+            }
+        }
+    }
+}
