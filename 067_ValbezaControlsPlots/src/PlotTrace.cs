@@ -22,6 +22,7 @@ using Valbeza.Controls.Plots.ViewModel;
 using static Valbeza.DebugTools;
 
 using DoubleComparer = Valbeza.DoubleComparer;
+using Trace2DResults = Valbeza.Calculation.Core.Trace2DResults;
 
 namespace Valbeza.Controls.Plots
 {
@@ -83,11 +84,11 @@ namespace Valbeza.Controls.Plots
 
 		public static readonly DependencyProperty SynchronizationStatusProperty =
 			DependencyProperty.Register("SynchronizationStatus", typeof(SynchronizationStatus), _typeOfThis,
-				new PropertyMetadata(SynchronizationStatus.SynchronizedToHost));
+				new PropertyMetadata(SynchronizationStatus.Synchronized));
 
 		public static readonly DependencyProperty CalculatingStatusProperty =
 			DependencyProperty.Register("CalculatingStatus", typeof(CalculatingStatus), _typeOfThis,
-				new PropertyMetadata(CalculatingStatus.UnCalculated, CalculatingStatusChanged));
+				new PropertyMetadata(CalculatingStatus.NotComputing, CalculatingStatusChanged));
 
 		public static readonly DependencyProperty HasPointsProperty =
 			DependencyProperty.Register("HasPoints", typeof(bool), _typeOfThis);
@@ -197,14 +198,13 @@ namespace Valbeza.Controls.Plots
 		}
 
 		/// <summary>
-		/// None is refused when there is no symbol to draw instead, and always for Step traces,
-		/// which are drawn only with a line.
+		/// None is refused when there is no symbol to draw instead.
 		/// </summary>
 		private static object CoerceLineStyle(DependencyObject d, object baseValue)
 		{
 			var plotTrace = (PlotTrace)d;
 			if ((LineStyle)baseValue == LineStyle.None
-				&& (plotTrace.Symbol == Presenter.TraceSymbol.none || plotTrace.Type == Trace2DResults.TraceType.Step))
+				&& (plotTrace.Symbol == Presenter.TraceSymbol.none))
 				return plotTrace.LineStyle;
 
 			return baseValue;
@@ -242,7 +242,7 @@ namespace Valbeza.Controls.Plots
 			if (plotTrace == null)
 				return;
 
-			System.Windows.Controls.Panel.SetZIndex(plotTrace, plotTrace.Type == Trace2DResults.TraceType.XY ? 1 : 0);
+			System.Windows.Controls.Panel.SetZIndex(plotTrace, plotTrace.Type == Trace2DResults.TraceType.Lines ? 1 : 0);
 			plotTrace.FireTypeChanged();
 			plotTrace._renderer = plotTrace._rendererFactory.GetRenderer(plotTrace.Type);
 		}
@@ -261,7 +261,7 @@ namespace Valbeza.Controls.Plots
 		private const double DefaultSymbolWeight = 1.5;
 		private const double DefaultSymbolFrequency = 1.0;
 		private const double DefaultLineWeight = 1.0;
-		private const Trace2DResults.TraceType TraceTypeDefault = Trace2DResults.TraceType.XY;
+		private const Trace2DResults.TraceType TraceTypeDefault = Trace2DResults.TraceType.Lines;
 
 		private Color _color;
 		private Valbeza.Calculation.Core.EngineError _plotCalculatableError;
@@ -287,7 +287,7 @@ namespace Valbeza.Controls.Plots
 			Focusable = false;
 			FocusVisualStyle = null;
 			_rendererFactory = new TraceRendererFactory(this);
-			_renderer = _rendererFactory.GetRenderer(Trace2DResults.TraceType.XY);
+			_renderer = _rendererFactory.GetRenderer(Trace2DResults.TraceType.Lines);
 			SizeChanged += OnSizeChanged;
 
 			_savedStyleForSmallTrace = new TraceStyleState(Symbol, LineStyle, LineWeight);
@@ -405,7 +405,7 @@ namespace Valbeza.Controls.Plots
 		public IPlotAxisView YAxis { get; private set; }
         
 		/// <summary>
-		/// Bar and Polar traces measure gaps along X and Vertical traces along Y. Other types leave
+		/// Column traces measure gaps along X and bar traces along Y. Other types leave
 		/// the previous gap value untouched.
 		/// </summary>
 		private void SetMinGap()
@@ -414,18 +414,14 @@ namespace Valbeza.Controls.Plots
 			DependencyPropertyKey minGapPropertyKey;
 			switch (Type)
 			{
-				case Trace2DResults.TraceType.Bar:
-				case Trace2DResults.TraceType.Polar:
+				case Trace2DResults.TraceType.Columns:
 					getValue = point => point.X;
 					minGapPropertyKey = _xMinGapPropertyKey;
 					break;
-				case Trace2DResults.TraceType.Vertical:
+				case Trace2DResults.TraceType.Bars:
 					getValue = point => point.Y;
 					minGapPropertyKey = _yMinGapPropertyKey;
 					break;
-				case Trace2DResults.TraceType.FarField:
-				case Trace2DResults.TraceType.HorizontalLine:
-					return;
 				default:
 					return;
 			}

@@ -4,6 +4,9 @@ using System.Linq;
 using Valbeza.Undo;
 using Direction = Valbeza.Direction;
 using Valbeza.Calculation.Core;
+using Trace2DResults = Valbeza.Calculation.Core.Trace2DResults;
+using Valbeza.Controls.Plots.Model;
+using Scaling = Valbeza.Controls.Plots.Presenter.AxisScaling;
 
 namespace Valbeza.Controls.Plots.Presenter
 {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Xml;
 using Valbeza.Controls.Text;
+using Valbeza.Controls.Plots.Model;
 using Valbeza.PersistentDataObjects;
 using Valbeza.Serialization;
 

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Media;
 using Valbeza.Controls.Plots.Presenter;
+using TraceLineStyle = Valbeza.Controls.Plots.Presenter.LineStyle;
 
 namespace Valbeza.Controls.Plots.Traces
 {

@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using Valbeza.Calculation.Core;
+using Valbeza.Controls.Core;
+using Valbeza.PersistentDataObjects;
+
+namespace Valbeza.Controls.Plots
+{
+	/// <summary>
+	/// An equation of a plot axis (PlotEquation, PlotEquationWOUnit): the expression the user types,
+	/// its scale, and how it is saved.
+	/// </summary>
+	public interface IPlotEquation : IDelegateFocus, ISupportCustomInitialization, IMathFormatForDeserialization
+	{
+		event Action<IPlotEquation, Direction> RequestRemove;
+		event Action RequestEvaluation;
+
+		string EquationSExpression { get; set; }
+		IEquationControl Expression { get; }
+		IEquationControl ScalingEquation { get; }
+		/// <summary>
+		/// The RL of the scale the axis applies to the expression's values.
+		/// </summary>
+		string ScalingRl { get; }
+		bool IsPlotEquationEmpty { get; }
+		bool AtLeftEdge { get; }
+		EngineError PlotCalculatableError { get; set; }
+		IList<Unit> Units { set; }
+		double ActualWidth { get; }
+		double ActualHeight { get; }
+
+		void Commit();
+		void SetRegionXmlNode(XmlNode value);
+		XmlNode GetRegionXmlNode();
+		plotEquation GetDataObject();
+		void SetDataObject(plotEquation equationData);
+	}
+}
