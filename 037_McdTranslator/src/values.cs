@@ -352,7 +352,7 @@ namespace McdTranslator
                     if (_match_expr_34 is Lorrevex.MatVal)
                     {
                         var l = (Lorrevex.MatVal)(_match_expr_34);
-                        var _match_expr_36 = (object)(McdRun.values.__n3c2d6fdf63f4e787cb054191((object)(l)));
+                        var _match_expr_36 = (object)(McdRun.values.is_uniform((object)(l)));
                         switch (0)
                         {
                             case 0:
@@ -549,7 +549,7 @@ namespace McdTranslator
                         // pivot; h and i read them as k[0] and k[1].
                         var _match_expr_44 = new object[] { k, m.Field1 };
                         var _match_expr_45 = new object[] { k, m.Field1 };
-                        return (object)(MplPrelude.values.__ncfc0c0607a3380f7975346b3((object)(sort_list((object)(k), (object)(MplPrelude.values.filter((object)(Function.closure<object[]>((Delegate)(b), (object)(_match_expr_44), 2)), (object)(m.Field2))))), (object)(new Cons((object)(m.Field1), (object)(sort_list((object)(k), (object)(MplPrelude.values.filter((object)(Function.closure<object[]>((Delegate)(c), (object)(_match_expr_45), 2)), (object)(m.Field2)))))))));
+                        return (object)(MplPrelude.values.Append((object)(sort_list((object)(k), (object)(MplPrelude.values.filter((object)(Function.closure<object[]>((Delegate)(b), (_match_expr_44), 2)), (object)(m.Field2))))), (object)(new Cons((object)(m.Field1), (object)(sort_list((object)(k), (object)(MplPrelude.values.filter((object)(Function.closure<object[]>((Delegate)(c), (_match_expr_45), 2)), (object)(m.Field2)))))))));
                     }
                     else
                     {
@@ -645,12 +645,12 @@ namespace McdTranslator
                     {
                         var o = (Lorrevex.MatVal)(_match_expr_54);
                         var p = (object)(((Lorrevex.MatVal)(o)).Fix());
-                        return (object)(McdRun.values.set___nd4735e3a265e16eee03f5971((object)(p), (object)(l), (object)(m), (object)(n)));
+                        return (object)(McdRun.values.set_2((object)(p), (object)(l), (object)(m), (object)(n)));
                     }
                     else
                     {
                         var q = (object)(new Lorrevex.MatVal(inc((object)(l), (int)(1)), inc((object)(m), (int)(1))));
-                        return (object)(McdRun.values.set___nd4735e3a265e16eee03f5971((object)(q), (object)(l), (object)(m), (object)(n)));
+                        return (object)(McdRun.values.set_2((object)(q), (object)(l), (object)(m), (object)(n)));
                     }
             }
         }          
@@ -669,12 +669,12 @@ namespace McdTranslator
                     {
                         var n = (Lorrevex.MatVal)(_match_expr_55);
                         var o = (object)(((Lorrevex.MatVal)(n)).Fix());
-                        return (object)(McdRun.values.set___n6b86b273ff34fce19d6b804e((object)(o), (object)(l), (object)(m)));
+                        return (object)(McdRun.values.set_1((object)(o), (object)(l), (object)(m)));
                     }
                     else
                     {
                         var p = (object)(new Lorrevex.MatVal(inc((object)(l), (int)(1))));
-                        return (object)(McdRun.values.set___n6b86b273ff34fce19d6b804e((object)(p), (object)(l), (object)(m)));
+                        return (object)(McdRun.values.set_1((object)(p), (object)(l), (object)(m)));
                     }
             }
         }          
@@ -709,27 +709,27 @@ namespace McdTranslator
         }          
         
         /// <summary>
-        /// Symbolic element set goes through function e with matrix, row and column only; the new
-        /// value k and the origin m are not passed.
+        /// Symbolic element set goes through function e with matrix, row, column and the new value
+        /// k, as the one-index form does; the origin m is not passed.
         /// </summary>
         public static object sym_op_set_elem_2(object k, object l, object m, object n, object o)
         {
-            return (object)(((Function)(e)).Call_3<object, object, object, object>((object)(l), (object)(n), (object)(o)));
+            return (object)(((Function)(e)).Call_4<object, object, object, object, object>((object)(l), (object)(n), (object)(o), (object)(k)));
         }          
         
         public static object sym_op_set_elem_1(object k, object l, object m, object n)
         {
-            return (object)(WeldeMex.values.__n61c2d82f394eae75482e9d0c((object)(l), (object)(n), (object)(k)));
+            return (object)(WeldeMex.values.sym_upd_elem1((object)(l), (object)(n), (object)(k)));
         }          
         
         public static object sym_op_upd_elem_2(object k, object l, object m, object n, object o)
         {
-            return (object)(((Function)(e)).Call_3<object, object, object, object>((object)(l), (object)(n), (object)(o)));
+            return (object)(((Function)(e)).Call_4<object, object, object, object, object>((object)(l), (object)(n), (object)(o), (object)(k)));
         }          
         
         public static object sym_op_upd_elem_1(object k, object l, object m, object n)
         {
-            return (object)(WeldeMex.values.__n61c2d82f394eae75482e9d0c((object)(l), (object)(n), (object)(k)));
+            return (object)(WeldeMex.values.sym_upd_elem1((object)(l), (object)(n), (object)(k)));
         }          
         
         public static object sym_op_elem_2(object k, object l, object m, object n)
@@ -785,12 +785,12 @@ namespace McdTranslator
         public static object op_upd_elem_2(object k, object l, object m, object n, object o)
         {
             var p = (int)(((Lorrevex.DimVal)(m)).asDimlessInt());
-            return (object)(((Lorrevex.MatVal)(l)).mcd_upd_2((int)(((Lorrevex.DimVal)(n)).asDimlessInt() - p), (int)(((Lorrevex.DimVal)(o)).asDimlessInt() - p), (object)(k)));
+            return (object)(((Lorrevex.MatVal)(l)).UpdateMatrixElement((int)(((Lorrevex.DimVal)(n)).asDimlessInt() - p), (int)(((Lorrevex.DimVal)(o)).asDimlessInt() - p), (object)(k)));
         }          
         
         public static object op_upd_elem_1(object k, object l, object m, object n)
         {
-            return (object)(((Lorrevex.MatVal)(l)).mcd_upd_1((int)(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt()), (object)(k)));
+            return (object)(((Lorrevex.MatVal)(l)).UpdateVectorElement((int)(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt()), (object)(k)));
         }          
         
         public static object op_elem_2(object k, object l, object m, object n)
@@ -1013,7 +1013,7 @@ namespace McdTranslator
             d = (Delegate)(new F<object, object, object, object>(j));
             getrow6 = DelegateFunction.make((Delegate)(new F<object, object, object>(McdRun.values.getrow)), 2);
             getcol7 = DelegateFunction.make((Delegate)(new F<object, object, object>(McdRun.values.getcol)), 2);
-            e = DelegateFunction.make((Delegate)(new F<object, object, object, object, object>(WeldeMex.values.__n347f5f953c1d29e22acfc944)), 4);
+            e = DelegateFunction.make((Delegate)(new F<object, object, object, object, object>(WeldeMex.values.sym_upd_elem2)), 4);
             // Update runs last so every field it reads is already assigned; it can also be called
             // again later to rebuild the constants and symbols.
             Update();

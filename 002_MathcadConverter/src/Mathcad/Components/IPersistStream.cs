@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using System.Runtime.CompilerServices;
+using MathcadConverter.Components;
 
 namespace Mathcad.Components
 {

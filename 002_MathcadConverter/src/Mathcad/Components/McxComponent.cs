@@ -5,6 +5,7 @@ namespace Mathcad.Components
 	using System.Threading;
 	using System.Runtime.InteropServices;
 	using Microsoft.Win32;
+	using Microsoft.VisualStudio.OLE.Interop;
 	using VSINTERFACESLib;
 	using Mathcad.Automation;
 	using Mpl.Run;

@@ -398,7 +398,7 @@ namespace Mathcad.Components
                         {
                             string s = stream.ReadString(old);
                             if (s != null)
-                                Matrix.set_ref(i, j, s);
+                                Matrix.set_ptrs_2(i, j, s);
                             else
                             {
                                 // A null string means a nested matrix follows; it is read from the
@@ -409,7 +409,7 @@ namespace Mathcad.Components
                             }
                         }
                         else
-                            Matrix.set_real(i, j, real);
+                            Matrix.set_2(i, j, real);
                     }
                 // The imaginary part follows all real cells, after two header words, in the same
                 // column-major order.
@@ -421,7 +421,7 @@ namespace Mathcad.Components
                         for (int i = 0; i < rows; i++)
                         {
                             double imag = stream.ReadDouble();
-                            Matrix.set_imag(i, j, imag);
+                            Matrix.set_2i(i, j, imag);
                         }
                 }
             }
@@ -463,7 +463,7 @@ namespace Mathcad.Components
                         stream.WriteDouble(dbl);
                         if (MatVal.IsPtrNan(ref dbl))
                         {
-                            object e = Matrix.get_ref(i, j);
+                            object e = Matrix.get_2_ptr(i, j);
                             if (e is string)
                                 stream.WriteString((string)e, old);
                             else
@@ -503,7 +503,7 @@ namespace Mathcad.Components
                     {
                         int j = Matrix.RowOf(index),
                             i = Matrix.ColOf(index);
-                        object elem = Matrix.get_ref(j, i);
+                        object elem = Matrix.get_2_ptr(j, i);
                         string str = elem as string;
                         if (str != null)
                             size += str.Length * 2;

@@ -268,8 +268,8 @@ namespace MathcadConverter.Components
 			}
 			finally
 			{
-				// Cleared on every exit, including the concurrent-call early return, since that
-				// return also passes through this finally.
+				// Cleared on every exit of the evaluation that set it. The concurrent-call early
+				// return sits before the try, so it leaves the flag to the evaluation in progress.
 				running = false;
 			}
 		}
