@@ -130,6 +130,16 @@ namespace Engine
 	}
 
     /// <summary>
+    /// Engine variables the host sets and reads by name.
+    /// </summary>
+    public interface IBuiltin
+    {
+        object GetVariable(string name);
+        void SetVariable(string name, object value);
+        void UnsetVariable(string name);
+    }
+
+    /// <summary>
     /// Carries no COM attributes, unlike the other engine interfaces.
     /// </summary>
     public interface IEnginePriv : IEngine

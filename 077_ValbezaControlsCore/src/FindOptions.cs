@@ -17,6 +17,8 @@ namespace Valbeza.Controls.Core
         FindInText = 2,
         MatchCase = 4,
         WholeWordOnly = 8,
-        HighlightAll = 16
+        HighlightAll = 16,
+        // The search goes on from the other end of the text when it reaches one end.
+        WrapAround = 32
     }
 }

@@ -91,5 +91,29 @@ namespace Valbeza.Controls.Core
         {
             return DependencyPropertyDescriptor.FromName(propertyName, _typeOfThis, _typeOfThis).DependencyProperty;
         }
+
+        /// <summary>
+        /// A format holding, for each property, the value common to the initial format (when
+        /// given) and the formats; a property on which they differ keeps its default. The initial
+        /// format is filled and returned when given.
+        /// </summary>
+        public static MatrixFormat GetCommonMatrixFormat(System.Collections.Generic.IEnumerable<MatrixFormat> formats, MatrixFormat initial)
+        {
+            var list = System.Linq.Enumerable.ToList(formats);
+            var result = initial ?? new MatrixFormat();
+            var initialValues = initial == null ? null : new[] { initial.Size, initial.Offset, initial.Origin, initial.ShowIndices, (object)initial.CollapseNestedMatrices };
+            var properties = new[] { SizeProperty, OffsetProperty, OriginProperty, ShowIndicesProperty, CollapseNestedMatricesProperty };
+            for (int i = 0; i < properties.Length; i++)
+            {
+                var property = properties[i];
+                var values = System.Linq.Enumerable.Select(list, format => format.GetValue(property));
+                if (initialValues != null)
+                {
+                    values = System.Linq.Enumerable.Concat(new[] { initialValues[i] }, values);
+                }
+                result.SetValue(property, values.HasCommonValue(out var value) ? value : property.DefaultMetadata.DefaultValue);
+            }
+            return result;
+        }
     }
 }

@@ -22,6 +22,30 @@ namespace Valbeza.Controls.Core
         ShowTicks = 11,
         ShowNumbers = 12,
         OleObjectAutoResize = 13,
-        IsRegionBorderVisible = 14
+        IsRegionBorderVisible = 14,
+        /// <summary>
+        /// The names the group-edit collection and its callers use; each names the same property
+        /// as the value it equals.
+        /// </summary>
+        NumberFormat = CurrentNumberFormat,
+        ClearNumberFormat = CurrentNumberFormatClear,
+        MatrixFormat = CurrentMatrixFormat,
+        CurrentProofingLanguage = ProofingLanguage,
+        PlotShowAxisExpressions = ShowAxisExpressions,
+        PlotShowTicks = ShowTicks,
+        PlotShowNumbers = ShowNumbers,
+        RegionBorderVisibility = IsRegionBorderVisible,
+        /// <summary>
+        /// Number and matrix format together.
+        /// </summary>
+        Both = 15,
+        /// <summary>
+        /// The text regions' region format (border, background).
+        /// </summary>
+        RegionFormat = 16,
+        /// <summary>
+        /// Every property.
+        /// </summary>
+        All = 17
     }
 }

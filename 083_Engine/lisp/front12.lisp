@@ -17,8 +17,10 @@
 (setf empty-list (lambda () (Engine.NodeMap.NewChildCollection)))
 
 (setf *options* (make_hash_table))
+(set_hash *options* "16_bit_tags" False)
 (setf *protected* (make_hash_table))
 (setf *variables* (make_hash_table))
+(setf *requests* (make_hash_table))
 (setf *permitted* (make_hash_table))
 (setf *client-status* (make_hash_table))
 (setf *client-count* (make_hash_table))
@@ -59,6 +61,7 @@
   (lambda (fnode expr priority)
     ((lambda (tree)
        (progn
+         (set_hash *requests* fnode expr)
          (notify-client fnode Engine.NodeStatus.QUEUE_NOTIFY)
          (if (top-top-p (head-of tree))
              (NewCENodeTopTop *nodes* fnode priority (empty-list) (core-action expr tree))
@@ -143,8 +146,19 @@
 (setf iengine/add-region-before
   (lambda (h hnew) (insert-node h hnew Engine.IMode.BEFORE nil 0)))
 
+; A set value: the region computes the value request (an evaluation, (eval E)) in place of its own
+; expression; a definition defines its names with the value of E.
 (setf iengine/set-value
-  (lambda (h valuespec) (set_hash *variables* h valuespec)))
+  (lambda (h valuespec)
+    ((lambda (tree value)
+       (iengine/update h
+         (ToString
+           (if (definition-p (head-of tree))
+               (list (car tree) (car (cdr tree)) (if (eq (head-of value) 'eval) (car (cdr value)) value))
+               value))
+         (iengine/get-priority h)))
+     (read-with-region-id (get_hash *requests* h))
+     (read-with-region-id valuespec))))
 
 (setf iengine/add-after-and-set
   (lambda (h expr priority valuespec hnew)

@@ -6,7 +6,11 @@ namespace Valbeza.Calculation.Core
     public enum CalculatingStatus
     {
         NotComputing = 2,
-        Computing = 1
+        Computing = 1,
+        /// <summary>
+        /// The region is being taken out of the engine.
+        /// </summary>
+        Deleting = 3
     }
 
     /// <summary>

@@ -11,6 +11,10 @@ namespace Valbeza.Calculation.Core
 		/// </summary>
 		Pending = 0,
 		/// <summary>
+		/// The engine could not bring the result up to date (a parse error).
+		/// </summary>
+		Unsynchronized = 1,
+		/// <summary>
 		/// The result is shown; the status that results saved without one are read with.
 		/// </summary>
 		RenderingDone = 2,

@@ -174,7 +174,7 @@ namespace Engine.Command
             string header = @"file:///";
             if (fn.StartsWith(header))
             {
-                fn = fn.Substring(header.Length);
+                fn = new Uri(fn).LocalPath;
             }
             return fn;
         }
@@ -472,6 +472,7 @@ namespace Engine.Command
                     backend_input = (string)SelveBex.values.mcshowRL(user_string);
                     break;
                 case InputModeName.RL:
+                case InputModeName.Command:
                     break;
                 default:
                     throw BadInputMode(mode);

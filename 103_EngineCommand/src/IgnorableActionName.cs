@@ -7,5 +7,6 @@ namespace Engine.Command
         /// </summary>
         Hurry,
         Optional,
+        Skip,
     }
 }

@@ -16,6 +16,10 @@ namespace Engine.Command
     ///  <term>Mathcad</term>
     ///  <description>Mathcad</description>
     /// </item>
+    /// <item>
+    ///  <term>Command</term>
+    ///  <description>a command for the kernel (start, or an editing mode such as insert), else RL</description>
+    /// </item>
     /// </list>
     /// </summary>
     public enum InputModeName
@@ -25,6 +29,7 @@ namespace Engine.Command
         /// </summary>
         RL,
         MuPad,
-        Mathcad
+        Mathcad,
+        Command
     }
 }

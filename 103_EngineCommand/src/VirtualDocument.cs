@@ -1090,6 +1090,11 @@ namespace Engine.Command
             try { m_Engine.SetOption(option_name, obj); }
             finally { WaitMessages(); }
         }
+        public void SetVariable(string variable_name, object obj)
+        {
+            try { ((IBuiltin)m_Engine).SetVariable(variable_name, obj); }
+            finally { WaitMessages(); }
+        }
 		
 		/// <summary>
 		/// Delete the region at the cursor's current position.
@@ -1625,7 +1630,7 @@ namespace Engine.Command
 		/// <param name="input_mode">The input mode (real, complex, estimate).</param>
 		/// <param name="editing_mode">The editing mode (insert/replace/getval/setval).</param>
 		/// <param name="value_spec">The initial value given as a request to evaluate.</param>
-		/// <returns>The cursor value.</returns>
+		/// <returns>The cursor value, or the position of the new region when the cursor has moved past it.</returns>
 		public int StartRequest(ref string ref_request, InputModeName input_mode, EditingModeName editing_mode, string value_spec)
 		{
 			bool debug = m_Supervisor.DebugMode && m_Supervisor.Verbose;
@@ -1738,7 +1743,7 @@ namespace Engine.Command
 	
 					case EditingModeName.Insert:
 						InsertRequest(request);
-						break;
+						return m_Cursor - 1;
 	
 					case EditingModeName.Replace:
 						// At the end position there is no region to replace, so a placeholder is
@@ -1755,6 +1760,7 @@ namespace Engine.Command
 						if (created_empty_region && m_Supervisor.AutoAdvanceAtEnd)
 						{
 							GoNext();
+							return m_Cursor - 1;
 						}
 						break;
 	

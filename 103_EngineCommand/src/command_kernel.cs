@@ -407,6 +407,14 @@ namespace Engine.Command
 
         public void ProcessRequest(string request, InputModeName mode)
         {
+            // In Command mode "start" starts the document's workers and the name of an editing
+            // mode (insert, replace, ...) sets it for the requests that follow.
+            if (mode == InputModeName.Command)
+            {
+                if (request.Equals("start")) { CurrentDocument.StartWorkers(); return; }
+                foreach (string name in Enum.GetNames(typeof(EditingModeName)))
+                    if (name.Equals(request, StringComparison.OrdinalIgnoreCase)) { m_EditingMode = (EditingModeName)Enum.Parse(typeof(EditingModeName), name); return; }
+            }
             IDictionary r = GetResult(request, mode);
             ProcessResult(r);
         }

@@ -298,6 +298,12 @@ namespace Valbeza.PersistentDataObjects
     {
         private static XmlSerializer _xmlSerializer;
 
+        /// <summary>
+        /// The part of the matrix that is shown, when it is not the whole.
+        /// </summary>
+        [XmlElement("display")]
+        public matrixDisplay display { get; set; }
+
         [XmlElement("real", typeof(real))]
         [XmlElement("imag", typeof(imag))]
         [XmlElement("complex", typeof(complex))]
@@ -312,16 +318,23 @@ namespace Valbeza.PersistentDataObjects
         [XmlAttribute("cols")]
         public string cols { get; set; }
 
-        /// <summary>
-        /// How the matrix is shown, when it is not the default.
-        /// </summary>
-        [XmlAttribute("display")]
-        public string display { get; set; }
-
         public static XmlSerializer XmlSerializer
         {
             get { return _xmlSerializer ?? (_xmlSerializer = new XmlSerializer(typeof(matrix))); }
         }
+    }
+
+    /// <summary>
+    /// The shown part of a matrix: its size ("rows,cols") and the offset of its first cell.
+    /// </summary>
+    [XmlType(AnonymousType = true, Namespace = RegionSerialization.MathNamespace)]
+    public class matrixDisplay
+    {
+        [XmlAttribute("size")]
+        public string size { get; set; }
+
+        [XmlAttribute("offset")]
+        public string offset { get; set; }
     }
 
     [XmlType(Namespace = RegionSerialization.MathNamespace)]

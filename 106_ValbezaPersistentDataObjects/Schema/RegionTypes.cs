@@ -79,6 +79,14 @@ namespace Valbeza.PersistentDataObjects
     }
 
     /// <summary>
+    /// A region embedded in a text, at a caret position of that text.
+    /// </summary>
+    public interface IRegionInTextType : IRegionType
+    {
+        string textcaretposition { get; set; }
+    }
+
+    /// <summary>
     /// An item that collects notes about what the legacy conversion could not carry over; the
     /// region holding the item writes them with its own.
     /// </summary>
@@ -390,7 +398,7 @@ namespace Valbeza.PersistentDataObjects
     /// A region embedded in a text region; it sits at a caret position of the text.
     /// </summary>
     [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
-    public class textEmbeddedRegionType : regionBase
+    public class textEmbeddedRegionType : regionBase, IRegionInTextType
     {
         [XmlElement("math", typeof(mathType))]
         [XmlElement("plot", typeof(plotType))]

@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
 using Valbeza.Controls.Core.MC14Conversion;
+using Valbeza.Controls.Core.Protection;
 using Valbeza.Controls.Core.Serialization;
 using Valbeza.PersistentData;
 using Valbeza.PersistentDataObjects;
@@ -35,6 +37,33 @@ namespace Valbeza.PersistentDataObjects
 
 
         /// <summary>
+        /// Puts the regions into a new area region at the given top: afterwards the list holds the
+        /// area, then the page breaks that were among the regions (those stay outside the area and
+        /// keep their place). The area's regions get their tops relative to the area. The name of
+        /// the legacy area is not kept: areas have no name. A locked area is protected from
+        /// editing, and from expanding and collapsing unless that is allowed; its password stays
+        /// as the legacy worksheet encrypted it.
+        /// </summary>
+        public static worksheetRegionType CreateAreaFromRegionsList(string name, IList<worksheetRegionType> regions, string tag,
+            double top = 0, double height = 0, bool isLocked = false, bool isCollapsed = false, bool isBorderVisible = false,
+            byte[] password = null, bool isAllowExpandCollapse = true, bool isShowTimeStamp = false)
+        {
+            var area = new AreaType { AreaHeight = height, IsCollapsed = isCollapsed, IsBorderVisible = isBorderVisible };
+            if (isLocked)
+            {
+                var level = ProtectionLevel.ActivationBlocked | (isAllowExpandCollapse ? ProtectionLevel.None : ProtectionLevel.GrowShrinkBlocked);
+                area.ProtectionDataWrapper = new ProtectionData(password, DateTime.Now, isShowTimeStamp, level);
+            }
+            var areaRegion = new worksheetRegionType { Tag = tag, Item = area, Location = new Point(0, top) };
+            areaRegion.SetHeight(height);
+            area.Regions = GetAreaRegions(regions, out var pageBreakRegionsInArea, areaRegion, top).ToList();
+            regions.Clear();
+            regions.Add(areaRegion);
+            pageBreakRegionsInArea.ForEach(regions.Add);
+            return areaRegion;
+        }
+
+        /// <summary>
         /// Flattens an area into start marker text, its child regions and an end marker. Children
         /// shift down by the start marker's height; a collapsed area puts the end marker directly
         /// after the start. The caller must shift later regions by offsetYToAdd.
@@ -60,7 +89,7 @@ namespace Valbeza.PersistentDataObjects
             areaEndDummyRegion.Location = new Point(0, areaStartRegionBoundToWebMcx + (isAreaCollapsed ? 0 : areaRegion.height));
 
             var regions = new List<worksheetRegionType>();
-            foreach (var areaRegionInArea in ((AreaType)areaRegion.Item).Regions)
+            foreach (var areaRegionInArea in ((AreaType)areaRegion.Item).regions)
             {
                 areaRegionInArea.Location = new Point(areaRegionInArea.Location.X, areaRegionInArea.Location.Y + areaStartRegionBoundToWebMcx);
                 regions.Add(areaRegionInArea);

@@ -33,7 +33,7 @@ namespace Valbeza.PersistentDataObjects
         private const double DipsPerPixel = 1.3333333730697632;
 
         #region Color functions
-        public static string Mc14ColorToString(Mathcad14RgbColor mc14Color)
+        public static string Mc14ColorToString(this Mathcad14RgbColor mc14Color)
         {
             return System.Windows.Media.Color.FromRgb(mc14Color.Red, mc14Color.Green, mc14Color.Blue).ToString(CultureInfo.InvariantCulture);
         }

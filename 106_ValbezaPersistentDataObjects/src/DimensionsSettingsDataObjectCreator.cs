@@ -180,9 +180,9 @@ namespace Valbeza.PersistentDataObjects
 
         private static calculationCalculationBehavior CopyConvertCalculationBehavior(MC14calculationCalculationBehavior mc14Behavior)
         {
-            // Any zero-over-zero setting other than undefined0 is only logged, because division by
+            // Any zero-over-zero setting other than error is only logged, because division by
             // zero now gives an error.
-            if (mc14Behavior.zerooverzero != MC14calculationCalculationBehaviorZerooverzero.undefined0)
+            if (mc14Behavior.zerooverzero != MC14calculationCalculationBehaviorZerooverzero.error)
                 DebugTools.LogMessage(ZeroOverZeroLog);
             return new calculationCalculationBehavior
             {

@@ -3,7 +3,7 @@ using System.Xml;
 using Valbeza.Controls.Core.MC14Conversion;
 using Valbeza.PersistentData;
 using Valbeza.Serialization;
-using Valbeza.VectorGraphics.Core;
+using Valbeza.Xml;
 
 namespace Valbeza.PersistentDataObjects
 {
@@ -23,10 +23,10 @@ namespace Valbeza.PersistentDataObjects
             // Assumes the settings XML has presentation and calculation elements in the old-format
             // namespace; indexing [0] on an empty list gives null, so a missing element is not
             // caught here.
-            var presentNode = (XmlElement)settingDataAsXml.GetElementsByTagName("presentation", Converter.MC14Namespace)[0];
+            var presentNode = (XmlElement)settingDataAsXml.GetElementsByTagName("presentation", XmlWorksheetData.Mathcad14WorksheetNamespaceUri)[0];
             presentation = PresentationSettingsDataObjectCreator.CreatePresentationSettingsFromMC14Xml(presentNode, dataObjectHelper, headerFooterImagePaths,
                 out headerRegions, out footerRegions, out firstPageHeaderRegions, out firstPageFooterRegions);
-            var calcNode = (XmlElement)settingDataAsXml.GetElementsByTagName("calculation", Converter.MC14Namespace)[0];
+            var calcNode = (XmlElement)settingDataAsXml.GetElementsByTagName("calculation", XmlWorksheetData.Mathcad14WorksheetNamespaceUri)[0];
             calculation = CalculationSettingsDataObjectsCreator.CreateCalculationSettingsFromMC14Xml(calcNode, dataObjectHelper);
             // Stored on the helper so later converters can read the calculation settings.
             dataObjectHelper.CalculationSettings = calculation;

@@ -144,7 +144,7 @@ namespace Valbeza.PersistentDataObjects
 			Mathcad14ComponentBinaryDataType readBinMC14DataType = fileWizard.BinaryDataType;
 			string readBinDataType = readBinMC14DataType.ToString().ToLower();
 			// Every byte order except Little is treated as big-endian.
-			bool readBinIsEndian = fileWizard.Endian != Mathcad14ComponentEndian.Little;
+			bool readBinIsEndian = fileWizard.Endian != Mathcad14ComponentBinaryEndian.Little;
 			ulong readBinNumberOfColumns = fileWizard.Columns;
 			ulong readBinNumberToSkip = fileWizard.Skip;
 			bool readBinDisplayAsIcon = fileWizard.DisplayAsIcon;

@@ -340,7 +340,7 @@ namespace Valbeza.PersistentDataObjects
             // Uses the region id as the result reference; throws if the id is not an integer.
             math.resultRef = int.Parse(region.regionid);
             math.resultRefSpecified = true;
-            ResultManager.Instance.SetResultByRefId(math.resultRef);
+            ResultManager.Instance.SetResultByRefId(math.resultRef, null);
             ResultManager.Instance.SetEngineResult(math.resultRef, new EngineResult(new EngineResult(), engineError));
         }
 

@@ -229,7 +229,7 @@ namespace Valbeza.PersistentDataObjects
                             {
                                 var portableWorksheetDataInstance = new XmlDocument();
                                 var sequenceWrappingMatrixWorksheetElement = portableWorksheetDataInstance.CreateElement(
-                                    "math", "http://schemas.mathsoft.com/worksheet30");
+                                    "math", "http://schemas.selnozo.com/worksheet30");
                                 // Sequence is first child wrapped in worksheet element
                                 sequenceWrappingMatrixWorksheetElement.AppendChild(portableWorksheetDataInstance.ImportNode(exp.FirstChild, deep: true));
                                 GetInputsExpressions(sequenceWrappingMatrixWorksheetElement, inputsExpressionsList);
@@ -437,7 +437,7 @@ namespace Valbeza.PersistentDataObjects
         private static XmlElement CreateMatrixElement(int numRows, int numCols, XmlNodeList childNodes)
         {
             var document = new XmlDocument();
-            var xmlElement = document.CreateElement("matrix", "http://schemas.mathsoft.com/math30");
+            var xmlElement = document.CreateElement("matrix", "http://schemas.selnozo.com/math30");
             xmlElement.SetAttribute("rows", numRows.ToString());
             xmlElement.SetAttribute("cols", numCols.ToString());
             foreach (XmlNode childNode in childNodes)
@@ -457,7 +457,7 @@ namespace Valbeza.PersistentDataObjects
                 annotationsList.Add(MC14ConversionAnnotationType.VectorFieldPlot);
                 isSupportedPlot = false;
             }
-            if (plot.CoordinateSystem != Mathcad14CoordinateSystemType.CartesianCoordinateSystem)
+            if (plot.CoordinateSystem != CoordinateSystem.Cartesian)
             {
                 annotationsList.Add(MC14ConversionAnnotationType.NonCartesianCoordinateSystem);
                 isSupportedPlot = false;

@@ -384,7 +384,7 @@ namespace Valbeza.PersistentDataObjects
                 // empty placeholder.
                 if (scalingXmlNode == null)
                 {
-                    scalingXmlNode = XmlWorksheetData.CreateMLElement(new XmlDocument(), "placeholder", "http://schemas.mathsoft.com/math50");
+                    scalingXmlNode = XmlWorksheetData.CreateMLElement(new XmlDocument(), "placeholder", "http://schemas.selnozo.com/math50");
                 }
 
                 xyPlotBaseType.axes.xAxis.AddEquation(expressionXmlNode, scalingXmlNode, helper);
@@ -401,7 +401,7 @@ namespace Valbeza.PersistentDataObjects
         {
             if (scalingXmlNode == null)
             {
-                scalingXmlNode = XmlWorksheetData.CreateMLElement(new XmlDocument(), "placeholder", "http://schemas.mathsoft.com/math50");
+                scalingXmlNode = XmlWorksheetData.CreateMLElement(new XmlDocument(), "placeholder", "http://schemas.selnozo.com/math50");
             }
 
             var xyPlotBaseType = plotBaseType as xyPlotType;
@@ -560,7 +560,7 @@ namespace Valbeza.PersistentDataObjects
         {
             var secondExprString = second != null ? second.Expression.FirstChild.OuterXml : "<ml:placeholder />";
             var xmlWorksheetDataString =
-                $"<math optimize=\"false\" disable-calc=\"false\"><ml:apply xmlns:ml=\"http://schemas.mathsoft.com/math30\"> <ml:id xml:space=\"preserve\">augment</ml:id> <ml:sequence>{first.Expression.FirstChild.OuterXml}{secondExprString}</ml:sequence></ml:apply></math>";
+                $"<math optimize=\"false\" disable-calc=\"false\"><ml:apply xmlns:ml=\"http://schemas.selnozo.com/math30\"> <ml:id xml:space=\"preserve\">augment</ml:id> <ml:sequence>{first.Expression.FirstChild.OuterXml}{secondExprString}</ml:sequence></ml:apply></math>";
 
             return XmlWorksheetData.XmlElementFromString(xmlWorksheetDataString) as XmlElement;
         }

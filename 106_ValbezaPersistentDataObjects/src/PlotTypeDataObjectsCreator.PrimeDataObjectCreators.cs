@@ -35,7 +35,7 @@ namespace Valbeza.PersistentDataObjects
             }
             else
             {
-                xmlValueType = XmlWorksheetData.CreateMLElement(new XmlDocument(), "real", "http://schemas.mathsoft.com/math50");
+                xmlValueType = XmlWorksheetData.CreateMLElement(new XmlDocument(), "real", "http://schemas.selnozo.com/math50");
                 xmlValueType.InnerText = value.ToString(CultureInfo.InvariantCulture);
             }
             return ValueTypeCreator.CreateFromMathXml(xmlValueType, helper);
@@ -43,7 +43,7 @@ namespace Valbeza.PersistentDataObjects
 
         private static XmlElement GetEmptyEquationXml()
         {
-            return XmlWorksheetData.CreateMLElement(new XmlDocument(), "placeholder", "http://schemas.mathsoft.com/math50");
+            return XmlWorksheetData.CreateMLElement(new XmlDocument(), "placeholder", "http://schemas.selnozo.com/math50");
         }
 
         private static void FillAxisBaseType(axisBaseType axisBaseType, Mathcad14AxesTypes axisType)

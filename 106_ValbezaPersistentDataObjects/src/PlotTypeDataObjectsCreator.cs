@@ -308,8 +308,8 @@ namespace Valbeza.PersistentDataObjects
                 if (equationPlotModel.QuickPlotEnable)
                 {
                     XmlDocument document = new XmlDocument();
-                    XmlElement applyId = document.CreateElement("apply", "http://schemas.mathsoft.com/math30");
-                    XmlElement replaceableId = document.CreateElement("id", "http://schemas.mathsoft.com/math30");
+                    XmlElement applyId = document.CreateElement("apply", "http://schemas.selnozo.com/math30");
+                    XmlElement replaceableId = document.CreateElement("id", "http://schemas.selnozo.com/math30");
                     replaceableId.InnerText = equationPlotModel.IsScatterPlot ? CreateSpace : CreateMesh;
                     applyId.AppendChild(replaceableId);
 
@@ -394,7 +394,7 @@ namespace Valbeza.PersistentDataObjects
             if (plotEquation.LocalName == "sequence" || plotEquation.LocalName == "matrix" ||
                 !quickPlotValues.IsRangeParamsDefaultValues || !quickPlotValues.IsNumberOfGridsParamsDefaultValues)
             {
-                idOrSequenceChildByPlottedRange = doc.CreateElement("sequence", "http://schemas.mathsoft.com/math30");
+                idOrSequenceChildByPlottedRange = doc.CreateElement("sequence", "http://schemas.selnozo.com/math30");
                 switch (plotEquation.LocalName)
                 {
                     case "id":
@@ -457,7 +457,7 @@ namespace Valbeza.PersistentDataObjects
 
         private static void AddRealElementChildToSequence(XmlNode sequenceChild, double realValue, XmlDocument doc)
         {
-            var element = doc.CreateElement("real", "http://schemas.mathsoft.com/math30");
+            var element = doc.CreateElement("real", "http://schemas.selnozo.com/math30");
             // The invariant culture keeps the decimal point as "." whatever the machine locale is.
             element.InnerText = realValue.ToString(CultureInfo.InvariantCulture);
             sequenceChild.AppendChild(element);

@@ -485,7 +485,7 @@ namespace Valbeza.PersistentDataObjects
             {
                 if (!AssertNotNull(customMarginsInDips).Passed)
                 {
-                    dataObjectHelper.WorksheetPageLayout.SetMarginType(PageMarginType.None);
+                    dataObjectHelper.WorksheetPageLayout.SetMarginType(PageMarginType.Legacy);
                 }
                 else
                 {
@@ -520,7 +520,7 @@ namespace Valbeza.PersistentDataObjects
             // Ledger and Tabloid share one sheet size, so both map to Tabloid.
             case DMPAPER_LEDGER:
             case DMPAPER_TABLOID:
-                pageSize = PageSize.Tabloid;
+                pageSize = PageSize.Ledger;
                 return presentationPageModelPapercode.tabloid;
             default:
                 pageSize = PageSize.Letter;
@@ -570,10 +570,10 @@ namespace Valbeza.PersistentDataObjects
             case PageMarginType.Wide:
                 type = presentationPageModelMargintype.wide;
                 break;
-            case PageMarginType.Normal:
+            case PageMarginType.Standard:
                 type = presentationPageModelMargintype.normal;
                 break;
-            case PageMarginType.None:
+            case PageMarginType.Legacy:
                 type = presentationPageModelMargintype.none;
                 break;
             case PageMarginType.Custom:

@@ -1,4 +1,3 @@
-using Valbeza.Mathcad14.NumberFormatting;
 using Valbeza.PersistentDataObjects;
 using System;
 

@@ -10,6 +10,7 @@ namespace Valbeza.PersistentDataObjects
     using System.Windows.Controls.Primitives;
     using System.Xml;
     using Valbeza.Controls.Core;
+    using Valbeza.Controls.InputControls;
     using Valbeza.EquationEditor.Tree;
     using Valbeza.EquationEditor.Tree.Transform;
     using Valbeza.Xml;
@@ -113,7 +114,7 @@ namespace Valbeza.PersistentDataObjects
                 controlMathNode.visibilityLhsOfDefinition = LhsOfDefinitionVisibility.Hidden;
             }
 
-            if (inputControlType == InputControlTypes.RadioButton)
+            if (inputControlType == InputControlTypes.RadioButtonScriptableControl)
             {
                 return AggregateRadioButtons(_radioButtonsAggregatorCache, controlMathNode, controlProperties, controlData);
             }

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Xml;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.MC14Conversion;
-using Valbeza.Model.Calculation;
 using Valbeza.PersistentData;
 using Valbeza.Serialization;
 using Valbeza.Xml;
@@ -311,15 +310,15 @@ namespace Valbeza.PersistentDataObjects
             }
 
             var doc = new XmlDocument();
-            var definition = doc.CreateElement("ml", "define", MathcadConstants.MathNameSpaces["ml"]);
+            var definition = doc.CreateElement("ml", "define", XmlWorksheetData.MathNamespaceUri);
 
-            var function = doc.CreateElement("ml", "function", MathcadConstants.MathNameSpaces["ml"]);
-            var functionName = doc.CreateElement("ml", "id", MathcadConstants.MathNameSpaces["ml"]);
+            var function = doc.CreateElement("ml", "function", XmlWorksheetData.MathNamespaceUri);
+            var functionName = doc.CreateElement("ml", "id", XmlWorksheetData.MathNamespaceUri);
             // The helper's name id carries no labels.
             functionName.SetAttribute("labels", (string)new IdLabelToStringConverter().Convert(IdLabels.None, typeof(string), true, null));
             functionName.SetAttribute("xml:space", "preserve");
 
-            var localFuncVarsElement = doc.CreateElement("ml", "boundVars", MathcadConstants.MathNameSpaces["ml"]);
+            var localFuncVarsElement = doc.CreateElement("ml", "boundVars", XmlWorksheetData.MathNamespaceUri);
             localFuncVariables.Each(paramNode =>
             {
                 // ImportNode copies the nodes into the new document, so the source XML is not
@@ -327,8 +326,8 @@ namespace Valbeza.PersistentDataObjects
                 localFuncVarsElement.AppendChild(doc.ImportNode(paramNode, true));
             });
 
-            var apply = doc.CreateElement("ml", "apply", MathcadConstants.MathNameSpaces["ml"]);
-            var objectiveMethodName = doc.CreateElement("ml", "id", MathcadConstants.MathNameSpaces["ml"]);
+            var apply = doc.CreateElement("ml", "apply", XmlWorksheetData.MathNamespaceUri);
+            var objectiveMethodName = doc.CreateElement("ml", "id", XmlWorksheetData.MathNamespaceUri);
             objectiveMethodName.SetAttribute("xml:space", "preserve");
             XmlNode objectiveMethodParamsNode;
             if (objectiveMethodParams.Count == 1)
@@ -338,7 +337,7 @@ namespace Valbeza.PersistentDataObjects
             } else
             {
                 // This creates a <ml:sequence> as needed for objective functions taking more than one argument, which mathml expect when fed to minmax solver.
-                objectiveMethodParamsNode = doc.CreateElement("ml", "sequence", MathcadConstants.MathNameSpaces["ml"]);
+                objectiveMethodParamsNode = doc.CreateElement("ml", "sequence", XmlWorksheetData.MathNamespaceUri);
                 objectiveMethodParams.Each(paramNode =>
                 {
                     objectiveMethodParamsNode.AppendChild(doc.ImportNode(paramNode, true));

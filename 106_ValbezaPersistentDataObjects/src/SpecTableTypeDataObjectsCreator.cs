@@ -76,9 +76,9 @@ namespace Valbeza.PersistentDataObjects
         {
             XmlDocument maindoc = realNode.OwnerDocument;
 
-            XmlNode applyNode = XmlWorksheetData.CreateMLElement(maindoc, "apply", "http://schemas.vendor.example/math50");
-            XmlNode scaleNode = XmlWorksheetData.CreateMLElement(maindoc, "scale", "http://schemas.vendor.example/math50");
-            XmlNode matrixNode = XmlWorksheetData.CreateMLElement(maindoc, "matrix", "http://schemas.vendor.example/math50");
+            XmlNode applyNode = XmlWorksheetData.CreateMLElement(maindoc, "apply", "http://schemas.selnozo.com/math50");
+            XmlNode scaleNode = XmlWorksheetData.CreateMLElement(maindoc, "scale", "http://schemas.selnozo.com/math50");
+            XmlNode matrixNode = XmlWorksheetData.CreateMLElement(maindoc, "matrix", "http://schemas.selnozo.com/math50");
             XmlAttribute rows = maindoc.CreateAttribute("rows");
             rows.Value = DefaultRowsAndColumn;
             XmlAttribute cols = maindoc.CreateAttribute("cols");
@@ -86,7 +86,7 @@ namespace Valbeza.PersistentDataObjects
             matrixNode.Attributes.Append(rows);
             matrixNode.Attributes.Append(cols);
             matrixNode.AppendChild(realNode);
-            XmlNode placeholderNode = XmlWorksheetData.CreateMLElement(maindoc, "placeholder", "http://schemas.vendor.example/math50");
+            XmlNode placeholderNode = XmlWorksheetData.CreateMLElement(maindoc, "placeholder", "http://schemas.selnozo.com/math50");
 
             applyNode.AppendChild(scaleNode);
             applyNode.AppendChild(matrixNode);

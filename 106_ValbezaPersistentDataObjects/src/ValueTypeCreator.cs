@@ -47,7 +47,7 @@ namespace Valbeza.PersistentDataObjects
         public static valueType CreateValueTypeByMathXmlElement(XmlElement mathXml, DataObjectHelper helper)
         {
             return mathXml == null 
-                ? CreateFromMathXml(XmlWorksheetData.CreateMLElement(new XmlDocument(), "placeholder", "http://schemas.vendor.example/math30"), helper) 
+                ? CreateFromMathXml(XmlWorksheetData.CreateMLElement(new XmlDocument(), "placeholder", "http://schemas.selnozo.com/math30"), helper) 
                 : CreateFromMathXml(mathXml.FirstChild, helper);
         }
     }

@@ -109,7 +109,7 @@ namespace Valbeza.PersistentDataObjects
 
             // Every multi-choice control, including check boxes and submit buttons, is rendered as
             // a list box input control.
-            MathNode inputControl = InputControlNodeCreator.Create(InputControlTypes.ListBox, comboBoxData, null);
+            MathNode inputControl = InputControlNodeCreator.Create(InputControlTypes.ListBoxScriptableControl, comboBoxData, null);
             return CreateWebControlsEquationRegionTypeDataObject(inputControl, outputExpression, xmlRegionData, dataObjectHelper, annotation);
         }
         

@@ -5,7 +5,7 @@ namespace Valbeza.PersistentDataObjects {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.mathsoft.com/worksheet30")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.selnozo.com/worksheet30")]
     public class MC14presentationMathRenderingMathStyle {
         
         private string nameField;
@@ -154,7 +154,7 @@ namespace Valbeza.PersistentDataObjects {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.mathsoft.com/worksheet30")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.selnozo.com/worksheet30")]
     public class MC14presentationMathRenderingDimensionNames {
         
         private string massField;
@@ -277,7 +277,7 @@ namespace Valbeza.PersistentDataObjects {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.mathsoft.com/worksheet30")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.selnozo.com/worksheet30")]
     public class MC14presentationMathRenderingSymbolics {
         
         private MC14presentationMathRenderingSymbolicsDerivationstepsstyle derivationstepsstyleField;
@@ -330,7 +330,7 @@ namespace Valbeza.PersistentDataObjects {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.mathsoft.com/worksheet30")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.selnozo.com/worksheet30")]
     public class MC14presentationPageModel {
         
         private MC14presentationPageModelMargins marginsField;
@@ -534,7 +534,7 @@ namespace Valbeza.PersistentDataObjects {
             {
                 if (_xmlSerializer == null)
                     using (new Valbeza.Xml.XmlSerializerCreationWrapper())
-                        _xmlSerializer = new System.Xml.Serialization.XmlSerializer(_typeOfThis, new System.Xml.Serialization.XmlRootAttribute(_rootAttributeName) { Namespace = "http://schemas.mathsoft.com/worksheet30" });
+                        _xmlSerializer = new System.Xml.Serialization.XmlSerializer(_typeOfThis, new System.Xml.Serialization.XmlRootAttribute(_rootAttributeName) { Namespace = "http://schemas.selnozo.com/worksheet30" });
                 return _xmlSerializer;
             }
         }
@@ -549,7 +549,7 @@ namespace Valbeza.PersistentDataObjects {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.mathsoft.com/worksheet30")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.selnozo.com/worksheet30")]
     public class MC14presentationPageModelMargins {
         
         private float leftField;
@@ -605,7 +605,7 @@ namespace Valbeza.PersistentDataObjects {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.mathsoft.com/worksheet30")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.selnozo.com/worksheet30")]
     public class MC14presentationColorModel
     {
 
@@ -666,7 +666,7 @@ namespace Valbeza.PersistentDataObjects {
             {
                 if (_xmlSerializer == null)
                     using (new Valbeza.Xml.XmlSerializerCreationWrapper())
-                        _xmlSerializer = new System.Xml.Serialization.XmlSerializer(_typeOfThis, new System.Xml.Serialization.XmlRootAttribute(_rootAttributeName) { Namespace = "http://schemas.mathsoft.com/worksheet30" });
+                        _xmlSerializer = new System.Xml.Serialization.XmlSerializer(_typeOfThis, new System.Xml.Serialization.XmlRootAttribute(_rootAttributeName) { Namespace = "http://schemas.selnozo.com/worksheet30" });
                 return _xmlSerializer;
             }
         }
@@ -679,7 +679,7 @@ namespace Valbeza.PersistentDataObjects {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.mathsoft.com/worksheet30")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.selnozo.com/worksheet30")]
     public class MC14presentationColorModelPalette {
         
         private string itemidrefField;
@@ -699,7 +699,7 @@ namespace Valbeza.PersistentDataObjects {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.mathsoft.com/worksheet30")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.selnozo.com/worksheet30")]
     public class MC14presentationLanguage
     {
 
@@ -746,7 +746,7 @@ namespace Valbeza.PersistentDataObjects {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.mathsoft.com/worksheet30")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.selnozo.com/worksheet30")]
     public class headerFooterType {
         
         private headerFooterPaneType leftField;
@@ -804,7 +804,7 @@ namespace Valbeza.PersistentDataObjects {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.mathsoft.com/worksheet30")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.selnozo.com/worksheet30")]
     public class headerFooterPaneType {
         
         private headerFooterPaneTypeImage imageField;
@@ -836,7 +836,7 @@ namespace Valbeza.PersistentDataObjects {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.mathsoft.com/worksheet30")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.selnozo.com/worksheet30")]
     public class headerFooterPaneTypeImage {
         
         private string itemidrefField;
@@ -856,7 +856,7 @@ namespace Valbeza.PersistentDataObjects {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.mathsoft.com/worksheet30")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.selnozo.com/worksheet30")]
     public class MC14resultFormatFractionType:IMathcad14NumberFormat {
         
         private MC14resultFormatGeneralTypeImaginaryvalue imaginaryvalueField;
@@ -1055,7 +1055,7 @@ namespace Valbeza.PersistentDataObjects {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.mathsoft.com/worksheet30")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.selnozo.com/worksheet30")]
     public class MC14resultFormatEngineeringType:IMathcad14NumberFormat {
         
         private MC14resultFormatGeneralTypeImaginaryvalue imaginaryvalueField;

@@ -32,7 +32,7 @@ namespace Engine.Command {
             // override them.
             kernel.BatchMode            = false;
             kernel.Verbose              = true;  
-            kernel.AutoAdvanceAtEnd     = false;
+            kernel.AutoAdvanceAtEnd     = true;
 
             try {
 

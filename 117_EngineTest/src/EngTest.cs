@@ -1,10 +1,5 @@
 using System;
-using SelnoZo.Mathcad.Document;
 using System.Security.Principal;
-using SelnoZo.Mathcad.Application;
-using SelnoZo.Mathcad.MathML;
-using SelnoZo.Mathcad.Server;
-using Mcad = SelnoZo.Mathcad;
 using System.Xml.Serialization;
 
 namespace Engine.Test

@@ -14,8 +14,7 @@ using System.Xml.XPath;
 using Engine.Command;
 using Engine.Misc;
 
-using Mcd = Mathcad.Interfaces;
-using Mpl = Mathsoft.Mplsi;
+using Mcd = Lorrevex;
 
 using System.Globalization;
 
@@ -967,7 +966,7 @@ namespace Engine.Test
                 actual = CommandUtils.ToDisplayMatrixElement(
                   matrix,
                   indexList,
-                  m_Script.DisplayMode != DisplayModeName.NotXML);
+                  m_Script.DisplayMode != DisplayModeName.UnsimplifiedXML);
                 DoAssertPredicate(
                   bBreak,
                   what,
@@ -1036,13 +1035,13 @@ namespace Engine.Test
               scalar = CommandUtils.ToValueProxyMatrixElement(
                 matrix,
                 indexList,
-                m_Script.DisplayMode != DisplayModeName.NotXML).AsScalar;
+                m_Script.DisplayMode != DisplayModeName.UnsimplifiedXML).AsScalar;
             }
             else
             {
               Mathcad.Automation.IValueProxy proxy = m_Script.CurrentDocument.PeekValueProxy(
                   ToLocation(m_Arg2, false),
-                  m_Script.DisplayMode != DisplayModeName.NotXML);
+                  m_Script.DisplayMode != DisplayModeName.UnsimplifiedXML);
               // A result that is not a scalar (for example, a matrix without '@' indices) gives a
               // null scalar and fails below.
               scalar = (proxy == null) ? null : proxy.AsScalar;
@@ -1102,7 +1101,7 @@ namespace Engine.Test
             catch (AssertionFailure ex)
             {
               string actual_value = m_Script.ToDisplayString(m_Script.CurrentDocument.PeekValue(location));
-              ConsiderHinting(AssertionType.ErrMsg, ex, location, resultSoFar, errmsg, actual_value);
+              ConsiderHinting(AssertionType.Error, ex, location, resultSoFar, errmsg, actual_value);
               throw ex;
             }
           }
@@ -1235,7 +1234,7 @@ namespace Engine.Test
         {
           string more_problems = OtherErrorMessageAt(location);
           RegionClassification region_classification = m_Script.CurrentDocument.ClassifyRegionRequestAt(location);
-          if (region_classification == RegionClassification.NotEvaluable)
+          if (region_classification == RegionClassification.Inert)
           {
             e.AddHint("The specified region is not evaluable.");
             if (!m_Script.AutoEvalMode)
@@ -1272,7 +1271,7 @@ namespace Engine.Test
               e.AddHint("An error was reported at this location: {0}", FileUtils.ContractUnicode(errmsg));
             }
           }
-          else if (type == AssertionType.ErrMsg)
+          else if (type == AssertionType.Error)
           {
             if (e.Explicit && errmsg == CommandUtils.NoError
               && resultSoFar != null)
@@ -1584,7 +1583,7 @@ namespace Engine.Test
       m_Script.DisabledReason = why;
       m_Script.DisabledTags = tagList;
       m_Script.DisabledKind = kind;
-      m_Script.DocumentStatus = DocumentStatusName.Disabled;
+      m_Script.DocumentStatus = DocumentStatusName.disabled;
       // Only the Skip action stops the script. Interactive sessions keep running and only print a
       // notice, so the user is not cut off mid-session.
       if (action == IgnorableActionName.Skip)
@@ -1629,7 +1628,7 @@ namespace Engine.Test
       {
         if (lname.Equals("status"))
         {
-          DocumentStatusName status = DocumentStatusName.Running;
+          DocumentStatusName status = DocumentStatusName.none;
           try
           {
             status = (DocumentStatusName)Enum.Parse(typeof(DocumentStatusName), value.ToLowerInvariant());
@@ -1640,13 +1639,13 @@ namespace Engine.Test
           }
           // Disabled can only be reached through disable/injure, which also record the reason and
           // tags.
-          if (status == DocumentStatusName.Disabled)
+          if (status == DocumentStatusName.disabled)
           {
             SyntaxError("A document status may not be explicitly set to Disabled. Use the disable-unless command.");
           }
           // A status may be set once. Repeating the same status is allowed, but changing from a
           // non-Running status is an error.
-          if (m_Script.DocumentStatus != DocumentStatusName.Running && m_Script.DocumentStatus != status)
+          if (m_Script.DocumentStatus != DocumentStatusName.none && m_Script.DocumentStatus != status)
           {
             SyntaxError("Attempted to redefine document status (from {0} to {1}).", m_Script.DocumentStatus, status);
           }
@@ -2966,7 +2965,7 @@ namespace Engine.Test
     Update (i.e., replace) request at the current cursor position.")]
     public void OnUpdate()
     {
-      DoEdit(EditingModeName.Update);
+      DoEdit(EditingModeName.Replace);
     }
 
     [HandlerFor(
@@ -3367,7 +3366,7 @@ namespace Engine.Test
       }
       else if (EnoughStringEqual(mode, "UnsimplifiedXML"))
       {
-        m_Script.DisplayMode = DisplayModeName.NotXML;
+        m_Script.DisplayMode = DisplayModeName.UnsimplifiedXML;
       }
       else if (!StringEqual(mode, s_Missing))
       {
@@ -3385,7 +3384,7 @@ namespace Engine.Test
       }
       else
       {
-        UnitSystem unitSystem = UnitSystem.CGS;
+        UnitSystem unitSystem = UnitSystem.cgs;
         try
         {
           // The parse is case-insensitive. On failure, the error lists every UnitSystem name so

@@ -8,8 +8,6 @@ namespace Engine.Test
     using Engine.Misc;
     using Engine.Command;
     using SelveBex;
-    using OpenMath;
-    using MathCore;
 #if MCAD
 	using SelnoZo.Engineering.EfiCollabService;
 #endif
@@ -95,7 +93,7 @@ namespace Engine.Test
                         System.Text.StringBuilder supported = new System.Text.StringBuilder();
                         supported.Append("Currently supported flags are:");
                         foreach(object flag in System.Enum.GetValues(typeof(DocumentStatusName)))
-                            if(((DocumentStatusName)flag) != DocumentStatusName.Unknown)
+                            if(((DocumentStatusName)flag) != DocumentStatusName.none)
                                 supported.AppendFormat("\n  {0}", flag);
 
                         return string.Format("{0}\n{1}", e.Message, supported);
@@ -279,7 +277,7 @@ namespace Engine.Test
                 else if(arg.Equals("--xml") || arg.Equals("--XML") || arg.Equals("--Xml"))
                 {
                     // ALSO in engine (used to be '--disp')
-                    VirtualEditor.DefaultDisplayMode = DisplayModeName.Xml;
+                    VirtualEditor.DefaultDisplayMode = DisplayModeName.SimplifiedXML;
                     kernel.DisplayMode = VirtualEditor.DefaultDisplayMode;
                 }
                 else if(arg.Equals("--eval") || arg.Equals("-e"))
@@ -331,7 +329,7 @@ namespace Engine.Test
                 else if(arg.Equals("--muEval") || arg.Equals("--mueval") || arg.Equals("-mue"))
                 {
                     // ALSO in engine
-                    kernel.EnqueueRequest(GetArg(args, ++i, "muEval", "mu_exp"), InputModeName.Mupad);
+                    kernel.EnqueueRequest(GetArg(args, ++i, "muEval", "mu_exp"), InputModeName.MuPad);
                 }
                 else if(arg.Equals("--muRL") || arg.Equals("--murl") || arg.Equals("-mur"))
                 {

@@ -24,7 +24,7 @@ namespace Engine.Test
 			/// What mode of aggregation does this group use?
 			/// </summary>
 			///
-			private Engine.Command.AssertionGroupType m_AggregationMode = Engine.Command.AssertionGroupType.At_Least_One;
+			private Engine.Command.AssertionGroupType m_AggregationMode = Engine.Command.AssertionGroupType.Any;
 
 			/// <summary>
 			/// The number of times have we tried to asserted a predicate.
@@ -121,17 +121,17 @@ namespace Engine.Test
 				//
 				bool pass;
 				// Each mode counts only successes. For example, with 3 attempts and 1 success,
-				// Exactly_One and At_Least_One pass, while All and None fail. All passes vacuously
+				// One and Any pass, while All and None fail. All passes vacuously
 				// with 0 attempts, and so does None.
 				switch (m_AggregationMode)
 				{
 				case Engine.Command.AssertionGroupType.None:
 					pass = (m_AssertSuccesses == 0);
 					break;
-				case Engine.Command.AssertionGroupType.Exactly_One:
+				case Engine.Command.AssertionGroupType.One:
 					pass = (m_AssertSuccesses == 1);
 					break;
-				case Engine.Command.AssertionGroupType.At_Least_One:
+				case Engine.Command.AssertionGroupType.Any:
 					pass = (m_AssertSuccesses > 0);
 					break;
 				case Engine.Command.AssertionGroupType.All:
@@ -1194,7 +1194,7 @@ namespace Engine.Test
 			m_FileContents = text;
 			m_Interactive = false;
 
-			m_DocumentStatus = DocumentStatusName.Idle;
+			m_DocumentStatus = DocumentStatusName.none;
 		}
 
 		/// <summary>
@@ -2019,7 +2019,7 @@ namespace Engine.Test
 			// We may be in non-verbose mode when this happens, so force safety.
 			//
 			AlertLevelName old_level = m_Supervisor.AlertLevel;
-			m_Supervisor.AlertLevel = AlertLevelName.Safe;
+			m_Supervisor.AlertLevel = AlertLevelName.None;
 
 			// The "section" may or may not have already been shown and/or the
 			// sticky "notes" may or may not have already been shown (if we are in
@@ -2035,7 +2035,7 @@ namespace Engine.Test
 
 			// Hack in an alert, too.
 			//
-			m_Supervisor.AlertLevel = AlertLevelName.Unsafe;
+			m_Supervisor.AlertLevel = AlertLevelName.High;
 			m_Supervisor.ShowError(str);
 
 			if (m_Supervisor.m_XmlDocument != null)

@@ -44,7 +44,7 @@ namespace Engine.Command {
         // them up.
         CommandKernel.DefaultAssemblyPath = s_AssemblyPath;
         CommandKernel.DefaultBatchMode = true;
-        VirtualEditor.DefaultDisplayMode = DisplayModeName.Normal;
+        VirtualEditor.DefaultDisplayMode = DisplayModeName.String;
 
         // reformat(source, transform(transform[0], transform1[...], ...)):
         StringWriter stringWriter = new StringWriter();
@@ -58,7 +58,7 @@ namespace Engine.Command {
         if (s_TestMode) {
           if (s_Verbose) Console.WriteLine("Script from {0} ...\n{1}\n", source, commands);
           string message;
-          testScript = TestScript.TryCreateFromVirtualFile(out message, source, commands);
+          testScript = TestScript.TryCreateFromVirtualFile(out message, commands, source);
           if (testScript == null) {
             Console.WriteLine(message);
             return 1;

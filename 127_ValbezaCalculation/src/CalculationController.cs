@@ -12,7 +12,6 @@ using System.Threading;
 using System.Windows.Threading;
 using Engine;
 using Mathcad.Automation;
-using Mpl.CS.Interp;
 using Mpl.Run;
 using Valbeza.Calculation.Core;
 using Valbeza.Calculation.Core.Support;
@@ -76,7 +75,7 @@ namespace Valbeza.Calculation
             // undefined unit system. The returned handles mark the import request, and the custom
             // unit-system slot follows it.
             var engine = _engineBuilder.CreateEngine(
-                string.Format(EngineBuilder.ImportRequestFormat, UnitSystems.Undefined), out int importRequestHandle, out int initialHandle);
+                string.Format(EngineBuilder.ImportRequestFormat, UnitSystems.None), out int importRequestHandle, out int initialHandle);
             var controller = new CalculationController(context, engine, importRequestHandle, initialHandle);
             _boundControllers.Add(controller);
             return controller;
@@ -310,18 +309,18 @@ namespace Valbeza.Calculation
             var dispatchedEngineCallbackHandler = HandlersFactory.CreateEngineCallbackHandler(calculatable, _contextThreadDispatcher, IsCalculatableInContext, _engineOptions);
             switch (status)
             {
-                case NodeStatus.kEnginePreEvalNotification:
-                    dispatchedEngineCallbackHandler.SetSynchronizationStatus(SynchronizationStatus.kInProcess);
+                case NodeStatus.QUEUE_NOTIFY:
+                    dispatchedEngineCallbackHandler.SetSynchronizationStatus(SynchronizationStatus.Pending);
                     break;
-                case NodeStatus.kEngineEvalReadyNotification:
-                case NodeStatus.kEngineEvalNotReadyNotification:
-                    dispatchedEngineCallbackHandler.SetCalculatingStatus(status);
+                case NodeStatus.NODE_COMPUTING:
+                case NodeStatus.NODE_NOT_COMPUTING:
+                    dispatchedEngineCallbackHandler.SetCalculatingStatus((CalculatingStatus)status);
                     break;
-                case NodeStatus.kEnginePostEvalNotification:
+                case NodeStatus.NOTIFY:
                     dispatchedEngineCallbackHandler.SetResult(handle, _engine, _handleToICalculatableMap);
                     break;
-                case NodeStatus.kEngineParseErrorNotification:
-                    dispatchedEngineCallbackHandler.SetSynchronizationStatus(SynchronizationStatus.kOutOfSync);
+                case NodeStatus.CALENDAR_ERROR:
+                    dispatchedEngineCallbackHandler.SetSynchronizationStatus(SynchronizationStatus.Unsynchronized);
                     break;
             }
         }
@@ -780,7 +779,7 @@ namespace Valbeza.Calculation
             _iCalculatableToHandleMap.Remove(calculatable);
             // Only the parent's handle was removed from the engine, yet every descendant is
             // unmapped and marked as deleting here.
-            calculatable.SetCalculatingStatus(CalculatingStatus.kDeleting);
+            calculatable.SetCalculatingStatus(CalculatingStatus.Deleting);
 
             if (IsAggregate(calculatable))
             {
@@ -930,7 +929,7 @@ namespace Valbeza.Calculation
         private void HandleCalculatableUpdated(ICalculatable calc)
         {
             string rl = calc.Rl;
-            calc.SetSynchronizationStatus(SynchronizationStatus.kInProcess);
+            calc.SetSynchronizationStatus(SynchronizationStatus.Pending);
             if (calc is ICalculatableWithDataExchange dataExchangeCalc)
             {
                 // Advancing the cookie here makes results from the earlier evaluation that are
@@ -957,7 +956,7 @@ namespace Valbeza.Calculation
                 EngineResult result = calcWithResult.EngineResult;
                 // The stored result is marked in process with the new cookie, so a stale queued
                 // update cannot restore the previous state.
-                calcWithResult.EngineResult = new EngineResult(result, SynchronizationStatus.kInProcess);
+                calcWithResult.EngineResult = new EngineResult(result, SynchronizationStatus.Pending);
             }
 
             int cutMarker = _iCalculatableToHandleMap[calc].engineHandle;
@@ -1091,7 +1090,7 @@ namespace Valbeza.Calculation
                 // Pre-evaluation is where a new evaluation begins, so the cookie is advanced here
                 // on the callback thread. Results that were queued before this point then fail the
                 // up-to-date check.
-                if (syncStatus == SynchronizationStatus.kInProcess)
+                if (syncStatus == SynchronizationStatus.Pending)
                 {
                     // increment cookie for each component results as we process them in the call back thread
                     IncrementComponentCookie();
@@ -1314,14 +1313,14 @@ namespace Valbeza.Calculation
                     calcWithResult.EngineResult = new EngineResult(
                         result,
                         errorClone != null ? new EngineErrorCollection { errorClone } : null,
-                        SynchronizationStatus.kInSync);
+                        SynchronizationStatus.Synchronized);
                 }
 
                 // The error is set before the result and sync status is set last. Observers then
                 // see a complete result and error by the time the region reports itself in sync.
                 _encapsulatedCalculatable.SetError(error);
                 _encapsulatedCalculatable.SetResult(result);
-                _encapsulatedCalculatable.SetSynchronizationStatus(SynchronizationStatus.kInSync);
+                _encapsulatedCalculatable.SetSynchronizationStatus(SynchronizationStatus.Synchronized);
             }
 
             public virtual void SetAutoSelectAlgorithm(IDictionary<int, string> autoAlgorithmMap)
@@ -1571,7 +1570,7 @@ namespace Valbeza.Calculation
                 // thread.
                 if (calcWithCache != null && calcWithCache.Result != null && calcWithCache.Result.Equals(result) && calcWithCache.Error == null)
                 {
-                    setSyncResultAndError = () => { DispatchedSetSynchronizationStatus(SynchronizationStatus.kInSync); };
+                    setSyncResultAndError = () => { DispatchedSetSynchronizationStatus(SynchronizationStatus.Synchronized); };
                 }
                 else
                 {
@@ -1612,7 +1611,7 @@ namespace Valbeza.Calculation
                 {
                     if (simpleCalculatable.SystemOrigin.Value.Equals(origin))
                     {
-                        setSyncResultAndError = () => { DispatchedSetSynchronizationStatus(SynchronizationStatus.kInSync); };
+                        setSyncResultAndError = () => { DispatchedSetSynchronizationStatus(SynchronizationStatus.Synchronized); };
                     }
                 }
 
@@ -1651,7 +1650,7 @@ namespace Valbeza.Calculation
                 // successful evaluation just marks them in sync.
                 if (calcWithCache != null && calcWithCache.Error == null)
                 {
-                    setSyncResultAndError = () => { DispatchedSetSynchronizationStatus(SynchronizationStatus.kInSync); };
+                    setSyncResultAndError = () => { DispatchedSetSynchronizationStatus(SynchronizationStatus.Synchronized); };
                 }
                 else
                 {
@@ -1693,7 +1692,7 @@ namespace Valbeza.Calculation
             /// </summary>
             public override void SetResult(int handle, IEngine engine, Dictionary<int, ICalculatable> handleToICalculatableMap)
             {
-                base.SetSynchronizationStatus(SynchronizationStatus.kInSync);
+                base.SetSynchronizationStatus(SynchronizationStatus.Synchronized);
             }
         }
 

@@ -68,33 +68,33 @@ namespace Valbeza.Calculation
     /// </summary>
     private static EngineDefType ParseTypeString(string engineTypeStr)
     {
-      EngineDefType schemaType = EngineDefType.variable;
+      EngineDefType schemaType = EngineDefType.Value;
       // Function types are checked first because they may also contain "Matrix" or "Value" in
       // their argument or result types.
       if (engineTypeStr.Contains("->")) // Math does use ->, even with unicode arrows
       {
-        schemaType = EngineDefType.function;
+        schemaType = EngineDefType.Function;
       }
       else if (engineTypeStr.Contains("Matrix") || engineTypeStr.Contains("MatVal"))
       {
-        schemaType = EngineDefType.matrix;
+        schemaType = EngineDefType.Matrix;
       }
       else if (engineTypeStr.Contains("Value"))
       {
-        schemaType = EngineDefType.variable;
+        schemaType = EngineDefType.Value;
       }
       else
       {
         if (engineTypeStr == "a") // termos
         {
-          schemaType = EngineDefType.variable;
+          schemaType = EngineDefType.Value;
         }
         else if (new Regex("^V\\s*{\\s*([^0-9\\.\\s\\p{C}]|[\\u0086\\u0087])([^\\s\\p{C}]|[\\u0086\\u0087])*" +
           "$|^(\\.([0-9]*([^0-9\\s\\p{C}]|[\\u0086\\u0087])[0-9]*)*)\\s*}\\s*$").IsMatch(engineTypeStr))
                  //"V {identifier_start_char [identifier]}"
                  //variable that looks like vector
         {
-          schemaType = EngineDefType.variable;
+          schemaType = EngineDefType.Value;
         }
         else
         {

@@ -75,6 +75,50 @@ namespace Valbeza
         }
 
         /// <summary>
+        /// The item alone, or nothing when it is null.
+        /// </summary>
+        public static IEnumerable<T> YieldOrEmpty<T>(this T item) where T : class
+        {
+            if (item != null)
+            {
+                yield return item;
+            }
+        }
+
+        /// <summary>
+        /// True when the sequence has items and all are equal; <paramref name="value"/> is then
+        /// that value (else its default).
+        /// </summary>
+        public static bool HasCommonValue<T>(this IEnumerable<T> items, out T value)
+        {
+            value = default(T);
+            var first = true;
+            foreach (var item in items)
+            {
+                if (first)
+                {
+                    value = item;
+                    first = false;
+                }
+                else if (!EqualityComparer<T>.Default.Equals(value, item))
+                {
+                    value = default(T);
+                    return false;
+                }
+            }
+            return !first;
+        }
+
+        /// <summary>
+        /// The value that <paramref name="getValue"/> gives for every item, or
+        /// <paramref name="defaultValue"/> when there are no items or they differ.
+        /// </summary>
+        public static TValue GetCommonValue<T, TValue>(this IEnumerable<T> items, Func<T, TValue> getValue, TValue defaultValue)
+        {
+            return items.Select(getValue).HasCommonValue(out var value) ? value : defaultValue;
+        }
+
+        /// <summary>
         /// The integers from <paramref name="from"/> to <paramref name="to"/>, both included.
         /// </summary>
         public static IEnumerable<int> Range(int from, int to)

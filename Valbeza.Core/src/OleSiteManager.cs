@@ -13,7 +13,13 @@ namespace Valbeza.OLE
         BrokenLink,
         MissingData,
         NotRegistered,
-        Other
+        Other,
+        // The codes the OLE site (131) converts the native wrapper's results to.
+        Successful = OK,
+        ObjectError,
+        InvalidFormat,
+        InvalidVerb,
+        ApiError
     }
 
     /// <summary>

@@ -6,6 +6,8 @@ namespace Valbeza.FunctionalitiesLimitation
     /// </summary>
     public enum EnumFunctionalityKey
     {
+        // The default value: a function category or a control without a key of its own.
+        GlobalCategory,
         INVALID,
         Undefined,
         BeginFrameDropdown,
@@ -21,10 +23,10 @@ namespace Valbeza.FunctionalitiesLimitation
         EditCurrentGotoPage,
         EditingComboBoxControl,
         EquilibriumEditSystemOfEqnsComboBoxSelection,
+        DisplayWhiteboard,
         ExactArithmetics,
         FK_OleContainerToggleActivate,
         FindAndReplaceSubscripts,
-        GlobalCategory,
         GoToFirstError,
         GoToLastError,
         GoToNextError,

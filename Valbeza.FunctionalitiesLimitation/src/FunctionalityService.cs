@@ -11,7 +11,8 @@ namespace Valbeza.Services
 
     /// <summary>
     /// Which of the limited functionalities (<see cref="EnumFunctionalityKey"/>) the licence
-    /// allows: all of them under a valid licence from <see cref="LicenseManager"/>, none without.
+    /// allows: all of them under a valid premium licence from <see cref="LicenseManager"/>;
+    /// without one (or with an Express licence), the ones the freemium edition keeps.
     /// </summary>
     public class FunctionalityService : IFunctionalityService
     {
@@ -20,7 +21,8 @@ namespace Valbeza.Services
         public bool IsFunctionalityEnabled(EnumFunctionalityKey functionalityKey)
         {
             var licenseManager = LicenseManager.Instance;
-            return licenseManager != null && licenseManager.HasValidLicense;
+            return FunctionalitiesLimitationDictionary.IsInFreemium(functionalityKey)
+                || licenseManager != null && licenseManager.HasValidLicense && licenseManager.LicenseType != LicenseType.Express;
         }
     }
 
@@ -50,6 +52,11 @@ namespace Valbeza.Services
         public bool IsFunctionalityEnabled(EnumFunctionalityKey functionalityKey)
         {
             return FunctionalityService.Instance.IsFunctionalityEnabled(functionalityKey);
+        }
+
+        public EnumFunctionalityBehaviorKey GetFunctionalityBehaviorKey(EnumFunctionalityKey functionalityKey)
+        {
+            return IsFunctionalityEnabled(functionalityKey) ? EnumFunctionalityBehaviorKey.Enabled : EnumFunctionalityBehaviorKey.DisabledWithPopup;
         }
 
         private void Subscribe()

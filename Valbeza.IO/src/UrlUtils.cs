@@ -19,5 +19,26 @@ namespace Valbeza.IO
             }
             return uri.IsAbsoluteUri && uri.IsFile ? uri.LocalPath : uri.OriginalString;
         }
+
+        /// <summary>
+        /// Opens an address, file or folder with the program the system has for it; false when
+        /// there is none or it cannot be started.
+        /// </summary>
+        public static bool TryOpenUrl(string url)
+        {
+            if (string.IsNullOrEmpty(url))
+            {
+                return false;
+            }
+            try
+            {
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
     }
 }

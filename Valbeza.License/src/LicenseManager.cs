@@ -14,7 +14,7 @@ namespace Valbeza.License
     /// <see cref="CreateInstance"/>; without a licence granted by it the program runs unlicensed
     /// and <see cref="HasValidLicense"/> stays false.
     /// </summary>
-    public class LicenseManager : INotifyPropertyChanged
+    public class LicenseManager : ILicenseManager
     {
         private readonly ILicenseProvider _provider;
         private readonly ResourceDictionary _messages;
@@ -62,6 +62,23 @@ namespace Valbeza.License
         public bool IsEngNb => false;
 
         public bool IsEngNbPlus => false;
+
+        /// <summary>
+        /// At the program's start, when no licence is granted, starts the licence wizard (beside
+        /// the program) so that the user can get one.
+        /// </summary>
+        public void LaunchLicenseWizardAtStartupIfNeeded()
+        {
+            if (HasValidLicense)
+            {
+                return;
+            }
+            var wizard = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LicenseWizard.exe");
+            if (File.Exists(wizard))
+            {
+                System.Diagnostics.Process.Start(wizard);
+            }
+        }
 
         /// <summary>
         /// Asks the licence source for a licence and takes on what it answers.

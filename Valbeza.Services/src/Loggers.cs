@@ -29,6 +29,11 @@ namespace Valbeza.Services
         /// Writes the exception to a log file and returns its path, or null when it could not be written.
         /// </summary>
         string LogException(Exception exception);
+
+        /// <summary>
+        /// The path of the log file written last, or null.
+        /// </summary>
+        string GetLastApplicationLogPath();
     }
 
     /// <summary>
@@ -94,9 +99,14 @@ namespace Valbeza.Services
     /// </summary>
     public class ExceptionLogger : ApplicationLogger, IExceptionLogger
     {
+        /// <summary>
+        /// The program whose exceptions these are; its name starts the log files' names.
+        /// </summary>
+        public string SubProduct { get; set; }
+
         public string LogException(Exception exception)
         {
-            return WriteToLog("Exception", $"{DateTime.Now:O}{Environment.NewLine}{exception}");
+            return WriteToLog(SubProduct == null ? "Exception" : SubProduct + "_Exception", $"{DateTime.Now:O}{Environment.NewLine}{exception}");
         }
     }
 }

@@ -102,7 +102,10 @@ namespace Valbeza.Undo
             }
             var command = _current.UndoStack[_current.UndoStack.Count - 1];
             _current.UndoStack.RemoveAt(_current.UndoStack.Count - 1);
-            command.Undo();
+            using (EnvironmentScope.EnterUndoOrRedo())
+            {
+                command.Undo();
+            }
             _current.RedoStack.Push(command);
         }
 
@@ -113,7 +116,10 @@ namespace Valbeza.Undo
                 return;
             }
             var command = _current.RedoStack.Pop();
-            command.Redo();
+            using (EnvironmentScope.EnterUndoOrRedo())
+            {
+                command.Redo();
+            }
             _current.UndoStack.Add(command);
         }
 

@@ -88,7 +88,7 @@ namespace Valbeza.Undo
             Name = name;
         }
 
-        public string Name { get; }
+        public string Name { get; set; }
 
         public IList<IUndoableCommand> Commands => _commands;
 

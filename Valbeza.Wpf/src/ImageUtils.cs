@@ -66,6 +66,30 @@ namespace Valbeza.Wpf
         }
 
         /// <summary>
+        /// The DPI scale of the visual's window; 1 by 1 while the visual is not shown.
+        /// </summary>
+        public static Size DpiScaleForVisual(this Visual visual)
+        {
+            var scale = DpiScaleForVisual(visual, out _);
+            return scale.IsEmpty ? new Size(1, 1) : scale;
+        }
+
+        /// <summary>
+        /// The image at the URI, read whole when it is created (the file is not held open) and
+        /// not taken from the image cache.
+        /// </summary>
+        public static BitmapImage CreateBitmapImageWithCacheOptions(Uri uri)
+        {
+            var image = new BitmapImage();
+            image.BeginInit();
+            image.UriSource = uri;
+            image.CacheOption = BitmapCacheOption.OnLoad;
+            image.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+            image.EndInit();
+            return image;
+        }
+
+        /// <summary>
         /// The size of the image in pixels, whatever resolution it was made for.
         /// </summary>
         public static Size GetArchitectureIndependentSize(this BitmapSource bitmap)

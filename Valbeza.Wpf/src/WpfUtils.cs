@@ -396,6 +396,17 @@ namespace Valbeza.Wpf
         }
 
         /// <summary>
+        /// Measures, arranges and lays out the element at the given size now, though it is not
+        /// shown, so that its visual tree is built.
+        /// </summary>
+        public static void ForceRendering(this UIElement element, Size size)
+        {
+            element.Measure(size);
+            element.Arrange(new Rect(size));
+            element.UpdateLayout();
+        }
+
+        /// <summary>
         /// Processes the dispatcher's pending work down to background priority.
         /// </summary>
         public static void DoEvents()

@@ -21,11 +21,27 @@ namespace Valbeza.Xml
             return node is XmlElement element && element.LocalName == localName ? element : null;
         }
 
-        public static void AddAttribute(XmlElement element, string name, string value)
+        public static void AddAttribute(this XmlElement element, string name, string value)
         {
             XmlAttribute attribute = element.OwnerDocument.CreateAttribute(name);
             attribute.Value = value;
             element.Attributes.Append(attribute);
+        }
+
+        /// <summary>
+        /// Appends a child element holding the text, as a CDATA section when asked (free text that
+        /// may hold markup); a null text gives an empty element.
+        /// </summary>
+        public static XmlElement AddChild(this XmlElement element, string name, string text, bool asCData)
+        {
+            XmlDocument document = element.OwnerDocument;
+            XmlElement child = document.CreateElement(name);
+            if (text != null)
+            {
+                child.AppendChild(asCData ? (XmlNode)document.CreateCDataSection(text) : document.CreateTextNode(text));
+            }
+            element.AppendChild(child);
+            return child;
         }
 
         public static XElement XmlNodeToXElement(XmlNode node)

@@ -1,58 +1,142 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Reflection;
 using Engine.Command;
 using Xunit;
 
 namespace Engine.Tests
 {
     // The engine as the console tools join it: a CommandKernel, whose document makes the engine
-    // through the factory (MCFront12 loaded by name) and puts its import request first.
+    // through the factory (MCFront12 loaded by name) and puts its import request first. The tools
+    // are started at their entry points; their output is read from the console.
     public class EngineTests : IDisposable
     {
         readonly CommandKernel m_kernel = new CommandKernel();
+        readonly string m_dir = Path.Combine(Path.GetTempPath(), "EngineTests." + Guid.NewGuid().ToString("N"));
+
+        public EngineTests()
+        {
+            Directory.CreateDirectory(m_dir);
+        }
 
         public void Dispose()
         {
             m_kernel.Unload();
+            VirtualEditor.DefaultDisplayMode = DisplayModeName.SimplifiedXML; // ReformatCommand sets String
+            Directory.Delete(m_dir, true);
         }
 
-        // McEngCmd: requests queued on the command line, answered on the console.
-        string RunBatch(params CommandPair[] requests)
+        static string Run(Func<object> main, out object result)
         {
-            m_kernel.BatchMode = true;
-            m_kernel.Verbose = false;
-            m_kernel.AutoAdvanceAtEnd = false;
-            foreach (CommandPair p in requests)
-                m_kernel.EnqueueRequest(p);
             TextWriter old = Console.Out;
             StringWriter output = new StringWriter();
             Console.SetOut(output);
-            try { m_kernel.ProcessRequests(); }
+            try { result = main(); }
             finally { Console.SetOut(old); }
             return output.ToString();
         }
 
-        [Fact]
-        public void McEngCmdPrintsWhatTheEngineComputes()
+        static string RunTool(string assembly, params string[] args)
         {
-            string output = RunBatch(new CommandPair("3*4", InputModeName.Mathcad));
+            object ignored;
+            MethodInfo main = Assembly.Load(assembly).EntryPoint;
+            return Run(() => main.Invoke(null, new object[] { args }), out ignored);
+        }
+
+        string File(string name, string text)
+        {
+            string path = Path.Combine(m_dir, name);
+            System.IO.File.WriteAllText(path, text);
+            return path;
+        }
+
+        [Fact]
+        public void McEngCmdBatchRequestsBuildAWorksheet()
+        {
+            string output = RunTool("McEngCmd", "-b", "-mce", "a:=3", "-mce", "a*4");
 
             Assert.DoesNotContain("Error", output);
-            Assert.Contains("12", output);
+            Assert.Contains("a*4" + Environment.NewLine + "<ml:real>12</ml:real>", output);
         }
 
         [Fact]
         public void UndefinedNameIsTheEnginesError()
         {
-            string output = RunBatch(new CommandPair("(op_add b (number 1))", InputModeName.RL));
+            string output = RunTool("McEngCmd", "-b", "-q", "-rle", "(op_add b (number 1))");
 
             Assert.StartsWith("Error: ", output);
             Assert.Contains("undefined_variable\tb", output);
         }
 
-        // mcengtest: regions inserted one after another; a changed definition recomputes the
-        // regions that use it, and the document waits for the new value.
+        [Fact]
+        public void McEngCmdLoopAnswersUntilQuit()
+        {
+            TextReader old = Console.In;
+            Console.SetIn(new StringReader("(define x (number 6))\n(op_mult x (number 7))\nquit\n(number 1)\n"));
+            try
+            {
+                string output = RunTool("McEngCmd", "-q");
+                Assert.Equal(new[] { "<null/>", "<ml:real>42</ml:real>" },
+                    output.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
+            }
+            finally { Console.SetIn(old); }
+        }
+
+        // mcengtest: a script's assertions are counted, passing and failing; setvalue gives a
+        // region a value that the regions using it recompute with.
+        [Fact]
+        public void McEngTestCountsAssertions()
+        {
+            CommandKernel.WriteOverview = false;
+            string script = File("small.test",
+                "mode display String\n" +
+                "insert (define a (number 3))\n" +
+                "insert (op_mult a (number 4))\n" +
+                "wait all\n" +
+                "assert value 1 = 12\n" +
+                "go 0\n" +
+                "setvalue (number 5)\n" +
+                "wait all\n" +
+                "assert value 1 = 21\n" +
+                "frobnicate\n");
+            object code;
+            string output = Run(() => Engine.Test.ScriptDriver.Main(new[] { script }), out code);
+
+            Assert.Contains("Expected = 21\n Actual =   20", output.Replace("\r", ""));
+            Assert.Contains("Error: Unknown command: frobnicate", output);
+            Assert.Contains("Assertions: 1 of 2 (50%) succeeded.", output);
+        }
+
+        [Fact]
+        public void ReformatCommandPrintsAndEvaluatesTheWorksheet()
+        {
+            string sheet = File("small.xmcd",
+                "<worksheet xmlns='http://schemas.selnozo.com/worksheet30' xmlns:ml='http://schemas.selnozo.com/math30'><regions>" +
+                "<region><math><ml:define><ml:id>a</ml:id><ml:real>3</ml:real></ml:define></math></region>" +
+                "<region><math><ml:eval><ml:apply><ml:mult/><ml:id>a</ml:id><ml:real>4</ml:real></ml:apply></ml:eval></math></region>" +
+                "</regions></worksheet>");
+
+            string script = RunTool("ReformatCommand", sheet);
+            Assert.Equal("start\ninsert (define a (number 3))\ninsert (op_mult a (number 4))\n", script.Replace("\r", "").TrimEnd('\n') + "\n");
+
+            string results = RunTool("ReformatCommand", "--eval", sheet);
+            Assert.Equal(new[] { "{null}", "12" }, results.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
+        }
+
+        [Fact]
+        public void UnknownOptionsStopTheTools()
+        {
+            Assert.Contains("Unknown command line argument: --bogus", RunTool("McEngCmd", "--bogus", "-e", "(number 1)"));
+            object code;
+            string output = Run(() => Engine.Test.ScriptDriver.Main(new[] { "--bogus" }), out code);
+            Assert.Contains("No tests performed.", output);
+            Assert.Equal(1, code);
+            Assert.Contains("Unknown argument: --bogus", RunTool("ReformatCommand", "--bogus"));
+        }
+
+        // The kernel's regions: a changed definition recomputes the regions that use it, and the
+        // document waits for the new value.
         [Fact]
         public void ChangedDefinitionRecomputesItsUsers()
         {

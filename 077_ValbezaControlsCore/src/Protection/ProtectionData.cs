@@ -44,6 +44,18 @@ namespace Valbeza.Controls.Core.Protection
         }
 
         /// <summary>
+        /// The protection as a worksheet saved it: the password already encrypted (none for null or
+        /// empty).
+        /// </summary>
+        public ProtectionData(byte[] encryptedPassword, DateTime timestamp, bool showTimestamp, ProtectionLevel protectionLevel)
+        {
+            EncryptedPassword = encryptedPassword != null && encryptedPassword.Length > 0 ? encryptedPassword : null;
+            Timestamp = timestamp;
+            ShowTimestamp = showTimestamp;
+            Level = protectionLevel;
+        }
+
+        /// <summary>
         /// The protection read from a worksheet of that format version, with its password encrypted
         /// the current way.
         /// </summary>

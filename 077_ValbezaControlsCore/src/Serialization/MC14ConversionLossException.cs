@@ -17,6 +17,11 @@ namespace Valbeza.Controls.Core.Serialization
          Messages = new[] { message };
       }
 
+      public MC14ConversionLossException(string message)
+         : this(message, null)
+      {
+      }
+
       [JetBrains.Annotations.UsedImplicitly]
       public MC14ConversionLossException(string[] messages)
       {

@@ -3,16 +3,6 @@ using System.Collections.Generic;
 namespace Engine
 {
     /// <summary>
-    /// Engine variables the host sets and reads by name.
-    /// </summary>
-    public interface IBuiltin
-    {
-        object GetVariable(string name);
-        void SetVariable(string name, object value);
-        void UnsetVariable(string name);
-    }
-
-    /// <summary>
     /// What an engine asks of the factory that made it.
     /// </summary>
     public interface IFactoryCallbacks

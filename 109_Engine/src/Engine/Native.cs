@@ -128,6 +128,9 @@ namespace Engine
   /// </summary>
   public class AlgoInfo
   {
+    public int Region;
+    public int Tag;
+    public string Name;
   }
 
   /// <summary>

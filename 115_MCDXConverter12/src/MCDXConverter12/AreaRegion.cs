@@ -8,8 +8,8 @@ namespace MCDXConverter12
 
     using Valbeza;
     using Valbeza.PersistentDataObjects;
-    using Ptc.Serialization;
-    using Ptc.Wpf;
+    using Valbeza.Serialization;
+    using Valbeza.Wpf;
 
     /// <summary>
     /// Represents an area region.

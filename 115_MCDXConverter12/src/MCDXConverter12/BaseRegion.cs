@@ -10,11 +10,8 @@ namespace MCDXConverter12
     using System.Xml;
 
     using Valbeza;
-    using Ptc.CoreExtensions;
     using Valbeza.PersistentDataObjects;
-    using Ptc.Wpf;
-
-    using File = Ptc.CoreExtensions.File;
+    using Valbeza.Wpf;
 
     /// <summary>
     /// Represents a region.
@@ -102,6 +99,22 @@ namespace MCDXConverter12
         /// for matching regions included in an area.
         /// </summary>
         protected uint RegionID { get; private set; }
+
+        /// <summary>
+        /// Hidden from COM (see IRegion); both accessors throw, the annotations are kept in
+        /// AnnotationsCollection.
+        /// </summary>
+        public string Annotation
+        {
+            get
+            {
+                throw new NotImplementedException();
+            }
+            set
+            {
+                throw new NotImplementedException();
+            }
+        }
 
         /// <summary>
         /// Gets the Worksheet Region Type data object from the COM object.

@@ -4,17 +4,15 @@ using System.Runtime.InteropServices;
 using Valbeza;
 using Valbeza.Controls;
 using Valbeza.Controls.Core;
-using Valbeza.Controls.Core.DataPointsPlot;
 using Valbeza.Controls.Core.Serialization;
-using Ptc.IO;
+using Valbeza.IO;
 using Valbeza.PersistentData;
 using Valbeza.PersistentDataObjects;
-using Ptc.Services;
+using Valbeza.Services;
 using ConverterShared;
-using McdxConverterHelper;
+using static MCDXConverter12.McdxConverterHelper;
 using MCDXSerializer;
-using Valbeza.Controls.MatrixGrid.Service;
-using Ptc.Serialization;
+using Valbeza.Serialization;
 
 namespace MCDXConverter12
 {

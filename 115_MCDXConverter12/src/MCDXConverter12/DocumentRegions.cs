@@ -8,9 +8,8 @@ using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.Serialization;
 using Valbeza.PersistentData;
 using Valbeza.PersistentDataObjects;
-using Valbeza.PersistentDataObjects.MathControlRegion;
-using Ptc.Serialization;
-using McdxConverterHelper;
+using Valbeza.Serialization;
+using static MCDXConverter12.McdxConverterHelper;
 
 namespace MCDXConverter12
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
-using McdxConverterHelper;
+using static MCDXConverter12.McdxConverterHelper;
 using Valbeza.PersistentData;
 using Valbeza.PersistentDataObjects;
 

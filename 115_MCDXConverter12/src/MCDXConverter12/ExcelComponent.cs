@@ -8,7 +8,7 @@ namespace MCDXConverter12
 
     using Valbeza;
     using Valbeza.PersistentDataObjects;
-    using Ptc.Wpf;
+    using Valbeza.Wpf;
 
     using File = System.IO.File;
 
@@ -277,9 +277,9 @@ namespace MCDXConverter12
         {
             try
             {
-                // The incoming DrawAspect is stored in a Mathcad14DrawAspect property; this relies
-                // on an implicit conversion between the two types.
-                DrawAspect = drawAspect;
+                // The incoming DrawAspect is stored in a Mathcad14DrawAspect property; the two
+                // enums have the same values.
+                DrawAspect = (Mathcad14DrawAspect)drawAspect;
             }
             catch
             {

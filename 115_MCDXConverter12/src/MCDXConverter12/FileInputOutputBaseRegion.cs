@@ -6,7 +6,7 @@ namespace MCDXConverter12
 
     using Valbeza;
     using Valbeza.PersistentDataObjects;
-    using Ptc.Wpf;
+    using Valbeza.Wpf;
 
     /// <summary>
     /// Represents a Microsoft Excel file input-output region.

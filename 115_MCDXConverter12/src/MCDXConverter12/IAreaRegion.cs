@@ -1,20 +1,11 @@
 using System;
 using MCDXConverter12;
-using MCDXConverter12.Annotation;
-using MCDXConverter12.Serialization;
 
-using Valbeza.Controls.ImageToolKit;
 using System.Windows;
 using Valbeza.Controls.Core.Serialization;
-using Ptc.DataManagement;
-using Ptc.Serialization.Group;
-using ComInterop = Valbeza.Controls.ComInterop;
 
 using System.Runtime.InteropServices;
 using System.Security.Permissions;
-using Ptc.UnitManagement;
-using static COMLib.mcadThemes;
-using Valbeza.Controls.Core.Serialization.BrowserSetting;
 
 namespace MCDXConverter12
 {

@@ -5,7 +5,6 @@ using MCDXConverter12;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-using Ptc.Serialization.Group;
 
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;

@@ -2,17 +2,11 @@ using System;
 
 using MCDXConverter12;
 
-using Span = MCDXConverter12.Serialization.Span;
-using Ptc.InteropServices;
-using Ptc.Serialization.Core;
 using System.Windows;
-using Ptc.DataManagement;
-using Ptc.Serialization.Group;
 
 using System.Runtime.InteropServices;
 using System.Security.Permissions;
 using System.Security;
-using Ptc.ComputationEngine;
 using Valbeza.Controls.Core.Serialization;
 
 namespace MCDXConverter12

@@ -1,14 +1,7 @@
 using System;
 using Valbeza;
 using MCDXConverter12;
-using MCDXConverter12.Serialization;
-using Ptc.Serialization.Group;
-using Ptc.InputOutput;
-using COMLib;
-using Ptc.DataManagement;
 
-using Ptc.ResourceManager;
-using Valbeza.Controls.Core.Serialization.FileFolder;
 
 using System.Runtime.InteropServices;
 using System.Security.Permissions;

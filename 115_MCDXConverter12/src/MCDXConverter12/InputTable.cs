@@ -8,7 +8,7 @@ namespace MCDXConverter12
 
     using System.Xml;
 
-    using McdxConverterHelper;
+    using static MCDXConverter12.McdxConverterHelper;
 
     using Valbeza;
 

@@ -3,51 +3,24 @@ using System.ComponentModel;
 using System.Xml;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
-using ComInterop = Valbeza.Controls.ComInterop;
-using Ptc.ComputationEngine.Plot;
 using MCDXConverter12.Utilities;
 
-using Ptc.FileSystem;
 using ConverterShared;
-using Ptc.Userinterface.UI.Controls.Plot.Plot2D;
-using Ptc.Userinterface.UI.Controls.Plot.Plot3d;
-using Valbeza.Controls.ImageToolKit;
-using Ptc.InputOutput;
-using Ptc.DataManagement;
-using Valbeza.Controls.Core.Serialization.App;
 using System.IO;
 
 using Valbeza.Controls.Core.Serialization;
-using Valbeza.Controls.Core.Serialization.ComponentList;
-using Valbeza.Controls.Core.Serialization.ComponentList.Filters;
 using System.Windows.Forms;
 using System.Linq;
-using Valbeza.Controls.WebService.ApiService;
-using Ptc.Serialization.Core;
 
-using Component = Valbeza.Controls.Core.Serialization.ComponentList.Component;
-using Ptc.Logging;
 
 namespace MCDXConverter12
 {
     #region namespace importation
 
-    using MCDXConverter12.Annotation;
     using Valbeza.Controls.Core;
-    using Valbeza.Controls.Core.Serialization.BrowserSetting;
-    using Valbeza.Controls.Core.Serialization.Plot;
-    using Valbeza.Controls.Core.Serialization.Plot.Dim3.Font;
-    using Valbeza.Controls.Core.Serialization.Plot.TwoD.Font;
-    using Valbeza.Controls.Core.Serialization.SizeAndPosition;
-    using Valbeza.Controls.Core.Serialization.TextComponent;
-    using Valbeza.Controls.Core.Serialization.Worksheet;
-    using Valbeza.Controls.WebService;
-    using Ptc.Diagnostics;
     using Valbeza.PersistentDataObjects;
-    using Ptc.Services;
-    using Ptc.Serialization;
-    using Ptc.UnitsData;
-    using RegionPersistentData = RegionPersistentData;
+    using Valbeza.Services;
+    using Valbeza.Serialization;
     #endregion
 
     #region Enumerations

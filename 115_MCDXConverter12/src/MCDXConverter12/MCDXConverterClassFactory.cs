@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using McdxConverterHelper;
+using static MCDXConverter12.McdxConverterHelper;
 
 namespace MCDXConverter12
 {
@@ -15,21 +15,21 @@ namespace MCDXConverter12
             ppvObject = IntPtr.Zero;
             if (pUnkOuter != IntPtr.Zero)
             {
-                Marshal.ThrowExceptionForHR(ComInteropConstants.CLASS_E_NOAGGREGATION);
+                Marshal.ThrowExceptionForHR(HRESULT.CLASS_E_NOAGGREGATION);
             }
             if (riid == new Guid("B99EC59F-0307-4AAC-A686-63673632CE91") ||  // managed interface must match the GUID specified on the interface definition
                 riid == new Guid("B595640E-357A-44DF-8EEC-54755248EEEE") ||  // managed interface must match the GUID specified on the interface definition
-                riid == new Guid(ComInteropConstants.IID_IDispatch) ||
-                riid == new Guid(ComInteropConstants.IID_IUnknown))
+                riid == new Guid(ComInteropIds.IID_IDispatch) ||
+                riid == new Guid(ComInteropIds.IID_IUnknown))
             {
                 ppvObject = Marshal.GetComInterfaceForObject(new CMcdxConverter(), typeof(IMcdxConverter));  // explicitly use the type of the converter GUID based interface 
                                                                                                             // or GetComInterfaceForObject might return E_NOINTERAFCE
             }
             else
             {
-                Marshal.ThrowExceptionForHR(ComInteropConstants.E_NOINTERFACE);
+                Marshal.ThrowExceptionForHR(HRESULT.E_NOINTERFACE);
             }
-            return ComInteropConstants.S_OK;
+            return HRESULT.S_OK;
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace MCDXConverter12
         /// </summary>
         public int LockServer(bool fLock)
         {
-            return ComInteropConstants.S_OK;
+            return HRESULT.S_OK;
         }
     }
 }

@@ -1,13 +1,11 @@
 using MCDXConverter12;
-using Valbeza.Controls.WebService.ApiService;
 using System.Security.Permissions;
 using System.Windows.Threading;
 using System.Windows;
 using System.Timers;
-using Ptc.Diagnostics;
 
 using MCDXConverter12.Utilities;
-using Ptc.Services;
+using Valbeza.Services;
 namespace MCDXConverter12
 {
 	static partial class McdxConverterHelper

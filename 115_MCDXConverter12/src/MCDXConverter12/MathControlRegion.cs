@@ -1,6 +1,6 @@
 using Valbeza.Controls.Core;
 using Valbeza.PersistentDataObjects;
-using McdxConverterHelper;
+using static MCDXConverter12.McdxConverterHelper;
 using System;
 using System.Runtime.InteropServices;
 using System.Xml;
@@ -46,8 +46,8 @@ namespace MCDXConverter12
         public string ScriptName { get; private set; }
         public string ScriptData { get; private set; }
         public Guid ScriptLanguage { get; private set; }
-        public IMathcad14MathsoftControlProperties ControlProperties { get; private set; }
-        public Mathcad14MathsoftControlFont ControlFont { get; private set; }
+        public IMathcad14SelnozoControlProperties ControlProperties { get; private set; }
+        public Mathcad14SelnozoControlFont ControlFont { get; private set; }
 
         /// <summary>
         /// Every public setter routes through MCDXConverterComHelper.Invoke and swallows all
@@ -249,7 +249,7 @@ namespace MCDXConverter12
         {
             try
             {
-                ControlProperties = new Mathcad14MathsoftControlButtonProperties(caption, autoSize,
+                ControlProperties = new Mathcad14SelnozoControlButtonProperties(caption, autoSize,
                                                                                 leftText, multiline, pushLike,
                                                                                 bitmap, icon, flat, groupID, buttonID,
                                                                                 hAlignment, vAlignment);
@@ -282,7 +282,7 @@ namespace MCDXConverter12
         {
             try
             {
-                ControlProperties = new Mathcad14MathsoftControlTextBoxProperties(text, multiline, number, hScroll, autoHScroll, vScroll, autoVScroll, password, noHideSelect,
+                ControlProperties = new Mathcad14SelnozoControlTextBoxProperties(text, multiline, number, hScroll, autoHScroll, vScroll, autoVScroll, password, noHideSelect,
                                                                     oemConvert, wantsReturn, border, uppercase, lowercase, readOnly, clientEdge, rightToLeft, leftScrollBar);
             }
             catch
@@ -308,7 +308,7 @@ namespace MCDXConverter12
         {
             try
             {
-                ControlProperties = new Mathcad14MathsoftControlListBoxProperties(curSel, count, sort, hScroll, vScroll, disableNoScroll,
+                ControlProperties = new Mathcad14SelnozoControlListBoxProperties(curSel, count, sort, hScroll, vScroll, disableNoScroll,
                                                                 noIntegralHeight, clientEdge, staticEdge, modalFrame, transparent, acceptFiles,
                                                                 rightAlignedText, rightToLeft);
             }
@@ -335,7 +335,7 @@ namespace MCDXConverter12
         {
             try
             {
-                ControlProperties = new Mathcad14MathsoftControlSliderProperties(position, orientation, point, tickMarks, autoTicks, border,
+                ControlProperties = new Mathcad14SelnozoControlSliderProperties(position, orientation, point, tickMarks, autoTicks, border,
                                                                 tickFrequency, enableSelection, minimum, maximum, clientEdge, staticEdge, modalFrame,
                                                                 transparent, acceptFiles);
             }
@@ -363,18 +363,18 @@ namespace MCDXConverter12
         {
             try
             {
-                Mathcad14MathsoftControlFontStyle fontStyle = Mathcad14MathsoftControlFontStyle.Regular;
+                Mathcad14SelnozoControlFontStyle fontStyle = Mathcad14SelnozoControlFontStyle.Regular;
 
                 // Bold and italic together must be tested first, otherwise the bold branch would
                 // win and italic would be lost.
                 if (isBold && isItalic)
-                    fontStyle = Mathcad14MathsoftControlFontStyle.BoldItalic;
+                    fontStyle = Mathcad14SelnozoControlFontStyle.BoldItalic;
                 else if (isBold)
-                    fontStyle = Mathcad14MathsoftControlFontStyle.Bold;
+                    fontStyle = Mathcad14SelnozoControlFontStyle.Bold;
                 else if (isItalic)
-                    fontStyle = Mathcad14MathsoftControlFontStyle.Italic;
+                    fontStyle = Mathcad14SelnozoControlFontStyle.Italic;
 
-                ControlFont = new Mathcad14MathsoftControlFont(name, size, fontStyle, isStrikeout, isUnderline);
+                ControlFont = new Mathcad14SelnozoControlFont(name, size, fontStyle, isStrikeout, isUnderline);
             }
             catch
             {
@@ -391,22 +391,22 @@ namespace MCDXConverter12
             switch (MathControlType)
             {
                 case MathControlType.ListBox:
-                    inputControlTypes = InputControlTypes.ListBox;
+                    inputControlTypes = InputControlTypes.ListBoxScriptableControl;
                     break;
                 case MathControlType.CheckBox:
-                    inputControlTypes = InputControlTypes.CheckBox;
+                    inputControlTypes = InputControlTypes.CheckBoxScriptableControl;
                     break;
                 case MathControlType.PushBtn:
-                    inputControlTypes = InputControlTypes.ButtonInput;    
+                    inputControlTypes = InputControlTypes.ButtonScriptableControl;    
                     break;
                 case MathControlType.RadioBtn:
-                    inputControlTypes = InputControlTypes.RadioButton;
+                    inputControlTypes = InputControlTypes.RadioButtonScriptableControl;
                     break;
                 case MathControlType.TextBox:
-                    inputControlTypes = InputControlTypes.TextBox;
+                    inputControlTypes = InputControlTypes.TextBoxScriptableControl;
                     break;
                 case MathControlType.Slider:
-                    inputControlTypes = InputControlTypes.Slider;
+                    inputControlTypes = InputControlTypes.SliderScriptableControl;
                     break;
                 default:
                     return null;
@@ -419,7 +419,7 @@ namespace MCDXConverter12
             NewRegion.InputControlMemberType = Valbeza.PersistentDataObjects.InputControlMemberType.InputMember;
             // The second flag is true when creation failed, which is the only case the
             // radio-button annotation is added.
-            SetAnnotationRadioButtonsAggregator(inputControlTypes == InputControlTypes.RadioButton, NewRegion.Item == null);
+            SetAnnotationRadioButtonsAggregator(inputControlTypes == InputControlTypes.RadioButtonScriptableControl, NewRegion.Item == null);
             // A region whose data object could not be created is returned as null instead of an
             // empty shell.
             return NewRegion.Item != null ? NewRegion : null;

@@ -1,5 +1,5 @@
 using Valbeza.PersistentDataObjects;
-using Ptc.Xml;
+using Valbeza.Xml;
 using System.Runtime.InteropServices;
 using System.Xml;
 

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 using Valbeza.PersistentDataObjects;
 
-using McdxConverterHelper;
+using static MCDXConverter12.McdxConverterHelper;
 
 namespace MCDXConverter12
 {
@@ -20,7 +20,7 @@ namespace MCDXConverter12
 
         /// <summary>
         /// The incoming NumberFormatNotation is stored into a Mathcad14NumberFormatNotation
-        /// property, relying on an implicit conversion or shared type between the two.
+        /// property; the two enums have the same values.
         /// </summary>
         public void SetNumberFormatNotation(NumberFormatNotation notation)
         {
@@ -37,7 +37,7 @@ namespace MCDXConverter12
         {
             try
             {
-                NumberFormatNotation = notation;
+                NumberFormatNotation = (Mathcad14NumberFormatNotation)notation;
             }
             catch
             {

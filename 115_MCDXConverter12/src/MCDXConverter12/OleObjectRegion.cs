@@ -1,4 +1,4 @@
-using McdxConverterHelper;
+using static MCDXConverter12.McdxConverterHelper;
 using Valbeza;
 using Valbeza.PersistentDataObjects;
 using System;
@@ -70,7 +70,7 @@ namespace MCDXConverter12
         {
             try
             {
-                DrawAspect = drawAspect;
+                DrawAspect = (Mathcad14DrawAspect)drawAspect;
             }
             catch { /* exception shielding (COM) */ }
         }

@@ -1,7 +1,6 @@
-using McdxConverterHelper;
+using static MCDXConverter12.McdxConverterHelper;
 using Valbeza;
 using Valbeza.PersistentDataObjects;
-using Ptc.Serialization.Utilities;
 using System;
 using System.Runtime.InteropServices;
 

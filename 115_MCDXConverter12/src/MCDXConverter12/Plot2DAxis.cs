@@ -1,4 +1,4 @@
-using McdxConverterHelper;
+using static MCDXConverter12.McdxConverterHelper;
 using Valbeza;
 using Valbeza.PersistentDataObjects;
 using System;
@@ -472,7 +472,7 @@ namespace MCDXConverter12
         /// </summary>
         public Plot2DAxis(AxisType axisType)
         {
-            AxisType = axisType;
+            AxisType = (Mathcad14AxesTypes)axisType;
             AxisExpressionsWithTraces = new List<Valbeza.PersistentDataObjects.IMathcad14AxisExpressionWithTrace>();
         }
         #endregion
@@ -544,8 +544,8 @@ namespace MCDXConverter12
                 // null reference here, the exception is swallowed, and the expression is not
                 // added.
                 if (trace != null
-                    && (trace as Plot2DTrace).TraceStyle == Mathcad14TraceStyles.TS_TRACE_LINE
-                    && (trace as Plot2DTrace).LineStyle == Mathcad14LineStyles.LS_NONE)
+                    && (trace as Plot2DTrace).TraceStyle == Mathcad14TraceStyles.LineTrace
+                    && (trace as Plot2DTrace).LineStyle == Mathcad14LineStyles.LineNone)
                 {
                     trace.SetTraceStyle(1);
                 }

@@ -1,7 +1,7 @@
-using McdxConverterHelper;
+using static MCDXConverter12.McdxConverterHelper;
 using Valbeza;
 using Valbeza.PersistentDataObjects;
-using Ptc.Wpf;
+using Valbeza.Wpf;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -79,7 +79,7 @@ namespace MCDXConverter12
         {
             try
             {
-                ShowLegend = showLegend;
+                ShowLegend = (Mathcad14ShowLegend)showLegend;
             }
             catch { /* exception shielding (COM) */}
         }
@@ -146,7 +146,7 @@ namespace MCDXConverter12
         {
             try
             {
-                ShowTitle = showTitle;
+                ShowTitle = (Mathcad14ShowTitle)showTitle;
             }
             catch { /* exception shielding (COM) */}
         }

@@ -24,11 +24,11 @@ namespace MCDXConverter12
 
         /// <summary>
         /// The incoming AxisType is stored as the Mathcad14AxesTypes that the property exposes;
-        /// that conversion is outside this class.
+        /// the two enums have the same values.
         /// </summary>
         public Plot3DAxis(AxisType axisType)
         {
-            this.AxisType = axisType;
+            this.AxisType = (Mathcad14AxesTypes)axisType;
         }
 
         public Mathcad14AxesTypes AxisType { get; private set; }

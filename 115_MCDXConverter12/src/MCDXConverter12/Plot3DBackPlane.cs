@@ -14,7 +14,7 @@ namespace MCDXConverter12
     {
         public Plot3DBackPlane(BackPlaneType backPlaneType)
         {
-            this.BackPlaneType = backPlaneType;
+            this.BackPlaneType = (Mathcad14Plot3DBackPlaneType)backPlaneType;
         }
 
         public Mathcad14Plot3DBackPlaneType BackPlaneType { get; private set; }
@@ -97,31 +97,31 @@ namespace MCDXConverter12
         /// </summary>
         private Mathcad14AxesTypes GetBackPlaneGridAxisType(bool isHorizontal)
         {
-            Mathcad14AxesTypes result = Mathcad14AxesTypes.BackPlaneX;
+            Mathcad14AxesTypes result = Mathcad14AxesTypes.X;
             if (isHorizontal)
             {
                 // Horizontal grids follow the plane's own axis when it is Y or Z; for example,
                 // plane Y gives BackPlaneY.
-                if (this.BackPlaneType == Mathcad14Plot3DBackPlaneType.BackPlaneY)
+                if (this.BackPlaneType == Mathcad14Plot3DBackPlaneType.Yz)
                 {
-                    result = Mathcad14AxesTypes.BackPlaneY;
+                    result = Mathcad14AxesTypes.Y;
                 }
-                else if (this.BackPlaneType == Mathcad14Plot3DBackPlaneType.BackPlaneZ)
+                else if (this.BackPlaneType == Mathcad14Plot3DBackPlaneType.Xz)
                 {
-                    result = Mathcad14AxesTypes.BackPlaneZ;
+                    result = Mathcad14AxesTypes.Z;
                 }
             }
             else
             {
                 // Vertical grids follow the next axis along: plane X gives BackPlaneY, and plane Y
                 // gives BackPlaneZ.
-                if (this.BackPlaneType == Mathcad14Plot3DBackPlaneType.BackPlaneX)
+                if (this.BackPlaneType == Mathcad14Plot3DBackPlaneType.Xy)
                 {
-                    result = Mathcad14AxesTypes.BackPlaneY;
+                    result = Mathcad14AxesTypes.Y;
                 }
-                else if (this.BackPlaneType == Mathcad14Plot3DBackPlaneType.BackPlaneY)
+                else if (this.BackPlaneType == Mathcad14Plot3DBackPlaneType.Yz)
                 {
-                    result = Mathcad14AxesTypes.BackPlaneZ;
+                    result = Mathcad14AxesTypes.Z;
                 }
             }
             return result;

@@ -4,8 +4,8 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Xml;
 using Valbeza.PersistentDataObjects;
-using Ptc.Wpf;
-using MCDXConverter12.McdxConverterHelper;
+using Valbeza.Wpf;
+using static MCDXConverter12.McdxConverterHelper;
 using Delegate = System.Delegate;
 
 namespace MCDXConverter12
@@ -139,7 +139,7 @@ namespace MCDXConverter12
             {
                 // Input that does not load as XML leaves Expressions unchanged, and it stays null
                 // if it was never set.
-                this.Expressions = expressions.LoadStringToXml();
+                this.Expressions = McdxConverterUtilities.LoadStringToXml(expressions);
             }
             catch
             {

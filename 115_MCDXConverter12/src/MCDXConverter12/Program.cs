@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using McdxConverterHelper;
+using static MCDXConverter12.McdxConverterHelper;
 
 namespace MCDXConverter12;
 
@@ -37,12 +37,12 @@ public class Program
                 new MCDXConverterClassFactory(), ComInteropEnums.CLSCTX.CLSCTX_LOCAL_SERVER,
                 ComInteropEnums.REGCLS.REGCLS_SINGLEUSE, out classFactoryRegistration);
 
-            if (hr != ComInteropConstants.S_OK)
+            if (hr != HRESULT.S_OK)
             {
                 throw new ApplicationException("CoRegisterClassObject failed with error 0x" + hr.ToString("X"));
             }
 
-            MCDXConverterComHelper.Run();
+            RunApplication();
         }
         catch (ApplicationException)
         {
@@ -58,6 +58,10 @@ public class Program
             ComNativeExternalApi.CoRevokeClassObject(classFactoryRegistration);
         }
 
-        return ComInteropConstants.S_OK;
+        return HRESULT.S_OK;
+
+        // The message loop is a WPF application; calling it from here, not from Main's body, lets
+        // Main be compiled and answer where the WPF assemblies are absent.
+        static void RunApplication() => MCDXConverterComHelper.Run();
     }
 }

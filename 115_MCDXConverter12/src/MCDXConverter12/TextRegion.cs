@@ -1,8 +1,8 @@
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using Valbeza.PersistentDataObjects;
-using Ptc.Wpf;
-using MCDXConverter12.McdxConverterHelper;
+using Valbeza.Wpf;
+using static MCDXConverter12.McdxConverterHelper;
 
 namespace MCDXConverter12
 {

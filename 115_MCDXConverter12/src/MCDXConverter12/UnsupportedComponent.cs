@@ -9,7 +9,7 @@ namespace MCDXConverter12
 
 
 
-    using McdxConverterHelper;
+    using static MCDXConverter12.McdxConverterHelper;
 
     using Valbeza;
 

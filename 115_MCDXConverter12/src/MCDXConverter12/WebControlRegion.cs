@@ -4,8 +4,8 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml;
 using System.Windows;
-using MCDXConverter12.McdxConverterHelper;
-using Ptc.Wpf;
+using static MCDXConverter12.McdxConverterHelper;
+using Valbeza.Wpf;
 using Valbeza.PersistentDataObjects;
 
 namespace MCDXConverter12
@@ -72,7 +72,7 @@ namespace MCDXConverter12
         {
             try
             {
-                this.OutputExpression = output.LoadStringToXml();
+                this.OutputExpression = McdxConverterUtilities.LoadStringToXml(output);
             }
             catch
             {

@@ -106,6 +106,41 @@ namespace Valbeza.Core
         }
 
         /// <summary>
+        /// The format of a range of text: each value the whole range shares, the others marked
+        /// mixed; the paragraph values (margin, alignment, indent, list marker) are read only when
+        /// asked for.
+        /// </summary>
+        public TextFormat(TextRange range, bool includeParagraphValues)
+        {
+            foreach (var property in _formatProperties)
+            {
+                bool isParagraphValue = property == MarginProperty || property == TextAlignmentProperty ||
+                                        property == TextIndentProperty || property == MarkerStyleProperty;
+                if (isParagraphValue && !includeParagraphValues)
+                {
+                    continue;
+                }
+                object value;
+                try
+                {
+                    value = range.GetPropertyValue(property);
+                }
+                catch (ArgumentException)
+                {
+                    continue;
+                }
+                if (value == DependencyProperty.UnsetValue)
+                {
+                    _mixed.Add(property);
+                }
+                else if (value != null && property.IsValidType(value))
+                {
+                    SetValue(property, value);
+                }
+            }
+        }
+
+        /// <summary>
         /// Raised for each format property whose value changes.
         /// </summary>
         public event Action<DependencyPropertyChangedEventArgs> FormatChanged;
@@ -142,6 +177,32 @@ namespace Valbeza.Core
         public TextFormat Clone()
         {
             return new TextFormat(this);
+        }
+
+        /// <summary>
+        /// Sets this format's values (all but the mixed ones) on the control; the paragraph values
+        /// (margin, alignment, indent, list marker) go to the block, and are left out without one.
+        /// </summary>
+        public void ApplyAllTextFormatValuesToControl(DependencyObject control, Block block = null)
+        {
+            foreach (var property in _formatProperties)
+            {
+                bool isParagraphProperty = property == MarginProperty || property == TextAlignmentProperty
+                                           || property == TextIndentProperty || property == MarkerStyleProperty;
+                DependencyObject target = isParagraphProperty ? block : control;
+                if (target != null && !_mixed.Contains(property))
+                {
+                    target.SetValue(property, GetValue(property));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sets this format's values on the text region's document.
+        /// </summary>
+        public void ApplyAllTextFormatValuesToControl(Valbeza.PersistentDataObjects.textType text)
+        {
+            ApplyAllTextFormatValuesToControl(text.Document);
         }
 
         public string Name { get; set; }

@@ -2,7 +2,7 @@ using System.Diagnostics;
 using MCDXConverter12;
 using System;
 using System.Windows;
-using Ptc.Services;
+using Valbeza.Services;
 
 namespace MCDXConverter12.Utilities
 {

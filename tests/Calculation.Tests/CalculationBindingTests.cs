@@ -1,0 +1,48 @@
+using System;
+using Valbeza.Calculation;
+using Valbeza.Calculation.Core;
+using Valbeza.Calculation.Core.Support;
+using Xunit;
+
+namespace Calculation.Tests
+{
+    // The worksheet binds itself to the engine through CalculationBinder (as 099's WorksheetModel
+    // does), adds its regions and commits them; the controller sends each region's RL to the
+    // engine, turns the engine's result into a result node on the worksheet's thread, and the
+    // node is written as XMCD.
+    public class CalculationBindingTests : IDisposable
+    {
+        readonly WorksheetContext _worksheet = new WorksheetContext();
+
+        public CalculationBindingTests()
+        {
+            new CalculationBinder().BindTo(_worksheet);
+            _worksheet.FireStartEvaluating();
+            _worksheet.FireSystemVariableUpdated("mc_ORIGIN", 0);
+        }
+
+        public void Dispose()
+        {
+            _worksheet.FireContextUnloaded();
+        }
+
+        [Fact]
+        public void RegionIsEvaluatedAndItsResultWrittenAsXmcd()
+        {
+            var definition = new SimpleCalculatable { Rl = "(define:0x00000001 a (number 3))" };
+            var evaluation = new SimpleCalculatable { Rl = "(eval:0x00000002 (op_mult a (number 4)))" };
+            _worksheet.Add(definition);
+            _worksheet.Add(evaluation);
+            definition.Commit();
+            evaluation.Commit();
+
+            _worksheet.FireWaitForCalculationIdle(60);
+
+            Assert.Null(evaluation.Error);
+            Assert.Equal(SynchronizationStatus.Synchronized, evaluation.SynchronizationStatus);
+            Assert.Equal(12.0, ((IRealResultNode)evaluation.Result).Value);
+            Assert.Equal("<ml:real xmlns:ml=\"http://schemas.selnozo.com/math50\">12</ml:real>",
+                ResultNodeToXmcdTransform.Transform(evaluation.Result));
+        }
+    }
+}

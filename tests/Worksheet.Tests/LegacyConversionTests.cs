@@ -1,0 +1,60 @@
+using System;
+using System.Linq;
+using System.Xml;
+using Valbeza.Calculation.Core;
+using Valbeza.PersistentDataObjects;
+using Xunit;
+
+namespace Worksheet.Tests
+{
+    /// <summary>
+    /// A region of a legacy worksheet (worksheet30/math30) turned into the data objects of the
+    /// current format by 106's converters. Only math runs here: text and plot regions are built on
+    /// WPF (FlowDocument, colours, Media3D). For the same reason the region passed is null: the
+    /// region classes link to the package writer, whose interface names FlowDocument.
+    /// </summary>
+    public class LegacyConversionTests
+    {
+        private static XmlElement Region(string content)
+        {
+            var document = new XmlDocument();
+            document.LoadXml("<region xmlns='http://schemas.selnozo.com/worksheet30' xmlns:ml='http://schemas.selnozo.com/math30'" +
+                             " region-id='4' left='12' top='30'>" + content + "</region>");
+            return document.DocumentElement;
+        }
+
+        private static mathType ConvertMath(XmlElement region)
+        {
+            return MathTypeCreator.CreateFromMathXml(region.FirstChild, null, new DataObjectHelper(), region);
+        }
+
+        // An evaluation with its stored result: the math comes out as math50, and the result is
+        // kept by the result manager under the math's reference.
+        [Fact]
+        public void MathRegionBecomesMath50WithItsStoredResult()
+        {
+            var region = Region("<math><ml:eval><ml:apply><ml:plus/><ml:id xml:space='preserve'>a</ml:id><ml:real>2</ml:real></ml:apply>" +
+                                "<ml:result><ml:real>5</ml:real></ml:result></ml:eval></math>");
+
+            var math = ConvertMath(region);
+
+            var math50 = math.InnerXml.Single();
+            Assert.Equal("eval", math50.LocalName);
+            Assert.Equal("<ml:apply xmlns:ml=\"http://schemas.selnozo.com/math50\"><ml:plus /><ml:id xml:space=\"preserve\">a</ml:id><ml:real>2</ml:real></ml:apply>",
+                math50.FirstChild.OuterXml);
+            Assert.True(math.resultRefSpecified);
+            var stored = ResultManager.Instance.Results.Single(result => result.Key == math.resultRef).Value.First;
+            Assert.Equal(5.0, ((IRealResultNode)stored.ResultNode).Value);
+        }
+
+        // A region whose content is of no kind the converter knows is refused, naming it.
+        [Fact]
+        public void UnknownRegionTypeIsRefused()
+        {
+            var region = Region("<chart/>");
+
+            var error = Assert.Throws<FormatException>(() => MathTypeCreator.CreateFromMathXml(region, null, new DataObjectHelper(), region));
+            Assert.Contains("chart", error.Message);
+        }
+    }
+}
