@@ -2,7 +2,6 @@
 
 using Valbeza.Serialization;
 using System.Xml.Serialization;
-using Valbeza.Controls.Include;
 
 #endregion
 

@@ -50,10 +50,10 @@ namespace Valbeza.Controls.IO
             CalculationOverridesTypes type, [NotNull]ISimpleCalculatable newOverride)
         {
             // The container is created only when the region has none yet. The expression list
-            // taken here (ItemOptions.All) is what later orders the overrides that the container
+            // taken here (ItemOptions.InputsAndOutputs) is what later orders the overrides that the container
             // returns.
             var container = GetCalculationOverrides(region)
-                            ?? new CalculationOverrideContainer(Controls.Core.IORegions.IOItemsAliasManager.GetSExpressionsList(region, ItemOptions.All));
+                            ?? new CalculationOverrideContainer(Controls.Core.IORegions.IOItemsAliasManager.GetSExpressionsList(region, ItemOptions.InputsAndOutputs));
             var oldOverride = container.SetCalculationOverrideForSExpr(sExprKey, type, newOverride);
 
             // save overrides in region

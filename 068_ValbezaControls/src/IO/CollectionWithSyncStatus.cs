@@ -49,11 +49,11 @@ namespace Valbeza.Controls.IO
             get
             {
                 // An empty collection reports Synchronized. Otherwise the status of the first
-                // unsynchronized item is returned, which is expected to be Synchronizing.
+                // unsynchronized item is returned, which is expected to be Pending.
                 var unsynchronized = _items.FirstOrDefault(item => item.SynchronizationStatus != SynchronizationStatus.Synchronized);
                 if (unsynchronized == null)
                     return SynchronizationStatus.Synchronized;
-                Debug.DevAssert(unsynchronized.SynchronizationStatus == SynchronizationStatus.Synchronizing);
+                Debug.DevAssert(unsynchronized.SynchronizationStatus == SynchronizationStatus.Pending);
                 return unsynchronized.SynchronizationStatus;
             }
         }

@@ -140,7 +140,7 @@ namespace Valbeza.Controls.IO
 
         private IEnumerable<IIOItem> CreateRegionIOItems(DependencyObject region)
         {
-            return IsValidItem(region) ? CreateIOItemsAndResetAliases(region, IOItemsAliasManager.GetSExpressionsList(region, _isInp ? ItemOptions.IsInput : ItemOptions.IsOutput), _isInp) : Enumerable.Empty<IOItem>();
+            return IsValidItem(region) ? CreateIOItemsAndResetAliases(region, IOItemsAliasManager.GetSExpressionsList(region, _isInp ? ItemOptions.Inputs : ItemOptions.Outputs), _isInp) : Enumerable.Empty<IOItem>();
         }
 
         public IEnumerable<IIOItem> GetRegionIOItems(DependencyObject region)
@@ -150,7 +150,7 @@ namespace Valbeza.Controls.IO
 
         private bool RegionSExpresionListChanged(DependencyObject region)
         {
-            var regionSExprList = IOItemsAliasManager.GetSExpressionsList(region, _isInp ? ItemOptions.IsInput : ItemOptions.IsOutput);
+            var regionSExprList = IOItemsAliasManager.GetSExpressionsList(region, _isInp ? ItemOptions.Inputs : ItemOptions.Outputs);
             var collectionSExprList = GetSExpresionsListOfExistingIOItems(region);
             return regionSExprList.Count != collectionSExprList.Count || regionSExprList.Except(collectionSExprList).Any();
         }

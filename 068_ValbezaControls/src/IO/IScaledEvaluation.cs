@@ -1,7 +1,6 @@
 #region using
 
 using Valbeza.Calculation.Core.Support;
-using Valbeza.Controls.IO.CalculationOverrides;
 
 #endregion
 

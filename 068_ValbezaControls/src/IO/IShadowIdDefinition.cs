@@ -3,7 +3,6 @@
 using System.Xml.Serialization;
 using Valbeza.Calculation.Core;
 using Valbeza.Calculation.Core.Support;
-using Valbeza.Controls.IO.CalculationOverrides;
 
 #endregion
 

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using Valbeza.Calculation.Core;
 using Valbeza.Calculation.Core.Support;
-using Valbeza.Calculation.Core.TranspilerDefinitions.DagMaker;
 using Valbeza.EquationEditor.Tree.Transform;
 
 namespace Valbeza.Controls.IO

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Text;
 using Valbeza.Calculation.Core;
 using Valbeza.Calculation.Core.Support;
-using Valbeza.Calculation.Core.TranspilerDefinitions.DagMaker;
 using Valbeza.EquationEditor.Tree.Transform;
 using Debug = Valbeza.DebugTools;
 

@@ -1,7 +1,6 @@
 using System.Globalization;
 using Valbeza.Calculation.Core;
 using Valbeza.Calculation.Core.Support;
-using Valbeza.Calculation.Core.TranspilerDefinitions.DagMaker;
 using Valbeza.EquationEditor.Tree.Transform;
 
 namespace Valbeza.Controls.IO
