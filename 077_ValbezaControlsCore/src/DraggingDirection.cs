@@ -13,5 +13,8 @@ public enum DraggingDirection
     UpRight,
     DownLeft,
     DownRight,
-    Move
+    Move,
+    LeftRight,
+    UpDown,
+    Both
 }

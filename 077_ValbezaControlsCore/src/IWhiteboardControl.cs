@@ -40,6 +40,12 @@ namespace Valbeza.Controls.Core
 		/// </summary>
 		Size GridCellSize { get; set; }
 		INotifyCollectionRangeChanged<IWhiteboardItem> SelectedItems { get; }
+		/// <summary>
+		/// The manager through which the board reads and writes its items' state (from the
+		/// Valbeza.Controls.Core.Whiteboard copy of this interface).
+		/// </summary>
+		Valbeza.Controls.Core.Whiteboard.IWhiteboardItemManager WhiteboardItemManager { get; }
+		Rect GetItemRect(IWhiteboardItem item);
 
 		Point GetItemLocation(IWhiteboardItem item);
 		void SetItemLocation(IWhiteboardItem item, Point location);

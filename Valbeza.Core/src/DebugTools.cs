@@ -111,6 +111,14 @@ namespace Valbeza
             return Check(value != null, "Unexpected null value", true);
         }
 
+        /// <summary>
+        /// <see cref="AssertNotNull(object)"/> for a nullable value, in extension form.
+        /// </summary>
+        public static AssertionResult AssertNotNull<T>(this T? value) where T : struct
+        {
+            return Check(value.HasValue, "Unexpected null value", true);
+        }
+
         public static AssertionResult AssertNotNull(object value, string message, params object[] args)
         {
             return Check(value != null, Format(message, args), true);

@@ -17,12 +17,15 @@ namespace Valbeza
             }
         }
 
-        public static void EachWithIndex<T>(this IEnumerable<T> items, Action<T, int> action)
+        /// <summary>
+        /// Calls the action with each item's index and the item, in order.
+        /// </summary>
+        public static void EachWithIndex<T>(this IEnumerable<T> items, Action<int, T> action)
         {
             var index = 0;
             foreach (var item in items)
             {
-                action(item, index++);
+                action(index++, item);
             }
         }
 

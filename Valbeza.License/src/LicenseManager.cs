@@ -41,7 +41,7 @@ namespace Valbeza.License
 
         public event Action LicenseStatusChanged;
 
-        public event EventHandler EngNotebookConnectionStatusChanged;
+        public event Action EngNotebookConnectionStatusChanged;
 
         public LicenseType LicenseType => _licenseType;
 

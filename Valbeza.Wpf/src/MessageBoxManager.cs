@@ -70,5 +70,10 @@ namespace Valbeza.Wpf
         System.Windows.Forms.DialogResult ShowDialog(System.Windows.Forms.FileDialog fileDialog);
 
         bool? ShowDialog(Microsoft.Win32.FileDialog fileDialog);
+
+        /// <summary>
+        /// True while one of the dialogs is shown.
+        /// </summary>
+        bool IsDialogOpen { get; }
     }
 }

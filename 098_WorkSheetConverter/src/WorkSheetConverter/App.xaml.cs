@@ -5,10 +5,10 @@ using System.Globalization;
 using System.Threading;
 using System.IO;
 
-using Ptc.Services;
-using Ptc.IO;
+using Valbeza.Services;
+using Valbeza.IO;
 using Valbeza;
-using Ptc.ThirdParty;
+using Valbeza.ThirdParty;
 using System.Xml.Serialization;
 using ProductInfo; //Enables use of Constants Class
 

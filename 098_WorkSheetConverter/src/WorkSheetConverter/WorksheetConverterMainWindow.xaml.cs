@@ -1,8 +1,8 @@
 using Microsoft.Win32;
 using Valbeza;
-using Ptc.License;
-using Ptc.Properties;
-using Ptc.Services;
+using Valbeza.License;
+using Valbeza.Properties;
+using Valbeza.Services;
 using PtcLicensePlpf;
 using Spirit.License;
 using System;
@@ -236,7 +236,7 @@ namespace WorkSheetConverter
             if (selectedWorksheetItems != null && selectedWorksheetItems.Count > 0)
             {
                 // Only Processing and Queued lock an item; every other status leaves it unlocked.
-                var result = selectedWorksheetItems.All(w => !(w.Status.Equals(ConverterStatus.Processing) || w.Status.Equals(ConverterStatus.Queued)));
+                var result = selectedWorksheetItems.All(w => !(w.Status.Equals(ConverterStatus.InProgress) || w.Status.Equals(ConverterStatus.Queued)));
                 return result;
             }
 

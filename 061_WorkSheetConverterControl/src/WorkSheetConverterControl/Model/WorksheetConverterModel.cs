@@ -35,7 +35,7 @@ namespace WorkSheetConverterControl.Model
             {
                 worksheetObject.Status = ConverterStatus.InProgress;
 
-                ConverterLoader.ConverterResults result = ConverterResults.Success;
+                ConverterLoader.ConverterResults result = ConverterResults.S_OK;
                 // RetrialsLeft is post-decremented: starting at 2 gives up to 3 attempts and ends
                 // at -1 if all fail.
                 do
@@ -48,7 +48,7 @@ namespace WorkSheetConverterControl.Model
                             worksheetObject.Version, worksheetObject.WatcherMcdx, worksheetObject.WatcherHtml);
                         // Status follows the item's Type, so this loop serves both MCDX and HTML
                         // conversion.
-                        worksheetObject.Status = result == ConverterResults.Success ? ConverterStatus.CompleteOK : ConverterStatus.Error;
+                        worksheetObject.Status = result == ConverterResults.S_OK ? ConverterStatus.CompleteOK : ConverterStatus.Error;
                     }
                     catch (Exception)
                     {

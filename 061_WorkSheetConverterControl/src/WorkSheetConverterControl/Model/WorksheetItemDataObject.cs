@@ -63,8 +63,7 @@ namespace WorkSheetConverterControl.Model
             // Both watchers cover only the source file's folder, not its subfolders.
             WatcherMcdx.Path = Path.GetDirectoryName(SourceFile);
             // Only watch mcdx/mctx 
-            WatcherMcdx.Filters.Add(Path.GetFileName(McdxFile));
-            WatcherMcdx.Filters.Add(Path.GetFileName(MctxFile));
+            WatcherMcdx.Filter = Path.GetFileNameWithoutExtension(SourceFile) + ".mc?x";
             // Only name changes are reported; content edits to an output file raise nothing, and
             // only Deleted and Renamed are handled.
             WatcherMcdx.NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName;

@@ -12,6 +12,7 @@ using System.Windows.Input;
 using Valbeza;
 using Valbeza.IO;
 using Valbeza.License;
+using LicenseManager = Valbeza.License.LicenseManager;
 using Valbeza.Wpf;
 using WorkSheetConverterControl.Model;
 

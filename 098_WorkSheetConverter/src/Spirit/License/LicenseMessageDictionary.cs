@@ -1,6 +1,6 @@
 using Valbeza;
-using Ptc.License;
-using Ptc.Services;
+using Valbeza.License;
+using Valbeza.Services;
 using System.Windows;
 using System.Windows.Markup;
 
