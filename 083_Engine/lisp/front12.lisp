@@ -269,8 +269,13 @@
 (setf iengine/unload (lambda () (Unload *depman*)))
 
 ; Options of the runtime are read from the dependency manager's runtime options; the others are
-; kept here.
-(setf iengine/set-option (lambda (name value) (set_hash *options* name value)))
+; kept here. restricted_mode is the runtime's switch for premium functions, a static of
+; RuntimeOptions that the core reads back.
+(setf iengine/set-option
+  (lambda (name value)
+    (if (Equals name "restricted_mode")
+        (SetValue (GetField (GetType (GetRuntimeOptions *depman*)) "s_restricted_mode") nil value)
+        (set_hash *options* name value))))
 (setf iengine/set-options
   (lambda (options)
     (mapenum (lambda (o) (iengine/set-option (car o) (car (cdr o)))) options)))

@@ -63,8 +63,7 @@ namespace LegacyApplication
             _values[bstrName] = vValue;
         }
 
-        // In Worksheet.Package.cs, which hands the worksheet to the package converter; while that
-        // file is out of the build (it waits on 115_MCDXConverter12) the call does nothing.
+        // In Worksheet.Package.cs, which hands the worksheet to the package converter.
         partial void SaveAsPackage(string fileName);
 
         private void SaveAsHtml(string fileName)
