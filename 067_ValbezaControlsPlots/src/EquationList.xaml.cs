@@ -2,10 +2,7 @@ using Valbeza.Calculation;
 using Valbeza.Controls.Plots.Model;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Plots.Presenter;
-using Valbeza.Controls.Plots.Serialization;
 using Valbeza.Controls.Plots.ViewModel;
-using Valbeza.Conversions;
-using Valbeza.Equations;
 using Valbeza.Undo;
 using Valbeza.Wpf;
 using System;
@@ -267,7 +264,7 @@ namespace Valbeza.Controls.Plots
             // Events are attached before insertion so the first SizeChanged from layout is already
             // counted in the widths.
             RegisterToEvents(newEquationListItem);
-            EquationListGrid.Children.Insert(index, newEquationListItem);
+            EquationListGrid.Children.Insert(index, (UIElement)newEquationListItem);
             SetMinMaxWidth();
             ChangeSelectedItem(newEquationListItem as EquationListItem);
             return newEquationListItem;

@@ -30,7 +30,16 @@ namespace Valbeza.Controls.Plots
 		double ActualWidth { get; }
 		double ActualHeight { get; }
 
+		IWhiteboardItem ExpressionItem { get; }
+		IWhiteboardItem ScalingItem { get; }
+		Valbeza.Controls.Plots.ViewModel.IPlotEquationViewModelBase ViewModel { get; }
+		bool IsCommitted { get; }
+
 		void Commit();
+		/// <summary>
+		/// Readies an equation that undo or redo adds again.
+		/// </summary>
+		void ResetBeforeAdding();
 		void SetRegionXmlNode(XmlNode value);
 		XmlNode GetRegionXmlNode();
 		plotEquation GetDataObject();

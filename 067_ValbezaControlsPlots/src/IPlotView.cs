@@ -41,6 +41,11 @@ namespace Valbeza.Controls.Plots
 		IEquationControl StartExpressionEqn { get; }
 		IEquationControl SecondTickExpressionEqn { get; }
 		IEquationControl EndExpressionEqn { get; }
+
+		/// <summary>
+		/// The limit editors of the axis in the order Tab visits them.
+		/// </summary>
+		IEnumerable<EquationControl> CollectElementsForTraversal();
 	}
 
 	/// <summary>

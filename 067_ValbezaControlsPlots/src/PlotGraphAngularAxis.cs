@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using JetBrains.Annotations;
-using Valbeza.AttachedData;
 using Valbeza.Calculation;
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;

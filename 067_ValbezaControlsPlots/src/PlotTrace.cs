@@ -13,7 +13,6 @@ using JetBrains.Annotations;
 
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
-using Valbeza.Controls.EquationControl;
 using Valbeza.Controls.Plots.Model;
 using Valbeza.Controls.Plots.Presenter;
 using Valbeza.Controls.Plots.Traces;

@@ -39,7 +39,7 @@ namespace Valbeza.Controls.Core
         /// <summary>
         /// A null element is ignored rather than throwing.
         /// </summary>
-        public static void SetRegisterCommandBindings(UIElement element, CommandBindingCollection value)
+        public static void SetRegisterCommandBindings(this UIElement element, CommandBindingCollection value)
         {
             element?.SetValue(RegisterCommandBindingsProperty, value);
         }
@@ -686,7 +686,7 @@ namespace Valbeza.Controls.Core
         /// Either coordinate can be NaN when only one of the pair has been set, so check
         /// PreviousLocationHasLocalValue before using the point.
         /// </summary>
-        public static System.Windows.Point GetPreviousLocation(DependencyObject dependencyObject)
+        public static System.Windows.Point GetPreviousLocation(this DependencyObject dependencyObject)
         {
             return new System.Windows.Point(GetPreviousLocationLeft(dependencyObject),
                                 GetPreviousLocationTop(dependencyObject));
@@ -696,7 +696,7 @@ namespace Valbeza.Controls.Core
         /// <summary>
         /// Both values are cleared together so they fall back to NaN as a pair.
         /// </summary>
-        public static void ClearPreviousLocation(DependencyObject dependencyObject)
+        public static void ClearPreviousLocation(this DependencyObject dependencyObject)
         {
             dependencyObject.ClearValue(PreviousLocationLeftProperty);
             dependencyObject.ClearValue(PreviousLocationTopProperty);
@@ -706,7 +706,7 @@ namespace Valbeza.Controls.Core
         /// True only when both coordinates have local values. A single stored coordinate does not
         /// count as a stored location.
         /// </summary>
-        public static bool PreviousLocationHasLocalValue(DependencyObject dependencyObject)
+        public static bool PreviousLocationHasLocalValue(this DependencyObject dependencyObject)
         {
             return WpfUtils.HasLocalValue(dependencyObject, PreviousLocationLeftProperty) &&
                    WpfUtils.HasLocalValue(dependencyObject, PreviousLocationTopProperty);
@@ -774,7 +774,7 @@ namespace Valbeza.Controls.Core
                                                 _typeOfThis,
                                                 new PropertyMetadata(true));
 
-        public static void SetIsBringToView(DependencyObject depObj, bool value)
+        public static void SetIsBringToView(this DependencyObject depObj, bool value)
         {
             depObj?.SetValue(IsBringToViewProperty, value);
         }

@@ -15,5 +15,6 @@ public enum BackgroundTypeE
     Paper,
     White,
     Transparent,
-    Gray
+    Gray,
+    None = Undefined
 }

@@ -8,6 +8,14 @@ namespace Valbeza.Controls.Core
         Expression,
         Definition,
         Evaluation,
-        DefinitionToEvaluatedResult
+        DefinitionToEvaluatedResult,
+        // Kinds its callers test for (088, 129, 130): an equation shown for debugging only, one
+        // standing for a whiteboard region, an input-control equation, a disabled equation and
+        // one shown as inline text.
+        debug,
+        WhiteboardRegion,
+        Input,
+        DisabledEquation,
+        InLineText
     }
 }

@@ -11,6 +11,8 @@ namespace Valbeza.Controls.Core
         ExecuteReplaceInScopeFailed,
         ExecuteReplaceFailed,
         NotFound,
-        InvalidOperation
+        InvalidOperation,
+        /// <summary>The query was not carried out here (a box that never replaces).</summary>
+        No
     }
 }

@@ -8,6 +8,13 @@ namespace Valbeza.Controls.Core
         Default,
         Skip,
         Assert,
-        Ignore
+        Ignore,
+        // Names the callers use: snapped and fitted to the grid (Adjust, Lines, SizeToGrid),
+        // asserted within the bounds (Bounded), bounds ignored (Unbounded).
+        Adjust = Default,
+        Lines = Default,
+        SizeToGrid = Default,
+        Bounded = Assert,
+        Unbounded = Ignore
     }
 }

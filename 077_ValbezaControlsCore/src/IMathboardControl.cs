@@ -21,8 +21,25 @@ namespace Valbeza.Controls.Core
     public interface IMathboardControl : IWhiteboardControl,
         IMathFormatDeserializationProvider,
         IMaybeHasPointThatSnapsToPixel,
-        IHasChildArrangeInfoProvider
+        IHasChildArrangeInfoProvider,
+        // The roles the Valbeza.Controls.Mathboard copy of this interface (088) adds.
+        IWhiteboardItemContainer,
+        IHasRegionsWithConverterAnnotations,
+        System.IDisposable,
+        ICalculatableContainer,
+        ICalculationHideableChild,
+        IWhiteboardItem,
+        System.ComponentModel.INotifyPropertyChanged,
+        ICalculationErrorOwner,
+        IIORegionContainer
     {
+        /// <summary>
+        /// Enabled and checked are separate read-only states, so a disabled button may still report
+        /// itself as checked.
+        /// </summary>
+        bool HideFromCalculationButtonEnabled { get; }
+        bool HideFromCalculationButtonChecked { get; }
+
         /// <summary>
         /// Name of the XML attribute that holds the block equation type for the item.
         /// </summary>

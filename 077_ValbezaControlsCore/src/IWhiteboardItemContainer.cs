@@ -18,8 +18,14 @@ namespace Valbeza.Controls.Core
 	public interface IWhiteboardItemContainer :
 		IHasRegionsWithConverterAnnotations,
 		IMathFormatDeserializationProvider,
-		IMaybeHasPointThatSnapsToPixel
+		IMaybeHasPointThatSnapsToPixel,
+		IHasChildArrangeInfoProvider
 	{
+		/// <summary>
+		/// The manager through which the container reads and writes its items' state (from the
+		/// Valbeza.Controls.Core.Whiteboard copy of this interface).
+		/// </summary>
+		Valbeza.Controls.Core.Whiteboard.IContainerItemManager ContainerItemManager { get; }
 		/// <summary>
 		/// The snapping helpers and annotation searches look only at these direct items, in
 		/// collection order.

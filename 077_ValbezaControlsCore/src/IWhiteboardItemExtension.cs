@@ -10,6 +10,19 @@ namespace Valbeza.Controls.Core
 {
 	public static class IWhiteboardItemExtension
 	{
+		/// <summary>
+		/// The item as the element that shows it; items are framework elements.
+		/// </summary>
+		public static FrameworkElement GetFrameworkElement(this IWhiteboardItem item)
+		{
+			return item as FrameworkElement;
+		}
+
+		public static UIElement GetUIElement(this IWhiteboardItem item)
+		{
+			return item as UIElement;
+		}
+
 		public static IEnumerable<T> GetRegionsOfType<T>(this IEnumerable<IWhiteboardItem> items, Func<T, bool> filter = null) where T: class
 		{
 			return items.SelectMany(item => item.GetRegionsOfType(filter));

@@ -35,7 +35,7 @@ public object Convert(object value,Type targetType,object noneNotNull,CultureInf
 /// </summary>
 /// <param name="value">Value.</param>
 /// <param name="noneNotNull">True if the NONE option is not null</param>
-public static IdLabels?ConvertBack(string value,bool?noneNotNull)
+public static IdLabels?ConvertBack(string value,bool?noneNotNull=true)
 {if(value==null)
 {
 // A converter whose ConvertBack method can't
@@ -57,6 +57,8 @@ case"SYSTEM":
 return IdLabels.System;
 case"KEYWORD":
 return IdLabels.Keyword;
+case"CHART":
+return IdLabels.Chart;
 case"NONE":
 case"*":
 if(noneNotNull.GetValueOrDefault())

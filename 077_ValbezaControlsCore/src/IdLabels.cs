@@ -15,6 +15,7 @@ namespace Valbeza.Controls.Core
         Function,
         System,
         Keyword,
-        None
+        None,
+        Chart
     }
 }

@@ -12,7 +12,7 @@ namespace Valbeza.Controls.Core
 			return label == null || label == IdLabels.None;
 		}
 
-		public static string GetRl(this IdLabels? label, string labelForNoLabel)
+		public static string GetRl(this IdLabels? label, string labelForNoLabel = "*")
 		{
 			string labelText;
 

@@ -15,6 +15,15 @@ namespace Valbeza.Controls.Core
         ButtonScriptableControl,
         TextBoxScriptableControl,
         CheckBoxScriptableControl,
-        RadioButtonScriptableControl
+        RadioButtonScriptableControl,
+        // The plot kinds and the batch range that the worksheet's insert-input-control command
+        // accepts as its parameter.
+        BatchRange,
+        Xy2dPlot,
+        PolarCoordinatesPlot,
+        Xyz3DScatterPlot,
+        Xyz3DSurfacePlot,
+        Xyz3DMeshBagPlot,
+        BreakEvenPlot
     }
 }

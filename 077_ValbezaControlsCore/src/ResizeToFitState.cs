@@ -11,6 +11,13 @@ namespace Valbeza.Controls.Core
         /// </summary>
         ResizingNotInitialized,
         ResizingEnabled,
-        ResizingDisabled
+        ResizingDisabled,
+        // Names the callers use: not yet able to resize (NotReady); shrunk to fit keeping its
+        // aspect ratio (Ready, RelativeRestriction); left at its size (Idle, AbsoluteRestriction).
+        NotReady = ResizingNotInitialized,
+        Ready = ResizingEnabled,
+        RelativeRestriction = ResizingEnabled,
+        Idle = ResizingDisabled,
+        AbsoluteRestriction = ResizingDisabled
     }
 }

@@ -10,6 +10,26 @@ namespace Valbeza.Controls.Core
 	/// </summary>
 	public class VisualTableContents : Panel
 	{
+		public VisualTableContents()
+		{
+		}
+
+		/// <summary>
+		///    A table laid out by the given manager (its columns, spacing and cell sizes).
+		/// </summary>
+		protected VisualTableContents(TableLayoutManager layoutManager)
+		{
+			_layoutManager = layoutManager;
+		}
+
+		/// <summary>
+		///    A table laid out like another one, with a copy of its layout manager.
+		/// </summary>
+		protected VisualTableContents(VisualTableContents other)
+		{
+			_layoutManager = (TableLayoutManager)other._layoutManager?.Clone();
+		}
+
 		/// <summary>
 		///    The total number of rows.
 		/// </summary>

@@ -93,6 +93,11 @@ namespace Valbeza
             return Comparer.Compare(value, other) >= 0;
         }
 
+        public static bool IsGreaterThanOrEqual(this double value, double other, double tolerance)
+        {
+            return value.IsEqualTo(other, tolerance) || value > other;
+        }
+
         public static bool IsLessThan(this double value, double other)
         {
             return Comparer.Compare(value, other) < 0;

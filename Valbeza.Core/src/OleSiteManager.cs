@@ -19,7 +19,9 @@ namespace Valbeza.OLE
         ObjectError,
         InvalidFormat,
         InvalidVerb,
-        ApiError
+        ApiError,
+        // The object's server is busy (for example while the user edits a cell in it).
+        ServerBusy
     }
 
     /// <summary>

@@ -75,6 +75,67 @@ namespace Valbeza.Wpf
         }
 
         /// <summary>
+        /// The resolution of the screen the main window is on (96 by 96 without one).
+        /// </summary>
+        public static Size GetScreenDpiForApplication()
+        {
+            var window = System.Windows.Application.Current?.MainWindow;
+            var scale = window == null ? new Size(1, 1) : window.DpiScaleForVisual();
+            return new Size(96 * scale.Width, 96 * scale.Height);
+        }
+
+        /// <summary>
+        /// A picture of the part <paramref name="bounds"/> of the visual at the given resolution.
+        /// </summary>
+        public static BitmapSource CreateBitmapFromVisual(double dpiX, double dpiY, Rect bounds, Visual visual)
+        {
+            var pixelWidth = Math.Max(1, (int)Math.Ceiling(bounds.Width * dpiX / 96));
+            var pixelHeight = Math.Max(1, (int)Math.Ceiling(bounds.Height * dpiY / 96));
+            var drawing = new DrawingVisual();
+            using (var context = drawing.RenderOpen())
+            {
+                context.DrawRectangle(CreateVisualBrush(visual, bounds, false), null, new Rect(bounds.Size));
+            }
+            var bitmap = new RenderTargetBitmap(pixelWidth, pixelHeight, dpiX, dpiY, PixelFormats.Pbgra32);
+            bitmap.Render(drawing);
+            bitmap.Freeze();
+            return bitmap;
+        }
+
+        /// <summary>
+        /// A picture of the element's content at the resolution of the screen.
+        /// </summary>
+        public static BitmapSource CreateBitmapFromElementUsingScreenDpi(FrameworkElement element)
+        {
+            var dpi = GetScreenDpiForApplication();
+            var bounds = VisualTreeHelper.GetDescendantBounds(element);
+            if (bounds.IsEmpty)
+            {
+                bounds = new Rect(element.RenderSize);
+            }
+            return CreateBitmapFromVisual(dpi.Width, dpi.Height, bounds, element);
+        }
+
+        /// <summary>
+        /// A live brush that paints the part <paramref name="viewbox"/> (in the visual's own
+        /// coordinates) of the visual at its natural size, from the top left of the area filled.
+        /// Without <paramref name="autoLayoutContent"/> the brush leaves the visual's layout to
+        /// its own tree (a visual shown elsewhere as well).
+        /// </summary>
+        public static VisualBrush CreateVisualBrush(Visual visual, Rect viewbox, bool autoLayoutContent = true)
+        {
+            return new VisualBrush(visual)
+            {
+                Viewbox = viewbox,
+                ViewboxUnits = BrushMappingMode.Absolute,
+                Stretch = Stretch.None,
+                AlignmentX = AlignmentX.Left,
+                AlignmentY = AlignmentY.Top,
+                AutoLayoutContent = autoLayoutContent
+            };
+        }
+
+        /// <summary>
         /// The image at the URI, read whole when it is created (the file is not held open) and
         /// not taken from the image cache.
         /// </summary>

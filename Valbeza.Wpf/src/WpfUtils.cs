@@ -176,6 +176,45 @@ namespace Valbeza.Wpf
             return result;
         }
 
+        /// <summary>
+        /// The direct visual children; none for an object that is not a visual.
+        /// </summary>
+        public static IEnumerable<DependencyObject> GetVisualChildren(this DependencyObject dependencyObject)
+        {
+            if (!(dependencyObject is Visual || dependencyObject is System.Windows.Media.Media3D.Visual3D))
+            {
+                yield break;
+            }
+            for (var i = 0; i < VisualTreeHelper.GetChildrenCount(dependencyObject); i++)
+            {
+                yield return VisualTreeHelper.GetChild(dependencyObject, i);
+            }
+        }
+
+        /// <summary>
+        /// The visual descendants of type <typeparamref name="T"/>, in tree order. The search stops
+        /// at each one found unless <paramref name="searchInsideMatches"/> is set.
+        /// </summary>
+        public static IEnumerable<T> GetDescendantsOfType<T>(this DependencyObject dependencyObject, bool searchInsideMatches = false) where T : class
+        {
+            foreach (var child in dependencyObject.GetVisualChildren())
+            {
+                var match = child as T;
+                if (match != null)
+                {
+                    yield return match;
+                    if (!searchInsideMatches)
+                    {
+                        continue;
+                    }
+                }
+                foreach (var descendant in child.GetDescendantsOfType<T>(searchInsideMatches))
+                {
+                    yield return descendant;
+                }
+            }
+        }
+
         private static IEnumerable<DependencyObject> Ancestors(DependencyObject dependencyObject, bool includeSelf)
         {
             var current = includeSelf ? dependencyObject : ParentOf(dependencyObject);

@@ -29,7 +29,7 @@ namespace Plots.Tests
 
         // The engine result as the worksheet receives it: numbers, strings and matrices as result
         // nodes (the conversion 127's ValueToIResultNodeTransform makes of the engine's values).
-        static IResultNode Node(object value)
+        internal static IResultNode Node(object value)
         {
             var factory = SimpleResultNodeFactory.Default;
             switch (value)

@@ -1,5 +1,4 @@
 using Valbeza.Controls.Text;
-using Valbeza.Media;
 using Valbeza.PersistentDataObjects;
 using Valbeza.Serialization;
 

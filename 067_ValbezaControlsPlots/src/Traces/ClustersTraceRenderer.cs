@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Media;
+using Valbeza.Controls.Compatibility;
 using Valbeza.Controls.Plots.Presenter;
 
 namespace Valbeza.Controls.Plots.Traces

@@ -101,7 +101,7 @@ namespace Valbeza.Controls.Core.AttachedBehavior
         #region Visual Studio Attributes
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         #endregion
-        public static MessagesDecorator GetMessagesDecorator(FrameworkElement elem)
+        public static MessagesDecorator GetMessagesDecorator(this FrameworkElement elem)
         {
             return (MessagesDecorator)elem.GetValue(MessagesDecoratorProperty);
         }

@@ -28,6 +28,23 @@ namespace Valbeza.Controls.Core.AttachedBehavior
         /// Warning message sent when OleObject fallback is not synchronized with the object.
         /// Occurs when the object has not been updated after editing.
         /// </summary>
-        UnsynchronizedResults
+        UnsynchronizedResults,
+
+        /// <summary>
+        /// Warning that the object's values may have been changed outside the worksheet's
+        /// assignments (for example, edited while shown by its server).
+        /// </summary>
+        ConflictAssignment,
+
+        /// <summary>
+        /// An error about the object's data (for example, results saved that will not be valid
+        /// when the document is opened again).
+        /// </summary>
+        Error,
+
+        /// <summary>
+        /// A notification that is only a warning.
+        /// </summary>
+        WarningNotification
     }
 }

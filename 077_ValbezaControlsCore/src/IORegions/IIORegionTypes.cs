@@ -31,6 +31,8 @@ namespace Valbeza.Controls.Core.IORegions
         Input = 2,
         Output = 4,
         InputOutput = Input | Output,
+        /// <summary>An item embedded in a text region (plot or other whiteboard item).</summary>
+        Plot = 8,
     }
 
     /// <summary>

@@ -597,21 +597,24 @@ namespace Valbeza.Controls.Core.Ole
 				{OleResult.BrokenLink, "update_ole_broken_link_warning"},
 				{OleResult.MissingData, "activate_ole_missing_data"},
 				{OleResult.NotRegistered, "update_ole_app_not_registered_warning"},
-				{OleResult.Other, "update_ole_update_failed_warning"}
+				{OleResult.Other, "update_ole_update_failed_warning"},
+				{OleResult.ServerBusy, "update_ole_update_failed_warning"}
 			};
 			ActivateMessageKeys = new Dictionary<OleResult, string>
 			{
 				{OleResult.BrokenLink,  "activate_ole_broken_link_warning"},
 				{OleResult.MissingData,  "activate_ole_missing_data"},
 				{OleResult.NotRegistered, "activate_ole_app_not_registered_warning"},
-				{OleResult.Other, "server_busy_activate_warning"}
+				{OleResult.Other, "server_busy_activate_warning"},
+				{OleResult.ServerBusy, "server_busy_activate_warning"}
 			};
 			ResizeMessageKeys = new Dictionary<OleResult, string>
 			{
 				{OleResult.BrokenLink, "server_busy_resize_warning"},
 				{OleResult.MissingData,  "activate_ole_missing_data"},
 				{OleResult.NotRegistered,  "server_busy_resize_warning"},
-				{OleResult.Other, "server_busy_resize_warning"}
+				{OleResult.Other, "server_busy_resize_warning"},
+				{OleResult.ServerBusy, "server_busy_resize_warning"}
 			};
 			ValidateMessageKeysDict(UpdateMessageKeys);
 			ValidateMessageKeysDict(ActivateMessageKeys);

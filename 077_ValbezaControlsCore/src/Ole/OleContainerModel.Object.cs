@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using Valbeza.Controls.Core.AttachedBehavior;
 using Valbeza.OLE;
+using Valbeza.FunctionalitiesLimitation;
 using Valbeza.PersistentData;
+using Valbeza.Serialization;
 using Valbeza.Wpf;
 
 namespace Valbeza.Controls.Core.Ole
@@ -23,6 +26,7 @@ namespace Valbeza.Controls.Core.Ole
         private bool _hasFakeOleViewportSize;
         private string _worksheetName;
         private string _displayFilePath;
+        private string _progId;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -101,6 +105,11 @@ namespace Valbeza.Controls.Core.Ole
         /// </summary>
         public virtual bool IsOleAppSupportZoom => false;
 
+        /// <summary>
+        /// The sizing that the region's saved data takes.
+        /// </summary>
+        protected IOleSizeData SizeData => new OleSizeDataForXamlSerialization(this);
+
         public IOleSizeData SizeDataForXamlSerialization
         {
             get { return new OleSizeDataForXamlSerialization(this); }
@@ -169,7 +178,41 @@ namespace Valbeza.Controls.Core.Ole
 
         #region Object
 
-        public Guid ClassId => SiteCreated ? _oleSiteManager.ClassId : Guid.Empty;
+        /// <summary>
+        /// The object's class; a class that GuidsConversionDict names is given as the class it
+        /// maps to.
+        /// </summary>
+        public Guid ClassId
+        {
+            get
+            {
+                var classId = SiteCreated ? _oleSiteManager.ClassId : Guid.Empty;
+                return GuidsConversionDict != null && GuidsConversionDict.TryGetValue(classId, out var converted) ? converted : classId;
+            }
+        }
+
+        /// <summary>
+        /// Earlier class ids of the object's server and the ones they stand for now.
+        /// </summary>
+        public virtual Dictionary<Guid, Guid> GuidsConversionDict => null;
+
+        /// <summary>
+        /// Names of the storage's elements that are not kept when the object is saved.
+        /// </summary>
+        protected virtual string[] ExcludeElementsNames => null;
+
+        /// <summary>
+        /// The functionality that opening the object for editing (toggling its active state)
+        /// needs; without it the object is not activated.
+        /// </summary>
+        protected abstract EnumFunctionalityKey ToggleActivateStateFunctionalityKey { get; }
+
+        /// <summary>
+        /// Runs when the object's server closes it (on the thread that reports it).
+        /// </summary>
+        protected virtual void OnOleClosedSync()
+        {
+        }
 
         protected void Run()
         {
@@ -181,6 +224,7 @@ namespace Valbeza.Controls.Core.Ole
 
         public bool CreateOleFromProgId(string progId, string oleContainerPath)
         {
+            _progId = progId;
             return AfterCreation(_oleSiteManager.CreateSiteFromProgID(progId, oleContainerPath));
         }
 
@@ -236,6 +280,27 @@ namespace Valbeza.Controls.Core.Ole
         }
 
         public bool IsStorageEmpty => string.IsNullOrEmpty(StorageFileName);
+
+        /// <summary>
+        /// Saves the object and packs its storage into the document; null when the server is busy.
+        /// </summary>
+        protected string Pack(IS11NProvider s11NProvider, string uniqueId, ExternalObjectType objectType, Action onServerBusy)
+        {
+            var storageFileName = Save(onServerBusy);
+            return string.IsNullOrEmpty(storageFileName) ? null : s11NProvider.PackExternalObject(storageFileName, uniqueId, objectType);
+        }
+
+        /// <summary>
+        /// Unpacks the object's storage from the document and loads the object from it.
+        /// </summary>
+        protected void Unpack(IDeS11NProvider d11NProvider, string itemIdRef)
+        {
+            if (string.IsNullOrEmpty(itemIdRef))
+            {
+                return;
+            }
+            Load(d11NProvider.UnpackExternalObject(itemIdRef));
+        }
 
         #endregion
 

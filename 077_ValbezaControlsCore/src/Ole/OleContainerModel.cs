@@ -70,6 +70,13 @@ namespace Valbeza.Controls.Core.Ole
             OleClosedSync += () => { if (OleClosedAsync != null) Dispatcher.BeginInvoke(OleClosedAsync, OleEventPriority); };
             _oleSiteManager.EditingStarted += () => { if (OleEditingStartedAsync != null) Dispatcher.BeginInvoke(OleEditingStartedAsync, OleEventPriority); };
             _oleSiteManager.EditingEnded += () => { if (OleEditingEndedAsync != null) Dispatcher.BeginInvoke(OleEditingEndedAsync, OleEventPriority); };
+            OleClosedSync += OnOleClosedSync;
+        }
+
+        protected OleContainerModel(IOleSiteManager oleSiteManager, bool autoResize)
+            : this(oleSiteManager)
+        {
+            _autoResize = autoResize;
         }
 
         protected void AssertDispatcherAccess()
@@ -146,12 +153,12 @@ namespace Valbeza.Controls.Core.Ole
         /// With shouldRun the object is returned even if Run did not start the server. Without it,
         /// the result is null whenever the server is not running.
         /// </summary>
-        protected object GetOleObject(bool shouldRun=false)
+        protected object GetOleObject(bool shouldRun=false, bool evenIfNotRunning=false)
         {
             if (shouldRun)
                 Run();
 
-            if (!IsOleSiteManagerRunning && !shouldRun)
+            if (!IsOleSiteManagerRunning && !shouldRun && !evenIfNotRunning)
                 return null;
             else
                 return _oleSiteManager.OleObject;
@@ -202,7 +209,7 @@ namespace Valbeza.Controls.Core.Ole
             get { return _oleSiteManager.SiteCreated; }
         }
 
-        public abstract string ProgId { get; }
+        public virtual string ProgId => _progId;
 
         public void CreateOle(Action onServerBusy)
         {
@@ -224,7 +231,9 @@ namespace Valbeza.Controls.Core.Ole
             UpdateHostNames();
         }
 
-        public abstract void HideOleObject();
+        public virtual void HideOleObject()
+        {
+        }
 
         public abstract IList<IRegionPersistentData> SetRegionPersistentData(IDeS11NProvider d11NProvider, TPersistentData data);
 
@@ -251,18 +260,52 @@ namespace Valbeza.Controls.Core.Ole
             return false;
         }
 
+        /// <summary>
+        /// Tells the object the container's current size; only with showBusyWarning does a busy
+        /// server leave the resize warning.
+        /// </summary>
+        public bool SetVisibleSize(bool shouldRun, bool showBusyWarning)
+        {
+            if (!CheckServerAvailable(showBusyWarning ? ServerBusyResizeWarningKey : null, shouldRun))
+                return false;
+            SetExtent((int)Width.DipsToHIMETRIC(), (int)Height.DipsToHIMETRIC(), shouldRun);
+            return true;
+        }
+
         public virtual void Dispose()
         {
             _oleSiteManager.Dispose();
         }
 
         /// <summary>
-        /// The base model never reports a busy server. Only an override can make
-        /// CheckServerAvailable fail.
+        /// The base model never reports a busy server. Only an override (of this or of
+        /// CheckServerStatus) can make CheckServerAvailable fail.
         /// </summary>
         public virtual bool CheckIsSeverBusy(bool shouldRun)
         {
-            return false;
+            return CheckServerStatus(shouldRun) == OleResult.ServerBusy;
+        }
+
+        protected virtual OleResult CheckServerStatus(bool forceRun)
+        {
+            return OleResult.OK;
+        }
+
+        /// <summary>
+        /// Asks the server's status; anything but OK leaves the message that messageKeys gives for
+        /// it (none without messageKeys) and returns false, OK clears it.
+        /// </summary>
+        public bool CheckServerAvailable(bool shouldRun, Dictionary<OleResult, string> messageKeys = null)
+        {
+            var result = CheckServerStatus(shouldRun);
+            if (result != OleResult.OK)
+            {
+                if (messageKeys != null && messageKeys.TryGetValue(result, out var messageKey))
+                    SetMessage(MessageCategory.ServerBusy, NodeMessageAdornerType.Warning, messageKey);
+                return false;
+            }
+            ClearMessage(MessageCategory.ServerBusy);
+            return true;
         }
 
         /// <summary>
@@ -316,6 +359,8 @@ namespace Valbeza.Controls.Core.Ole
 
         protected virtual bool BeforeActivate()
         {
+            if (!Valbeza.Services.FunctionalityService.Instance.IsFunctionalityEnabled(ToggleActivateStateFunctionalityKey))
+                return false;
             // Passes shouldRun as true, so the busy check may start the server.
             if (!CheckServerAvailable(ServerBusyActivateWarningKey, true))
                 return false;
@@ -482,6 +527,11 @@ namespace Valbeza.Controls.Core.Ole
             }
             return false;
         }
+        protected bool TryDoingActionWithLock(Action action, bool checkOleActiveState, bool mustTakeLock)
+        {
+            return DoActionWithLock(action, checkOleActiveState, mustTakeLock);
+        }
+
         /// <summary>
         /// Requires the lock and an object that is not active out of place.
         /// </summary>

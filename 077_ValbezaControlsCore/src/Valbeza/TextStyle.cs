@@ -65,7 +65,7 @@ namespace Valbeza
     /// A named paragraph text style: the values it sets (null where it sets none) and the WPF style
     /// they make.
     /// </summary>
-    public class TextStyle : TextStyleBase, ITextStyleObject
+    public class TextStyle : TextStyleBase, ITextStyleObject, ITextStyle
     {
         /// <summary>
         /// An empty style, filled by the presentation settings reader.

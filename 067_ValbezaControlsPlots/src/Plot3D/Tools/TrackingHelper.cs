@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
-using Valbeza.Controls.Plots.Plot3D.Visuals;
 using Valbeza.Media3D;
 using Valbeza.Media3D.Wires;
 using Viewport3D = System.Windows.Controls.Viewport3D;

@@ -9,7 +9,6 @@ using Valbeza.Controls.Core;
 using Valbeza.Controls.Plots.Base3D.ViewModel;
 using Valbeza.Controls.Plots.Presenter;
 using Valbeza.EquationEditor;
-using Valbeza.Media3D.Extensions;
 using Valbeza.Wpf;
 
 namespace Valbeza.Controls.Plots.Plot3D.View

@@ -4,7 +4,6 @@ using JetBrains.Annotations;
 
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
-using Valbeza.Controls.Plots.Base3D.Presenter;
 using Valbeza.Controls.Plots.Base3D.View;
 using Valbeza.Controls.Plots.Base3D.ViewModel;
 using Valbeza.Controls.Plots.Plot3D.Tools;
@@ -471,7 +470,7 @@ namespace Valbeza.Controls.Plots.Plot3D.View
                 Equation = equationViewModel3D.EquationProxy, Margin = new Thickness(0.0)
             };
 
-            ZEquationsList.AddItemToLegend(index, item, insertItemIfEmpty: !newlyCreated);
+            ZEquationsList.AddItemToLegend(index, item, focus: !newlyCreated);
         }
 
         /// <summary>

@@ -88,7 +88,31 @@ namespace Valbeza.PersistentData
     {
         Show,
         Hide,
-        HideAndDisable
+        HideAndDisable,
+
+        /// <summary>
+        /// The same value as <see cref="Show"/>.
+        /// </summary>
+        [XmlIgnore]
+        visible = Show,
+
+        /// <summary>
+        /// The same value as <see cref="Hide"/>.
+        /// </summary>
+        [XmlIgnore]
+        hidden = Hide,
+
+        /// <summary>
+        /// The same value as <see cref="Show"/>.
+        /// </summary>
+        [XmlIgnore]
+        Visible = Show,
+
+        /// <summary>
+        /// The same value as <see cref="Hide"/>.
+        /// </summary>
+        [XmlIgnore]
+        Hidden = Hide
     }
 
     [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
@@ -96,6 +120,15 @@ namespace Valbeza.PersistentData
     {
         [XmlAttribute("visibility")]
         public OleComponentSectionVisibility Visibility { get; set; }
+
+        /// <summary>
+        /// The section's height; older documents don't give it.
+        /// </summary>
+        [XmlAttribute("height")]
+        public double Height { get; set; }
+
+        [XmlIgnore]
+        public bool HeightSpecified { get; set; }
     }
 
     /// <summary>
@@ -118,6 +151,19 @@ namespace Valbeza.PersistentData
         [DefaultValue(false)]
         public bool disablecalc { get; set; }
 
+        [XmlAttribute("result-ref")]
+        public int resultRef { get; set; }
+
+        [XmlIgnore]
+        public bool resultRefSpecified { get; set; }
+
+        [XmlIgnore]
+        public IEnumerable<IRegionType> Regions
+        {
+            get { return regions; }
+            set { regions = value?.Cast<excelComponentRegionType>().ToArray(); }
+        }
+
         /// <summary>
         /// Height of the stacked regions made by the legacy conversion.
         /// </summary>
@@ -135,6 +181,7 @@ namespace Valbeza.PersistentData
     public class excelComponentRegionType : regionBase
     {
         [XmlElement("excelContainer", typeof(excelContainerType))]
+        [XmlElement("chartContainer", typeof(chartContainerType))]
         [XmlElement("math", typeof(mathType))]
         public object ItemElement
         {
@@ -146,9 +193,70 @@ namespace Valbeza.PersistentData
     /// <summary>
     /// An embedded OLE object kept in a storage file that is packed when written.
     /// </summary>
-    public abstract class oleStorageType : S11NProviderLink
+    public abstract class oleStorageType : S11NProviderLink, Valbeza.Controls.Core.Ole.IOleObjectPersistentData
     {
         private string _itemidref;
+
+        protected oleStorageType()
+        {
+        }
+
+        /// <summary>
+        /// Takes the sizing of a model; a made-up viewport size is kept aside and not written.
+        /// </summary>
+        protected oleStorageType(IOleSizeData sizeData)
+        {
+            AutoResize = sizeData.AutoResize;
+            if (sizeData.HasFakeOleViewportSize)
+            {
+                FakeOleViewportSize = sizeData.OleViewportSize;
+            }
+            else if (!sizeData.OleViewportSize.IsEmpty)
+            {
+                OleViewportSize = new SizeType { width = sizeData.OleViewportSize.Width, height = sizeData.OleViewportSize.Height };
+            }
+        }
+
+        [XmlAttribute("auto-resize")]
+        [DefaultValue(false)]
+        public bool AutoResize { get; set; }
+
+        /// <summary>
+        /// The object's own size as its server reported it.
+        /// </summary>
+        [XmlElement("ole-viewport-size")]
+        public SizeType OleViewportSize { get; set; }
+
+        /// <summary>
+        /// A size made up for an object whose own size is unknown (the region's size).
+        /// </summary>
+        [XmlIgnore]
+        public System.Windows.Size? FakeOleViewportSize { get; set; }
+
+        System.Windows.Size IOleSizeData.OleViewportSize
+        {
+            get
+            {
+                if (OleViewportSize != null && (OleViewportSize.width != 0 || OleViewportSize.height != 0))
+                {
+                    return new System.Windows.Size(OleViewportSize.width, OleViewportSize.height);
+                }
+                return FakeOleViewportSize ?? System.Windows.Size.Empty;
+            }
+            set { OleViewportSize = value.IsEmpty ? null : new SizeType { width = value.Width, height = value.Height }; }
+        }
+
+        bool IOleSizeData.HasFakeOleViewportSize
+        {
+            get { return FakeOleViewportSize.HasValue && (OleViewportSize == null || (OleViewportSize.width == 0 && OleViewportSize.height == 0)); }
+            set
+            {
+                if (!value)
+                {
+                    FakeOleViewportSize = null;
+                }
+            }
+        }
 
         /// <summary>
         /// The file holding the object's storage.
@@ -177,6 +285,14 @@ namespace Valbeza.PersistentData
     [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
     public class excelContainerType : oleStorageType
     {
+        public excelContainerType()
+        {
+        }
+
+        public excelContainerType(IOleSizeData sizeData) : base(sizeData)
+        {
+        }
+
         [XmlAttribute("is-icon")]
         [DefaultValue(false)]
         public bool IsIcon { get; set; }
@@ -185,6 +301,29 @@ namespace Valbeza.PersistentData
     [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
     public class chartContainerType : oleStorageType
     {
+        public chartContainerType()
+        {
+        }
+
+        public chartContainerType(IOleSizeData sizeData) : base(sizeData)
+        {
+        }
+
+        /// <summary>
+        /// The size in pixels that the chart was drawn at.
+        /// </summary>
+        [XmlElement("size-in-pixels")]
+        public IntegerSizeType SizeInPixels { get; set; }
+    }
+
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public class IntegerSizeType
+    {
+        [XmlAttribute("width")]
+        public int width { get; set; }
+
+        [XmlAttribute("height")]
+        public int height { get; set; }
     }
 
     [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
@@ -193,6 +332,22 @@ namespace Valbeza.PersistentData
         [XmlArray("regions")]
         [XmlArrayItem("region")]
         public excelComponentRegionType[] regions { get; set; }
+
+        [XmlElement("inputSection")]
+        public oleComponentSectionType InputSection { get; set; }
+
+        [XmlAttribute("result-ref")]
+        public int resultRef { get; set; }
+
+        [XmlIgnore]
+        public bool resultRefSpecified { get; set; }
+
+        [XmlIgnore]
+        public IEnumerable<IRegionType> Regions
+        {
+            get { return regions; }
+            set { regions = value?.Cast<excelComponentRegionType>().ToArray(); }
+        }
     }
 
     /// <summary>
@@ -201,9 +356,13 @@ namespace Valbeza.PersistentData
     [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
     public class oleObjectRegionType : oleStorageType
     {
-        [XmlAttribute("auto-resize")]
-        [DefaultValue(false)]
-        public bool AutoResize { get; set; }
+        public oleObjectRegionType()
+        {
+        }
+
+        public oleObjectRegionType(IOleSizeData sizeData) : base(sizeData)
+        {
+        }
     }
 
     /// <summary>

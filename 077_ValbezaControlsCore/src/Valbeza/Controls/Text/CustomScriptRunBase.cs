@@ -1,5 +1,7 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Documents;
+using Valbeza.Wpf;
 
 namespace Valbeza.Controls.Text
 {
@@ -47,6 +49,40 @@ namespace Valbeza.Controls.Text
         /// The font variant that stands for this run's script in a copy.
         /// </summary>
         protected abstract FontVariants FontVariantsForCopy { get; }
+
+        /// <summary>
+        /// Gives the runs the range covers the script state: plain runs, subscript runs or
+        /// superscript runs; reviveFontSize is the font size of the converted runs (NaN keeps
+        /// theirs).
+        /// </summary>
+        public static void ToggleRangeText(TextRange range, ScriptState state, double reviveFontSize)
+        {
+            var targetType = state == ScriptState.Subscript ? typeof(SubscriptRun)
+                : state == ScriptState.Superscript ? typeof(SuperscriptRun) : typeof(Run);
+            foreach (var run in range.EnumerateInlinesInRange<Run>(false).ToList())
+            {
+                if (CustomScriptServiceFunctions.RunTypeToScriptState(run) != state)
+                    CustomScriptServiceFunctions.ConvertScriptLevelInternal(run, targetType, reviveFontSize);
+            }
+        }
+
+        /// <summary>
+        /// Copied script runs arrive as plain runs carrying the subscript or superscript font
+        /// variant (see IsInSerialization); they become script runs again.
+        /// </summary>
+        public static void RecoverSubSuperscriptRunsInRange(TextRange range)
+        {
+            foreach (var run in range.EnumerateInlinesInRange<Run>(true).ToList())
+            {
+                if (run is CustomScriptRunBase)
+                    continue;
+                var variant = run.Typography.Variants;
+                if (variant == FontVariants.Subscript)
+                    CustomScriptServiceFunctions.ConvertScriptLevelInternal(run, typeof(SubscriptRun), double.NaN);
+                else if (variant == FontVariants.Superscript)
+                    CustomScriptServiceFunctions.ConvertScriptLevelInternal(run, typeof(SuperscriptRun), double.NaN);
+            }
+        }
 
         private static void OnFontSizeForReportChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {

@@ -1,0 +1,186 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using Valbeza.Calculation.Core;
+using Valbeza.Controls.Core;
+using Valbeza.Controls.Plots.Plot3D.Model;
+using Valbeza.Controls.Plots.View;
+using Valbeza.Controls.Plots.ViewModel;
+
+namespace Valbeza.Controls.Plots.Contour.View
+{
+    /// <summary>
+    /// The contour lines a contour plot shows, sized to the view that shows them: when the view's
+    /// size changes, each line is laid out again.
+    /// </summary>
+    public class VisualDataCollection : DependencyObject, IEnumerable<VisualData>, INotifyCollectionChanged
+    {
+        public static readonly DependencyProperty HeightProperty =
+            DependencyProperty.Register("Height", typeof(double), typeof(VisualDataCollection), new PropertyMetadata(0.0, SizeChanged));
+
+        public static readonly DependencyProperty WidthProperty =
+            DependencyProperty.Register("Width", typeof(double), typeof(VisualDataCollection), new PropertyMetadata(0.0, SizeChanged));
+
+        private readonly List<VisualData> _items = new List<VisualData>();
+
+        public event NotifyCollectionChangedEventHandler CollectionChanged;
+
+        public double Height => (double)GetValue(HeightProperty);
+        public double Width => (double)GetValue(WidthProperty);
+
+        public void Reset(IEnumerable<VisualData> items)
+        {
+            _items.Clear();
+            _items.AddRange(items);
+            CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        }
+
+        private static void SizeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            foreach (var item in ((VisualDataCollection)d)._items)
+                item.CreateGeometry();
+        }
+
+        public IEnumerator<VisualData> GetEnumerator() => _items.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>
+    /// A contour plot: its Z equations are sampled over x and y by the engine's plot3d, as for a
+    /// 3-D plot, and drawn as the lines where Z crosses the values of the Z axis' ticks (marching
+    /// squares over the grid of the data).
+    /// </summary>
+    public class ContourPlotControl : PlotControlBase, IPlotControl<XyzEquation>
+    {
+        private readonly PlotModel3D _model = new PlotModel3D();
+        private readonly EquationList _zEquationsList = new EquationList();
+        private readonly ContoursView _contours = new ContoursView();
+        private readonly VisualDataCollection _lines = new VisualDataCollection();
+        private readonly Canvas _graph = new Canvas { ClipToBounds = true };
+
+        public ContourPlotControl()
+        {
+            PlotType = Presenter.PlotType.Contour;
+            _model.XAxis = new PlotAxisModel3D(Presenter.AxesType.X);
+            _model.YAxis = new PlotAxisModel3D(Presenter.AxesType.Y);
+            _model.ZAxis = new PlotAxisModel3D(Presenter.AxesType.Z);
+            _model.EquationAdded += (index, previous, equation) =>
+            {
+                if (equation.EquationProxy == null)
+                    equation.EquationProxy = new PlotEquation { ViewModel = new PlotEquationViewModelBase<IPlotEquationModel3D>(equation) };
+                _zEquationsList.AddItemToLegend(index, new EquationListItem { Equation = equation.EquationProxy }, false);
+            };
+            _model.TraceInserted += (trace, index) => FireCalculatableContainerCalculatableAdded(trace);
+            _model.TraceRemoved += trace => FireCalculatableContainerCalculatableRemoved(trace);
+            _model.ModelChanged += UpdateLines;
+            _zEquationsList.RequestAddEquation += (index, previous) => _model.AddNewEquation(index, previous);
+
+            _contours.ItemsSource = _lines;
+            _graph.Children.Add(_contours);
+            var panel = new DockPanel();
+            DockPanel.SetDock(_zEquationsList, Dock.Bottom);
+            panel.Children.Add(_zEquationsList);
+            panel.Children.Add(_graph);
+            Content = panel;
+            _model.AddNewEquation(0, -1);
+        }
+
+        public void AddEquations(XyzEquation equations)
+        {
+            _zEquationsList[0].EquationSExpression = equations.ZsExpression;
+        }
+
+        public override IEnumerable<ICalculatable> CalculatableChildren => HideFromCalculationContext ? Enumerable.Empty<ICalculatable>() : _model.Calculatables;
+
+        protected override IEnumerable<IPlotEquation> GetPlotEquations() => _zEquationsList.Equations;
+
+        protected override IWhiteboardItem FirstChildItem => _zEquationsList[0].ExpressionItem;
+
+        protected override IWhiteboardItem LastChildItem => _zEquationsList[_zEquationsList.EquationCount - 1].ExpressionItem;
+
+        /// <summary>
+        /// The lines of every trace, one per Z tick value.
+        /// </summary>
+        private void UpdateLines()
+        {
+            var lines = new List<VisualData>();
+            var levels = _model.ZAxis.TickValues;
+            foreach (var data in _model.Traces.Select(t => t.Data).Where(d => d != null))
+            {
+                var horizontal = new GridToScreen(data.Limits[0], data.Limits[1], () => _lines.Width, false);
+                var vertical = new GridToScreen(data.Limits[2], data.Limits[3], () => _lines.Height, true);
+                foreach (var level in levels)
+                {
+                    foreach (var segment in Segments(data, level))
+                        lines.Add(new VisualData(segment, horizontal, vertical) { LabelValue = level, Stroke = Brushes.Blue, StrokeThickness = 1 });
+                }
+            }
+            _lines.Reset(lines);
+        }
+
+        /// <summary>
+        /// The pieces of the level line in each grid cell: where Z crosses the level on the cell's
+        /// edges, joined in pairs.
+        /// </summary>
+        internal static IEnumerable<Point[]> Segments(SurfaceData3D data, double level)
+        {
+            for (var r = 0; r + 1 < data.Rows; r++)
+            {
+                for (var c = 0; c + 1 < data.Columns; c++)
+                {
+                    var corners = new[] { (r, c), (r, c + 1), (r + 1, c + 1), (r + 1, c) };
+                    var crossings = new List<Point>();
+                    for (var k = 0; k < 4; k++)
+                    {
+                        var (r0, c0) = corners[k];
+                        var (r1, c1) = corners[(k + 1) % 4];
+                        double z0 = data.Z[r0, c0], z1 = data.Z[r1, c1];
+                        if (double.IsNaN(z0) || double.IsNaN(z1) || (z0 < level) == (z1 < level) || z0 == z1)
+                            continue;
+                        var t = (level - z0) / (z1 - z0);
+                        crossings.Add(new Point(data.X[r0, c0] + t * (data.X[r1, c1] - data.X[r0, c0]),
+                            data.Y[r0, c0] + t * (data.Y[r1, c1] - data.Y[r0, c0])));
+                    }
+                    for (var k = 0; k + 1 < crossings.Count; k += 2)
+                        yield return new[] { crossings[k], crossings[k + 1] };
+                }
+            }
+        }
+
+        private sealed class GridToScreen : IValueToScreen
+        {
+            private readonly double _start, _end;
+            private readonly Func<double> _length;
+            private readonly bool _upward;
+
+            public GridToScreen(double start, double end, Func<double> length, bool upward)
+            {
+                _start = start;
+                _end = end;
+                _length = length;
+                _upward = upward;
+            }
+
+            public double ValueToScreen(double value)
+            {
+                var share = _end > _start ? (value - _start) / (_end - _start) : 0.5;
+                return (_upward ? 1 - share : share) * _length();
+            }
+
+            public EdgeBelongingStatus GetEdgeBelongingStatusForCoordinate(double value)
+            {
+                if (DoubleComparer.DefaultDoubleComparer.Compare(value, _start) == 0)
+                    return EdgeBelongingStatus.Start;
+                if (DoubleComparer.DefaultDoubleComparer.Compare(value, _end) == 0)
+                    return EdgeBelongingStatus.End;
+                return EdgeBelongingStatus.None;
+            }
+        }
+    }
+}
