@@ -279,6 +279,15 @@ using Lorrevex;
 		return (object)NumVal.McdBool((object)(i as NumVal));
 	}
 
+	public static object mc_IsArray(object i) {
+		// Any MatVal counts as an array; other values give false.
+		return (object)NumVal.McdBool((object)(i as MatVal));
+	}
+
+	public static object mc_IsRange(object i) {
+		return (object)NumVal.McdBool(McdRun.values.is_range(i));
+	}
+
 	public static object op_element_of_C(object i) {
 		object result;
 		if ((McdRun.values.dimless(i) == null) ? true : false) {

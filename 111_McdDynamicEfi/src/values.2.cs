@@ -884,8 +884,7 @@ namespace McdDynamicEfi {
             ao = TalneLin.values.mc_undefined;
             ap = TalneLin.values.mc_NaN;
             aq = TalneLin.values.mc_γ;
-            // The source field name is used exactly as it appears.
-            ar = TalneLin.values.__n813dd2caebf455d3d08e4dbd;
+            ar = TalneLin.values.mc_IEEE754Infinity;
             at = TalneLin.values.mc_π;
             au = TalneLin.values.mc_e;
         }

@@ -3,6 +3,11 @@ using Mpl.Run;
 
 namespace McdDynamicEfi
 {
+    // Name-only modules: the functions these names stand for live in the libraries named here.
+    using ValneBex = Elveno.Bessel;
+    using CyleZa = Efi.Special;
+    using ZalveTo = Elveno.Sixsigma;
+    using IxnoRen = Efi.Finance;
 	public partial class values
 	{
 		/// <summary>
@@ -51,7 +56,7 @@ namespace McdDynamicEfi
 		/// This wraps a member of NumVal directly rather than an Efi routine. The same rule holds:
 		/// two type arguments, count 1.
 		/// </summary>
-		public static object get_PhysicalUnit15 = DelegateFunction.make(new F<NumVal, DimVal>(NumVal.get_PhysicalUnit), 1);
+		public static object get_PhysicalUnit15 = DelegateFunction.make(new F<NumVal, DimVal>(v => v.PhysicalUnit), 1);
 		public static object im16 = DelegateFunction.make(new F<object, object>(Efi.Core.im), 1);
 		public static object Trunc17 = DelegateFunction.make(new F<object, object, object>(Efi.Core.Trunc), 2);
 		public static object trunc18 = DelegateFunction.make(new F<object, object>(Efi.Core.trunc), 1);

@@ -2,6 +2,8 @@ using Mpl.Run;
 using Lorrevex;
 
 namespace McdDynamicEfi {
+   // Name-only module: its functions live in the DOE library (see values.4.cs).
+   using ZalveTo = Elveno.Sixsigma;
 
    using static values;
 
@@ -64,7 +66,7 @@ namespace McdDynamicEfi {
                // first, second, third.
                object[] components = new object[] { third, second, first };
                arity = 3;
-               function = Mpl.Run.Function.closure<object[]>(g, components, 2);
+               function = Mpl.Run.Function.closure<object[]>((System.Delegate)g, components, 2);
             }
             else
             {
@@ -155,7 +157,7 @@ namespace McdDynamicEfi {
                object[] components = new object[] { third, second, first };
                arity = 3;
                // Closure arity 3: the component array plus u and v, matching bb's parameters.
-               function = Mpl.Run.Function.closure<object[]>(i, components, 3);
+               function = Mpl.Run.Function.closure<object[]>((System.Delegate)i, components, 3);
             }
             else
             {
@@ -254,10 +256,10 @@ namespace McdDynamicEfi {
          {
             // For reversed data the forward interpolant works on negated x. bf wraps it so that
             // callers pass the original x, which is negated before the lookup.
-            object forward = Mpl.Run.Function.closure<object[]>(p, state, 2);
-            return Mpl.Run.Function.closure<object>(q, forward, 2);
+            object forward = Mpl.Run.Function.closure<object[]>((System.Delegate)p, state, 2);
+            return Mpl.Run.Function.closure<object>((System.Delegate)q, forward, 2);
          }
-         return Mpl.Run.Function.closure<object[]>(p, state, 2);
+         return Mpl.Run.Function.closure<object[]>((System.Delegate)p, state, 2);
       }
       /// <summary>
       /// Evaluates the interpolant only inside [state[0], state[1]]; outside, it raises
