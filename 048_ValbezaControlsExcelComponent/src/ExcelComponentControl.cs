@@ -6,10 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.Whiteboard;
-using Valbeza.Controls.Core.Whiteboard.Serialization;
 using Valbeza.Controls.Core.Serialization;
-using Valbeza.Controls.Core.ControlInterfaces;
-using Valbeza.Controls.Core.Whiteboard.IORegions;
 using Valbeza.Controls.Mathboard;
 using Valbeza.Controls.Whiteboard;
 using Valbeza.Wpf;
@@ -20,9 +17,7 @@ using Valbeza.PersistentData;
 using Valbeza.Calculation.Core;
 using Valbeza.Serialization;
 using static Valbeza.DebugTools;
-using Valbeza.MathAttributes;
 using Valbeza.Controls.Core.IORegions;
-using Valbeza.Universal.TypeManipulations;
 
 namespace Valbeza.Controls.ExcelComponent
 {

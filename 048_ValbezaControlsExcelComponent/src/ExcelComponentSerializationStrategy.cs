@@ -1,12 +1,9 @@
 using System.Windows;
 
-using Valbeza.Controls.Core.Whiteboard.IORegions;
-using Valbeza.Controls.Core.Whiteboard.Serialization;
 using Valbeza.Controls.Core.IORegions;
 using Valbeza.Controls.Mathboard;
 using Valbeza.Controls.Core.Serialization;
 using Valbeza.Controls.Core;
-using Valbeza.Expressions;
 using Valbeza.PersistentData;
 using Valbeza.PersistentDataObjects;
 using Valbeza.Controls.ExcelComponent.ViewModel;

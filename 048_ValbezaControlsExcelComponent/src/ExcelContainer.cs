@@ -13,6 +13,7 @@ using Valbeza.PersistentData;
 using Valbeza.Serialization;
 using Valbeza.Wpf;
 using void_type = System.Type;
+using AttachedBehavior = Valbeza.Controls.Core.AttachedBehavior;
 
 namespace Valbeza.Controls.ExcelComponent
 {

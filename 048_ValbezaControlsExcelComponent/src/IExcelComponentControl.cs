@@ -12,7 +12,7 @@ namespace Valbeza.Controls.ExcelComponent;
 /// <summary>
 /// Interface for Excel component control presenter.
 /// </summary>
-public interface IExcelComponentControl : IOleBaseComponentControl
+public interface IExcelComponentControl : IOleBaseComponentControl, System.ICloneable
 {
   /// <summary>
   /// Collapses the control to an icon if no state is set.

@@ -5,17 +5,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 
-using Valbeza.Expressions;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.Whiteboard;
 using Valbeza.Controls.Core.Serialization;
-using Valbeza.Controls.Core.Whiteboard.IORegions;
-using Valbeza.Controls.Core.Whiteboard.Serialization;
 using Valbeza.Controls.Whiteboard;
 using Valbeza.Controls.ExcelComponent.Model;
 using Valbeza.Controls.ExcelComponent.View;
 using Valbeza.Calculation.Core;
-using Valbeza.Universal;
 using Valbeza.Serialization;
 
 namespace Valbeza.Controls.ExcelComponent

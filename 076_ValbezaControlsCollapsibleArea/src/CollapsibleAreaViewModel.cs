@@ -171,6 +171,12 @@ namespace Valbeza.Controls.CollapsibleArea
         {
             return Clone();
         }
+
+        /// <summary>A copy of this view model through the copy constructor.</summary>
+        public CollapsibleAreaViewModel Clone()
+        {
+            return new CollapsibleAreaViewModel(this);
+        }
         
         #endregion
 

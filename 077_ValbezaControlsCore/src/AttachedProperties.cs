@@ -23,6 +23,21 @@ namespace Valbeza.Controls.Core
         /// </summary>
         private static readonly Type _typeOfThis = typeof(AttachedProperties);
 
+        /// <summary>
+        /// The size of one cell of the alignment grid, inherited by the elements that draw or
+        /// snap to it.
+        /// </summary>
+        public static readonly DependencyProperty GridCellSizeProperty = DependencyProperty.RegisterAttached(
+            "GridCellSize", typeof(Size), _typeOfThis,
+            new FrameworkPropertyMetadata(new Size(), FrameworkPropertyMetadataOptions.Inherits));
+
+        /// <summary>
+        /// The spacing of the major grid lines, inherited like <see cref="GridCellSizeProperty"/>.
+        /// </summary>
+        public static readonly DependencyProperty MajorGridLinesProperty = DependencyProperty.RegisterAttached(
+            "MajorGridLines", typeof(double), _typeOfThis,
+            new FrameworkPropertyMetadata(0.0, FrameworkPropertyMetadataOptions.Inherits));
+
         #region Register Command Bindings Attached Properties
 
         public static readonly DependencyProperty RegisterCommandBindingsProperty =

@@ -8,5 +8,6 @@ public enum ColumnAlignments
     CenterAlign,
     DecimalPointAlign,
     LeftAlign,
-    Stretch
+    Stretch,
+    RightAlign
 }

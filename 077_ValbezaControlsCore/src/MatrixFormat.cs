@@ -77,6 +77,37 @@ namespace Valbeza.Controls.Core
             get { return _nestedMatrixFormats; }
         }
 
+        /// <summary>
+        /// Raised with the name and the new value of each property that changes.
+        /// </summary>
+        public event Delegate2<string, object> FormatChanged;
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            FormatChanged?.Invoke(e.Property.Name, e.NewValue);
+        }
+
+        /// <summary>
+        /// A copy of the format whose offset and size lie within a matrix of the actual size.
+        /// </summary>
+        public static MatrixFormat GetFormatAdjustedForActualMatrixSize(TableSize actualSize, MatrixFormat format)
+        {
+            var offset = new TableCoordinate(
+                Math.Max(0, Math.Min(format.Offset.Row, actualSize.Rows - 1)),
+                Math.Max(0, Math.Min(format.Offset.Column, actualSize.Columns - 1)));
+            return new MatrixFormat
+            {
+                Offset = offset,
+                Size = new TableSize(
+                    Math.Max(0, Math.Min(format.Size.Rows, actualSize.Rows - offset.Row)),
+                    Math.Max(0, Math.Min(format.Size.Columns, actualSize.Columns - offset.Column))),
+                Origin = format.Origin,
+                ShowIndices = format.ShowIndices,
+                CollapseNestedMatrices = format.CollapseNestedMatrices
+            };
+        }
+
         public object GetValueByName(string propertyName)
         {
             return GetValue(GetProperty(propertyName));

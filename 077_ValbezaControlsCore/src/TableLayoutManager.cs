@@ -467,6 +467,10 @@ namespace Valbeza.Controls.Core
                     {
                         columnOffset = 0;
                     }
+                    else if (alignment == ColumnAlignments.RightAlign)
+                    {
+                        columnOffset = columnWidth - this._cellsInfo[cellIndex].OverallSize.Width;
+                    }
                     else
                     {
                         columnOffset = (columnWidth - this._cellsInfo[cellIndex].OverallSize.Width) / 2;

@@ -10,7 +10,16 @@ namespace Valbeza.Calculation.Core
         /// <summary>
         /// The region is being taken out of the engine.
         /// </summary>
-        Deleting = 3
+        Deleting = 3,
+        /// <summary>
+        /// The state of a calculatable the engine is not computing.
+        /// </summary>
+        Default = NotComputing,
+        /// <summary>
+        /// The chart component's names for Computing and NotComputing.
+        /// </summary>
+        Calculating = Computing,
+        Calculated = NotComputing
     }
 
     /// <summary>

@@ -22,5 +22,10 @@ namespace Valbeza.Calculation.Core
         Printing = Calculate | Commit,
         Pasting = 0x1 << 2,
         Enabled = Calculate | Pasting,
+        // The states of an input control's script (128): its inputs changed, an automatic
+        // calculation runs, the script ran.
+        NeedsCalculation = 0x1 << 3,
+        AutoInProgress = 0x1 << 4,
+        Done = 0x1 << 5,
     }
 }

@@ -11,6 +11,8 @@ namespace Valbeza.Calculation.Core
 		Numeric,
 		String,
 		Mixed,
-		NaNs
+		NaNs,
+		// Real numbers (with their complex parts), as the chart component names them.
+		DoubleComplexComponents = Numeric
 	}
 }

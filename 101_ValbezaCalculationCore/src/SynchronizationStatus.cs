@@ -18,6 +18,10 @@ namespace Valbeza.Calculation.Core
 		/// The result is shown; the status that results saved without one are read with.
 		/// </summary>
 		RenderingDone = 2,
-		Synchronized = 3
+		Synchronized = 3,
+		// The state of a calculatable the engine has not synchronized yet.
+		Default = Pending,
+		// The same: no synchronization yet (the chart component's name).
+		None = Pending
 	}
 }

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
 using Valbeza.Controls.Core;
-using Valbeza.Controls.EquationControl.EquationFlowView;
 using Valbeza.Controls.Internal;
 
 namespace Valbeza.Controls.Include

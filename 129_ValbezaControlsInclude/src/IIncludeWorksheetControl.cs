@@ -6,7 +6,6 @@ using Valbeza.Controls.Core;
 using System.Windows;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using Valbeza.EventRouting;
 using Valbeza.IO;
 using Valbeza.Undo;
 

@@ -18,17 +18,13 @@ using JetBrains.Annotations;
 using Microsoft.Win32;
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
-using Valbeza.Controls.Core.AdorningTextBoxes;
 using Valbeza.Controls.Core.Serialization;
-using Valbeza.Controls.Core.Undo;
 using Valbeza.Controls.Core.Whiteboard;
-using Valbeza.Controls.EquationControl;
 using Valbeza.FunctionalitiesLimitation;
 using Valbeza.Serialization;
 using Valbeza.Services;
 using Valbeza.Undo;
 using Valbeza.Wpf;
-using StringUtility;
 
 namespace Valbeza.Controls.Include;
 
@@ -54,7 +50,7 @@ public partial class IncludeWorksheetControl : TextBox,
     INodeMessageAdornerReferenceHolder
 {
 	// Exposing the dependency property CalcIsDisabled in IncludeWorksheetControl, via EquationControl's dependency property.
-    public new static readonly DependencyProperty CalcIsDisabledProperty = EquationControl.EquationControl.CalcIsDisabledProperty.AddOwner(typeof(IncludeWorksheetControl));
+    public new static readonly DependencyProperty CalcIsDisabledProperty = EquationControl.CalcIsDisabledProperty.AddOwner(typeof(IncludeWorksheetControl));
 
     public bool CalcIsDisabled { get { return (bool)GetValue(CalcIsDisabledProperty); } private set { SetValue(CalcIsDisabledProperty, value); } }
 
@@ -885,6 +881,16 @@ public partial class IncludeWorksheetControl : TextBox,
             SelectionLength = selectionLength;
         }
         return success;
+    }
+
+    /// <summary>
+    /// A text box shows one selection only, so this reports whether the path holds the text, under
+    /// the same IncludeProEquation rule as FindOncePrivate.
+    /// </summary>
+    public bool HighlightAll(string text, FindOptions options)
+    {
+        return options.HasFlag(FindOptions.IncludeProEquation)
+            && FindUtilities.GetIndexInText(Text, text, LogicalDirection.Forward, options).HasValue;
     }
 
     private bool FindInRange(int start, int end, string text, LogicalDirection direction, FindOptions options)

@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
-using Valbeza.Controls.EquationControl;
 using Valbeza.Core;
 using Valbeza.PersistentDataObjects;
 using Valbeza.Serialization;

@@ -304,7 +304,7 @@ namespace Valbeza.TestFramework
         AddAttribute(StatusKey, value.ToString()!);
 
         // Aborting sets no status when one is already present, so the abort here does not recurse.
-        if (AbortIfInjured && value is Status.Injured)
+        if (AbortIfInjured && value is TestFramework.Status.Injured)
         {
           AbortTest("Aborting Injured test");
         }
@@ -314,7 +314,7 @@ namespace Valbeza.TestFramework
     public void AbortTest(string message)
     {
       // An aborted test with no status yet is marked PendingAcceptance.
-      Status ??= Status.PendingAcceptance;
+      Status ??= TestFramework.Status.PendingAcceptance;
       AddAttribute(AbortedString, "true");
       FailCurrentTest(string.Format(TestAbortedFormat, message));
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Valbeza.Wpf;
 
 namespace Valbeza.TestFramework
 {

@@ -21,6 +21,14 @@ namespace Valbeza
 
         public int Columns { get; set; }
 
+        public static bool operator ==(TableSize left, TableSize right) => left.Rows == right.Rows && left.Columns == right.Columns;
+
+        public static bool operator !=(TableSize left, TableSize right) => !(left == right);
+
+        public override bool Equals(object obj) => obj is TableSize other && this == other;
+
+        public override int GetHashCode() => Rows * 397 ^ Columns;
+
         public override string ToString()
         {
             return string.Format(CultureInfo.InvariantCulture, "{0},{1}", Rows, Columns);

@@ -40,5 +40,102 @@ namespace Valbeza.IO
                 return false;
             }
         }
+
+        /// <summary>
+        /// As <see cref="TryOpenUrl(string)"/>; an address that is not an internet one must name an
+        /// existing file or folder, and with <paramref name="waitForExit"/> the call returns when
+        /// the started program ends.
+        /// </summary>
+        public static bool TryOpenUrl(string url, bool isInternetAddress, bool waitForExit)
+        {
+            if (string.IsNullOrEmpty(url))
+            {
+                return false;
+            }
+            if (!isInternetAddress && !System.IO.File.Exists(url) && !System.IO.Directory.Exists(url))
+            {
+                return false;
+            }
+            try
+            {
+                var process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
+                if (waitForExit)
+                {
+                    process?.WaitForExit();
+                }
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Splits "address#tag" (a worksheet and a bookmark in it); true when there is a tag. Without
+        /// one the address is the whole path and the tag null.
+        /// </summary>
+        public static bool HasTag(string path, out string addressWithoutTag, out string tag)
+        {
+            var index = path?.LastIndexOf('#') ?? -1;
+            if (index <= 0 || index == path.Length - 1)
+            {
+                addressWithoutTag = path;
+                tag = null;
+                return false;
+            }
+            addressWithoutTag = path.Substring(0, index);
+            tag = path.Substring(index + 1);
+            return true;
+        }
+
+        /// <summary>The relative address resolved against the folder; false when they do not make an address.</summary>
+        public static bool TryCreateAbsoluteUri(string baseDirectory, Uri relativeUri, out Uri absoluteUri)
+        {
+            absoluteUri = null;
+            if (string.IsNullOrEmpty(baseDirectory) || relativeUri == null)
+            {
+                return false;
+            }
+            try
+            {
+                var directory = baseDirectory.EndsWith("\\") || baseDirectory.EndsWith("/") ? baseDirectory : baseDirectory + System.IO.Path.DirectorySeparatorChar;
+                return Uri.TryCreate(new Uri(directory, UriKind.Absolute), relativeUri, out absoluteUri);
+            }
+            catch (UriFormatException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// An address typed as text that names a known kind: one with an http, https, ftp, mailto or
+        /// file scheme, or one starting "www." (taken as http). False for anything else.
+        /// </summary>
+        public static bool TryCreateKnownUri(string text, out Uri uri)
+        {
+            uri = null;
+            if (string.IsNullOrWhiteSpace(text))
+            {
+                return false;
+            }
+            var address = text.Trim();
+            if (address.StartsWith("www.", StringComparison.OrdinalIgnoreCase))
+            {
+                address = Uri.UriSchemeHttp + Uri.SchemeDelimiter + address;
+            }
+            if (!Uri.TryCreate(address, UriKind.Absolute, out var created))
+            {
+                return false;
+            }
+            var known = new[] { Uri.UriSchemeHttp, Uri.UriSchemeHttps, Uri.UriSchemeFtp, Uri.UriSchemeMailto, Uri.UriSchemeFile };
+            if (Array.IndexOf(known, created.Scheme) < 0 || (created.IsFile && !address.StartsWith(Uri.UriSchemeFile, StringComparison.OrdinalIgnoreCase)))
+            {
+                return false;
+            }
+            uri = created;
+            return true;
+        }
+
     }
 }

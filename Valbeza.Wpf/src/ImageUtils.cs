@@ -117,6 +117,21 @@ namespace Valbeza.Wpf
         }
 
         /// <summary>
+        /// Writes a PNG picture of the element at the resolution of the screen to the stream. With
+        /// the root visual of its window (<see cref="SnapToRootVisualUtils.GetSnappableRootVisual"/>)
+        /// the element's area is pictured as the window shows it.
+        /// </summary>
+        public static void SavePngFromElementUsingScreenDpi(FrameworkElement element, Stream stream, Visual rootVisual)
+        {
+            var dpi = GetScreenDpiForApplication();
+            var bitmap = rootVisual == null || ReferenceEquals(rootVisual, element)
+                ? CreateBitmapFromElementUsingScreenDpi(element)
+                : CreateBitmapFromVisual(dpi.Width, dpi.Height,
+                    element.TransformToAncestor(rootVisual).TransformBounds(new Rect(element.RenderSize)), rootVisual);
+            bitmap.EncodePngImage(stream);
+        }
+
+        /// <summary>
         /// A live brush that paints the part <paramref name="viewbox"/> (in the visual's own
         /// coordinates) of the visual at its natural size, from the top left of the area filled.
         /// Without <paramref name="autoLayoutContent"/> the brush leaves the visual's layout to

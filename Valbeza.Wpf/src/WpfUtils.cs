@@ -89,6 +89,8 @@ namespace Valbeza.Wpf
             return color.CreateSolidWpfBrush();
         }
 
+        public static Brush ChangeBrushColor(this Brush brush, System.Drawing.Color color) => brush.ChangeBrushColor(color.GdiToWpf());
+
         #endregion
 
         #region Tree
@@ -179,6 +181,16 @@ namespace Valbeza.Wpf
         /// <summary>
         /// The direct visual children; none for an object that is not a visual.
         /// </summary>
+        /// <summary>
+        /// The visual parent; null for the root or an object that is not a visual.
+        /// </summary>
+        public static DependencyObject GetVisualParent(this DependencyObject dependencyObject)
+        {
+            return dependencyObject is Visual || dependencyObject is System.Windows.Media.Media3D.Visual3D
+                ? VisualTreeHelper.GetParent(dependencyObject)
+                : null;
+        }
+
         public static IEnumerable<DependencyObject> GetVisualChildren(this DependencyObject dependencyObject)
         {
             if (!(dependencyObject is Visual || dependencyObject is System.Windows.Media.Media3D.Visual3D))
@@ -252,10 +264,15 @@ namespace Valbeza.Wpf
         /// run before the element's own class handling of the command.
         /// </summary>
         /// <param name="markHandled">When set, the command is marked handled after <paramref name="executed"/> ran.</param>
+        /// <param name="previewEventToo">When set, the handlers are bound to the bubbling phase as well.</param>
         public static void AddPreemptiveCommandBinding(this UIElement element, ICommand command,
-            ExecutedRoutedEventHandler executed, CanExecuteRoutedEventHandler canExecute = null, bool markHandled = false)
+            ExecutedRoutedEventHandler executed, CanExecuteRoutedEventHandler canExecute = null, bool markHandled = false, bool previewEventToo = false)
         {
             var binding = new CommandBinding(command);
+            if (previewEventToo)
+            {
+                element.CommandBindings.Add(new CommandBinding(command, executed, canExecute));
+            }
             if (executed != null)
             {
                 binding.PreviewExecuted += markHandled
@@ -314,6 +331,14 @@ namespace Valbeza.Wpf
         }
 
         /// <summary>
+        /// The same binding, called on the target.
+        /// </summary>
+        public static BindingExpressionBase BindToSetting(this DependencyObject target, INotifyPropertyChanged settings, DependencyProperty property, string settingName)
+        {
+            return BindToSetting((object)settings, target, property, settingName);
+        }
+
+        /// <summary>
         /// Sets the field and raises <paramref name="handler"/> when the value changes.
         /// </summary>
         public static void SetPropertyAndNotify<T>(ref T field, T value, object sender, PropertyChangedEventHandler handler, string propertyName)
@@ -366,7 +391,15 @@ namespace Valbeza.Wpf
         /// Makes the element blink: shown for half the period, hidden for the other half. A
         /// period of 0 stops the blinking.
         /// </summary>
-        public static void Blink(UIElement element, int periodMilliseconds)
+        public static void Blink(IEnumerable<UIElement> elements, int periodMilliseconds)
+        {
+            foreach (var element in elements)
+            {
+                element.Blink(periodMilliseconds);
+            }
+        }
+
+        public static void Blink(this UIElement element, int periodMilliseconds)
         {
             if (periodMilliseconds <= 0)
             {

@@ -6,8 +6,6 @@ using System.Linq;
 using Valbeza.Calculation;
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
-using Valbeza.Controls.EquationControl;
-using Valbeza.Controls.ExcelComponent.Definition;
 
 namespace Valbeza.Controls.ExcelComponent.Model
 {
@@ -344,7 +342,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
                     List<uint> traceIds = new List<uint>();
                     // Example: tag "1,3" gives trace ids [1, 3]. Parts that do not parse are
                     // skipped after the assertion.
-                    foreach (var ids in indexingTraceIds.Split(',', StringSplitOptions.None))
+                    foreach (var ids in indexingTraceIds.Split(new[] { ',' }, StringSplitOptions.None))
                     {
                         if (DebugTools.DevAssert(uint.TryParse(ids, out uint id)).Passed)
                         {

@@ -5,8 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Valbeza.Calculation.Core;
-using Valbeza.Controls.EquationControl;
-using Valbeza.Controls.ExcelComponent.Definition;
 
 namespace Valbeza.Controls.ExcelComponent.Model
 {

@@ -12,7 +12,6 @@ using Mathcad.Automation;
 using Valbeza.Calculation;
 using Valbeza.Calculation.Core;
 using Valbeza.Calculation.Core.Trace2DResults;
-using Valbeza.Calculation.Core.Trace2DResults.Traces;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.Ole;
 using Valbeza.FunctionalitiesLimitation;
@@ -114,7 +113,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
     /// the engine, keeps each trace's limits for later merging, and freezes the chart image while
     /// updates are sent.
     /// </summary>
-    public class ChartContainerModel : OleDataExchangeContainerModel<chartContainerType>, IPublicChartContainerModel
+    public class ChartContainerModel : OleDataExchangeContainerModel<chartContainerType>, IPublicChartContainerModel, ITrace2DResultOwner
     {
 #region static
         /// <summary>
@@ -143,7 +142,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
 
 #region life time
         public ChartContainerModel()
-            : base(new ZaltaVan.OleSite(), shouldCalculateWhenInactive: false)
+            : base(new ZaltaVan.OleSite(), false)
         {
             _converter = new Trace2DResultConverter(new ChartResultConverterHelper(this));
         }
@@ -273,6 +272,14 @@ namespace Valbeza.Controls.ExcelComponent.Model
         }
 
         private void SetString(string place, IValue value)
+        {
+            throw new AddressErrorException(place);
+        }
+
+        /// <summary>
+        /// The chart only takes values: no place can be read.
+        /// </summary>
+        public override IValue GetValue(string place)
         {
             throw new AddressErrorException(place);
         }
@@ -501,7 +508,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
                     m_X = rangeData,
                     m_Y = resultData,
                     m_Z = null,
-                    m_uniqueId = traceId.TraceIdForChartApp()
+                    m_uniqueId = ChartTraceCalculatable.TraceIdForChartApp(traceId)
                 };
                 ChartObject.setTraceData(ref traceData);
             }
@@ -648,7 +655,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
                         m_X = null,
                         m_Y = null,
                         m_Z = null,
-                        m_uniqueId = traceId.TraceIdForChartApp()
+                        m_uniqueId = ChartTraceCalculatable.TraceIdForChartApp(traceId)
                     };
                     ChartObject.setTraceData(ref traceData);
                     i++;
@@ -862,7 +869,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
 
             try
             {
-                ChartObject.deleteTraceByTraceId(traceId.TraceIdForChartApp());
+                ChartObject.deleteTraceByTraceId(ChartTraceCalculatable.TraceIdForChartApp(traceId));
                 return null;
             }
             catch (Exception ex)

@@ -677,7 +677,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
         {
             get
             {
-                return (FunctionalitiesLimitation.EnumFunctionalityKey)FunctionalitiesLimitation.ContainersExcel1Key;
+                return FunctionalitiesLimitation.EnumFunctionalityKey.NewExcelComponent;
             }
         }
 
@@ -809,8 +809,9 @@ namespace Valbeza.Controls.ExcelComponent.Model
                     // When the object no longer casts to Workbook, the HRESULT comes from
                     // QueryInterface for the Workbook GUID rather than from the cast exception, so
                     // the disconnect codes below can still be matched.
+                    var workbookGuid = typeof(Workbook).GUID;
                     var hResult = e is InvalidCastException ? 
-                        Marshal.QueryInterface(Marshal.GetIUnknownForObject(obj), typeof(Workbook).GUID, out var _) :
+                        Marshal.QueryInterface(Marshal.GetIUnknownForObject(obj), ref workbookGuid, out var _) :
                         Marshal.GetHRForException(e);
                     // Only the listed disconnect HRESULTs count as disconnected; any other failure
                     // of the Application access is reported as connected, and the base check is

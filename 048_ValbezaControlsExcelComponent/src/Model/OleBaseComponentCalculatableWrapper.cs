@@ -210,7 +210,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
 
         public bool IsCommitted
         {
-            get { return WrappedCalculatable.IsCommitted; }
+            get { return ((ICalculatableInfo)WrappedCalculatable).IsCommitted; }
         }
 
         public bool InterceptAndUpdateResult
@@ -242,7 +242,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
 
         public string ErrorSExpression
         {
-            get { return WrappedCalculatable.ErrorSExpression; }
+            get { return ((ICalculatableInfo)WrappedCalculatable).ErrorSExpression; }
         }
 
         public string ErrorCode
@@ -255,8 +255,8 @@ namespace Valbeza.Controls.ExcelComponent.Model
             get { return (Error != null) ? Error.ResourceString : string.Empty; }
         }
 
-        public SynchronizationStatus SynchronizationStatus { get { return WrappedCalculatable.SynchronizationStatus; } }
-        public CalculatingStatus CalculatingStatus { get { return WrappedCalculatable.CalculatingStatus; } }
+        public SynchronizationStatus SynchronizationStatus { get { return ((ICalculatableInfo)WrappedCalculatable).SynchronizationStatus; } }
+        public CalculatingStatus CalculatingStatus { get { return ((ICalculatableInfo)WrappedCalculatable).CalculatingStatus; } }
         public int ErrorCount
         {
             get { return Error != null ? 1 : 0; }

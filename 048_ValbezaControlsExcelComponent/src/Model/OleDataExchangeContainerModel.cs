@@ -61,7 +61,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
             return false;
         }
 
-        protected virtual void CheckInstalledAndAvailable(bool forceRun)
+        protected virtual void CheckInstalledAndAvailable(bool forceRun = true)
         {
             SetVisibleSize(forceRun, false);
         }
@@ -73,7 +73,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
 
         // Builds the engine error text: underscores become spaces and one tab-separated
         // placeholder is appended per argument.
-        protected internal static string ConvertToEngineError(string error, int numArguments)
+        protected internal static string ConvertToEngineError(string error, int numArguments = 0)
         {
             // Example: ("bad_value", 2) gives "bad value\t{0}\t{1}". With 0 arguments only the
             // spaces change.

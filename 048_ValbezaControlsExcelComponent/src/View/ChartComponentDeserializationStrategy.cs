@@ -3,8 +3,6 @@ using Valbeza.PersistentData;
 using Valbeza.PersistentDataObjects;
 using Valbeza.Serialization;
 using Valbeza.Controls.Core;
-using Valbeza.Controls.Core.Serialization.Ole;
-using Valbeza.Controls.Mathboard.MathboardUtils;
 
 namespace Valbeza.Controls.ExcelComponent.View
 {

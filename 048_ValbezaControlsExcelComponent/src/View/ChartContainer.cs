@@ -192,7 +192,7 @@ namespace Valbeza.Controls.ExcelComponent.View
                 return;
             }
             Size unused = default(Size);
-            var rect = GetRenderRectInPixels(size, ref unused);
+            var rect = GetRenderRectInPixels(size, out unused);
             DebugTools.LogData($"ChartContainer.ApplyRect: Start: {rect} (was: {RenderRectInPixels})");
             if (rect.IsEmpty)
             {

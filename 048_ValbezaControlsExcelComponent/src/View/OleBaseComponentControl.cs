@@ -1,33 +1,18 @@
 using JetBrains.Annotations;
 using Valbeza;
 using Valbeza.Calculation.Core;
-using Valbeza.Calculation.Core.Markup;
-using Valbeza.Calculation.Core.ServerOUT;
 using Valbeza.Calculation.Core.Support;
-using Valbeza.Commands;
-using Valbeza.Controls.Core.AdornableTrees;
 using Valbeza.Controls.Core;
-using Valbeza.Controls.Core.AdornableTreesImpl;
-using Valbeza.Controls.Core.CanSelectItems.Whiteboard;
 using Valbeza.Controls.Core.IORegions;
 using Valbeza.Controls.Core.Ole;
 using Valbeza.Controls.Core.Serialization;
 using Valbeza.Controls.Core.Whiteboard;
-using Valbeza.Controls.EquationControl;
-using Valbeza.Controls.EquationControl.Errors;
-using Valbeza.Controls.ExcelComponent.Internal;
 using Valbeza.Controls.ExcelComponent.Model;
 using Valbeza.Controls.ExcelComponent.ViewModel;
 using Valbeza.Controls.Internal;
 using Valbeza.Controls.Mathboard;
-using Valbeza.Controls.SpinAndTwistCue;
 using Valbeza.Controls.Whiteboard;
 using Valbeza.Core;
-using Valbeza.Markup;
-using Valbeza.Ole;
-using Valbeza.ParserBase;
-using Valbeza.ValbezaUnits;
-using Valbeza.Structuring;
 using Valbeza.Wpf;
 using System;
 using System.Collections.Generic;
@@ -115,8 +100,8 @@ namespace Valbeza.Controls.ExcelComponent.View
 
             // AddOwner shares the EquationControl properties, so the same status styling and
             // bindings apply to both kinds of control.
-            CalculatingStatusProperty = EquationControl.EquationControl.CalculatingStatusProperty.AddOwner(typeof(OleBaseComponentControl));
-            SynchronizationStatusProperty = EquationControl.EquationControl.SynchronizationStatusProperty.AddOwner(typeof(OleBaseComponentControl));
+            CalculatingStatusProperty = EquationControl.CalculatingStatusProperty.AddOwner(typeof(OleBaseComponentControl));
+            SynchronizationStatusProperty = EquationControl.SynchronizationStatusProperty.AddOwner(typeof(OleBaseComponentControl));
         }
 
 
@@ -423,7 +408,7 @@ namespace Valbeza.Controls.ExcelComponent.View
         }
 
         #region Getters for List Navigator Binding.
-        public IEnumerable<EquationControl.EquationControl> Items
+        public IEnumerable<EquationControl> Items
         {
             get
             {
@@ -431,7 +416,7 @@ namespace Valbeza.Controls.ExcelComponent.View
                 // less means there are no expressions and null is returned instead of an empty
                 // list.
                 if (_oleBaseModel.WhiteboardItems.Count > 1)
-                    return _oleBaseModel.WhiteboardItems.Where(item => !item.Equals(OleContainerItem)).Cast<EquationControl.EquationControl>();
+                    return _oleBaseModel.WhiteboardItems.Where(item => !item.Equals(OleContainerItem)).Cast<EquationControl>();
                 else
                     return null;
             }
@@ -487,19 +472,19 @@ namespace Valbeza.Controls.ExcelComponent.View
             }
         }
 
-        public IEnumerable<EquationControl.EquationControl> Inputs
+        public IEnumerable<EquationControl> Inputs
         {
             get
             {
-                return _oleBaseModel.Inputs.Cast<EquationControl.EquationControl>();
+                return _oleBaseModel.Inputs.Cast<EquationControl>();
             }
         }
 
-        public IEnumerable<EquationControl.EquationControl> Outputs
+        public IEnumerable<EquationControl> Outputs
         {
             get
             {
-                return _oleBaseModel.Outputs.Cast<EquationControl.EquationControl>();
+                return _oleBaseModel.Outputs.Cast<EquationControl>();
             }
         }
         #endregion

@@ -1,7 +1,5 @@
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Whiteboard;
-using Valbeza.DebugDumper;
-using Valbeza.Deserializers;
 using Valbeza.PersistentData;
 using System.Xml;
 

@@ -1,12 +1,8 @@
 using Valbeza.Controls.Whiteboard;
-using Valbeza.DebugDumper;
-using Valbeza.Deserializers;
 using Valbeza.PersistentData;
 using Valbeza.PersistentDataObjects;
 using System.Xml;
 using System.Windows;
-using Valbeza.UndoBuffer;
-using Valbeza.Serializers;
 using Vector = System.Windows.Vector;
 
 namespace Valbeza.Controls.ExcelComponent.View

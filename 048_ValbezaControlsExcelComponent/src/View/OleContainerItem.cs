@@ -6,10 +6,6 @@ using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.Ole;
 using Valbeza.Controls.ExcelComponent.ViewModel;
-using Valbeza.Controls.EquationControl;
-using Valbeza.Controls.Whiteboard.Model;
-using Valbeza.Controls.Whiteboard.ViewModel;
-using Valbeza.Controls.Whiteboard.ViewModel.Base;
 
 namespace Valbeza.Controls.ExcelComponent.View
 {
@@ -148,7 +144,7 @@ namespace Valbeza.Controls.ExcelComponent.View
         /// The size the user set wins over the base layout result, so the region keeps the size the
         /// user chose even if the base class measured otherwise.
         /// </summary>
-        protected Size ArrangeOverrideAux(Size arrangeBounds, bool updateOleSizeIfNeeded)
+        protected Size ArrangeOverrideAux(Size arrangeBounds, bool updateOleSizeIfNeeded = true)
         {
             Size retVal = base.ArrangeOverride(arrangeBounds);
             Size expectedSize = ExpectedSize;

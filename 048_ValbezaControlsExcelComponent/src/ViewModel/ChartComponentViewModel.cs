@@ -4,8 +4,6 @@ using Valbeza.Calculation;
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.ExcelComponent.Model;
-using Valbeza.Controls.EquationControl;
-using Valbeza.Controls.Mathboard.ViewModel;
 using Valbeza.Wpf;
 
 namespace Valbeza.Controls.ExcelComponent.ViewModel

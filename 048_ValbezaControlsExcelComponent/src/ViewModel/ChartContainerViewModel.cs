@@ -6,7 +6,6 @@ using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.Ole;
 using Valbeza.Controls.ExcelComponent.Model;
-using Valbeza.Controls.EquationControl;
 using Valbeza.PersistentData;
 
 

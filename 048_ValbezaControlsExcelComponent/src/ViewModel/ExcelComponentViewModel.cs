@@ -4,11 +4,6 @@ using Valbeza.Calculation;
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.ExcelComponent.Model;
-using Valbeza.Controls.EquationControl;
-using Valbeza.Controls.Mathboard.ViewModel;
-using Valbeza.Diagnostics;
-using Valbeza.ObjectPersistentDataInterfaces.Commands;
-using Valbeza.Utils;
 using System.Windows.Threading;
 
 namespace Valbeza.Controls.ExcelComponent.ViewModel

@@ -5,7 +5,6 @@ using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.Ole;
 using Valbeza.Controls.ExcelComponent.View;
-using Valbeza.Controls.EquationControl;
 using Valbeza.PersistentData;
 
 

@@ -1,4 +1,3 @@
-using Valbeza.Extensions;
 using System;
 using System.Drawing;
 using System.Windows;

@@ -3,9 +3,7 @@ using System.Windows;
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.BookmarkTags;
-using Valbeza.Controls.Core.Calculation;
 using Valbeza.Controls.Core.IORegions;
-using Valbeza.Controls.Core.MathFormatV5;
 using Valbeza.Controls.Core.Serialization;
 using Valbeza.Controls.Core.Whiteboard;
 using Valbeza.Controls.Whiteboard;
@@ -19,7 +17,7 @@ namespace Valbeza.Controls.Mathboard
     /// hide-from-calculation, converter annotation, deserialization, symbolic calculation, pixel
     /// snapping and child arrange roles, so one control reference reaches all of them.
     /// </summary>
-    public interface IAggregateMathboardControl : IMathboardControl, Valbeza.Controls.Core.Whiteboard.IWhiteboardControl, ICalculatableAggregate, IHideFromCalculationButtonStatus, IHasRegionsWithConverterAnnotations, IMathFormatDeserializationProvider, ICanContainSymbolicCalculation, IMaybeHasPointThatSnapsToPixel, IHasChildArrangeInfoProvider
+    public interface IAggregateMathboardControl : IMathboardControl, Valbeza.Controls.Core.IWhiteboardControl, ICalculatableAggregate, IHideFromCalculationButtonStatus, IHasRegionsWithConverterAnnotations, IMathFormatDeserializationProvider, ICanContainSymbolicCalculation, IMaybeHasPointThatSnapsToPixel, IHasChildArrangeInfoProvider
     {
         /// <summary>
         /// Section indicators exposed as a lazy sequence; the view model exposes the same concept

@@ -212,7 +212,7 @@ namespace Valbeza.Controls.Mathboard
 				// At the crosshair no item is targeted, so the change goes to the display number
 				// format held on this control, and the dispatch below is skipped.
 				if( ViewModel.IsCrosshairVisible ) {
-					( (NumberFormat)GetValue( EquationControl.DisplayNumberFormatProperty ) ).SetPropertyValueWithCommand( e.Parameter as SetPropertyValueCommandParameter );
+					( (NumberFormat)GetValue( EquationControl.DisplayNumberFormatProperty ) ).SetPropertyValueWithCommand( cmd, e.Parameter as SetPropertyValueCommandParameter );
 					return;
 				}
 				DispatchCommandWithinSolveBlock( cmd, e.Parameter, PropertiesForUpdate.NumberFormat );
@@ -232,7 +232,7 @@ namespace Valbeza.Controls.Mathboard
 			{
 				// Same crosshair rule as the number format, applied to the result matrix format.
 				if( ViewModel.IsCrosshairVisible ) {
-					( (MatrixFormat)GetValue( EquationControl.ResultMatrixFormatProperty ) ).SetPropertyValueWithCommand( e.Parameter as SetPropertyValueCommandParameter );
+					( (MatrixFormat)GetValue( EquationControl.ResultMatrixFormatProperty ) ).SetPropertyValueWithCommand( cmd, e.Parameter as SetPropertyValueCommandParameter );
 					return;
 				}
 				DispatchCommandWithinSolveBlock( cmd, e.Parameter, PropertiesForUpdate.MatrixFormat );

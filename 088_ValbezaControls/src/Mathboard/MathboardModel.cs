@@ -1,16 +1,13 @@
 using Valbeza.Calculation.Core;
-using Valbeza.Collections;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.BookmarkTags;
 using Valbeza.Controls.Core.IORegions;
 using Valbeza.Controls.Whiteboard;
-using Valbeza.Xml.Persistence;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows.Controls;
-using Valbeza.EquationControl;
 using Valbeza.Calculation.Core.Support;
 
 namespace Valbeza.Controls.Mathboard
@@ -156,7 +153,20 @@ namespace Valbeza.Controls.Mathboard
       /// IORegion manager.
       /// </value>
       /// <seealso cref="Valbeza.Controls.Core.IMathboardModel" />
-      public IIORegionManager IoRegionManager { get { return _ioRegionManager; } }
+      public IIORegionManager IoRegionManager
+      {
+         get { return _ioRegionManager; }
+         set
+         {
+            // The manager's shadow calculations join the child calculatables; a replaced
+            // manager stops feeding them.
+            if (_ioRegionManager?.ShadowCalculationsChangedNotifier != null)
+               _ioRegionManager.ShadowCalculationsChangedNotifier.CollectionChanged -= HandleShadowCalculationsChanged;
+            _ioRegionManager = value;
+            if (_ioRegionManager?.ShadowCalculationsChangedNotifier != null)
+               _ioRegionManager.ShadowCalculationsChangedNotifier.CollectionChanged += HandleShadowCalculationsChanged;
+         }
+      }
 
       /// <summary>
       /// To have the io region support for the Mathboard, the mathboard model need to assign

@@ -78,7 +78,7 @@ namespace Valbeza.Controls.Whiteboard
         void SetItemSize(IWhiteboardItem item, Size size, DragMode dragMode = DragMode.None);
 
         void OnRequestMoveAndResize(
-            Valbeza.Controls.Core.Whiteboard.IWhiteboardControl whiteboardControl,
+            Valbeza.Controls.Core.IWhiteboardControl whiteboardControl,
             ResizeEventMouseArgs e);
 
         void SelectItems(IEnumerable<IWhiteboardItem> itemsToSelect);
@@ -234,7 +234,7 @@ namespace Valbeza.Controls.Whiteboard
             IDictionary<IWhiteboardItem, Point> newLocations, bool allowGrowthDownOrRight);
 
         bool HandleMouseDown(
-            Valbeza.Controls.Core.Whiteboard.IWhiteboardControl sender,
+            Valbeza.Controls.Core.IWhiteboardControl sender,
             Point position,
             MouseButton button);
 
@@ -247,7 +247,7 @@ namespace Valbeza.Controls.Whiteboard
         void PreviewMouseRightButtonUpHandler(object sender, System.Windows.RoutedEventArgs eventArgs);
 
         bool HandleMouseUp(
-            Valbeza.Controls.Core.Whiteboard.IWhiteboardControl sender,
+            Valbeza.Controls.Core.IWhiteboardControl sender,
             Point position,
             MouseButton button);
 

@@ -6,6 +6,7 @@ using System.Windows.Media;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.Whiteboard;
 using Valbeza.Wpf;
+using DragEventArgs = System.Windows.DragEventArgs;
 
 #nullable enable
 

@@ -49,18 +49,18 @@ namespace Valbeza.Controls.Whiteboard
             Action<Vector, FrameworkElement> action;
             switch (_mode)
             {
-                case DragMode.Left:
+                case DragMode.ResizeLeft:
                     // Left mode has no mouse-up handler, so the element keeps the width and render
                     // offset of the last move and DragDone is not raised.
                     action = null;
                     break;
-                case DragMode.Right:
+                case DragMode.ResizeRight:
                     action = MouseUpResizeRightMode;
                     break;
-                case DragMode.Bottom:
+                case DragMode.ResizeBottom:
                     action = MouseUpResizeBottomMode;
                     break;
-                case DragMode.BottomRight:
+                case DragMode.ResizeBottomRight:
                     action = MouseUpResizeBottomRightMode;
                     break;
                 default:
@@ -82,16 +82,16 @@ namespace Valbeza.Controls.Whiteboard
             var offset = OffsetTo(location);            
             switch (_mode)
             {
-                case DragMode.Left:
+                case DragMode.ResizeLeft:
                     MouseMoveResizeLeftMode(offset, ElementToResize);
                     break;
-                case DragMode.Right:
+                case DragMode.ResizeRight:
                     MouseMoveResizeRightMode(offset, ElementToResize);
                     break;
-                case DragMode.Bottom:
+                case DragMode.ResizeBottom:
                     MouseMoveResizeBottomMode(offset, ElementToResize);
                     break;
-                case DragMode.BottomRight:
+                case DragMode.ResizeBottomRight:
                     MouseMoveResizeBottomRightMode(offset, ElementToResize);
                     break;
             }

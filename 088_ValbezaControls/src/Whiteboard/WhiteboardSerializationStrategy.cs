@@ -4,7 +4,6 @@ using System.Xml;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.Serialization;
 using Valbeza.Controls.Include;
-using Valbeza.Controls.Text.PersistentData;
 using Valbeza.PersistentDataObjects;
 using Valbeza.Serialization;
 

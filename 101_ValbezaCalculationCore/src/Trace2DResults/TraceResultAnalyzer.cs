@@ -146,7 +146,7 @@ namespace Valbeza.Calculation.Core.Trace2DResults
 
         #region separate data into groups and build points
 
-        public static IList<IList<double>> ToDoubleDataList(IVectorListResultNode result)
+        public static IList<IList<double>> ToDoubleDataList(this IVectorListResultNode result)
         {
             var resList = new List<IList<double>>(result.Count);
             var strOffset = 0;

@@ -20,6 +20,8 @@ namespace Valbeza.Calculation.Core.Trace2DResults
 		Bars = 4,
 		Errors = 5,
 		Stems = 6,
-		Waterfall = 7
+		Waterfall = 7,
+		// The traces of a chart component: plain lines.
+		StandardTrace = Lines
 	}
 }

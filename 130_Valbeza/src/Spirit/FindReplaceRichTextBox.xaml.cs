@@ -15,6 +15,7 @@ using Valbeza.Controls.Text;
 using Valbeza.Core;
 using Valbeza.Wpf;
 using Key = System.Windows.Input.Key;
+using Paragraph = System.Windows.Documents.Paragraph;
 
 namespace Spirit
 {
@@ -251,7 +252,7 @@ namespace Spirit
                 // We need to remove script formatting.
                 foreach (var run in TextRange.EnumerateRunsInRange().OfType<SuperscriptRun>())
                 {
-                    CustomScriptRunBase.ToggleRangeText(new TextRange(run.ContentStart, run.ContentEnd), ScriptState.Normal, double.NaN);
+                    CustomScriptRunBase.ToggleRangeText(new TextRange(run.ContentStart, run.ContentEnd), ScriptState.None, double.NaN);
                 }
             }
         }

@@ -5,6 +5,7 @@ using JetBrains.Annotations;
 using Valbeza.Controls.Core;
 using Valbeza.IO;
 using Valbeza.Wpf;
+using static Valbeza.Controls.Text.RichTextWithEmbeddedItem;
 
 namespace Valbeza.Controls.Text
 {

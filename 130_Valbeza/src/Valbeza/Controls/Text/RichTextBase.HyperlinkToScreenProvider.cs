@@ -11,7 +11,7 @@ namespace Valbeza.Controls.Text
 		/// Popup anchor that is a rectangle around the clicked text, not the whole text box. Point
 		/// queries are offset to that rectangle.
 		/// </summary>
-		class HyperlinkToScreenProvider : IPositionProvider
+		protected class HyperlinkToScreenProvider : IPositionProvider
 		{
 			public HyperlinkToScreenProvider(RichTextBox owner, TextPointer clickedTextPosition)
 			{

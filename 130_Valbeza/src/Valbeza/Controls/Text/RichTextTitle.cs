@@ -162,11 +162,11 @@ namespace Valbeza.Controls.Text
 
         private void SetParagraphMarginToZero()
         {
-            var style = new Style(typeof(Paragraph));
-            style.Setters.Add(new Setter(Paragraph.MarginProperty, new Thickness(0)));
+            var style = new Style(typeof(System.Windows.Documents.Paragraph));
+            style.Setters.Add(new Setter(System.Windows.Documents.Paragraph.MarginProperty, new Thickness(0)));
             // Zero paragraph margin keeps the title to a single text line with no extra space
             // above or below.
-            Resources.Add(typeof(Paragraph), style);
+            Resources.Add(typeof(System.Windows.Documents.Paragraph), style);
         }
 
         private void SetInitialTitleText()
@@ -189,9 +189,9 @@ namespace Valbeza.Controls.Text
         {
             // Replaces all content with one centred paragraph holding a single run; a null text
             // gives an empty run.
-            Paragraph paragraph = new Paragraph(new Run(text));
+            System.Windows.Documents.Paragraph paragraph = new System.Windows.Documents.Paragraph(new Run(text));
             paragraph.TextAlignment = TextAlignment.Center;
-            Paragraph par = paragraph;
+            System.Windows.Documents.Paragraph par = paragraph;
 
             Document.Blocks.Clear();
             Document.Blocks.Add(par);
@@ -247,7 +247,7 @@ namespace Valbeza.Controls.Text
             // document still gets the spacing width.
             foreach (Block block in Document.Blocks)
             {
-                if (block is Paragraph paragraph)
+                if (block is System.Windows.Documents.Paragraph paragraph)
                 {
                     double paragraphWidth = MeasureParagraphWidth(paragraph);
                     maxWidth = Math.Max(maxWidth, paragraphWidth);
@@ -256,7 +256,7 @@ namespace Valbeza.Controls.Text
             return maxWidth > 0 ? maxWidth : 0;
         }
 
-        private double MeasureParagraphWidth(Paragraph paragraph)
+        private double MeasureParagraphWidth(System.Windows.Documents.Paragraph paragraph)
         {
             double width = 0;
             foreach (Inline inline in paragraph.Inlines)
@@ -404,7 +404,7 @@ namespace Valbeza.Controls.Text
                     case Section section:
                         CollectUnsupportedBlocks(section.Blocks, lists, hyperlinks, embeddedContent, blockContainers);
                         break;
-                    case Paragraph paragraph:
+                    case System.Windows.Documents.Paragraph paragraph:
                         // Assigns only when the value differs, to avoid an extra document change
                         // and TextChanged event.
                         if (paragraph.TextIndent != 0)
@@ -466,15 +466,15 @@ namespace Valbeza.Controls.Text
             // in place.
             if (document == null) return;
 
-            List<Paragraph> newParagraphs = new List<Paragraph>();
+            List<System.Windows.Documents.Paragraph> newParagraphs = new List<System.Windows.Documents.Paragraph>();
 
             foreach (ListItem listItem in list.ListItems.ToList())
             {
                 foreach (Block block in listItem.Blocks.ToList())
                 {
-                    if (block is Paragraph itemPar)
+                    if (block is System.Windows.Documents.Paragraph itemPar)
                     {
-                        Paragraph newPar = new Paragraph();
+                        System.Windows.Documents.Paragraph newPar = new System.Windows.Documents.Paragraph();
                         newPar.Margin = new Thickness(0);
 
                         // Moves the inlines one at a time, because an inline can have only one
@@ -492,7 +492,7 @@ namespace Valbeza.Controls.Text
 
             document.Blocks.Remove(list);
 
-            foreach (Paragraph newPar in newParagraphs)
+            foreach (System.Windows.Documents.Paragraph newPar in newParagraphs)
             {
                 if (nextBlock != null)
                     document.Blocks.InsertBefore(nextBlock, newPar);

@@ -16,7 +16,7 @@ namespace Valbeza.Controls.Text
 			/// </summary>
 			public static readonly DependencyProperty LinkVisitedProperty =
 				DependencyProperty.RegisterAttached(
-					nameof(LinkVisited),
+					"LinkVisited",
 					typeof(bool),
 					_typeOfThis,
 					new FrameworkPropertyMetadata(false)

@@ -20,7 +20,7 @@ using Valbeza.Calculation.Core;
 using Valbeza.Calculation.Core.Support;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.BookmarkTags;
-using Valbeza.Controls.Core.CommonRoutedEvents;
+using static Valbeza.Controls.Core.CommonRoutedEvents;
 using Valbeza.Controls.Core.IORegions;
 using Valbeza.Controls.Core.Serialization;
 using Valbeza.Controls.Core.Whiteboard;
@@ -35,11 +35,12 @@ using Valbeza.Undo;
 using Valbeza.Wpf;
 using Valbeza.Xml;
 using MindTouch.IO;
+using DragEventArgs = System.Windows.DragEventArgs;
 
 
 namespace Valbeza.Controls.Text
 {
-    public class RichTextWithEmbeddedItem : RichTextBase,
+    public partial class RichTextWithEmbeddedItem : RichTextBase,
                                             IRichTextWithEmbeddedItem,
                                             ISpecialCopyType,
                                             IWhiteboardItemContainer,
@@ -391,7 +392,7 @@ namespace Valbeza.Controls.Text
                                             blockContainer.Child = null;
                                             var inlineContainer = new InlineUIContainer(child);
                                             link = HyperlinkExtensions.CreateLink(hyperlinkState.UserInputUri, inlineContainer, null);
-                                            var paragraph = new Paragraph();
+                                            var paragraph = new System.Windows.Documents.Paragraph();
                                             paragraph.Inlines.Add(link);
                                             parentBlocks.InsertBefore(blockContainer, paragraph);
                                             parentBlocks.Remove(blockContainer);
@@ -422,7 +423,7 @@ namespace Valbeza.Controls.Text
                         if (link == null)
                         {
                             link = HyperlinkExtensions.CreateLink(hyperlinkState.UserInputUri, new Run(hyperlinkState.UserInputText), insertPosition);
-                            textFormat?.ApplyTextFormat(new TextRange(link.ContentStart, link.ContentEnd));
+                            if (textFormat != null) new TextRange(link.ContentStart, link.ContentEnd).ApplyTextFormatValues(textFormat);
                         }
 
                         // The stored colours are keyed by the link's hash code, which is the key
@@ -1640,7 +1641,7 @@ namespace Valbeza.Controls.Text
                     var wrapper = obj as IWhiteboardItemInTextWrapper;
                     if (wrapper != null)
                     {
-                        obj = wrapper.WrappedItem;
+                        obj = (DependencyObject)wrapper.WrappedItem;
                     }
                     yield return obj;
                 }
@@ -2500,7 +2501,7 @@ namespace Valbeza.Controls.Text
                         var wrapper = obj as IWhiteboardItemInTextWrapper;
                         if (wrapper != null)
                         {
-                            obj = wrapper.WrappedItem;
+                            obj = (DependencyObject)wrapper.WrappedItem;
                         }
                         embeddedObjects.Add(obj);
                     }
