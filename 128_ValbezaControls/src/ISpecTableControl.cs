@@ -1,7 +1,6 @@
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.IORegions;
-using Valbeza.EquationEditor.Styling;
 using Valbeza.Serialization;
 using System.ComponentModel;
 

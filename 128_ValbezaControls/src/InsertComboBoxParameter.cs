@@ -1,10 +1,7 @@
 using DevComponents.WpfRibbon;
 using Valbeza.EquationEditor;
-using Valbeza.EquationEditor.Parts;
-using Valbeza.Controls.ViewModels;
 using System.Windows.Controls;
 using System.Windows;
-using Valbeza.Controls.Utils;
 
 namespace Valbeza.Controls
 {

@@ -3,7 +3,6 @@ using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
 using Valbeza.EquationEditor;
 using Valbeza.EquationEditor.View;
-using Valbeza.EquationEditor.Styles;
 using Valbeza.EquationEditor.Tree;
 using System.ComponentModel;
 using System.Windows.Controls;

@@ -3,7 +3,6 @@ using System.Windows;
 using Valbeza.EquationEditor;
 using Valbeza.EquationEditor.View;
 using Valbeza.Controls.Core;
-using Valbeza.EquationEditor.Styles;
 using Valbeza.Controls.InputControls;
 using Valbeza.EquationEditor.Tree;
 

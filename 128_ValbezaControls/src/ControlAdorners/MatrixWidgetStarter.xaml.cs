@@ -4,7 +4,6 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Valbeza.Controls.Core;
 using Valbeza.Properties;
-using Valbeza.TaggedText;
 using Valbeza.Wpf;
 
 namespace Valbeza.Controls.ControlAdorners

@@ -42,10 +42,10 @@ namespace Valbeza.Controls.InputControls
 
         bool IInputControlBase.IsFocused { get { return IsFocused; } }
 
-        void IInputControlBase.set_IsEnabled(bool value)
+        bool IInputControlBase.IsEnabled { set
         {
             IsEnabled = value;
-        }
+        } }
 
         /// <summary>
         /// Forwards to WPF's own visibility event, so script subscribers receive the framework's

@@ -1,6 +1,4 @@
 using System.Windows.Controls;
-using Valbeza.Controls.InputControls.PropertyEditorModels;
-using Valbeza.Controls.InputControls.ViewModels;
 
 namespace Valbeza.Controls.InputControls
 {

@@ -1,9 +1,6 @@
 using Valbeza.Controls.Core;
-using Valbeza.Controls.Core.Helpers;
 using Valbeza.Controls.InputControls.EditableComboBox;
 using Valbeza.Controls.InputControls.EditableComboBox.UserInterface;
-using Valbeza.Controls.InputControls.EditableComboBox.UserInterface.MultiCellControl;
-using Valbeza.Controls.InputControls.EditableComboBox.UserInterface.SingleCellControl;
 using static Valbeza.DebugTools;
 using Valbeza.EquationEditor.View;
 using Valbeza.FunctionalitiesLimitation;
@@ -282,7 +279,7 @@ namespace Valbeza.Controls.InputControls
         bool IInputControlBase.IsVisible => this.IsVisible;
         bool IInputControlBase.IsHitTestVisible { get => this.IsHitTestVisible; set => this.IsHitTestVisible = value; }
         bool IInputControlBase.IsFocused => this.IsFocused;
-        void IInputControlBase.set_IsEnabled(bool value) => this.IsEnabled = value;
+        bool IInputControlBase.IsEnabled { set => this.IsEnabled = value; }
         event DependencyPropertyChangedEventHandler? IInputControlBase.IsVisibleChanged
         {
             add => this.IsVisibleChanged += value;

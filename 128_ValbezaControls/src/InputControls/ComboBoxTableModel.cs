@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Valbeza.EquationEditor.Tree;
 using Valbeza.EquationEditor.View;
+using Valbeza.Controls.InputControls.EditableComboBox.UserInterface;
 
 namespace Valbeza.Controls.InputControls
 {

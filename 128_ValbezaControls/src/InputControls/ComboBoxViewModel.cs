@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Valbeza.EquationEditor.Tree;
 
 namespace Valbeza.Controls.InputControls;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Valbeza.Controls.Core;
 using Valbeza.EquationEditor.Tree;
 using Valbeza.EquationEditor.View;

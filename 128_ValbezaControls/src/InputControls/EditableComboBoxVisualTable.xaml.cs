@@ -65,7 +65,7 @@ namespace Valbeza.Controls.InputControls
             RowSpacing = 3;
             Padding = new Thickness( 6, 4, 6, 4 );
             Margin = new Thickness( 0 );
-            ColumnAlignment = ColumnAlignments.Left;
+            ColumnAlignment = ColumnAlignments.LeftAlign;
 
             BindCommands();
 

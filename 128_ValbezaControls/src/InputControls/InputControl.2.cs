@@ -57,7 +57,8 @@ namespace Valbeza.Controls.InputControls
         { get; set; }
 
         bool IsFocused { get; }
-        bool IsEnabled { get; set; }
+        // The getter is IInputElement's, which the controls have as WPF elements.
+        new bool IsEnabled { set; }
 
         event System.Windows.DependencyPropertyChangedEventHandler
             IsVisibleChanged;

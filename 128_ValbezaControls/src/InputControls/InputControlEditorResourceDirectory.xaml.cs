@@ -1,3 +1,4 @@
+using System;
 namespace Valbeza.Controls.InputControls;
 
 using System.Windows;

@@ -4,10 +4,8 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Xml.Serialization;
 using Valbeza.Calculation.Core;
-using Valbeza.EquationEditor.Browsing;
 using Valbeza.EquationEditor.Tree;
 using Valbeza.FunctionalitiesLimitation;
-using Valbeza.Logging;
 using Valbeza.Services;
 
 namespace Valbeza.Controls.InputControls

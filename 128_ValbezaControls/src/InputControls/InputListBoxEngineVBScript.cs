@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Globalization;
 
-using Valbeza.EquationEditor.Tree.InputControlLink;
 
-using Valbeza.Controls.Core.Resources;
 using Microsoft.ClearScript;
 using Valbeza.EquationEditor.Tree;
 
@@ -57,7 +55,7 @@ namespace Valbeza.Controls.InputControls
             // that itself contains char 11 or a double quote splits or breaks the generated
             // VBScript literal.
             return "\r\n" + controlObjectName + ".AddString(\""
-                + String.Join((char)11,engineData.Values) + "\")\r\n"
+                + String.Join(((char)11).ToString(),engineData.Values) + "\")\r\n"
                 + controlObjectName + ".CurSel= "
                 + engineData.SelectedValueIndex.ToString() + "\r\n";
         }
@@ -139,7 +137,7 @@ namespace Valbeza.Controls.InputControls
             if (sort)
             {
                 // sort items
-                _scriptEngine.Script[ScriptClassObjectName].sortedItems = String.Join((char)11, new System.Collections.Generic.SortedSet<string>(((ListBoxScriptableControlData)engineParams.Data).Values));
+                _scriptEngine.Script[ScriptClassObjectName].sortedItems = String.Join(((char)11).ToString(), new System.Collections.Generic.SortedSet<string>(((ListBoxScriptableControlData)engineParams.Data).Values));
             }
             _scriptEngine.Script[ScriptClassObjectName].Sort = sort;
 

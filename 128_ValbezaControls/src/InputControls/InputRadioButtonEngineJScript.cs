@@ -2,10 +2,6 @@ using Microsoft.ClearScript;
 using System;
 using System.Collections;
 using System.Globalization;
-using Valbeza.Plugins;
-using Valbeza.Controls.Parameter;
-using Valbeza.Plugins.Implementation.Info;
-using Valbeza.Plugins.Implementation;
 
 namespace Valbeza.Controls.InputControls
 {

@@ -1,6 +1,3 @@
-using Valbeza.ControlEngine.Interfaces;
-using Valbeza.ControlSystem.Implementation;
-using Valbeza.ControlSystem.Interfaces;
 using System;
 using System.Collections;
 using System.Globalization;

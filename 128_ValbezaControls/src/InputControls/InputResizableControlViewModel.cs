@@ -1,3 +1,4 @@
+using System;
 namespace Valbeza.Controls.InputControls;
 
 public class InputResizableControlViewModel : InputControlViewModel, IInputResizableControlViewModel

@@ -43,7 +43,7 @@ namespace Valbeza.Controls.InputControls
         protected virtual void Init()
         {
             // Data.Script must hold GZip-compressed text.
-            _script = StringCompressor.DecompressString(Data.Script, CompressStringAlgorithmTypes.GZip);
+            _script = StringCompressor.DecompressString(Data.Script, Valbeza.CompressStringAlgorithmTypes.GZip);
         }
 
         public virtual string DefaultScript(InputControlEngineTypes engineType)
@@ -117,7 +117,7 @@ namespace Valbeza.Controls.InputControls
             {
                 _script = value;
 
-                Data.Script = StringCompressor.CompressString(value, CompressStringAlgorithmTypes.GZip); ;
+                Data.Script = StringCompressor.CompressString(value, Valbeza.CompressStringAlgorithmTypes.GZip); ;
             }
         }
 

@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 
-using Valbeza.Logging;
 using Valbeza.Services;
 using Valbeza.Controls.Core;
 using Valbeza.Calculation.Core;

@@ -1,10 +1,6 @@
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Internal;
-using Valbeza.Controls.Validation;
-using Valbeza.Controls.WPF.ToScreenPositioners;
-using Valbeza.EquationEditor.Navigators;
-using Valbeza.EquationEditor.Serializers;
 using Valbeza.EquationEditor.View;
 using Valbeza.FunctionalitiesLimitation;
 using Valbeza.Wpf;

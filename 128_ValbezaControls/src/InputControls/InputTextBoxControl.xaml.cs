@@ -87,10 +87,10 @@ namespace Valbeza.Controls.InputControls
         /// Enabling goes through a method here, while the other interface members forward through
         /// properties.
         /// </summary>
-        void IInputControlBase.set_IsEnabled(bool value)
+        bool IInputControlBase.IsEnabled { set
         {
             base.IsEnabled = value;
-        }
+        } }
 
         event DependencyPropertyChangedEventHandler IInputControlBase.IsVisibleChanged
         {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Windows;
 using Microsoft.CSharp.RuntimeBinder;
-using Valbeza.Controls.InputControls.Interfaces;
 
 namespace Valbeza.Controls.InputControls
 {

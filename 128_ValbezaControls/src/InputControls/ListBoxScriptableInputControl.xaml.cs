@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using Valbeza.EquationEditor.Tree;
 
 namespace Valbeza.Controls.InputControls
 {
@@ -159,10 +160,10 @@ namespace Valbeza.Controls.InputControls
       get { return this.IsFocused; }
     }
 
-    void IInputControlBase.set_IsEnabled(bool value)
+    bool IInputControlBase.IsEnabled { set
     {
       this.IsEnabled = value;
-    }
+    } }
 
     event DependencyPropertyChangedEventHandler IInputControlBase.IsVisibleChanged
     {

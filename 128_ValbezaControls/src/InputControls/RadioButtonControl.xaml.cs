@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using Valbeza.EquationEditor.Tree;
 
 namespace Valbeza.Controls.InputControls;
 
@@ -88,10 +89,10 @@ public partial class RadioButtonControl : IInputControlBase
     get { return this.IsFocused; }
   }
 
-  void IInputControlBase.set_IsEnabled(bool value)
+  bool IInputControlBase.IsEnabled { set
   {
     this.IsEnabled = value;
-  }
+  } }
 
   event DependencyPropertyChangedEventHandler IInputControlBase.IsVisibleChanged
   {

@@ -1,3 +1,4 @@
+using System;
 namespace Valbeza.Controls.InputControls;
 
 using Valbeza.Controls.Core;
@@ -90,10 +91,10 @@ public partial class ScriptableInputControl : BaseScriptableInputControl, IInput
     }
 
 
-    void IInputControlBase.set_IsEnabled( bool value )
+    bool IInputControlBase.IsEnabled { set
     {
         base.IsEnabled = value;
-    }
+    } }
 
 
     event DependencyPropertyChangedEventHandler? IInputControlBase.IsVisibleChanged

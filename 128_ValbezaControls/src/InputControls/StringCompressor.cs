@@ -11,7 +11,7 @@ using System.Text;
 /// Turns text into Base64 of its GZip-compressed UTF-8 bytes and back again; the algorithm passed
 /// to DecompressString must be the one used to compress.
 /// </summary>
-internal static class StringCompressor
+public static class StringCompressor
 {
     public static string CompressString( string text, CompressStringAlgorithmTypes algorithm = CompressStringAlgorithmTypes.GZip )
     {

@@ -2,9 +2,6 @@ using System.Windows;
 using DevComponents.WpfRibbon;
 using Valbeza.Controls;
 using System.Windows.Controls;
-using Valbeza.Controls.InputControls.Editors;
-using Valbeza.Controls.InputControls.Util;
-using Valbeza.Controls.CustomControls;
 using System.ComponentModel.Design;
 
 

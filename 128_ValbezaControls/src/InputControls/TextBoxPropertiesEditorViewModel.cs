@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Valbeza.Controls.InputControls.Editors;
 
 namespace Valbeza.Controls.InputControls
 {
@@ -64,10 +63,10 @@ namespace Valbeza.Controls.InputControls
 
 		public TextAlignmentOptions TextAlignment
 		{
-			get => Model.TextAlignment;
+			get => (TextAlignmentOptions)Model.TextAlignment;
 			set
 			{
-				Model.TextAlignment = value;
+				Model.TextAlignment = (System.Windows.TextAlignment)value;
 				OnPropertyChanged(nameof(TextAlignment));
 			}
 		}

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.ClearScript;
-using Valbeza.Scripting;
 
 namespace Valbeza.Controls.InputControls
 {

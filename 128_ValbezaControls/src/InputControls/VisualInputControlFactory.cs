@@ -1,8 +1,8 @@
+using System;
 namespace Valbeza.Controls.InputControls;
 
 using Microsoft.VisualBasic;
 using Valbeza.Controls.Core;
-using Valbeza.EquationEditor.Model;
 using Valbeza.EquationEditor.Tree;
 using System.Windows;
 using System.Windows.Controls;
@@ -39,32 +39,32 @@ public static class VisualInputControlFactory
                 {
                     // Every kind of scriptable control is wrapped in a ScriptableInputControl, so
                     // callers see the same outer type whatever the inner control is.
-                    case InputControlTypes.ListBoxControl:
+                    case InputControlTypes.ListBoxScriptableControl:
                         return new ScriptableInputControl(
                             new ListBoxScriptableInputControl( inputControlDataCalculatedValue )
                             );
 
-                    case InputControlTypes.CheckBoxControl:
+                    case InputControlTypes.CheckBoxScriptableControl:
                         return new ScriptableInputControl(
                             new CheckBoxControl( inputControlDataCalculatedValue )
                             );
 
-                    case InputControlTypes.TextBoxControl:
+                    case InputControlTypes.TextBoxScriptableControl:
                         return new ScriptableInputControl(
                             new TextBoxControl( inputControlDataCalculatedValue )
                             );
 
-                    case InputControlTypes.SliderControl:
+                    case InputControlTypes.SliderScriptableControl:
                         return new ScriptableInputControl(
                             new SliderControl( inputControlDataCalculatedValue )
                             );
 
-                    case InputControlTypes.ButtonControl:
+                    case InputControlTypes.ButtonScriptableControl:
                         return new ScriptableInputControl(
                             new ButtonControl( inputControlDataCalculatedValue )
                             );
 
-                    case InputControlTypes.RadioButtonControl:
+                    case InputControlTypes.RadioButtonScriptableControl:
                         // The second argument is null here, so this radio button is created
                         // without an aggregator.
                         return new ScriptableInputControl(
@@ -96,23 +96,23 @@ public static class VisualInputControlFactory
 
         switch( controlType )
         {
-            case InputControlTypes.CheckBoxControl:
-                return new InputControlEditor( nameof(InputControlTypes.CheckBoxControl), new CheckBoxPropertiesEditor( model ), model );
+            case InputControlTypes.CheckBoxScriptableControl:
+                return new InputControlEditor( "CheckBoxControl", new CheckBoxPropertiesEditor( model ), model );
 
-            case InputControlTypes.ButtonControl:
-                return new InputControlEditor( nameof(InputControlTypes.ButtonControl), new ButtonPropertiesEditor( model ), model );
+            case InputControlTypes.ButtonScriptableControl:
+                return new InputControlEditor( "ButtonControl", new ButtonPropertiesEditor( model ), model );
 
-            case InputControlTypes.SliderControl:
-                return new InputControlEditor( nameof(InputControlTypes.SliderControl), new SliderPropertiesEditor( model ), model );
+            case InputControlTypes.SliderScriptableControl:
+                return new InputControlEditor( "SliderControl", new SliderPropertiesEditor( model ), model );
 
-            case InputControlTypes.RadioButtonControl:
-                return new InputControlEditor( nameof(InputControlTypes.RadioButtonControl), new RadioButtonPropertiesEditor( model ), model );
+            case InputControlTypes.RadioButtonScriptableControl:
+                return new InputControlEditor( "RadioButtonControl", new RadioButtonPropertiesEditor( model ), model );
 
-            case InputControlTypes.TextBoxControl:
-                return new InputControlEditor( nameof(InputControlTypes.TextBoxControl), new TextBoxPropertiesEditor( model ), model );
+            case InputControlTypes.TextBoxScriptableControl:
+                return new InputControlEditor( "TextBoxControl", new TextBoxPropertiesEditor( model ), model );
 
-            case InputControlTypes.ListBoxControl:
-                return new InputControlEditor( nameof(InputControlTypes.ListBoxControl), new ListBoxPropertiesEditor( model ), model );
+            case InputControlTypes.ListBoxScriptableControl:
+                return new InputControlEditor( "ListBoxControl", new ListBoxPropertiesEditor( model ), model );
 
             default:
                 DebugTools.FailAssertion( $"control {controlType.ToString()} not found" );

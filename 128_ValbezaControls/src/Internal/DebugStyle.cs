@@ -1,10 +1,8 @@
 using System.ComponentModel;
 using System.Windows.Input;
 
-using Valbeza.Calculation.Settings;
 using Valbeza.Controls.Core;
 using Valbeza.Core;
-using Valbeza.EquationEditor.Tools;
 using Valbeza.Wpf;
 
 namespace Valbeza.Controls.Internal

@@ -4,6 +4,8 @@ namespace Valbeza.Controls.Internal
     {
         Rounded,
         RoundedWithBorder,
-        Squared
+        Squared,
+        // Square, as the left bracket of a program is.
+        Left
     }
 }

@@ -13,6 +13,6 @@ namespace Valbeza.Controls.Internal
         /// <summary>
         /// Raised with an int identifying the chosen history item.
         /// </summary>
-        event Action<int> HistoryItemSelected;
+        event Delegate1<int> HistoryItemSelected;
     }
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using Valbeza.Controls.Core;
-using Valbeza.EquationEditor.Core;
 using Valbeza.EquationEditor.View;
 
 namespace Valbeza.Controls.Internal;

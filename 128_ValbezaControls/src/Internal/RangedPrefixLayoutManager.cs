@@ -8,6 +8,26 @@ namespace Valbeza.Controls.Internal
     /// Implements layout behavior for a node with an operator symbol between an upper and a lower 
     /// range bound, followed by a principal operand.
     /// </summary>
+    /// <summary>
+    /// The operands of a sum or product, in the order of its children and layout items.
+    /// </summary>
+    public enum OperandIndex
+    {
+        LowerRangeBound,
+        UpperRangeBound,
+        PrincipalOperand
+    }
+
+    /// <summary>
+    /// The operands' indexes, as the sum or product node reads them.
+    /// </summary>
+    internal static class _RangedPrefixLayout
+    {
+        public const int LowerRangeBound = (int)OperandIndex.LowerRangeBound;
+        public const int UpperRangeBound = (int)OperandIndex.UpperRangeBound;
+        public const int PrincipalOperand = (int)OperandIndex.PrincipalOperand;
+    }
+
     public class RangedPrefixLayoutManager : VisualLayoutManager
     {
         private const double PRINCIPAL_LEFT_PADDING = 2.0;

@@ -17,7 +17,7 @@ namespace Valbeza.Controls.Internal;
 /// <summary>
 /// Visual element for editing <see cref="IComboBoxControlNode"/>
 /// </summary>
-internal class VisualComboBoxControlNode : VisualInputControlNode, IVisualComboBoxControlNode
+internal class VisualComboBoxControlNode : VisualInputControlNode, IVisualComboBoxControlNode, ICanBlockFocus
 {
     /// <summary>
     /// Type of this class to register handled events.
@@ -452,7 +452,7 @@ internal class VisualComboBoxControlNode : VisualInputControlNode, IVisualComboB
         MathFormatValues format = new MathFormatValues();
         if (element.GetValue(AttachedProperties.LabeledIdFormatProperty) is
                 Dictionary<IdLabels, ExtendedFont> labeledIdFormats &&
-            labeledIdFormats.TryGetValue(IdLabels.IsUnitLabel, out ExtendedFont extendedFont))
+            labeledIdFormats.TryGetValue(IdLabels.Unit, out ExtendedFont extendedFont))
         {
             // Only bold, italic, underline and a solid color are taken from the unit label font. A
             // non-solid brush gives a null color. Without a stored label font, default values are

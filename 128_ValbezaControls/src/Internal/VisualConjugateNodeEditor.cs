@@ -155,7 +155,7 @@ namespace Valbeza.Controls.Internal
                 // opacity changes never add duplicates.
                 if (_operandHighlighters.Count == 0)
                 {
-                    foreach (VisualMathNode childNode in AdornedElement.NodeChildren)
+                    foreach (VisualMathNode childNode in EditNode.NodeChildren)
                     {
                         _operandHighlighters.Add(
                             CreateNodeHighlighter(

@@ -98,7 +98,7 @@ namespace Valbeza.Controls.Internal
                 // add duplicates.
                 if (_operandHighlighters.Count == 0)
                 {
-                    foreach (VisualMathNode childNode in AdornedElement.NodeChildren)
+                    foreach (VisualMathNode childNode in EditNode.NodeChildren)
                     {
                         _operandHighlighters.Add(CreateNodeHighlighter(
                                                      childNode, HighlightCornerStyle.Rounded, childNode));

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using Valbeza.Controls.Core;
-using Valbeza.EquationEditor.Navigation;
 using Valbeza.EquationEditor.View;
 using Valbeza.Wpf;
 using Color = System.Windows.Media.Color;
@@ -60,6 +59,8 @@ namespace Valbeza.Controls.Internal
         {
             UpdateOperatorSymbol();
         }
+
+        private double CaretOpacity => (double)GetValue(CaretOpacityProperty);
 
         private void OnCaretOpacityChanged(double d)
         {

@@ -57,7 +57,7 @@ namespace Valbeza.Controls.Internal
 
             var idLabel = this.IdLabel;
             // Without a label, or with labels switched off, only the italic default applies.
-            if( idLabel is null || idLabel == IdLabels.Off )
+            if( idLabel is null || idLabel == IdLabels.None )
             {
                 ((IMathFormat)MathFormat).IsItalic = true;
                 return;

@@ -1,4 +1,5 @@
 using Valbeza.Controls.InputControls;
+using Valbeza.Controls.Core;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -165,7 +166,7 @@ namespace Valbeza.Controls.Internal
             // Any other node info type is an unexpected state and does not commit.
             if ( NodeInfo is IInputControlNodeInfo )
             {
-                EquationCommands.Commit.Execute(new EquationCommands.CommitCommandParameter(fromSelectionChanged: true), this);
+                EquationCommands.Commit.Execute(new EquationCommands.CommitCommandParameter(true), this);
                 return;
             }
             DebugTools.FailAssertion(NodeInfo?.GetType().Name);

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 
 using Valbeza.EquationEditor.Tree;
 using Valbeza.EquationEditor.View;
-using Valbeza.EquationEditor.Visitor;
 using Valbeza.Controls.Core;
 
 namespace Valbeza.Controls.Internal

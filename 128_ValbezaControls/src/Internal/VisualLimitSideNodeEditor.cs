@@ -8,11 +8,13 @@ using System.Windows.Controls;
 using Wpf = Valbeza.Wpf.WpfUtils;
 
 using Valbeza.Controls.Core;
-using Valbeza.EquationEditor.Controllers;
 
 
 namespace Valbeza.Controls.Internal
 {
+    // The editor calls the WPF helpers as Wpf.
+    using Wpf = Valbeza.Wpf.WpfUtils;
+
     /// <summary>
     /// Limit/Sum/Product's upper and lower limits have several demands to
     /// support editing when they are markers, but also have to look clean,

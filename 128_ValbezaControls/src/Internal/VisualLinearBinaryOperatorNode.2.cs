@@ -20,6 +20,9 @@ namespace Valbeza.Controls.Internal
         // The operator display symbol
         protected readonly VisualSymbolNode _operatorSymbol;
 
+        // The subclasses name the operator symbol fi.
+        protected VisualSymbolNode fi => _operatorSymbol;
+
         // The baseline Y coordinate for the VisualNode containing the operator.
         protected double _topLineBaseline;
 

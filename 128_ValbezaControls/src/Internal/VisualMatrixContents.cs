@@ -27,7 +27,7 @@ namespace Valbeza.Controls.Internal
             ColumnSpacing = 8;
             RowSpacing = GeneralRowSpacing;
             Padding = new Thickness(2, 0, 2, 0);
-			ColumnAlignment = ColumnAlignments.Center;
+			ColumnAlignment = ColumnAlignments.CenterAlign;
 		}
 
         internal VisualMathNode CellFromPoint(Point p)

@@ -1,5 +1,4 @@
 using Valbeza.EquationEditor;
-using Valbeza.UIModel.DataLayer;
 using Valbeza.Wpf;
 using System;
 using System.Collections.Generic;

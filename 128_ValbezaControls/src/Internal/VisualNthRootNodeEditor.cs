@@ -278,7 +278,7 @@ namespace Valbeza.Controls.Internal
                 blinkPeriod = GetCaretBlinkPeriod();
             }
 
-            WpfUtils.Blink(new[] { _rootSymbol, _overbar }, blinkPeriod);
+            WpfUtils.Blink(new UIElement[] { _rootSymbol, _overbar }, blinkPeriod);
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using Valbeza.Controls.Core;
-using Valbeza.DebugTools;
 using Valbeza.EquationEditor.Tree;
 using Valbeza.EquationEditor.View;
 
@@ -105,7 +104,7 @@ namespace Valbeza.Controls.Internal
 
                     // Expects the parent to have already applied the script size from
                     // ModifyChildMathFormat before the child is attached.
-                    DevAssert.Debug(childNode.MathFormat.FontSize == fontSize);
+                    DebugTools.DevAssert(childNode.MathFormat.FontSize == fontSize);
                 }
 
                 _nodeChildren[index] = childNode;
@@ -213,17 +212,17 @@ namespace Valbeza.Controls.Internal
             {
                 new LayoutItem(_nodeChildren[0].DesiredSize),
                 new LayoutItem(
-                    size: _nodeChildren[1].DesiredSize,
+                    itemSize: _nodeChildren[1].DesiredSize,
                     textBaseline: _nodeChildren[1].TextBaselineY)
             };
 
             var othItems = new LayoutItem[]
             {
                 new LayoutItem(
-                    size: RootSymbol.DesiredSize,
+                    itemSize: RootSymbol.DesiredSize,
                     textBaseline: _rootSymbol.TextBaselineY),
                 new LayoutItem(
-                    size: Overbar.DesiredSize,
+                    itemSize: Overbar.DesiredSize,
                     textBaseline: _overbar.TextBaselineY)
             };
 

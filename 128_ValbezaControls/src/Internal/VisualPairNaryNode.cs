@@ -6,7 +6,6 @@ using Visibility=System.Windows.Visibility;
 using Valbeza.Wpf;
 
 using Valbeza.Controls.Core;
-using Valbeza.EquationEditor.Model;
 using Valbeza.EquationEditor.View;
 
 namespace Valbeza.Controls.Internal

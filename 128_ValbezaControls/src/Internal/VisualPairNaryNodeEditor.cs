@@ -5,8 +5,6 @@ using System.Windows;
 using System.Windows.Media;
 
 using Valbeza.Controls.Core;
-using Valbeza.Controls.CoreInteraction;
-using Valbeza.EquationEditor.Model;
 using Valbeza.EquationEditor.View;
 
 using Valbeza.Wpf;

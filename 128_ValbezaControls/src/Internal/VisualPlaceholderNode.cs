@@ -14,6 +14,7 @@ using Visibility=System.Windows.Visibility;
 
 using Visual=System.Windows.Media.Visual;
 using Valbeza.Controls.Core;
+using Valbeza.Wpf;
 using Valbeza.EquationEditor.View;
 using ExtendedFont=Valbeza.Controls.Core.ExtendedFont;
 using IVisualNode=Valbeza.EquationEditor.View.IVisualNode;

@@ -6,7 +6,6 @@ using System.Windows.Shapes;
 using System.Windows.Controls;
 
 using Valbeza.Controls.Core;
-using Valbeza.Controls.CoreInteraction;
 using Valbeza.EquationEditor.View;
 using Color = System.Drawing.Color;
 

@@ -14,7 +14,7 @@ namespace Valbeza.Controls.Internal;
 /// optionally, a faint single bar on the right. Both bars are stretched to the column height plus
 /// padding.
 /// </summary>
-internal class VisualProgramNode : VisualUnaryOperatorNodeForEditor
+internal class VisualProgramNode : VisualUnaryOperatorNodeForEditor, IVisualUnaryOperatorNode
 {
    // Space between top and bottom of fences and the operands panel they bound
    const double VERTICAL_PAD = 4;
@@ -44,7 +44,7 @@ internal class VisualProgramNode : VisualUnaryOperatorNodeForEditor
 
       _operandsPanel = new VisualMatrixContents();
       _operandsPanel.Columns = 1;
-      _operandsPanel.ColumnAlignment = ColumnAlignments.Center;
+      _operandsPanel.ColumnAlignment = ColumnAlignments.CenterAlign;
 
       Children.Add(_operandsPanel);
    }

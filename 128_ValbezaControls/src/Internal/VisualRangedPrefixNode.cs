@@ -13,7 +13,7 @@ namespace Valbeza.Controls.Internal;
 /// Prefix operator with a lower bound, an upper bound and a principal operand, such as summation.
 /// Both bounds are drawn at script size.
 /// </summary>
-internal class VisualRangedPrefixNode : VisualUnaryOperatorNodeForEditor
+internal class VisualRangedPrefixNode : VisualUnaryOperatorNodeForEditor, IVisualUnaryOperatorNode
 {
    readonly VisualMathNode[] _nodeChildren;
    readonly VisualSymbolNode _operatorSymbol;

@@ -166,16 +166,18 @@ namespace Valbeza.Controls.Internal {
             if (null == excludedNodes) {
                 this._highlighter =
                     new RubberBandHighlighter(
-                        anchorElement: _region.RootNode as UIElement,
-                        elements: ConvertToCoreElements(scopedNodes, singleBlockHighlight)
+                        commonContainer: _region.RootNode as UIElement,
+                        elements: ConvertToCoreElements(scopedNodes, singleBlockHighlight),
+                        excludedElements: null,
+                        excludedElementsExtendDirections: null
                     );
             } else {
                 this._highlighter =
                     new RubberBandHighlighter(
-                        anchorElement: _region.RootNode as UIElement,
+                        commonContainer: _region.RootNode as UIElement,
                         elements: ConvertToCoreElements(scopedNodes, singleBlockHighlight),
-                        secondaryElements: Convert(excludedNodes, false),
-                        typeoverExtendDirections: primalChildTypeoverExtendDirections
+                        excludedElements: Convert(excludedNodes, false),
+                        excludedElementsExtendDirections: primalChildTypeoverExtendDirections
                     );
             }
             // A new highlighter always starts with the selection colours; typeover colours come
@@ -189,14 +191,14 @@ namespace Valbeza.Controls.Internal {
             // left from an earlier fit.
             if (null == excludedNodes) {
                 this._highlighter.FitAroundElements(
-                    elements: ConvertToCoreElements(scopedNodes, singleBlockHighlight),
-                    secondaryElements: null, typeoverExtendDirections: null
+                    list: ConvertToCoreElements(scopedNodes, singleBlockHighlight),
+                    excludedList: null, excludedElementsExtendDirections: null
                 );
             } else {
                 this._highlighter.FitAroundElements(
-                    elements: ConvertToCoreElements(scopedNodes, singleBlockHighlight),
-                    secondaryElements: new List<UIElement>(Convert(excludedNodes, false)),
-                    typeoverExtendDirections: primalChildTypeoverExtendDirections
+                    list: ConvertToCoreElements(scopedNodes, singleBlockHighlight),
+                    excludedList: new List<UIElement>(Convert(excludedNodes, false)),
+                    excludedElementsExtendDirections: primalChildTypeoverExtendDirections
                 );
             }
         }

@@ -19,7 +19,7 @@ internal class VisualSymKeywordsStackNode : VisualMathNode
         _operandsPanel = new();
 
         _operandsPanel.Columns = 1;
-        _operandsPanel.ColumnAlignment = ColumnAlignments.Right;
+        _operandsPanel.ColumnAlignment = ColumnAlignments.RightAlign;
         this.Children.Add(_operandsPanel);
 
         // Checked once at construction. The node is hidden only when both the visibility setting

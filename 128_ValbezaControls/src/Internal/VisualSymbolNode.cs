@@ -288,7 +288,7 @@ namespace Valbeza.Controls.Internal
             // Only the symbol, the margins and the format, including its metadata, carry over.
             // Bindings and opacity set on this instance are not copied.
             var clone = new VisualSymbolNode( _symbol, HorizontalMargin );
-            clone.MathFormat.SetPropertiesFrom( MathFormat, includeMetaData: true );
+            clone.MathFormat.SetPropertiesFrom( MathFormat, true );
             return clone;
         }
 

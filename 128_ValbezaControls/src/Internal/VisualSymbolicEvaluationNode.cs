@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
-using Valbeza.Controls.CalculationManager.CalcDataFormat;
-using Valbeza.Controls.Symbology;
 using Valbeza.EquationEditor.Tree;
 using Valbeza.EquationEditor.View;
 
@@ -113,7 +111,7 @@ namespace Valbeza.Controls.Internal
             get
             {
                 yield return this.SymEvalSymbol;
-                yield return this[_keywordsOperandIndex];
+                yield return (UIElement)this[_keywordsOperandIndex];
             }
         }
 

@@ -4,9 +4,7 @@ using System.Windows;
 using System.Windows.Media;
 using Valbeza.EquationEditor.View;
 using Valbeza.Wpf;
-using Valbeza.Wpf.Platform;
 using System.Windows.Documents;
-using Valbeza.Controls.Internal.View;
 using Valbeza.Controls.Core;
 
 namespace Valbeza.Controls.Internal

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Media;
 
 using Valbeza.Controls.Core;
-using Valbeza.Controls.Core.Attributes;
 using Valbeza.Services;
 
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using Valbeza.Controls.Core;
-using Valbeza.EquationEditor.Layout;
 using Valbeza.EquationEditor.Tree;
 using Valbeza.EquationEditor.View;
 

@@ -9,7 +9,6 @@ using Valbeza.Wpf;
 using Valbeza.Controls.Internal;
 using Valbeza.EquationEditor.Tree;
 using Valbeza.EquationEditor.View;
-using Valbeza.EquationEditor.Tools;
 
 namespace Valbeza.Controls.Internal
 {

@@ -27,7 +27,7 @@ namespace Valbeza.EquationEditor.Tree
     /// title and the units of the value columns. The selected row gives the math its values. The
     /// values and units are math, the names text.
     /// </summary>
-    public class ComboBoxInputControlData : IInputControlData
+    public class ComboBoxInputControlData : IInputControlData, IComboBoxInputControlDataAdapter
     {
         private const string TableElement = "table";
 
@@ -105,6 +105,15 @@ namespace Valbeza.EquationEditor.Tree
         /// The names of the rows.
         /// </summary>
         public IList<string> Titles => _titles;
+
+        // The table as the combo box's view model loads it: the units and the values as the
+        // cells show them.
+        IList<string> IComboBoxInputControlDataAdapter.Units => Units.Select(MathNodeToStringTransformer.TransformToUnitViewString).ToList();
+
+        IList<(string Name, IList<string> values)> IComboBoxInputControlDataAdapter.GroupByRows =>
+            _titles.Select((title, row) => (title, (IList<string>)_values[row].Select(MathNodeToStringTransformer.TransformToValueViewString).ToList())).ToList();
+
+        int IComboBoxInputControlDataAdapter.SelectedValueRow => SelectedRowId;
 
         public MathNode GetValueByRowCol(int row, int column)
         {

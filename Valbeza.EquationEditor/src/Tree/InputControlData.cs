@@ -92,9 +92,9 @@ namespace Valbeza.EquationEditor.Tree
 
     public interface IInputResizableControlData : IInputControlData
     {
-        int Height { get; set; }
+        double Height { get; set; }
 
-        int Width { get; set; }
+        double Width { get; set; }
     }
 
     public interface IListBoxScriptableControlData : IInputScriptableControlDataWithInputs, IInputResizableControlData
@@ -164,9 +164,9 @@ namespace Valbeza.EquationEditor.Tree
 
         public FlowDirection FlowDirection { get; set; }
 
-        public int Height { get; set; }
+        public double Height { get; set; }
 
-        public int Width { get; set; }
+        public double Width { get; set; }
     }
 
     public class ButtonScriptableControlData : ScriptableControlData
@@ -195,9 +195,9 @@ namespace Valbeza.EquationEditor.Tree
 
         public Orientation Orientation { get; set; }
 
-        public int Height { get; set; }
+        public double Height { get; set; }
 
-        public int Width { get; set; }
+        public double Width { get; set; }
     }
 
     public class TextBoxScriptableControlData : ScriptableControlData, IInputResizableControlData
@@ -223,9 +223,9 @@ namespace Valbeza.EquationEditor.Tree
 
         public string Background { get; set; } = "#FFFFFFFF";
 
-        public int Height { get; set; }
+        public double Height { get; set; }
 
-        public int Width { get; set; }
+        public double Width { get; set; }
     }
 
     public class SliderScriptableControlData : ScriptableControlData, IInputResizableControlData
@@ -265,8 +265,8 @@ namespace Valbeza.EquationEditor.Tree
 
         public Orientation Orientation { get; set; }
 
-        public int Height { get; set; }
+        public double Height { get; set; }
 
-        public int Width { get; set; }
+        public double Width { get; set; }
     }
 }

@@ -17,6 +17,11 @@ namespace Valbeza.EquationEditor.Tree
         public double Right { get; set; }
 
         /// <summary>
+        /// The same space on both sides.
+        /// </summary>
+        public static explicit operator SymbolMargin(int units) => new SymbolMargin(units, units);
+
+        /// <summary>
         /// No space on either side (postfix and prefix signs, separators).
         /// </summary>
         public static SymbolMargin None => new SymbolMargin(0, 0);

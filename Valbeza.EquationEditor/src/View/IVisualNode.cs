@@ -194,11 +194,11 @@ namespace Valbeza.EquationEditor.View
 
         double BottomLineBaseLine { get; }
 
-        double InHOffset { get; }
+        double InHOffset { get; set; }
 
-        double InTopLineVOffset { get; }
+        double InTopLineVOffset { get; set; }
 
-        double InBottomLineVOffset { get; }
+        double InBottomLineVOffset { get; set; }
 
         double TotalHeight { get; }
 

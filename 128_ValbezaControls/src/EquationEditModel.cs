@@ -1,0 +1,559 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Valbeza.EquationEditor.Tree;
+using Valbeza.EquationEditor.Tree.Transform;
+
+namespace Valbeza.Controls
+{
+    /// <summary>
+    /// The math of an equation region as the user types it: the tree, the node the caret is in
+    /// (a leaf, with the caret at a position of its text, or an operator the caret scopes, with
+    /// the caret after it), and the edits the keys make.
+    /// <para>
+    /// Letters and digits type an identifier or a number (into a placeholder or at the caret in
+    /// the leaf). An operator key wraps the operand at the caret, climbing past the operators that
+    /// bind at least as tightly, and leaves the caret in the new right-hand placeholder; it does
+    /// not climb out of parentheses, arguments, an exponent or a denominator (the space bar
+    /// scopes the enclosing operator instead). ":" defines and "=" evaluates the whole
+    /// expression, "(" after an identifier applies it as a function, "," adds an argument, ")"
+    /// leaves the parentheses.
+    /// </para>
+    /// </summary>
+    public class EquationEditModel
+    {
+        private const string Definition = "DEFINITION";
+        private const string Evaluation = "EVALUATION";
+        private const string Parens = "PARENS";
+
+        /// <summary>
+        /// Binary operator keys: the node they make, how tightly it binds, whether it groups to
+        /// the right.
+        /// </summary>
+        private static readonly Dictionary<char, Tuple<string, int, bool>> BinaryKeys = new Dictionary<char, Tuple<string, int, bool>>
+        {
+            { ':', Tuple.Create(Definition, 0, true) },
+            { '<', Tuple.Create("LESS_THAN", 1, false) },
+            { '>', Tuple.Create("GREATER_THAN", 1, false) },
+            { '+', Tuple.Create("ADDITION", 2, false) },
+            { '-', Tuple.Create("SUBTRACTION", 2, false) },
+            { '*', Tuple.Create("MULTIPLICATION", 3, false) },
+            { '/', Tuple.Create("DIVISION", 3, false) },
+            { '^', Tuple.Create("EXPONENT", 5, true) }
+        };
+
+        private static readonly Dictionary<string, int> Precedence = new Dictionary<string, int>
+        {
+            { Definition, 0 }, { "GLOBAL_DEFINITION", 0 }, { Evaluation, 0 },
+            { "EQUAL", 1 }, { "NOT_EQUAL", 1 }, { "LESS_THAN", 1 }, { "GREATER_THAN", 1 }, { "LESS_OR_EQUAL", 1 }, { "GREATER_OR_EQUAL", 1 },
+            { "ADDITION", 2 }, { "SUBTRACTION", 2 },
+            { "MULTIPLICATION", 3 }, { "DIVISION", 3 },
+            { "NEGATION", 4 },
+            { "EXPONENT", 5 },
+            { "FACTORIAL", 6 }, { "PERCENT", 6 }
+        };
+
+        private MathNode _root;
+
+        public EquationEditModel()
+            : this(MathNode.CreatePlaceholder())
+        {
+        }
+
+        public EquationEditModel(MathNode root)
+        {
+            SetRoot(root);
+        }
+
+        /// <summary>
+        /// Raised after each edit that changed the math.
+        /// </summary>
+        public event Action Changed;
+
+        public MathNode Root => _root;
+
+        /// <summary>
+        /// The node the caret is in.
+        /// </summary>
+        public MathNode Current { get; private set; }
+
+        /// <summary>
+        /// The caret's position in the text of the current leaf; for an operator, after it.
+        /// </summary>
+        public int CaretPosition { get; private set; }
+
+        /// <summary>
+        /// Whether the caret scopes an operator rather than standing in a leaf.
+        /// </summary>
+        public bool IsScoped => !Current.IsLeaf;
+
+        public string SExpression => MathNodeToSExpressionTransform.Default.Transform(_root);
+
+        /// <summary>
+        /// The engine's RL for the math, or "nil" while it holds a placeholder.
+        /// </summary>
+        public string Rl => MathNodeToRlTransformer.Default.Transform(_root);
+
+        /// <summary>
+        /// Replaces the math; the caret goes to the end of the last leaf.
+        /// </summary>
+        public void SetRoot(MathNode root)
+        {
+            _root = root ?? MathNode.CreatePlaceholder();
+            NavigateToEnd();
+        }
+
+        #region Typing
+
+        /// <summary>
+        /// Types the keys of the text in turn.
+        /// </summary>
+        public void Keypress(string text)
+        {
+            foreach (char c in text ?? string.Empty)
+            {
+                Keypress(c);
+            }
+        }
+
+        /// <summary>
+        /// Types one key; false when the key does nothing where the caret is.
+        /// </summary>
+        public bool Keypress(char c)
+        {
+            bool handled = HandleKey(c);
+            if (handled)
+            {
+                Changed?.Invoke();
+            }
+            return handled;
+        }
+
+        private bool HandleKey(char c)
+        {
+            if (char.IsLetterOrDigit(c) || c == '.' || c == '_')
+            {
+                return TypeLeafCharacter(c);
+            }
+            switch (c)
+            {
+                case ' ':
+                    return ExpandScope();
+                case '=':
+                    return Evaluate();
+                case '(':
+                    return OpenParenthesis();
+                case ')':
+                    return CloseParenthesis();
+                case ',':
+                    return AddArgument();
+                case '!':
+                    return WrapPostfix("FACTORIAL");
+                case '-':
+                    if (Current.IsPlaceholder)
+                    {
+                        var negation = new MathNode("NEGATION", MathNode.CreatePlaceholder());
+                        var placeholder = negation.Children[0];
+                        Replace(Current, negation);
+                        MoveTo(placeholder, 0);
+                        return true;
+                    }
+                    break;
+            }
+            if (BinaryKeys.TryGetValue(c, out var binary) && !Current.IsPlaceholder)
+            {
+                return WrapBinary(binary.Item1, binary.Item2, binary.Item3);
+            }
+            return false;
+        }
+
+        private bool TypeLeafCharacter(char c)
+        {
+            bool isNumberChar = char.IsDigit(c) || c == '.';
+            if (Current.IsPlaceholder)
+            {
+                var leaf = isNumberChar ? MathNode.CreateNumber(c.ToString()) : MathNode.CreateIdentifier(c.ToString());
+                Replace(Current, leaf);
+                MoveTo(leaf, 1);
+                return true;
+            }
+            var name = Current.DescriptorName;
+            if (name == DefaultDescriptorTable.Id || (name == DefaultDescriptorTable.Numeric && (isNumberChar || "eEij".IndexOf(c) >= 0))
+                || name == DefaultDescriptorTable.String)
+            {
+                Current.Text = (Current.Text ?? string.Empty).Insert(CaretPosition, c.ToString());
+                CaretPosition++;
+                return true;
+            }
+            // A name or number right after a number or an operator multiplies it.
+            var factor = isNumberChar ? MathNode.CreateNumber(c.ToString()) : MathNode.CreateIdentifier(c.ToString());
+            var product = new MathNode("MULTIPLICATION", MathNode.CreatePlaceholder(), MathNode.CreatePlaceholder());
+            var operand = Current;
+            Replace(operand, product);
+            product.Children[0] = operand;
+            product.Children[1] = factor;
+            MoveTo(factor, 1);
+            return true;
+        }
+
+        /// <summary>
+        /// Wraps the operand at the caret, after climbing past the operators that bind at least as
+        /// tightly (more tightly, for an operator that groups to the right), in a new operator
+        /// whose right-hand placeholder takes the caret.
+        /// </summary>
+        private bool WrapBinary(string descriptorName, int precedence, bool rightAssociative)
+        {
+            var operand = Current;
+            while (operand.Parent != null && IsLastChild(operand) && !IsBarrier(operand)
+                && Precedence.TryGetValue(operand.Parent.DescriptorName, out int parentPrecedence)
+                && (rightAssociative ? parentPrecedence > precedence : parentPrecedence >= precedence))
+            {
+                operand = operand.Parent;
+            }
+            if (descriptorName == Definition && operand.Parent != null)
+            {
+                return false;
+            }
+            var node = new MathNode(descriptorName, MathNode.CreatePlaceholder(), MathNode.CreatePlaceholder());
+            var placeholder = node.Children[1];
+            Replace(operand, node);
+            node.Children[0] = operand;
+            MoveTo(placeholder, 0);
+            return true;
+        }
+
+        private bool WrapPostfix(string descriptorName)
+        {
+            if (Current.IsPlaceholder)
+            {
+                return false;
+            }
+            var operand = Current;
+            var node = new MathNode(descriptorName, MathNode.CreatePlaceholder());
+            Replace(operand, node);
+            node.Children[0] = operand;
+            MoveTo(node, 0);
+            return true;
+        }
+
+        /// <summary>
+        /// "=" evaluates the whole expression (an expression that is not a definition).
+        /// </summary>
+        private bool Evaluate()
+        {
+            if (_root.DescriptorName == Definition || _root.DescriptorName == Evaluation || _root.IsPlaceholder)
+            {
+                return false;
+            }
+            var expression = _root;
+            var evaluation = new MathNode(Evaluation, MathNode.CreatePlaceholder());
+            _root = evaluation;
+            evaluation.Children[0] = expression;
+            MoveTo(evaluation, 0);
+            return true;
+        }
+
+        private bool OpenParenthesis()
+        {
+            if (Current.DescriptorName == DefaultDescriptorTable.Id && CaretPosition == (Current.Text ?? string.Empty).Length)
+            {
+                var function = Current;
+                var apply = new MathNode(DefaultDescriptorTable.Apply, MathNode.CreatePlaceholder(), MathNode.CreatePlaceholder());
+                var argument = apply.Children[1];
+                Replace(function, apply);
+                apply.Children[0] = function;
+                MoveTo(argument, 0);
+                return true;
+            }
+            var inner = Current.IsPlaceholder ? MathNode.CreatePlaceholder() : null;
+            var operand = Current;
+            var parens = new MathNode(Parens, MathNode.CreatePlaceholder());
+            Replace(operand, parens);
+            if (inner != null)
+            {
+                parens.Children[0] = inner;
+                MoveTo(inner, 0);
+            }
+            else
+            {
+                parens.Children[0] = operand;
+                MoveTo(parens, 0);
+            }
+            return true;
+        }
+
+        private bool CloseParenthesis()
+        {
+            for (var node = Current.Parent; node != null; node = node.Parent)
+            {
+                if (node.DescriptorName == Parens || node.DescriptorName == DefaultDescriptorTable.Apply)
+                {
+                    MoveTo(node, 0);
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private bool AddArgument()
+        {
+            for (var node = Current; node.Parent != null; node = node.Parent)
+            {
+                if (node.Parent.DescriptorName == DefaultDescriptorTable.Apply && node.Parent.Children.IndexOf(node) > 0)
+                {
+                    var argument = MathNode.CreatePlaceholder();
+                    node.Parent.Children.Insert(node.Parent.Children.IndexOf(node) + 1, argument);
+                    MoveTo(argument, 0);
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        #endregion
+
+        #region Deleting
+
+        /// <summary>
+        /// Deletes the character before the caret; an emptied leaf becomes a placeholder, and at a
+        /// placeholder the operator holding it goes, leaving its first operand.
+        /// </summary>
+        public bool Backspace()
+        {
+            bool handled = DeleteAt(before: true);
+            if (handled)
+            {
+                Changed?.Invoke();
+            }
+            return handled;
+        }
+
+        /// <summary>
+        /// Deletes the character after the caret, as Backspace does before it.
+        /// </summary>
+        public bool Delete()
+        {
+            bool handled = DeleteAt(before: false);
+            if (handled)
+            {
+                Changed?.Invoke();
+            }
+            return handled;
+        }
+
+        private bool DeleteAt(bool before)
+        {
+            if (Current.IsPlaceholder)
+            {
+                return RemoveOperatorOf(Current);
+            }
+            if (IsScoped)
+            {
+                var placeholder = MathNode.CreatePlaceholder();
+                Replace(Current, placeholder);
+                MoveTo(placeholder, 0);
+                return true;
+            }
+            string text = Current.Text ?? string.Empty;
+            int index = before ? CaretPosition - 1 : CaretPosition;
+            if (index < 0 || index >= text.Length)
+            {
+                return false;
+            }
+            text = text.Remove(index, 1);
+            if (text.Length == 0)
+            {
+                var placeholder = MathNode.CreatePlaceholder();
+                Replace(Current, placeholder);
+                MoveTo(placeholder, 0);
+                return true;
+            }
+            Current.Text = text;
+            CaretPosition = index;
+            return true;
+        }
+
+        private bool RemoveOperatorOf(MathNode placeholder)
+        {
+            var parent = placeholder.Parent;
+            if (parent == null)
+            {
+                return false;
+            }
+            if (parent.DescriptorName == DefaultDescriptorTable.Apply && parent.Children.Count > 2)
+            {
+                int index = parent.Children.IndexOf(placeholder);
+                parent.Children.RemoveAt(index);
+                var previous = parent.Children[index - 1];
+                MoveTo(LastLeaf(previous), int.MaxValue);
+                return true;
+            }
+            var keep = parent.Children.FirstOrDefault(child => child != placeholder && !child.IsPlaceholder) ?? MathNode.CreatePlaceholder();
+            Replace(parent, keep);
+            MoveTo(LastLeaf(keep), int.MaxValue);
+            return true;
+        }
+
+        #endregion
+
+        #region Navigating
+
+        /// <summary>
+        /// The leaves of the math, left to right: the stops of the caret.
+        /// </summary>
+        public IList<MathNode> Leaves
+        {
+            get
+            {
+                var leaves = new List<MathNode>();
+                CollectLeaves(_root, leaves);
+                return leaves;
+            }
+        }
+
+        private static void CollectLeaves(MathNode node, List<MathNode> leaves)
+        {
+            if (node.IsLeaf || node.Children.Count == 0)
+            {
+                leaves.Add(node);
+                return;
+            }
+            foreach (var child in node.Children)
+            {
+                CollectLeaves(child, leaves);
+            }
+        }
+
+        public void NavigateToStart()
+        {
+            MoveTo(Leaves.First(), 0);
+        }
+
+        public void NavigateToEnd()
+        {
+            MoveTo(Leaves.Last(), int.MaxValue);
+        }
+
+        /// <summary>
+        /// One character left, or to the end of the previous leaf.
+        /// </summary>
+        public bool NavigateLeft()
+        {
+            if (!IsScoped && CaretPosition > 0)
+            {
+                CaretPosition--;
+                return true;
+            }
+            var leaves = Leaves;
+            int index = leaves.IndexOf(IsScoped ? FirstLeaf(Current) : Current);
+            if (index <= 0)
+            {
+                return false;
+            }
+            MoveTo(leaves[index - 1], int.MaxValue);
+            return true;
+        }
+
+        /// <summary>
+        /// One character right, or to the start of the next leaf.
+        /// </summary>
+        public bool NavigateRight()
+        {
+            if (!IsScoped && CaretPosition < (Current.Text ?? string.Empty).Length)
+            {
+                CaretPosition++;
+                return true;
+            }
+            var leaves = Leaves;
+            int index = leaves.IndexOf(IsScoped ? LastLeaf(Current) : Current);
+            if (index < 0 || index >= leaves.Count - 1)
+            {
+                return false;
+            }
+            MoveTo(leaves[index + 1], 0);
+            return true;
+        }
+
+        /// <summary>
+        /// Scopes the operator that holds the current node.
+        /// </summary>
+        public bool ExpandScope()
+        {
+            if (Current.Parent == null)
+            {
+                return false;
+            }
+            MoveTo(Current.Parent, 0);
+            return true;
+        }
+
+        /// <summary>
+        /// Back from an operator to the end of its last leaf.
+        /// </summary>
+        public bool ContractScope()
+        {
+            if (!IsScoped)
+            {
+                return false;
+            }
+            MoveTo(LastLeaf(Current), int.MaxValue);
+            return true;
+        }
+
+        public void MoveTo(MathNode node, int caretPosition)
+        {
+            Current = node;
+            CaretPosition = node.IsLeaf ? Math.Max(0, Math.Min(caretPosition, (node.Text ?? string.Empty).Length)) : 0;
+        }
+
+        #endregion
+
+        #region Tree helpers
+
+        private static MathNode FirstLeaf(MathNode node)
+        {
+            while (!node.IsLeaf && node.Children.Count > 0)
+            {
+                node = node.Children[0];
+            }
+            return node;
+        }
+
+        private static MathNode LastLeaf(MathNode node)
+        {
+            while (!node.IsLeaf && node.Children.Count > 0)
+            {
+                node = node.Children[node.Children.Count - 1];
+            }
+            return node;
+        }
+
+        private static bool IsLastChild(MathNode node)
+        {
+            return node.Parent.Children[node.Parent.Children.Count - 1] == node;
+        }
+
+        /// <summary>
+        /// Slots an operator key does not climb out of: an exponent, a denominator, the inside of
+        /// parentheses and the arguments of a function.
+        /// </summary>
+        private static bool IsBarrier(MathNode node)
+        {
+            var parent = node.Parent.DescriptorName;
+            return parent == "EXPONENT" || parent == "DIVISION" || parent == Parens || parent == DefaultDescriptorTable.Apply;
+        }
+
+        private void Replace(MathNode node, MathNode with)
+        {
+            if (node.Parent == null)
+            {
+                _root = with;
+                return;
+            }
+            var parent = node.Parent;
+            parent.Children[parent.Children.IndexOf(node)] = with;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,26 @@
+using System.Windows;
+
+namespace Valbeza.Controls.Internal
+{
+    /// <summary>
+    /// Lays out a vectorized expression (child 0) under its arrow (part 0).
+    /// </summary>
+    internal class VectorizationLayoutManager : VisualLayoutManager
+    {
+        public VectorizationLayoutManager(LayoutItem[] childItems, LayoutItem[] operatorPartItems)
+            : base(childItems, operatorPartItems)
+        {
+        }
+
+        public Rect VectorizedExprRect => _childItems[0].Rect;
+
+        public Rect OperatorSymbolRect => _operatorPartItems[0].Rect;
+
+        public override void Arrange()
+        {
+            _operatorPartItems[0].Rect.Location = new Point(0, 0);
+            _childItems[0].Rect.Location = new Point(0, OperatorSymbolRect.Height);
+            _baseline = OperatorSymbolRect.Height + _childItems[0].TextBaselineOffset;
+        }
+    }
+}
