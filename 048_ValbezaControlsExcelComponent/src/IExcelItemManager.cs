@@ -1,5 +1,6 @@
 using System.Windows;
 using Valbeza.Controls.Core;
+using Valbeza.Controls.Core.Whiteboard;
 using Valbeza.Controls.Whiteboard;
 
 namespace Valbeza.Controls.ExcelComponent

@@ -211,9 +211,9 @@ namespace Valbeza.Controls.Plots
         {
             (this[i]).DelegateFocus();
             if (shouldMoveToEnd)
-                EquationCommands.NavigateToEquationEnd.Execute(null, this[i]);
+                EquationCommands.NavigateToEquationEnd.Execute(null, (IInputElement)this[i]);
             else
-                EquationCommands.NavigateToEquationStart.Execute(null, this[i]);
+                EquationCommands.NavigateToEquationStart.Execute(null, (IInputElement)this[i]);
             ChangeSelectedItem(EquationListGrid.Children[SelectedItemIndex] as EquationListItem);
         }
 
@@ -489,11 +489,11 @@ namespace Valbeza.Controls.Plots
             // puts it at the start.
             if (direction == Direction.Left)
             {
-                EquationCommands.NavigateToEquationEnd.Execute(Direction.Right, this[SelectedItemIndex]);
+                EquationCommands.NavigateToEquationEnd.Execute(Direction.Right, (IInputElement)this[SelectedItemIndex]);
             }
             if (direction == Direction.Right)
             {
-                EquationCommands.NavigateToEquationStart.Execute(null, this[SelectedItemIndex]);
+                EquationCommands.NavigateToEquationStart.Execute(null, (IInputElement)this[SelectedItemIndex]);
             }
             return itemToDelete;
         }

@@ -20,6 +20,10 @@ namespace Valbeza.Controls.Plots
 		IEquationControl Expression { get; }
 		IEquationControl ScalingEquation { get; }
 		/// <summary>
+		/// The equation control that has (or last had) the keyboard focus.
+		/// </summary>
+		EquationControl ActiveEquation { get; }
+		/// <summary>
 		/// The RL of the scale the axis applies to the expression's values.
 		/// </summary>
 		string ScalingRl { get; }

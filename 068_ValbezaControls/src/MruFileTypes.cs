@@ -16,5 +16,13 @@ namespace Valbeza.Controls
         /// </summary>
         MruFileTypeForTemplates     = NewFromTemplatesMruFileType | RegularTemplateMruFileType,
 		MruFileTypeThatIsBothRegularAndTemplate = RegularMruFileType | RegularTemplateMruFileType,
+
+		/// <summary>
+		/// The lists of the application menu: worksheets, templates, and both with the templates
+		/// new worksheets are made from.
+		/// </summary>
+		Documents = RegularMruFileType,
+		Templates = RegularTemplateMruFileType,
+		MixedDocuments = RegularMruFileType | RegularTemplateMruFileType | NewFromTemplatesMruFileType,
 	}
 }

@@ -2,7 +2,6 @@ namespace Valbeza.Controls.CollapsibleArea
 {
     using Valbeza.Controls.Core.Protection;
     using Valbeza.PersistentData;
-    using Valbeza.PersistentDataObjects.Whiteboard;
 
     /// <summary>
     /// XAML serializer needs settable properties for serialization.

@@ -22,7 +22,6 @@ namespace Valbeza.Controls.CollapsibleArea
     using Valbeza.FunctionalitiesLimitation;
     using Valbeza.PersistentData;
     using Valbeza.PersistentDataObjects;
-    using Valbeza.PersistentDataObjects.Whiteboard;
     using Valbeza.Serialization;
     using Valbeza.Services;
     using Valbeza.Undo;
@@ -121,7 +120,7 @@ namespace Valbeza.Controls.CollapsibleArea
         public event Action HookupSizeChangedHandler = () => { };
 
         public CollapsibleAreaControl()
-            : this(null) { }
+            : this((Size?)null) { }
 
         /// <summary>
         /// Each instance builds its own model and view model. The parameterless constructor passes
@@ -148,6 +147,19 @@ namespace Valbeza.Controls.CollapsibleArea
             BindCommands();
         }
 
+        /// <summary>
+        /// Binds on the control the area's commands (fold, lock, border) that its view model binds,
+        /// those the base constructor has not taken over yet.
+        /// </summary>
+        private void BindCommands()
+        {
+            foreach (CommandBinding binding in AreaViewModel.CommandBindings)
+            {
+                if (!CommandBindings.Contains(binding))
+                    CommandBindings.Add(binding);
+            }
+        }
+
         private static IMessageBoxManager _messageBoxMngr;
 
         /// <summary>
@@ -158,7 +170,7 @@ namespace Valbeza.Controls.CollapsibleArea
         {
             get
             {
-                if (_messageBoxMngr == null || !_messageBoxMngr.IsConnected) {
+                if (_messageBoxMngr == null || !((IService)_messageBoxMngr).IsConnected) {
                     return _messageBoxMngr = AppServiceRegistry.GetService<IMessageBoxManager>();
                 }
 
@@ -212,6 +224,14 @@ namespace Valbeza.Controls.CollapsibleArea
         protected override string GetInternalHelpContext()
         {
             return "CollapsibleAreaControl";
+        }
+
+        /// <summary>
+        /// An area gives its items no block roles (solve-block or component sections).
+        /// </summary>
+        public override string GetBlockEquationTypeAttributeName(IWhiteboardItem item)
+        {
+            return string.Empty;
         }
 
         object ICloneable.Clone()

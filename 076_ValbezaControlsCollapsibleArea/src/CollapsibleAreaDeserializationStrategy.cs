@@ -3,32 +3,12 @@ using System;
 using System.Linq;
 using System.Xml;
 using Valbeza.Calculation.Core;
-using Valbeza.Calculation.Support.Serialization;
-using Valbeza.CompositeItems;
-using Valbeza.Controls.AlgorithmView;
-using Valbeza.Controls.Association;
-using Valbeza.Controls.Coordinates;
-using Valbeza.Controls.DynamicMath;
-using Valbeza.Controls.Mathboard.Serialization;
 using Valbeza.Controls.Core;
-using Valbeza.Controls.Equation;
-using Valbeza.Controls.PlotFunction;
-using Valbeza.Controls.SketchView;
 using Valbeza.Controls.Text;
 using Valbeza.Controls.Whiteboard;
-using Valbeza.Controls.Whiteboard.Serialization;
-using Valbeza.Controls.Whiteboard.UI;
-using Valbeza.Controls.WorksheetElements;
-using Valbeza.Export;
 using Valbeza.Serialization;
 using Valbeza.Controls.Mathboard;
-using Valbeza.Controls.Core.ContentServices;
-using Valbeza.ViewModels;
-using Valbeza.FileFormat;
-using Valbeza.Mathboard;
 using Valbeza.PersistentData;
-using Valbeza.Core.SeverityLevel;
-using Valbeza.Calculation.Serialization;
 
 namespace Valbeza.Controls.CollapsibleArea
 {

@@ -3,28 +3,14 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Xml;
-using Valbeza.Calculation.Support.Serialization;
-using Valbeza.CompositeItems;
-using Valbeza.Controls.AlgorithmView;
-using Valbeza.Controls.Association;
-using Valbeza.Controls.Coordinates;
-using Valbeza.Controls.DynamicMath;
-using Valbeza.Controls.Mathboard.Serialization;
-using Valbeza.Controls.Mathboard.UI;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.Serialization;
-using Valbeza.Controls.Equation;
-using Valbeza.Controls.PlotFunction;
-using Valbeza.Controls.SketchView;
 using Valbeza.Controls.Text;
 using Valbeza.Controls.Whiteboard;
-using Valbeza.Controls.Whiteboard.Serialization;
-using Valbeza.Controls.WorksheetElements;
 using Valbeza.Serialization;
 using Valbeza.Controls.Mathboard;
 using Valbeza.PersistentDataObjects;
 using Valbeza.Calculation.Core;
-using Valbeza.Calculation.Serialization;
 
 namespace Valbeza.Controls.CollapsibleArea
 {

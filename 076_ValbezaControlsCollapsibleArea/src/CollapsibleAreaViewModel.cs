@@ -22,7 +22,7 @@ using Valbeza.Wpf;
 namespace Valbeza.Controls.CollapsibleArea
 {
     [TemplatePart(Name = DragBorderName, Type = typeof(RegionBorder))]
-    public class CollapsibleAreaViewModel : MathboardViewModel, ICollapsibleAreaViewModel
+    public class CollapsibleAreaViewModel : MathboardViewModel, ICollapsibleAreaViewModel, ICloneable
     {
         #region PropertyNames
         

@@ -12,7 +12,7 @@ namespace Valbeza.Controls.CollapsibleArea
     /// first and read the new state from the return value. PrintViewport is redeclared with new, so
     /// access through the base interface may reach a different member.
     /// </summary>
-    public interface ICollapsibleAreaModel : IMathboardModel
+    public interface ICollapsibleAreaModel : IMathboardModel, IProtectableModel, System.ComponentModel.INotifyPropertyChanged
     {
          /// <summary>
         /// Toggles the collapse state to the opposite state

@@ -2,7 +2,6 @@ using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.Protection;
 using Valbeza.Controls.Mathboard;
 using Valbeza.Controls.Whiteboard;
-using Valbeza.Controls.Whiteboard.DragAndDrop.IconMenu;
 using System;
 using System.Windows;
 
@@ -14,7 +13,7 @@ namespace Valbeza.Controls.CollapsibleArea
     /// SetPersistentData takes a null formatVersion by default, so callers without a stored format
     /// version may omit it, unlike the model method.
     /// </summary>
-    public interface ICollapsibleAreaViewModel : IMathboardViewModel
+    public interface ICollapsibleAreaViewModel : IMathboardViewModel, IProtectableViewModel
     {
         /// <summary>
         /// Gets the collapse state

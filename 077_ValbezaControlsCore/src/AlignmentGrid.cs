@@ -16,6 +16,12 @@ namespace Valbeza.Controls.Core
         /// <summary>One grid cell is 0.2 inch square unless the owner gives another size.</summary>
         public static readonly Size DefaultGridCellSize = new Size(WpfUtils.InchesToDips(0.2), WpfUtils.InchesToDips(0.2));
 
+        /// <summary>
+        /// The cell size that the elements drawing a grid share (the attached
+        /// <see cref="AttachedProperties.GridCellSizeProperty"/>).
+        /// </summary>
+        public static readonly DependencyProperty GridCellSizeProperty = AttachedProperties.GridCellSizeProperty;
+
         Size _gridCellSize;
 
         public AlignmentGrid() : this(null)

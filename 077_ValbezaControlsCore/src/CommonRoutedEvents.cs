@@ -51,7 +51,10 @@ public class CommonRoutedEvents
 			Up = -1,
 			Down = 1,
 			Left = 2,
-			Right = 3
+			Right = 3,
+			// The names the worksheet reads for leaving upwards and downwards.
+			Above = Up,
+			Below = Down
 		}
 
 		public TextAreaLeavingDirection LeavingDirection { get; set; }

@@ -19,6 +19,8 @@ namespace Valbeza.Controls.Core
         WholeWordOnly = 8,
         HighlightAll = 16,
         // The search goes on from the other end of the text when it reaches one end.
-        WrapAround = 32
+        WrapAround = 32,
+        // The include region's name for FindInMath: its path stands in the worksheet as math.
+        IncludeProEquation = FindInMath
     }
 }

@@ -18,7 +18,8 @@ namespace Valbeza.Controls.Core
     public interface IRichTextBase :
         ISearchableRegion,
         ITextFormatCreation,
-        ISpellCheckRegion
+        ISpellCheckRegion,
+        IWhiteboardItem
     {
 
         /// <summary>

@@ -50,7 +50,7 @@ namespace Valbeza.Controls.Core
 		Point GetItemLocation(IWhiteboardItem item);
 		void SetItemLocation(IWhiteboardItem item, Point location);
 		Point GetItemGridPosition(IWhiteboardItem item);
-		void ActivateWhiteboard(bool isActive);
+		void ActivateWhiteboard(bool isActive = true);
 		void SetInsertionPointWhenLoaded(Point insertionPoint);
 		void SetItemGridPosition(IWhiteboardItem item, Point location);
 		void AddItems(Dictionary<IWhiteboardItem, Point> addItemsAtLocation);

@@ -45,7 +45,7 @@ namespace Valbeza.Controls.Core
         /// Indicates that the whiteboard item presenter is now active or not active.
         /// </summary>
         /// <param name="isActive"><c>true</c> if it is now active. <c>false</c> if it is now deactivated.</param>
-        void Activate(bool isActive);
+        void Activate(bool isActive = true);
 
         /// <summary>
         /// Requests that the whiteboard undergo some navigation.

@@ -13,5 +13,9 @@ namespace Valbeza.Controls.Core
         /// Index of the page that starts after this break.
         /// </summary>
         int NextPage { get; set; }
+        /// <summary>
+        /// Where the break stands in the worksheet.
+        /// </summary>
+        System.Windows.Point Location { get; }
     }
 }

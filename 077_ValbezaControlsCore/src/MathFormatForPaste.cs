@@ -66,6 +66,22 @@ namespace Valbeza.Controls.Core
         public IDictionary<IdLabels, ExtendedFont> DocumentLabeledIdFormat { get; private set; }
 
         /// <summary>
+        /// The document the paste goes into: the first paged document whose text changes while
+        /// this state lives (the pasted content arriving).
+        /// </summary>
+        public System.Windows.Documents.FlowDocument PasteTargetDocument { get; internal set; }
+
+        /// <summary>
+        /// Drops the formats, so equations made from now on don't take them; the state itself stays
+        /// until its owner disposes it.
+        /// </summary>
+        internal void CleanUp()
+        {
+            DocumentMathFormat = null;
+            DocumentLabeledIdFormat = null;
+        }
+
+        /// <summary>
         /// Dispose clears this object's formats even when it is not the current instance, but it
         /// only resets the shared slot for the current one. The next Generate can only create a new
         /// instance after that reset.

@@ -13,5 +13,7 @@ namespace Valbeza.Controls.Core
         Letter,
         Legal,
         Ledger,
+        // A size the user gave, none of the built-in ones.
+        UserDefine,
     }
 }

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace Valbeza.Controls.Core
 {
@@ -14,6 +15,26 @@ namespace Valbeza.Controls.Core
         public static RegionBorder GetRegionBorder(DependencyObject element)
         {
             return (element as IRegionWithOuterParts)?.RegionBorder;
+        }
+
+        /// <summary>
+        /// Whether the border of the region it belongs to is shown (the region's
+        /// <see cref="Whiteboard.WhiteboardDependencyProperties.IsRegionBorderVisibleProperty"/>).
+        /// </summary>
+        public bool BorderVisibility
+        {
+            get
+            {
+                DependencyObject region = Content as IRegionWithOuterParts as DependencyObject;
+                for (var current = (DependencyObject)this; region == null && current != null; current = System.Windows.Media.VisualTreeHelper.GetParent(current))
+                {
+                    if (current is IRegionWithOuterParts owner && owner.RegionBorder == this)
+                    {
+                        region = current;
+                    }
+                }
+                return region != null && Whiteboard.WhiteboardDependencyProperties.GetIsRegionBorderVisible(region);
+            }
         }
 
         /// <summary>
@@ -40,6 +61,37 @@ namespace Valbeza.Controls.Core
         {
             get => (Visibility)GetValue(MoveDraggerVisibilityProperty);
             set => SetValue(MoveDraggerVisibilityProperty, value);
+        }
+
+        /// <summary>
+        /// Width of the band along the border's edges where a press starts a drag.
+        /// </summary>
+        public const double DragBandWidth = 4;
+
+        /// <summary>
+        /// The drag a mouse event on the border would start: a resize on the right edge, the bottom
+        /// edge or the bottom right corner, a move on the left or top band; null inside the band, off
+        /// the border, or for an event that is not a mouse event.
+        /// </summary>
+        public DragMode? GetDragMode(RoutedEventArgs e)
+        {
+            if (!(e is MouseEventArgs mouseEvent))
+                return null;
+            var position = mouseEvent.GetPosition(this);
+            var size = RenderSize;
+            if (position.X < 0 || position.Y < 0 || position.X > size.Width || position.Y > size.Height)
+                return null;
+            var onRight = position.X >= size.Width - DragBandWidth;
+            var onBottom = position.Y >= size.Height - DragBandWidth;
+            if (onRight && onBottom)
+                return DragMode.ResizeBottomRight;
+            if (onRight)
+                return DragMode.ResizeRight;
+            if (onBottom)
+                return DragMode.ResizeBottom;
+            if (position.X < DragBandWidth || position.Y < DragBandWidth)
+                return DragMode.Move;
+            return null;
         }
 
         /// <summary>

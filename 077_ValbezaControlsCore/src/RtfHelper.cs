@@ -116,7 +116,10 @@ namespace Valbeza.Controls.Core
             /// Denotes that the width is not set. It will be determined by the inner content.
             /// Else, the specific width should be set by layout rectangle.
             /// </summary>
-            AutoWidth = 0b10
+            AutoWidth = 0b10,
+            // The names the worksheet's rich-text items use.
+            relativeToCursor = RelativeToCaret,
+            autoWidth = AutoWidth
         }
 
         /// <summary>

@@ -19,7 +19,14 @@ namespace Valbeza.Calculation.Core
         /// The chart component's names for Computing and NotComputing.
         /// </summary>
         Calculating = Computing,
-        Calculated = NotComputing
+        Calculated = NotComputing,
+        /// <summary>
+        /// The include region's names: Running while computing; NotCalculating, and Waiting for
+        /// an item whose status is unknown, while not.
+        /// </summary>
+        Running = Computing,
+        NotCalculating = NotComputing,
+        Waiting = NotComputing
     }
 
     /// <summary>

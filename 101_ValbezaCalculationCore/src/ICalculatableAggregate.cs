@@ -3,7 +3,7 @@ namespace Valbeza.Calculation.Core
 	/// <summary>
 	/// A calculatable that holds calculatable children of its own (a solve block, a component).
 	/// </summary>
-	public interface ICalculatableAggregate : ICalculatable, ICalculatableContainer
+	public interface ICalculatableAggregate : ICalculatable, ICalculatableContainer, ICanContainSymbolicCalculation
 	{
 	}
 

@@ -22,6 +22,12 @@ namespace Valbeza.Calculation.Core
 		// The state of a calculatable the engine has not synchronized yet.
 		Default = Pending,
 		// The same: no synchronization yet (the chart component's name).
-		None = Pending
+		None = Pending,
+		// The include region's names: not yet synchronized (Dirty, SynchInProt), brought up to
+		// date (Succeeded), not brought up to date (Failed).
+		Dirty = Pending,
+		SynchInProt = Pending,
+		Succeeded = Synchronized,
+		Failed = Unsynchronized
 	}
 }

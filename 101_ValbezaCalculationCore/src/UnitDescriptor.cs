@@ -48,6 +48,11 @@ namespace Valbeza.Calculation.Core
 
 		public List<UnitSystems> DerivedDimensions { get; set; } = new List<UnitSystems>();
 
+		/// <summary>
+		/// The unit systems the unit is not offered in; null when it is offered in all.
+		/// </summary>
+		public List<UnitSystems> ExcludeUnitSystems { get; set; }
+
 		public override string ToString()
 		{
 			return CanonicalName;

@@ -327,10 +327,18 @@ namespace Valbeza.Controls
 
         public string EquationSExpressionWithResolvedLabels => EquationSExpression;
 
+        /// <summary>
+        /// A disabled equation and an input control report their own kinds (neither is read as a
+        /// definition by the regions that hold them); the others are told by the root operator.
+        /// </summary>
         public EquationTypes EquationType
         {
             get
             {
+                if (CalcIsDisabled)
+                    return EquationTypes.DisabledEquation;
+                if (IsScriptableControl)
+                    return EquationTypes.Input;
                 switch (_model.Root.DescriptorName)
                 {
                     case "DEFINITION":
@@ -1032,6 +1040,11 @@ namespace Valbeza.Controls
             direction == Direction.Left ? _model.Leaves.First() != _model.Current || _model.CaretPosition > 0
             : direction == Direction.Right ? _model.Leaves.Last() != _model.Current || _model.CaretPosition < (_model.Current.Text ?? string.Empty).Length
             : false;
+
+        /// <summary>
+        /// The caret stands at the very start of the math: nothing lies to its left.
+        /// </summary>
+        public bool AtLeftEdge => !CanNavigate(Direction.Left);
 
         public bool CanTraverse(FocusNavigationDirection direction) => false;
 

@@ -22,6 +22,16 @@ namespace Valbeza.Controls
         public string Params { get; set; }
 
         /// <summary>
+        /// The licence keys of the function's first, second and third category; GlobalCategory
+        /// where the category is not limited.
+        /// </summary>
+        public Valbeza.FunctionalitiesLimitation.EnumFunctionalityKey CategoryFunctionalityKey { get; set; }
+
+        public Valbeza.FunctionalitiesLimitation.EnumFunctionalityKey Category2FunctionalityKey { get; set; }
+
+        public Valbeza.FunctionalitiesLimitation.EnumFunctionalityKey Category3FunctionalityKey { get; set; }
+
+        /// <summary>
         /// The function's header including the method's formal parameter in parentheses as string.
         /// </summary>
         /// <value>The function method's header.</value>

@@ -16,5 +16,10 @@ namespace Valbeza.Controls
             // tooltip defaults
             _label = IdLabels.Unit;
         }
+
+        /// <summary>
+        /// The unit's category (its first one), under which the unit dialogs list it.
+        /// </summary>
+        public string Category => Categories != null && Categories.Count > 0 ? Categories[0] : string.Empty;
     }
 }

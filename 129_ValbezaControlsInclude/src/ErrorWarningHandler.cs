@@ -115,10 +115,10 @@ namespace Valbeza.Controls.Include
         private void RemoveNodeMessageAdorners(NodeMessageAdornerType type)
         {
             // Each adorner is detached first, then its entries are dropped from the tracking list.
-            AdornersList.Where(item => item.Type == type)
+            AdornersList.Where(item => item.MessageType == type)
                 .Each(item => item.Remove());
 
-            AdornersList.RemoveAll(item => item.Type == type); // remove adorners from the Error/Warning list
+            AdornersList.RemoveAll(item => item.MessageType == type); // remove adorners from the Error/Warning list
 
         }
 

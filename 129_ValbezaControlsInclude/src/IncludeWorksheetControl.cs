@@ -934,7 +934,7 @@ public partial class IncludeWorksheetControl : TextBox,
         // Style and Template are compared by name and excluded from serialization. All other
         // properties follow the base rule.
         return FrameworkElement.StyleProperty.Name != dp.Name && 
-               FrameworkElement.TemplateProperty.Name != dp.Name &&
+               Control.TemplateProperty.Name != dp.Name &&
                base.ShouldSerializeProperty(dp);
     }
 

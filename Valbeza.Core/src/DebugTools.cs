@@ -218,5 +218,14 @@ namespace Valbeza
         {
             return DebugTools.AssertNotNull(value);
         }
+
+        /// <summary>
+        /// <see cref="DebugTools.FailAssertion(string, object[])"/> in extension form, for a
+        /// message.
+        /// </summary>
+        public static void FailAssertion(this string message)
+        {
+            DebugTools.FailAssertion(message);
+        }
     }
 }

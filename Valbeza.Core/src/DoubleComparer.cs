@@ -103,6 +103,24 @@ namespace Valbeza
             return Comparer.Compare(value, other) < 0;
         }
 
+        /// <summary>
+        /// Less than <paramref name="other"/> by more than <paramref name="tolerance"/>.
+        /// </summary>
+        public static bool IsLessThan(this double value, double other, double tolerance)
+        {
+            return value < other && !value.IsEqualTo(other, tolerance);
+        }
+
+        public static double Ceiling(this double value)
+        {
+            return Math.Ceiling(value);
+        }
+
+        public static int IntCeiling(this double value)
+        {
+            return (int)Math.Ceiling(value);
+        }
+
         public static bool IsLessThanOrEqual(this double value, double other)
         {
             return Comparer.Compare(value, other) <= 0;
@@ -132,6 +150,15 @@ namespace Valbeza
         public static bool IsEqualTo(this Point point, Point other)
         {
             return point.X.IsEqualTo(other.X) && point.Y.IsEqualTo(other.Y);
+        }
+
+        public static bool IsEqualTo(this Rect rect, Rect other)
+        {
+            if (rect.IsEmpty || other.IsEmpty)
+            {
+                return rect.IsEmpty == other.IsEmpty;
+            }
+            return rect.Location.IsEqualTo(other.Location) && rect.Size.IsEqualTo(other.Size);
         }
 
         public static bool IsEqualTo(this Size size, Size other)

@@ -89,6 +89,14 @@ namespace Valbeza.IO
             return true;
         }
 
+        /// <summary>The relative address (text) resolved against the folder; false when they do not make an address.</summary>
+        public static bool TryCreateAbsoluteUri(string baseDirectory, string relativeAddress, out Uri absoluteUri)
+        {
+            absoluteUri = null;
+            return Uri.TryCreate(relativeAddress, UriKind.RelativeOrAbsolute, out var relativeUri)
+                   && TryCreateAbsoluteUri(baseDirectory, relativeUri, out absoluteUri);
+        }
+
         /// <summary>The relative address resolved against the folder; false when they do not make an address.</summary>
         public static bool TryCreateAbsoluteUri(string baseDirectory, Uri relativeUri, out Uri absoluteUri)
         {

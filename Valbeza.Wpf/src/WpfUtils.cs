@@ -39,6 +39,15 @@ namespace Valbeza.Wpf
             }
         }
 
+        /// <summary>
+        /// The product name under a licence type: the resource "Application.FullName.&lt;type&gt;"
+        /// found from <paramref name="resourcesElement"/>, else <see cref="ApplicationFullName"/>.
+        /// </summary>
+        public static string GetApplicationFullName(Enum licenseType, FrameworkElement resourcesElement)
+        {
+            return resourcesElement?.TryFindResource("Application.FullName." + licenseType) as string ?? ApplicationFullName;
+        }
+
         #region Units
 
         public static double InchesToDips(double inches) => inches * DipsPerInch;
@@ -49,7 +58,7 @@ namespace Valbeza.Wpf
 
         public static double DipsToCm(double dips) => dips / DipsPerInch * CmPerInch;
 
-        public static double DipsToPoints(double dips) => dips / DipsPerInch * PointsPerInch;
+        public static double DipsToPoints(this double dips) => dips / DipsPerInch * PointsPerInch;
 
         public static double PointsToDips(this double points) => points / PointsPerInch * DipsPerInch;
 
@@ -130,6 +139,21 @@ namespace Valbeza.Wpf
             return Ancestors(dependencyObject, includeSelf).OfType<T>().FirstOrDefault();
         }
 
+        /// <summary>
+        /// The nearest logical-tree ancestor of the type; null when there is none.
+        /// </summary>
+        public static T FindLogicalAncestor<T>(this DependencyObject dependencyObject) where T : class
+        {
+            for (var parent = dependencyObject == null ? null : LogicalTreeHelper.GetParent(dependencyObject); parent != null; parent = LogicalTreeHelper.GetParent(parent))
+            {
+                if (parent is T match)
+                {
+                    return match;
+                }
+            }
+            return null;
+        }
+
         public static T GetParent<T>(DependencyObject dependencyObject) where T : class
         {
             return Ancestors(dependencyObject, false).OfType<T>().FirstOrDefault();
@@ -179,6 +203,14 @@ namespace Valbeza.Wpf
         }
 
         /// <summary>
+        /// Removes all the elements of the panel's collection.
+        /// </summary>
+        public static void RemoveAll(this System.Windows.Controls.UIElementCollection elements)
+        {
+            elements.Clear();
+        }
+
+        /// <summary>
         /// The direct visual children; none for an object that is not a visual.
         /// </summary>
         /// <summary>
@@ -225,6 +257,16 @@ namespace Valbeza.Wpf
                     yield return descendant;
                 }
             }
+        }
+
+        /// <summary>
+        /// True when a visual descendant of type <typeparamref name="T"/> meets the condition;
+        /// <paramref name="child"/> is the first such descendant, in tree order.
+        /// </summary>
+        public static bool AtLeastOneChildSatisfyPassedCondition<T>(this DependencyObject element, Func<T, bool> condition, out T child) where T : class
+        {
+            child = element == null ? null : element.GetDescendantsOfType<T>(true).FirstOrDefault(condition);
+            return child != null;
         }
 
         private static IEnumerable<DependencyObject> Ancestors(DependencyObject dependencyObject, bool includeSelf)
@@ -288,6 +330,20 @@ namespace Valbeza.Wpf
                 binding.PreviewCanExecute += canExecute;
             }
             element.CommandBindings.Add(binding);
+        }
+
+        /// <summary>
+        /// Makes the keyboard the most recent input device, as after a key press, so that a context
+        /// menu opened with the mouse still shows its keyboard cues. Nothing happens while no
+        /// window has the keyboard.
+        /// </summary>
+        public static void SetMostRecentInputDeviceToKeyboardDevice()
+        {
+            var keyboard = Keyboard.PrimaryDevice;
+            var source = keyboard.ActiveSource;
+            if (source == null)
+                return;
+            InputManager.Current.ProcessInput(new KeyEventArgs(keyboard, source, Environment.TickCount, Key.None) { RoutedEvent = Keyboard.PreviewKeyUpEvent });
         }
 
         /// <summary>

@@ -52,6 +52,11 @@ namespace DevComponents.WpfDock
         public bool CanTearOff { get; set; } = true;
 
         /// <summary>
+        /// Where and how large the window is when it floats; empty for its own size.
+        /// </summary>
+        public Rect FloatingRect { get; set; } = Rect.Empty;
+
+        /// <summary>
         /// This stand-in has no auto-hide side bars: a window is never auto-hidden.
         /// </summary>
         public bool IsAutoHide => false;
@@ -297,6 +302,15 @@ namespace DevComponents.WpfDock
                 ShowInTaskbar = false,
                 SizeToContent = SizeToContent.WidthAndHeight
             };
+            if (!window.FloatingRect.IsEmpty)
+            {
+                host.SizeToContent = SizeToContent.Manual;
+                host.WindowStartupLocation = WindowStartupLocation.Manual;
+                host.Left = window.FloatingRect.Left;
+                host.Top = window.FloatingRect.Top;
+                host.Width = window.FloatingRect.Width;
+                host.Height = window.FloatingRect.Height;
+            }
             host.SetBinding(Window.TitleProperty, new Binding(nameof(window.Header)) { Source = window });
             _floatingHosts[window] = host;
             host.Show();

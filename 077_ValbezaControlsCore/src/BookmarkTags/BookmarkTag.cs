@@ -20,7 +20,7 @@ namespace Valbeza.Controls.Core.BookmarkTags
             element.SetValue(BookmarkTagProperty, tag);
         }
 
-        public static void ClearBookmarkTag(DependencyObject element)
+        public static void ClearBookmarkTag(this DependencyObject element)
         {
             element.ClearValue(BookmarkTagProperty);
         }

@@ -10,7 +10,7 @@ namespace Valbeza.Controls.Core.Serialization
 {
     public static class SerializationHelperUtils
     {
-        public static bool IsConvertedFromMathcad14(DependencyObject region)
+        public static bool IsConvertedFromMathcad14(this DependencyObject region)
         {
             object value = region.GetValue(SerializationHelper.ConvertedFromProperty);
             // The type test makes an unset (null) value return false instead of throwing.

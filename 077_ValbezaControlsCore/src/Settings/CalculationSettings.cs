@@ -23,6 +23,20 @@ namespace Valbeza.Controls.Core.Settings
             _document = document;
         }
 
+        /// <summary>
+        /// The built-in variables and calculation options alone, without the unit system (as an
+        /// included worksheet's settings are read).
+        /// </summary>
+        public CalculationSettings(CalculationVariables variables, CalculationOptions options, string namespaceName)
+            : base(XName.Get(LocalName, namespaceName))
+        {
+            _variables = variables;
+            _options = options;
+        }
+
+        private readonly CalculationVariables _variables;
+        private readonly CalculationOptions _options;
+
         public override XmlSchema GetSchema() => SchemasManager.Calculation10.Schema;
 
         public bool ShouldValidateOnWrite => true;
@@ -32,8 +46,8 @@ namespace Valbeza.Controls.Core.Settings
         protected override void CreateChildren(XElement thisElement = null)
         {
             var ns = Namespace;
-            var variables = _document.DocCalculationVariables;
-            var options = _document.DocCalculationOptions;
+            var variables = _document?.DocCalculationVariables ?? _variables;
+            var options = _document?.DocCalculationOptions ?? _options;
             var unset = new SerializationInfo { Flags = SerializationFlags.DONT_SERIALIZE_DEFAULT_VALUE, DefaultValue = null };
             Children = new object[]
             {
@@ -52,7 +66,7 @@ namespace Valbeza.Controls.Core.Settings
                     new PropertySerializableToXmlAttribute(options, nameof(CalculationOptions.UnitsAndConstantsInSymbolics), "units-in-symbolics"),
                     new PropertySerializableToXmlAttribute(options, nameof(CalculationOptions.BinOctHexMode), "bin-oct-hex-mode"),
                     new PropertySerializableToXmlAttribute(options, nameof(CalculationOptions.SymbolicEngineType), "symbolic-engine", unset)),
-                new XElementSerializable(ns + "units",
+                _document == null ? null : new XElementSerializable(ns + "units",
                     new XElementSerializable(ns + "currentUnitSystem",
                         new PropertySerializableToXmlAttribute(_document, nameof(IEngineeringDocument.DefaultUnitSystem), "name", new UnitSystemsConverter())),
                     new XElementSerializable(ns + "customUnitSystem",

@@ -32,6 +32,38 @@ namespace Valbeza
         public static readonly DependencyProperty SymbolicResultMaximumSizeProperty = DependencyProperty.Register(
             "SymbolicResultMaximumSize", typeof(int), _typeOfThis, new PropertyMetadata(CalculationOptionDefaults.SymbolicResultMaximumSize));
 
+        /// <summary>
+        /// The engine's names of the options, handed with the new value to CalculationOptionChanged.
+        /// </summary>
+        private static readonly System.Collections.Generic.Dictionary<DependencyProperty, string> EngineOptionNames =
+            new System.Collections.Generic.Dictionary<DependencyProperty, string>
+            {
+                { StrictComparisionsProperty, "strict_comparisons" },
+                { StringsIndexedFromOriginProperty, "strings_indexed_from_origin" },
+                { StrictSingularityCheckingProperty, "strict_singularity_checking" },
+                { UnitsAndConstantsInSymbolicsProperty, "units_and_constants_in_symbolics" },
+                { NumberOfWorkerThreadsProperty, "number_of_threads" },
+                { SymbolicResultMaximumSizeProperty, "symbolic_result_maximum_size" }
+            };
+
+        /// <summary>
+        /// Raised with the engine's name of an option and its new value when an option the engine
+        /// reads changes.
+        /// </summary>
+        public event Delegate2<string, object> CalculationOptionChanged;
+
+        /// <summary>
+        /// Raised with "bin_oct_hex_mode" and the new value when BinOctHexMode changes.
+        /// </summary>
+        public event Delegate2<string, object> BinOctHexModeOptionChanged;
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            if (EngineOptionNames.TryGetValue(e.Property, out var name))
+                CalculationOptionChanged?.Invoke(name, e.NewValue);
+        }
+
         public bool IsAutoCalcOn { get; set; } = true;
 
         public bool StrictComparisions
@@ -75,7 +107,19 @@ namespace Valbeza
         /// </summary>
         public string SymbolicEngineType { get; set; }
 
-        public bool BinOctHexMode { get; set; } = CalculationOptionDefaults.BinOctHexMode;
+        public bool BinOctHexMode
+        {
+            get { return _binOctHexMode; }
+            set
+            {
+                if (_binOctHexMode == value)
+                    return;
+                _binOctHexMode = value;
+                BinOctHexModeOptionChanged?.Invoke("bin_oct_hex_mode", value);
+            }
+        }
+
+        private bool _binOctHexMode = CalculationOptionDefaults.BinOctHexMode;
 
         public bool RestrictedMode { get; set; } = CalculationOptionDefaults.RestrictedMode;
     }

@@ -25,7 +25,11 @@ namespace Valbeza
         TextMarkerStyle? MarkerStyle { get; set; }
         double? TextIndent { get; set; }
         TextAlignment? TextAlignment { get; set; }
+        TextEffectCollection TextEffects { get; }
+        BaselineAlignment? BaselineAlignment { get; }
         Style Style { get; }
         void UpdateBasedOn(TextStyle basedOn, IList<TextStyleData> stylesCollection, bool dropInherited);
+        void MergeBasedOn();
+        Dictionary<string, TextStylePropertyInfoExt> GetSetters(Style style, Dictionary<string, TextStylePropertyInfoExt> setters, bool isBasedOn);
     }
 }

@@ -44,6 +44,43 @@ namespace Valbeza
         }
 
         /// <summary>
+        /// The value the styles the style is based on give the property of that name; null when
+        /// none does.
+        /// </summary>
+        public static object GetBasedOnSetterValue(Style style, string propertyName)
+        {
+            for (var current = style?.BasedOn; current != null; current = current.BasedOn)
+            {
+                var setter = current.Setters.OfType<Setter>().FirstOrDefault(s => s.Property.Name == propertyName);
+                if (setter != null)
+                {
+                    return setter.Value;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The values the style sets, by property name, added to <paramref name="setters"/>: its own
+        /// first, then those of the styles it is based on (marked so) that it does not set itself.
+        /// </summary>
+        public Dictionary<string, TextStylePropertyInfoExt> GetSetters(Style style, Dictionary<string, TextStylePropertyInfoExt> setters, bool isBasedOn)
+        {
+            if (style == null)
+            {
+                return setters;
+            }
+            foreach (var setter in style.Setters.OfType<Setter>())
+            {
+                if (!setters.ContainsKey(setter.Property.Name))
+                {
+                    setters.Add(setter.Property.Name, new TextStylePropertyInfoExt(setter.Property, setter.Value, isBasedOn));
+                }
+            }
+            return GetSetters(style.BasedOn, setters, true);
+        }
+
+        /// <summary>
         /// The value a setter of the style (or of the styles it is based on, when asked) gives the
         /// property; null when none does.
         /// </summary>
@@ -67,6 +104,14 @@ namespace Valbeza
     /// </summary>
     public class TextStyle : TextStyleBase, ITextStyleObject, ITextStyle
     {
+        /// <summary>
+        /// A new empty style under a key made unique from the given one.
+        /// </summary>
+        public TextStyle(string styleKey)
+            : this(styleKey, TextStyleUniqueKeyGenerator(styleKey))
+        {
+        }
+
         /// <summary>
         /// An empty style, filled by the presentation settings reader.
         /// </summary>
@@ -107,6 +152,8 @@ namespace Valbeza
             TextAlignment = (TextAlignment?)GetSetterValue(style, Block.TextAlignmentProperty, basedOnValues);
             TextIndent = (double?)GetSetterValue(style, Paragraph.TextIndentProperty, basedOnValues);
             MarkerStyle = (TextMarkerStyle?)GetSetterValue(style, List.MarkerStyleProperty, basedOnValues);
+            TextEffects = (TextEffectCollection)GetSetterValue(style, TextElement.TextEffectsProperty, basedOnValues);
+            BaselineAlignment = (BaselineAlignment?)GetSetterValue(style, Inline.BaselineAlignmentProperty, basedOnValues);
         }
 
         /// <summary>
@@ -151,6 +198,8 @@ namespace Valbeza
         public TextMarkerStyle? MarkerStyle { get; set; }
         public double? TextIndent { get; set; }
         public TextAlignment? TextAlignment { get; set; }
+        public TextEffectCollection TextEffects { get; private set; }
+        public BaselineAlignment? BaselineAlignment { get; private set; }
 
         double? ITextStyleObject.FontSizeInPoints => FontSize * 72.0 / 96.0;
         FontVariants? ITextStyleObject.Variants => FontVariants;
@@ -175,6 +224,8 @@ namespace Valbeza
                 AddSetter(style, Block.TextAlignmentProperty, TextAlignment);
                 AddSetter(style, Paragraph.TextIndentProperty, TextIndent);
                 AddSetter(style, List.MarkerStyleProperty, MarkerStyle);
+                AddSetter(style, TextElement.TextEffectsProperty, TextEffects);
+                AddSetter(style, Inline.BaselineAlignmentProperty, BaselineAlignment);
                 if (Name != null)
                 {
                     style.Resources.Add("Style." + StyleKey, Name);
@@ -212,6 +263,31 @@ namespace Valbeza
             if (Equals(TextAlignment, basedOn.TextAlignment)) TextAlignment = null;
             if (Equals(TextIndent, basedOn.TextIndent)) TextIndent = null;
             if (Equals(MarkerStyle, basedOn.MarkerStyle)) MarkerStyle = null;
+        }
+
+        /// <summary>
+        /// Makes the style stand alone: the values it inherits from its base styles become its own,
+        /// and it is based on nothing.
+        /// </summary>
+        public void MergeBasedOn()
+        {
+            var merged = new TextStyle(new TextStyleData(Name, StyleKey, Style, BasedOnKey), true);
+            FontFamily = merged.FontFamily;
+            FontSize = merged.FontSize;
+            FontWeight = merged.FontWeight;
+            FontStyle = merged.FontStyle;
+            Foreground = merged.Foreground;
+            Background = merged.Background;
+            TextDecorations = merged.TextDecorations;
+            FontVariants = merged.FontVariants;
+            Margin = merged.Margin;
+            TextAlignment = merged.TextAlignment;
+            TextIndent = merged.TextIndent;
+            MarkerStyle = merged.MarkerStyle;
+            TextEffects = merged.TextEffects;
+            BaselineAlignment = merged.BaselineAlignment;
+            BasedOnKey = null;
+            _baseStyle = null;
         }
 
         private static void AddSetter(Style style, DependencyProperty property, object value)

@@ -14,8 +14,8 @@ namespace Valbeza.Controls.Core.Whiteboard
     /// </summary>
     public class ContainerItemManager : FrameworkElementFacade, IContainerItemManager
     {
-        private readonly ConditionalWeakTable<UIElement, Dictionary<WhiteboardItemSizeChangedEventHandler, SizeChangedEventHandler>> _sizeHandlers =
-            new ConditionalWeakTable<UIElement, Dictionary<WhiteboardItemSizeChangedEventHandler, SizeChangedEventHandler>>();
+        private readonly ConditionalWeakTable<UIElement, StrongBox<WhiteboardItemSizeChangedEventHandler>> _sizeHandlers =
+            new ConditionalWeakTable<UIElement, StrongBox<WhiteboardItemSizeChangedEventHandler>>();
         private readonly ConditionalWeakTable<UIElement, MouseEventHandler> _mouseEnterHandlers = new ConditionalWeakTable<UIElement, MouseEventHandler>();
         private readonly ConditionalWeakTable<UIElement, Dictionary<DependencyPropertyChangedEventHandler, EventHandler>> _visiblePageHandlers =
             new ConditionalWeakTable<UIElement, Dictionary<DependencyPropertyChangedEventHandler, EventHandler>>();
@@ -161,30 +161,69 @@ namespace Valbeza.Controls.Core.Whiteboard
 
         /// <summary>
         /// The handler hears each size change of the item's element, except while size-changed
-        /// handling is prohibited for it.
+        /// handling is prohibited for it. The handlers of an item are kept together (see
+        /// <see cref="GetItemSizeChangedHandler"/>); the element's size changes reach them through
+        /// <see cref="OnItemSizeChanged"/>.
         /// </summary>
         public void HookupSizeChanged(IWhiteboardItem item, WhiteboardItemSizeChangedEventHandler sizeChangedHandler)
         {
-            if (!(GetUIElement(item) is FrameworkElement element))
+            if (!(GetUIElement(item) is FrameworkElement element) || sizeChangedHandler == null)
                 return;
-            SizeChangedEventHandler wpfHandler = (sender, e) =>
+            var current = GetItemSizeChangedHandler(item);
+            if (current == null)
             {
-                if (!AttachedProperties.GetProhibitSizeChangedEventHandler(element))
-                    sizeChangedHandler(item, new List<WhiteboardItemSizeChangedEventArgs> { new WhiteboardItemSizeChangedEventArgs(e) });
-            };
-            _sizeHandlers.GetOrCreateValue(element)[sizeChangedHandler] = wpfHandler;
-            element.SizeChanged += wpfHandler;
+                element.SizeChanged += OnItemSizeChanged;
+            }
+            SetItemSizeChangedHandler(item, current + sizeChangedHandler);
         }
 
         public void UnhookSizeChanged(IWhiteboardItem item, WhiteboardItemSizeChangedEventHandler sizeChangedHandler)
         {
             if (!(GetUIElement(item) is FrameworkElement element) || sizeChangedHandler == null)
                 return;
-            if (_sizeHandlers.TryGetValue(element, out var handlers) && handlers.TryGetValue(sizeChangedHandler, out var wpfHandler))
+            var current = GetItemSizeChangedHandler(item);
+            if (current == null)
+                return;
+            var remaining = current - sizeChangedHandler;
+            if (remaining == null)
             {
-                element.SizeChanged -= wpfHandler;
-                handlers.Remove(sizeChangedHandler);
+                element.SizeChanged -= OnItemSizeChanged;
+                ClearItemSizeChangedHandler(item);
             }
+            else
+            {
+                SetItemSizeChangedHandler(item, remaining);
+            }
+        }
+
+        /// <summary>
+        /// The handlers hooked to the item's size changes (all of them, as one delegate); null for
+        /// none.
+        /// </summary>
+        protected virtual WhiteboardItemSizeChangedEventHandler GetItemSizeChangedHandler(IWhiteboardItem item)
+        {
+            return GetUIElement(item) is UIElement element && _sizeHandlers.TryGetValue(element, out var box) ? box.Value : null;
+        }
+
+        protected virtual void SetItemSizeChangedHandler(IWhiteboardItem item, WhiteboardItemSizeChangedEventHandler handler)
+        {
+            _sizeHandlers.GetOrCreateValue(GetUIElement(item)).Value = handler;
+        }
+
+        protected virtual void ClearItemSizeChangedHandler(IWhiteboardItem item)
+        {
+            _sizeHandlers.Remove(GetUIElement(item));
+        }
+
+        /// <summary>
+        /// A size change of an item's element: passed at once to the item's handlers, unless
+        /// size-changed handling is prohibited for it.
+        /// </summary>
+        protected virtual void OnItemSizeChanged(object sender, SizeChangedEventArgs args)
+        {
+            if (!(sender is IWhiteboardItem item) || IsSizeChangedEventHandlerProhibited(item))
+                return;
+            GetItemSizeChangedHandler(item)?.Invoke(item, new List<WhiteboardItemSizeChangedEventArgs> { new WhiteboardItemSizeChangedEventArgs(args) });
         }
 
         public void ProhibitSizeChangedEventHandler(IWhiteboardItem item, bool prohibit)

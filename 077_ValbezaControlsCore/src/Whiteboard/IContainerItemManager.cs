@@ -128,7 +128,7 @@ namespace Valbeza.Controls.Core.Whiteboard
         void SuppressBringIntoViewIfNeededAndExecute(
             IWhiteboardItem item,
             Action action,
-            bool suppressBringToView
+            bool suppressBringToView = true
         );
 
         /// <summary>

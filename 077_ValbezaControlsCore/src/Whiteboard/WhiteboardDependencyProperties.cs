@@ -124,7 +124,7 @@ public static class WhiteboardDependencyProperties
         return (bool) region.GetValue(IsRegionBorderVisibleProperty);
     }
 
-    public static void SetIsRegionBorderVisible(DependencyObject region, bool value)
+    public static void SetIsRegionBorderVisible(this DependencyObject region, bool value)
     {
         region.SetValue(IsRegionBorderVisibleProperty, value);
     }

@@ -85,7 +85,7 @@ namespace Valbeza.Controls.Mathboard
 				new FrameworkPropertyMetadata( OnIsInPrintingPropertyChanged ) );
 		}
 
-		protected MathboardControl( IMathboardViewModel viewModel, ResourceDictionary dict )
+		protected MathboardControl( IMathboardViewModel viewModel, ResourceDictionary dict = null )
 			: base( viewModel )
 		{
 			// Assigned before HookupEvents, which subscribes to this model's events.

@@ -6,6 +6,9 @@ namespace Valbeza.Controls.Internal
         RoundedWithBorder,
         Squared,
         // Square, as the left bracket of a program is.
-        Left
+        Left,
+        // A square frame drawn with the border color around the element (the include region's
+        // error frame).
+        LargerFrame
     }
 }

@@ -560,6 +560,9 @@ namespace Valbeza.Controls.Internal
                     break;
                 case HighlightCornerStyle.Squared:
                     break;
+                case HighlightCornerStyle.LargerFrame:
+                    borderPen = _pen;
+                    break;
             }
 
             var interiorBounds = GetInteriorBounds(bounds);

@@ -19,5 +19,25 @@ namespace Valbeza.Wpf.Printing
         public int FirstIndex { get; }
 
         public int LastIndex { get; }
+
+        public static bool operator ==(PageIndexRange left, PageIndexRange right)
+        {
+            return left.FirstIndex == right.FirstIndex && left.LastIndex == right.LastIndex;
+        }
+
+        public static bool operator !=(PageIndexRange left, PageIndexRange right)
+        {
+            return !(left == right);
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is PageIndexRange other && this == other;
+        }
+
+        public override int GetHashCode()
+        {
+            return FirstIndex * 397 ^ LastIndex;
+        }
     }
 }

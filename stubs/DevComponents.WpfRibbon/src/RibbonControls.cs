@@ -210,6 +210,12 @@ namespace DevComponents.WpfRibbon
         public static readonly RoutedEvent UncheckedEvent = EventManager.RegisterRoutedEvent(
             nameof(Unchecked), RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(ButtonEx));
 
+        public static readonly DependencyProperty IsCheckableProperty =
+            DependencyProperty.Register(nameof(IsCheckable), typeof(bool), typeof(ButtonEx));
+
+        public static readonly DependencyProperty OptionGroupProperty =
+            DependencyProperty.Register(nameof(OptionGroup), typeof(string), typeof(ButtonEx));
+
         public object Header
         {
             get => GetValue(HeaderProperty);
@@ -220,6 +226,51 @@ namespace DevComponents.WpfRibbon
         {
             get => (bool)GetValue(IsCheckedProperty);
             set => SetValue(IsCheckedProperty, value);
+        }
+
+        /// <summary>
+        /// A checkable button toggles its checked state when clicked.
+        /// </summary>
+        public bool IsCheckable
+        {
+            get => (bool)GetValue(IsCheckableProperty);
+            set => SetValue(IsCheckableProperty, value);
+        }
+
+        /// <summary>
+        /// Checkable buttons of one parent with the same option group are checked one at a time.
+        /// </summary>
+        public string OptionGroup
+        {
+            get => (string)GetValue(OptionGroupProperty);
+            set => SetValue(OptionGroupProperty, value);
+        }
+
+        protected override void OnClick()
+        {
+            if (IsCheckable)
+            {
+                if (string.IsNullOrEmpty(OptionGroup))
+                {
+                    IsChecked = !IsChecked;
+                }
+                else
+                {
+                    var parent = System.Windows.Media.VisualTreeHelper.GetParent(this) ?? LogicalTreeHelper.GetParent(this);
+                    if (parent != null)
+                    {
+                        foreach (var sibling in LogicalTreeHelper.GetChildren(parent).OfType<ButtonEx>())
+                        {
+                            if (sibling != this && sibling.OptionGroup == OptionGroup)
+                            {
+                                sibling.IsChecked = false;
+                            }
+                        }
+                    }
+                    IsChecked = true;
+                }
+            }
+            base.OnClick();
         }
 
         public event RoutedEventHandler Checked
@@ -271,6 +322,17 @@ namespace DevComponents.WpfRibbon
     /// </summary>
     public class GroupPanel : ItemsControl
     {
+    }
+
+    public static class GalleryScrollViewerExtensions
+    {
+        /// <summary>
+        /// Scrolls the gallery's items so that the given vertical offset is at the top.
+        /// </summary>
+        public static void BringIntoView(this ScrollViewer scrollViewer, double verticalOffset)
+        {
+            scrollViewer?.ScrollToVerticalOffset(verticalOffset);
+        }
     }
 
     /// <summary>

@@ -131,7 +131,7 @@ namespace Valbeza.Controls.Plots.Plot3D.View
             // Start at the next axis.
             var traversingAxes = direction == FocusNavigationDirection.Next
                ? _axisTypesOrderedByXyz
-               : _axisTypesOrderedByXyz.Reverse().ToArray();
+               : Enumerable.Reverse(_axisTypesOrderedByXyz).ToArray();
             // Wraps around the cycle. Going forward from Z (index 2) gives (2 + 1) % 3 = 0, which
             // is X. Going backward over Z, Y, X from X also gives index 0, which is Z.
             var nextAxisIndex = (Array.IndexOf(traversingAxes, ActiveAxisType) + 1)%traversingAxes.Length;

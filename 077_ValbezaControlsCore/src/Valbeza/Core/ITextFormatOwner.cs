@@ -17,10 +17,10 @@ namespace Valbeza.Core
     public interface ITextFormatOwner
     {
         /// <summary>
-        /// Sets the format property on the owner's text; isPending is true when the change
-        /// replays an undo or redo.
+        /// Sets the format property on the owner's text; fromUserInteraction (the worksheet's
+        /// name for it) is true when the change replays an undo or redo.
         /// </summary>
-        void SetTextFormatPropertyValue(DependencyProperty property, object value, bool isPending);
+        void SetTextFormatPropertyValue(DependencyProperty property, object value, bool fromUserInteraction);
     }
 
     /// <summary>

@@ -86,6 +86,47 @@ namespace Valbeza.Core
         }
 
         /// <summary>
+        /// The format of a text control or document: its values of the format properties.
+        /// </summary>
+        public TextFormat(DependencyObject source)
+        {
+            foreach (var property in _formatProperties)
+            {
+                SetValue(property, source.GetValue(property));
+            }
+        }
+
+        /// <summary>
+        /// Sets the value over the whole range.
+        /// </summary>
+        public static void ApplyPropertyValueFormat(DependencyProperty property, object value, TextRange range)
+        {
+            range.ApplyPropertyValue(property, value);
+        }
+
+        /// <summary>
+        /// Sets one format value on a text control.
+        /// </summary>
+        public static void SetTextFormat(DependencyProperty property, object value, DependencyObject control)
+        {
+            control.SetValue(property, value);
+        }
+
+        /// <summary>
+        /// Sets the value when it is one the property accepts (else nothing changes); the value is
+        /// then no longer mixed.
+        /// </summary>
+        public void SetValueSafely(DependencyProperty property, object value)
+        {
+            if (!property.IsValidValue(value))
+            {
+                return;
+            }
+            SetValue(property, value);
+            _mixed.Remove(property);
+        }
+
+        /// <summary>
         /// The fold of format into previous: a value both share stays, the others are marked mixed
         /// (and take format's value). With no previous format this is a copy of format.
         /// </summary>

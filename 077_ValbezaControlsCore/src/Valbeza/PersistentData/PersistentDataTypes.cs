@@ -414,8 +414,76 @@ namespace Valbeza.PersistentData
         [XmlAttribute("kind")]
         public ItemChoiceType1 ItemElementName { get; set; }
 
-        [XmlIgnore]
+        /// <summary>
+        /// The template of a page number or saved date field; none for the other fields.
+        /// </summary>
+        [XmlElement("pageNumber", typeof(fieldTypePageNumber))]
+        [XmlElement("dateSaved", typeof(fieldTypeDateSaved))]
         public object Item { get; set; }
+    }
+
+    /// <summary>
+    /// The page number templates a header or footer offers.
+    /// </summary>
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public enum pageNumberTemplate
+    {
+        Number,
+        NumberOfTotal,
+        PageNumber,
+        PageNumberOfTotal
+    }
+
+    /// <summary>
+    /// The date formats of a saved date field (the names say the order of day, month and year).
+    /// </summary>
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public enum dateSavedTemplate
+    {
+        mm_dd_yyyy,
+        mm_dd_yy,
+        dd_mm_yyyy,
+        dd_mm_yy,
+        yyyy_mm_dd,
+        System_Short,
+        System_Long
+    }
+
+    /// <summary>
+    /// A page number field: its template.
+    /// </summary>
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public class fieldTypePageNumber
+    {
+        /// <summary>
+        /// For each template, the key of its text in the header and footer resources.
+        /// </summary>
+        public static readonly IReadOnlyDictionary<string, string> EnumSerializationValues = new Dictionary<string, string>
+        {
+            { nameof(pageNumberTemplate.Number), "PageNumberTemplate.Number" },
+            { nameof(pageNumberTemplate.NumberOfTotal), "PageNumberTemplate.NumberOfTotal" },
+            { nameof(pageNumberTemplate.PageNumber), "PageNumberTemplate.PageNumber" },
+            { nameof(pageNumberTemplate.PageNumberOfTotal), "PageNumberTemplate.PageNumberOfTotal" }
+        };
+
+        [XmlAttribute("template")]
+        public pageNumberTemplate template { get; set; }
+
+        [XmlIgnore]
+        public bool templateSpecified { get; set; }
+    }
+
+    /// <summary>
+    /// A saved date field: its date format.
+    /// </summary>
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public class fieldTypeDateSaved
+    {
+        [XmlAttribute("template")]
+        public dateSavedTemplate template { get; set; }
+
+        [XmlIgnore]
+        public bool templateSpecified { get; set; }
     }
 
     /// <summary>

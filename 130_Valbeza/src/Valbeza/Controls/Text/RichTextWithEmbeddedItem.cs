@@ -3449,6 +3449,11 @@ namespace Valbeza.Controls.Text
             get { return new StaticMathFormat(new MathFormatDobjController(this)); }
         }
 
+        /// <summary>
+        /// The math format the equations of this text take now.
+        /// </summary>
+        private IMathFormat CurrentEquationMathFormat => TargetMathFormat;
+
 
         public IDictionary<IdLabels, ExtendedFont> TargetLabeledIdFormat
         {
