@@ -21,7 +21,7 @@ namespace Valbeza.PersistentDataObjects
     /// A saved region: its item (math, text, plot...), id, bookmark tag, size and the notes left
     /// by the conversion from the legacy format.
     /// </summary>
-    public interface IRegionType
+    public interface IRegionType : IS11NProvider
     {
         object Item { get; set; }
 
@@ -336,6 +336,7 @@ namespace Valbeza.PersistentDataObjects
     /// </summary>
     [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
     [XmlRoot("region", Namespace = RegionSerialization.WorksheetNamespace)]
+    [XmlInclude(typeof(cachedWorksheetRegionType))]
     public class worksheetRegionType : regionBase
     {
         /// <summary>
