@@ -537,6 +537,7 @@ namespace Valbeza.FeLines
 
             LoadAppResources();
 
+            Spirit.SpiritMainWindow.IsFeLinesInstance = true;
             var w = new Spirit.SpiritMainWindow(false, false);
             w.InitializeComponent();
 

@@ -140,6 +140,11 @@ namespace Valbeza.FeLines
 			return false;
 		}
 
+		/// <summary>
+		/// Dialogs are never shown here (see ShowDialog).
+		/// </summary>
+		public bool IsDialogOpen => false;
+
 		public bool IsConnected { get; set; }
 	}
 }

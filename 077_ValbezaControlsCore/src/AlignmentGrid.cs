@@ -18,9 +18,10 @@ namespace Valbeza.Controls.Core
 
         /// <summary>
         /// The cell size that the elements drawing a grid share (the attached
-        /// <see cref="AttachedProperties.GridCellSizeProperty"/>).
+        /// <see cref="AttachedProperties.GridCellSizeProperty"/>); read on use, so a grid itself
+        /// registers no WPF property.
         /// </summary>
-        public static readonly DependencyProperty GridCellSizeProperty = AttachedProperties.GridCellSizeProperty;
+        public static DependencyProperty GridCellSizeProperty => AttachedProperties.GridCellSizeProperty;
 
         Size _gridCellSize;
 

@@ -24,12 +24,30 @@ namespace Valbeza.Controls.Core
 
         private Uri _originalImageUri;
         private ResizeToFitState _resizeState = ResizeToFitState.Idle;
+        private bool _fitWhenLoaded;
 
         public ImageControl()
         {
             Stretch = Stretch.Fill;
             Focusable = true;
             GotFocus += (sender, args) => OnGotFocusEvent(this);
+            Loaded += HandleLoaded;
+        }
+
+        /// <summary>
+        /// A picture inserted from a file asks once, when it is first shown, to be shrunk to the
+        /// page (its owner resizes it while its state is Ready).
+        /// </summary>
+        private void HandleLoaded(object sender, RoutedEventArgs e)
+        {
+            if (!_fitWhenLoaded || Source == null)
+            {
+                return;
+            }
+            _fitWhenLoaded = false;
+            _resizeState = ResizeToFitState.Ready;
+            RequestResizeToFitOrClearRestriction(this);
+            _resizeState = ResizeToFitState.Idle;
         }
 
         /// <summary>
@@ -48,7 +66,7 @@ namespace Valbeza.Controls.Core
                 return null;
             }
             // A new picture is shrunk to the page once it can be measured.
-            return new ImageControl { _resizeState = ResizeToFitState.Ready, OriginalImageUri = new Uri(dialog.FileName) };
+            return new ImageControl { _fitWhenLoaded = true, OriginalImageUri = new Uri(dialog.FileName) };
         }
 
         /// <summary>
@@ -65,10 +83,6 @@ namespace Valbeza.Controls.Core
                     Source = ImageUtils.CreateBitmapImageWithCacheOptions(value);
                 }
                 OnPropertyChanged(nameof(OriginalImageUri));
-                if (_resizeState == ResizeToFitState.Ready)
-                {
-                    RequestResizeToFitOrClearRestriction(this);
-                }
             }
         }
 
@@ -188,7 +202,7 @@ namespace Valbeza.Controls.Core
         /// </summary>
         public IList<IRegionPersistentData> SetRegionPersistentData(IDeS11NProvider deS11NProvider, object data)
         {
-            _resizeState = ResizeToFitState.Idle;
+            _fitWhenLoaded = false;
             var picture = data as pictureType;
             var itemIdRef = picture?.Item?.itemidref;
             if (!string.IsNullOrEmpty(itemIdRef))

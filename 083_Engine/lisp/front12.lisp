@@ -268,14 +268,12 @@
 (setf iengine/wait-up-to-date (lambda (timeout) (WaitUpToDate *depman* timeout)))
 (setf iengine/unload (lambda () (Unload *depman*)))
 
-; Options of the runtime are read from the dependency manager's runtime options; the others are
-; kept here. restricted_mode is the runtime's switch for premium functions, a static of
-; RuntimeOptions that the core reads back.
+; Options of the runtime (strict_comparisons, ..., restricted_mode) the core sets in the dependency
+; manager's runtime options, which each thread that translates, compiles or evaluates copies when
+; it starts. The other options are kept here.
 (setf iengine/set-option
   (lambda (name value)
-    (if (Equals name "restricted_mode")
-        (SetValue (GetField (GetType (GetRuntimeOptions *depman*)) "s_restricted_mode") nil value)
-        (set_hash *options* name value))))
+    (if (SetOption *core* (GetRuntimeOptions *depman*) name value) nil (set_hash *options* name value))))
 (setf iengine/set-options
   (lambda (options)
     (mapenum (lambda (o) (iengine/set-option (car o) (car (cdr o)))) options)))

@@ -1,6 +1,5 @@
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.Whiteboard;
-using Valbeza.ObjectAnalysis;
 using System.Windows;
 
 namespace Valbeza.Controls.Worksheet

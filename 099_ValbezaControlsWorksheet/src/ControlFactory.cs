@@ -86,13 +86,13 @@ namespace Valbeza.Controls.Worksheet
       control.SetFormattedContent(content, dataFormat, proofingLanguage, textFormat);
       // The first block is passed only for rich text content, so formatting from the text format
       // can target that block; other formats get null.
-      textFormat?.ApplyAllTextFormatValuesToControl(control,
+      textFormat?.ApplyAllTextFormatValuesToControl((DependencyObject)control,
         dataFormat == DataFormatRichText ? control.Document.Blocks.FirstBlock : null);
       // Runs after the content is set, since the caret offset depends on the content just loaded.
       if (caretPositionAtTheEnd)
         control.SetCaretOffsetAtContentEnd();
       if (isBorder)
-        WhiteboardDependencyProperties.SetIsRegionBorderVisible(control, true);
+        WhiteboardDependencyProperties.SetIsRegionBorderVisible((DependencyObject)control, true);
     }
 
     public IFileNameControl CreateFileNameControl(TextFormat textFormat)

@@ -7,6 +7,7 @@ namespace Valbeza.Controls.Worksheet
     {
         Alive,
         Disposing,
-        Disposed
+        Disposed,
+        NotDisposed = Alive
     }
 }

@@ -286,7 +286,7 @@ namespace Valbeza.Controls.Worksheet
 				{
 					case "CurrentTextFormat":
 						var zombie = ZombiePageNumberControl;
-						itemBody.CurrentTextFormat?.ApplyAllTextFormatValuesToControl(zombie);
+						itemBody.CurrentTextFormat?.ApplyAllTextFormatValuesToControl((DependencyObject)zombie);
 						zombie.CurrentTextFormat = itemBody.CurrentTextFormat;
 						break;
 

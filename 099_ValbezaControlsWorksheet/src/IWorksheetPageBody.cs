@@ -15,6 +15,7 @@ public interface IWorksheetPageBody : IWorksheetPageSection, IDisposable, IWhite
     IHasRegionsWithConverterAnnotations, IMathFormatDeserializationProvider, IMaybeHasPointThatSnapsToPixel,
     IHasChildArrangeInfoProvider {
     double GetItemHeight(IWhiteboardItem item);
+    void SetValue(System.Windows.DependencyProperty dp, object value);
     Brush WaterMark { get; set; }
     /// <summary>
     /// Zombies shown on this body that stand in for parts of items owned by other pages.

@@ -84,6 +84,6 @@ public interface IWorksheetPageManager: IDisposable {
     double PrePrintUpdateVisiblePages(PageIndexRange pageRange, double pageHeight);
     double PostPrintUpdateVisiblePages(double pageHeight);
     PageIndexRange GetPagesContaining(IWhiteboardItem item);
-    void ActivateWorksheetItemPartForcingSplitIfNeeded(IWhiteboardItem topItem, IWhiteboardItem intoViewItem, Rect intoViewItemRect, bool replaceOnly);
+    void ActivateWorksheetItemPartForcingSplitIfNeeded(IWhiteboardItem topItem, IWhiteboardItem intoViewItem, Rect intoViewItemRect, bool replaceOnly = false);
     bool IsItemSplit(IWhiteboardItem item);
 }

@@ -6,4 +6,5 @@ namespace Valbeza.Controls.Worksheet;
 /// </summary>
 public interface IWorksheetPageSection: IDisposable {
     bool IsAssociatedWithPage(IWorksheetPage worksheetPage);
+    void BringIntoView(System.Windows.Rect targetRectangle);
 }

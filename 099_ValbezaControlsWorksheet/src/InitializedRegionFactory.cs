@@ -5,7 +5,6 @@ using System.Windows;
 using Valbeza.Controls.Plots;
 using Valbeza.Serialization;
 using Valbeza.Controls.Core;
-using Valbeza.Controls.EquationControl;
 using Valbeza.Controls.Text;
 using Valbeza.Controls.Whiteboard;
 using Valbeza.Controls.Include;

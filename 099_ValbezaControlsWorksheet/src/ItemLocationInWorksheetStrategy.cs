@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Valbeza.Controls.Core.Whiteboard;
-using Valbeza.ManagedComponents.Application.Valbeza.Controls.Core;
 using Whiteboard = Valbeza.Controls.Core.Whiteboard;
 using Valbeza.Services;
 using Valbeza.Wpf;

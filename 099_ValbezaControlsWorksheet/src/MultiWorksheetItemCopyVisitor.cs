@@ -23,7 +23,7 @@ namespace Valbeza.Controls.Worksheet
             if (RtfDocConstructor.IsRtfCopyEnabled && FunctionalityService.Instance.IsFunctionalityEnabled(FunctionalitiesLimitation.EnumFunctionalityKey.COPY_WHITEBOARD_AS_RTF))
             {
                 base.VisitAll(items);
-                WpfClipboard.CopyRtfStringToDataObject(_dataObject, Helper.PrepareRtf(RtfItems, saveAsRtf: false).Rtf);
+                WpfClipboard.CopyRtfStringToDataObject(_dataObject, Helper.PrepareRtf(RtfItems, isSavingWholeDocument: false).Rtf);
             }
 
             WpfClipboard.SetDataObjectToClipboard(_dataObject, copying: false);

@@ -51,7 +51,7 @@ namespace Valbeza.Controls.Worksheet
             var bordersVisible = area.IsBorderVisible || isInvisible;
             if (bordersVisible)
             {
-                RtfItems.Add(Helper.CreateAreaSeparateLine(area, createTheUpper: true));
+                RtfItems.Add(Helper.CreateAreaSeparateLine(area, onTop: true));
             }
 
             // A collapsed area gives only the top line; its items and bottom line are skipped.
@@ -68,7 +68,7 @@ namespace Valbeza.Controls.Worksheet
 
             if (bordersVisible)
             {
-                RtfItems.Add(Helper.CreateAreaSeparateLine(area, createTheUpper: false));
+                RtfItems.Add(Helper.CreateAreaSeparateLine(area, onTop: false));
             }
         }
 

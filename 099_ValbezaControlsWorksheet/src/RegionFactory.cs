@@ -4,7 +4,6 @@ using Valbeza.Controls.ExcelComponent;
 using Valbeza.Controls.ExcelComponent.View;
 using Valbeza.Controls.Include;
 using Valbeza.Controls.Plots.View;
-using Valbeza.ManagedComponents.Application.Valbeza.Controls.Core;
 using Serialization = Valbeza.Serialization;
 using Valbeza.PersistentData;
 using Valbeza.Controls.Core;
@@ -102,7 +101,7 @@ namespace Valbeza.Controls.Worksheet
                 if (control is IWhiteboardItem)
                 {
                     var element = control as DependencyObject;
-                    if (element != null && Whiteboard.WhiteboardDependencyProperties.GetIsRegionBorderVisible(element))
+                    if (element != null && Core.Whiteboard.WhiteboardDependencyProperties.GetIsRegionBorderVisible(element))
                     {
                         res.ShowBorder = true;
                     }

@@ -1,4 +1,5 @@
 using Net.Sgoliver.NRtfTree.Core;
+using Net.Sgoliver.NRtfTree.Util;
 using Valbeza.Wpf;
 using System.Windows;
 using System.Windows.Media.Imaging;

@@ -1,4 +1,5 @@
 using Net.Sgoliver.NRtfTree.Core;
+using Net.Sgoliver.NRtfTree.Util;
 using System.Windows;
 using System.Windows.Media;
 using RtfHelper = Valbeza.Controls.Core.RtfHelper;

@@ -26,7 +26,7 @@ namespace Valbeza.Controls.Worksheet
             {
                 // Items are converted before writing; an IO error becomes
                 // FileIsUsedByAnotherProcessException.
-                File.WriteAllText(_fileName, Helper.PrepareRtf(RtfItems, saveAsRtf: true).Rtf);
+                File.WriteAllText(_fileName, Helper.PrepareRtf(RtfItems, isSavingWholeDocument: true).Rtf);
             }
             catch (System.IO.IOException e)
             {

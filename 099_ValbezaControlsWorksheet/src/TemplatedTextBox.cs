@@ -20,6 +20,7 @@ using Valbeza.Services;
 using Valbeza.Undo;
 using Valbeza.Wpf;
 using FlowDirection = System.Windows.FlowDirection;
+using Paragraph = System.Windows.Documents.Paragraph;
 
 namespace Valbeza.Controls.Worksheet
 {

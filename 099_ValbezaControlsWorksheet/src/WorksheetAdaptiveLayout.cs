@@ -10,7 +10,7 @@ namespace Valbeza.Controls.Worksheet
     /// Orders items by their location on the whole worksheet rather than on their own page, so
     /// items on later pages sort after items on earlier ones.
     /// </summary>
-    public class WorksheetItemPositionComparer : PositionComparer
+    public class WorksheetItemPositionComparer : PositionComparer, System.Collections.Generic.IComparer<IWhiteboardItem>
     {
         private static IWorksheetItemManager ItemManager
         {

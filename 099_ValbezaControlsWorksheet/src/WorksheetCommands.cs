@@ -1,10 +1,6 @@
 using Valbeza.Controls.Core;
-using Valbeza.Controls.Core.Extensions;
-using Valbeza.Controls.Core.Resources;
-using Valbeza.Controls.Core.Service;
 using Valbeza.Controls.ExcelComponent;
 using Valbeza.Controls.Plots;
-using Valbeza.Controls.SolveBlock.SolveBlocks;
 using Valbeza.Controls.Text;
 using Valbeza.Controls.Whiteboard;
 using Valbeza.FunctionalitiesLimitation;

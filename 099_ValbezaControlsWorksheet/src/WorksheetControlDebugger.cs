@@ -1847,6 +1847,27 @@ namespace Valbeza.Controls.Worksheet
 
             #region Initializing/Destructing
             /// <summary>
+            /// Opens the preview window: a grid whose row 0 is the offset above the worksheet and
+            /// row 1 the scaled picture of it (see UpdatePreviewVisual).
+            /// </summary>
+            private void InitializePreviewWindow()
+            {
+                _grid2 = new Grid();
+                _grid2.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0) });
+                _grid2.RowDefinitions.Add(new RowDefinition());
+                _win2 = new Window
+                {
+                    Title = "Worksheet preview",
+                    Width = InitialWinWidth,
+                    Height = InitialWinHeight,
+                    Content = _grid2
+                };
+                _win2.Closed += WorksheetPreviewClosed;
+                _win2.SizeChanged += OnWin2SizeChanged;
+                _win2.Show();
+            }
+
+            /// <summary>
             /// Destroys the preview window.
             /// </summary>
             private void DestroyPreviewWindow()

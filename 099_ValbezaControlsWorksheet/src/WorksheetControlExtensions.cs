@@ -12,6 +12,15 @@ namespace Valbeza.Controls.Worksheet
 {
     public static class WorksheetControlExtensions
     {
+        /// <summary>
+        /// Whether the section is flagged to be brought into view (see
+        /// <see cref="AttachedProperties.IsBringToViewProperty"/>).
+        /// </summary>
+        public static bool GetIsBringToView(this IWorksheetPageSection section)
+        {
+            return section is DependencyObject element && AttachedProperties.GetIsBringToView(element);
+        }
+
         private static IWorksheetViewModel GetViewModel(this WorksheetControl control)
         {
             // Returns null when the DataContext is not an IWorksheetViewModel, and every caller
@@ -163,7 +172,7 @@ namespace Valbeza.Controls.Worksheet
         {
             // The index is into the control's ActiveSectionItems. The item receives focus when it
             // is activated.
-            control.ActiveSectionItems[itemIndex].Activate(restoreFocus: true);
+            control.ActiveSectionItems[itemIndex].Activate(true);
         }
         /// <summary>
         /// Gets the insertion point in the grid's coordinate.

@@ -13,6 +13,7 @@ using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.Whiteboard;
 using Valbeza.Controls.Whiteboard;
 using Valbeza.Wpf;
+using DragEventArgs = System.Windows.DragEventArgs;
 
 namespace Valbeza.Controls.Worksheet
 {

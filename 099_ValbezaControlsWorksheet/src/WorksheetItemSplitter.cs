@@ -151,7 +151,7 @@ namespace Valbeza.Controls.Worksheet
 					// One handler per zombie is kept in the map so every one of them can be
 					// unhooked when the zombies are removed.
 					var sizeChangedEventRegistration = ItemManager.HookupSizeChanged(
-						item, (i, size) =>
+						item, (IWhiteboardItem i, Size size) =>
 						{
 							zombie.UpdateZombieRect();
 						});

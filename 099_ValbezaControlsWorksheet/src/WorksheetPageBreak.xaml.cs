@@ -36,6 +36,8 @@ namespace Valbeza.Controls.Worksheet
 
     public int NextPage { get; set; }
 
+    public Point Location => new Point(WorksheetControl.GetWorksheetLeft(this), WorksheetControl.GetWorksheetTop(this));
+
     public IList<IRegionPersistentData> SetRegionPersistentData(IDeS11NProvider d11NProvider, object data)
     {
       return null;

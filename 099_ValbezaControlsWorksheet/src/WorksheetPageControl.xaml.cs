@@ -40,7 +40,7 @@ namespace Valbeza.Controls.Worksheet
       // Copies the current math format and labeled-id values onto the page body once, at
       // construction. Later changes reach it through HandleMathFormatChanged and
       // HandleLabelIdChanged.
-      var pageBodyFormatController = new MathFormatDobjController(PageBody);
+      var pageBodyFormatController = new MathFormatDobjController((DependencyObject)PageBody);
       var formatController = new MathFormatDobjController(this);
       pageBodyFormatController.SetPropertiesFrom(formatController);
       PageBody.SetValue(LabeledIdFormatProperty, GetValue(LabeledIdFormatProperty));

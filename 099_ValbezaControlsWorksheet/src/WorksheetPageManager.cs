@@ -791,7 +791,7 @@ namespace Valbeza.Controls.Worksheet
             IWhiteboardItem topItem,
             IWhiteboardItem intoViewItem,
             Rect intoViewItemRect,
-            bool replaceOnly)
+            bool replaceOnly = false)
         {
             // An item asked to bring its own empty rect into view needs no part activated.
             if (topItem == intoViewItem && intoViewItemRect.IsEmpty)

@@ -1,4 +1,3 @@
-using Valbeza.Controls.EquationControl;
 using Valbeza.Controls.Core;
 
 namespace Valbeza.Controls.Worksheet

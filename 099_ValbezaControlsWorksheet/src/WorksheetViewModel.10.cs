@@ -5,21 +5,16 @@ using System.Collections.Generic;
 using Valbeza.Calculation;
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
-using Valbeza.Controls.Core.Plots;
 using Valbeza.Core;
-using Valbeza.Core.Units;
 using static Valbeza.DebugTools;
 using Valbeza.Undo;
 using Valbeza.Wpf;
-using Valbeza.Controls.Core.Regions;
 using Valbeza.Controls.Core.Whiteboard;
 using static Valbeza.StringExtensions;
-using Valbeza.Calculation.Analysis;
 using Valbeza.Controls.Core.Serialization;
 using Valbeza.Controls.Plots;
 
-using static Valbeza.DoubleExtension;
-using Valbeza.Controls.Core.AnnotationConversion;
+using static Valbeza.DoubleExtensions;
 
 namespace Valbeza.Controls.Worksheet;
 

@@ -12,6 +12,7 @@ using Valbeza.Controls.Core.Whiteboard;
 using Valbeza.Controls.Include;
 using Valbeza.Controls.Text;
 using Valbeza.Undo;
+using static Valbeza.Controls.Text.RichTextWithEmbeddedItem;
 
 namespace Valbeza.Controls.Worksheet;
 
@@ -728,6 +729,8 @@ internal partial class WorksheetViewModel : ViewModelBase, IWorksheetViewModel
     internal abstract class WorksheetCommand : IUndoableCommand
     {
         protected IWorksheetViewModel _viewModel;
+
+        protected IWorksheetViewModel ViewModelInterface => _viewModel;
 
         protected WorksheetViewModel ViewModel
         {

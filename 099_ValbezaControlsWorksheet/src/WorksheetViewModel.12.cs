@@ -4,15 +4,10 @@ using System.Linq;
 using System.Windows;
 using Valbeza.Calculation;
 using Valbeza.Controls.Core;
-using Valbeza.Controls.Core.Equation;
 using Valbeza.Controls.Core.Whiteboard;
 using Valbeza.Controls.Plots;
-using Valbeza.Controls.EquationControl;
 using Valbeza.Controls.Mathboard;
-using Valbeza.Controls.FormControl;
-using Valbeza.Controls.SolveBlock;
 using Valbeza.Controls.Text;
-using Valbeza.Controls.Text.Framework;
 using Valbeza.Controls.Whiteboard;
 using Valbeza.Undo;
 using Point = System.Windows.Point;
@@ -23,7 +18,7 @@ using Size = System.Windows.Size;
 
 namespace Valbeza.Controls.Worksheet
 {
-	public partial class WorksheetViewModel
+	internal partial class WorksheetViewModel
 	{
 		#region Methods
 
@@ -564,7 +559,7 @@ namespace Valbeza.Controls.Worksheet
 
 				_pageBreaksToRemove = GetPageBreaksToRemove();
 
-				var itemsToMove = ViewModelInterface.WorksheetItems;
+				IEnumerable<IWhiteboardItem> itemsToMove = ViewModelInterface.WorksheetItems;
 				IEnumerable<IWhiteboardItem> itemsNotToMove = new List<IWhiteboardItem>();
 
 				var pageBreakY = _referencePoint.Y;

@@ -8,8 +8,6 @@ using System.Windows.Media.Animation;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.Serialization;
 using Valbeza.Controls.Core.Whiteboard;
-using Valbeza.Controls.Core.Whiteboard.Commands;
-using Valbeza.Controls.CoreExtension.Helper;
 using Valbeza.Controls.Plots;
 using Valbeza.Controls.Text;
 using Valbeza.Controls.Whiteboard;
@@ -163,7 +161,7 @@ internal partial class WorksheetViewModel : ViewModelBase, IWorksheetViewModel
     {
         private readonly MoveItemsCommand _moveItemsCommand;
 
-        public SeparateOverlappedItemsCommand(IWorksheetViewModel viewModel, IEnumerable<IWhiteboardItem> itemsToSeparate, Valbeza.Dimension dimension)
+        public SeparateOverlappedItemsCommand(IWorksheetViewModel viewModel, IEnumerable<IWhiteboardItem> itemsToSeparate, Dimension dimension)
             : base(viewModel, "SeparateOverlappedRegions")
         {
             IWhiteboardItemsSeparator whiteboardItemsSeparator = new WhiteboardItemsSeparator(itemsToSeparate, dimension, ViewModel._worksheetGrid, WorksheetViewModel.ItemManager);

@@ -1,9 +1,7 @@
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.Whiteboard;
-using Valbeza.Controls.Extensions;
 using Valbeza.Core;
-using Valbeza.Drawing;
 using Valbeza.Wpf;
 using System;
 using System.Collections;

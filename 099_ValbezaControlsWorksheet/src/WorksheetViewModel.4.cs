@@ -5,17 +5,12 @@ using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Input;
-using Valbeza.Bindings;
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
-using Valbeza.Controls.Core.CommonRoutedEvents;
-using Valbeza.Controls.Core.Search;
+using static Valbeza.Controls.Core.CommonRoutedEvents;
 using Valbeza.Controls.Core.Whiteboard;
-using Valbeza.Controls.Worksheet.WorksheetControl.Regions;
 using Valbeza.Controls.Text;
 using Valbeza.IO;
-using Valbeza.Model;
-using Valbeza.Search;
 using Valbeza.Services;
 using Valbeza.Undo;
 using Valbeza.Wpf;
@@ -239,7 +234,7 @@ namespace Valbeza.Controls.Worksheet
         /// raise ActiveDescendant and SelectedDescendants. Bindings to derived properties refresh
         /// without each setter listing every dependent name.
         /// </summary>
-        protected override void OnPropertyChanged(string propertyName)
+        protected override void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             base.OnPropertyChanged(propertyName);
             if (propertyName == "ActiveSection")

@@ -9,19 +9,13 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.IORegions;
-using Valbeza.Controls.Core.Resources;
 using Valbeza.Controls.Core.Whiteboard;
 using Valbeza.Controls.ExcelComponent;
 using Valbeza.Controls.Include;
 using Valbeza.Controls.Plots;
-using Valbeza.Controls.Plots.Common;
 using Valbeza.Controls.Text;
 using Valbeza.Controls.Whiteboard;
-using DpiAwareViewport2DVisual3D = Valbeza.Controls.Core.Whiteboard.DpiAwareViewport2DVisual3D;
-using Image = Valbeza.Controls.Core.Image;
 using Size = System.Windows.Size;
-using TextRange = Valbeza.Controls.Core.TextRange;
-using TextSelection = Valbeza.Controls.Core.TextSelection;
 
 namespace Valbeza.Controls.Worksheet
 {

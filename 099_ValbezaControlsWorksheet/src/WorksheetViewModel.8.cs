@@ -13,10 +13,10 @@ using Valbeza.Controls.Plots;
 using Valbeza.Controls.Plots.View;
 using Valbeza.Controls.Text;
 using Valbeza.Core;
-using Valbeza.Core.Collections;
 using Valbeza.Undo;
 using Valbeza.Wpf;
 using ListItem = System.Windows.Documents.ListItem;
+using Paragraph = System.Windows.Documents.Paragraph;
 
 namespace Valbeza.Controls.Worksheet;
 

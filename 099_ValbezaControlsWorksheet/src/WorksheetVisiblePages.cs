@@ -7,9 +7,7 @@ using Valbeza.Controls.Core.Whiteboard;
 using Valbeza.Core;
 using Valbeza.Wpf;
 using System.Collections.Specialized;
-using Valbeza.Controls.Core.Document;
 using System.Windows.Controls;
-using MathGuideCore;
 using System.Runtime.CompilerServices;
 using System.Windows;
 

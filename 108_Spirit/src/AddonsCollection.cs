@@ -8,7 +8,7 @@ using System.Windows.Threading;
 using Microsoft.Win32;
 using Valbeza.Controls.Core;
 using Valbeza.MathcadPrime.Automation;
-using Ptc.Wpf;
+using Valbeza.Wpf;
 
 
 namespace Spirit
@@ -175,7 +175,7 @@ namespace Spirit
             {
                 bool isOpenedWithWorkgroupManager;
                 _documentsOpenedInSession.TryGetValue(documentPath, out isOpenedWithWorkgroupManager);
-                doc.IsDocumentFromPTCPlaces = isOpenedWithWorkgroupManager;
+                doc.IsDocumentFromVALBEZAPlaces = isOpenedWithWorkgroupManager;
             }
 
             // Add-ins are notified even when the path is null or empty.
@@ -483,7 +483,7 @@ namespace Spirit
 
                 foreach (Addon addon in _addonsCollection)
                 {
-                    addon.CallAddonToEnablePtcPlaces(enable);
+                    addon.CallAddonToEnableValbezaPlaces(enable);
                 }
             }
             else
@@ -527,7 +527,7 @@ namespace Spirit
             foreach (Addon addon in _addonsCollection)
             {
                 // The first add-in returning true stops the loop, and later add-ins are not asked.
-                saveCommandIntercepted = addon.CallAddonSaveToPtcServer(currentDocumentPath, newDocumentPath);
+                saveCommandIntercepted = addon.CallAddonSaveToValbezaServer(currentDocumentPath, newDocumentPath);
                 if (saveCommandIntercepted)
                 {
                     break;

@@ -20,13 +20,13 @@ namespace Spirit
 
             if (null == item)
             {
-                return IOManagerErrorCode.InvalidParameter;
+                return IOManagerErrorCode.AliasNotFound;
             }
 
             // Out values stay NaN and null on this path.
             if (item.OriginalScalarState == null)
             {
-                return IOManagerErrorCode.GeneralError;
+                return IOManagerErrorCode.UnknownError;
             }
 
             originalValue = item.OriginalScalarState.Value;
@@ -45,12 +45,12 @@ namespace Spirit
 
             if (null == item)
             {
-                return IOManagerErrorCode.InvalidParameter;
+                return IOManagerErrorCode.AliasNotFound;
             }
 
             if (item.ScalarState == null)
             {
-                return IOManagerErrorCode.GeneralError;
+                return IOManagerErrorCode.UnknownError;
             }
 
             value = item.ScalarState.Value;

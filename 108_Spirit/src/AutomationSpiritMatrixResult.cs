@@ -27,7 +27,7 @@ namespace Spirit
             }
             else
             {
-                _errorCode = IOManagerErrorCode.GeneralError;
+                _errorCode = IOManagerErrorCode.UnknownError;
             }
         }
 

@@ -22,7 +22,7 @@ namespace Spirit
             }
             else
             {
-                _errorCode = IOManagerErrorCode.GeneralError;
+                _errorCode = IOManagerErrorCode.UnknownError;
             }
         }
 

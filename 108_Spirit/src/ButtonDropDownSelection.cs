@@ -1,7 +1,6 @@
 using System.Windows;
 using DevComponents.WpfRibbon;
 using Valbeza.Controls;
-using Valbeza.Controls.WPFInclude;
 using Valbeza.Controls.Worksheet;
 using System.Windows.Controls;
 

@@ -180,12 +180,12 @@ namespace Spirit
         {
             // Both state callbacks are reported with SaveOperation, because they are raised only
             // around saves.
-            FireOnWorksheetStatesGeneratedEvent2(engineeringDocument, WorksheetOperations.SaveOperation, inputsOutputsStates, conflicts);
+            FireOnWorksheetStatesGeneratedEvent2(engineeringDocument, WorksheetOperations.Save, inputsOutputsStates, conflicts);
         }
 
         private void OnDocumentInputsOutputsStatesGeneratingBeforeSave(Valbeza.Controls.Core.IEngineeringDocument engineeringDocument, Valbeza.Controls.Core.IORegions.IInputOutputItemsStates inputsOutputsStates, Valbeza.Controls.IO.IInputOutputItemsConflicts conflicts)
         {
-            FireOnWorksheetStatesGeneratingEvent2(engineeringDocument, WorksheetOperations.SaveOperation, inputsOutputsStates, conflicts);
+            FireOnWorksheetStatesGeneratingEvent2(engineeringDocument, WorksheetOperations.Save, inputsOutputsStates, conflicts);
         }
 
         private void OnRequestToUpdateInputs(Valbeza.Controls.Core.IEngineeringDocument engineeringDocument, Valbeza.Controls.Core.IORegions.IValuesSetter setter)

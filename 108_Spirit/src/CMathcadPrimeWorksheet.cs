@@ -5,9 +5,6 @@ using System.Windows.Threading;
 using Valbeza;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.IORegions;
-using Ptc.EngNotebook.Automation;
-using Ptc.EngNotebookDoc.Automation;
-using Ptc.EngNotebookPlus.Automation;
 using Valbeza.MathcadPrime.Automation;
 
 namespace Spirit
@@ -1280,23 +1277,23 @@ namespace Spirit
                 {
                     switch (optionName)
                     {
-                        case WorksheetReadonlyOptionNames.GenerateHistoryEnabled:
+                        case WorksheetReadonlyOptionNames.FileLocationHistoryDisabled:
                             // Reports the negation of FileLocationHistoryEnabled.
                             retVal = !engineeringDocument.ReadonlyOptions.FileLocationHistoryEnabled;
                             break;
 
-                        case WorksheetReadonlyOptionNames.CreateParametricTablesEnabled:
+                        case WorksheetReadonlyOptionNames.OperationsWithEnabledStateGeneration:
                             // Returns a WorksheetOperations flag set instead of a bool. It is None
                             // unless inputs/outputs states are generated on save.
                             WorksheetOperations op = WorksheetOperations.None;
                             if (engineeringDocument.ReadonlyOptions.GenerateInputsOutputsStatesOnSave)
                             {
-                                op |= WorksheetOperations.ProcessInputsOutputsOnSave;
+                                op |= WorksheetOperations.Save;
                             }
                             retVal = op;
                             break;
 
-                        case WorksheetReadonlyOptionNames.NotUsed_RequestToUpdateReportsWithMathcadApp_WasAutoRecalcOptionAlreadyOnInm_Obsolete:
+                        case WorksheetReadonlyOptionNames.RequestToUpdateInputsEnabled:
                             retVal = engineeringDocument.ReadonlyOptions.RequestToUpdateInputsEnabled;
                             break;
 

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Valbeza.Controls;
-using Valbeza.Controls.WPFInclude;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Worksheet;
 

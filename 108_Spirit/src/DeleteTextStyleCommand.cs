@@ -1,6 +1,6 @@
 using System;
 using Valbeza.Controls.Core;
-using Ptc.Undo;
+using Valbeza.Undo;
 
 namespace Spirit
 {

@@ -13,7 +13,7 @@ namespace Spirit
     using DevComponents.WpfRibbon;
 
     using Valbeza;
-    using Ptc.Xml;
+    using Valbeza.Xml;
 
     using static Valbeza.DebugTools;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Globalization;
-using Ptc.Wpf;
+using Valbeza.Wpf;
 
 namespace Spirit
 {

@@ -9,7 +9,7 @@ using Valbeza;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Text;
 using Valbeza.Controls.Core.Whiteboard;
-using Ptc.Wpf;
+using Valbeza.Wpf;
 
 namespace Spirit
 {
@@ -220,12 +220,12 @@ namespace Spirit
             // the last one, the other flag is turned on instead. For example, Options of Math
             // alone with Math cleared gives diff = Math, so Text is set. Setting Options here
             // re-enters this callback, which then finds a flag set and stops.
-            if ((properties.Options & FindOptions.SearchInMath) == 0 && (properties.Options & FindOptions.SearchInText) == 0)
+            if ((properties.Options & FindOptions.FindInMath) == 0 && (properties.Options & FindOptions.FindInText) == 0)
             {
                 FindOptions diff = (FindOptions)e.NewValue ^ (FindOptions)e.OldValue;
-                DebugTools.DevAssert((diff & (FindOptions.SearchInMath | FindOptions.SearchInText)) != 0);
-                properties.Options |= ((diff & FindOptions.SearchInMath) != 0)
-                    ? FindOptions.SearchInText : FindOptions.SearchInMath;
+                DebugTools.DevAssert((diff & (FindOptions.FindInMath | FindOptions.FindInText)) != 0);
+                properties.Options |= ((diff & FindOptions.FindInMath) != 0)
+                    ? FindOptions.FindInText : FindOptions.FindInMath;
             }
         }
 
@@ -241,7 +241,7 @@ namespace Spirit
 
         public static readonly DependencyProperty OptionsProperty =
             DependencyProperty.Register("Options", typeof(FindOptions), typeof(FindUserProperties),
-            new FrameworkPropertyMetadata(FindOptions.SearchInText | FindOptions.SearchInMath, OnOptionsChanged));
+            new FrameworkPropertyMetadata(FindOptions.FindInText | FindOptions.FindInMath, OnOptionsChanged));
 
         public static readonly DependencyProperty StatusProperty =
             DependencyProperty.Register("Status", typeof(FindReplaceStatus), typeof(FindUserProperties),

@@ -159,7 +159,7 @@ namespace Spirit
                     {
                         // Converter or validation exceptions are reported through an assertion
                         // instead of escaping the focus or key handler.
-                        FailAssertion(
+                        DebugTools.FailAssertion(
                             "Got an exception: {0}, for status: {1}, exception message: {2}", exception.GetType().Name, status, exception.Message);
                     }
                 }

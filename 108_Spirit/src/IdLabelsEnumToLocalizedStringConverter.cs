@@ -41,34 +41,34 @@ namespace Spirit
 
             switch (idLabel)
             {
-                case IdLabels.constant:
+                case IdLabels.Constant:
                 {
                     // TryFindResource yields null when the key is absent, so a missing resource
                     // shows an empty label instead of throwing.
                     return ribbonBar.TryFindResource("IdLabelsConstantString");
                 }
 
-                case IdLabels.function:
+                case IdLabels.Function:
                 {
                     return ribbonBar.TryFindResource("IdLabelsFunctionString");
                 }
 
-                case IdLabels.keyword:
+                case IdLabels.Keyword:
                 {
                     return ribbonBar.TryFindResource("IdLabelsKeywordString");
                 }
 
-                case IdLabels.system:
+                case IdLabels.System:
                 {
                     return ribbonBar.TryFindResource("IdLabelsSystemString");
                 }
 
-                case IdLabels.unit:
+                case IdLabels.Unit:
                 {
                     return ribbonBar.TryFindResource("IdLabelsUnitString");
                 }
 
-                case IdLabels.variable:
+                case IdLabels.Variable:
                 {
                     return ribbonBar.TryFindResource("IdLabelsVariableString");
                 }

@@ -21,7 +21,7 @@ public static class LocBamlHelper {
     }
 
     public static Type UnitSystemsEnumType {
-        get { return typeof(UnitSystemsDataSource); }
+        get { return typeof(Valbeza.Calculation.Core.UnitSystems); }
     }
 
     /// <summary>

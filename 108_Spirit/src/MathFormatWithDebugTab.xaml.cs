@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using DevComponents.WpfRibbon;
 using Valbeza;
 using Valbeza.Controls;
-using Valbeza.Controls.WorkSheet;
+using Valbeza.Controls.Worksheet;
 
 namespace Spirit
 {

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Valbeza.Controls.WorkSheet;
+using Valbeza.Controls.Worksheet;
 
 namespace Spirit
 {

@@ -1,8 +1,9 @@
 using System.ComponentModel;
-using Ptc.License;
-using Ptc.QualityAgentManager;
-using Ptc.Services;
+using Valbeza.License;
+using Valbeza.QualityAgentManager;
+using Valbeza.Services;
 using Spirit.Properties;
+using LicenseManager = Valbeza.License.LicenseManager;
 
 namespace Spirit
 {

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DevComponents.WpfRibbon;
-using Ptc.Services;
+using Valbeza.Services;
 
 namespace Spirit
 {

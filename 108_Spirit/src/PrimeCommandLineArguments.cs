@@ -1,4 +1,4 @@
-using Ptc.ThirdParty;
+using Valbeza.ThirdParty;
 
 namespace Spirit {
 	/// <summary>

@@ -10,7 +10,7 @@ namespace Spirit
     {
       // Takes the dictionary from ResourceProvider's Instance rather than creating a new one per
       // call.
-      get { return Valbeza.Wpf.ResourceProvider<RichTextContextMenuItemsDictionary>.Instance; }
+      get { return Valbeza.Controls.Core.ResourceProvider<RichTextContextMenuItemsDictionary>.Instance; }
     }
   }
 }

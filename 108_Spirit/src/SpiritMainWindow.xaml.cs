@@ -36,17 +36,18 @@ using Valbeza.Controls.Core.IORegions;
 using Valbeza.Controls.Core.Serialization;
 using Valbeza.Controls.Help;
 using Valbeza.Controls.IO;
+using Valbeza.Controls.Text;
 using Valbeza.Controls.Worksheet;
-using Ptc.Core.Serialization;
-using Ptc.EquationEditor.Tree;
-using Ptc.FunctionalitiesLimitation;
-using Ptc.IO;
-using Ptc.License;
-using Ptc.Services;
-using Ptc.Undo;
-using Ptc.Wpf;
+using Valbeza.Wpf.Text;
+using Valbeza.Core.Serialization;
+using Valbeza.EquationEditor.Tree;
+using Valbeza.FunctionalitiesLimitation;
+using Valbeza.IO;
+using Valbeza.License;
+using Valbeza.Services;
+using Valbeza.Undo;
+using Valbeza.Wpf;
 using PtcLicensePlpf;
-using Spirit.Automation;
 using Spirit.Controls;
 using Spirit.MessageBoxes;
 
@@ -57,6 +58,8 @@ using Image = System.Windows.Controls.Image;
 using MenuItem = System.Windows.Controls.MenuItem;
 using ToolTip = System.Windows.Controls.ToolTip;
 using Path = System.IO.Path;
+using DragEventArgs = System.Windows.DragEventArgs;
+using SaveAndSyncDialogResult = Valbeza.Controls.Core.Dialogs.SaveAndSyncDialogResult;
 
 namespace Spirit
 {
@@ -210,7 +213,7 @@ namespace Spirit
             var commands = new ExtendedCommands();
             commands.RegisterCommands();
 
-            EventManager.RegisterClassHandler(typeof(ToolTip), ToolTip.OpenedEvent, new RoutedEventHandler(ToolTipOpened));
+            EventManager.RegisterClassHandler(typeof(ToolTip), System.Windows.Controls.ToolTip.OpenedEvent, new RoutedEventHandler(ToolTipOpened));
 
             Loaded += (s, a) => HandleWindowLoaded(isEmbedding);
             Unloaded += (s, a) => HandleWindowUnloaded();
@@ -2141,20 +2144,20 @@ namespace Spirit
         /// </summary>
         private IInputOutputItemsStates GenerateInputOutputStatesOnSave(IEngineeringDocument doc, string dlgTitle, out bool cancelSave, out SaveAndSyncFinalMessage needsFinalMessage)
         {
-            var saveAndSyncDialogResult = SaveAndSyncDialogResult.Continue;
+            var saveAndSyncDialogResult = SaveAndSyncDialogResult.SaveAndSync;
             var hasInputsOrOutputs = doc.InputOutputRegionManager.Inputs.Any() || doc.InputOutputRegionManager.Outputs.Any();
             needsFinalMessage = hasInputsOrOutputs ? SaveAndSyncFinalMessage.InfoMessage : SaveAndSyncFinalMessage.NoMessage;
 
             IInputOutputItemsStates states;
             // With auto-calc off no states are collected. The user is told values cannot be synced
-            // and may save without sync or cancel; Continue is not an expected answer there.
+            // and may save without sync or cancel; SaveAndSync is not an expected answer there.
             if (doc.IsAutoCalcOn)
             {
                 var waitForCalculationFinishedPrompt = (string)TryFindResource(ApplicationWaitForCalculationFinishedKey);
                 var progressFormat = (string)TryFindResource(ApplicationCalculationProgressKey);
 
                 // Passed to CollectScalarInputsOutputsStates as the wait step. A timeout or
-                // tracking still in progress falls back to a progress dialog. Only Continue there
+                // tracking still in progress falls back to a progress dialog. Only SaveAndSync there
                 // lets collection go on; any other answer yields null states.
                 Func<INotifyProgress, bool> waitForCalculation = notifier =>
                 {
@@ -2182,14 +2185,14 @@ namespace Spirit
                     if (!calculationFinished)
                     {
                         saveAndSyncDialogResult = MessageDialogWithProgressBar.Show(this, waitForCalculationFinishedPrompt, dlgTitle, new ProgressBarData(progressFormat, notifier));
-                        calculationFinished = saveAndSyncDialogResult == SaveAndSyncDialogResult.Continue;
+                        calculationFinished = saveAndSyncDialogResult == SaveAndSyncDialogResult.SaveAndSync;
                     }
 
                     return calculationFinished;
                 };
 
-                states = doc.InputOutputRegionManager.CollectScalarInputsOutputsStates(GetInputValueTypes.CurrentAndOriginal, GetOutputValueTypes.Current, waitForCalculation);
-                DebugTools.DevAssert((states != null) == (saveAndSyncDialogResult == SaveAndSyncDialogResult.Continue));
+                states = doc.InputOutputRegionManager.CollectScalarInputsOutputsStates(GetInputValueTypes.OriginalAndOverriddenValues, GetOutputValueTypes.OverriddenValues, waitForCalculation);
+                DebugTools.DevAssert((states != null) == (saveAndSyncDialogResult == SaveAndSyncDialogResult.SaveAndSync));
 
                 if (states != null)
                 {
@@ -2234,12 +2237,12 @@ namespace Spirit
                             dialogData.Add(new ErrorWarningTabData(false, conflicts.GeneralWarnings, conflicts.ItemWarnings));
                         }
 
-                        // The conflicts dialog replaces the final summary. Continue with errors
-                        // present is not expected; any other answer than Continue discards the
+                        // The conflicts dialog replaces the final summary. SaveAndSync with errors
+                        // present is not expected; any other answer than SaveAndSync discards the
                         // states.
                         saveAndSyncDialogResult = ShowMessage((window, title) => SaveAndSyncErrorWarningDialog.Show(this, dlgTitle, dialogData));
                         needsFinalMessage = SaveAndSyncFinalMessage.NoMessage;
-                        if (saveAndSyncDialogResult != SaveAndSyncDialogResult.Continue)
+                        if (saveAndSyncDialogResult != SaveAndSyncDialogResult.SaveAndSync)
                         {
                             states = null;
                         }
@@ -2255,7 +2258,7 @@ namespace Spirit
                 var valuesCouldNotBeSent = (string)TryFindResource(ApplicationValuesCouldNotBeSyncKey);
                 saveAndSyncDialogResult = ShowMessage((window, title) => MessageDialogWithProgressBar.Show(this, valuesCouldNotBeSent, dlgTitle, null));
                 states = null;
-                DebugTools.DevAssert(saveAndSyncDialogResult != SaveAndSyncDialogResult.Continue);
+                DebugTools.DevAssert(saveAndSyncDialogResult != SaveAndSyncDialogResult.SaveAndSync);
                 needsFinalMessage = SaveAndSyncFinalMessage.NoMessage;
             }
 
@@ -3556,7 +3559,7 @@ namespace Spirit
             OptionsAboutDialogOpening();
             var win = new OptionsWindow(this);
             win.CommandBindings.Add(HelpCommandBinding);
-            win.ShowDialog(Valbeza.License.LicenseManager.Instance.HasValidLicense ? OptionsWindow.DialogTabIndex.OptionsTabIndex : OptionsWindow.DialogTabIndex.HelpAndLicenseInformationTabIndex);
+            win.ShowDialog(Valbeza.License.LicenseManager.Instance.HasValidLicense ? OptionsWindow.DialogTabIndex.OptionsTab : OptionsWindow.DialogTabIndex.LicenseStatusTab);
             UpdateTemplateLocationsIfNeeded();
         }
 

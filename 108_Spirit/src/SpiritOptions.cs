@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Windows;
-using Ptc.Wpf;
+using Valbeza.Wpf;
 
 namespace Spirit
 {

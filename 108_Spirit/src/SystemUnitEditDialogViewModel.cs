@@ -10,9 +10,9 @@ using Valbeza.Calculation.Core;
 using Valbeza.Controls;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Worksheet;
-using Ptc.FunctionalitiesLimitation;
-using Ptc.Services;
-using Ptc.Wpf;
+using Valbeza.FunctionalitiesLimitation;
+using Valbeza.Services;
+using Valbeza.Wpf;
 using Spirit.Freemium;
 
 namespace Spirit
@@ -390,7 +390,7 @@ namespace Spirit
             _systemUnitsDerivedDim[UnitSystems.Custom] = new List<UnitDescriptor>(_systemUnitsDerivedDim[newUnitSystem]);
         }
 
-        public UnitSystemsDataSource CustomBaseUnitSystem
+        public UnitSystems CustomBaseUnitSystem
         {
             get { return _customBaseUnitSystem; }
             // If the user declines to discard the edits, nothing changes: the base system, the
@@ -542,7 +542,7 @@ namespace Spirit
         #region Private members
 
         private UnitSystems _currentUnitSystem;
-        private UnitSystemsDataSource _customBaseUnitSystem;
+        private UnitSystems _customBaseUnitSystem;
         private SpiritMainWindow _owner;
         private bool _isCustomDataChanged;
 

@@ -1,7 +1,7 @@
 using JetBrains.Annotations;
 using Valbeza;
 using Valbeza.Controls.Core;
-using Ptc.ViewModels.Worksheet;
+using Valbeza.Controls.Worksheet;
 using System;
 using System.Collections;
 using System.Windows;
@@ -75,13 +75,13 @@ namespace Spirit
 
         private TextStyleEditDialogViewModel ViewModel { get; }
 
-        private readonly Hashtable _controlsInError;
+        private readonly System.Collections.Hashtable _controlsInError;
 
         private TextStyleEditDialog([NotNull] TextStyleEditDialogViewModel viewModel)
         {
             ViewModel = viewModel;
             TextStyleNames = viewModel.TextStyleNames;
-            _controlsInError = new Hashtable();
+            _controlsInError = new System.Collections.Hashtable();
             InitializeComponent();
             // InitPreviewWindow runs after InitializeComponent because it needs MyRichTextBox and
             // the window resources. It also runs before DataContext is set, so the "(none)" and

@@ -1,8 +1,8 @@
 using JetBrains.Annotations;
 using Valbeza;
 using Valbeza.Controls.Core;
-using Ptc.ViewModels.Worksheet;
-using Ptc.Wpf;
+using Valbeza.Controls.Worksheet;
+using Valbeza.Wpf;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +10,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
-using Ptc.Undo;
+using Valbeza.Undo;
 using Math = System.Math;
 
 namespace Spirit

@@ -6,8 +6,8 @@ using Valbeza;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Worksheet;
 using DevComponents.WpfRibbon;
-using Ptc.FunctionalitiesLimitation;
-using Ptc.Wpf;
+using Valbeza.FunctionalitiesLimitation;
+using Valbeza.Wpf;
 
 namespace Spirit
 {

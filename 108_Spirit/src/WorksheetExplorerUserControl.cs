@@ -7,13 +7,11 @@ using System.Windows.Controls;
 
 using Valbeza;
 using Valbeza.Controls.Worksheet;
-using Ptc.Core;
+using Valbeza.Core;
 
 using System.ComponentModel;
 using System.Windows.Data;
 
-using Spirit.Reference;
-using Spirit_Localization;
 using System.Windows.Threading;
 
 

@@ -28,17 +28,17 @@ namespace Spirit {
 	}
 	public class UnitSystemsToStringConverter : System.Windows.Data.IValueConverter {
 		public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture) {
-			// Throws if the value is not a UnitSystemsDataSource.
-			return System.Enum.GetName(typeof(UnitSystemsDataSource), ((UnitSystemsDataSource)value));
+			// Throws if the value is not a UnitSystems value.
+			return System.Enum.GetName(typeof(Valbeza.Calculation.Core.UnitSystems), ((Valbeza.Calculation.Core.UnitSystems)value));
 		}
 
 		public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture) {
 			switch (value as string) {
-				case "SI": return Valbeza.Calculation.Core.UnitSystems.si;
+				case "SI": return Valbeza.Calculation.Core.UnitSystems.SI;
 				// "US" and "USCS" both map to the US unit system.
 				case "US":
-				case "USCS": return Valbeza.Calculation.Core.UnitSystems.us;
-				case "CGS": return Valbeza.Calculation.Core.UnitSystems.cgs;
+				case "USCS": return Valbeza.Calculation.Core.UnitSystems.US;
+				case "CGS": return Valbeza.Calculation.Core.UnitSystems.CGS;
 				// An unknown or non-string value returns null.
 				default: return null;
 			}

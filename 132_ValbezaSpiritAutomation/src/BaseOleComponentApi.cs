@@ -9,6 +9,7 @@ using Valbeza.Controls.Core.Ole;
 using Valbeza.FunctionalitiesLimitation;
 using Valbeza.Wpf;
 using Valbeza.Controls.Whiteboard;
+using Dimension = Valbeza.Controls.Core.Dimension;
 
 namespace Valbeza.SpiritAutomation
 {

@@ -28,6 +28,17 @@ namespace Valbeza.SpiritAutomation
         public bool IsCommitted => _calculatableInfo.IsCommitted;
 
         /// <summary>
+        /// Enabled is the inverse of being hidden from the calculation context; the setter below
+        /// keeps the same inversion.
+        /// </summary>
+        public bool IsEnabled => !((ICalculationHideableChild)_calculatableInfo).HideFromCalculationContext;
+
+        public void SetIsEnabled(bool enable)
+        {
+            ((ICalculationHideableChild)_calculatableInfo).HideFromCalculationContext = !enable;
+        }
+
+        /// <summary>
         /// Runs the same Commit command a user would, routed to the region itself. If the info
         /// object is not a WPF input element, nothing happens and no error is raised.
         /// </summary>

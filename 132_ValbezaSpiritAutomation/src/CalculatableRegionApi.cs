@@ -1,6 +1,5 @@
 using Valbeza.Calculation.Core;
-using Valbeza.Controls.Core.Whiteboard;
-using MathcadPrime.AutomationModel.Manager;
+using Valbeza.Controls.Core;
 
 namespace Valbeza.SpiritAutomation
 {

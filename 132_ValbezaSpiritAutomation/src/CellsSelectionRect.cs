@@ -1,6 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using Valbeza.Applications.Utils;
 
 namespace Valbeza.SpiritAutomation
 {

@@ -1,5 +1,5 @@
 using System.Windows;
-using Valbeza.Controls.ComboBoxInputControl;
+using Valbeza.Controls.InputControls;
 using Valbeza.EquationEditor.Tree;
 using Valbeza.EquationEditor.View;
 using Valbeza.FunctionalitiesLimitation;

@@ -3,14 +3,11 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using JetBrains.Annotations;
-using Valbeza.Applications.Utils;
 using Valbeza.Controls;
 using Valbeza.Controls.Plots;
 using Valbeza.Controls.Plots.Contour;
 using Valbeza.Controls.Plots.Contour.View;
 using Valbeza.Controls.Plots.Presenter;
-using Valbeza.Controls.Plots.Worksheet;
-using Valbeza.Model;
 
 namespace Valbeza.SpiritAutomation
 {

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Valbeza.Controls;
-using Valbeza.Controls.ComboBoxInputControl;
+using Valbeza.Controls.InputControls;
 using Valbeza.EquationEditor.View;
 using Valbeza.Matrices;
 

@@ -1,5 +1,4 @@
 using Valbeza.Controls;
-using Valbeza.Controls.EquationCommands;
 using Valbeza.EquationEditor.View;
 using Valbeza.EquationEditor.Tree;
 using System.Windows;
@@ -27,7 +26,7 @@ namespace Valbeza.SpiritAutomation
 		public string EditorSExp => _control.CurrentNodeSExpression;
 		public string TypeoverSExp => _control.TypeoverSExpression;
 		public int CaretPosition => _control.CurrentNodeCaretPosition;
-		public CaretSizes CaretSize => _control.CurrentNodeCaretInsertionType;
+		public CaretSizes CaretSize => (CaretSizes)_control.CurrentNodeCaretInsertionType;
 		public string[] HighlightedOperands => _control.HighlightedOperands;
 		public string SelectedOperator => _control.SelectedOperator;
 		public Direction CaretSide => _control.CurrentNodeCaretSide;

@@ -28,7 +28,7 @@ namespace Valbeza.SpiritAutomation
         /// <summary>
         /// The label defaults to Undefined rather than null.
         /// </summary>
-        void InsertFunction(string functionName, int functionArgCount, IdLabels? label = IdLabels.Undefined);
+        void InsertFunction(string functionName, int functionArgCount, IdLabels? label = IdLabels.Function);
 
         bool CanInsertFunction(string functionName, int functionArgCount);
 

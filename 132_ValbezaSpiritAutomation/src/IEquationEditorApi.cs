@@ -1,5 +1,4 @@
 using Valbeza.Controls.Core;
-using Valbeza.Controls.EquationControl;
 using Valbeza.SpiritAutomation;
 
 namespace Valbeza.SpiritAutomation

@@ -1,6 +1,5 @@
 using System.Windows;
 using Valbeza.Controls;
-using MathcadPrime.AutomationModel.Manager;
 
 namespace Valbeza.SpiritAutomation
 {

@@ -1,6 +1,6 @@
 using Valbeza.Controls;
+using Valbeza.Controls.Plots;
 using Valbeza.Controls.Plots.Presenter;
-using Valbeza.Mathcad;
 using System.Windows;
 using JetBrains.Annotations;
 
@@ -57,8 +57,8 @@ namespace Valbeza.SpiritAutomation
 		[UsedImplicitly]
 		public int CaretPosition => ActiveEquationControlApi.CaretPosition;
 		[UsedImplicitly]
-		public Valbeza.Controls.Core.Direction CaretSide => ActiveEquationControlApi.CaretSide;
-		public Valbeza.Controls.Core.Direction NodeSide => ActiveEquationControlApi.NodeSide;
+		public Valbeza.Direction CaretSide => ActiveEquationControlApi.CaretSide;
+		public Valbeza.Direction NodeSide => ActiveEquationControlApi.NodeSide;
 		public bool IsScoped => ActiveEquationControlApi.IsScoped;
 		public string[] HighlightedOperands => ActiveEquationControlApi.HighlightedOperands;
 		public bool IsTypeover => ActiveEquationControlApi.IsTypeover;
@@ -113,7 +113,7 @@ namespace Valbeza.SpiritAutomation
 		}
 
 		[UsedImplicitly]
-		public void NewMatrixCol(Valbeza.Controls.Core.Direction dir)
+		public void NewMatrixCol(Valbeza.Direction dir)
 		{
 			// Sends the routed command to the plot equation itself, which must be an IInputElement
 			// or the cast throws.

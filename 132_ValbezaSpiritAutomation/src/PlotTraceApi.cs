@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Valbeza.Calculation.Core;
+using Valbeza.Controls.Plots;
 using Valbeza.Controls.Plots.Model;
 using Valbeza.Controls.Plots.Presenter;
 using Valbeza.Controls.Plots.Traces;
 using Valbeza.Controls.Plots.ViewModel;
+using Trace2DResults = Valbeza.Calculation.Core.Trace2DResults;
 
 namespace Valbeza.SpiritAutomation
 {

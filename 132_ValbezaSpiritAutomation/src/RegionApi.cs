@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using MindTouch.IO;
-using Valbeza.Calculation.Core.DataTypes;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.IORegions;
 using Valbeza.Controls.Core.Serialization;
@@ -18,10 +17,8 @@ using Valbeza.Controls.Include;
 using Valbeza.Controls.Plots;
 using Valbeza.Controls.Worksheet;
 using Valbeza.EquationEditor.View;
-using Valbeza.EquationEditor.View.MathNodes;
 using Valbeza.Services;
 using Valbeza.Wpf;
-using DataConverterUtils = Valbeza.Controls.Core.Serialization.DataConverterUtils;
 using IWhiteboardItem = Valbeza.Controls.Core.IWhiteboardItem;
 using ScaledEquationControl = Valbeza.Controls.ScaledEquationControl;
 

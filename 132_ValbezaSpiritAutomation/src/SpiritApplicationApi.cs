@@ -27,7 +27,8 @@ using Valbeza.Wpf;
 using Spirit;
 using MindTouch.IO;
 using Spirit.Properties;
-using DebugTools = Valbeza.Controls.DebugTools;
+using DebugTools = Valbeza.DebugTools;
+using MruFileManager = Spirit.MruFiles.MruFileManager;
 
 namespace Valbeza.SpiritAutomation
 {

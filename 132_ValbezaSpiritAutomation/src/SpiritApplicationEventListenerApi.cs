@@ -4,7 +4,6 @@ using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.IORegions;
 using Valbeza.Controls.IO;
 using Spirit;
-using Spirit.IO;
 
 namespace Valbeza.SpiritAutomation
 {

@@ -1,6 +1,5 @@
 using Valbeza.Controls.Worksheet;
 using System;
-using Valbeza.ComponentModel;
 using Valbeza.Controls.Text;
 
 namespace Valbeza.SpiritAutomation

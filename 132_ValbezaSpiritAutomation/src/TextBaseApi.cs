@@ -12,11 +12,7 @@ using Valbeza.Controls.Core;
 using Valbeza.Controls.Text;
 using Valbeza.Controls.Worksheet;
 using Valbeza.Core;
-using Valbeza.Spirit.Localization;
-using Valbeza.ComponentModel;
-using Valbeza.Exceptions;
 using Valbeza.IO;
-using Valbeza.VersionLimitations;
 using Spirit;
 using Valbeza.Wpf;
 

@@ -41,19 +41,19 @@ namespace Valbeza.SpiritAutomation
 
         public void SetBold(bool bold)
         {
-            TextFormat.FontWeight = bold ? FontWeights.Bold : FontWeights.Normal;
+            TextFormat.FontWeight = bold ? System.Windows.FontWeights.Bold : System.Windows.FontWeights.Normal;
         }
 
         public void SetItalic(bool italic)
         {
-            TextFormat.FontStyle = italic ? FontStyles.Italic : FontStyles.Normal;
+            TextFormat.FontStyle = italic ? System.Windows.FontStyles.Italic : System.Windows.FontStyles.Normal;
         }
 
         public void SetUnderline(bool underline)
         {
             // Turning underline off assigns an empty collection, which also clears any other
             // decoration already set.
-            TextFormat.TextDecorations = underline ? TextDecorations.Underline : new TextDecorationCollection();
+            TextFormat.TextDecorations = underline ? System.Windows.TextDecorations.Underline : new TextDecorationCollection();
         }
 
         public void SetFontColor(string foregroundColor)
@@ -117,16 +117,16 @@ namespace Valbeza.SpiritAutomation
             // Alignments not listed here fall through and leave the paragraph unchanged.
             switch (textAlignment)
             {
-                case TextAlignment.Left:
+                case System.Windows.TextAlignment.Left:
                     EditingCommands.AlignLeft.Execute(null, _control);
                     break;
-                case TextAlignment.Right:
+                case System.Windows.TextAlignment.Right:
                     EditingCommands.AlignRight.Execute(null, _control);
                     break;
-                case TextAlignment.Center:
+                case System.Windows.TextAlignment.Center:
                     EditingCommands.AlignCenter.Execute(null, _control);
                     break;
-                case TextAlignment.Justify:
+                case System.Windows.TextAlignment.Justify:
                     EditingCommands.AlignJustify.Execute(null, _control);
                     break;
             }

@@ -33,13 +33,13 @@ namespace Valbeza.SpiritAutomation
         [SerializableMember]
         public Boolean? Bold
         {
-            get { return TextFormat.MixedFontWeight ? default(bool?) : TextFormat.FontWeight.Equals(FontWeights.Bold); }
+            get { return TextFormat.MixedFontWeight ? default(bool?) : TextFormat.FontWeight.Equals(System.Windows.FontWeights.Bold); }
         }
 
         [SerializableMember]
         public Boolean? Italic
         {
-            get { return TextFormat.MixedFontStyle ? default(bool?) : TextFormat.FontStyle.Equals(FontStyles.Italic); }
+            get { return TextFormat.MixedFontStyle ? default(bool?) : TextFormat.FontStyle.Equals(System.Windows.FontStyles.Italic); }
         }
 
         [SerializableMember]
@@ -47,7 +47,7 @@ namespace Valbeza.SpiritAutomation
         {
             // True only when exactly one decoration exists and it sits at the underline location;
             // several decorations count as not underlined.
-            get { return TextFormat.MixedTextDecorations ? default(bool?) : TextFormat.TextDecorations.Count == 1 && TextFormat.TextDecorations[0].Location.Equals(TextDecorations.Underline[0].Location); }
+            get { return TextFormat.MixedTextDecorations ? default(bool?) : TextFormat.TextDecorations.Count == 1 && TextFormat.TextDecorations[0].Location.Equals(System.Windows.TextDecorations.Underline[0].Location); }
         }
 
         [SerializableMember]

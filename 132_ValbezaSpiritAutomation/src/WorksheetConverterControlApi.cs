@@ -106,7 +106,7 @@ namespace Valbeza.SpiritAutomation
         public void StartConversion(int numOfRetrials = 2)
         {
             // using save when smoke testing
-            _control.StartConversion(FireSave: true, numOfRetrials: numOfRetrials, conversiontype: ConversionType.Normal);
+            _control.StartConversion(overwriteFiles: true, numOfRetrials: numOfRetrials, type: ConversionType.McdxConversion);
         }
         /// <summary>
         /// Saves the selected worksheet as HTML if there is one selected. If not, the first worksheet that is not converted will be selected and then saved as HTML.
@@ -115,7 +115,7 @@ namespace Valbeza.SpiritAutomation
         public void StartSaveAsHtml(int numOfRetrials = 2)
         {
             // using save when smoke testing
-            _control.StartConversion(FireSave: true, numOfRetrials: numOfRetrials, conversiontype: ConversionType.SaveAsHtml);
+            _control.StartConversion(overwriteFiles: true, numOfRetrials: numOfRetrials, type: ConversionType.HtmlConversion);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-using Valbeza.Controls.Core.Whiteboard;
+using Valbeza.Controls.Core;
 using Valbeza.Controls.Worksheet;
 
 namespace Valbeza.SpiritAutomation

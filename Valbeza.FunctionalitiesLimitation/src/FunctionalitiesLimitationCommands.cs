@@ -61,6 +61,11 @@ namespace Valbeza.FunctionalitiesLimitation
             return IsFunctionalityEnabled(parameter) && _command.CanExecute(parameter, Keyboard.FocusedElement);
         }
 
+        public bool CanExecute(object parameter, IInputElement target)
+        {
+            return IsFunctionalityEnabled(parameter) && _command.CanExecute(parameter, target);
+        }
+
         public void Execute(object parameter)
         {
             Execute(parameter, Keyboard.FocusedElement);

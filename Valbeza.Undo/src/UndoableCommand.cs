@@ -26,6 +26,18 @@ namespace Valbeza.Undo
     }
 
     /// <summary>
+    /// A command made of delegates whose undo and redo both run the same side effect (for
+    /// example a layout update that follows the change made by <see cref="UndoableCommand.Do"/>).
+    /// </summary>
+    public class UndoableCommandWithSideEffects : UndoableCommand, IUndoableCommandWithSideEffects
+    {
+        public UndoableCommandWithSideEffects(string name, DelegateFunction0<bool> doMethod, Delegate0 sideEffect)
+            : base(name, doMethod, sideEffect, sideEffect)
+        {
+        }
+    }
+
+    /// <summary>
     /// A command made of delegates: do, undo and (when not given, do again) redo.
     /// </summary>
     public class UndoableCommand : IUndoableCommand

@@ -174,6 +174,103 @@ namespace Valbeza.Wpf
         }
 
         /// <summary>
+        /// The scale from device-independent units to the pixels of the screen the application is
+        /// on (1 at 96 DPI).
+        /// </summary>
+        public static Size DpiScaleForApplication()
+        {
+            var dpi = GetScreenDpiForApplication();
+            return new Size(dpi.Width / 96, dpi.Height / 96);
+        }
+
+        /// <summary>
+        /// A picture of the element at the resolution of the screen, as the root visual of its
+        /// window shows it (the element alone without one), of the part <paramref name="clipRect"/>
+        /// (in the element's coordinates) when given.
+        /// </summary>
+        public static BitmapSource CreateBitmapFromElementUsingScreenDpi(FrameworkElement element, Visual rootVisual, Rect? clipRect)
+        {
+            var noRoot = rootVisual == null || ReferenceEquals(rootVisual, element);
+            if (noRoot && clipRect == null)
+            {
+                return CreateBitmapFromElementUsingScreenDpi(element);
+            }
+            var dpi = GetScreenDpiForApplication();
+            var bounds = clipRect ?? new Rect(element.RenderSize);
+            return noRoot
+                ? CreateBitmapFromVisual(dpi.Width, dpi.Height, bounds, element)
+                : CreateBitmapFromVisual(dpi.Width, dpi.Height, element.TransformToAncestor(rootVisual).TransformBounds(bounds), rootVisual);
+        }
+
+        /// <summary>
+        /// Writes the image to the stream in the format named by a file extension without its dot
+        /// (png, bmp, jpg or jpeg, gif, tif or tiff).
+        /// </summary>
+        public static void EncodeImage(BitmapSource bitmap, string format, Stream stream)
+        {
+            BitmapEncoder encoder;
+            switch (format.ToLowerInvariant())
+            {
+                case "png":
+                    encoder = new PngBitmapEncoder();
+                    break;
+                case "bmp":
+                    encoder = new BmpBitmapEncoder();
+                    break;
+                case "jpg":
+                case "jpeg":
+                    encoder = new JpegBitmapEncoder();
+                    break;
+                case "gif":
+                    encoder = new GifBitmapEncoder();
+                    break;
+                case "tif":
+                case "tiff":
+                    encoder = new TiffBitmapEncoder();
+                    break;
+                default:
+                    throw new ArgumentException("No image encoder for the format " + format, nameof(format));
+            }
+            encoder.Frames.Add(BitmapFrame.Create(bitmap));
+            encoder.Save(stream);
+        }
+
+        /// <summary>
+        /// True when the two images have the same size, pixel format and pixels, the pixels being
+        /// compared through a hash of each. With <paramref name="convertPixelFormat"/> both are first
+        /// brought to one format (Pbgra32), as for an image read from a file compared with one
+        /// rendered.
+        /// </summary>
+        public static bool CompareBitmapsHash(BitmapSource first, BitmapSource second, bool convertPixelFormat)
+        {
+            if (first == null || second == null)
+            {
+                return ReferenceEquals(first, second);
+            }
+            if (convertPixelFormat)
+            {
+                first = new FormatConvertedBitmap(first, PixelFormats.Pbgra32, null, 0);
+                second = new FormatConvertedBitmap(second, PixelFormats.Pbgra32, null, 0);
+            }
+            if (first.PixelWidth != second.PixelWidth || first.PixelHeight != second.PixelHeight || first.Format != second.Format)
+            {
+                return false;
+            }
+            return GetPixelsHash(first) == GetPixelsHash(second);
+        }
+
+        private static string GetPixelsHash(BitmapSource bitmap)
+        {
+            var stride = (bitmap.PixelWidth * bitmap.Format.BitsPerPixel + 7) / 8;
+            var pixels = new byte[stride * bitmap.PixelHeight];
+            bitmap.CopyPixels(pixels, stride, 0);
+            using (var sha = System.Security.Cryptography.SHA256.Create())
+            {
+                return Convert.ToBase64String(sha.ComputeHash(pixels));
+            }
+        }
+
+        /// <summary>
         /// Writes the image to the stream as PNG.
         /// </summary>
         public static void EncodePngImage(this BitmapSource bitmap, Stream stream)

@@ -12,7 +12,7 @@ namespace Valbeza.Wpf
         /// <summary>
         /// The root visual of the window the visual is shown in; null when it is not shown.
         /// </summary>
-        public static Visual GetSnappableRootVisual(Visual visual)
+        public static Visual GetSnappableRootVisual(this Visual visual)
         {
             return PresentationSource.FromVisual(visual)?.RootVisual;
         }

@@ -5,6 +5,9 @@ using Valbeza.Calculation.Core;
 using Valbeza.PersistentDataObjects;
 using Xunit;
 
+// Mono has crashed when two test classes loaded the WPF-facing assemblies at the same time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Worksheet.Tests
 {
     /// <summary>

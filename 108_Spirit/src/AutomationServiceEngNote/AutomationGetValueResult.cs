@@ -24,13 +24,13 @@ namespace Spirit.AutomationServiceEngNote
                 // Checked in order scalar, matrix, string; if none is set the value is treated as
                 // an error code.
                 if (_valueItem.ScalarState != null)
-                    return ValueResultTypes.Scalar;
+                    return ValueResultTypes.Real;
                 if (_valueItem.MatrixState != null)
                     return ValueResultTypes.Matrix;
                 if (_valueItem.StringState != null)
                     return ValueResultTypes.String;
                 DebugTools.DevAssert(_valueItem.ErrorState != null && _valueItem.ErrorState.ErrorCode != 0);
-                return ValueResultTypes.ErrorCode;
+                return ValueResultTypes.None;
             }
         }
 

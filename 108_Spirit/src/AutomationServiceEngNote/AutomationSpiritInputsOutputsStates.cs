@@ -21,7 +21,7 @@ namespace Spirit.AutomationServiceEngNote
             originalValue = double.NaN;
             originalUnits = (string) null;
             if (item == null)
-                return IOManagerErrorCode.MCEC_INVALID_ALIAS;
+                return IOManagerErrorCode.AliasNotFound;
             if (item.OriginalScalarState == null)
                 return (IOManagerErrorCode) (-1);
             originalValue = item.OriginalScalarState.Value;
@@ -39,7 +39,7 @@ namespace Spirit.AutomationServiceEngNote
             value = double.NaN;
             units = (string) null;
             if (item == null)
-                return IOManagerErrorCode.MCEC_INVALID_ALIAS;
+                return IOManagerErrorCode.AliasNotFound;
             if (item.ScalarState == null)
                 return (IOManagerErrorCode) (-1);
             value = item.ScalarState.Value;
@@ -105,7 +105,7 @@ namespace Spirit.AutomationServiceEngNote
         }
 
         /// <summary>
-        /// Returns the worksheet error code as an int; an invalid index yields MCEC_INVALID_ALIAS
+        /// Returns the worksheet error code as an int; an invalid index yields AliasNotFound
         /// with a null alias.
         /// </summary>
         public int GetInputScalarStateByIndex(
@@ -158,7 +158,7 @@ namespace Spirit.AutomationServiceEngNote
         }
 
         /// <summary>
-        /// An unknown alias yields MCEC_INVALID_ALIAS; exceptions yield -1.
+        /// An unknown alias yields AliasNotFound; exceptions yield -1.
         /// </summary>
         public int GetInputScalarStateByAlias(
             string aliasArg,

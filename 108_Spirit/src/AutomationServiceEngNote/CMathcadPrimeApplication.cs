@@ -11,7 +11,6 @@ namespace Spirit.AutomationServiceEngNote
     using Valbeza.Controls.Core;
 	using Valbeza.Controls.Core.IORegions;
 	using Valbeza.Controls.IO;
-	using Valbeza.Controls.Ribbon.Utility;
 	using Valbeza.MathcadPrime.EngNotebook.Automation;
 
 	/// <summary>
@@ -403,7 +402,7 @@ namespace Spirit.AutomationServiceEngNote
 			// With psoPrompt, a counted document still open after CloseAll means the user
 			// cancelled a prompt. Returning false leaves the window open and makes Quit throw
 			// E_FAIL.
-			if ((saveOption == SaveOption.psoPrompt) && MathcadPrimeComServerManager.Instance.PrimeWindow.OpenDocumentsList.Any(engineeringDocument => (!string.IsNullOrEmpty(engineeringDocument.FilePath) || engineeringDocument.IsDirty)))
+			if ((saveOption == SaveOption.psoDefault) && MathcadPrimeComServerManager.Instance.PrimeWindow.OpenDocumentsList.Any(engineeringDocument => (!string.IsNullOrEmpty(engineeringDocument.FilePath) || engineeringDocument.IsDirty)))
 				return false;
 
 			MathcadPrimeComServerManager.Instance.PrimeWindow.Close();
@@ -995,12 +994,12 @@ namespace Spirit.AutomationServiceEngNote
 
 		void OnDocumentInputsOutputsStatesGeneratedWhenSave(IEngineeringDocument engineeringDocument, IInputOutputItemsStates inputsOutputsStates, IInputOutputItemsConflicts conflicts)
 		{
-			this.FireOnWorksheetStatesGeneratedEvent2(engineeringDocument, WorksheetOperations.WorksheetSave, inputsOutputsStates, conflicts);
+			this.FireOnWorksheetStatesGeneratedEvent2(engineeringDocument, WorksheetOperations.Save, inputsOutputsStates, conflicts);
 		}
 
 		void OnDocumentInputsOutputsStatesGeneratingBeforeSave(IEngineeringDocument engineeringDocument, IInputOutputItemsStates inputsOutputsStates, IInputOutputItemsConflicts conflicts)
 		{
-			this.FireOnWorksheetStatesGeneratingEvent2(engineeringDocument, WorksheetOperations.WorksheetSave, inputsOutputsStates, conflicts);
+			this.FireOnWorksheetStatesGeneratingEvent2(engineeringDocument, WorksheetOperations.Save, inputsOutputsStates, conflicts);
 		}
 
 		void OnRequestToUpdateInputs(IEngineeringDocument engineeringDocument, IValuesSetter setter)
@@ -1054,7 +1053,7 @@ namespace Spirit.AutomationServiceEngNote
                                     // With psoDontSave, Quit throws only when closing fails. The
                                     // fallback then closes the window directly so the application
                                     // still exits.
-                                    this.Quit(SaveOption.psoDontSave);
+                                    this.Quit(SaveOption.psoDiscard);
                                 }
                                 catch
                                 {

@@ -492,7 +492,7 @@ namespace Spirit.AutomationServiceEngNote
                 return (int)MathcadPrimeComServerManager.Instance.InvokeDelegate(del);
             }
             catch { }
-            return (int)IOManagerErrorCode.Failure;
+            return (int)IOManagerErrorCode.UnknownError;
         }
 
         private IOManagerErrorCode DoSetRealValue(string alias, double value, string units)
@@ -500,10 +500,10 @@ namespace Spirit.AutomationServiceEngNote
             try {
                 IEngineeringDocument engineeringDocument = GetAssociatedEngineeringDocument();
                 return (engineeringDocument != null) ?
-                    engineeringDocument.InputOutputRegionManager.SetValue(alias, value, units) : IOManagerErrorCode.Failure;
+                    engineeringDocument.InputOutputRegionManager.SetValue(alias, value, units) : IOManagerErrorCode.UnknownError;
             }
             catch { }
-            return IOManagerErrorCode.Failure;
+            return IOManagerErrorCode.UnknownError;
         }
 
         ///<summary>List of all inputs of this worksheet.</summary>
@@ -641,7 +641,7 @@ namespace Spirit.AutomationServiceEngNote
                 return (int)MathcadPrimeComServerManager.Instance.InvokeDelegate(del);
             }
             catch { }
-            return (int)IOManagerErrorCode.Failure;
+            return (int)IOManagerErrorCode.UnknownError;
         }
 
         private IOManagerErrorCode DoSetMatrixValue(string alias, IMathcadPrimeMatrix value, string units)
@@ -649,10 +649,10 @@ namespace Spirit.AutomationServiceEngNote
             try {
                 IEngineeringDocument engineeringDocument = GetAssociatedEngineeringDocument();
                 return (engineeringDocument != null) ?
-                    engineeringDocument.InputOutputRegionManager.SetValue(alias, value.Matrix, units) : IOManagerErrorCode.Failure;
+                    engineeringDocument.InputOutputRegionManager.SetValue(alias, value.Matrix, units) : IOManagerErrorCode.UnknownError;
             }
             catch { }
-            return IOManagerErrorCode.Failure;
+            return IOManagerErrorCode.UnknownError;
         }
 
         ///<summary>Gets matrix input data with the given alias.</summary>
@@ -1134,23 +1134,23 @@ namespace Spirit.AutomationServiceEngNote
                 {
                     switch (optionName)
                     {
-                        case WorksheetReadonlyOptionNames.psefAddEntriesToFileHistory:
+                        case WorksheetReadonlyOptionNames.FileLocationHistoryDisabled:
                             // The value is negated: a true option value means the file-location
                             // history is disabled.
                             optionValue = !engineeringDocument.ReadonlyOptions.FileLocationHistoryEnabled;
                             break;
-                        case WorksheetReadonlyOptionNames.psefSavingMode:
-                            // The client-only save flag is always set. The I/O-states flag is ORed
-                            // in only when that option is on.
-                            WorksheetOperations savingMode = WorksheetOperations.psefClientOnlySave;
+                        case WorksheetReadonlyOptionNames.OperationsWithEnabledStateGeneration:
+                            // None, with the save flag ORed in only when inputs/outputs states are
+                            // generated on save.
+                            WorksheetOperations savingMode = WorksheetOperations.None;
                             if (engineeringDocument.ReadonlyOptions.GenerateInputsOutputsStatesOnSave)
-                                savingMode |= WorksheetOperations.psefGenerateInputsOutputsStatesOnSave;
+                                savingMode |= WorksheetOperations.Save;
                             optionValue = savingMode;
                             break;
-                        case WorksheetReadonlyOptionNames.psefRequestToUpdateInputsEnabled:
+                        case WorksheetReadonlyOptionNames.RequestToUpdateInputsEnabled:
                             optionValue = engineeringDocument.ReadonlyOptions.RequestToUpdateInputsEnabled;
                             break;
-                        case WorksheetReadonlyOptionNames.psefCaseInsensitiveAliasComparisonEnabled:
+                        case WorksheetReadonlyOptionNames.CaseInsensitiveAliasComparisonEnabled:
                             optionValue = engineeringDocument.ReadonlyOptions.CaseInsensitiveAliasComparisonEnabled;
                             break;
                     }
@@ -1203,7 +1203,7 @@ namespace Spirit.AutomationServiceEngNote
                 return (int)MathcadPrimeComServerManager.Instance.InvokeDelegate(del);
             }
             catch { }
-            return (int)IOManagerErrorCode.Failure;
+            return (int)IOManagerErrorCode.UnknownError;
         }
 
         private IOManagerErrorCode DoSetStringValue(string alias, string stringValue)
@@ -1212,10 +1212,10 @@ namespace Spirit.AutomationServiceEngNote
             {
                 IEngineeringDocument engineeringDocument = GetAssociatedEngineeringDocument();
                 return (engineeringDocument != null) ?
-                    engineeringDocument.InputOutputRegionManager.SetStringValue(alias, stringValue) : IOManagerErrorCode.Failure;
+                    engineeringDocument.InputOutputRegionManager.SetStringValue(alias, stringValue) : IOManagerErrorCode.UnknownError;
             }
             catch { }
-            return IOManagerErrorCode.Failure;
+            return IOManagerErrorCode.UnknownError;
         }
 
         ///<summary>Returns the value of the input with the given alias.</summary>
@@ -1267,7 +1267,7 @@ namespace Spirit.AutomationServiceEngNote
                 return (int)MathcadPrimeComServerManager.Instance.InvokeDelegate(del);
             }
             catch { }
-            return (int)IOManagerErrorCode.Failure;
+            return (int)IOManagerErrorCode.UnknownError;
         }
 
         private IOManagerErrorCode DoSetSExprValue(string alias, string sexpression)
@@ -1276,10 +1276,10 @@ namespace Spirit.AutomationServiceEngNote
             {
                 IEngineeringDocument engineeringDocument = GetAssociatedEngineeringDocument();
                 return (engineeringDocument != null) ?
-                    engineeringDocument.InputOutputRegionManager.SetSExprValue(alias, sexpression) : IOManagerErrorCode.Failure;
+                    engineeringDocument.InputOutputRegionManager.SetSExprValue(alias, sexpression) : IOManagerErrorCode.UnknownError;
             }
             catch { }
-            return IOManagerErrorCode.Failure;
+            return IOManagerErrorCode.UnknownError;
         }
 
         ///<summary>Gets the value of an input alias.</summary>

@@ -22,7 +22,7 @@ namespace Spirit.AutomationServiceEngNotePlus
                 // The order matters: scalar wins over matrix, and matrix over string, if more than
                 // one state is set.
                 if(_valueItem.ScalarState != null)
-                    return ValueResultTypes.Scalar;
+                    return ValueResultTypes.Real;
                 if(_valueItem.MatrixState != null)
                     return ValueResultTypes.Matrix;
                 if(_valueItem.StringState != null)
@@ -30,7 +30,7 @@ namespace Spirit.AutomationServiceEngNotePlus
                 // Reaching here means no value state exists, so an error state with a non-OK code
                 // is expected.
                 DevAssert(_valueItem.ErrorState != null 
-                    && _valueItem.ErrorState.ErrorCode != IOManagerErrorCode.OK);
+                    && _valueItem.ErrorState.ErrorCode != IOManagerErrorCode.NoError);
                 return ValueResultTypes.None;
             }
         }

@@ -78,7 +78,7 @@ namespace Spirit.AutomationServiceEngNotePlus
                 aliasArg = null;
                 valueArg = double.NaN;
                 unitsArg = null;
-                errCode = IOManagerErrorCode.Internal;
+                errCode = IOManagerErrorCode.UnknownError;
             }
             return (int)errCode;
         }
@@ -96,7 +96,7 @@ namespace Spirit.AutomationServiceEngNotePlus
                 aliasArg = null;
                 valueArg = double.NaN;
                 unitsArg = null;
-                errCode = IOManagerErrorCode.Internal;
+                errCode = IOManagerErrorCode.UnknownError;
             }
             return (int)errCode;
         }
@@ -114,7 +114,7 @@ namespace Spirit.AutomationServiceEngNotePlus
             {
                 valueArg = double.NaN;
                 unitsArg = null;
-                errCode = IOManagerErrorCode.Internal;
+                errCode = IOManagerErrorCode.UnknownError;
             }
             return (int)errCode;
         }
@@ -131,7 +131,7 @@ namespace Spirit.AutomationServiceEngNotePlus
             {
                 valueArg = double.NaN;
                 unitsArg = null;
-                errCode = IOManagerErrorCode.Internal;
+                errCode = IOManagerErrorCode.UnknownError;
             }
             return (int)errCode;
         }

@@ -24,7 +24,7 @@ namespace Spirit.AutomationServiceEngNotePlus
             }
             else
             {
-                _errorCode = IOManagerErrorCode.Internal;
+                _errorCode = IOManagerErrorCode.UnknownError;
             }
         }
 

@@ -23,7 +23,7 @@ namespace Spirit.AutomationServiceEngNotePlus
             }
             else
             {
-                _errorCode = IOManagerErrorCode.Internal;
+                _errorCode = IOManagerErrorCode.UnknownError;
             }
         }
 

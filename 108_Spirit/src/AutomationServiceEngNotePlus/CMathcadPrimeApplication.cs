@@ -5,15 +5,13 @@ using System.Windows;
 using Valbeza;
 using Valbeza.Controls.Worksheet;
 using Valbeza.MathcadPrime.EngNotebookPlus.Automation;
-using Ptc.Xml;
+using Valbeza.Xml;
 using System.Runtime.InteropServices;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.IORegions;
-using Ptc.Tools;
 using System.Threading;
 using System.Timers;
 using System.Windows.Threading;
-using Spirit.ExceptionsCommon;
 using Timer = System.Timers.Timer;
 using System.Reflection;
 using Valbeza.Controls.IO;
@@ -238,7 +236,7 @@ namespace Spirit.AutomationServiceEngNotePlus
                                         // Quit throws when the window did not close. In that case
                                         // the window is closed directly, so a lost client cannot
                                         // leave the application running.
-                                        Quit(SaveOption.OriginalDocumentPath);
+                                        Quit(SaveOption.IgnoreChanges);
                                     }
                                     catch
                                     {
@@ -484,7 +482,7 @@ namespace Spirit.AutomationServiceEngNotePlus
 
             // With NoSave, any saved-or-dirty document still open after CloseAll means a close was
             // declined. The method returns false and the window stays open.
-            if (saveOption == SaveOption.NoSave)
+            if (saveOption == SaveOption.PromptToSaveChanges)
             {
                 if (MathcadPrimeComServerManager.Instance.PrimeWindow.OpenDocumentsList.Any(engineeringDocument => !string.IsNullOrEmpty(engineeringDocument.FilePath) || engineeringDocument.IsDirty))
                 {

@@ -562,12 +562,12 @@ namespace Spirit.AutomationServiceEngNotePlus
             try
             {
                 IEngineeringDocument engineeringDocument = GetAssociatedEngineeringDocument();
-                return (engineeringDocument != null) ? engineeringDocument.InputOutputRegionManager.SetValue(alias, value, units) : IOManagerErrorCode.Error;
+                return (engineeringDocument != null) ? engineeringDocument.InputOutputRegionManager.SetValue(alias, value, units) : IOManagerErrorCode.UnknownError;
             }
             catch
             {
             }
-            return IOManagerErrorCode.Error;
+            return IOManagerErrorCode.UnknownError;
         }
 
         public IMathcadPrimeInputs Inputs
@@ -749,12 +749,12 @@ namespace Spirit.AutomationServiceEngNotePlus
             {
                 IEngineeringDocument engineeringDocument = GetAssociatedEngineeringDocument();
                 // A null matrix throws here, and the error is reported as Error.
-                return (engineeringDocument != null) ? engineeringDocument.InputOutputRegionManager.SetValue(alias, value.Matrix, units) : IOManagerErrorCode.Error;
+                return (engineeringDocument != null) ? engineeringDocument.InputOutputRegionManager.SetValue(alias, value.Matrix, units) : IOManagerErrorCode.UnknownError;
             }
             catch
             {
             }
-            return IOManagerErrorCode.Error;
+            return IOManagerErrorCode.UnknownError;
         }
 
         public IMathcadPrimeInputMatrixResult InputGetMatrixValue(string aliasArg)
@@ -1322,25 +1322,25 @@ namespace Spirit.AutomationServiceEngNotePlus
                 {
                     switch (optionName)
                     {
-                        case WorksheetReadonlyOptionNames.DisableFileLocationHistory:
+                        case WorksheetReadonlyOptionNames.FileLocationHistoryDisabled:
                             // The stored option is an enabled flag, so it is inverted here to
                             // answer the question of whether history is disabled.
                             optionValue = !engineeringDocument.ReadonlyOptions.FileLocationHistoryEnabled;
                             break;
-                        case WorksheetReadonlyOptionNames.InputsOutputsStatesOptions:
+                        case WorksheetReadonlyOptionNames.OperationsWithEnabledStateGeneration:
                             // The value is returned as flags. It currently carries only
                             // GenerateInputsOutputsStatesOnSave, or None.
                             WorksheetOperations inputsOutputsStatesOptions = WorksheetOperations.None;
                             if (engineeringDocument.ReadonlyOptions.GenerateInputsOutputsStatesOnSave == true)
                             {
-                                inputsOutputsStatesOptions |= WorksheetOperations.GenerateInputsOutputsStatesOnSave;
+                                inputsOutputsStatesOptions |= WorksheetOperations.Save;
                             }
                             optionValue = inputsOutputsStatesOptions;
                             break;
-                        case WorksheetReadonlyOptionNames.RequestToUpdateInputs:
+                        case WorksheetReadonlyOptionNames.RequestToUpdateInputsEnabled:
                             optionValue = engineeringDocument.ReadonlyOptions.RequestToUpdateInputsEnabled;
                             break;
-                        case WorksheetReadonlyOptionNames.CaseInsensitiveNameings:
+                        case WorksheetReadonlyOptionNames.CaseInsensitiveAliasComparisonEnabled:
                             optionValue = engineeringDocument.ReadonlyOptions.CaseInsensitiveAliasComparisonEnabled;
                             break;
                     }
@@ -1405,12 +1405,12 @@ namespace Spirit.AutomationServiceEngNotePlus
             try
             {
                 IEngineeringDocument engineeringDocument = GetAssociatedEngineeringDocument();
-                return (engineeringDocument != null) ? engineeringDocument.InputOutputRegionManager.SetStringValue(alias, stringValue) : IOManagerErrorCode.Error;
+                return (engineeringDocument != null) ? engineeringDocument.InputOutputRegionManager.SetStringValue(alias, stringValue) : IOManagerErrorCode.UnknownError;
             }
             catch
             {
             }
-            return IOManagerErrorCode.Error;
+            return IOManagerErrorCode.UnknownError;
         }
 
         public string InputGetStringValue(string aliasArg)
@@ -1476,12 +1476,12 @@ namespace Spirit.AutomationServiceEngNotePlus
             try
             {
                 IEngineeringDocument engineeringDocument = GetAssociatedEngineeringDocument();
-                return (engineeringDocument != null) ? engineeringDocument.InputOutputRegionManager.SetSExprValue(alias, sexpression) : IOManagerErrorCode.Error;
+                return (engineeringDocument != null) ? engineeringDocument.InputOutputRegionManager.SetSExprValue(alias, sexpression) : IOManagerErrorCode.UnknownError;
             }
             catch
             {
             }
-            return IOManagerErrorCode.Error;
+            return IOManagerErrorCode.UnknownError;
         }
 
         public string InputGetSExprValue(string aliasArg)

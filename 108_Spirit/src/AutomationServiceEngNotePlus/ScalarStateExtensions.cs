@@ -16,10 +16,10 @@ namespace Spirit.AutomationServiceEngNotePlus
             originalUnits = null;
 
             if (item == null)
-                return IOManagerErrorCode.ItemNotFound;
+                return IOManagerErrorCode.AliasNotFound;
 
             if (item.OriginalScalarState == null)
-                return IOManagerErrorCode.Internal;
+                return IOManagerErrorCode.UnknownError;
 
             originalValue = item.OriginalScalarState.Value;
             originalUnits = item.OriginalScalarState.Units;
@@ -34,10 +34,10 @@ namespace Spirit.AutomationServiceEngNotePlus
             units = null;
 
             if (item == null)
-                return IOManagerErrorCode.ItemNotFound;
+                return IOManagerErrorCode.AliasNotFound;
 
             if (item.ScalarState == null)
-                return IOManagerErrorCode.Internal;
+                return IOManagerErrorCode.UnknownError;
 
             value = item.ScalarState.Value;
             units = item.ScalarState.Units;

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
-using Ptc.Wpf;
+using Valbeza.Controls.Core;
+using Valbeza.Wpf;
 
 namespace Spirit.MessageBoxes;
 

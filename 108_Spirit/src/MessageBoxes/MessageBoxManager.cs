@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using Ptc.Wpf;
+using Valbeza.Wpf;
 
 namespace Spirit.MessageBoxes;
 

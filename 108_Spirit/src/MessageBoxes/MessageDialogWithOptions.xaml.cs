@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Valbeza;
 using Valbeza.Controls.Core.Dialogs;
-using Ptc.Wpf;
+using Valbeza.Wpf;
 
 namespace Spirit.MessageBoxes;
 

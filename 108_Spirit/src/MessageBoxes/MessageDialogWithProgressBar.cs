@@ -1,6 +1,6 @@
 using Valbeza.Controls.Core.Dialogs;
-using Ptc.Wpf;
-using Ptc.Wpf.Text;
+using Valbeza.Wpf;
+using Valbeza.Wpf.Text;
 using System;
 using System.ComponentModel;
 using System.Windows;

@@ -11,10 +11,9 @@ namespace Spirit.MruFiles
 
   using Valbeza;
   using Valbeza.Controls;
-  using Ptc.FunctionalitiesLimitation;
-  using Ptc.Wpf;
-
-  using SpiritWindows.SpiritApp.MruList;
+  using Valbeza.FunctionalitiesLimitation;
+  using Valbeza.Wpf;
+  using Spirit.Properties;
 
   /// <summary>
   /// This class is an implementation to App ModelData without Windchill notion

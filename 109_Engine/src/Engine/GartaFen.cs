@@ -94,6 +94,21 @@ namespace Engine
 	}
     }
 
+    /// <summary>
+    /// Sets a runtime option in options, whose m_ fields GetOption reads and each worker copies
+    /// into its thread when it starts (SyncToThread); restricted_mode is the static s_restricted_mode.
+    /// False for a name that is not the runtime's.
+    /// </summary>
+    public bool SetOption(Lorrevex.RuntimeOptions options, string option, object value)
+    {
+      System.Reflection.FieldInfo f = typeof(Lorrevex.RuntimeOptions).GetField((option.Equals("restricted_mode") ? "s_" : "m_") + option);
+      if (f == null || f.FieldType != typeof(bool))
+        return false;
+      lock (options)
+        f.SetValue(options, Convert.ToBoolean(value));
+      return true;
+    }
+
     // **************************************************************************
     // HasUserEFIs
 

@@ -1,0 +1,11 @@
+using Valbeza.Controls.Mathboard;
+
+namespace Valbeza.Controls.ExcelComponent
+{
+    /// <summary>
+    /// Model of a chart component region.
+    /// </summary>
+    public interface IChartComponentModel : IOleBaseComponentModel
+    {
+    }
+}

@@ -1,0 +1,347 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using Valbeza.Calculation.Core;
+using Valbeza.Controls.Core;
+using Valbeza.Controls.Core.BookmarkTags;
+using Valbeza.Controls.Core.Whiteboard;
+using Valbeza.Services;
+using Valbeza.Wpf;
+using Valbeza.Wpf.Printing;
+
+namespace Valbeza.Controls.Worksheet
+{
+    /// <summary>
+    /// The worksheet control: shows the visible pages of a worksheet and hands the user's input
+    /// to its view model (<see cref="WorksheetViewModel"/>), whose command bindings carry the
+    /// worksheet commands (<see cref="WorksheetCommands"/>). The host (the engineering document)
+    /// holds one and hands it out as its <see cref="IWorksheetProperties"/>.
+    /// </summary>
+    public class WorksheetControl : UserControl, IWorksheetControl, IWorksheetProperties, IWorksheetPageLayoutSize, IDisposable
+    {
+        private static readonly Type _typeOfThis = typeof(WorksheetControl);
+
+        #region Attached properties: item location in worksheet space
+
+        /// <summary>
+        /// An item's left edge in worksheet space (page offsets included).
+        /// </summary>
+        public static readonly DependencyProperty WorksheetLeftProperty = DependencyProperty.RegisterAttached(
+            "WorksheetLeft", typeof(double), _typeOfThis, new PropertyMetadata(0.0));
+
+        /// <summary>
+        /// An item's top edge in worksheet space (page offsets included).
+        /// </summary>
+        public static readonly DependencyProperty WorksheetTopProperty = DependencyProperty.RegisterAttached(
+            "WorksheetTop", typeof(double), _typeOfThis, new PropertyMetadata(0.0));
+
+        public static double GetWorksheetLeft(DependencyObject element) => (double)element.GetValue(WorksheetLeftProperty);
+
+        public static void SetWorksheetLeft(DependencyObject element, double value) => element.SetValue(WorksheetLeftProperty, value);
+
+        public static double GetWorksheetTop(DependencyObject element) => (double)element.GetValue(WorksheetTopProperty);
+
+        public static void SetWorksheetTop(DependencyObject element, double value) => element.SetValue(WorksheetTopProperty, value);
+
+        #endregion
+
+        #region Scripting options (bound by the host to its options)
+
+        public static readonly DependencyProperty ShowScriptableControlsWarningDialogProperty = DependencyProperty.Register(
+            "ShowScriptableControlsWarningDialog", typeof(bool), _typeOfThis, new PropertyMetadata(true));
+
+        public static readonly DependencyProperty DisableScriptableControlsProperty = DependencyProperty.Register(
+            "DisableScriptableControls", typeof(bool), _typeOfThis, new PropertyMetadata(false));
+
+        public static readonly DependencyProperty IsScriptingRunWorksheetOpenProperty = DependencyProperty.Register(
+            "IsScriptingRunWorksheetOpen", typeof(bool), _typeOfThis, new PropertyMetadata(false));
+
+        /// <summary>
+        /// Whether scripts run again when the worksheet recalculates; handed to the model.
+        /// </summary>
+        public static readonly DependencyProperty IsScriptingRunWorksheetRecalculateProperty = DependencyProperty.Register(
+            "IsScriptingRunWorksheetRecalculate", typeof(bool), _typeOfThis,
+            new PropertyMetadata(false, (d, e) => ((WorksheetControl)d)._model.HandleScriptingRunWorksheetRecalculate((bool)e.NewValue)));
+
+        public static readonly DependencyProperty CustomPathToPythonDirProperty = DependencyProperty.Register(
+            "CustomPathToPythonDir", typeof(string), _typeOfThis, new PropertyMetadata(string.Empty));
+
+        public bool ShowScriptableControlsWarningDialog
+        {
+            get => (bool)GetValue(ShowScriptableControlsWarningDialogProperty);
+            set => SetValue(ShowScriptableControlsWarningDialogProperty, value);
+        }
+
+        public bool DisableScriptableControls
+        {
+            get => (bool)GetValue(DisableScriptableControlsProperty);
+            set => SetValue(DisableScriptableControlsProperty, value);
+        }
+
+        public bool IsScriptingRunWorksheetOpen
+        {
+            get => (bool)GetValue(IsScriptingRunWorksheetOpenProperty);
+            set => SetValue(IsScriptingRunWorksheetOpenProperty, value);
+        }
+
+        public bool IsScriptingRunWorksheetRecalculate
+        {
+            get => (bool)GetValue(IsScriptingRunWorksheetRecalculateProperty);
+            set => SetValue(IsScriptingRunWorksheetRecalculateProperty, value);
+        }
+
+        public string CustomPathToPythonDir
+        {
+            get => (string)GetValue(CustomPathToPythonDirProperty);
+            set => SetValue(CustomPathToPythonDirProperty, value);
+        }
+
+        #endregion
+
+        private readonly IWorksheetModel _model;
+        private readonly WorksheetViewModel _viewModel;
+
+        static WorksheetControl()
+        {
+            // The view models look these services up; nothing else registers the worksheet's own.
+            var itemManager = AppServiceRegistry.GetService<IWorksheetItemManager>();
+            if (itemManager == null)
+            {
+                itemManager = new WorksheetItemManager();
+                AppServiceRegistry.AddService<IWorksheetItemManager>(itemManager);
+            }
+            if (AppServiceRegistry.GetService<IWhiteboardItemManager>() == null)
+            {
+                AppServiceRegistry.AddService<IWhiteboardItemManager>(itemManager);
+            }
+            if (AppServiceRegistry.GetService<IContainerItemManager>() == null)
+            {
+                AppServiceRegistry.AddService<IContainerItemManager>(itemManager);
+            }
+            if (AppServiceRegistry.GetService<IControlFactory>() == null)
+            {
+                AppServiceRegistry.AddService<IControlFactory>(new ControlFactory());
+            }
+            if (AppServiceRegistry.GetService<IMouseFacade>() == null)
+            {
+                AppServiceRegistry.AddService<IMouseFacade>(new MouseFacade());
+            }
+        }
+
+        public WorksheetControl()
+            : this(new WorksheetModel())
+        {
+        }
+
+        public WorksheetControl(IWorksheetModel model)
+        {
+            _model = model;
+            // The model keeps the worksheet's text styles (saved with it); the view model edits them.
+            _model.TextStylesManager = new TextStylesCollectionManager();
+            _viewModel = new WorksheetViewModel(_model, Resources, _model.TextStylesManager);
+            DataContext = _viewModel;
+
+            Focusable = true;
+            VisiblePagesControl = new ItemsControl
+            {
+                Focusable = true,
+                ItemsSource = _viewModel.VisiblePages,
+                ItemsPanel = new ItemsPanelTemplate(new FrameworkElementFactory(typeof(NonClippingStackPanel)))
+            };
+            Content = VisiblePagesControl;
+
+            // The view model's bindings carry the worksheet, editing and equation commands.
+            CommandBindings.AddRange(_viewModel.CommandBindings);
+            WorksheetBehavior.SetUIEventsHandler(this, _viewModel);
+        }
+
+        #region View
+
+        /// <summary>
+        /// The items control that shows the visible pages.
+        /// </summary>
+        public ItemsControl VisiblePagesControl { get; }
+
+        public ScrollViewer ScrollViewer => this.TryFindAncestorIncludingSelf<ScrollViewer>();
+
+        #endregion
+
+        #region Worksheet state (from the view model)
+
+        internal IWorksheetViewModel ViewModel => _viewModel;
+
+        internal IWorksheetModel Model => _model;
+
+        public IWorksheetPageManager PageManager => _viewModel.PageManager;
+
+        public WorksheetPageLayout PageLayout => _viewModel.PageLayout;
+
+        public ObservableRangeCollection<IWhiteboardItem> WorksheetItems => _viewModel.WorksheetItems;
+
+        public IWhiteboardItem ActiveItem => _viewModel.ActiveItem;
+
+        /// <summary>
+        /// The items of the section being edited: the content, a header or a footer.
+        /// </summary>
+        public IList<IWhiteboardItem> ActiveSectionItems => _viewModel.ActiveSection.WhiteboardItems;
+
+        public Point InsertionPoint
+        {
+            get => _viewModel.InsertionPoint;
+            set => _viewModel.InsertionPoint = value;
+        }
+
+        public bool IsContentActive => _viewModel.IsContentActive;
+
+        public ITextStylesManager TextStylesManager => _model.TextStylesManager;
+
+        public Valbeza.Controls.Core.IORegions.IIORegionManager InputOutputRegionManager => _model.InputOutputRegionManager;
+
+        public List<UnitDescriptor> CustomBaseUnitDescriptors => _model.CustomBaseUnitDescriptors;
+
+        public List<UnitDescriptor> CustomDerivedUnitDescriptors => _model.CustomDerivedUnitDescriptors;
+
+        public IDictionary<IdLabels, ExtendedFont> LabeledIdFormat => _viewModel.LabeledIdFormat;
+
+        public event Action DictionaryUpdated
+        {
+            add => _viewModel.DictionaryUpdated += value;
+            remove => _viewModel.DictionaryUpdated -= value;
+        }
+
+        #endregion
+
+        #region Actions
+
+        /// <summary>
+        /// Makes this worksheet the one the user edits: focus, insertion point and active page.
+        /// </summary>
+        public void Activate()
+        {
+            _viewModel.Activate(this);
+        }
+
+        public void MoveItem(IWhiteboardItem item, Point location)
+        {
+            _viewModel.MoveItem(item, location);
+        }
+
+        public int GetItemWorksheetPageIndex(IWhiteboardItem item) => _viewModel.GetItemWorksheetPageIndex(item);
+
+        public void RefreshDictionary() => _viewModel.RefreshDictionary();
+
+        public bool CanToggleInputRegion() => _viewModel.CanToggleRegionsAsInput();
+
+        public bool CanToggleOutputRegion() => _viewModel.CanToggleRegionsAsOutput();
+
+        public void PrePrintUpdateWorksheetLayout(PageIndexRange pageRange)
+        {
+            PageManager.PrePrintUpdateVisiblePages(pageRange, PageLayout.DisplayHeight);
+            UpdateLayout();
+        }
+
+        public void PostPrintUpdateWorksheetLayout()
+        {
+            PageManager.PostPrintUpdateVisiblePages(PageLayout.DisplayHeight);
+        }
+
+        public IWhiteboardItem TraverseWhiteboardItemsForBookmarkTag(IEnumerable<IWhiteboardItem> items, string bookmarkTag)
+        {
+            IWhiteboardItem found = null;
+            _viewModel.TraverseWhiteboardItems(items, (item, isContentItem) =>
+            {
+                if (found != null)
+                {
+                    return false;
+                }
+                if (item is DependencyObject element && BookmarkTag.HasBookmarkTag(element, bookmarkTag))
+                {
+                    found = item;
+                    return false;
+                }
+                return true;
+            }, true);
+            return found;
+        }
+
+        /// <summary>
+        /// Scrolls to the first worksheet item that carries the bookmark tag.
+        /// </summary>
+        public void BringFirstTagItemIntoView(string bookmarkTag)
+        {
+            var item = TraverseWhiteboardItemsForBookmarkTag(WorksheetItems, bookmarkTag);
+            if (item != null)
+            {
+                _viewModel.VisualHelper.BringIntoView(item);
+            }
+        }
+
+        public void UpdateIsRegionBorderShownState()
+        {
+            _viewModel.UpdateIsRegionBorderShownState();
+        }
+
+        public void Dispose()
+        {
+            WorksheetBehavior.SetUIEventsHandler(this, null);
+            _viewModel.Dispose();
+            _model.Dispose();
+        }
+
+        #endregion
+
+        #region IWorksheetProperties
+
+        public PageLayoutMode WorksheetPageLayoutMode
+        {
+            get => _viewModel.WorksheetPageLayoutMode;
+            set => _viewModel.WorksheetPageLayoutMode = value;
+        }
+
+        public Thickness PageMargin => PageLayout.PageMargin;
+
+        public Color PageBackgroundColor => PageLayout.PageBackgroundColor;
+
+        public bool HasScriptableControls => _viewModel.HasScriptableControls;
+
+        public Size PageSizeValue => new Size(PageLayout.PageWidth, PageLayout.PageHeight);
+
+        public Size GridCellSize => PageLayout.GridCellSize;
+
+        public string FilePath => DocumentAttachedProperties.GetFilePath(this);
+
+        public bool CacheWorksheet => DocumentAttachedProperties.GetCacheWorksheet(this);
+
+        public CalculationOptions DocCalculationOptions => _model.DocCalculationOptions;
+
+        public CalculationVariables DocCalculationVariables => _model.DocCalculationVariables;
+
+        public string WorksheetName => string.IsNullOrEmpty(FilePath) ? string.Empty : Path.GetFileNameWithoutExtension(FilePath);
+
+        public string DisplayFilePath => _viewModel.DisplayFilePath;
+
+        public bool SpellCheckEnabled => (bool)GetValue(SpellCheck.IsEnabledProperty);
+
+        public UnitSystems DefaultUnitSystem
+        {
+            get => _model.DefaultUnitSystem;
+            set => _model.DefaultUnitSystem = value;
+        }
+
+        public UnitSystems CustomBaseUnitSystem
+        {
+            get => _model.CustomBaseUnitSystem;
+            set => _model.CustomBaseUnitSystem = value;
+        }
+
+        public bool SimplifyUnitSystem => _model.SimplifyUnitSystem;
+
+        public string HelpServerPath { get; set; }
+
+        #endregion
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows.Input;
+
+namespace Spirit
+{
+    /// <summary>
+    /// Commands a document raises for the main window: zooming in by a number of steps (the
+    /// parameter, an int; negative zooms out).
+    /// </summary>
+    public static class EngineeringDocCommands
+    {
+        public static readonly RoutedUICommand ZoomIn = new RoutedUICommand("Zoom In", "ZoomIn", typeof(EngineeringDocCommands));
+    }
+}
