@@ -51,7 +51,7 @@ namespace Valbeza.Controls.ExcelComponent
         {
             // Orders top to bottom, then left to right within a row; descending reverses the whole
             // sequence, row order included.
-            var usedItems = items.OrderBy(item => GetItemOleComponentLocation(item).Y).ThenBy(item => GetItemOleComponentLocation(item).X);
+            IEnumerable<IWhiteboardItem> usedItems = items.OrderBy(item => GetItemOleComponentLocation(item).Y).ThenBy(item => GetItemOleComponentLocation(item).X);
             if (descending)
             {
                 usedItems = usedItems.Reverse();

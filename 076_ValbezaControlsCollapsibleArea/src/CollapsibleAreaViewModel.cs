@@ -172,10 +172,12 @@ namespace Valbeza.Controls.CollapsibleArea
             return Clone();
         }
 
-        /// <summary>A copy of this view model through the copy constructor.</summary>
+        /// <summary>A copy of this view model through the copy constructor, its items wired.</summary>
         public CollapsibleAreaViewModel Clone()
         {
-            return new CollapsibleAreaViewModel(this);
+            var copy = new CollapsibleAreaViewModel(this);
+            copy.PostClone();
+            return copy;
         }
         
         #endregion

@@ -16,6 +16,7 @@ namespace Valbeza.Controls.Core
         System,
         Keyword,
         None,
-        Chart
+        Chart,
+        Eval
     }
 }

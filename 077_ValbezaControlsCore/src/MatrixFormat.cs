@@ -108,6 +108,27 @@ namespace Valbeza.Controls.Core
             };
         }
 
+        /// <summary>
+        /// A copy of the format; the nested formats are copied too, so that changing the copy
+        /// leaves this format as it is.
+        /// </summary>
+        public MatrixFormat Clone()
+        {
+            var clone = new MatrixFormat
+            {
+                Size = Size,
+                Offset = Offset,
+                Origin = Origin,
+                ShowIndices = ShowIndices,
+                CollapseNestedMatrices = CollapseNestedMatrices
+            };
+            foreach (var position in NestedMatrixFormats.PopulatedPositions)
+            {
+                clone.NestedMatrixFormats[position] = NestedMatrixFormats[position]?.Clone();
+            }
+            return clone;
+        }
+
         public object GetValueByName(string propertyName)
         {
             return GetValue(GetProperty(propertyName));

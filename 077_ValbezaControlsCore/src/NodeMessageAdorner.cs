@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 
@@ -25,6 +26,25 @@ namespace Valbeza.Controls.Core
         public NodeMessageAdornerType MessageType { get; }
 
         /// <summary>
+        /// The size of the marker.
+        /// </summary>
+        public Size Size => new Size(MarkerSize, MarkerSize);
+
+        /// <summary>
+        /// Where the marker is drawn, relative to the adorned element: beside its top right corner,
+        /// below the markers of the messages added to the element before this one.
+        /// </summary>
+        public Point RelativeLocation
+        {
+            get
+            {
+                var earlier = ParentAdornerLayer?.GetAdorners(AdornedElement)?.OfType<NodeMessageAdorner>()
+                    .TakeWhile(adorner => adorner != this).Count() ?? 0;
+                return new Point(AdornedElement.RenderSize.Width, (earlier - 1) * MarkerSize);
+            }
+        }
+
+        /// <summary>
         /// The element the messages of a region are drawn on: the border drawn around the region
         /// when it has one, else the region itself.
         /// </summary>
@@ -49,8 +69,7 @@ namespace Valbeza.Controls.Core
                     brush = Brushes.RoyalBlue;
                     break;
             }
-            var size = AdornedElement.RenderSize;
-            drawingContext.DrawRectangle(brush, null, new Rect(size.Width, -MarkerSize, MarkerSize, MarkerSize));
+            drawingContext.DrawRectangle(brush, null, new Rect(RelativeLocation, Size));
         }
     }
 }

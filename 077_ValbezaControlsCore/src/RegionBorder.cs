@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace Valbeza.Controls.Core
 {
@@ -92,6 +93,62 @@ namespace Valbeza.Controls.Core
             if (position.X < DragBandWidth || position.Y < DragBandWidth)
                 return DragMode.Move;
             return null;
+        }
+
+        /// <summary>
+        /// The title the border shows above the region (a collapsible area's name).
+        /// </summary>
+        public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register(
+            nameof(Header), typeof(string), typeof(RegionBorder), new FrameworkPropertyMetadata(null));
+
+        public string Header
+        {
+            get => (string)GetValue(HeaderProperty);
+            set => SetValue(HeaderProperty, value);
+        }
+
+        /// <summary>
+        /// The color the border's shape is drawn in.
+        /// </summary>
+        public static readonly DependencyProperty BorderShapeColorProperty = DependencyProperty.Register(
+            nameof(BorderShapeColor), typeof(SolidColorBrush), typeof(RegionBorder), new FrameworkPropertyMetadata(Brushes.Black));
+
+        public SolidColorBrush BorderShapeColor
+        {
+            get => (SolidColorBrush)GetValue(BorderShapeColorProperty);
+            set => SetValue(BorderShapeColorProperty, value);
+        }
+
+        /// <summary>
+        /// Whether the border's shape is drawn: the region's border is shown.
+        /// </summary>
+        public bool IsBorderShapeVisible => BorderVisibility;
+
+        /// <summary>
+        /// Whether the header is drawn: the border is shown and has a title.
+        /// </summary>
+        public bool IsBorderHeaderVisible => IsBorderShapeVisible && !string.IsNullOrEmpty(Header);
+
+        /// <summary>
+        /// Gives the element the size a drag of its border in <paramref name="mode"/> would: the
+        /// width for a drag of a left or right edge or corner, the height for a top or bottom one.
+        /// A NaN dimension stays as it is; with <paramref name="clampToLimits"/> the size is kept
+        /// within the element's minimum and maximum.
+        /// </summary>
+        public static void ResizeElement(FrameworkElement element, Size size, DragMode mode, bool clampToLimits)
+        {
+            bool changeWidth = mode == DragMode.ResizeLeft || mode == DragMode.ResizeRight || mode == DragMode.ResizeTopLeft ||
+                               mode == DragMode.ResizeTopRight || mode == DragMode.ResizeBottomLeft || mode == DragMode.ResizeBottomRight;
+            bool changeHeight = mode == DragMode.ResizeTop || mode == DragMode.ResizeBottom || mode == DragMode.ResizeTopLeft ||
+                                mode == DragMode.ResizeTopRight || mode == DragMode.ResizeBottomLeft || mode == DragMode.ResizeBottomRight;
+            if (changeWidth && !double.IsNaN(size.Width))
+            {
+                element.Width = clampToLimits ? System.Math.Max(element.MinWidth, System.Math.Min(element.MaxWidth, size.Width)) : size.Width;
+            }
+            if (changeHeight && !double.IsNaN(size.Height))
+            {
+                element.Height = clampToLimits ? System.Math.Max(element.MinHeight, System.Math.Min(element.MaxHeight, size.Height)) : size.Height;
+            }
         }
 
         /// <summary>

@@ -58,6 +58,7 @@ public interface IWorksheetModel : IDisposable, ICalculatableContext, INotifyPro
     /// </summary>
     List<UnitDescriptor> CustomBaseUnitDescriptors { get; set; }
     List<UnitDescriptor> CustomDerivedUnitDescriptors { get; set; }
+    void HandleCustomBaseDerivedUnitsSystemChanged();
     bool SimplifyUnitSystem { get; set; }
     bool IsCalculationsEnabled { get; set; }
     ICalculatable LastVisibleCalculatable { get; set; }

@@ -354,6 +354,10 @@ namespace Valbeza.Controls.Worksheet
                 "Toggle Auto Calculation enabled stauts",
                 _typeOfWorksheetControl);
 
+            ToggleCalculationsEnabled = new RoutedUICommand("ToggleCalculationsEnabled",
+                "ToggleCalculationsEnabled",
+                _typeOfWorksheetControl);
+
             RecalculateWorksheet = new RoutedUICommandWithFunctionalityKey
                 ("Recalculate Document",
                  "RecalculateWorksheet",
@@ -888,6 +892,12 @@ namespace Valbeza.Controls.Worksheet
         /// state. 
         /// </summary>
         public static readonly RoutedUICommand ToggleAutoCalculation;
+
+        /// <summary>
+        /// <see cref="RoutedUICommand"/> to enable (parameter true) or disable (false) the
+        /// worksheet's calculations.
+        /// </summary>
+        public static readonly RoutedUICommand ToggleCalculationsEnabled;
 
         /// <summary>
         /// <see cref="RoutedUICommand"/> to triggger clear session and recalculate worksheet.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -21,7 +22,7 @@ namespace Valbeza.Controls.Worksheet
     /// worksheet commands (<see cref="WorksheetCommands"/>). The host (the engineering document)
     /// holds one and hands it out as its <see cref="IWorksheetProperties"/>.
     /// </summary>
-    public class WorksheetControl : UserControl, IWorksheetControl, IWorksheetProperties, IWorksheetPageLayoutSize, IDisposable
+    public class WorksheetControl : UserControl, IWorksheetControl, IWorksheetProperties, IWorksheetPageLayoutSize, IDisposable, INotifyPropertyChanged
     {
         private static readonly Type _typeOfThis = typeof(WorksheetControl);
 
@@ -130,6 +131,10 @@ namespace Valbeza.Controls.Worksheet
             {
                 AppServiceRegistry.AddService<IMouseFacade>(new MouseFacade());
             }
+            if (AppServiceRegistry.GetService<IRegionCollectionWithPropertyCreator>() == null)
+            {
+                AppServiceRegistry.AddService<IRegionCollectionWithPropertyCreator>(new RegionCollectionWithPropertyCreator());
+            }
         }
 
         public WorksheetControl()
@@ -201,9 +206,62 @@ namespace Valbeza.Controls.Worksheet
 
         public Valbeza.Controls.Core.IORegions.IIORegionManager InputOutputRegionManager => _model.InputOutputRegionManager;
 
-        public List<UnitDescriptor> CustomBaseUnitDescriptors => _model.CustomBaseUnitDescriptors;
+        public List<UnitDescriptor> CustomBaseUnitDescriptors
+        {
+            get => _model.CustomBaseUnitDescriptors;
+            set => _model.CustomBaseUnitDescriptors = value;
+        }
 
-        public List<UnitDescriptor> CustomDerivedUnitDescriptors => _model.CustomDerivedUnitDescriptors;
+        public List<UnitDescriptor> CustomDerivedUnitDescriptors
+        {
+            get => _model.CustomDerivedUnitDescriptors;
+            set => _model.CustomDerivedUnitDescriptors = value;
+        }
+
+        /// <summary>
+        /// The text format of the section being edited (content, header or footer).
+        /// </summary>
+        public Valbeza.Core.TextFormat TextFormat => _viewModel.GetCurrentTextFormat();
+
+        public Valbeza.Controls.Core.IORegions.IIOItemCollection Inputs => _model.InputOutputRegionManager.Inputs;
+
+        public Valbeza.Controls.Core.IORegions.IIOItemCollection Outputs => _model.InputOutputRegionManager.Outputs;
+
+        /// <summary>
+        /// The element the format panels act on: the active descendant, else the selected
+        /// descendants gathered in one collection (<see cref="RegionCollectionWithProperty"/>);
+        /// null when nothing is active or selected.
+        /// </summary>
+        public DependencyObject CurrentElement
+        {
+            get
+            {
+                if (_viewModel.ActiveDescendant is DependencyObject active)
+                {
+                    return active;
+                }
+                var selected = _viewModel.SelectedDescendants;
+                return selected != null && selected.Count > 0 ? new RegionCollectionWithProperty(selected) : null;
+            }
+        }
+
+        /// <summary>
+        /// Whether the input/output designation shows (inherited by the worksheet's regions).
+        /// </summary>
+        public bool ShowInputOutputDesignation
+        {
+            get => DocumentAttachedProperties.GetShowInputOutputDesignation(this);
+            set => DocumentAttachedProperties.SetShowInputOutputDesignation(this, value);
+        }
+
+        /// <summary>
+        /// The view model's property changes (IsHeaderActive, IsFooterActive, ...).
+        /// </summary>
+        public event PropertyChangedEventHandler PropertyChanged
+        {
+            add => _viewModel.PropertyChanged += value;
+            remove => _viewModel.PropertyChanged -= value;
+        }
 
         public IDictionary<IdLabels, ExtendedFont> LabeledIdFormat => _viewModel.LabeledIdFormat;
 
@@ -233,6 +291,16 @@ namespace Valbeza.Controls.Worksheet
         public int GetItemWorksheetPageIndex(IWhiteboardItem item) => _viewModel.GetItemWorksheetPageIndex(item);
 
         public void RefreshDictionary() => _viewModel.RefreshDictionary();
+
+        /// <summary>
+        /// Blocks until the engine has processed the pending calculation.
+        /// </summary>
+        public void WaitForCalculation() => _model.FireWaitForCalculationIdle();
+
+        /// <summary>
+        /// Hands the edited custom unit lists to the engine while the unit system stays Custom.
+        /// </summary>
+        public void HandleCustomBaseDerivedUnitsSystemChanged() => _model.HandleCustomBaseDerivedUnitsSystemChanged();
 
         public bool CanToggleInputRegion() => _viewModel.CanToggleRegionsAsInput();
 

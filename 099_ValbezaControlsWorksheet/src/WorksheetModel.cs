@@ -206,6 +206,11 @@ namespace Valbeza.Controls.Worksheet
 
         public List<UnitDescriptor> CustomDerivedUnitDescriptors { get; set; }
 
+        /// <summary>
+        /// Sends the custom unit lists again after an edit that leaves the unit system as it is.
+        /// </summary>
+        public void HandleCustomBaseDerivedUnitsSystemChanged() => HandleUnitSystemUpdated();
+
         void HandleUnitSystemUpdated()
         {
             if (UnitSystemUpdated != null)

@@ -149,7 +149,7 @@ internal partial class WorksheetViewModel : ViewModelBase, IWorksheetViewModel, 
         return null;
     }
 
-    private TextFormat GetCurrentTextFormat()
+    internal TextFormat GetCurrentTextFormat()
     {
         // The first-page header and footer are checked before the general header and footer flags,
         // so their own formats win.

@@ -206,6 +206,7 @@ namespace Valbeza.Controls.Worksheet
             CreateCommandBinding(WorksheetCommands.CalculateNow, (param) => FireCalculateNow());
             // The parameter is unboxed directly to bool. A null or non-bool parameter throws.
             CreateCommandBinding(WorksheetCommands.ToggleAutoCalculation, (param) => HandleToggleAutoCalculation((bool)param));
+            CreateCommandBinding(WorksheetCommands.ToggleCalculationsEnabled, (param) => IsCalculationsEnabled = (bool)param);
             CreateCommandBinding(WorksheetCommands.RemoveAnnotations, (param) => HandleRemoveAnnotations(), (param) => RemoveAnnotationsCanExecute());
             
             // The Dimension argument selects the axis along which overlapping items are pushed

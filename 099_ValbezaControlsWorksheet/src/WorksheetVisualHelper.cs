@@ -53,7 +53,12 @@ namespace Valbeza.Controls.Worksheet
             return AncestorsIncludingSelf(child).OfType<IWhiteboardItem>().FirstOrDefault();
         }
 
-        public IWhiteboardItem FindTopWhiteboardItemAncestorIncludingSelf(object source)
+        IWhiteboardItem IWorksheetVisualHelper.FindTopWhiteboardItemAncestorIncludingSelf(object source)
+        {
+            return FindTopWhiteboardItemAncestorIncludingSelf(source);
+        }
+
+        public static IWhiteboardItem FindTopWhiteboardItemAncestorIncludingSelf(object source)
         {
             // The outermost item below the page section (or the worksheet) that holds the source.
             IWhiteboardItem top = null;

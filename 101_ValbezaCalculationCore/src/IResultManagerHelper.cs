@@ -26,7 +26,7 @@ namespace Valbeza.Calculation.Core
 			return true;
 		}
 
-		public static bool IsResultRefIdSpecified(int resultRefId)
+		public static bool IsResultRefIdSpecified(this int resultRefId)
 		{
 			return resultRefId != ResultRefIdMinusOne;
 		}

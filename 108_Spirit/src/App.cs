@@ -53,6 +53,7 @@ namespace Spirit
             }
 
             SetupCultureInfo(arguments.Culture);
+            LanguageUtils.SetChartAppL10N();
             OpenFileName = arguments.SourcePaths?.FirstOrDefault();
 
             return new App(arguments).Run();

@@ -1,9 +1,11 @@
 using System.Globalization;
+using System.Runtime.InteropServices;
 
 namespace Spirit
 {
     /// <summary>
-    /// The program's user-interface language as it appears in addresses.
+    /// The program's user-interface language as it appears in addresses, and as the chart
+    /// component takes it.
     /// </summary>
     public static class LanguageUtils
     {
@@ -16,5 +18,18 @@ namespace Spirit
             var culture = CultureInfo.CurrentUICulture;
             return withRegion ? culture.Name : culture.TwoLetterISOLanguageName;
         }
+
+        /// <summary>
+        /// The chart component (native code) loads its localized resources by the thread's Win32
+        /// UI language, which setting CurrentUICulture leaves alone: it is set to the UI culture's
+        /// language here, after the culture is set.
+        /// </summary>
+        public static void SetChartAppL10N()
+        {
+            SetThreadUILanguage((ushort)(CultureInfo.CurrentUICulture.LCID & 0xFFFF));
+        }
+
+        [DllImport("kernel32.dll")]
+        private static extern ushort SetThreadUILanguage(ushort langId);
     }
 }

@@ -1373,7 +1373,7 @@ namespace Spirit
 
             if (AreAliasesValidForUpdateInputs(doc, valuesSetter.Aliases))
             {
-                DebugTools.DevAssert(!valuesSetter.SetValues(0).AllResults.Contains(IOManagerErrorCode.ItemNotFound));
+                DebugTools.DevAssert(!valuesSetter.SetValues(0).AllResults.Contains(IOManagerErrorCode.AliasNotFound));
                 return;
             }
 

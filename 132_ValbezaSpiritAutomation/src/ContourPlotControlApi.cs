@@ -8,6 +8,7 @@ using Valbeza.Controls.Plots;
 using Valbeza.Controls.Plots.Contour;
 using Valbeza.Controls.Plots.Contour.View;
 using Valbeza.Controls.Plots.Presenter;
+using Valbeza.PersistentDataObjects;
 
 namespace Valbeza.SpiritAutomation
 {
@@ -41,7 +42,7 @@ namespace Valbeza.SpiritAutomation
         }
 
         [UsedImplicitly]
-        public ColorScheme ColorScheme => _plotControl.ColorScheme;
+        public colorSchemeType ColorScheme => _plotControl.ColorScheme;
 
         [UsedImplicitly]
         public double TraceWeight => _plotControl.TraceLineWeight;
@@ -53,7 +54,7 @@ namespace Valbeza.SpiritAutomation
         public string TraceLine => _plotControl.TraceLineStyle.ToString();
 
         [UsedImplicitly]
-        public void SetColorScheme(ColorScheme value)
+        public void SetColorScheme(colorSchemeType value)
         {
             // Like ShowContourValues, the colour scheme is changed through the control's command,
             // not by setting ColorScheme directly.

@@ -51,7 +51,7 @@ namespace Valbeza.SpiritAutomation
 		{
 			// The wrapper is used for commands subject to functionality limits; the direct Execute
 			// calls skip it.
-			new InputBindingFunctionalityCommandWrapper(global::Valbeza.Controls.EquationCommands.InsertComboBoxControl).Execute(null, FocusedElement);
+			new InputBindingFunctionalityCommandWrapper(global::Valbeza.Controls.EquationCommands.InsertInputControl).Execute(InputControlTypes.ComboBoxControl, FocusedElement);
 		}
 
 		public void InsertOperator(string operatorNodeName)
@@ -322,7 +322,7 @@ namespace Valbeza.SpiritAutomation
 
 		public void ToggleShowLhsOfDefinition()
 		{
-			new InputBindingFunctionalityCommandWrapper(global::Valbeza.Controls.EquationCommands.ToggleShowLhsOfDefinition).Execute(null, FocusedElement);
+			new InputBindingFunctionalityCommandWrapper(global::Valbeza.Controls.EquationCommands.ToggleVisibleLhsOfDefinition).Execute(null, FocusedElement);
 		}
 	}
 }

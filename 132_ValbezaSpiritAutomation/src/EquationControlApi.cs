@@ -556,7 +556,7 @@ namespace Valbeza.SpiritAutomation
 		}
 
 		// Redefinition Warnings
-		public string ActualRedefinitionWarningMessage => _control._view.VisibleWarningMessage?.Message;
+		public string ActualRedefinitionWarningMessage => _control.VisibleWarningMessage?.Message;
 		public int RedefinitionWarningsCount => _control.WarningsCount;
 		/// <summary>
 		/// Null, not an empty list, when the control has no warnings collection.

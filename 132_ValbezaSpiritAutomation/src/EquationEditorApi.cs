@@ -52,10 +52,10 @@ namespace Valbeza.SpiritAutomation
 		{
 			get
 			{
-				var rootNode = _control._model.EquationRoot;
-				if (_control._model.EquationRoot.DescriptorName != "DEFINITION") return null;
+				var rootNode = _control.EquationRoot;
+				if (_control.EquationRoot.DescriptorName != "DEFINITION") return null;
 				// Children[0] of a DEFINITION root is taken to be its left-hand side.
-				var visibility = _control._map.AssociateNode(rootNode.Children[0]) as UIElement;
+				var visibility = _control.VisualOf(rootNode.Children[0]) as UIElement;
 				if (visibility == null) return null;
 				return visibility.Visibility == Visibility.Visible; 
 			}
@@ -73,7 +73,7 @@ namespace Valbeza.SpiritAutomation
 		/// </summary>
 		public string ActiveMatrixCell => _control.ActiveMatrixCell.ToString();
 
-		public virtual NumberFormatApi ResultNumberFormat => new NumberFormatApi(_control.CurrentNumberFormat, _control);
+		public virtual NumberFormatApi ResultNumberFormat => new NumberFormatApi(_control.DisplayNumberFormat, _control);
 
 		public MathNodeInfoApi CurrentNode => new MathNodeInfoApi(_control);
 

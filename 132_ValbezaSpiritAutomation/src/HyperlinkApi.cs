@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Documents;
 using Valbeza.Controls.Text;
+using static Valbeza.Controls.Text.RichTextWithEmbeddedItem;
 using Valbeza.IO;
 using Spirit;
 using Valbeza.Wpf;

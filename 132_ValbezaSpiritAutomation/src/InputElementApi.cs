@@ -39,6 +39,15 @@ namespace Valbeza.SpiritAutomation
         public object WrappedObject => InputElement;
 
         /// <summary>
+        /// Waits until the element's dispatcher has done all its pending work (layout, rendering,
+        /// loading) and is idle.
+        /// </summary>
+        protected void WaitForUIReady()
+        {
+            WpfUtils.WaitForIdle(InputElement.Dispatcher.Thread);
+        }
+
+        /// <summary>
         /// The element's WPF name (x:Name).
         /// </summary>
         public string Name => (InputElement as FrameworkElement)?.Name;

@@ -164,17 +164,17 @@ namespace Valbeza.SpiritAutomation
 
         public void ActivateXAxis()
         {
-            _plotControl.ActivateAxis(AxesType.XAxis);
+            _plotControl.ActivateAxis(AxesType.X);
         }
 
         public void ActivateYAxis()
         {
-            _plotControl.ActivateAxis(AxesType.YAxis);
+            _plotControl.ActivateAxis(AxesType.Y);
         }
 
         public void ActivateZAxis()
         {
-            _plotControl.ActivateAxis(AxesType.ZAxis);
+            _plotControl.ActivateAxis(AxesType.Z);
         }
 
         public bool IsXAxisSelected
@@ -260,55 +260,55 @@ namespace Valbeza.SpiritAutomation
         [UsedImplicitly]
         public void ActivateX2ndTickmarkEquation()
         {
-            Activate2ndTickmarkEquation(AxesType.XAxis);
+            Activate2ndTickmarkEquation(AxesType.X);
         }
 
         [UsedImplicitly]
         public void ActivateXMaxLimitEquation()
         {
-            ActivateMaxLimitEquation(AxesType.XAxis);
+            ActivateMaxLimitEquation(AxesType.X);
         }
 
         [UsedImplicitly]
         public void ActivateXMinLimitEquation()
         {
-            ActivateMinLimitEquation(AxesType.XAxis);
+            ActivateMinLimitEquation(AxesType.X);
         }
 
         [UsedImplicitly]
         public void ActivateYMaxLimitEquation()
         {
-            ActivateMaxLimitEquation(AxesType.YAxis);
+            ActivateMaxLimitEquation(AxesType.Y);
         }
 
         [UsedImplicitly]
         public void ActivateYMinLimitEquation()
         {
-            ActivateMinLimitEquation(AxesType.YAxis);
+            ActivateMinLimitEquation(AxesType.Y);
         }
 
         [UsedImplicitly]
         public void ActivateY2ndTickmarkEquation()
         {
-            Activate2ndTickmarkEquation(AxesType.YAxis);
+            Activate2ndTickmarkEquation(AxesType.Y);
         }
 
         [UsedImplicitly]
         public void ActivateZMinLimitEquation()
         {
-            ActivateMinLimitEquation(AxesType.ZAxis);
+            ActivateMinLimitEquation(AxesType.Z);
         }
 
         [UsedImplicitly]
         public void ActivateZ2ndTickmarkEquation()
         {
-            Activate2ndTickmarkEquation(AxesType.ZAxis);
+            Activate2ndTickmarkEquation(AxesType.Z);
         }
 
         [UsedImplicitly]
         public void ActivateZMaxLimitEquation()
         {
-            ActivateMaxLimitEquation(AxesType.ZAxis);
+            ActivateMaxLimitEquation(AxesType.Z);
         }
 
         private Plot3DLinearAxis GetAxisWidgetAxis(AxesType axisType)
@@ -334,55 +334,55 @@ namespace Valbeza.SpiritAutomation
         [SerializableMember]
         public EquationControlApi XMinLimitEquation
         {
-            get { return MinLimitEquation(AxesType.XAxis); }
+            get { return MinLimitEquation(AxesType.X); }
         }
 
         [SerializableMember]
         public EquationControlApi X2ndTickmarkEquation
         {
-            get { return SecondTickmarkEquation(AxesType.XAxis); }
+            get { return SecondTickmarkEquation(AxesType.X); }
         }
 
         [SerializableMember]
         public EquationControlApi XMaxLimitEquation
         {
-            get { return MaxLimitEquation(AxesType.XAxis); }
+            get { return MaxLimitEquation(AxesType.X); }
         }
 
         [SerializableMember]
         public EquationControlApi YMinLimitEquation
         {
-            get { return MinLimitEquation(AxesType.YAxis); }
+            get { return MinLimitEquation(AxesType.Y); }
         }
 
         [SerializableMember]
         public EquationControlApi Y2ndTickmarkEquation
         {
-            get { return SecondTickmarkEquation(AxesType.YAxis); }
+            get { return SecondTickmarkEquation(AxesType.Y); }
         }
 
         [SerializableMember]
         public EquationControlApi YMaxLimitEquation
         {
-            get { return MaxLimitEquation(AxesType.YAxis); }
+            get { return MaxLimitEquation(AxesType.Y); }
         }
 
         [SerializableMember]
         public EquationControlApi ZMinLimitEquation
         {
-            get { return MinLimitEquation(AxesType.ZAxis); }
+            get { return MinLimitEquation(AxesType.Z); }
         }
 
         [SerializableMember]
         public EquationControlApi Z2ndTickmarkEquation
         {
-            get { return SecondTickmarkEquation(AxesType.ZAxis); }
+            get { return SecondTickmarkEquation(AxesType.Z); }
         }
 
         [SerializableMember]
         public EquationControlApi ZMaxLimitEquation
         {
-            get { return MaxLimitEquation(AxesType.ZAxis); }
+            get { return MaxLimitEquation(AxesType.Z); }
         }
 
         /// <summary>
@@ -406,47 +406,47 @@ namespace Valbeza.SpiritAutomation
 
         public bool XMaxLimitEquationActive
         {
-            get { return MaxLimitEquationActive(AxesType.XAxis); }
+            get { return MaxLimitEquationActive(AxesType.X); }
         }
 
         public bool XMinLimitEquationActive
         {
-            get { return MinLimitEquationActive(AxesType.XAxis); }
+            get { return MinLimitEquationActive(AxesType.X); }
         }
 
         public bool X2ndTickmarkEquationActive
         {
-            get { return SecondTickmarkEquationActive(AxesType.XAxis); }
+            get { return SecondTickmarkEquationActive(AxesType.X); }
         }
 
         public bool YMaxLimitEquationActive
         {
-            get { return MaxLimitEquationActive(AxesType.YAxis); }
+            get { return MaxLimitEquationActive(AxesType.Y); }
         }
 
         public bool YMinLimitEquationActive
         {
-            get { return MinLimitEquationActive(AxesType.YAxis); }
+            get { return MinLimitEquationActive(AxesType.Y); }
         }
 
         public bool Y2ndTickmarkEquationActive
         {
-            get { return SecondTickmarkEquationActive(AxesType.YAxis); }
+            get { return SecondTickmarkEquationActive(AxesType.Y); }
         }
 
         public bool ZMaxLimitEquationActive
         {
-            get { return MaxLimitEquationActive(AxesType.ZAxis); }
+            get { return MaxLimitEquationActive(AxesType.Z); }
         }
 
         public bool ZMinLimitEquationActive
         {
-            get { return MinLimitEquationActive(AxesType.ZAxis); }
+            get { return MinLimitEquationActive(AxesType.Z); }
         }
 
         public bool Z2ndTickmarkEquationActive
         {
-            get { return SecondTickmarkEquationActive(AxesType.ZAxis); }
+            get { return SecondTickmarkEquationActive(AxesType.Z); }
         }
 
         private string AxisFormattedMin(AxesType axis)
@@ -461,32 +461,32 @@ namespace Valbeza.SpiritAutomation
 
         public string XAxisMin
         {
-            get { return AxisFormattedMin(AxesType.XAxis); }
+            get { return AxisFormattedMin(AxesType.X); }
         }
 
         public string XAxisMax
         {
-            get { return AxisFormattedMax(AxesType.XAxis); }
+            get { return AxisFormattedMax(AxesType.X); }
         }
 
         public string YAxisMin
         {
-            get { return AxisFormattedMin(AxesType.YAxis); }
+            get { return AxisFormattedMin(AxesType.Y); }
         }
 
         public string YAxisMax
         {
-            get { return AxisFormattedMax(AxesType.YAxis); }
+            get { return AxisFormattedMax(AxesType.Y); }
         }
 
         public string ZAxisMin
         {
-            get { return AxisFormattedMin(AxesType.ZAxis); }
+            get { return AxisFormattedMin(AxesType.Z); }
         }
 
         public string ZAxisMax
         {
-            get { return AxisFormattedMax(AxesType.ZAxis); }
+            get { return AxisFormattedMax(AxesType.Z); }
         }
 
         public CameraControlState CameraControlState

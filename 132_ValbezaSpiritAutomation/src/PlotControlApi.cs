@@ -353,16 +353,16 @@ namespace Valbeza.SpiritAutomation
         public int HorizontalMarkersCount => _plotControl.ViewModel.Markers.HorizontalMarkers.Count;
 
         [SerializableMember]
-        public bool XAxisShowTickmarks => _plotControl.RangeAxis.ShowTicks;
+        public bool XAxisShowTickmarks => RangeAxis.ShowTicks;
 
         [SerializableMember]
-        public bool XAxisShowTickmarkValues => _plotControl.RangeAxis.ShowNumbers;
+        public bool XAxisShowTickmarkValues => RangeAxis.ShowNumbers;
 
         [SerializableMember]
-        public bool YAxisShowTickmarks => _plotControl.PrimaryResultAxis.ShowTicks;
+        public bool YAxisShowTickmarks => PrimaryResultAxis.ShowTicks;
 
         [SerializableMember]
-        public bool YAxisShowTickmarkValues => _plotControl.PrimaryResultAxis.ShowNumbers;
+        public bool YAxisShowTickmarkValues => PrimaryResultAxis.ShowNumbers;
 
         /// <summary>
         /// The false argument is passed the same way to every limit editor activation in this
@@ -423,12 +423,12 @@ namespace Valbeza.SpiritAutomation
 
         public void SetXLegendPosition(int moveToIndex)
         {
-            _plotControl.MoveLegendXToIndex(moveToIndex);
+            _plotControl.XLegendPositionIndex = moveToIndex;
         }
 
         public void SetYLegendPosition(int moveToIndex)
         {
-            _plotControl.MoveLegendYToIndex(moveToIndex);
+            _plotControl.YLegendPositionIndex = moveToIndex;
         }
 
         public int YLegendPositionIndex => _plotControl.YLegendPositionIndex;
@@ -436,12 +436,12 @@ namespace Valbeza.SpiritAutomation
 
         public void SetAngularLegendPosition(int moveToIndex)
         {
-            _plotControl.MoveLegendXToIndex(moveToIndex);
+            _plotControl.XLegendPositionIndex = moveToIndex;
         }
 
         public void SetRadialLegendPosition(int moveToIndex)
         {
-            _plotControl.MoveLegendYToIndex(moveToIndex);
+            _plotControl.YLegendPositionIndex = moveToIndex;
         }
 
         public int RadialLegendPositionIndex => _plotControl.YLegendPositionIndex;
@@ -468,17 +468,17 @@ namespace Valbeza.SpiritAutomation
 
         public void SetXAxisScaling(AxisScaling axisScaling)
         {
-            RangeAxis.SetScaling(axisScaling);
+            RangeAxis.Scaling = axisScaling;
         }
 
         public void SetYAxisScaling(AxisScaling axisScaling)
         {
-            PrimaryResultAxis.SetScaling(axisScaling);
+            PrimaryResultAxis.Scaling = axisScaling;
         }
 
         public void SetRadialAxisScaling(AxisScaling axisScaling)
         {
-            PrimaryResultAxis.SetScaling(axisScaling);
+            PrimaryResultAxis.Scaling = axisScaling;
         }
 
         public double[] XMinorTickmarkValues => RangeAxis.MinorTickmarks.Values;

@@ -66,10 +66,10 @@ namespace Valbeza.SpiritAutomation
 		public string SelectedOperator => ActiveEquationControlApi.SelectedOperator;
 
 		[SerializableMember]
-		public EquationControlApi Expression => new EquationControlApi(_plotEquation.Exp);
+		public EquationControlApi Expression => new EquationControlApi((EquationControl)_plotEquation.Expression);
 
 		[SerializableMember]
-		public EquationControlApi Scaling => new EquationControlApi(_plotEquation.Scaling);
+		public EquationControlApi Scaling => new EquationControlApi((EquationControl)_plotEquation.ScalingEquation);
 
 		private bool HasPlotCalculatableError => _plotEquation.PlotCalculatableError != null;
 		[UsedImplicitly]
@@ -89,7 +89,7 @@ namespace Valbeza.SpiritAutomation
 		public int PlotErrorCount => HasPlotCalculatableError ? 1 : 0;
 
 		[UsedImplicitly]
-		public bool IsCommitted => ((IPlotEquationBase)_plotEquation).IsCommitted;
+		public bool IsCommitted => _plotEquation.IsCommitted;
 
 		[UsedImplicitly]
 		public int RegionErrorCount => _plotEquation.RegionErrorCount;

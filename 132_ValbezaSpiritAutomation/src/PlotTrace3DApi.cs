@@ -26,7 +26,7 @@ namespace Valbeza.SpiritAutomation
         {
             // Assumes the trace view model implements IHasNumberOfPoints; the cast throws
             // otherwise.
-            get { return ((IHasNumberOfPoints)_trace.ViewModel).NumberOfPoints; }
+            get { return _trace.ViewModel.NumberOfPoints; }
         }
 
         public bool IsSelected
@@ -71,9 +71,8 @@ namespace Valbeza.SpiritAutomation
         {
             get
             {
-                PlotTraceVisualData3D plotTraceVisualData3D = _trace.ViewModel.VisualData;
                 // When visual data is not yet built, the type is reported as Point.
-                return plotTraceVisualData3D == null ? TraceType3D.Point : plotTraceVisualData3D.TraceType;
+                return _trace.ViewModel.VisualData == null ? TraceType3D.Point : _trace.ViewModel.VisualDataTypeOrDefault;
             }
         }
 

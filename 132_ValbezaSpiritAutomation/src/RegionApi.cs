@@ -350,7 +350,7 @@ namespace Valbeza.SpiritAutomation
         {
             // NaN leaves the other dimension unchanged; the last argument is passed as true to all
             // three resize calls.
-            RegionBorder.ResizeElement(_control, new Size(width, double.NaN), DragMode.Width, true);
+            RegionBorder.ResizeElement(_control, new Size(width, double.NaN), DragMode.ResizeRight, true);
         }
 
         /// <summary>
@@ -359,7 +359,7 @@ namespace Valbeza.SpiritAutomation
         public void SetRegionHeight(double height)
         {
             // NaN keeps the current width, so only the height changes.
-            RegionBorder.ResizeElement(_control, new Size(double.NaN, height), DragMode.Height, true);
+            RegionBorder.ResizeElement(_control, new Size(double.NaN, height), DragMode.ResizeBottom, true);
         }
 
         /// <summary>
@@ -367,8 +367,8 @@ namespace Valbeza.SpiritAutomation
         /// </summary>
         public void SetRegionSize(double width, double height)
         {
-            // Top|Right drag mode is used to apply both dimensions in one resize.
-            RegionBorder.ResizeElement(_control, new Size(width, height), DragMode.Top | DragMode.Right, true);
+            // The top-right resize applies both dimensions in one resize.
+            RegionBorder.ResizeElement(_control, new Size(width, height), DragMode.ResizeTopRight, true);
         }
 
 

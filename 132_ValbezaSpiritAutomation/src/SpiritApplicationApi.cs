@@ -461,19 +461,19 @@ namespace Valbeza.SpiritAutomation
         public void CloseOtherTabs()
         {
             var commandWrapper = new InputBindingFunctionalityCommandWrapper((RoutedUICommand)AppCommands.CloseTabsCommand);
-            commandWrapper.Execute(CloseTabCommandEnum.CloseOthers, _spiritMainWindow);
+            commandWrapper.Execute(CloseTabCommandEnum.CloseOther, _spiritMainWindow);
         }
 
         public void CloseTabsToTheRight()
         {
             var commandWrapper = new InputBindingFunctionalityCommandWrapper((RoutedUICommand)AppCommands.CloseTabsCommand);
-            commandWrapper.Execute(CloseTabCommandEnum.CloseTabsToTheRight, _spiritMainWindow);
+            commandWrapper.Execute(CloseTabCommandEnum.CloseToTheRight, _spiritMainWindow);
         }
 
         public void CloseTabsToTheLeft()
         {
             var commandWrapper = new InputBindingFunctionalityCommandWrapper((RoutedUICommand)AppCommands.CloseTabsCommand);
-            commandWrapper.Execute(CloseTabCommandEnum.CloseTabsToTheLeft, _spiritMainWindow);
+            commandWrapper.Execute(CloseTabCommandEnum.CloseToTheLeft, _spiritMainWindow);
         }
 
         public void CloseUnchangedTabs()
@@ -708,7 +708,7 @@ namespace Valbeza.SpiritAutomation
 
             // Turns on every filter this class knows about in one command, replacing the current
             // filter rather than adding to it.
-            redefWarningsFunctionalityWrapper.Execute(WarningsTypesToShow.Warnings | WarningsTypesToShow.Redefinition | WarningsTypesToShow.CalculationTime, _spiritMainWindow);
+            redefWarningsFunctionalityWrapper.Execute(WarningsTypesToShow.All, _spiritMainWindow);
         }
 
         public void DeactivateAllWarningTypes()
@@ -726,13 +726,13 @@ namespace Valbeza.SpiritAutomation
             if (_spiritMainWindow.DisplayWarningsFilter.HasFlag(warningType))
             {
                 var unselectRedefWarningFilter =
-                    WpfHelper.CreateFunctionalityWrapper(WorksheetCommands.UpdateWarningsDisplayFilterCommand);
+                    new InputBindingFunctionalityCommandWrapper(WorksheetCommands.UpdateWarningsDisplayFilterCommand);
                 unselectRedefWarningFilter.Execute(_spiritMainWindow.DisplayWarningsFilter & ~warningType, _spiritMainWindow);
             }
             else
             {
                 var unselectRedefWarningFilter =
-                    WpfHelper.CreateFunctionalityWrapper(WorksheetCommands.UpdateWarningsDisplayFilterCommand);
+                    new InputBindingFunctionalityCommandWrapper(WorksheetCommands.UpdateWarningsDisplayFilterCommand);
                 unselectRedefWarningFilter.Execute(_spiritMainWindow.DisplayWarningsFilter | warningType, _spiritMainWindow);
 
             }

@@ -10,6 +10,7 @@ using System.Windows.Threading;
 using Valbeza.FunctionalitiesLimitation;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Text;
+using static Valbeza.Controls.Text.RichTextWithEmbeddedItem;
 using Valbeza.Controls.Worksheet;
 using Valbeza.Core;
 using Valbeza.IO;

@@ -176,7 +176,7 @@ namespace Valbeza.SpiritAutomation
 
         public void SetGridSize(GridSize gridSize)
         {
-            _pageLayout.SetGridSize(gridSize);
+            _pageLayout.GridSize = gridSize;
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace Valbeza.SpiritAutomation
         internal void SetCustomMarginInInches(double left, double top, double right, double bottom)
         {
             // A failed unit check only asserts and returns without changing the margins.
-            if (DebugTools.DevAssert(_pageLayout.PageSizeUnits == PageSizeUnits.Inch, "SetCustomMarginsInMillimeters should be used for this page size").Failed)
+            if (DebugTools.DevAssert(_pageLayout.PageSizeUnits == PageSizeUnits.Inches, "SetCustomMarginsInMillimeters should be used for this page size").Failed)
             {
                 return;
             }
@@ -200,7 +200,7 @@ namespace Valbeza.SpiritAutomation
         /// </summary>
         internal void SetCustomMarginInMillimeters(double left, double top, double right, double bottom)
         {
-            if (DebugTools.DevAssert(_pageLayout.PageSizeUnits == PageSizeUnits.Millimeter, "SetCustomMarginsInInches should be used for this page size").Failed)
+            if (DebugTools.DevAssert(_pageLayout.PageSizeUnits == PageSizeUnits.Centimeters, "SetCustomMarginsInInches should be used for this page size").Failed)
             {
                 return;
             }

@@ -25,6 +25,12 @@ namespace Valbeza.TestFramework
     PendingAcceptance = 6,
 
     /// <summary>Accepted critical test.</summary>
-    CriticalAccepted = 7
+    CriticalAccepted = 7,
+
+    /// <summary>Test that fails with an error; FeLines counts its failure as an acceptance failure.</summary>
+    Error = 8,
+
+    /// <summary>Test that fails; FeLines counts its failure as an acceptance failure.</summary>
+    Failure = 9
   }
 }

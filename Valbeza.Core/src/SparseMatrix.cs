@@ -20,6 +20,12 @@ namespace Valbeza.Matrices
             set { _itemMap[position] = value; }
         }
 
+        public T this[int row, int column]
+        {
+            get { return this[new TableCoordinate(row, column)]; }
+            set { this[new TableCoordinate(row, column)] = value; }
+        }
+
         public int PopulatedCount
         {
             get { return _itemMap.Count; }

@@ -31,5 +31,21 @@ namespace Valbeza.License
         /// The host id the licensing library computes for this machine, or null.
         /// </summary>
         string GetHostId();
+
+        /// <summary>
+        /// What the granted licence says about itself; null when none is granted.
+        /// </summary>
+        LicenseInfo GetLicenseInfo();
+
+        /// <summary>
+        /// Borrows the licence checked out from a server until <paramref name="returnDate"/>;
+        /// false when the server does not lend it.
+        /// </summary>
+        bool BorrowLicense(DateTime returnDate);
+
+        /// <summary>
+        /// Gives a borrowed licence back to its server.
+        /// </summary>
+        void ReturnBorrowedLicense();
     }
 }

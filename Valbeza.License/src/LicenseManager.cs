@@ -6,6 +6,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows;
+using System.Windows.Threading;
 
 namespace Valbeza.License
 {
@@ -21,6 +22,8 @@ namespace Valbeza.License
         private LicenseType _licenseType = LicenseType.NotLicensed;
         private DateTime? _expirationDate;
         private bool _checkedOut;
+        private DateTime? _borrowedUntil;
+        private DispatcherTimer _refreshTimer;
 
         private LicenseManager(ILicenseProvider provider, ResourceDictionary messages)
         {
@@ -58,6 +61,131 @@ namespace Valbeza.License
         public int? DaysLeft => _checkedOut && _expirationDate.HasValue
             ? Math.Max(0, (int)(_expirationDate.Value.Date - DateTime.Today).TotalDays)
             : (int?)null;
+
+        /// <summary>
+        /// The expiration date of the checked-out licence; null for none or one without end.
+        /// </summary>
+        public DateTime? ExpirationDate => _checkedOut ? _expirationDate : null;
+
+        public DateTime? IssueDate => Info?.IssueDate;
+
+        public string ProductCode => Info?.ProductCode;
+
+        public string SalesOrderNumber => Info?.SalesOrderNumber;
+
+        public string CustomerNumber => Info?.CustomerNumber;
+
+        public string ServiceContractNumber => Info?.ServiceContractNumber;
+
+        private LicenseInfo Info => _checkedOut ? _provider.GetLicenseInfo() : null;
+
+        /// <summary>
+        /// The host id of this machine, as the licence source computes it.
+        /// </summary>
+        public string HostId => _provider.GetHostId();
+
+        /// <summary>
+        /// Where the licence is asked for (the licence settings).
+        /// </summary>
+        public LicenseSourceInfo LicenseSourceInfo => new LicenseSourceInfo(LicenseSource.UriType, LicenseSource.Path);
+
+        public LicenseBorrowStatus LicenseBorrowStatus =>
+            _borrowedUntil != null ? LicenseBorrowStatus.BorrowedFromLicenseServer
+            : _checkedOut && LicenseSource.UriType == LicenseUriType.Server ? LicenseBorrowStatus.CanBeBorrowed
+            : LicenseBorrowStatus.CannotBeBorrowed;
+
+        /// <summary>
+        /// When a borrowed licence goes back to its server; null when none is borrowed.
+        /// </summary>
+        public DateTime? BorrowedUntil => _borrowedUntil;
+
+        /// <summary>
+        /// Borrows the licence from its server until <paramref name="returnDate"/>, when it can be
+        /// borrowed and the server lends it.
+        /// </summary>
+        public void BorrowLicense(DateTime returnDate)
+        {
+            if (LicenseBorrowStatus == LicenseBorrowStatus.CanBeBorrowed && _provider.BorrowLicense(returnDate))
+            {
+                _borrowedUntil = returnDate;
+                LicenseStatusChanged?.Invoke();
+            }
+        }
+
+        /// <summary>
+        /// Gives a borrowed licence back to its server.
+        /// </summary>
+        public void ReturnLicense()
+        {
+            if (_borrowedUntil != null)
+            {
+                _provider.ReturnBorrowedLicense();
+                _borrowedUntil = null;
+                LicenseStatusChanged?.Invoke();
+            }
+        }
+
+        /// <summary>
+        /// Seconds between two checks of the licence with its source; 0 for none.
+        /// </summary>
+        public int LicenseRefreshInterval
+        {
+            get => _refreshTimer == null ? 0 : (int)_refreshTimer.Interval.TotalSeconds;
+            set
+            {
+                _refreshTimer?.Stop();
+                _refreshTimer = null;
+                if (value > 0)
+                {
+                    _refreshTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(value) };
+                    _refreshTimer.Tick += (sender, args) => RefreshLicense();
+                    _refreshTimer.Start();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Forgets where the licence comes from; the program then runs unlicensed.
+        /// </summary>
+        public void ResetLicenseSettings()
+        {
+            SetLicenseSource(LicenseType.NotLicensed, LicenseUriType.Undefined, null);
+        }
+
+        /// <summary>
+        /// Takes the licence from a licence file and checks it out.
+        /// </summary>
+        public void SetLicenseFile(string filename)
+        {
+            SetLicenseSource(LicenseType.PC, LicenseUriType.License_File, filename);
+        }
+
+        /// <summary>
+        /// Takes the licence from a licence server and checks it out.
+        /// </summary>
+        public void SetEnterpriseLicenseServer(string host, uint port)
+        {
+            SetLicenseSource(LicenseType.PC, LicenseUriType.Server, port + "@" + host);
+        }
+
+        /// <summary>
+        /// Runs without a licence.
+        /// </summary>
+        public void SetNoLicense()
+        {
+            SetLicenseSource(LicenseType.NotLicensed, LicenseUriType.Undefined, null);
+        }
+
+        private void SetLicenseSource(LicenseType licenseType, LicenseUriType uriType, string path)
+        {
+            ReturnLicense();
+            ReleaseLicense(false);
+            LicenseSource.Save(licenseType, uriType, path);
+            if (licenseType != LicenseType.NotLicensed)
+            {
+                RefreshLicense();
+            }
+        }
 
         public bool IsEngNb => false;
 

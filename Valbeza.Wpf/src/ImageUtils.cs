@@ -296,5 +296,19 @@ namespace Valbeza.Wpf
                 return builder.ToString();
             }
         }
+
+        /// <summary>
+        /// The bytes that hexadecimal digits (two a byte, as <see cref="BitmapToB16String"/> writes
+        /// them) stand for.
+        /// </summary>
+        public static byte[] B16StringToBytes(string b16)
+        {
+            var bytes = new byte[b16.Length / 2];
+            for (var i = 0; i < bytes.Length; i++)
+            {
+                bytes[i] = Convert.ToByte(b16.Substring(2 * i, 2), 16);
+            }
+            return bytes;
+        }
     }
 }

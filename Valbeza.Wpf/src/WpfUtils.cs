@@ -134,6 +134,15 @@ namespace Valbeza.Wpf
             return Ancestors(dependencyObject, includeSelf).OfType<T>().FirstOrDefault();
         }
 
+        /// <summary>
+        /// The first visual ancestor of type <typeparamref name="T"/> below the first ancestor of
+        /// type <typeparamref name="TLimit"/>; null when there is none before the limit.
+        /// </summary>
+        public static T TryFindVisualAncestorLimited<T, TLimit>(this DependencyObject dependencyObject) where T : class where TLimit : class
+        {
+            return Ancestors(dependencyObject, false).TakeWhile(ancestor => !(ancestor is TLimit)).OfType<T>().FirstOrDefault();
+        }
+
         public static T TryFindAncestorIncludingSelf<T>(this DependencyObject dependencyObject, bool includeSelf = true) where T : class
         {
             return Ancestors(dependencyObject, includeSelf).OfType<T>().FirstOrDefault();
@@ -257,6 +266,20 @@ namespace Valbeza.Wpf
                     yield return descendant;
                 }
             }
+        }
+
+        /// <summary>
+        /// The first visual descendant of type <typeparamref name="T"/> named
+        /// <paramref name="name"/>, or null. With <paramref name="applyTemplate"/> the element's
+        /// template is applied first, so that the parts it creates are found too.
+        /// </summary>
+        public static T GetNamedDescendant<T>(this DependencyObject element, string name, bool applyTemplate) where T : FrameworkElement
+        {
+            if (applyTemplate)
+            {
+                (element as FrameworkElement)?.ApplyTemplate();
+            }
+            return element.GetDescendantsOfType<T>(true).FirstOrDefault(descendant => descendant.Name == name);
         }
 
         /// <summary>

@@ -515,6 +515,16 @@ namespace Valbeza.Controls.ExcelComponent.Model
             return chartType;
         }
 
+        /// <summary>
+        /// The chart type an identifier names whether or not it is indexed (the unindexed type when
+        /// it names both); Invalid when it names none.
+        /// </summary>
+        internal static ChartWrapperType IdentifierToChartType(string identifier)
+        {
+            var chartType = IdentifierToChartType(identifier, null);
+            return chartType.IsValidType() ? chartType : IdentifierToChartType(identifier, 1);
+        }
+
         internal bool TraceAffectsCalcData(IChartTraceCalculatable trace)
         {
             // A trace counts when it owns an error reported for this wrapper, or when its status

@@ -5,6 +5,7 @@ using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.ExcelComponent.View;
 using Valbeza.Controls.Mathboard;
+using Rl = System.String;
 
 namespace Valbeza.Controls.ExcelComponent.Model
 {

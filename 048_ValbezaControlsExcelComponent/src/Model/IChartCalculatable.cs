@@ -6,7 +6,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
     /// A calculatable that the chart component owns itself (a trace or its limits), as opposed to
     /// an expression of the component that it wraps.
     /// </summary>
-    internal interface IChartCalculatable : ICalculatable
+    internal interface IChartCalculatable : IOleBaseComponentCalculatableChild
     {
     }
 
@@ -14,7 +14,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
     /// The calculatables of the chart's axis limits (before and after the traces); their engine
     /// errors are handled by the limits rather than passed on as child errors.
     /// </summary>
-    internal interface IChartMinMaxCommon : ICalculatable
+    internal interface IChartMinMaxCommon : IOleBaseComponentCalculatableChild
     {
     }
 }

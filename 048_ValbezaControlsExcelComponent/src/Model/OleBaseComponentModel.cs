@@ -505,8 +505,36 @@ namespace Valbeza.Controls.ExcelComponent.Model
             {
                 OleContainerItemAdded(containerItem);
             }
+            // Every calculatable item gets its wrapper, hidden or not, before the child manager
+            // hears of it.
+            items.OfType<ICalculatable>().Each(calc => CreateCalculatableWrapper(calc, false));
             base.AddItems(items); 
         }
+
+        protected override void RemoveItems(IEnumerable<IWhiteboardItem> items)
+        {
+            base.RemoveItems(items);
+            items.OfType<ICalculatable>().Each(RemoveCalculatableWrapper);
+        }
+
+        /// <summary>
+        /// The child manager follows the items; the engine hears of each one through its wrapper.
+        /// </summary>
+        protected override CalculatableChildHider InitializeChildManager()
+        {
+            return new CalculatableChildHider(WhiteboardItems,
+                calc => FireCalculatableAdded(LookupCalculatableWrapper(calc)),
+                calc => FireCalculatableRemoved(LookupCalculatableWrapper(calc)),
+                calc => FireCalculatableMoved(LookupCalculatableWrapper(calc)),
+                true);
+        }
+
+        /// <summary>
+        /// The children the engine calculates inside the component: those connected to the engine,
+        /// in commit order, each as its wrapper.
+        /// </summary>
+        public override IEnumerable<ICalculatable> CalculatableChildren
+            => CalculatablesConnectedToTheEngine.Select(LookupCalculatableWrapper).ToList();
 
         /// <summary>
         /// Assumes every calculatable item has a wrapper that is an

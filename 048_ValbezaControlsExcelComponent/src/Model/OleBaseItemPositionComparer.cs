@@ -7,7 +7,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
     /// <summary>
     /// Orders items by the location stored for them inside the OLE component by the item manager.
     /// </summary>
-    class OleBaseItemPositionComparer : PositionComparer
+    class OleBaseItemPositionComparer : PositionComparer, IWhiteboardItemPositionComparer
     {
         // No virtual point space.
         public new int Compare(IWhiteboardItem itemOne, IWhiteboardItem itemTwo)

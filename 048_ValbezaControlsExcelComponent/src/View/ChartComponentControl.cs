@@ -17,6 +17,8 @@ using Valbeza.PersistentData;
 using Valbeza.PersistentDataObjects;
 using Valbeza.Serialization;
 using Valbeza.Wpf;
+// The chart component's regions are of the spreadsheet component's region type (its items include the chart container).
+using chartComponentRegionType = Valbeza.PersistentData.excelComponentRegionType;
 
 namespace Valbeza.Controls.ExcelComponent.View
 {
@@ -207,6 +209,12 @@ namespace Valbeza.Controls.ExcelComponent.View
             return retVal;
         }
 
+        /// <summary>The help context of a chart identifier, for example "ChartComponentControl.Xmin".</summary>
+        private string GetHelpContextForChild(string identifier)
+        {
+            return $"{GetInternalHelpContext()}.{identifier}";
+        }
+
         private void CanInsertAxisExpression(object sender, CanExecuteRoutedEventArgs args)
         {
             args.CanExecute = _chartViewModel.CanInsertInputExpression;
@@ -254,7 +262,7 @@ namespace Valbeza.Controls.ExcelComponent.View
             }
 
             string axisExpression = ChartComponentCalculatableWrapper.ConstructAxisExpression(chartType, currentTraceIndex);
-            InsertNewOleComponentExpression(axisExpression);
+            InsertNewOleComponentExpression(axisExpression, true);
         }
 
         /// <summary>

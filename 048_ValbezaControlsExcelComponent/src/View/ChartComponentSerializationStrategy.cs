@@ -2,6 +2,8 @@ using Valbeza.PersistentData;
 using Valbeza.PersistentDataObjects;
 using Valbeza.Serialization;
 using Valbeza.Controls.Core;
+// The chart component's regions are of the spreadsheet component's region type (its items include the chart container).
+using chartComponentRegionType = Valbeza.PersistentData.excelComponentRegionType;
 
 namespace Valbeza.Controls.ExcelComponent.View
 {

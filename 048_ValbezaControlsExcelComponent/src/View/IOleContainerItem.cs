@@ -7,7 +7,7 @@ namespace Valbeza.Controls.ExcelComponent.View
     /// <summary>
     /// Public interface for Ole containers that have a ICalculationComponent inside.
     /// </summary>
-    public interface IOleContainerItem : IOleContainer
+    public interface IOleContainerItem : IOleContainer, Valbeza.Controls.Core.IWhiteboardItem
     {
         #region Properites
 

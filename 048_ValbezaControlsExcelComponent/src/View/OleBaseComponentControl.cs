@@ -670,6 +670,37 @@ namespace Valbeza.Controls.ExcelComponent.View
         }
         #endregion
 
+        #region Persistent data epilogs
+
+        /// <summary>
+        /// Finishes reading the component once its regions are set: it takes back the
+        /// hide-from-calculation state its data carries, and its strategy hands the results to the
+        /// wrappers.
+        /// </summary>
+        protected void DeserializeRegionsEpilog(Valbeza.Serialization.IDeS11NProvider deS11NProvider, object data)
+        {
+            if (data is Valbeza.PersistentDataObjects.ICalculationHideable hideable)
+            {
+                HideFromCalculationContext = hideable.IsCalculationDisabled;
+            }
+            DeserializationStrategy.DeserializeRegionsEpilog(null);
+        }
+
+        /// <summary>
+        /// Finishes writing the component once its regions are written: its data records whether
+        /// it is hidden from calculation, and its strategy hands the results to the wrappers.
+        /// </summary>
+        protected void SerializeRegionsEpilog(Valbeza.Serialization.IS11NProvider s11NProvider, object data)
+        {
+            if (data is Valbeza.PersistentData.excelComponentType excelData)
+            {
+                excelData.disablecalc = HideFromCalculationContext;
+            }
+            SerializationStrategy.SerializeRegionsEpilog(null);
+        }
+
+        #endregion
+
         #region WhiteboardItemsForXamlSerialization
 
         /// <summary>
@@ -843,8 +874,8 @@ namespace Valbeza.Controls.ExcelComponent.View
             foreach (IOleBaseComponentCalculatableWrapper oleBaseComponentCalculatableWrapper in wrappers)
             {
                 ResultManager.Instance.ReplaceCalculatableAndResult(
-                    oleCalculatable: oleBaseComponentCalculatableWrapper.WrappedCalculatable,
-                    newResultOwner: oleBaseComponentCalculatableWrapper);
+                    oleBaseComponentCalculatableWrapper.WrappedCalculatable,
+                    oleBaseComponentCalculatableWrapper);
             }
         }
     }

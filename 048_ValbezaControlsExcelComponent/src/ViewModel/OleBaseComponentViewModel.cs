@@ -553,6 +553,26 @@ namespace Valbeza.Controls.ExcelComponent.ViewModel
          return ExpandSectionIfNeeded(new[] { item });
       }
 
+      /// <summary>
+      /// Shows a hidden section that holds any of the items, so they are never focused or selected
+      /// out of sight. Returns whether a section was shown.
+      /// </summary>
+      private bool ExpandSectionIfNeeded(IEnumerable<IWhiteboardItem> items)
+      {
+         bool expanded = false;
+         if (!IsInputSectionVisible && items.Any(InputItems.Contains))
+         {
+            SetInputSectionVisibilityState(true);
+            expanded = true;
+         }
+         if (!IsOutputSectionVisible && OutputSectionExists && items.Any(OutputItems.Contains))
+         {
+            SetOutputSectionVisibilityState(true);
+            expanded = true;
+         }
+         return expanded;
+      }
+
       private void DeselectItems()
       {
          if (HasSelectedItems)
@@ -1810,6 +1830,17 @@ namespace Valbeza.Controls.ExcelComponent.ViewModel
                base.SetItemLocation(item, newPositionSurfaceRelative);
             }
          }
+      }
+
+      /// <summary>
+      /// The state a resize changes, for its undo: sizes, the container's place and size, the
+      /// heights of the sections shown (0 for a hidden one) and where every other item stands.
+      /// </summary>
+      private IResizeData FillOleComponentResizeData(Size oldSize)
+      {
+         return new OleComponentResizeData(oldSize, MinimumSize, OleContainerItemTop, OleContainerItemWidth, OleContainerItemHeight,
+            InputSectionActualHeight, OutputSectionActualHeight,
+            WhiteboardItems.Where(item => item != OleContainerItem).ToDictionary(item => item, GetItemLocation));
       }
 
       public IResizeData StoreResizeData(Size oldSize, Size newSize)

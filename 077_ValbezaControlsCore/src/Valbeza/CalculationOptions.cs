@@ -107,6 +107,11 @@ namespace Valbeza
         /// </summary>
         public string SymbolicEngineType { get; set; }
 
+        /// <summary>
+        /// True when the symbolic engine the worksheet asked for was replaced by another one.
+        /// </summary>
+        public bool EngineTypeAutoCorrected { get; set; }
+
         public bool BinOctHexMode
         {
             get { return _binOctHexMode; }

@@ -28,6 +28,13 @@ namespace Valbeza.Controls.Mathboard
             Hookup();
         }
 
+        protected MathboardViewModel(IMathboardModel model, IAlignmentGrid grid)
+            : base(model, grid)
+        {
+            _mathboardModel = model;
+            Hookup();
+        }
+
         /// <summary>Copy constructor for Clone; the model is the clone the base made.</summary>
         protected MathboardViewModel(MathboardViewModel original)
             : base(original)
@@ -115,7 +122,7 @@ namespace Valbeza.Controls.Mathboard
         #region Calculation
 
         /// <summary>Commits every calculatable region of the board.</summary>
-        public void Commit()
+        public virtual void Commit()
         {
             _mathboardModel.CalculatableChildren.ToList().Each(calculatable => calculatable.Commit());
         }

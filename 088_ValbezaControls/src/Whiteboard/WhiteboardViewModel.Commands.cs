@@ -78,6 +78,60 @@ namespace Valbeza.Controls.Whiteboard
         }
 
         /// <summary>
+        /// Inserts empty lines at the crosshair line: the items below it (and those on it unless
+        /// ignoreItemsOnCurrentLine) move down by the lines; pushInsertionPoint moves the crosshair
+        /// down with them, past the item it must stay clear of (a component's embedded object)
+        /// when it would land on it.
+        /// </summary>
+        public class InsertSpaceCommand : WhiteboardCommand
+        {
+            readonly PushItemsDownCommand _pushItems;
+            readonly int _numberOfLines;
+            readonly bool _pushInsertionPoint;
+            readonly IWhiteboardItem _itemKeptClearOfCrosshair;
+            bool _itemsMoved;
+
+            public InsertSpaceCommand(IWhiteboardViewModel viewModel, int numberOfLines, bool pushInsertionPoint, bool ignoreItemsOnCurrentLine,
+                IWhiteboardItem itemKeptClearOfCrosshair = null)
+                : base(viewModel, "Insert Space")
+            {
+                var y = viewModel.InsertionPoint.Y;
+                var itemsToPush = viewModel.WhiteboardItems.Where(item => ignoreItemsOnCurrentLine
+                    ? viewModel.GetItemRect(item).Top.IsGreaterThan(y)
+                    : viewModel.GetItemRect(item).Bottom.IsGreaterThan(y)).ToList();
+                _pushItems = new PushItemsDownCommand(viewModel, numberOfLines, itemsToPush);
+                _numberOfLines = numberOfLines;
+                _pushInsertionPoint = pushInsertionPoint;
+                _itemKeptClearOfCrosshair = itemKeptClearOfCrosshair;
+            }
+
+            public override bool Do()
+            {
+                base.Do();
+                var insertionPoint = _viewModel.InsertionPoint;
+                _itemsMoved = _pushItems.Do();
+                if (!_pushInsertionPoint)
+                    return _itemsMoved;
+                var pushed = new Point(insertionPoint.X, insertionPoint.Y + _numberOfLines * _viewModel.Grid.GridCellSize.Height);
+                if (_itemKeptClearOfCrosshair != null && _viewModel.WhiteboardItems.Contains(_itemKeptClearOfCrosshair))
+                {
+                    var rect = _viewModel.GetItemRect(_itemKeptClearOfCrosshair);
+                    if (rect.Contains(pushed))
+                        pushed = _viewModel.Grid.GetNearestIntersectionInDirection(new Point(pushed.X, rect.Bottom), Direction.Down);
+                }
+                _viewModel.InsertionPoint = pushed;
+                return true;
+            }
+
+            public override void Undo()
+            {
+                if (_itemsMoved)
+                    _pushItems.Undo();
+                base.Undo();
+            }
+        }
+
+        /// <summary>
         /// Moves each item by its own offset, as the overlap separator computed them.
         /// </summary>
         public class SeparateOverlappedItemsCommand : WhiteboardCommand

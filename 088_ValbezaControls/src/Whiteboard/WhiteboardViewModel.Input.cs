@@ -113,6 +113,19 @@ namespace Valbeza.Controls.Whiteboard
         }
 
         /// <summary>
+        /// Where Enter puts the crosshair: on the grid line below the active or selected items, at
+        /// their left edge (one line down when there are none).
+        /// </summary>
+        protected Point GetInsertionPointAfterCarriageReturn()
+        {
+            var items = ActiveOrSelectedItems.Where(WhiteboardItems.Contains).ToList();
+            if (items.Count == 0)
+                return Grid.GetNextIntersection(InsertionPoint, Direction.Down);
+            var below = new Point(items.Min(item => GetItemRect(item).Left), GetLowestItemEdge(items));
+            return Grid.GetNearestIntersectionInDirection(below, Direction.Down);
+        }
+
+        /// <summary>
         /// The point navigation starts from: the edge of the active item facing the direction, or
         /// the insertion point.
         /// </summary>
@@ -462,16 +475,7 @@ namespace Valbeza.Controls.Whiteboard
         /// </summary>
         public virtual void InsertVerticalSpace(int numberOfLines, bool pushInsertionPoint, bool ignoreItemsOnCurrentLine)
         {
-            var y = InsertionPoint.Y;
-            var items = WhiteboardItems.Where(item => ignoreItemsOnCurrentLine
-                ? GetItemTop(item).IsGreaterThan(y)
-                : GetItemBottom(item).IsGreaterThan(y)).ToList();
-            using (new CommandScope("Insert Space"))
-            {
-                new PushItemsDownCommand(this, numberOfLines, items).Execute();
-            }
-            if (pushInsertionPoint)
-                InsertionPoint = new Point(InsertionPoint.X, y + numberOfLines * Grid.GridCellSize.Height);
+            new InsertSpaceCommand(this, numberOfLines, pushInsertionPoint, ignoreItemsOnCurrentLine).Execute();
         }
 
         /// <summary>Pulls the items below the crosshair up into the empty lines below it.</summary>
@@ -536,19 +540,19 @@ namespace Valbeza.Controls.Whiteboard
 
         public bool CanSeparateOverlappedItems(Dimension dimension)
         {
-            return CreateSeparator(dimension).CanSeparate();
+            return ItemsOverlapped(HasSelectedItems ? _selectedItems.ToList() : WhiteboardItems.ToList());
+        }
+
+        /// <summary>Whether at least two of the items overlap, as this board places them.</summary>
+        protected virtual bool ItemsOverlapped(IEnumerable<IWhiteboardItem> items)
+        {
+            return WhiteboardItemMgr.ItemsOverlapped(items);
         }
 
         public void SeparateOverlappedItems(Dimension dimension)
         {
             var items = HasSelectedItems ? _selectedItems.ToList() : WhiteboardItems.ToList();
             CreateSeparateOverlappedItemsCommand(items, dimension).Execute();
-        }
-
-        IWhiteboardItemsSeparator CreateSeparator(Dimension dimension)
-        {
-            var items = HasSelectedItems ? _selectedItems.ToList() : WhiteboardItems.ToList();
-            return new WhiteboardItemsSeparator(items, dimension, Grid, WhiteboardItemMgr);
         }
 
         protected virtual SeparateOverlappedItemsCommand CreateSeparateOverlappedItemsCommand(IEnumerable<IWhiteboardItem> itemsToSeparate, Dimension dimension)

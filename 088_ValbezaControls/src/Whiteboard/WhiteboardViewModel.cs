@@ -77,15 +77,26 @@ namespace Valbeza.Controls.Whiteboard
             _contentHeight = original._contentHeight;
             _minimumSize = original._minimumSize;
             _maximumSize = original._maximumSize;
-            Initialize();
+            Initialize(false);
         }
 
-        void Initialize()
+        /// <summary>
+        /// The items a copy starts with are wired by PostClone, once every constructor has run: the
+        /// item handlers of a subclass read state that its own constructor sets.
+        /// </summary>
+        void Initialize(bool wireItems = true)
         {
             UpdateGridArea();
             WhiteboardItems.RangeChanged += HandleItemsCollectionChanged;
-            WhiteboardItems.ToList().Each(HandleItemAdded);
+            if (wireItems)
+                WhiteboardItems.ToList().Each(HandleItemAdded);
             SetupCommandBindings();
+        }
+
+        /// <summary>Completes a copy made by the copy constructor: wires the items it started with.</summary>
+        protected virtual void PostClone()
+        {
+            WhiteboardItems.ToList().Each(HandleItemAdded);
         }
 
         #endregion
@@ -171,7 +182,7 @@ namespace Valbeza.Controls.Whiteboard
             ResizeAndNotify(WhiteboardItems, ContentSize);
         }
 
-        public void AddItemAtLocation(IWhiteboardItem item, Point location)
+        public virtual void AddItemAtLocation(IWhiteboardItem item, Point location)
         {
             _whiteboardModel.AddItemAtLocation(item, location);
             ResizeAndNotify(new[] { item }, ContentSize);
@@ -210,7 +221,7 @@ namespace Valbeza.Controls.Whiteboard
             WhiteboardItemMgr.SetSize(item, size, dragMode);
         }
 
-        public Rect GetItemRect(IWhiteboardItem item) => WhiteboardItemMgr.GetItemRect(item);
+        public virtual Rect GetItemRect(IWhiteboardItem item) => WhiteboardItemMgr.GetItemRect(item);
 
         public double GetItemTop(IWhiteboardItem item) => GetItemRect(item).Top;
 
@@ -218,12 +229,20 @@ namespace Valbeza.Controls.Whiteboard
 
         public double GetItemRightEdge(IWhiteboardItem item) => GetItemRect(item).Right;
 
+        /// <summary>The lowest bottom edge of the items (0 for none).</summary>
+        protected double GetLowestItemEdge(IEnumerable<IWhiteboardItem> items) =>
+            items.Select(GetItemBottom).Where(bottom => bottom.IsValid()).DefaultIfEmpty(0).Max();
+
+        /// <summary>The rightmost right edge of the items (0 for none).</summary>
+        protected double GetRightMostItemEdge(IEnumerable<IWhiteboardItem> items) =>
+            items.Select(GetItemRightEdge).Where(right => right.IsValid()).DefaultIfEmpty(0).Max();
+
         public bool GetItemIgnoreForHorizontalMovementAndWidth(IWhiteboardItem item) =>
             WhiteboardItemMgr.GetIgnoreForHorizontalMovementAndWidth(item);
 
         public bool GetItemIsInPasting(IWhiteboardItem item) => WhiteboardItemMgr.GetItemIsInPasting(item);
 
-        public IEnumerable<IWhiteboardItem> SortItemsByLocation(IEnumerable<IWhiteboardItem> items, bool descending) =>
+        public virtual IEnumerable<IWhiteboardItem> SortItemsByLocation(IEnumerable<IWhiteboardItem> items, bool descending) =>
             WhiteboardItemMgr.SortItemsByLocation(items, descending);
 
         /// <summary>
@@ -256,7 +275,7 @@ namespace Valbeza.Controls.Whiteboard
         /// All descendants of the items, walking into nested whiteboards instead of returning them;
         /// a container whose type is listed is returned as an item and not walked into.
         /// </summary>
-        public static IEnumerable<IWhiteboardItem> RecursivelyEnumerateDescendantsIgnoringTypes(IEnumerable<IWhiteboardItem> items, Type[] typesNotToWalkInto)
+        public static IEnumerable<IWhiteboardItem> RecursivelyEnumerateDescendantsIgnoringTypes(IEnumerable<IWhiteboardItem> items, params Type[] typesNotToWalkInto)
         {
             foreach (var item in items)
             {
@@ -273,7 +292,7 @@ namespace Valbeza.Controls.Whiteboard
             }
         }
 
-        public IEnumerable<IWhiteboardItem> RecursivelyEnumerateDescendantItemssBypassWhiteboard()
+        public virtual IEnumerable<IWhiteboardItem> RecursivelyEnumerateDescendantItemssBypassWhiteboard()
         {
             return RecursivelyEnumerateDescendantsIgnoringTypes(WhiteboardItems, new Type[0]);
         }

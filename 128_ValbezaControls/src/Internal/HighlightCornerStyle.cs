@@ -9,6 +9,8 @@ namespace Valbeza.Controls.Internal
         Left,
         // A square frame drawn with the border color around the element (the include region's
         // error frame).
-        LargerFrame
+        LargerFrame,
+        // Square, the frame of the whole element (an OLE component's error frame).
+        ElementWidth
     }
 }

@@ -53,6 +53,36 @@ namespace Spirit
             PreventTextWrapping();
         }
 
+        private bool _isSubscript;
+
+        /// <summary>
+        /// True while the text at the caret is subscripted, so that what is typed there is too; each
+        /// change is told through PropertyChanged ("IsSubscript").
+        /// </summary>
+        public bool IsSubscript
+        {
+            get => _isSubscript;
+            private set
+            {
+                if (_isSubscript == value)
+                    return;
+                _isSubscript = value;
+                FirePropertyChanged(nameof(IsSubscript));
+            }
+        }
+
+        private void UpdateIsSubscript()
+        {
+            IsSubscript = Selection.Start.Parent is SubscriptRun
+                          || Equals(Selection.GetPropertyValue(Inline.BaselineAlignmentProperty), BaselineAlignment.Subscript);
+        }
+
+        protected override void HandleSelectionChanged(object sender, EventArgs args)
+        {
+            base.HandleSelectionChanged(sender, args);
+            UpdateIsSubscript();
+        }
+
 
         [SuppressMessage("ReSharper", "UnusedParameter.Local")]
         private void AddCommandsHandler()
@@ -365,6 +395,7 @@ namespace Spirit
                     ToggleRunElementAccordingToScriptState(args);
                     _changeLevel--;
                 }
+                UpdateIsSubscript();
             }
         }
 

@@ -59,8 +59,23 @@ namespace Hex
         /// </summary>
         public bool TryName(string name, out object value)
         {
-            return (TryMember(null, "mc_" + name, out value) || TryMember(null, name, out value)) && !(value is Delegate);
+            double d;
+            if ((TryMember(null, "mc_" + name, out value) || TryMember(null, name, out value)) && !(value is Delegate))
+                return true;
+            if (!s_system.TryGetValue(name, out d))
+                return false;
+            value = NumVal.RealDv(d);
+            return true;
         }
+
+        /// <summary>
+        /// The worksheet's system variables at their default values: the host's settings of them
+        /// (IBuiltin.SetVariable) stay with the front end and do not reach this stand-in.
+        /// </summary>
+        static readonly Dictionary<string, double> s_system = new Dictionary<string, double>
+        {
+            { "mc_ORIGIN", 0 }, { "mc_TOL", 1e-3 }, { "mc_CTOL", 1e-3 },
+        };
 
         /// <summary>
         /// The member name of the module imported under prefix, or of any module when prefix is
@@ -370,6 +385,11 @@ namespace Hex
             PCons c = e as PCons;
             if (c == null) return e == null ? "()" : Convert.ToString(e, CultureInfo.InvariantCulture);
             string op = Name(c.hd);
+            // v[i: the element of v at index i, counted from ORIGIN.
+            if (op == "subscript")
+                return Expr(List(new Sym { Name = "op_elem_1" }, c.tl.hd, new Sym { Name = "mc_ORIGIN" }, c.tl.tl.hd), bound, free, mods);
+            if (op == "solveblock")
+                return SolveBlockExpr(c.tl, bound, free, mods);
             StringBuilder sb = new StringBuilder("(");
             if (op != null && (s_forms.Contains(op) || s_operators.ContainsKey(op) || s_comparisons.ContainsKey(op)))
             {
@@ -387,6 +407,51 @@ namespace Hex
                 c = c.tl;
             }
             for (; c != null; c = c.tl) sb.Append(' ').Append(Expr(c.hd, bound, free, mods));
+            return sb.Append(')').ToString();
+        }
+
+        static PCons List(params object[] items)
+        {
+            PCons l = null;
+            for (int i = items.Length - 1; i >= 0; i--) l = new PCons(items[i], l);
+            return l;
+        }
+
+        /// <summary>
+        /// The algorithm keywords that may follow the solver's name; EfiSolver uses one method for
+        /// each, so they are dropped.
+        /// </summary>
+        static readonly HashSet<string> s_algorithms = new HashSet<string> { "smart", "linear", "levmar", "conjgrad", "sqp", "interpoint", "activeset", "mstart", "optim" };
+
+        /// <summary>
+        /// A solve block, (solveblock (fragment E) ... (find x ...)), as region source: its
+        /// fragments (guess values and other definitions, constraints) without their wrappers and
+        /// then its solver; the names the block defines are bound inside it.
+        /// </summary>
+        static string SolveBlockExpr(PCons items, HashSet<string> bound, List<string> free, ModuleTable mods)
+        {
+            HashSet<string> inner = new HashSet<string>(bound);
+            StringBuilder sb = new StringBuilder("(solveblock");
+            for (PCons p = items; p != null; p = p.tl)
+            {
+                // A fragment of math still incomplete, (fragment nil), gives the block nothing.
+                PCons item = p.hd as PCons;
+                if (item != null && Name(item.hd) == "fragment") item = item.tl.hd as PCons;
+                if (item == null) continue;
+                if (p.tl == null)
+                {
+                    sb.Append(" (").Append(Name(item.hd));
+                    for (PCons a = item.tl; a != null; a = a.tl)
+                        if (!s_algorithms.Contains(Name(a.hd) ?? "")) sb.Append(' ').Append(Expr(a.hd, inner, free, mods));
+                    sb.Append(')');
+                }
+                else if (Name(item.hd) == "define")
+                {
+                    sb.Append(" (define ").Append(Name(item.tl.hd)).Append(' ').Append(Expr(item.tl.tl.hd, inner, free, mods)).Append(')');
+                    inner.Add(Name(item.tl.hd));
+                }
+                else sb.Append(' ').Append(Expr(item, inner, free, mods));
+            }
             return sb.Append(')').ToString();
         }
 
@@ -454,6 +519,7 @@ namespace Hex
                     if (env.Modules.TryMember(Name(c.tl.hd), Name(c.tl.tl.hd), out v)) return v;
                     throw new Error("undefined_variable\t" + Name(c.tl.hd) + "." + Name(c.tl.tl.hd));
                 }
+            case "solveblock": return SolveBlock(c.tl, env);
             }
             List<object> args = new List<object>();
             for (PCons p = c.tl; p != null; p = p.tl) args.Add(Eval(p.hd, env));
@@ -465,6 +531,62 @@ namespace Hex
             Function f = Eval(c.hd, env) as Function;
             if (f == null) throw new Error("bad_application\t" + Name(c.hd));
             return f.Apply(args.ToArray());
+        }
+
+        static readonly Dictionary<string, string> s_senses = new Dictionary<string, string>
+        {
+            { "op_eq", "E" }, { "op_lt", "L" }, { "op_leq", "L" }, { "op_gt", "G" }, { "op_geq", "G" },
+        };
+
+        /// <summary>
+        /// Solves a solve block with EfiSolver's operator for its solver (find, minerr, minimize,
+        /// maximize): the definitions give the guess values of the unknowns (the solver's
+        /// arguments, after the objective function of minimize and maximize), each constraint is
+        /// the difference of its sides as a function of the unknowns, to be 0 (=), at most 0 (&lt;,
+        /// ≤) or at least 0 (&gt;, ≥). The result pairs the solution with its merit.
+        /// </summary>
+        static object SolveBlock(PCons items, Env env)
+        {
+            Env block = new Env(env);
+            List<PCons> constraints = new List<PCons>();
+            PCons solver = null;
+            for (PCons p = items; p != null; p = p.tl)
+            {
+                PCons item = (PCons)p.hd;
+                if (p.tl == null) solver = item;
+                else if (Name(item.hd) == "define") block.Locals[Name(item.tl.hd)] = Eval(item.tl.tl.hd, block);
+                else constraints.Add(item);
+            }
+            string name = Name(solver.hd);
+            bool optimize = name == "minimize" || name == "maximize";
+            PCons args = optimize ? solver.tl.tl : solver.tl;
+            List<string> unknowns = new List<string>();
+            List<object> guesses = new List<object>();
+            for (PCons a = args; a != null; a = a.tl) { unknowns.Add(Name(a.hd)); guesses.Add(Eval(a.hd, block)); }
+            System.Type t = System.Type.GetType("EfiSolver.values, EfiSolver", true);
+            object cons = t.GetField("no_constraints").GetValue(null), senses = t.GetField("no_sense").GetValue(null);
+            if (constraints.Count > 0)
+            {
+                object[] cs = new object[constraints.Count], ss = new object[constraints.Count];
+                for (int i = 0; i < cs.Length; i++)
+                {
+                    PCons k = constraints[i];
+                    string sense;
+                    if (!s_senses.TryGetValue(Name(k.hd) ?? "", out sense)) throw new Error("slvIllegalConstraint");
+                    cs[i] = new UserFunction("constraint", unknowns.ToArray(), List(new Sym { Name = "op_sub" }, k.tl.hd, k.tl.tl.hd), block);
+                    ss[i] = new StrVal(sense);
+                }
+                cons = cs;
+                senses = ss;
+            }
+            object tol, ctol;
+            env.TryGet("mc_TOL", out tol);
+            env.TryGet("mc_CTOL", out ctol);
+            List<object> call = new List<object> { True.singleton, tol, ctol, 0, guesses.Count == 1 ? guesses[0] : guesses.ToArray(), cons, senses, 0, 0 };
+            if (optimize) call.Add(Eval(solver.tl.hd, block));
+            MethodInfo m = t.GetMethod("op_" + name);
+            if (m == null) throw new Error("bad_application\t" + name);
+            return Invoke(m, call.ToArray());
         }
 
         static object Number(object o)

@@ -3,9 +3,7 @@
 // only registers a language named "IronRuby" with it. It cannot run Ruby: every script it is
 // asked to execute raises NotSupportedException saying so. Snippets "compile" to that refusing
 // code, so a caller asking whether a snippet is complete gets "complete" for every snippet.
-// RequireFile checks that the file is there and records it as loaded without running it.
-using System;
-using System.Collections.Generic;
+// RequireFile checks that the file is there without running it.
 using System.IO;
 using IronRuby.Runtime;
 using Microsoft.Scripting.Hosting;
@@ -26,8 +24,8 @@ namespace IronRuby
         }
 
         /// <summary>
-        /// Loads <paramref name="path"/> once per engine, as Ruby's require does. The file must
-        /// exist; its code is not run (see the note at the top of this file).
+        /// Ruby's require: the file must exist; its code is not run (see the note at the top of
+        /// this file).
         /// </summary>
         public static void RequireFile(this ScriptEngine engine, string path)
         {
@@ -35,8 +33,6 @@ namespace IronRuby
             {
                 throw new FileNotFoundException("cannot load such file -- " + path, path);
             }
-            ((RubyContext)Microsoft.Scripting.Hosting.Providers.HostingHelpers.GetLanguageContext(engine))
-                .LoadedFiles.Add(Path.GetFullPath(path));
         }
     }
 }

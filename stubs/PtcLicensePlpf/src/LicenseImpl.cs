@@ -33,5 +33,19 @@ namespace PtcLicensePlpf
         {
             return null;
         }
+
+        public LicenseInfo GetLicenseInfo()
+        {
+            return null;
+        }
+
+        public bool BorrowLicense(DateTime returnDate)
+        {
+            return false;
+        }
+
+        public void ReturnBorrowedLicense()
+        {
+        }
     }
 }

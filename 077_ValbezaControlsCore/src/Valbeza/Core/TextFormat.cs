@@ -151,7 +151,7 @@ namespace Valbeza.Core
         /// mixed; the paragraph values (margin, alignment, indent, list marker) are read only when
         /// asked for.
         /// </summary>
-        public TextFormat(TextRange range, bool includeParagraphValues)
+        public TextFormat(TextRange range, bool includeParagraphValues = true)
         {
             foreach (var property in _formatProperties)
             {

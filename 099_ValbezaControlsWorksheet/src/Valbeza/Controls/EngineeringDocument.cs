@@ -78,9 +78,7 @@ namespace Valbeza.Controls
             Content = _worksheet;
             Focusable = false;
 
-            // The document's calculation settings are inherited by its regions.
-            DocumentAttachedProperties.SetDocCalculationOptions(this, _model.DocCalculationOptions);
-            DocumentAttachedProperties.SetDocCalculationVariables(this, _model.DocCalculationVariables);
+            InitializeCalculationOptionsAndSystemVariables();
             DocumentAttachedProperties.SetInputOutputRegionManager(this, _model.InputOutputRegionManager);
             DocumentAttachedProperties.SetBookmarksManager(this, _model.BookmarksManager);
 
@@ -138,6 +136,20 @@ namespace Valbeza.Controls
         {
             CommandBuffer.SwitchBuffer(this);
             _worksheet.Activate();
+        }
+
+        /// <summary>
+        /// Closes the editing table of each combo box input control left open in this document,
+        /// keeping its edits; the host calls it when another document becomes active.
+        /// </summary>
+        public void CloseOpenedComboBoxEditingMode()
+        {
+            foreach (var comboBox in _worksheet.GetDescendantsOfType<Valbeza.Controls.InputControls.ComboBoxControl>(true)
+                         .Where(comboBox => comboBox.IsEditModeActive).ToList())
+            {
+                Valbeza.Controls.InputControls.EditableComboBoxCommands.CloseEditingMode.Execute(
+                    null, comboBox.EditableComboBoxVisualTable as IInputElement);
+            }
         }
 
         public bool IsHeaderFocused => _viewModel.IsHeaderActive || _viewModel.IsFirstPageHeaderActive;
@@ -447,6 +459,19 @@ namespace Valbeza.Controls
         public CalculationVariables DocCalculationVariables => _model.DocCalculationVariables;
 
         public CalculationOptions DocCalculationOptions => _model.DocCalculationOptions;
+
+        /// <summary>
+        /// Gives the document default calculation options and built-in variables (a file read
+        /// later sets their values); the model hands them to the engine and enables calculation.
+        /// The document's calculation settings are inherited by its regions.
+        /// </summary>
+        public void InitializeCalculationOptionsAndSystemVariables()
+        {
+            _model.DocCalculationOptions = new CalculationOptions();
+            _model.DocCalculationVariables = new CalculationVariables();
+            DocumentAttachedProperties.SetDocCalculationOptions(this, _model.DocCalculationOptions);
+            DocumentAttachedProperties.SetDocCalculationVariables(this, _model.DocCalculationVariables);
+        }
 
         public UnitSystems DefaultUnitSystem
         {

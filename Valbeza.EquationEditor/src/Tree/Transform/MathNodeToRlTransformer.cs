@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Valbeza.EquationEditor.Tree.Transform
 {
@@ -107,7 +108,19 @@ namespace Valbeza.EquationEditor.Tree.Transform
                     return;
                 case DefaultDescriptorTable.Apply:
                     rl.Append('(');
-                    Write(node.Children[0], rl);
+                    if (IsSolver(node.Children[0]))
+                    {
+                        // A solve block's solver is applied as the keyword the block reads:
+                        // "find(x)" becomes "(op_apply mc_find{KEYWORD} x)".
+                        rl.Append("op_apply");
+                        AppendTag(node, rl);
+                        rl.Append(" mc_").Append(node.Children[0].Text).Append("{KEYWORD}");
+                        AppendTag(node.Children[0], rl);
+                    }
+                    else
+                    {
+                        Write(node.Children[0], rl);
+                    }
                     WriteChildren(node, rl, 1, node.Children.Count - 1);
                     rl.Append(')');
                     return;
@@ -148,6 +161,12 @@ namespace Valbeza.EquationEditor.Tree.Transform
             Open(node, descriptor.RlName, rl);
             WriteChildren(node, rl, 0, node.Children.Count);
             rl.Append(')');
+        }
+
+        private static bool IsSolver(MathNode function)
+        {
+            return function.DescriptorName == DefaultDescriptorTable.Id
+                && Regex.IsMatch(function.Text ?? string.Empty, "^([fF]ind|[mM]inerr|[mM]inimize|[mM]aximize|[oO]desolve|[pP]desolve)$");
         }
 
         private static void Open(MathNode node, string head, StringBuilder rl)

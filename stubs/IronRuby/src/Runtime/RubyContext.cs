@@ -14,11 +14,6 @@ namespace IronRuby.Runtime
         {
         }
 
-        /// <summary>
-        /// Full paths of the files required so far.
-        /// </summary>
-        public ISet<string> LoadedFiles { get; } = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-
         public override ScriptCode CompileSourceCode(SourceUnit sourceUnit, CompilerOptions options, ErrorSink errorSink)
         {
             return new RefusedCode(sourceUnit);

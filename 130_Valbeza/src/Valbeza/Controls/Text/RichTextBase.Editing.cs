@@ -90,6 +90,29 @@ namespace Valbeza.Controls.Text
         /// </summary>
         public XmlLanguage CurrentProofingLanguage { get; protected set; }
 
+        /// <summary>
+        /// The language of the whole range; null when its parts are in different languages.
+        /// </summary>
+        internal XmlLanguage ComputeProofingLanguage(TextRange range)
+        {
+            return range.GetPropertyValue(FrameworkElement.LanguageProperty) as XmlLanguage;
+        }
+
+        /// <summary>
+        /// The spelling error at a position or, when there is none, just before it (the caret
+        /// after a misspelled word); the position then moves there.
+        /// </summary>
+        internal System.Windows.Controls.SpellingError GetSpellingErrorInPosition(ref TextPointer position)
+        {
+            var error = GetSpellingError(position);
+            var before = position.GetNextInsertionPosition(LogicalDirection.Backward);
+            if (error == null && before != null && (error = GetSpellingError(before)) != null)
+            {
+                position = before;
+            }
+            return error;
+        }
+
         protected void UpdateCurrentProofingLanguage(TextRange range)
         {
             var value = range.GetPropertyValue(FrameworkElement.LanguageProperty);
@@ -227,6 +250,11 @@ namespace Valbeza.Controls.Text
         /// <summary>
         /// The index of the insertion point at (or just before) a position.
         /// </summary>
+        internal int GetInsertionPointAtPointer(ref TextPointer pointer)
+        {
+            return GetInsertionPointAtPointer(pointer);
+        }
+
         protected int GetInsertionPointAtPointer(TextPointer pointer)
         {
             int index = 0, result = 0;
@@ -335,7 +363,7 @@ namespace Valbeza.Controls.Text
         /// The word around the caret between stop characters; empty when the caret is not in one.
         /// With selectWord the word is also selected.
         /// </summary>
-        protected TextRange GetWordRangeAtCaretPosition(out string word, TextFromRunsStops stops, bool selectWord)
+        protected internal TextRange GetWordRangeAtCaretPosition(out string word, TextFromRunsStops stops, bool selectWord)
         {
             var wordStart = GetTextBoundary(LogicalDirection.Backward, out string before, stops, new TextRange(Document.ContentStart, CaretPosition));
             var wordEnd = GetTextBoundary(LogicalDirection.Forward, out string after, stops);

@@ -9,6 +9,12 @@ namespace Valbeza.Controls.Text
 {
 	public static class HyperlinkExtensions
 	{
+		/// <summary>The text the link shows.</summary>
+		public static string GetText(this Hyperlink link)
+		{
+			return new TextRange(link.ContentStart, link.ContentEnd).Text;
+		}
+
 		/// <summary>
 		/// True when the link's whole span, from element start to element end, is simple text.
 		/// </summary>

@@ -3280,6 +3280,8 @@ namespace Valbeza.Controls.Text
             get { return GetWhiteboardItemsInRange(Selection); }
         }
 
+        internal IEnumerable<object> SelectedEmbeddedObjects => SelectedWhiteboardItems;
+
         private IEnumerable<IWhiteboardItem> GetWhiteboardItemsInRange(TextRange range)
         {
             return WhiteboardItems.Cast<IWhiteboardItemInText>()
