@@ -56,16 +56,42 @@
            action))
      (NewAction *core* expr *engine-id* False (option "symbolic_engine") t))))
 
+; An aggregate is a region whose RL holds %@ (a solve block: (solveblock %@ (find x))): it is
+; computed with the RLs of its child regions that are fragments, (fragment E) (the block's guess
+; values and constraints), in their order in place of %@. A fragment has no node of its own; a
+; change to one computes its aggregate again.
+(setf fragment-p (lambda (tree) (eq (head-of tree) 'fragment)))
+
+(setf aggregate-p (lambda (expr) (if expr (Contains expr "%@") nil)))
+
+(setf spliced
+  (lambda (fnode expr)
+    (if (aggregate-p expr)
+        (Replace expr "%@"
+          (apply strcat
+            (mapenum (lambda (c) ((lambda (r) (if (fragment-p (read-with-region-id r)) (strcat " " r) ""))
+                                  (get_hash *requests* c)))
+                     (iengine/children fnode))))
+        expr)))
+
+(setf update-aggregate
+  (lambda (h)
+    ((lambda (expr) (if (aggregate-p expr) (iengine/update h expr (iengine/get-priority h)) nil))
+     (get_hash *requests* h))))
+
 ; The region's client hears QUEUE_NOTIFY first: its value is to be computed (again).
 (setf make-ce-node
   (lambda (fnode expr priority)
     ((lambda (tree)
        (progn
          (set_hash *requests* fnode expr)
-         (notify-client fnode Engine.NodeStatus.QUEUE_NOTIFY)
-         (if (top-top-p (head-of tree))
-             (NewCENodeTopTop *nodes* fnode priority (empty-list) (core-action expr tree))
-             (NewCENode *nodes* fnode priority (empty-list) (core-action expr tree)))))
+         (if (fragment-p tree)
+             (update-aggregate (iengine/parent fnode))
+             (progn
+               (notify-client fnode Engine.NodeStatus.QUEUE_NOTIFY)
+               (if (top-top-p (head-of tree))
+                   (NewCENodeTopTop *nodes* fnode priority (empty-list) (core-action (spliced fnode expr) tree))
+                   (NewCENode *nodes* fnode priority (empty-list) (core-action (spliced fnode expr) tree)))))))
      (read-with-region-id expr))))
 
 (setf insert-node
@@ -199,7 +225,10 @@
 (setf iengine/adopt (lambda (parent child) (MoveFrontNode *nodes* parent child Engine.IMode.CHILD)))
 
 (setf iengine/remove
-  (lambda (h) (if (Exists *nodes* h) (RemoveFrontNode *nodes* h False) nil)))
+  (lambda (h)
+    (if (Exists *nodes* h)
+        ((lambda (p) (progn (RemoveFrontNode *nodes* h False) (update-aggregate p))) (iengine/parent h))
+        nil)))
 
 (setf iengine/update
   (lambda (h expr priority)

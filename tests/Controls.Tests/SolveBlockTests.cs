@@ -1,6 +1,9 @@
 using Valbeza.Controls;
 using Xunit;
 
+// Mono has crashed when two test classes loaded the WPF-facing assemblies at the same time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Controls.Tests
 {
     // A solve block's regions (096) are sorted by their RL into guess values (definitions),

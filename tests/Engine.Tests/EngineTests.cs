@@ -153,5 +153,24 @@ namespace Engine.Tests
             Assert.False(d.Contains("%errors"));
             Assert.Contains("6", m_kernel.ToDisplayString(d["%result"], DisplayModeName.String));
         }
+
+        // A solve block as the worksheet sends it (096's solver aggregate): the solver's region
+        // holds (solveblock %@ (find x)), its child regions the guess value and the constraint as
+        // fragments, which the front end puts in place of %@; EfiSolver solves x^2 = 4 from x = 1.
+        [Fact]
+        public void SolveBlockFindsTheUnknownFromItsGuessAndConstraint()
+        {
+            m_kernel.Initialize();
+            VirtualDocument doc = m_kernel.CurrentDocument;
+            doc.StartRequest("(eval (subscript (solveblock %@ (find x)) mc_ORIGIN))", InputModeName.RL, EditingModeName.Insert);
+            doc.AddRequestChild(0, "(fragment (define x (number 1)))");
+            doc.GoUp();
+            doc.AddRequestChild(0, "(fragment (op_eq (op_power x (number 2)) (number 4)))");
+            doc.GoUp();
+
+            IDictionary d = doc.GetValue(0);
+            Assert.False(d.Contains("%errors"));
+            Assert.Equal(2.0, double.Parse(m_kernel.ToDisplayString(d["%result"], DisplayModeName.String), System.Globalization.CultureInfo.InvariantCulture), 6);
+        }
     }
 }
