@@ -43,6 +43,17 @@ namespace Valbeza.Controls.Plots
 
         public IEnumerable<IPlotTrace> Traces => _traces;
 
+        public bool IsItemActive
+        {
+            get
+            {
+                DependencyObject list = this;
+                while (list != null && !(list is EquationList))
+                    list = LogicalTreeHelper.GetParent(list) ?? VisualTreeHelper.GetParent(list);
+                return list is EquationList equationList && Parent is Panel panel && equationList.IsItemActive(panel.Children.IndexOf(this));
+            }
+        }
+
         /// <summary>
         /// True when a trace of this equation shows labels (string values) on an axis.
         /// </summary>

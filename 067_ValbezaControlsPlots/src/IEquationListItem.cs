@@ -17,6 +17,10 @@ namespace Valbeza.Controls.Plots
 	public interface IEquationListItem
 	{
 		IPlotEquation Equation { get; set; }
+		/// <summary>
+		/// Whether this is the selected item of its equation list.
+		/// </summary>
+		bool IsItemActive { get; }
 		event Action<EquationListItem> ItemChange;
 		void ClearTraces();
 	}

@@ -38,6 +38,14 @@ namespace Valbeza.Controls.Plots
 		IWhiteboardItem ScalingItem { get; }
 		Valbeza.Controls.Plots.ViewModel.IPlotEquationViewModelBase ViewModel { get; }
 		bool IsCommitted { get; }
+		/// <summary>
+		/// The calculation state and the error of the expression.
+		/// </summary>
+		SynchronizationStatus SynchronizationStatus { get; }
+		CalculatingStatus CalculatingStatus { get; }
+		int RegionErrorCount { get; }
+		string RegionErrorCode { get; }
+		string RegionErrorSExp { get; }
 
 		void Commit();
 		/// <summary>

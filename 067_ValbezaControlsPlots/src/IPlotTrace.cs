@@ -40,6 +40,8 @@ namespace Valbeza.Controls.Plots
 		SynchronizationStatus SynchronizationStatus { get; set; }
 		CalculatingStatus CalculatingStatus { get; set; }
 		EngineError PlotCalculatableError { get; set; }
+		bool IsCommitted { get; }
+		Valbeza.Controls.Plots.ViewModel.TraceViewModel ViewModel { get; }
 
 		event Action<IPlotTrace> TraceChanged;
 		event Action<IPlotTrace> TraceClicked;
@@ -49,5 +51,9 @@ namespace Valbeza.Controls.Plots
 		void SetAxis(IPlotAxisView xAxis, IPlotAxisView yAxis);
 		void SelectTrace();
 		void DeselectTrace();
+		/// <summary>
+		/// As a click on the trace: its listeners hear of it, and it is selected.
+		/// </summary>
+		void fireTraceClicked();
 	}
 }

@@ -99,6 +99,16 @@ namespace Valbeza.Controls.Plots
 
         public bool AtLeftEdge => _exp.AtLeftEdge;
 
+        public SynchronizationStatus SynchronizationStatus => _exp.SynchronizationStatus;
+
+        public CalculatingStatus CalculatingStatus => _exp.CalculatingStatus;
+
+        public int RegionErrorCount => _exp.ErrorCount;
+
+        public string RegionErrorCode => _exp.ErrorCode ?? string.Empty;
+
+        public string RegionErrorSExp => _exp.ErrorSExpression ?? string.Empty;
+
         /// <summary>
         /// The values of the expression are divided by the scale; an empty scale is 1.
         /// </summary>

@@ -73,7 +73,12 @@ namespace Valbeza.Controls.Plots
 	{
 		public static readonly TickmarkFormatter Default = new TickmarkFormatter();
 
-		public string FormatReal(double value)
+		public string FormatReal(double value) => FormatReal(value, 3);
+
+		/// <summary>
+		/// As <see cref="FormatReal(double)"/>, with up to the given number of decimals.
+		/// </summary>
+		public string FormatReal(double value, int decimals)
 		{
 			if (double.IsNaN(value))
 				return "NaN";
@@ -82,7 +87,7 @@ namespace Valbeza.Controls.Plots
 			var magnitude = value == 0 ? 0 : Math.Abs(value);
 			if (magnitude != 0 && (magnitude >= 1e6 || magnitude < 1e-3))
 				return value.ToString("0.##E+0", CultureInfo.InvariantCulture);
-			return Math.Round(value, 3).ToString("0.###", CultureInfo.InvariantCulture);
+			return Math.Round(value, decimals).ToString("0." + new string('#', decimals), CultureInfo.InvariantCulture);
 		}
 	}
 
@@ -154,6 +159,14 @@ namespace Valbeza.Controls.Plots
 			DependencyProperty.Register("Scaling", typeof(AxisScaling), _typeOfThisAxis,
 				new FrameworkPropertyMetadata(AxisScaling.Linear, FrameworkPropertyMetadataOptions.AffectsRender,
 					(d, e) => ((PlotGraphAxis)d).FireChanged(nameof(Scaling))));
+
+		/// <summary>
+		/// How the tick values are written (their decimal places); the worksheet's unless the axis
+		/// has its own.
+		/// </summary>
+		public static readonly DependencyProperty DisplayNumberFormatProperty =
+			AttachedProperties.DisplayNumberFormatProperty.AddOwner(_typeOfThisAxis,
+				new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits, (d, e) => ((PlotGraphAxis)d).UpdateLabels()));
 
 		#endregion
 
@@ -249,6 +262,39 @@ namespace Valbeza.Controls.Plots
 		{
 			get => (AxisScaling)GetValue(ScalingProperty);
 			set => Dispatch(() => SetValue(ScalingProperty, value));
+		}
+
+		public NumberFormat DisplayNumberFormat
+		{
+			get => (NumberFormat)GetValue(DisplayNumberFormatProperty);
+			set => SetValue(DisplayNumberFormatProperty, value);
+		}
+
+		/// <summary>
+		/// The minor ticks between the axis' limits: on a logarithmic axis 2 to 9 times each power
+		/// of ten; a linear axis has none.
+		/// </summary>
+		public MinorTickmarks MinorTickmarks => new MinorTickmarks(Scaling, Math.Min(Start, End), Math.Max(Start, End));
+
+		/// <summary>
+		/// The tick of this axis at which the other axis stands when placed at the position: before
+		/// the first tick (bottom, left), after the last (top, right), or at the tick nearest zero.
+		/// </summary>
+		public int PositionToTickNumber(Positions position)
+		{
+			switch (position)
+			{
+				case Positions.Bottom:
+				case Positions.Left:
+					return -1;
+				case Positions.Top:
+				case Positions.Right:
+					return TickMarks;
+				default:
+					int index = 0;
+					FindClosestTickValueToZero(ref index);
+					return index;
+			}
 		}
 
 		public virtual bool IsDiscrete
@@ -608,18 +654,20 @@ namespace Valbeza.Controls.Plots
 
 		#region Labels and numbers
 
+		private int Decimals => DisplayNumberFormat?.DecimalPlaces ?? 3;
+
 		private void UpdateLabels()
 		{
 			var values = TickMarksValues;
-			Labels = values == null ? null : values.Select(v => _formatter.FormatReal(v)).ToArray();
-			_firstLabel.Content = _formatter.FormatReal(Start);
-			_lastLabel.Content = _formatter.FormatReal(End);
-			_secondLabel.Content = values != null && values.Count > 1 ? _formatter.FormatReal(values[1]) : string.Empty;
+			Labels = values == null ? null : values.Select(v => _formatter.FormatReal(v, Decimals)).ToArray();
+			_firstLabel.Content = _formatter.FormatReal(Start, Decimals);
+			_lastLabel.Content = _formatter.FormatReal(End, Decimals);
+			_secondLabel.Content = values != null && values.Count > 1 ? _formatter.FormatReal(values[1], Decimals) : string.Empty;
 		}
 
-		public string GetFormattedMin() => _formatter.FormatReal(Start);
+		public string GetFormattedMin() => _formatter.FormatReal(Start, Decimals);
 
-		public string GetFormattedMax() => _formatter.FormatReal(End);
+		public string GetFormattedMax() => _formatter.FormatReal(End, Decimals);
 
 		protected FormattedText GetTickValueTextByTickNumber(int tickNumber, Brush brush)
 		{

@@ -372,6 +372,26 @@ namespace Valbeza.Controls.Plots; public abstract class PlotGraphAxisBase : Fram
         ShowLimit(EndExpressionEqn);
     }
 
+    /// <summary>
+    /// Shows the axis' limit editors and puts the keyboard in the start limit's, its caret at
+    /// the end of the math when atEnd, else at its start.
+    /// </summary>
+    public void ActivateStartLimitEditor(bool atEnd) => ActivateLimitEditor(StartExpressionEqn, atEnd);
+
+    public void ActivateSecondTickLimitEditor(bool atEnd) => ActivateLimitEditor(SecondTickExpressionEqn, atEnd);
+
+    public void ActivateEndLimitEditor(bool atEnd) => ActivateLimitEditor(EndExpressionEqn, atEnd);
+
+    private void ActivateLimitEditor(EquationControl editor, bool atEnd)
+    {
+        ShowLimitsExpressions();
+        editor.Activate(true);
+        if (atEnd)
+            editor.NavigateRegionEnd();
+        else
+            editor.NavigateRegionStart();
+    }
+
     public void HideStartExpression()
     {
         HideLimit(StartExpressionEqn);

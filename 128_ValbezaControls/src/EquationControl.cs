@@ -14,9 +14,12 @@ using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.IORegions;
 using Valbeza.Controls.Core.BookmarkTags;
 using Valbeza.Controls.Internal;
+using Valbeza.EquationEditor;
 using Valbeza.EquationEditor.Equation;
 using Valbeza.EquationEditor.Tree;
+using Valbeza.EquationEditor.Tree.Navigation;
 using Valbeza.EquationEditor.Tree.Transform;
+using Valbeza.EquationEditor.View;
 using Valbeza.PersistentDataObjects;
 using Valbeza.Serialization;
 using Valbeza.Undo;
@@ -83,6 +86,16 @@ namespace Valbeza.Controls
             set => SetValue(DisplayNumberFormatProperty, value);
         }
 
+        /// <summary>
+        /// How a matrix result shows: the worksheet's format, or the region's own once it has one
+        /// (a region that inherits none gets its own).
+        /// </summary>
+        public MatrixFormat ResultMatrixFormat
+        {
+            get => (MatrixFormat)GetValue(ResultMatrixFormatProperty) ?? OwnResultMatrixFormat();
+            set => SetValue(ResultMatrixFormatProperty, value);
+        }
+
         #endregion
 
         private readonly EquationEditModel _model;
@@ -95,6 +108,9 @@ namespace Valbeza.Controls
         private bool _isActive;
         private bool _hideFromCalculationContext;
         private VisualMatrixNode _resizingMatrix;
+        private MathFormat _mathFormat;
+        private LhsOfDefinitionVisibility _lhsOfDefinitionVisibility;
+        private readonly Dictionary<MathNode, int[]> _visibleCellRanges = new Dictionary<MathNode, int[]>();
 
         #region Construction
 
@@ -172,6 +188,11 @@ namespace Valbeza.Controls
             Bind(EquationCommands.NavigateToEndOfScope, ScopeEnd);
             Bind(EquationCommands.InsertPi, Pi);
             Bind(EquationCommands.Commit, Commit);
+            CommandBindings.Add(new CommandBinding(EquationCommands.ToggleVisibleLhsOfDefinition, (s, e) =>
+            {
+                ShowLhsOfDefinition = !ShowLhsOfDefinition;
+                e.Handled = true;
+            }, (s, e) => e.CanExecute = _model.Root.DescriptorName == "DEFINITION"));
             CommandBindings.Add(new CommandBinding(EquationCommands.InsertId, (s, e) =>
             {
                 InsertText(e.Parameter is InsertIdCommandParameter id ? id.Name : e.Parameter as string);
@@ -279,8 +300,13 @@ namespace Valbeza.Controls
         private void ShowMath()
         {
             _region.Show(_model.Root, ResultText);
+            if (_model.Root.DescriptorName == "DEFINITION" && _region.VisualOf(_model.Root.Children[0]) is UIElement lhs)
+            {
+                lhs.Visibility = ShowLhsOfDefinition ? Visibility.Visible : Visibility.Collapsed;
+            }
             RootNodeChanged?.Invoke();
             ShowCaret();
+            ShowWarning();
         }
 
         private void ShowCaret()
@@ -429,6 +455,64 @@ namespace Valbeza.Controls
 
         public string CurrentNodeSExpression => _model.Current.SExpression;
 
+        /// <summary>
+        /// Where typing goes at the caret: into the identifier's name or into its subscript.
+        /// </summary>
+        public CaretInsertionTypes CurrentNodeCaretInsertionType =>
+            (_region.Editor as VisualIdentifierNodeEditor)?.CaretInsertionType ?? CaretInsertionTypes.Normal;
+
+        /// <summary>
+        /// The part of the scoped operator that the caret selects: the editor selects an operator
+        /// whole, from its first part; -1 while the caret stands in a leaf.
+        /// </summary>
+        public int CurrentNodeOperatorPartIndex => _model.IsScoped ? 0 : -1;
+
+        /// <summary>
+        /// The display of the node the caret is in.
+        /// </summary>
+        public IVisualMathNode CurrentVisualMathNode() => _region.VisualOf(_model.Current);
+
+        /// <summary>
+        /// The display of a node of the math.
+        /// </summary>
+        internal UIElement VisualOf(MathNode node) => _region.VisualOf(node);
+
+        private IEnumerable<MathNode> NodesInOrder => new[] { _model.Root }.Concat(_model.Root.Descendants());
+
+        /// <summary>
+        /// The combo boxes anywhere in the math.
+        /// </summary>
+        public IList<IVisualComboBoxControlNode> GetAllComboBoxControlsFromEquation() =>
+            NodesInOrder.Select(_region.VisualOf).OfType<IVisualComboBoxControlNode>().ToList();
+
+        /// <summary>
+        /// The sizes the nodes of the math take on screen, in tree order ("WxH" each, rounded to
+        /// the digits), for tests to compare layouts.
+        /// </summary>
+        public string GetEquationSizesAsString_ForTestsOnly(int digits) =>
+            string.Join(" ", NodesInOrder.Select(_region.VisualOf).Where(v => v != null).Select(v => string.Format(
+                CultureInfo.InvariantCulture, "{0}x{1}", Math.Round(v.DesiredSize.Width, digits), Math.Round(v.DesiredSize.Height, digits))));
+
+        /// <summary>
+        /// Whether the left side of a definition shows (an input control's definition may hide
+        /// it); ToggleVisibleLhsOfDefinition switches it.
+        /// </summary>
+        public bool ShowLhsOfDefinition
+        {
+            get => _lhsOfDefinitionVisibility != LhsOfDefinitionVisibility.Hidden;
+            set
+            {
+                _lhsOfDefinitionVisibility = value ? LhsOfDefinitionVisibility.Default : LhsOfDefinitionVisibility.Hidden;
+                ShowMath();
+                OnPropertyChanged(nameof(ShowLhsOfDefinition));
+            }
+        }
+
+        /// <summary>
+        /// The math's own format (font, colours), read and set on the region.
+        /// </summary>
+        public MathFormat MathFormat => _mathFormat ?? (_mathFormat = new MathFormat(this));
+
         public TableCoordinate ActiveMatrixCell
         {
             get
@@ -449,6 +533,48 @@ namespace Valbeza.Controls
         public int MatrixRows => CurrentMatrix?.Rows ?? 0;
 
         public int MatrixColumns => CurrentMatrix?.Columns ?? 0;
+
+        /// <summary>
+        /// Whether the matrix the caret is in shows only part of its cells.
+        /// </summary>
+        public bool IsMatrixResized => CurrentMatrix != null && _visibleCellRanges.ContainsKey(CurrentMatrix);
+
+        /// <summary>
+        /// The cells that show of the matrix the caret is in: start row, start column, end row,
+        /// end column; all of them until set; null outside a matrix.
+        /// </summary>
+        public int[] VisibleMatrixCellRange
+        {
+            get
+            {
+                var matrix = CurrentMatrix;
+                if (matrix == null)
+                    return null;
+                return _visibleCellRanges.TryGetValue(matrix, out var range)
+                    ? (int[])range.Clone()
+                    : new[] { 0, 0, matrix.Rows - 1, matrix.Columns - 1 };
+            }
+        }
+
+        /// <summary>
+        /// Shows only the given cells of the matrix the caret is in (kept within the matrix); the
+        /// whole matrix clears the range.
+        /// </summary>
+        public void SetVisibleMatrixCellRange(int startRow, int startColumn, int endRow, int endColumn)
+        {
+            var matrix = CurrentMatrix;
+            if (matrix == null)
+                return;
+            startRow = Math.Max(0, Math.Min(startRow, matrix.Rows - 1));
+            startColumn = Math.Max(0, Math.Min(startColumn, matrix.Columns - 1));
+            endRow = Math.Max(startRow, Math.Min(endRow, matrix.Rows - 1));
+            endColumn = Math.Max(startColumn, Math.Min(endColumn, matrix.Columns - 1));
+            if (startRow == 0 && startColumn == 0 && endRow == matrix.Rows - 1 && endColumn == matrix.Columns - 1)
+                _visibleCellRanges.Remove(matrix);
+            else
+                _visibleCellRanges[matrix] = new[] { startRow, startColumn, endRow, endColumn };
+            OnPropertyChanged(nameof(VisibleMatrixCellRange));
+        }
 
         public void ScopeLhs()
         {
@@ -725,6 +851,43 @@ namespace Valbeza.Controls
         }
 
         /// <summary>
+        /// The region's own result matrix format: a copy of the one it inherits, set on it.
+        /// </summary>
+        private MatrixFormat OwnResultMatrixFormat()
+        {
+            if (ReadLocalValue(ResultMatrixFormatProperty) is MatrixFormat own)
+                return own;
+            var format = (GetValue(ResultMatrixFormatProperty) as MatrixFormat)?.Clone() ?? new MatrixFormat();
+            SetValue(ResultMatrixFormatProperty, format);
+            return format;
+        }
+
+        /// <summary>
+        /// The part of the matrix result that shows: the format's offset and size, kept within
+        /// the result (none when the result is no matrix).
+        /// </summary>
+        private MatrixFormat ShownResultMatrixFormat() => MatrixFormat.GetFormatAdjustedForActualMatrixSize(
+            (_calculation.Result as IMatrixResultNode)?.Size ?? new TableSize(0, 0), ResultMatrixFormat);
+
+        /// <summary>
+        /// The indices shown beside the rows and above the columns of the matrix result, counted
+        /// from the format's origin.
+        /// </summary>
+        public void GetResultMatrixHeadingIndices(out string[] rowIndices, out string[] columnIndices)
+        {
+            var shown = ShownResultMatrixFormat();
+            int origin = ResultMatrixFormat.Origin;
+            rowIndices = Enumerable.Range(shown.Offset.Row + origin, shown.Size.Rows).Select(i => i.ToString(CultureInfo.InvariantCulture)).ToArray();
+            columnIndices = Enumerable.Range(shown.Offset.Column + origin, shown.Size.Columns).Select(i => i.ToString(CultureInfo.InvariantCulture)).ToArray();
+        }
+
+        public bool IsResultMatrixFormatIndexVisible() => ResultMatrixFormat.ShowIndices && _calculation.Result is IMatrixResultNode;
+
+        public void SetResultMatrixSize(int rows, int columns) => OwnResultMatrixFormat().Size = new TableSize(rows, columns);
+
+        public void SetResultMatrixOffset(int row, int column) => OwnResultMatrixFormat().Offset = new TableCoordinate(row, column);
+
+        /// <summary>
         /// The child indexes from the root of the math down to the matrix.
         /// </summary>
         internal IList<int> GetMatrixPathFromRoot(VisualMatrixNode matrix)
@@ -787,7 +950,43 @@ namespace Valbeza.Controls
 
         public void SetAutoSelectAlgorithm(IDictionary<int, string> autoAlgorithmMap) => _calculation.SetAutoSelectAlgorithm(autoAlgorithmMap);
 
-        public void SetRedefinitionWarnings(IList<EngineRedefInfo> warnings) => _calculation.SetRedefinitionWarnings(warnings);
+        public void SetRedefinitionWarnings(IList<EngineRedefInfo> warnings)
+        {
+            _calculation.SetRedefinitionWarnings(warnings);
+            ShowWarning();
+        }
+
+        /// <summary>
+        /// The redefinition warnings of the last calculation, each with the identifier it is about
+        /// (the first of that name in the math, the defined one) and its display; null until the
+        /// engine gave warnings.
+        /// </summary>
+        public List<(RedefinitionWarning, MathNode, IVisualMathNode)> Warnings =>
+            _calculation.EngineWarnings?.Select(info =>
+            {
+                var node = NodesInOrder.FirstOrDefault(n => n.DescriptorName == DefaultDescriptorTable.Id && n.Text == info.Name);
+                var visual = _region.VisualOf(node);
+                var label = (visual?.NodeInfo as IdentifierNodeInfo)?.IdLabelForDisplay;
+                return (new RedefinitionWarning(info, label), node, (IVisualMathNode)visual);
+            }).ToList();
+
+        public int WarningsCount => _calculation.EngineWarnings?.Count ?? 0;
+
+        /// <summary>
+        /// The marker of the first warning, drawn on the identifier it is about.
+        /// </summary>
+        internal NodeMessageAdorner VisibleWarningMessage { get; private set; }
+
+        private void ShowWarning()
+        {
+            VisibleWarningMessage?.Remove();
+            VisibleWarningMessage = null;
+            var warning = Warnings?.FirstOrDefault();
+            if (warning?.Item3 is UIElement element)
+            {
+                VisibleWarningMessage = new NodeMessageAdorner(element, warning.Value.Item1.MessageText, NodeMessageAdornerType.Warning);
+            }
+        }
 
         public event Action<ICalculatableContainer, ICalculatable> CalculatableAdded;
 
@@ -1122,6 +1321,7 @@ namespace Valbeza.Controls
             if (data is mathType math)
             {
                 CalcIsDisabled = math.disablecalc;
+                _lhsOfDefinitionVisibility = math.visibilityLhsOfDefinition;
                 var element = math.InnerXml?.OfType<XmlElement>().FirstOrDefault();
                 if (element != null)
                 {
@@ -1140,7 +1340,8 @@ namespace Valbeza.Controls
             return new mathType
             {
                 InnerXml = new[] { GetRegionXmlNode() },
-                disablecalc = CalcIsDisabled
+                disablecalc = CalcIsDisabled,
+                visibilityLhsOfDefinition = _lhsOfDefinitionVisibility
             };
         }
 

@@ -95,6 +95,11 @@ namespace Valbeza.Controls
     /// </summary>
     public class VisualOperatorDescriptor : SymbolDescriptor
     {
+        public VisualOperatorDescriptor()
+        {
+            _command = EquationCommands.InsertOperator;
+        }
+
         public string CanonicalName { get; set; }
 
         public override object CommandParameter => CanonicalName ?? SymbolicRepresentation;

@@ -56,6 +56,10 @@ namespace Valbeza.Controls.Plots.Base3D.ViewModel
         LineStyle LineStyle { get; set; }
         int NumberOfPoints { get; set; }
         bool IsNumOfPointsMutable { get; }
+        /// <summary>
+        /// The calculation state and the error of the trace.
+        /// </summary>
+        ICalculatableInfo CalculatableInfo { get; }
         void UserChangedStyle();
     }
 
@@ -67,6 +71,8 @@ namespace Valbeza.Controls.Plots.Base3D.ViewModel
         private bool _isActive;
         private bool _isHighlighted;
         private double _height;
+        private bool _showTicks = true;
+        private bool _showNumbers = true;
 
         protected Base3DAxisViewModel(AxesType type)
         {
@@ -122,6 +128,29 @@ namespace Valbeza.Controls.Plots.Base3D.ViewModel
             {
                 _height = value;
                 OnPropertyChanged(nameof(Height));
+            }
+        }
+
+        /// <summary>
+        /// Whether the axis shows its tick marks and their values.
+        /// </summary>
+        public bool ShowTicks
+        {
+            get => _showTicks;
+            set
+            {
+                _showTicks = value;
+                OnPropertyChanged(nameof(ShowTicks));
+            }
+        }
+
+        public bool ShowNumbers
+        {
+            get => _showNumbers;
+            set
+            {
+                _showNumbers = value;
+                OnPropertyChanged(nameof(ShowNumbers));
             }
         }
     }

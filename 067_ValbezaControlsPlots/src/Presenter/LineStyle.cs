@@ -11,4 +11,25 @@ namespace Valbeza.Controls.Plots.Presenter
 		Dashed,
 		DashDotted
 	}
+
+	internal static class LineStyleExtensions
+	{
+		/// <summary>
+		/// The dashes a line of the style is drawn with (a solid line for None too).
+		/// </summary>
+		public static System.Windows.Media.DashStyle ToDashStyle(this LineStyle style)
+		{
+			switch (style)
+			{
+				case LineStyle.Dotted:
+					return System.Windows.Media.DashStyles.Dot;
+				case LineStyle.Dashed:
+					return System.Windows.Media.DashStyles.Dash;
+				case LineStyle.DashDotted:
+					return System.Windows.Media.DashStyles.DashDot;
+				default:
+					return System.Windows.Media.DashStyles.Solid;
+			}
+		}
+	}
 }

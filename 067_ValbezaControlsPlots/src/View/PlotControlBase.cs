@@ -47,6 +47,13 @@ namespace Valbeza.Controls.Plots.View
 			DependencyProperty.Register("NumberOfPointsValuesCollection", typeof(string[]), _typeOfThis,
 				new PropertyMetadata(new[] { "100", "500", "1000", "2000", "3000" }));
 
+		/// <summary>
+		/// The number of points of the selected traces that the ribbon shows; -1 when they differ or
+		/// none is selected.
+		/// </summary>
+		public static readonly DependencyProperty SelectedTracesNumOfPointsProperty =
+			DependencyProperty.Register("SelectedTracesNumOfPoints", typeof(int), _typeOfThis, new PropertyMetadata(-1));
+
 		public static readonly DependencyProperty PlotBackgroundTypeProperty =
 			DependencyProperty.Register(nameof(PlotBackgroundType), typeof(BackgroundTypeE), _typeOfThis,
 				new FrameworkPropertyMetadata(default(BackgroundTypeE), (d, e) => ((PlotControlBase)d).OnBackgroundTypeChanged((BackgroundTypeE)e.NewValue)));

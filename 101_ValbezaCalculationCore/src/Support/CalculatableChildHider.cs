@@ -8,7 +8,8 @@ namespace Valbeza.Calculation.Core.Support
 {
     /// <summary>
     /// The calculatable children of a container as the engine sees them: the children that are
-    /// calculatables and not hidden from calculation. It tells the container's owner when such a
+    /// calculatables and not hidden from calculation, and the calculatables of a child that only
+    /// contains them (a plot, a table, a text with embedded math). It tells the container's owner when such a
     /// child is added, removed or moved, and (when asked to listen) when a child is hidden or shown.
     /// </summary>
     public class CalculatableChildHider
@@ -38,11 +39,16 @@ namespace Valbeza.Calculation.Core.Support
         /// <summary>
         /// The shown calculatable children, in the order they were added.
         /// </summary>
-        public IEnumerable<ICalculatable> CalculatableChildren => _children.Where(IsShown).Cast<ICalculatable>().ToList();
+        public IEnumerable<ICalculatable> CalculatableChildren => _children.Where(IsShown).SelectMany(Calculatables).ToList();
+
+        private static IEnumerable<ICalculatable> Calculatables(object child)
+        {
+            return child is ICalculatable calculatable ? new[] { calculatable } : ((ICalculatableContainer)child).CalculatableChildren;
+        }
 
         private static bool IsShown(object child)
         {
-            return child is ICalculatable && !(child is ICalculationHideableChild hideable && hideable.HideFromCalculationContext);
+            return (child is ICalculatable || child is ICalculatableContainer) && !(child is ICalculationHideableChild hideable && hideable.HideFromCalculationContext);
         }
 
         private void Track(object child)
@@ -52,7 +58,23 @@ namespace Valbeza.Calculation.Core.Support
             _children.Add(child);
             if (_listenForHideChanges && child is ICalculationHideableChild hideable)
                 hideable.PropertyChanged += HandleChildPropertyChanged;
+            if (!(child is ICalculatable) && child is ICalculatableContainer container)
+            {
+                container.CalculatableAdded += HandleContainedAdded;
+                container.CalculatableRemoved += HandleContainedRemoved;
+                container.CalculatableMoved += HandleContainedMoved;
+            }
         }
+
+        private void HandleContainedAdded(ICalculatableContainer container, ICalculatable calculatable)
+        {
+            if (IsShown(container))
+                _added?.Invoke(calculatable);
+        }
+
+        private void HandleContainedRemoved(ICalculatable calculatable) => _removed?.Invoke(calculatable);
+
+        private void HandleContainedMoved(ICalculatable calculatable) => _moved?.Invoke(calculatable);
 
         public void ChildAdded(object child)
         {
@@ -60,7 +82,7 @@ namespace Valbeza.Calculation.Core.Support
                 return;
             Track(child);
             if (IsShown(child))
-                _added?.Invoke((ICalculatable)child);
+                Calculatables(child).ToList().ForEach(c => _added?.Invoke(c));
         }
 
         public void ChildRemoved(object child)
@@ -69,14 +91,20 @@ namespace Valbeza.Calculation.Core.Support
                 return;
             if (_listenForHideChanges && child is ICalculationHideableChild hideable)
                 hideable.PropertyChanged -= HandleChildPropertyChanged;
+            if (!(child is ICalculatable) && child is ICalculatableContainer container)
+            {
+                container.CalculatableAdded -= HandleContainedAdded;
+                container.CalculatableRemoved -= HandleContainedRemoved;
+                container.CalculatableMoved -= HandleContainedMoved;
+            }
             if (IsShown(child))
-                _removed?.Invoke((ICalculatable)child);
+                Calculatables(child).ToList().ForEach(c => _removed?.Invoke(c));
         }
 
         public void ChildMoved(object child)
         {
             if (_children.Contains(child) && IsShown(child))
-                _moved?.Invoke((ICalculatable)child);
+                Calculatables(child).ToList().ForEach(c => _moved?.Invoke(c));
         }
 
         /// <summary>
@@ -84,12 +112,15 @@ namespace Valbeza.Calculation.Core.Support
         /// </summary>
         private void HandleChildPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName != CalculationPropertyNames.HideFromCalculationContext || !(sender is ICalculatable calculatable))
+            if (e.PropertyName != CalculationPropertyNames.HideFromCalculationContext || !(sender is ICalculatable || sender is ICalculatableContainer))
                 return;
-            if (IsShown(sender))
-                _added?.Invoke(calculatable);
-            else
-                _removed?.Invoke(calculatable);
+            foreach (var calculatable in Calculatables(sender).ToList())
+            {
+                if (IsShown(sender))
+                    _added?.Invoke(calculatable);
+                else
+                    _removed?.Invoke(calculatable);
+            }
         }
     }
 }

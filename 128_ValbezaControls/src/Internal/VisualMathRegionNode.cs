@@ -38,6 +38,11 @@ namespace Valbeza.Controls.Internal
         public IVisualMathNode RootNode => _rootNode;
 
         /// <summary>
+        /// The editor showing the caret on the node being edited, if any.
+        /// </summary>
+        public IVisualMathNodeEditor Editor => _editor;
+
+        /// <summary>
         /// Whether the keywords of symbolic evaluations show while the region is not edited.
         /// </summary>
         public bool SymbolicEvalKeywordsVisibilityState { get; set; }

@@ -5,12 +5,17 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media;
 using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Plots.Plot3D.Model;
+using Valbeza.Controls.Plots.Plot3D.ViewModel;
+using Valbeza.Controls.Plots.Presenter;
 using Valbeza.Controls.Plots.View;
 using Valbeza.Controls.Plots.ViewModel;
+using Valbeza.PersistentDataObjects;
+using Valbeza.Undo;
 
 namespace Valbeza.Controls.Plots.Contour.View
 {
@@ -58,18 +63,34 @@ namespace Valbeza.Controls.Plots.Contour.View
     /// </summary>
     public class ContourPlotControl : PlotControlBase, IPlotControl<XyzEquation>
     {
+        public static readonly RoutedCommand ToggleShowContourValuesCommand = new RoutedCommand(nameof(ToggleShowContourValuesCommand), typeof(ContourPlotControl));
+        public static readonly RoutedCommand SetColorSchemeCommand = new RoutedCommand(nameof(SetColorSchemeCommand), typeof(ContourPlotControl));
+
         private readonly PlotModel3D _model = new PlotModel3D();
         private readonly EquationList _zEquationsList = new EquationList();
         private readonly ContoursView _contours = new ContoursView();
         private readonly VisualDataCollection _lines = new VisualDataCollection();
         private readonly Canvas _graph = new Canvas { ClipToBounds = true };
+        private bool _showContourValues;
+        private colorSchemeType _colorScheme = colorSchemeType.None;
+        private SolidColorBrush _traceColor = Brushes.Blue;
+        private double _traceLineWeight = 1;
+        private LineStyle _traceLineStyle = LineStyle.Solid;
 
         public ContourPlotControl()
         {
             PlotType = Presenter.PlotType.Contour;
-            _model.XAxis = new PlotAxisModel3D(Presenter.AxesType.X);
-            _model.YAxis = new PlotAxisModel3D(Presenter.AxesType.Y);
-            _model.ZAxis = new PlotAxisModel3D(Presenter.AxesType.Z);
+            XAxis = CreateAxis(AxesType.X, Orientation.Horizontal);
+            YAxis = CreateAxis(AxesType.Y, Orientation.Vertical);
+            ZAxis = CreateAxis(AxesType.Z, Orientation.Vertical);
+            XAxis.VerticalAlignment = VerticalAlignment.Bottom;
+            YAxis.HorizontalAlignment = HorizontalAlignment.Left;
+            XAxis.OtherAxis = YAxis;
+            YAxis.OtherAxis = XAxis;
+            Axes = new PlotGraphAxis[] { XAxis, YAxis, ZAxis };
+            _model.XAxis = ((Plot3DAxisViewModel)XAxis.ViewModel).PlotAxisModel;
+            _model.YAxis = ((Plot3DAxisViewModel)YAxis.ViewModel).PlotAxisModel;
+            _model.ZAxis = ((Plot3DAxisViewModel)ZAxis.ViewModel).PlotAxisModel;
             _model.EquationAdded += (index, previous, equation) =>
             {
                 if (equation.EquationProxy == null)
@@ -83,12 +104,101 @@ namespace Valbeza.Controls.Plots.Contour.View
 
             _contours.ItemsSource = _lines;
             _graph.Children.Add(_contours);
+            var graphArea = new Grid();
+            graphArea.Children.Add(_graph);
+            graphArea.Children.Add(XAxis);
+            graphArea.Children.Add(YAxis);
             var panel = new DockPanel();
             DockPanel.SetDock(_zEquationsList, Dock.Bottom);
+            DockPanel.SetDock(ZAxis, Dock.Right);
             panel.Children.Add(_zEquationsList);
-            panel.Children.Add(_graph);
+            panel.Children.Add(ZAxis);
+            panel.Children.Add(graphArea);
             Content = panel;
             _model.AddNewEquation(0, -1);
+        }
+
+        /// <summary>
+        /// An axis drawn from the view model of the model's axis of that type: its range and the
+        /// ticks, those of the Z axis being the values the contour lines are drawn at.
+        /// </summary>
+        private static PlotGraphLinearAxis CreateAxis(AxesType type, Orientation orientation)
+        {
+            return new PlotGraphLinearAxis { Orientation = orientation, ViewModel = new Plot3DAxisViewModel(type) };
+        }
+
+        internal PlotGraphLinearAxis XAxis { get; }
+
+        internal PlotGraphLinearAxis YAxis { get; }
+
+        internal PlotGraphLinearAxis ZAxis { get; }
+
+        /// <summary>
+        /// The Z expression, the one the plot draws.
+        /// </summary>
+        public IPlotEquation ZExpression => _zEquationsList[0];
+
+        /// <summary>
+        /// Whether each contour line shows the Z value it is drawn at.
+        /// </summary>
+        public bool ShowContourValues
+        {
+            get => _showContourValues;
+            set
+            {
+                _showContourValues = value;
+                UpdateLines();
+                OnPropertyChanged(nameof(ShowContourValues));
+            }
+        }
+
+        /// <summary>
+        /// How the areas between the contour lines are coloured, as the file keeps it.
+        /// </summary>
+        public colorSchemeType ColorScheme
+        {
+            get => _colorScheme;
+            set
+            {
+                _colorScheme = value;
+                OnPropertyChanged(nameof(ColorScheme));
+            }
+        }
+
+        /// <summary>
+        /// The colour, weight and line style of the contour lines.
+        /// </summary>
+        public SolidColorBrush TraceColor => _traceColor;
+
+        public double TraceLineWeight => _traceLineWeight;
+
+        public LineStyle TraceLineStyle => _traceLineStyle;
+
+        /// <summary>
+        /// The traces whose calculation ended in an error.
+        /// </summary>
+        public IEnumerable<ICalculatableInfo> CalculatableInfosWithErrors => _model.Traces.Where(trace => trace.ErrorCount > 0);
+
+        protected override void BindCommands()
+        {
+            base.BindCommands();
+            CommandBindings.Add(new CommandBinding(ToggleShowContourValuesCommand,
+                (s, e) => Change("Show contour values", () => ShowContourValues, v => ShowContourValues = v, e.Parameter is bool show ? show : !ShowContourValues)));
+            CommandBindings.Add(new CommandBinding(SetColorSchemeCommand,
+                (s, e) => Change("Set color scheme", () => ColorScheme, v => ColorScheme = v, (colorSchemeType)e.Parameter)));
+            CommandBindings.Add(new CommandBinding(ChangeTraceColorCommand,
+                (s, e) => Change("Change trace color", () => _traceColor, v => { _traceColor = v; UpdateLines(); }, (SolidColorBrush)e.Parameter)));
+            CommandBindings.Add(new CommandBinding(ChangeTraceWeightCommand,
+                (s, e) => Change("Change trace weight", () => _traceLineWeight, v => { _traceLineWeight = v; UpdateLines(); }, Convert.ToDouble(e.Parameter))));
+            CommandBindings.Add(new CommandBinding(ChangeTraceLineCommand,
+                (s, e) => Change("Change trace line", () => _traceLineStyle, v => { _traceLineStyle = v; UpdateLines(); },
+                    e.Parameter is LineStyle style ? style : (LineStyle)Enum.Parse(typeof(LineStyle), e.Parameter.ToString()))));
+        }
+
+        private static void Change<T>(string name, Func<T> get, Action<T> set, T value)
+        {
+            var old = get();
+            CommandBuffer.Execute(new UndoableCommand(name, () => { set(value); return true; }, () => set(old)));
         }
 
         public void AddEquations(XyzEquation equations)
@@ -118,7 +228,14 @@ namespace Valbeza.Controls.Plots.Contour.View
                 foreach (var level in levels)
                 {
                     foreach (var segment in Segments(data, level))
-                        lines.Add(new VisualData(segment, horizontal, vertical) { LabelValue = level, Stroke = Brushes.Blue, StrokeThickness = 1 });
+                        lines.Add(new VisualData(segment, horizontal, vertical)
+                        {
+                            LabelValue = level,
+                            LabelVisibility = ShowContourValues ? Visibility.Visible : Visibility.Collapsed,
+                            Stroke = TraceLineStyle == LineStyle.None ? null : TraceColor,
+                            StrokeThickness = TraceLineWeight,
+                            DashStyle = TraceLineStyle.ToDashStyle()
+                        });
                 }
             }
             _lines.Reset(lines);

@@ -28,7 +28,7 @@ namespace Valbeza.Controls.Plots.Plot3D.Model
     /// A trace of a 3-D plot: the calculatable whose result is the plot data of its equation, and
     /// the surface read from that data.
     /// </summary>
-    public interface IPlotTraceModel3D : ICalculatableResultOwner, INotifyPropertyChanged
+    public interface IPlotTraceModel3D : ICalculatableResultOwner, ICalculatableInfo, INotifyPropertyChanged
     {
         SurfaceData3D Data { get; }
         TraceType3D TraceType { get; set; }
@@ -197,6 +197,12 @@ namespace Valbeza.Controls.Plots.Plot3D.Model
             Error = error;
             OnPropertyChanged(nameof(Error));
         }
+
+        public bool IsCommitted => SynchronizationStatus == SynchronizationStatus.Synchronized;
+        public int ErrorCount => Error == null ? 0 : 1;
+        public string ErrorCode => Error?.ErrorCode;
+        public string ErrorText => Error?.Message;
+        public string ErrorSExpression => Error == null ? null : _equation.EquationProxy?.EquationSExpression;
 
         public void SetIdentifierLabels(IDictionary<ResolvedId, string[]> idLabelMap) { }
         public void SetAutoSelectAlgorithm(IDictionary<int, string> autoAlgorithmMap) { }

@@ -4,13 +4,14 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Media3D;
 using Valbeza.Controls.Plots.Base3D.ViewModel;
+using Valbeza.Services;
 
 namespace Valbeza.Controls.Plots.Plot3D.Tools
 {
     /// <summary>
     /// The points and lines a trackball draws in the graph while it is dragged.
     /// </summary>
-    internal interface ITrackingHelper
+    public interface ITrackingHelper
     {
         void Attach();
         void Detach();
@@ -40,6 +41,10 @@ namespace Valbeza.Controls.Plots.Plot3D.Tools
         event Action<Matrix3D> MouseWheel;
         Viewport3D Viewport { get; }
         Rect3D Model3DBoundingBox { get; }
+        bool HandleMouseDown(Point position, MouseButton button, bool useTimer);
+        void HandleMouseMove(Point position);
+        void HandleMouseUp(Point position, MouseButton button);
+        bool HandleMouseWheel(int delta, Point? position = null);
     }
 
     /// <summary>
@@ -108,7 +113,8 @@ namespace Valbeza.Controls.Plots.Plot3D.Tools
             _container = container;
             _owner = owner;
             Viewport = viewport;
-            TrackingHelper = new TrackingHelper(this);
+            TrackingHelper = AppServiceRegistry.GetService<ITrackingHelperFactory>()?.CreateTrackingHelper(this)
+                ?? new TrackingHelper(this);
             TrackingHelper.Attach();
             _container.MouseDown += OnMouseDown;
             _container.MouseMove += OnMouseMove;
@@ -132,45 +138,69 @@ namespace Valbeza.Controls.Plots.Plot3D.Tools
 
         private void OnMouseDown(object sender, MouseButtonEventArgs e)
         {
-            var position = CoercePosition(e.GetPosition(Viewport));
-            CurrentTrackingInfo.TrackingButton = e.ChangedButton;
+            if (HandleMouseDown(e.GetPosition(Viewport), e.ChangedButton, true))
+                e.Handled = true;
+        }
+
+        private void OnMouseMove(object sender, MouseEventArgs e) => HandleMouseMove(e.GetPosition(Viewport));
+
+        private void OnMouseUp(object sender, MouseButtonEventArgs e) => HandleMouseUp(e.GetPosition(Viewport), e.ChangedButton);
+
+        private void OnMouseWheel(object sender, MouseWheelEventArgs e)
+        {
+            HandleMouseWheel(e.Delta, e.GetPosition(Viewport));
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// A button goes down at the position of the graph: the drag starts; true when the
+        /// trackball tracks it (and has captured the mouse).
+        /// </summary>
+        public bool HandleMouseDown(Point position, MouseButton button, bool useTimer)
+        {
+            position = CoercePosition(position);
+            CurrentTrackingInfo.TrackingButton = button;
             CurrentTrackingInfo.CaptureStartPosition = CurrentTrackingInfo.LastPosition = position;
             _transformAtStart = Transform;
             TrackingHelper.TrackStart();
-            _tracking = TrackStart(position, true);
+            _tracking = TrackStart(position, useTimer);
             if (_tracking)
-            {
-                _container.CaptureMouse();
-                e.Handled = true;
-            }
+                _container?.CaptureMouse();
+            return _tracking;
         }
 
-        private void OnMouseMove(object sender, MouseEventArgs e)
+        public void HandleMouseMove(Point position)
         {
             if (!_tracking)
                 return;
-            var position = CoercePosition(e.GetPosition(Viewport));
+            position = CoercePosition(position);
             Track(position);
             CurrentTrackingInfo.LastPosition = position;
         }
 
-        private void OnMouseUp(object sender, MouseButtonEventArgs e)
+        public void HandleMouseUp(Point position, MouseButton button)
         {
             if (!_tracking)
                 return;
             _tracking = false;
-            _container.ReleaseMouseCapture();
-            TrackEnd(CoercePosition(e.GetPosition(Viewport)));
+            _container?.ReleaseMouseCapture();
+            TrackEnd(CoercePosition(position));
             TrackingHelper.TrackEnd();
             MouseUp?.Invoke(_transformAtStart);
         }
 
-        private void OnMouseWheel(object sender, MouseWheelEventArgs e)
+        /// <summary>
+        /// The wheel turns by delta (120 a notch) over the position, the centre of the graph when
+        /// none is given; true when the camera moved.
+        /// </summary>
+        public bool HandleMouseWheel(int delta, Point? position = null)
         {
             var before = Transform;
-            if (Wheel(e.Delta, CoercePosition(e.GetPosition(Viewport))))
-                MouseWheel?.Invoke(before);
-            e.Handled = true;
+            var at = position ?? new Point(Viewport.ActualWidth / 2, Viewport.ActualHeight / 2);
+            if (!Wheel(delta, CoercePosition(at)))
+                return false;
+            MouseWheel?.Invoke(before);
+            return true;
         }
 
         protected virtual bool TrackStart(Point current, bool useTimer) => true;

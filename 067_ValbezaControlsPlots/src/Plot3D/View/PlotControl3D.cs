@@ -498,6 +498,11 @@ namespace Valbeza.Controls.Plots.Plot3D.View
         #region Public Properties...
         public PlotViewModel3D ViewModel { get; private set; }
 
+        /// <summary>
+        /// Whether a trace of the plot lets the user change its number of points.
+        /// </summary>
+        public bool IsNumberOfPointsAvailableBase => ViewModel.Model.Traces.Any(trace => trace.IsNumOfPointsMutable);
+
         public override Boolean HideFromCalculationContext
         {
             get => ViewModel.HideFromCalculationContext;

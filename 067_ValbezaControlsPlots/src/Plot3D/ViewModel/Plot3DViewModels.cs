@@ -1,4 +1,5 @@
 using System.Windows.Media;
+using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Plots.Base3D.ViewModel;
 using Valbeza.Controls.Plots.Plot3D.Model;
@@ -70,6 +71,8 @@ namespace Valbeza.Controls.Plots.Plot3D.ViewModel
         }
 
         public bool IsNumOfPointsMutable => _model.IsNumOfPointsMutable;
+
+        public ICalculatableInfo CalculatableInfo => _model;
 
         /// <summary>
         /// Once the user picked a style, a new result no longer changes it.
