@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
-using System.Windows.Media;
 
 namespace DevComponents.WpfDock
 {
@@ -31,7 +30,7 @@ namespace DevComponents.WpfDock
             DependencyProperty.Register(nameof(Image), typeof(object), typeof(DockWindow));
 
         public static readonly DependencyProperty ImageSourceProperty =
-            DependencyProperty.Register(nameof(ImageSource), typeof(ImageSource), typeof(DockWindow));
+            DependencyProperty.Register(nameof(ImageSource), typeof(string), typeof(DockWindow));
 
         public object Image
         {
@@ -39,9 +38,12 @@ namespace DevComponents.WpfDock
             set => SetValue(ImageProperty, value);
         }
 
-        public ImageSource ImageSource
+        /// <summary>
+        /// The tab's image as a path or URI (the program hands in its documents' tab icon path).
+        /// </summary>
+        public string ImageSource
         {
-            get => (ImageSource)GetValue(ImageSourceProperty);
+            get => (string)GetValue(ImageSourceProperty);
             set => SetValue(ImageSourceProperty, value);
         }
 
