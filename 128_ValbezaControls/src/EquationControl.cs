@@ -1009,7 +1009,7 @@ namespace Valbeza.Controls
 
         public int ErrorCount => Error == null ? 0 : 1;
 
-        public string ErrorCode => Error?.ErrorCode;
+        public string ErrorCode => Error?.ErrorCode ?? string.Empty;
 
         public string ErrorText => Error?.Message;
 

@@ -39,7 +39,7 @@ namespace Valbeza.SpiritAutomation
 		{
 			// The wrapper type passed as the command parameter selects which axis the expression
 			// is inserted for.
-			new InputBindingFunctionalityCommandWrapper(ChartComponentCommands.InsertAxisExpression).Execute(ChartWrapperType.TraceX, ChartControl);
+			new InputBindingFunctionalityCommandWrapper(ChartComponentCommands.InsertAxisExpression).Execute(ChartWrapperType.XTrace, ChartControl);
 		}
 
 		/// <summary>
@@ -48,7 +48,7 @@ namespace Valbeza.SpiritAutomation
 		[UsedImplicitly]
 		public void InsertYaxisExpression()
 		{
-			new InputBindingFunctionalityCommandWrapper(ChartComponentCommands.InsertAxisExpression).Execute(ChartWrapperType.TraceY, ChartControl);
+			new InputBindingFunctionalityCommandWrapper(ChartComponentCommands.InsertAxisExpression).Execute(ChartWrapperType.YTrace, ChartControl);
 		}
 		
 
@@ -60,7 +60,7 @@ namespace Valbeza.SpiritAutomation
 		{
 			// Chart images are waited for first, and the UI wait follows, so a layout pass
 			// triggered by the new images is also awaited.
-			ChartComponentUtils.WaitForChartImagesReady(ChartControl);
+			ChartComponentUtils.WaitForChartImagesReady(new[] { ChartControl });
 			WaitForUIReady();
 		}
 

@@ -234,10 +234,12 @@ namespace Valbeza.SpiritAutomation
             _spiritMainWindow.MruFileManager.LoadMruItemsAndRegisterToPinChanged();
 
             //Spirit Buisness Logic to correcly display MRU items
-            var mruItems = _spiritMainWindow.MruFileManager.MruList;
+            IEnumerable<Spirit.MruFiles.MruFileItem> mruItems = _spiritMainWindow.MruFileManager.MruList;
             // MruFileType is a flag set, so an item matches when it shares any bit with the
             // requested type; MixedDocuments can therefore match several kinds of item.
-            mruItems = mruItems.Where(mruItem => (mruItem.MruFileType & type) != 0);
+            // The menu's MruFileTypes (Valbeza.Controls) and the manager's (Spirit.MruFiles) share
+            // their bits.
+            mruItems = mruItems.Where(mruItem => (mruItem.MruFileType & (Spirit.MruFiles.MruFileTypes)type) != 0);
             // Access keys are assigned over the filtered set only, so they follow the order of the
             // list being returned.
             _spiritMainWindow.MruFileManager.FixAccessKey(mruItems);
@@ -508,7 +510,7 @@ namespace Valbeza.SpiritAutomation
 
         public void ClearMruFiles(MruFileTypes type = MruFileTypes.Documents)
         {
-            _spiritMainWindow.MruFileManager.ClearPersistence(type);
+            _spiritMainWindow.MruFileManager.ClearPersistence((Spirit.MruFiles.MruFileTypes)type);
         }
 
         public void ClearMruDocuments()
@@ -777,11 +779,11 @@ namespace Valbeza.SpiritAutomation
 
 		public int SetValue(string alias, string units, int rows, int columns, params double[] value)
 		{
-			// A length that does not equal rows*columns returns InvalidValue without touching the
+			// A length that does not equal rows*columns returns InputInvalid without touching the
 			// worksheet, so a caller gets a status code rather than an exception.
 			if (value.Length != rows * columns)
 			{
-				return (int)AutomationResultStatus.InvalidValue;
+				return (int)IOManagerErrorCode.InputInvalid;
 			}
 			else
 			{
