@@ -198,6 +198,11 @@ namespace Valbeza.Controls
                 InsertText(e.Parameter is InsertIdCommandParameter id ? id.Name : e.Parameter as string);
                 e.Handled = true;
             }));
+            CommandBindings.Add(new CommandBinding(EquationCommands.InsertOperator, (s, e) =>
+            {
+                _model.InsertOperator(e.Parameter as string);
+                e.Handled = true;
+            }, (s, e) => e.CanExecute = !IsReadonly));
             CommandBindings.Add(new CommandBinding(EquationCommands.InsertValue, (s, e) =>
             {
                 InsertText(Convert.ToString(e.Parameter, CultureInfo.InvariantCulture));

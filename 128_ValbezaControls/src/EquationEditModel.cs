@@ -167,6 +167,25 @@ namespace Valbeza.Controls
             return false;
         }
 
+        /// <summary>
+        /// Inserts the operator a palette or an operator key names (InsertOperator, with the
+        /// operator's descriptor name) as typing its key does; a binary operator also takes a
+        /// placeholder as its left operand, so it starts an empty equation. False for an operator
+        /// no key types.
+        /// </summary>
+        public bool InsertOperator(string descriptorName)
+        {
+            var binary = BinaryKeys.Values.FirstOrDefault(key => key.Item1 == descriptorName);
+            bool handled = binary != null ? WrapBinary(binary.Item1, binary.Item2, binary.Item3)
+                : descriptorName == "FACTORIAL" ? WrapPostfix(descriptorName)
+                : descriptorName == "NEGATION" && Current.IsPlaceholder && HandleKey('-');
+            if (handled)
+            {
+                Changed?.Invoke();
+            }
+            return handled;
+        }
+
         private bool TypeLeafCharacter(char c)
         {
             bool isNumberChar = char.IsDigit(c) || c == '.';
