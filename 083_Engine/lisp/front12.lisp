@@ -338,8 +338,23 @@
 
 ; ---- ibuiltin: variables the host sets by name
 
+; The host's variables (mc_ORIGIN, mc_TOL, ...) go to the core, whose evaluation reads them, under
+; that name or without "mc_" (ORIGIN); the regions whose computation used one compute again.
+(setf recompute-users
+  (lambda (name)
+    (mapenum (lambda (h)
+               (for-ce-nodes h
+                 (lambda (ce)
+                   (if (some (lambda (n) (Contains (GetDependencies *depman* ce) (strcat "type " n "{}")))
+                             (list name (if (StartsWith name "mc_") (Substring name 3) name)))
+                       (progn (LockInvalid *depman* ce) (UnLock *depman* ce))
+                       nil))))
+             (get_Keys *requests*))))
+
 (setf ibuiltin/get-variable (lambda (name) (get_hash *variables* name)))
-(setf ibuiltin/set-variable (lambda (name value) (set_hash *variables* name value)))
-(setf ibuiltin/unset-variable (lambda (name) (remove_hash *variables* name)))
+(setf ibuiltin/set-variable
+  (lambda (name value) (progn (set_hash *variables* name value) (SetVariable *core* name value) (recompute-users name))))
+(setf ibuiltin/unset-variable
+  (lambda (name) (progn (remove_hash *variables* name) (SetVariable *core* name nil) (recompute-users name))))
 (setf ibuiltin/get-builtins
   (lambda () ((lambda (l) (progn (mapenum (lambda (k) (Add l k)) (get_Keys *variables*)) l)) (empty-list))))

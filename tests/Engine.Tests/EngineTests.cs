@@ -154,6 +154,24 @@ namespace Engine.Tests
             Assert.Contains("6", m_kernel.ToDisplayString(d["%result"], DisplayModeName.String));
         }
 
+        // A system variable set through the engine, as the worksheet and mcengtest's
+        // init-for-worksheet send it: the index the editor writes, v[1, reads ORIGIN and is
+        // computed again when ORIGIN changes.
+        [Fact]
+        public void OriginSetThroughTheEngineMovesTheIndex()
+        {
+            m_kernel.Initialize();
+            VirtualDocument doc = m_kernel.CurrentDocument;
+            doc.StartRequest("(define (f i j) (op_add i (number 1)))", InputModeName.RL, EditingModeName.Insert);
+            doc.StartRequest("(define v (matrix (number 3) (number 1) f))", InputModeName.RL, EditingModeName.Insert);
+            doc.StartRequest("(op_elem_1 v (number 1))", InputModeName.RL, EditingModeName.Insert);
+            Assert.Equal("2", m_kernel.ToDisplayString(doc.GetValue(2)["%result"], DisplayModeName.String));
+
+            doc.SetVariable("mc_ORIGIN", 1.0);
+            try { Assert.Equal("1", m_kernel.ToDisplayString(doc.GetValue(2)["%result"], DisplayModeName.String)); }
+            finally { doc.SetVariable("mc_ORIGIN", 0.0); }
+        }
+
         // A solve block as the worksheet sends it (096's solver aggregate): the solver's region
         // holds (solveblock %@ (find x)), its child regions the guess value and the constraint as
         // fragments, which the front end puts in place of %@; EfiSolver solves x^2 = 4 from x = 1.

@@ -37,6 +37,15 @@ namespace Engine
     }
 
     /// <summary>
+    /// A variable the host sets by name (null unsets it): the module environment answers it to
+    /// the regions that use it.
+    /// </summary>
+    public unsafe void SetVariable(string name, object value)
+    {
+      m_moduleenv->Env->SetVariable(name, value);
+    }
+
+    /// <summary>
     /// An option of the interpreter's scoping, as the value the host reads.
     /// </summary>
     public object GetOption(bool option)

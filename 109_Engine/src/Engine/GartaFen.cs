@@ -109,6 +109,14 @@ namespace Engine
       return true;
     }
 
+    /// <summary>
+    /// Sets a variable of the host (mc_ORIGIN, mc_TOL...; null unsets it), which evaluation reads.
+    /// </summary>
+    public void SetVariable(string name, object value)
+    {
+      m_factory.SetVariable(name, value);
+    }
+
     // **************************************************************************
     // HasUserEFIs
 

@@ -60,6 +60,11 @@ namespace Hex
         /// under prefix. Throws when the module cannot be found.
         /// </summary>
         public void Import(string module, string prefix) { Table.Import(module, prefix); }
+
+        /// <summary>
+        /// Sets the host's variable name (null unsets it), which the regions then read.
+        /// </summary>
+        public void SetVariable(string name, object value) { Table.SetVariable(name, value); }
     }
 
     /// <summary>

@@ -60,22 +60,39 @@ namespace Hex
         public bool TryName(string name, out object value)
         {
             double d;
+            lock (m_variables)
+                if (m_variables.TryGetValue("mc_" + name, out value) || m_variables.TryGetValue(name, out value))
+                    return true;
             if ((TryMember(null, "mc_" + name, out value) || TryMember(null, name, out value)) && !(value is Delegate))
                 return true;
-            if (!s_system.TryGetValue(name, out d))
+            if (!s_system.TryGetValue("mc_" + name, out d) && !s_system.TryGetValue(name, out d))
                 return false;
             value = NumVal.RealDv(d);
             return true;
         }
 
         /// <summary>
-        /// The worksheet's system variables at their default values: the host's settings of them
-        /// (IBuiltin.SetVariable) stay with the front end and do not reach this stand-in.
+        /// The worksheet's system variables at their default values, until the host sets them.
         /// </summary>
         static readonly Dictionary<string, double> s_system = new Dictionary<string, double>
         {
             { "mc_ORIGIN", 0 }, { "mc_TOL", 1e-3 }, { "mc_CTOL", 1e-3 },
         };
+
+        /// <summary>
+        /// The variables the host sets by name (IBuiltin.SetVariable: "mc_ORIGIN", "mc_CWD"...):
+        /// numbers as the runtime's numbers, strings as they are; null unsets one.
+        /// </summary>
+        readonly Dictionary<string, object> m_variables = new Dictionary<string, object>();
+
+        public void SetVariable(string name, object value)
+        {
+            lock (m_variables)
+            {
+                if (value == null) m_variables.Remove(name);
+                else m_variables[name] = value is IConvertible && !(value is string) ? NumVal.RealDv(Convert.ToDouble(value, CultureInfo.InvariantCulture)) : value;
+            }
+        }
 
         /// <summary>
         /// The member name of the module imported under prefix, or of any module when prefix is
@@ -385,9 +402,12 @@ namespace Hex
             PCons c = e as PCons;
             if (c == null) return e == null ? "()" : Convert.ToString(e, CultureInfo.InvariantCulture);
             string op = Name(c.hd);
-            // v[i: the element of v at index i, counted from ORIGIN.
-            if (op == "subscript")
+            // v[i: the element of v at index i, counted from ORIGIN; the editor writes it
+            // (op_elem_1 v i), and M[i,j (op_elem_2 M i j).
+            if (op == "subscript" || (op == "op_elem_1" && c.tl.tl.tl == null))
                 return Expr(List(new Sym { Name = "op_elem_1" }, c.tl.hd, new Sym { Name = "mc_ORIGIN" }, c.tl.tl.hd), bound, free, mods);
+            if (op == "op_elem_2" && c.tl.tl.tl != null && c.tl.tl.tl.tl == null)
+                return Expr(List(new Sym { Name = "op_elem_2" }, c.tl.hd, new Sym { Name = "mc_ORIGIN" }, c.tl.tl.hd, c.tl.tl.tl.hd), bound, free, mods);
             if (op == "solveblock")
                 return SolveBlockExpr(c.tl, bound, free, mods);
             StringBuilder sb = new StringBuilder("(");
@@ -431,6 +451,8 @@ namespace Hex
         static string SolveBlockExpr(PCons items, HashSet<string> bound, List<string> free, ModuleTable mods)
         {
             HashSet<string> inner = new HashSet<string>(bound);
+            // The solver reads TOL and CTOL: the block depends on them.
+            foreach (string v in new[] { "mc_TOL", "mc_CTOL" }) Expr(new Sym { Name = v }, inner, free, mods);
             StringBuilder sb = new StringBuilder("(solveblock");
             for (PCons p = items; p != null; p = p.tl)
             {
