@@ -69,6 +69,19 @@ namespace Engine.Tests
             Assert.Contains("undefined_variable\tb", output);
         }
 
+        // A matrix as the equation editor writes it, its elements column by column: element
+        // [0,1 of ((1 2) (3 4)) is 2.
+        [Fact]
+        public void MatrixLiteralAsTheEditorWritesItEvaluates()
+        {
+            string output = RunTool("McEngCmd", "-b", "-q",
+                "-rle", "(define M (op_matrix 2 2 (list (number 1) (number 3) (number 2) (number 4))))",
+                "-rle", "(op_elem_2 M (number 0) (number 1))");
+
+            Assert.Equal(new[] { "<null/>", "<ml:real>2</ml:real>" },
+                output.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
+        }
+
         [Fact]
         public void McEngCmdLoopAnswersUntilQuit()
         {

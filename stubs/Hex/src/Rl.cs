@@ -243,7 +243,7 @@ namespace Hex
             { "op_leq", (x, y) => Mpl.Run.Primitive.cle_f8(x, y) != 0 }, { "op_geq", (x, y) => Mpl.Run.Primitive.cge_f8(x, y) != 0 },
         };
 
-        static readonly HashSet<string> s_forms = new HashSet<string> { "number", "string", "unboxed", "qualified", "numeric" };
+        static readonly HashSet<string> s_forms = new HashSet<string> { "number", "string", "unboxed", "qualified", "numeric", "op_matrix", "list" };
 
         // ---- reading
 
@@ -542,6 +542,17 @@ namespace Hex
                     throw new Error("undefined_variable\t" + Name(c.tl.hd) + "." + Name(c.tl.tl.hd));
                 }
             case "solveblock": return SolveBlock(c.tl, env);
+            case "op_matrix":
+                {
+                    // (op_matrix rows cols (list e ...)): the elements column by column, as McdRun's
+                    // init_array takes them.
+                    List<object> items = new List<object>();
+                    for (PCons p = ((PCons)c.tl.tl.tl.hd).tl; p != null; p = p.tl) items.Add(Eval(p.hd, env));
+                    object cells = null;
+                    for (int i = items.Count - 1; i >= 0; i--) cells = new Cons(items[i], cells);
+                    MethodInfo m = System.Type.GetType("McdRun.values, McdRun", true).GetMethod("init_array");
+                    return Invoke(m, new object[] { ((DimVal)Eval(c.tl.hd, env)).asDimlessInt(), ((DimVal)Eval(c.tl.tl.hd, env)).asDimlessInt(), cells });
+                }
             }
             List<object> args = new List<object>();
             for (PCons p = c.tl; p != null; p = p.tl) args.Add(Eval(p.hd, env));
