@@ -32,6 +32,9 @@ namespace Spirit
         private App(PrimeCommandLineArguments arguments)
         {
             _arguments = arguments;
+            // The print-in-progress question is asked until the user ticks "don't ask again".
+            Properties["ShowPrintInProgressDialog"] = true;
+            Properties["CancelPrintInProgress"] = false;
             // The program's strings, which the windows find as resources.
             Resources.MergedDictionaries.Add(new ResourceDictionary
             {
@@ -73,7 +76,7 @@ namespace Spirit
             RegisterServices();
 
             var isComServer = IsComServer(_arguments);
-            var window = new SpiritMainWindow(isComServer, true) { IsComInstance = isComServer };
+            var window = new SpiritMainWindow(isComServer, true);
             MainWindow = window;
             // The licence is asked for once the window has created the licence manager; the
             // licence source decides, and the window reacts to what it answers.
@@ -116,6 +119,7 @@ namespace Spirit
             AppServiceRegistry.AddService<IExceptionLogger>(new ExceptionLogger(), true);
             AppServiceRegistry.AddService<IPrimeExceptionLogger>(new PrimeExceptionLogger(), true);
             AppServiceRegistry.AddService<IFrameworkElementFacade>(new FrameworkElementFacade(), true);
+            AppServiceRegistry.AddService<IFontManager>(new FontManager(), true);
             AppServiceRegistry.AddService<IApplicationBehaviorOptions>(new ApplicationBehaviorOptions
             {
                 CollectInputOutputStatesTimeout = 60000

@@ -218,6 +218,7 @@ namespace Spirit
             Loaded += (s, a) => HandleWindowLoaded(isEmbedding);
             Unloaded += (s, a) => HandleWindowUnloaded();
 
+            IsComInstance = isEmbedding;
             ((ButtonDropDown)RibbonControl.ApplicationMenu).PopupOpened += MruFileManager.Menu_Opened;
             Addons = new AddonsCollection(this);
             ((ButtonDropDown)RibbonControl.ApplicationMenu).PopupOpened += Addons.UpdateRibbonMenuItems;
