@@ -186,8 +186,45 @@ namespace Valbeza.Controls
             Bind(EquationCommands.FullyContractScope, FullyContractScope);
             Bind(EquationCommands.NavigateToStartOfScope, ScopeHome);
             Bind(EquationCommands.NavigateToEndOfScope, ScopeEnd);
+            Bind(EquationCommands.ScopeLeft, ExpandScopeLeft);
+            Bind(EquationCommands.ScopeRight, ExpandScopeRight);
+            Bind(EquationCommands.NavigateToOppositeOfScope, () =>
+            {
+                if (CurrentNodeCaretSide == Direction.Left)
+                    ScopeEnd();
+                else
+                    ScopeHome();
+            });
             Bind(EquationCommands.InsertPi, Pi);
+            Bind(EquationCommands.TransformCharacter, TransformCharacter);
+            Bind(EquationCommands.ToggleSubscript, () => Navigate(_model.ToggleSubscript));
             Bind(EquationCommands.Commit, Commit);
+            CommandBindings.Add(new CommandBinding(EquationCommands.SetIdLabel, (s, e) =>
+            {
+                _model.SetIdLabel(e.Parameter as IdLabels?);
+                e.Handled = true;
+            }, (s, e) => e.CanExecute = CurrentNodeIsIdentifier && e.Parameter is IdLabels));
+            CommandBindings.Add(new CommandBinding(EquationCommands.UnsetIdLabel, (s, e) =>
+            {
+                _model.SetIdLabel(null);
+                e.Handled = true;
+            }, (s, e) => e.CanExecute = CurrentNodeIsIdentifier));
+            CommandBindings.Add(new CommandBinding(EquationCommands.ToggleIdLabel, (s, e) =>
+            {
+                _model.ToggleIdLabel(IdLabels.Variable);
+                e.Handled = true;
+            }, (s, e) => e.CanExecute = CurrentNodeIsIdentifier));
+            CommandBindings.Add(new CommandBinding(EquationCommands.ToggleUnitIdLabel, (s, e) =>
+            {
+                _model.ToggleIdLabel(IdLabels.Unit);
+                e.Handled = true;
+            }, (s, e) => e.CanExecute = CurrentNodeIsIdentifier));
+            Bind(EquationCommands.ClearResultFormat, () =>
+            {
+                ClearValue(DisplayNumberFormatProperty);
+                ClearValue(ResultMatrixFormatProperty);
+                ShowMath();
+            });
             CommandBindings.Add(new CommandBinding(EquationCommands.ToggleVisibleLhsOfDefinition, (s, e) =>
             {
                 ShowLhsOfDefinition = !ShowLhsOfDefinition;

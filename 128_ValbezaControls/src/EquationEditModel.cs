@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Valbeza.Controls.Core;
 using Valbeza.EquationEditor.Tree;
 using Valbeza.EquationEditor.Tree.Transform;
 
@@ -412,6 +413,67 @@ namespace Valbeza.Controls
             MoveTo(LastLeaf(keep), int.MaxValue);
             return true;
         }
+
+        #endregion
+
+        #region Identifiers
+
+        /// <summary>
+        /// Moves the caret of an identifier into its literal subscript (the text after its
+        /// period, typing the period at the caret when it has none) or back out to the end of its
+        /// name; an emptied subscript goes. False outside an identifier and before its first
+        /// character.
+        /// </summary>
+        public bool ToggleSubscript()
+        {
+            if (Current.DescriptorName != DefaultDescriptorTable.Id || CaretPosition == 0)
+            {
+                return false;
+            }
+            string text = Current.Text ?? string.Empty;
+            int dot = text.IndexOf('.');
+            if (dot < 0)
+            {
+                return Keypress('.');
+            }
+            if (CaretPosition <= dot)
+            {
+                CaretPosition = text.Length;
+                return true;
+            }
+            if (dot == text.Length - 1)
+            {
+                return Backspace();
+            }
+            CaretPosition = dot;
+            return true;
+        }
+
+        /// <summary>
+        /// Gives the identifier at the caret the label (written as IdLabelToStringConverter writes
+        /// it for the editor: upper case, "*" for None), or takes its label away for null. False
+        /// outside an identifier.
+        /// </summary>
+        public bool SetIdLabel(IdLabels? label)
+        {
+            if (Current.DescriptorName != DefaultDescriptorTable.Id)
+            {
+                return false;
+            }
+            Current.Label = LabelText(label);
+            Changed?.Invoke();
+            return true;
+        }
+
+        /// <summary>
+        /// Gives the identifier at the caret the label, or takes it away when it has it already.
+        /// </summary>
+        public bool ToggleIdLabel(IdLabels label)
+        {
+            return SetIdLabel(Current.Label == LabelText(label) ? (IdLabels?)null : label);
+        }
+
+        private static string LabelText(IdLabels? label) => label == IdLabels.None ? "*" : label?.ToString().ToUpperInvariant();
 
         #endregion
 

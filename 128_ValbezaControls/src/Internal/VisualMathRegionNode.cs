@@ -7,6 +7,7 @@ using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
 using Valbeza.EquationEditor.EditModel;
 using Valbeza.EquationEditor.Tree;
+using Valbeza.EquationEditor.Tree.Navigation;
 using Valbeza.EquationEditor.View;
 
 namespace Valbeza.Controls.Internal
@@ -87,7 +88,12 @@ namespace Valbeza.Controls.Internal
             {
                 case VisualIdNode id:
                     var idEditor = Factory.CreateIdentifierEditor(id);
-                    idEditor.CaretPosition = caretPosition;
+                    // Past the period the caret stands in the subscript, whose period shows no glyph.
+                    int dot = (node.Text ?? string.Empty).IndexOf('.');
+                    bool inSubscript = dot >= 0 && caretPosition > dot;
+                    idEditor.CaretPosition = inSubscript ? caretPosition - 1 : caretPosition;
+                    if (idEditor is VisualIdentifierNodeEditor identifierEditor)
+                        identifierEditor.CaretInsertionType = inSubscript ? CaretInsertionTypes.Subscript : CaretInsertionTypes.Normal;
                     _editor = idEditor;
                     break;
                 case VisualPlaceholderNode placeholder:
