@@ -82,6 +82,17 @@ namespace Engine.Tests
                 output.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
         }
 
+        // An operator the editor writes that the engine computes with a function of another name:
+        // op_transpose is Efi.Matrix.transpose. ((1 2) (3 4)) transposed, column by column.
+        [Fact]
+        public void EditorOperatorEvaluatesThroughItsFunction()
+        {
+            string output = RunTool("McEngCmd", "-b", "-q",
+                "-rle", "(op_transpose (op_matrix 2 2 (list (number 1) (number 3) (number 2) (number 4))))");
+
+            Assert.Equal("<ml:matrix rows=\"2\" cols=\"2\"><ml:real>1</ml:real><ml:real>2</ml:real><ml:real>3</ml:real><ml:real>4</ml:real></ml:matrix>", output.Trim());
+        }
+
         [Fact]
         public void McEngCmdLoopAnswersUntilQuit()
         {

@@ -228,12 +228,22 @@ namespace Hex
         }
 
         /// <summary>
-        /// The operators of RL and the primitives of Mpl.Run.Primitive that compute them.
+        /// The operators of RL and the primitives of Mpl.Run.Primitive that compute them, or the
+        /// method that does ("[assembly]Type::member", as a primitive names its foreign method).
+        /// op_percent is EfiMatrix's op_percent without its inverse: x·%.
         /// </summary>
         static readonly Dictionary<string, string> s_operators = new Dictionary<string, string>
         {
             { "op_add", "add_v" }, { "op_sub", "sub_v" }, { "op_mult", "mul_v" }, { "op_div", "div_v" },
             { "op_negate", "neg_v" }, { "op_power", "pwr_v" },
+            { "op_transpose", "[efimatrix_]Efi.Matrix::transpose" }, { "op_abs", "[efimatrix_]Efi.Matrix::abs" },
+            { "op_det", "[efimatrix_]Efi.Matrix::det" }, { "op_sqrt", "[talnelin]Efi.Core::sqrt" },
+            { "op_nthroot", "[talnelin]Efi.Core::rootn" }, { "op_factorial", "[talnelin]Efi.Core::fact" },
+            { "op_conjugate", "[talnelin]Efi.Core::conjugate" }, { "op_and", "[talnelin]TalneLin.values::op_and" },
+            { "op_or", "[talnelin]TalneLin.values::op_or" }, { "op_xor", "[talnelin]TalneLin.values::op_xor" },
+            { "op_not", "[talnelin]TalneLin.values::op_not" }, { "op_scale", "[EfiMatrix]EfiMatrix.values::op_scale" },
+            { "op_polar", "[EfiMatrix]EfiMatrix.values::op_polar" }, { "op_percent", "[EfiMatrix]EfiMatrix.values::j" },
+            { "op_range2", "[Mpl.Run]Lorrevex.RngVal::mkRange2" }, { "op_range3", "[Mpl.Run]Lorrevex.RngVal::mkRange3" },
         };
 
         static readonly Dictionary<string, Func<double, double, bool>> s_comparisons = new Dictionary<string, Func<double, double, bool>>
@@ -648,7 +658,7 @@ namespace Hex
         static readonly Dictionary<string, MethodInfo> s_foreign = new Dictionary<string, MethodInfo>();
 
         /// <summary>
-        /// The primitive's foreign method ("[assembly]Type::member"), when its assembly is there;
+        /// The primitive's foreign method, or the method named ("[assembly]Type::member"), when its assembly is there;
         /// else the primitive computed on the numbers' real and imaginary parts with Mpl.Run's
         /// double primitives and Lorrevex.Dim.
         /// </summary>
@@ -659,7 +669,8 @@ namespace Hex
             {
                 if (!s_foreign.TryGetValue(name, out m))
                 {
-                    foreach (Mpl.Run.Primitive p in Mpl.Run.Primitive.m_primitive)
+                    if (name[0] == '[') m = Foreign(name);
+                    else foreach (Mpl.Run.Primitive p in Mpl.Run.Primitive.m_primitive)
                         if (p.m_name == name && p.m_foreign != null) { m = Foreign(p.m_foreign); break; }
                     s_foreign[name] = m;
                 }
