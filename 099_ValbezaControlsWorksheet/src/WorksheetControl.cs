@@ -135,6 +135,10 @@ namespace Valbeza.Controls.Worksheet
             {
                 AppServiceRegistry.AddService<IRegionCollectionWithPropertyCreator>(new RegionCollectionWithPropertyCreator());
             }
+            if (AppServiceRegistry.GetService<IFontManager>() == null)
+            {
+                AppServiceRegistry.AddService<IFontManager>(new FontManager());
+            }
         }
 
         public WorksheetControl()
@@ -147,6 +151,10 @@ namespace Valbeza.Controls.Worksheet
             _model = model;
             // The model keeps the worksheet's text styles (saved with it); the view model edits them.
             _model.TextStylesManager = new TextStylesCollectionManager();
+            Resources.MergedDictionaries.Add(new ResourceDictionary
+            {
+                Source = new Uri("/Valbeza.Controls.Worksheet;component/src/WorksheetMessages.xaml", UriKind.Relative)
+            });
             _viewModel = new WorksheetViewModel(_model, Resources, _model.TextStylesManager);
             DataContext = _viewModel;
 

@@ -236,6 +236,8 @@ namespace Valbeza.Controls.Worksheet
             // command again returns to the main content.
             CreateCommandBinding(WorksheetCommands.EditHeader, (param) => ToggleHeaderActivation());
             CreateCommandBinding(WorksheetCommands.EditFooter, (param) => ToggleFooterActivation());
+            CreateCommandBinding(WorksheetCommands.LaunchHeaderAndFooterOptionsDialogCommand,
+                (param) => HeaderFooterOptionsDialog.ShowHeaderFooterOptionsDialog(Application.Current?.MainWindow, this));
         }
 
         /// <summary>

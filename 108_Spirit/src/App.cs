@@ -119,7 +119,6 @@ namespace Spirit
             AppServiceRegistry.AddService<IExceptionLogger>(new ExceptionLogger(), true);
             AppServiceRegistry.AddService<IPrimeExceptionLogger>(new PrimeExceptionLogger(), true);
             AppServiceRegistry.AddService<IFrameworkElementFacade>(new FrameworkElementFacade(), true);
-            AppServiceRegistry.AddService<IFontManager>(new FontManager(), true);
             AppServiceRegistry.AddService<IApplicationBehaviorOptions>(new ApplicationBehaviorOptions
             {
                 CollectInputOutputStatesTimeout = 60000
