@@ -93,6 +93,17 @@ namespace Engine.Tests
             Assert.Equal("<ml:matrix rows=\"2\" cols=\"2\"><ml:real>1</ml:real><ml:real>2</ml:real><ml:real>3</ml:real><ml:real>4</ml:real></ml:matrix>", output.Trim());
         }
 
+        // An operator the editor writes over a bound variable: the body becomes a function of it
+        // for EfiCalculus. The integral of x^2 from 0 to 1, as (op_integral a b E x).
+        [Fact]
+        public void EditorBindingOperatorEvaluatesItsBodyAsAFunction()
+        {
+            string output = RunTool("McEngCmd", "-b", "-q",
+                "-rle", "(op_integral (number 0) (number 1) (op_power x (number 2)) x)");
+
+            Assert.StartsWith("<ml:real>0.33333", output.Trim());
+        }
+
         [Fact]
         public void McEngCmdLoopAnswersUntilQuit()
         {

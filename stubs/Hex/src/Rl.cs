@@ -244,6 +244,7 @@ namespace Hex
             { "op_not", "[talnelin]TalneLin.values::op_not" }, { "op_scale", "[EfiMatrix]EfiMatrix.values::op_scale" },
             { "op_polar", "[EfiMatrix]EfiMatrix.values::op_polar" }, { "op_percent", "[EfiMatrix]EfiMatrix.values::j" },
             { "op_range2", "[Mpl.Run]Lorrevex.RngVal::mkRange2" }, { "op_range3", "[Mpl.Run]Lorrevex.RngVal::mkRange3" },
+            { "op_integral", "[EfiCalculus]EfiCalculus.values::op_integral_0" }, { "op_limit", "[EfiCalculus]EfiCalculus.values::op_limit" },
         };
 
         static readonly Dictionary<string, Func<double, double, bool>> s_comparisons = new Dictionary<string, Func<double, double, bool>>
@@ -253,7 +254,7 @@ namespace Hex
             { "op_leq", (x, y) => Mpl.Run.Primitive.cle_f8(x, y) != 0 }, { "op_geq", (x, y) => Mpl.Run.Primitive.cge_f8(x, y) != 0 },
         };
 
-        static readonly HashSet<string> s_forms = new HashSet<string> { "number", "string", "unboxed", "qualified", "numeric", "op_matrix", "list" };
+        static readonly HashSet<string> s_forms = new HashSet<string> { "number", "string", "unboxed", "qualified", "numeric", "op_matrix", "list", "op_deriv_n", "op_pderiv_n", "op_sigmasum", "op_sigmaproduct" };
 
         // ---- reading
 
@@ -420,6 +421,18 @@ namespace Hex
                 return Expr(List(new Sym { Name = "op_elem_2" }, c.tl.hd, new Sym { Name = "mc_ORIGIN" }, c.tl.tl.hd, c.tl.tl.tl.hd), bound, free, mods);
             if (op == "solveblock")
                 return SolveBlockExpr(c.tl, bound, free, mods);
+            PCons binding = Binding(c);
+            if (binding != null)
+            {
+                // The integral reads TOL: it depends on it.
+                if (op == "op_integral") Expr(new Sym { Name = "mc_TOL" }, bound, free, mods);
+                return Expr(binding, bound, free, mods);
+            }
+            if (op == "lambda")
+            {
+                string x = Name(((PCons)c.tl.hd).hd);
+                return "(lambda (" + x + ") " + Expr(c.tl.tl.hd, new HashSet<string>(bound) { x }, free, mods) + ")";
+            }
             StringBuilder sb = new StringBuilder("(");
             if (op != null && (s_forms.Contains(op) || s_operators.ContainsKey(op) || s_comparisons.ContainsKey(op)))
             {
@@ -438,6 +451,31 @@ namespace Hex
             }
             for (; c != null; c = c.tl) sb.Append(' ').Append(Expr(c.hd, bound, free, mods));
             return sb.Append(')').ToString();
+        }
+
+        /// <summary>
+        /// An operator of the editor that binds a variable, (op_deriv_n x n E), (op_pderiv_n x n E),
+        /// (op_integral a b E x), (op_limit x a side E), (op_sigmasum (op_eq i a) b E) or
+        /// (op_sigmaproduct (op_eq i a) b E), in the translator's form of the derivative,
+        /// (op_deriv_n (lambda (x) E) n x): the body as a function of the variable, then the
+        /// operands (the point, the limits, the range). Null for any other form, or one already so.
+        /// </summary>
+        static PCons Binding(PCons c)
+        {
+            PCons a = c.tl;
+            PCons first = a == null ? null : a.hd as PCons;
+            if (first != null && Name(first.hd) == "lambda") return null;
+            Func<object, object, PCons> lambda = (x, e) => List(new Sym { Name = "lambda" }, List(x), e);
+            switch (Name(c.hd))
+            {
+            case "op_deriv_n":
+            case "op_pderiv_n": return List(c.hd, lambda(a.hd, a.tl.tl.hd), a.tl.hd, a.hd);
+            case "op_integral": return List(c.hd, lambda(a.tl.tl.tl.hd, a.tl.tl.hd), a.hd, a.tl.hd);
+            case "op_limit": return List(c.hd, lambda(a.hd, a.tl.tl.tl.hd), a.tl.hd);
+            case "op_sigmasum":
+            case "op_sigmaproduct": return List(c.hd, lambda(first.tl.hd, a.tl.tl.hd), first.tl.tl.hd, a.tl.hd);
+            }
+            return null;
         }
 
         static PCons List(params object[] items)
@@ -552,6 +590,7 @@ namespace Hex
                     throw new Error("undefined_variable\t" + Name(c.tl.hd) + "." + Name(c.tl.tl.hd));
                 }
             case "solveblock": return SolveBlock(c.tl, env);
+            case "lambda": return new UserFunction("lambda", new[] { Name(((PCons)c.tl.hd).hd) }, c.tl.tl.hd, env);
             case "op_matrix":
                 {
                     // (op_matrix rows cols (list e ...)): the elements column by column, as McdRun's
@@ -566,6 +605,23 @@ namespace Hex
             }
             List<object> args = new List<object>();
             for (PCons p = c.tl; p != null; p = p.tl) args.Add(Eval(p.hd, env));
+            if (op == "op_deriv_n" || op == "op_pderiv_n")
+                return Prim("[EfiCalculus]EfiCalculus.values::" + op.Replace("_n", "_" + ((DimVal)args[1]).asDimlessInt()), new[] { args[0], args[2] });
+            if (op == "op_sigmasum" || op == "op_sigmaproduct")
+            {
+                // No module holds a sum or product over a range variable: the body over the integers
+                // of the range, added up (multiplied) with op_add (op_mult).
+                object acc = NumVal.RealDv(op == "op_sigmasum" ? 0 : 1);
+                for (int i = ((DimVal)args[1]).asDimlessInt(); i <= ((DimVal)args[2]).asDimlessInt(); i++)
+                    acc = Prim(s_operators[op == "op_sigmasum" ? "op_add" : "op_mult"], new[] { acc, ((Function)args[0]).Apply(new object[] { NumVal.RealDv(i) }) });
+                return acc;
+            }
+            if (op == "op_integral")
+            {
+                object tol;
+                env.TryGet("mc_TOL", out tol);
+                args.Insert(0, tol);
+            }
             string prim;
             if (op != null && s_operators.TryGetValue(op, out prim)) return Prim(prim, args.ToArray());
             Func<double, double, bool> cmp;
