@@ -172,6 +172,10 @@ namespace Valbeza.Controls.Worksheet
             CreateCommandBinding(WorksheetCommands.ControlEnterContextCommand, param => HandleControlEnter());
             CreateCommandBinding(WhiteboardCommands.SelectAllRegions, param => HandleSelectAll());
             CreateCommandBinding(WorksheetCommands.GotoPage, param => HandleGoToPage(param), param => CanGotopage(param));
+            // Go-to-page by key or menu opens the current page number for editing.
+            CreateCommandBinding(WorksheetCommands.EditCurrentGotoPage, param => EnableEditCurrentPageNumber = true);
+            // The custom margins dialog and the automation API send the margins in DIPs as a Thickness.
+            CreateCommandBinding(WorksheetCommands.SetCustomPageMarginInDipsCommand, param => PageLayout.SetPageMarginInDips((Thickness)param), param => param is Thickness);
             
             CreateCommandBinding(ApplicationCommands.Copy, param => CopySelection(), param => CanCopySelection());
             CreateCommandBinding(ApplicationCommands.Cut, param => CutSelection(), param => CanCutSelection());

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -15,6 +16,7 @@ using Valbeza.Controls.Plots.Presenter;
 using Valbeza.Controls.Plots.View;
 using Valbeza.Controls.Plots.ViewModel;
 using Valbeza.PersistentDataObjects;
+using Valbeza.Serialization;
 using Valbeza.Undo;
 
 namespace Valbeza.Controls.Plots.Contour.View
@@ -61,7 +63,7 @@ namespace Valbeza.Controls.Plots.Contour.View
     /// 3-D plot, and drawn as the lines where Z crosses the values of the Z axis' ticks (marching
     /// squares over the grid of the data).
     /// </summary>
-    public class ContourPlotControl : PlotControlBase, IPlotControl<XyzEquation>
+    public class ContourPlotControl : PlotControlBase, IPlotControl<XyzEquation>, IPersistentDataProvider
     {
         public static readonly RoutedCommand ToggleShowContourValuesCommand = new RoutedCommand(nameof(ToggleShowContourValuesCommand), typeof(ContourPlotControl));
         public static readonly RoutedCommand SetColorSchemeCommand = new RoutedCommand(nameof(SetColorSchemeCommand), typeof(ContourPlotControl));
@@ -213,6 +215,49 @@ namespace Valbeza.Controls.Plots.Contour.View
         protected override IWhiteboardItem FirstChildItem => _zEquationsList[0].ExpressionItem;
 
         protected override IWhiteboardItem LastChildItem => _zEquationsList[_zEquationsList.EquationCount - 1].ExpressionItem;
+
+        /// <summary>
+        /// A contour plot is kept as its Z equation, the style of its contour lines and whether it
+        /// is left out of the calculation.
+        /// </summary>
+        public IList<IRegionPersistentData> SetRegionPersistentData(IDeS11NProvider d11NProvider, object data)
+        {
+            if (!(data is plotType plot) || !(plot.Item is contourPlotType contour))
+                return null;
+            HideFromCalculationContext = plot.disablecalc;
+            if (contour.plotEquation != null)
+                _zEquationsList[0].SetDataObject(contour.plotEquation);
+            if (contour.contour != null)
+            {
+                _traceLineStyle = (LineStyle)contour.contour.linestyle;
+                _traceLineWeight = contour.contour.lineweight;
+                if (!string.IsNullOrEmpty(contour.contour.color))
+                    _traceColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString(contour.contour.color));
+                ColorScheme = contour.contour.colorscheme;
+                ShowContourValues = contour.contour.showlables;
+            }
+            return null;
+        }
+
+        public object GetRegionPersistentData(IS11NProvider s11NProvider)
+        {
+            return new plotType
+            {
+                disablecalc = HideFromCalculationContext,
+                Item = new contourPlotType
+                {
+                    plotEquation = _zEquationsList[0].GetDataObject(),
+                    contour = new contourPlotTypeContour
+                    {
+                        linestyle = (traceLineStyle)_traceLineStyle,
+                        colorscheme = ColorScheme,
+                        color = _traceColor.Color.ToString(CultureInfo.InvariantCulture),
+                        lineweight = _traceLineWeight,
+                        showlables = ShowContourValues
+                    }
+                }
+            };
+        }
 
         /// <summary>
         /// The lines of every trace, one per Z tick value.

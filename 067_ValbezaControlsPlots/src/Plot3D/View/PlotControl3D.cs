@@ -35,7 +35,7 @@ namespace Valbeza.Controls.Plots.Plot3D.View
 {
     [TemplatePart(Name = "PART_DragBorder", Type = typeof(RegionBorder))]
     public partial class PlotControl3D : PlotControlBase,
-        IPlotControl<XyzEquation>
+        IPlotControl<XyzEquation>, IPersistentDataProvider
     {
         #region 'Public' Constants...
         /// <summary>
