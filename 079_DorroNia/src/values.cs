@@ -840,8 +840,10 @@ namespace DorroNia
                     new Cons(new object[] { (int)';', T_SEMI.singleton },
                     new Cons(new object[] { (int)'(', T_LPAREN.singleton },
                     new Cons(new object[] { (int)')', T_RPAREN.singleton },
+                    new Cons(new object[] { (int)'[', T_LBRACKET.singleton },
+                    new Cons(new object[] { (int)']', T_RBRACKET.singleton },
                     new Cons(new object[] { (int)'!', T_FACTORIAL.singleton },
-                    null)))))))))) )))));
+                    null)))))))))) )))))));
                 // The same rule applies for Mathcad: "===" before "==", and ")=", "<-" and "<="
                 // before their single characters. So "a<-1" lexes as an assignment, not as '<'
                 // followed by '-'. Here a lone '=' is T_MC_DISP_NUM and "==" is T_EQ, whereas in

@@ -19,6 +19,13 @@ namespace EngineCommand.Tests
         }
 
         [Fact]
+        public void McRLPrintsAMatrixColumnByColumn()
+        {
+            Assert.Equal("(op_matrix (unboxed (number 2)) (unboxed (number 2)) (list (number 1) (number 3) (number 2) (number 4)))",
+                (string)SelveBex.values.mcshowRL("matrix([[1,2],[3,4]])"));
+        }
+
+        [Fact]
         public void McXMLPrintsTheOperatorsAsMarkup()
         {
             string xml = (string)SelveBex.values.mcshowXML("(a+b)*c");
