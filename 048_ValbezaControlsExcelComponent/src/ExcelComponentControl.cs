@@ -28,7 +28,8 @@ namespace Valbeza.Controls.ExcelComponent
     public class ExcelComponentControl : OleBaseComponentControl,
                                   IExcelComponentControl,
                                   IIORegionContainer,
-                                  ICalculationHideableChild
+                                  ICalculationHideableChild,
+                                  IPersistentDataProvider
     {
         private readonly ExcelComponentModel _exModel;
         private readonly ExcelComponentViewModel _exViewModel;

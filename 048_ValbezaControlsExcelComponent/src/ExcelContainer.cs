@@ -21,7 +21,7 @@ namespace Valbeza.Controls.ExcelComponent
     /// Hosts a spreadsheet as an OLE container item. Cell values are read and written only inside
     /// PublicModel's lock.
     /// </summary>
-    public class ExcelContainer : OleContainerItem<ExcelContainerViewModel, ExcelContainerModel, IPublicExcelContainerModel, excelContainerType>, IExcelContainer
+    public class ExcelContainer : OleContainerItem<ExcelContainerViewModel, ExcelContainerModel, IPublicExcelContainerModel, excelContainerType>, IExcelContainer, IPersistentDataProvider
     {
         private static readonly void_type _typeOfThis;
 

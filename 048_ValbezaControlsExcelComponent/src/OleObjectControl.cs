@@ -47,7 +47,7 @@ namespace Valbeza.Controls.ExcelComponent
         public abstract bool Visit(OleObjectControl control, string oleContainerPath);
     }
 
-    public class OleObjectControl : ContentControl, IOleObjectControl, IMaybeHasPointThatSnapsToPixel, IResizeToFitWhiteboardItem
+    public class OleObjectControl : ContentControl, IOleObjectControl, IMaybeHasPointThatSnapsToPixel, IResizeToFitWhiteboardItem, IPersistentDataProvider
     {
         #region commands
 

@@ -16,7 +16,7 @@ namespace Valbeza.Controls
 	/// and solver, calculated by the engine as one region (see <see cref="SolveBlockModel"/>); the
 	/// solver region shows the solution.
 	/// </summary>
-	public class SolveBlockControl : AggregateMathboardControl, ISolveBlockControl
+	public class SolveBlockControl : AggregateMathboardControl, ISolveBlockControl, IPersistentDataProvider
 	{
 		private const int GuessValuesSection = 0;
 		private const int ConstraintsSection = 1;
@@ -54,6 +54,20 @@ namespace Valbeza.Controls
 		public override string GetBlockEquationTypeAttributeName(IWhiteboardItem item) => GetSolveBlockEquationType(item).ToString();
 
 		protected override string GetInternalHelpContext() => SolveBlockConstants.SolveBlockHelpContext;
+
+		/// <summary>
+		/// Reads the block's regions back; their roles follow from their math.
+		/// </summary>
+		public IList<IRegionPersistentData> SetRegionPersistentData(IDeS11NProvider deS11NProvider, object data) =>
+			data is solveBlockType solveBlock && solveBlock.regions != null
+				? DeserializationStrategy.SetRegions(solveBlock.regions, deS11NProvider)
+				: null;
+
+		/// <summary>
+		/// The block's regions, each at its place in the block.
+		/// </summary>
+		public object GetRegionPersistentData(IS11NProvider s11NProvider) =>
+			new solveBlockType { regions = SerializationStrategy.GetRegions(s11NProvider).Cast<solveBlockRegionType>().ToArray() };
 
 		#region Section indicators, in the control's coordinates
 

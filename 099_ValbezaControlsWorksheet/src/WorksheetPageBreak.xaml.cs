@@ -8,7 +8,7 @@ using Valbeza.Serialization;
 
 namespace Valbeza.Controls.Worksheet
 {
-  public partial class WorksheetPageBreak : Control, IWorksheetPageBreak
+  public partial class WorksheetPageBreak : Control, IWorksheetPageBreak, IPersistentDataProvider
   {
     /// <summary>
     /// Fixed thickness of the marker in device-independent units; the constructor applies it as the

@@ -25,7 +25,7 @@ namespace Valbeza.Controls.ExcelComponent.View
     /// <summary>
     /// Component Control: Chart component built on the OLE component base class.
     /// </summary>
-    public class ChartComponentControl: OleBaseComponentControl, IChartComponentControl
+    public class ChartComponentControl: OleBaseComponentControl, IChartComponentControl, IPersistentDataProvider
     {
         /// <summary>
         /// Merges the chart error messages into the engine dictionary once per type, before any

@@ -415,10 +415,12 @@ namespace Valbeza.PersistentData
         public ItemChoiceType1 ItemElementName { get; set; }
 
         /// <summary>
-        /// The template of a page number or saved date field; none for the other fields.
+        /// The template of a page number or saved date field; an empty placeholder for the file
+        /// name and file path fields.
         /// </summary>
         [XmlElement("pageNumber", typeof(fieldTypePageNumber))]
         [XmlElement("dateSaved", typeof(fieldTypeDateSaved))]
+        [XmlElement("placeholder", typeof(object))]
         public object Item { get; set; }
     }
 

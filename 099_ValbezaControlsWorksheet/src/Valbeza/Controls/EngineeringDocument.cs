@@ -797,18 +797,30 @@ namespace Valbeza.Controls
                     {
                         continue;
                     }
-                    var location = _section.GetItemLocation(item);
-                    regions.Add(WorksheetRegionFactory.Instance.ConvertToIRegionType(() =>
+                    regions.Add(ConvertToRegion(s11NProvider, element, _section.GetItemLocation(item)));
+                }
+                // The worksheet's page breaks are regions too, kept apart from its items.
+                if (_section is IWorksheetContent content)
+                {
+                    foreach (var pageBreak in content.PageBreaks)
                     {
-                        var region = _createRegion();
-                        if (region is IRegionInWhiteboardType inWhiteboard)
-                        {
-                            inWhiteboard.Location = location;
-                        }
-                        return region;
-                    }, s11NProvider, element));
+                        regions.Add(ConvertToRegion(s11NProvider, (UIElement)pageBreak, content.GetItemLocation(pageBreak)));
+                    }
                 }
                 return regions;
+            }
+
+            private IRegionType ConvertToRegion(IS11NProvider s11NProvider, UIElement element, Point location)
+            {
+                return WorksheetRegionFactory.Instance.ConvertToIRegionType(() =>
+                {
+                    var region = _createRegion();
+                    if (region is IRegionInWhiteboardType inWhiteboard)
+                    {
+                        inWhiteboard.Location = location;
+                    }
+                    return region;
+                }, s11NProvider, element);
             }
         }
 
@@ -836,6 +848,11 @@ namespace Valbeza.Controls
                 if (element is IWhiteboardItem item)
                 {
                     _section.AddItemAtLocation(item, location);
+                    _regions.Add(element);
+                }
+                else if (element is IWorksheetPageBreak pageBreak && _section is IWorksheetContent content)
+                {
+                    content.AddPageBreakAtLocation(pageBreak, location);
                     _regions.Add(element);
                 }
             }
