@@ -69,6 +69,15 @@ namespace Engine.Tests
             Assert.Contains("undefined_variable\tb", output);
         }
 
+        // The symbolic syntax writes a call to a built-in function (op_apply mc_sin (number 1)).
+        [Fact]
+        public void SymbolicSyntaxFunctionCallEvaluates()
+        {
+            string output = RunTool("McEngCmd", "-b", "-q", "-mue", "sin(1)");
+
+            Assert.Equal("<ml:real>0.8414709848078965</ml:real>", output.Trim());
+        }
+
         // A matrix as the equation editor writes it, its elements column by column: element
         // [0,1 of ((1 2) (3 4)) is 2.
         [Fact]

@@ -421,6 +421,9 @@ namespace Hex
                 return Expr(List(new Sym { Name = "op_elem_2" }, c.tl.hd, new Sym { Name = "mc_ORIGIN" }, c.tl.tl.hd, c.tl.tl.tl.hd), bound, free, mods);
             if (op == "solveblock")
                 return SolveBlockExpr(c.tl, bound, free, mods);
+            // (op_apply f a ...), as the symbolic syntax writes a call: f applied to a ....
+            if (op == "op_apply")
+                return Expr(c.tl, bound, free, mods);
             PCons binding = Binding(c);
             if (binding != null)
             {
