@@ -78,6 +78,16 @@ namespace Engine.Tests
             Assert.Equal("<ml:real>0.8414709848078965</ml:real>", output.Trim());
         }
 
+        // A worksheet name no region defines is undefined, though a module has a member of that
+        // name of its own (the function table's x).
+        [Fact]
+        public void UndefinedNameIsNotAModulesOwnMember()
+        {
+            string output = RunTool("McEngCmd", "-b", "-q", "-mce", "x");
+
+            Assert.StartsWith("Error: Hex.Error: undefined_variable\tx", output.Trim());
+        }
+
         // A matrix as the equation editor writes it, its elements column by column: element
         // [0,1 of ((1 2) (3 4)) is 2.
         [Fact]

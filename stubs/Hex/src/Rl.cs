@@ -63,7 +63,9 @@ namespace Hex
             lock (m_variables)
                 if (m_variables.TryGetValue("mc_" + name, out value) || m_variables.TryGetValue(name, out value))
                     return true;
-            if ((TryMember(null, "mc_" + name, out value) || TryMember(null, name, out value)) && !(value is Delegate))
+            // A worksheet name is a module's mc_ member; only names in the modules' own scheme (op_,
+            // mc_) go as they are: the modules' other members (x, e...) are not worksheet names.
+            if ((TryMember(null, "mc_" + name, out value) || (name.StartsWith("op_") || name.StartsWith("mc_")) && TryMember(null, name, out value)) && !(value is Delegate))
                 return true;
             if (!s_system.TryGetValue("mc_" + name, out d) && !s_system.TryGetValue(name, out d))
                 return false;
