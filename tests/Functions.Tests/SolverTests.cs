@@ -42,6 +42,14 @@ namespace Functions.Tests
         }
 
         [Fact]
+        public void ALooseTolStillIteratesUntilTheConstraintMeetsCtol()
+        {
+            // x^2 = 4 from 1 with TOL 0.1: a step below TOL leaves an error of 0.0024 > CTOL.
+            var r = EfiSolver.values.op_find(null, N(0.1), N(1e-3), 0, N(1), new object[] { Constraint1(x => x * x, 4) }, Senses("E"), 0, 0);
+            Assert.Equal(2.0, R(r), 3);
+        }
+
+        [Fact]
         public void MinimizeKeepsToAnInequality()
         {
             // (x - 3)^2 + (y + 1)^2 with x + y <= 1: the nearest point of the line, (2.5, -1.5).

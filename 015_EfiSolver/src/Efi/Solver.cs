@@ -58,7 +58,7 @@ namespace Efi
             if (objf == null)
             {
                 if (progress != null) progress.Call_1<object, int>(0);
-                x = p.LeastSquares(p.Start, tol);
+                x = p.LeastSquares(p.Start, tol, ctol);
                 merit = p.ErrorNorm(x);
                 if (minerr == 0 && !p.Feasible(x, ctol))
                     AppException.Raise("slvNoSoln", uint.MaxValue);
@@ -280,10 +280,10 @@ namespace Efi
 
             /// <summary>
             /// Levenberg-Marquardt on the constraint errors from x0, with a forward-difference
-            /// Jacobian; stops when a step moves x by less than tol (relative), the errors vanish or
-            /// no step lowers them.
+            /// Jacobian; stops when a step moves x by less than tol (relative) with the errors within
+            /// ctol, the errors vanish or no step lowers them.
             /// </summary>
-            public double[] LeastSquares(double[] x0, double tol)
+            public double[] LeastSquares(double[] x0, double tol, double ctol)
             {
                 int n = x0.Length;
                 Vector<double> x = Vector<double>.Build.DenseOfArray(x0);
@@ -327,7 +327,7 @@ namespace Efi
                             r = Vector<double>.Build.DenseOfArray(rn);
                             cost = costn;
                             mu = Math.Max(mu / 3, 1e-300);
-                            moved = step.L2Norm() > tol * (x.L2Norm() + tol);
+                            moved = step.L2Norm() > tol * (x.L2Norm() + tol) || r.InfinityNorm() > ctol;
                             break;
                         }
                         mu *= 4;
