@@ -240,6 +240,16 @@ namespace Valbeza.Controls
                 _model.InsertOperator(e.Parameter as string);
                 e.Handled = true;
             }, (s, e) => e.CanExecute = !IsReadonly));
+            // The ribbon and the automation API give the size as a TableSize or as its text
+            // ("rows,columns"); Ctrl+M gives none and inserts a 1 by 1 matrix.
+            CommandBindings.Add(new CommandBinding(EquationCommands.InsertMatrix, (s, e) =>
+            {
+                var size = e.Parameter is TableSize tableSize ? tableSize
+                    : e.Parameter is string text ? (TableSize)new TableSizeConverter().ConvertFrom(text)
+                    : new TableSize(1, 1);
+                _model.InsertMatrix(size.Rows, size.Columns);
+                e.Handled = true;
+            }, (s, e) => e.CanExecute = !IsReadonly));
             CommandBindings.Add(new CommandBinding(EquationCommands.InsertValue, (s, e) =>
             {
                 InsertText(Convert.ToString(e.Parameter, CultureInfo.InvariantCulture));

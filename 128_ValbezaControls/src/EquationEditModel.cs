@@ -48,10 +48,21 @@ namespace Valbeza.Controls
             { Definition, 0 }, { "GLOBAL_DEFINITION", 0 }, { Evaluation, 0 },
             { "EQUAL", 1 }, { "NOT_EQUAL", 1 }, { "LESS_THAN", 1 }, { "GREATER_THAN", 1 }, { "LESS_OR_EQUAL", 1 }, { "GREATER_OR_EQUAL", 1 },
             { "ADDITION", 2 }, { "SUBTRACTION", 2 },
-            { "MULTIPLICATION", 3 }, { "DIVISION", 3 },
+            { "MULTIPLICATION", 3 }, { "DIVISION", 3 }, { "CROSS_PRODUCT", 3 },
             { "NEGATION", 4 },
             { "EXPONENT", 5 },
             { "FACTORIAL", 6 }, { "PERCENT", 6 }
+        };
+
+        /// <summary>
+        /// The operators whose operand is not their first child: the child the operand at the
+        /// caret goes into (the radicand, the body of a sum, product, integral, derivative, limit
+        /// or gradient), in the order of the descriptor table.
+        /// </summary>
+        private static readonly Dictionary<string, int> OperandSlots = new Dictionary<string, int>
+        {
+            { "NTHROOT", 1 }, { "SUMMATION", 2 }, { "PRODUCT", 2 }, { "INTEGRAL", 2 },
+            { "DERIVATIVE", 2 }, { "PARTIAL_DERIVATIVE", 2 }, { "LIMIT", 3 }, { "GRADIENT", 1 }
         };
 
         private MathNode _root;
@@ -170,21 +181,44 @@ namespace Valbeza.Controls
 
         /// <summary>
         /// Inserts the operator a palette or an operator key names (InsertOperator, with the
-        /// operator's descriptor name) as typing its key does; a binary operator also takes a
-        /// placeholder as its left operand, so it starts an empty equation. False for an operator
-        /// no key types.
+        /// operator's descriptor name). A binary operator wraps as typing its key does (one the
+        /// precedence table does not rank, as the comparisons do), and also takes a placeholder as
+        /// its left operand, so it starts an empty equation; any other operator wraps the operand
+        /// at the caret (<see cref="WrapOperand"/>). False for a name that is no operator.
         /// </summary>
         public bool InsertOperator(string descriptorName)
         {
             var binary = BinaryKeys.Values.FirstOrDefault(key => key.Item1 == descriptorName);
             bool handled = binary != null ? WrapBinary(binary.Item1, binary.Item2, binary.Item3)
-                : descriptorName == "FACTORIAL" ? WrapPostfix(descriptorName)
-                : descriptorName == "NEGATION" && Current.IsPlaceholder && HandleKey('-');
+                : descriptorName != null && DefaultDescriptorTable.Default.TryGetByName(descriptorName, out var descriptor)
+                    && descriptor.XmlForm == MathNodeXmlForm.Operator
+                    && (descriptor.ChildCount == 2 && !OperandSlots.ContainsKey(descriptorName)
+                        ? WrapBinary(descriptorName, Precedence.TryGetValue(descriptorName, out int precedence) ? precedence : 1, false)
+                        : WrapOperand(descriptor));
             if (handled)
             {
                 Changed?.Invoke();
             }
             return handled;
+        }
+
+        /// <summary>
+        /// Inserts a matrix of rows by columns with placeholder elements at the caret (after an
+        /// operand, multiplying it, as a name typed there does); the caret goes to its first
+        /// element. False for a size under 1 by 1.
+        /// </summary>
+        public bool InsertMatrix(int rows, int columns)
+        {
+            if (rows < 1 || columns < 1 || (!Current.IsPlaceholder && !HandleKey('*')))
+            {
+                return false;
+            }
+            var matrix = new MathNode(DefaultDescriptorTable.Matrix,
+                Enumerable.Range(0, rows * columns).Select(i => MathNode.CreatePlaceholder()).ToArray()) { Rows = rows, Columns = columns };
+            Replace(Current, matrix);
+            MoveTo(matrix.Children[0], 0);
+            Changed?.Invoke();
+            return true;
         }
 
         private bool TypeLeafCharacter(char c)
@@ -253,6 +287,32 @@ namespace Valbeza.Controls
             Replace(operand, node);
             node.Children[0] = operand;
             MoveTo(node, 0);
+            return true;
+        }
+
+        /// <summary>
+        /// Wraps the operand at the caret (a placeholder where there is none) in a new operator
+        /// of the kind, in its operand slot, its other operands placeholders (the range variable
+        /// of a sum or product an EQUAL of the variable and its first value, as the engine reads
+        /// it); the caret goes to the first placeholder, or scopes the operator.
+        /// </summary>
+        private bool WrapOperand(MathNodeDescriptor descriptor)
+        {
+            int count = descriptor.ChildCount == MathNodeDescriptor.AnyChildCount ? descriptor.MinChildCount : descriptor.ChildCount;
+            if (count < 1)
+            {
+                return false;
+            }
+            var node = new MathNode(descriptor, Enumerable.Range(0, count).Select(i => MathNode.CreatePlaceholder()).ToArray());
+            if (descriptor.Name == "SUMMATION" || descriptor.Name == "PRODUCT")
+            {
+                node.Children[0] = new MathNode("EQUAL", MathNode.CreatePlaceholder(), MathNode.CreatePlaceholder());
+            }
+            OperandSlots.TryGetValue(descriptor.Name, out int slot);
+            var operand = Current;
+            Replace(operand, node);
+            node.Children[slot] = operand;
+            MoveTo(node.Descendants().FirstOrDefault(child => child.IsPlaceholder) ?? node, 0);
             return true;
         }
 
