@@ -99,6 +99,9 @@ namespace Valbeza.Controls.Internal
                 case VisualPlaceholderNode placeholder:
                     _editor = Factory.CreatePlaceholderEditor(placeholder);
                     break;
+                case VisualLimitSideNode side:
+                    _editor = Factory.CreateLimitSideEditor(side);
+                    break;
                 case VisualTextNodeForEditor text:
                     var textEditor = Factory.CreateTextEditor(text);
                     textEditor.CaretPosition = caretPosition;
@@ -151,6 +154,17 @@ namespace Valbeza.Controls.Internal
                 case DefaultDescriptorTable.Matrix:
                     visual.NodeInfo = new ValueNodeInfo(node, null);
                     SetChildren(visual, node.Children.Select(child => (IVisualMathNode)Build(child, resultText)).ToArray());
+                    break;
+                case "LIMIT":
+                    // The side is shown by its own node: a placeholder, '-' or '+'.
+                    visual.NodeInfo = new ValueNodeInfo(node, null);
+                    SetChildren(visual, Build(node.Children[0], resultText), Build(node.Children[1], resultText),
+                        LimitSide(node.Children[2]), Build(node.Children[3], resultText));
+                    break;
+                case "INDEX":
+                    // The array, then its index or its row and column in one subscript.
+                    visual.NodeInfo = new ValueNodeInfo(node, null);
+                    SetChildren(visual, Build(node.Children[0], resultText), Separated(node.Children.Skip(1), resultText));
                     break;
                 case "INPUT_CONTROL":
                     break;
@@ -206,6 +220,24 @@ namespace Valbeza.Controls.Internal
                     return Factory.CreateMatrixNode();
                 case "TRANSPOSE":
                     return Factory.CreateTransposeNode();
+                case "NTHROOT":
+                    return Factory.CreateNthRootNode();
+                case "INDEX":
+                    return Factory.CreateSubscriptNode();
+                case "SUMMATION":
+                    return Factory.CreateSummationNode();
+                case "PRODUCT":
+                    return Factory.CreateProductNode();
+                case "INTEGRAL":
+                    return Factory.CreateIntegralNode();
+                case "DERIVATIVE":
+                    return Factory.CreateDerivativeNode();
+                case "PARTIAL_DERIVATIVE":
+                    return Factory.CreatePartialDerivativeNode();
+                case "LIMIT":
+                    return Factory.CreateLimitNode();
+                case "GRADIENT":
+                    return Factory.CreateGradientNode();
                 case "INPUT_CONTROL":
                     return Factory.CreateInputControl(node);
             }
@@ -232,8 +264,18 @@ namespace Valbeza.Controls.Internal
         /// </summary>
         private IVisualMathNode Arguments(IEnumerable<MathNode> arguments, string resultText)
         {
+            var parens = Factory.CreateGroupingNode();
+            SetChildren(parens, Separated(arguments, resultText));
+            return parens;
+        }
+
+        /// <summary>
+        /// The nodes separated by commas.
+        /// </summary>
+        private IVisualMathNode Separated(IEnumerable<MathNode> nodes, string resultText)
+        {
             IVisualMathNode list = null;
-            foreach (var argument in arguments)
+            foreach (var argument in nodes)
             {
                 var visual = Build(argument, resultText);
                 if (list == null)
@@ -245,9 +287,21 @@ namespace Valbeza.Controls.Internal
                 SetChildren(separator, list, visual);
                 list = separator;
             }
-            var parens = Factory.CreateGroupingNode();
-            SetChildren(parens, list);
-            return parens;
+            return list;
+        }
+
+        /// <summary>
+        /// The side a limit is taken from: '-' from the left, '+' from the right, else a placeholder.
+        /// </summary>
+        private IVisualMathNode LimitSide(MathNode side)
+        {
+            var visual = Factory.CreateLimitSideNode();
+            _visuals[side] = (VisualMathNode)visual;
+            var value = side.Text == "-" ? LimitSideNodeInfo.LimitSide.Left
+                : side.Text == "+" ? LimitSideNodeInfo.LimitSide.Right
+                : LimitSideNodeInfo.LimitSide.Placeholder;
+            visual.NodeInfo = new LimitSideNodeInfo(side, value);
+            return visual;
         }
 
         private IVisualMathNode Result(MathNode evaluation, string resultText)
