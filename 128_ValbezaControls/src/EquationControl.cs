@@ -65,7 +65,9 @@ namespace Valbeza.Controls
             new FrameworkPropertyMetadata(default(SynchronizationStatus)));
 
         public static readonly DependencyProperty DisplayNumberFormatProperty =
-            AttachedProperties.DisplayNumberFormatProperty.AddOwner(typeof(EquationControl));
+            AttachedProperties.DisplayNumberFormatProperty.AddOwner(typeof(EquationControl),
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits,
+                    (d, e) => ((EquationControl)d).OnDisplayNumberFormatChanged((NumberFormat)e.OldValue, (NumberFormat)e.NewValue)));
 
         public static readonly DependencyProperty ResultMatrixFormatProperty =
             AttachedProperties.ResultMatrixFormatProperty.AddOwner(typeof(EquationControl));
@@ -371,7 +373,23 @@ namespace Valbeza.Controls
         }
 
         /// <summary>
-        /// What the evaluation shows after its "=": the result, or nothing yet.
+        /// The result shows in the region's number format (its own, else the worksheet's): a new
+        /// format, or a field of it set, shows it again.
+        /// </summary>
+        private void OnDisplayNumberFormatChanged(NumberFormat oldFormat, NumberFormat newFormat)
+        {
+            if (oldFormat != null)
+                oldFormat.PropertyChanged -= HandleDisplayNumberFormatFieldChanged;
+            if (newFormat != null)
+                newFormat.PropertyChanged += HandleDisplayNumberFormatFieldChanged;
+            ShowMath();
+        }
+
+        private void HandleDisplayNumberFormatFieldChanged(object sender, PropertyChangedEventArgs e) => ShowMath();
+
+        /// <summary>
+        /// What the evaluation shows after its "=": the result written in the display number
+        /// format, or nothing yet.
         /// </summary>
         private string ResultText
         {
@@ -380,9 +398,9 @@ namespace Valbeza.Controls
                 switch (_calculation.Result)
                 {
                     case IRealResultNode real:
-                        return real.Value.ToString("G6", CultureInfo.CurrentCulture);
+                        return new SExpressionFormatter(DisplayNumberFormat).FormatReal(real.Value);
                     case IComplexResultNode complex:
-                        return complex.RValue.ToString("G6", CultureInfo.CurrentCulture);
+                        return new SExpressionFormatter(DisplayNumberFormat).FormatReal(complex.RValue);
                     case IStringResultNode text:
                         return "\"" + text.Value + "\"";
                     default:
