@@ -157,6 +157,9 @@ namespace Valbeza.Controls.Worksheet
             });
             _viewModel = new WorksheetViewModel(_model, Resources, _model.TextStylesManager);
             DataContext = _viewModel;
+            // The regions inherit the worksheet's number and matrix formats.
+            SetValue(AttachedProperties.DisplayNumberFormatProperty, _viewModel.DisplayNumberFormat);
+            SetValue(AttachedProperties.ResultMatrixFormatProperty, _viewModel.ResultMatrixFormat);
 
             Focusable = true;
             VisiblePagesControl = new ItemsControl

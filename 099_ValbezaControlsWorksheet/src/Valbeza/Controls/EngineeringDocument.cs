@@ -215,16 +215,17 @@ namespace Valbeza.Controls
             set => _viewModel.LabeledIdFormat = value;
         }
 
+        // The worksheet's formats reach its regions as the inherited attached formats.
         public NumberFormat MathDisplayNumberFormat
         {
             get => _viewModel.DisplayNumberFormat;
-            set => _viewModel.DisplayNumberFormat = value;
+            set => _worksheet.SetValue(AttachedProperties.DisplayNumberFormatProperty, _viewModel.DisplayNumberFormat = value);
         }
 
         public MatrixFormat MathResultMatrixFormat
         {
             get => _viewModel.ResultMatrixFormat;
-            set => _viewModel.ResultMatrixFormat = value;
+            set => _worksheet.SetValue(AttachedProperties.ResultMatrixFormatProperty, _viewModel.ResultMatrixFormat = value);
         }
 
         public MathFormat MathFormat => _mathFormat;
