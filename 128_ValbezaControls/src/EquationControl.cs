@@ -33,7 +33,7 @@ namespace Valbeza.Controls
     /// commands), and is calculated: the calculation controller takes its RL and gives back the
     /// result, which an evaluation shows after its "=".
     /// </summary>
-    public partial class EquationControl : ContentControl, IEquationControl
+    public partial class EquationControl : ContentControl, IEquationControl, ICurrentNumberFormatProperty, ICurrentMatrixFormatProperty
     {
         #region Dependency properties
 
@@ -96,6 +96,21 @@ namespace Valbeza.Controls
         {
             get => (MatrixFormat)GetValue(ResultMatrixFormatProperty) ?? OwnResultMatrixFormat();
             set => SetValue(ResultMatrixFormatProperty, value);
+        }
+
+        public NumberFormat CurrentNumberFormat
+        {
+            get => DisplayNumberFormat;
+            set => DisplayNumberFormat = value;
+        }
+
+        /// <summary>
+        /// The result matrix format, for a matrix result only (none otherwise).
+        /// </summary>
+        public MatrixFormat CurrentMatrixFormat
+        {
+            get => _calculation.Result is IMatrixResultNode ? ResultMatrixFormat : null;
+            set => ResultMatrixFormat = value;
         }
 
         #endregion
@@ -227,6 +242,21 @@ namespace Valbeza.Controls
                 ClearValue(ResultMatrixFormatProperty);
                 ShowMath();
             });
+            // A field of the region's number or result matrix format is set on the region's own
+            // copy, never on the format it inherits; a matrix of the math (resize adorners) has
+            // its own format, set as it is.
+            CommandBindings.Add(new CommandBinding(EquationCommands.SetNumberFormatFieldCommand, (s, e) =>
+            {
+                OwnDisplayNumberFormat().SetPropertyValueWithCommand(e.Command, (SetPropertyValueCommandParameter)e.Parameter);
+                e.Handled = true;
+            }));
+            CommandBindings.Add(new CommandBinding(EquationCommands.SetMatrixFormatFieldCommand, (s, e) =>
+            {
+                var param = (SetPropertyValueCommandParameter)e.Parameter;
+                var format = param.TargetObject == GetValue(ResultMatrixFormatProperty) ? OwnResultMatrixFormat() : (PropertyAggregate)param.TargetObject;
+                format.SetPropertyValueWithCommand(e.Command, param);
+                e.Handled = true;
+            }));
             CommandBindings.Add(new CommandBinding(EquationCommands.ToggleVisibleLhsOfDefinition, (s, e) =>
             {
                 ShowLhsOfDefinition = !ShowLhsOfDefinition;
@@ -383,6 +413,19 @@ namespace Valbeza.Controls
             if (newFormat != null)
                 newFormat.PropertyChanged += HandleDisplayNumberFormatFieldChanged;
             ShowMath();
+            OnPropertyChanged(nameof(CurrentNumberFormat));
+        }
+
+        /// <summary>
+        /// The region's own number format: a copy of the one it inherits, set on it.
+        /// </summary>
+        private NumberFormat OwnDisplayNumberFormat()
+        {
+            if (ReadLocalValue(DisplayNumberFormatProperty) is NumberFormat own)
+                return own;
+            var format = DisplayNumberFormat?.Clone() ?? new NumberFormat();
+            DisplayNumberFormat = format;
+            return format;
         }
 
         private void HandleDisplayNumberFormatFieldChanged(object sender, PropertyChangedEventArgs e) => ShowMath();
