@@ -68,7 +68,7 @@ namespace Engine
 
     /// <summary>
     /// A new Lisp interpreter that knows the .NET types of the engine and has loaded
-    /// lisp/front12.lisp, found beside the program or in its parent folder.
+    /// lisp/front12.lisp.
     /// </summary>
     private static Interpreter load_interpeter()
     {
@@ -77,12 +77,21 @@ namespace Engine
           typeof(MCFront12).Assembly, typeof(Depman).Assembly, typeof(GartaFen).Assembly,
           typeof(IEngine).Assembly, typeof(SafeMutex).Assembly })
         i.add_dotnet_assembly(a);
+      i.load_file(find_front12_lisp());
+      return i;
+    }
+
+    /// <summary>
+    /// lisp/front12.lisp beside the program, else in its parent folder (that path even when it
+    /// does not exist either).
+    /// </summary>
+    internal static string find_front12_lisp()
+    {
       DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
       string path = Path.Combine(Path.Combine(dir.FullName, "lisp"), "front12.lisp");
       if (!File.Exists(path) && dir.Parent != null)
         path = Path.Combine(Path.Combine(dir.Parent.FullName, "lisp"), "front12.lisp");
-      i.load_file(path);
-      return i;
+      return path;
     }
 
     /// <summary>

@@ -30,9 +30,7 @@ namespace Engine
     /// </summary>
     public virtual bool VerifyIntegrity()
     {
-      DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-      return File.Exists(Path.Combine(Path.Combine(dir.FullName, "lisp"), "front12.lisp"))
-        || (dir.Parent != null && File.Exists(Path.Combine(Path.Combine(dir.Parent.FullName, "lisp"), "front12.lisp")));
+      return File.Exists(MCFront12.find_front12_lisp());
     }
 
     public virtual int WorkerStackSize

@@ -17,14 +17,15 @@ namespace Engine
     public virtual unsafe depman.ActionResult Invoke(depman.Environment env, object state)
     {
       string rl = m_source as string ?? Convert.ToString(m_source);
-      string name = string.Format("McdRegion{0}", System.Threading.Interlocked.Increment(ref s_module_count));
+      int module_number = System.Threading.Interlocked.Increment(ref s_module_count);
+      string name = string.Format("McdRegion{0}", module_number);
       try
       {
         foreach (string n in m_translator->FreeNames(rl))
         {
           IDictionary d = env.Lookup("type " + n);
           if (m_chain_errors && d != null && d.Contains("%errors"))
-            return new depman.ActionResult(chain_error(d, (uint)s_module_count), state);
+            return new depman.ActionResult(chain_error(d, (uint)module_number), state);
         }
       }
       catch (Mpl.Run.AppException x)
