@@ -221,21 +221,9 @@ namespace Valbeza.Controls
                 _model.SetIdLabel(e.Parameter as IdLabels?);
                 e.Handled = true;
             }, (s, e) => e.CanExecute = CurrentNodeIsIdentifier && e.Parameter is IdLabels));
-            CommandBindings.Add(new CommandBinding(EquationCommands.UnsetIdLabel, (s, e) =>
-            {
-                _model.SetIdLabel(null);
-                e.Handled = true;
-            }, (s, e) => e.CanExecute = CurrentNodeIsIdentifier));
-            CommandBindings.Add(new CommandBinding(EquationCommands.ToggleIdLabel, (s, e) =>
-            {
-                _model.ToggleIdLabel(IdLabels.Variable);
-                e.Handled = true;
-            }, (s, e) => e.CanExecute = CurrentNodeIsIdentifier));
-            CommandBindings.Add(new CommandBinding(EquationCommands.ToggleUnitIdLabel, (s, e) =>
-            {
-                _model.ToggleIdLabel(IdLabels.Unit);
-                e.Handled = true;
-            }, (s, e) => e.CanExecute = CurrentNodeIsIdentifier));
+            Bind(EquationCommands.UnsetIdLabel, () => _model.SetIdLabel(null), () => CurrentNodeIsIdentifier);
+            Bind(EquationCommands.ToggleIdLabel, () => _model.ToggleIdLabel(IdLabels.Variable), () => CurrentNodeIsIdentifier);
+            Bind(EquationCommands.ToggleUnitIdLabel, () => _model.ToggleIdLabel(IdLabels.Unit), () => CurrentNodeIsIdentifier);
             Bind(EquationCommands.ClearResultFormat, () =>
             {
                 ClearValue(DisplayNumberFormatProperty);
@@ -297,13 +285,13 @@ namespace Valbeza.Controls
             }, (s, e) => e.CanExecute = !IsReadonly));
         }
 
-        private void Bind(ICommand command, Action action)
+        private void Bind(ICommand command, Action action, Func<bool> canExecute = null)
         {
             CommandBindings.Add(new CommandBinding(command, (s, e) =>
             {
                 action();
                 e.Handled = true;
-            }, (s, e) => e.CanExecute = true));
+            }, (s, e) => e.CanExecute = canExecute == null || canExecute()));
         }
 
         private void Navigate(Func<bool> move)

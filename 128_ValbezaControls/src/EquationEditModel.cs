@@ -28,19 +28,19 @@ namespace Valbeza.Controls
         private const string Parens = "PARENS";
 
         /// <summary>
-        /// Binary operator keys: the node they make, how tightly it binds, whether it groups to
-        /// the right.
+        /// Binary operator keys and the node they make (how tightly it binds is its
+        /// <see cref="Precedence"/>; a definition and an exponent group to the right).
         /// </summary>
-        private static readonly Dictionary<char, Tuple<string, int, bool>> BinaryKeys = new Dictionary<char, Tuple<string, int, bool>>
+        private static readonly Dictionary<char, string> BinaryKeys = new Dictionary<char, string>
         {
-            { ':', Tuple.Create(Definition, 0, true) },
-            { '<', Tuple.Create("LESS_THAN", 1, false) },
-            { '>', Tuple.Create("GREATER_THAN", 1, false) },
-            { '+', Tuple.Create("ADDITION", 2, false) },
-            { '-', Tuple.Create("SUBTRACTION", 2, false) },
-            { '*', Tuple.Create("MULTIPLICATION", 3, false) },
-            { '/', Tuple.Create("DIVISION", 3, false) },
-            { '^', Tuple.Create("EXPONENT", 5, true) }
+            { ':', Definition },
+            { '<', "LESS_THAN" },
+            { '>', "GREATER_THAN" },
+            { '+', "ADDITION" },
+            { '-', "SUBTRACTION" },
+            { '*', "MULTIPLICATION" },
+            { '/', "DIVISION" },
+            { '^', "EXPONENT" }
         };
 
         private static readonly Dictionary<string, int> Precedence = new Dictionary<string, int>
@@ -174,7 +174,7 @@ namespace Valbeza.Controls
             }
             if (BinaryKeys.TryGetValue(c, out var binary) && !Current.IsPlaceholder)
             {
-                return WrapBinary(binary.Item1, binary.Item2, binary.Item3);
+                return WrapBinary(binary);
             }
             return false;
         }
@@ -188,12 +188,12 @@ namespace Valbeza.Controls
         /// </summary>
         public bool InsertOperator(string descriptorName)
         {
-            var binary = BinaryKeys.Values.FirstOrDefault(key => key.Item1 == descriptorName);
-            bool handled = binary != null ? WrapBinary(binary.Item1, binary.Item2, binary.Item3)
+            bool handled = descriptorName != null && BinaryKeys.ContainsValue(descriptorName)
+                ? WrapBinary(descriptorName)
                 : descriptorName != null && DefaultDescriptorTable.Default.TryGetByName(descriptorName, out var descriptor)
                     && descriptor.XmlForm == MathNodeXmlForm.Operator
                     && (descriptor.ChildCount == 2 && !OperandSlots.ContainsKey(descriptorName)
-                        ? WrapBinary(descriptorName, Precedence.TryGetValue(descriptorName, out int precedence) ? precedence : 1, false)
+                        ? WrapBinary(descriptorName)
                         : WrapOperand(descriptor));
             if (handled)
             {
@@ -255,8 +255,10 @@ namespace Valbeza.Controls
         /// tightly (more tightly, for an operator that groups to the right), in a new operator
         /// whose right-hand placeholder takes the caret.
         /// </summary>
-        private bool WrapBinary(string descriptorName, int precedence, bool rightAssociative)
+        private bool WrapBinary(string descriptorName)
         {
+            int precedence = Precedence.TryGetValue(descriptorName, out int rank) ? rank : 1;
+            bool rightAssociative = descriptorName == Definition || descriptorName == "EXPONENT";
             var operand = Current;
             while (operand.Parent != null && IsLastChild(operand) && !IsBarrier(operand)
                 && Precedence.TryGetValue(operand.Parent.DescriptorName, out int parentPrecedence)
