@@ -89,15 +89,15 @@ namespace Valbeza.Controls
 
 		private void HandleItemRequestEvaluation(ICalculatable calc)
 		{
-			if (FindSolver() != _solver?.WrappedCalculatable)
+			if (FindSolver(ShownCalculatables) != _solver?.WrappedCalculatable)
 			{
 				Update();
 			}
 			FireSectionsMaybeChanged();
 		}
 
-		private ICalculatable FindSolver() =>
-			ShownCalculatables.LastOrDefault(calc => SolveBlockCalculatable.GetEquationTypeOfCalc(calc) == SolveBlockEquationTypes.Solver);
+		private static ICalculatable FindSolver(IEnumerable<ICalculatable> calcs) =>
+			calcs.LastOrDefault(calc => SolveBlockCalculatable.GetEquationTypeOfCalc(calc) == SolveBlockEquationTypes.Solver);
 
 		/// <summary>
 		/// Gives the block the solver aggregate of its solver region (a new one when that region
@@ -107,7 +107,7 @@ namespace Valbeza.Controls
 		private void Update()
 		{
 			var calcs = ShownCalculatables;
-			var solverCalc = FindSolver();
+			var solverCalc = FindSolver(calcs);
 			if (_solver?.WrappedCalculatable != solverCalc)
 			{
 				ReplaceSolver(solverCalc);

@@ -99,8 +99,7 @@ namespace Valbeza.Controls.Mathboard
             for (uint i = 0; i < _sectionIndicators.Length; i++)
             {
                 double minimumHeight = sections.GetBlockSectionMinHeightRatio(i) * ContentHeight;
-                double itemsBottom = sections.GetBlockSectionItems(i).Select(GetItemBottom).Where(bottom => bottom.IsValid())
-                    .DefaultIfEmpty(top).Max();
+                double itemsBottom = GetLowestItemEdge(sections.GetBlockSectionItems(i));
                 var indicator = _sectionIndicators[i];
                 indicator.Top = top;
                 indicator.Height = Math.Max(minimumHeight, itemsBottom - top);

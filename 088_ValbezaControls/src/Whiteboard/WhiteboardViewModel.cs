@@ -726,8 +726,13 @@ namespace Valbeza.Controls.Whiteboard
         /// <summary>The smallest size that holds every item and the strict minimum.</summary>
         protected virtual Size FindMinimumSize()
         {
-            var size = StrictMinimumSize;
-            foreach (var item in WhiteboardItems)
+            return GrowToHold(StrictMinimumSize, WhiteboardItems);
+        }
+
+        /// <summary>The size grown to hold each item that has a valid rect.</summary>
+        Size GrowToHold(Size size, IEnumerable<IWhiteboardItem> items)
+        {
+            foreach (var item in items)
             {
                 var rect = GetItemRect(item);
                 if (rect.IsEmpty || !rect.Right.IsValid() || !rect.Bottom.IsValid())
@@ -750,15 +755,7 @@ namespace Valbeza.Controls.Whiteboard
         {
             var minimum = FindMinimumSize();
             MinimumSize = minimum;
-            var newSize = new Size(Math.Max(oldSize.Width, minimum.Width), Math.Max(oldSize.Height, minimum.Height));
-            foreach (var item in list)
-            {
-                var rect = GetItemRect(item);
-                if (rect.IsEmpty || !rect.Right.IsValid() || !rect.Bottom.IsValid())
-                    continue;
-                newSize.Width = Math.Max(newSize.Width, rect.Right);
-                newSize.Height = Math.Max(newSize.Height, rect.Bottom);
-            }
+            var newSize = GrowToHold(new Size(Math.Max(oldSize.Width, minimum.Width), Math.Max(oldSize.Height, minimum.Height)), list);
             newSize.Width = Math.Min(newSize.Width, Math.Max(MaximumWidth, minimum.Width));
             newSize.Height = Math.Min(newSize.Height, Math.Max(MaximumHeight, minimum.Height));
             if (!newSize.IsEqualTo(ContentSize))
