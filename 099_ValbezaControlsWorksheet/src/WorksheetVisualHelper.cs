@@ -31,14 +31,7 @@ namespace Valbeza.Controls.Worksheet
 
         private static IEnumerable<DependencyObject> AncestorsIncludingSelf(object child)
         {
-            var current = child as DependencyObject;
-            while (current != null)
-            {
-                yield return current;
-                current = current is Visual || current is System.Windows.Media.Media3D.Visual3D
-                    ? VisualTreeHelper.GetParent(current) ?? LogicalTreeHelper.GetParent(current)
-                    : LogicalTreeHelper.GetParent(current);
-            }
+            return WpfUtils.Ancestors(child as DependencyObject, true);
         }
 
         #region Finding ancestors

@@ -123,12 +123,7 @@ namespace Valbeza.Wpf
         /// </summary>
         public static void SavePngFromElementUsingScreenDpi(FrameworkElement element, Stream stream, Visual rootVisual)
         {
-            var dpi = GetScreenDpiForApplication();
-            var bitmap = rootVisual == null || ReferenceEquals(rootVisual, element)
-                ? CreateBitmapFromElementUsingScreenDpi(element)
-                : CreateBitmapFromVisual(dpi.Width, dpi.Height,
-                    element.TransformToAncestor(rootVisual).TransformBounds(new Rect(element.RenderSize)), rootVisual);
-            bitmap.EncodePngImage(stream);
+            CreateBitmapFromElementUsingScreenDpi(element, rootVisual, null).EncodePngImage(stream);
         }
 
         /// <summary>

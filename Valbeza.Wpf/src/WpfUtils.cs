@@ -220,9 +220,6 @@ namespace Valbeza.Wpf
         }
 
         /// <summary>
-        /// The direct visual children; none for an object that is not a visual.
-        /// </summary>
-        /// <summary>
         /// The visual parent; null for the root or an object that is not a visual.
         /// </summary>
         public static DependencyObject GetVisualParent(this DependencyObject dependencyObject)
@@ -232,6 +229,9 @@ namespace Valbeza.Wpf
                 : null;
         }
 
+        /// <summary>
+        /// The direct visual children; none for an object that is not a visual.
+        /// </summary>
         public static IEnumerable<DependencyObject> GetVisualChildren(this DependencyObject dependencyObject)
         {
             if (!(dependencyObject is Visual || dependencyObject is System.Windows.Media.Media3D.Visual3D))
@@ -292,7 +292,10 @@ namespace Valbeza.Wpf
             return child != null;
         }
 
-        private static IEnumerable<DependencyObject> Ancestors(DependencyObject dependencyObject, bool includeSelf)
+        /// <summary>
+        /// The ancestors, nearest first: the visual parent where there is one, else the logical one.
+        /// </summary>
+        public static IEnumerable<DependencyObject> Ancestors(DependencyObject dependencyObject, bool includeSelf)
         {
             var current = includeSelf ? dependencyObject : ParentOf(dependencyObject);
             while (current != null)
