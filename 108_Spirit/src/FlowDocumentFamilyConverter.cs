@@ -23,11 +23,11 @@ namespace Spirit
 				return null;
 			}
 
-			// When the font is not installed, the copy embedded in Ptc.Controls.Core is used so
+			// When the font is not installed, the copy embedded in Valbeza.Controls.Core is used so
 			// text still renders.
 			if (sourceString.Equals("Mathcad UniMath Prime") && !Fonts.SystemFontFamilies.Contains(new FontFamily("Mathcad UniMath Prime")))
 			{
-				return new FontFamily(new Uri("pack://application:,,,"), "Ptc.Controls.Core;component/Fonts/#" + "Mathcad UniMath Prime");
+				return new FontFamily(new Uri("pack://application:,,,"), "Valbeza.Controls.Core;component/Fonts/#" + "Mathcad UniMath Prime");
 			}
 
 			// the font displayed in mcp file should follow the users' operating environments
@@ -37,9 +37,9 @@ namespace Spirit
 				// available; otherwise the embedded Prime font stands in.
 				if (sourceString.Equals("Mathcad UniMath") && !LocalizedFontNameConverter.IsUniMathFontExist())
 				{
-					return new FontFamily(new Uri("pack://application:,,,"), "Ptc.Controls.Core;component/Fonts/#" + "Mathcad UniMath");
+					return new FontFamily(new Uri("pack://application:,,,"), "Valbeza.Controls.Core;component/Fonts/#" + "Mathcad UniMath");
 				}
-				return new FontFamily(new Uri("pack://application:,,,"), "Ptc.Controls.Core;component/Fonts/#" + "Mathcad UniMath Prime");
+				return new FontFamily(new Uri("pack://application:,,,"), "Valbeza.Controls.Core;component/Fonts/#" + "Mathcad UniMath Prime");
 			}
 
 			return value;

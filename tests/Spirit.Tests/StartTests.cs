@@ -1,4 +1,9 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Resources;
 using Spirit;
 using Spirit.Properties;
 using Valbeza.ThirdParty;
@@ -70,6 +75,30 @@ namespace Spirit.Tests
             Assert.True(Valbeza.EnumHelper.TryParse(settings.DisplayWarningsFilter, out Valbeza.Controls.Core.WarningsTypesToShow filter,
                 new Valbeza.EnumHelper.EnumHelperSettings { IgnoreCase = true }));
             Assert.Equal(Valbeza.Controls.Core.WarningsTypesToShow.All, filter);
+        }
+
+        /// <summary>
+        /// What the start loads by pack URI (App's strings, the freemium box, the colour picker's
+        /// cursor, the math font, the damaged-region image) is built into the assembly it names; a
+        /// XAML file is there compiled, as .baml.
+        /// </summary>
+        [Theory]
+        [InlineData("MathcadPrime;component/ApplicationResources.xaml")]
+        [InlineData("MathcadPrime;component/Freemium/PremiumBenefits.xaml")]
+        [InlineData("MathcadPrime;component/Freemium/FreemiumAboutBoxAboutCategoryTitleResource.xaml")]
+        [InlineData("MathcadPrime;component/Freemium/FreemiumAboutBoxHelpLinkResource.xaml")]
+        [InlineData("MathcadPrime;component/images/cursors/color_picker_extended_angle.cur")]
+        [InlineData("Valbeza.Controls.Core;component/Fonts/mathcadunimathprime.otf")]
+        [InlineData("Valbeza.Controls.Core;component/images/deserialization_failed.png")]
+        public void PackUriResourcesAreBuiltIn(string uri)
+        {
+            var parts = uri.Split(new[] { ";component/" }, StringSplitOptions.None);
+            var assembly = Assembly.Load(parts[0]);
+            using (var reader = new ResourceReader(assembly.GetManifestResourceStream(parts[0] + ".g.resources")))
+            {
+                var name = parts[1].ToLowerInvariant().Replace(".xaml", ".baml");
+                Assert.Contains(name, reader.Cast<DictionaryEntry>().Select(entry => (string)entry.Key));
+            }
         }
     }
 }
