@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Valbeza.ThirdParty;
+using WorkSheetConverter;
 using WorkSheetConverterControl;
 using WorkSheetConverterControl.Model;
 using Xunit;
@@ -58,6 +60,29 @@ namespace Converter.Tests
             Assert.Equal(ConverterStatus.CompleteOK, added[1].SaveStatus);
             Assert.Equal(ConverterStatus.None, added[1].ConversionStatus);
             Assert.Equal(Path.ChangeExtension(template, ".html"), added[1].DestinationFile);
+        }
+
+        // WorksheetConverter.exe a.xmcd b.xmcd: App keeps the files of its command line as full paths,
+        // and the main window hands them to the list as the Add command hands the files it is given.
+        [Fact]
+        public void FilesOnTheCommandLineAreListed()
+        {
+            var expected = new[] { Worksheet("a.xmcd", "3.0.3", 1), Worksheet("b.xmcd", "3.0.3", 1) };
+            var arguments = new PrimeConverterCommandLineArguments();
+            Assert.True(Parser.ParseArgumentsWithUsage(new[] { "a.xmcd", "b.xmcd" }, arguments, error => Assert.Fail(error)));
+
+            var current = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(_folder);
+            try
+            {
+                _model.AddWorksheets(arguments.SourcePaths.Select(Path.GetFullPath).ToArray());
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(current);
+            }
+
+            Assert.Equal(expected, _model.ItemsCollection.Select(item => item.SourceFile));
         }
 
         // An output older than the source's last change does not count; a template's package is a

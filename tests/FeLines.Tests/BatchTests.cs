@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
+using System.Xml.Xsl;
+using Valbeza.IO;
 using Valbeza.FeLines;
 using Valbeza.TestFramework;
 using Valbeza.ThirdParty;
@@ -11,7 +13,8 @@ namespace FeLines.Tests
 {
     /// <summary>
     /// FeLines batch mode (FeLines.exe [switches] scripts-or-folders) up to the application it
-    /// drives: its command line, and the results file BatchRunner writes through ResultsManager.
+    /// drives: its command line, the results file BatchRunner writes through ResultsManager, and its
+    /// report.
     /// The runner itself answers the application's message boxes, whose types are WPF's, so it
     /// runs on Windows only.
     /// </summary>
@@ -33,10 +36,14 @@ namespace FeLines.Tests
             Assert.False(Parser.ParseArgumentsWithUsage(new[] { "/nosuchswitch" }, new FeLinesArguments(), errors.Add));
         }
 
+        // The end of a batch run: BatchRunner writes the results file through ResultsManager, then
+        // CopyReportResources copies the report's XSL and CSS from Valbeza.TestFramework beside it;
+        // the XSL the results file names turns it into the HTML report.
         [Fact]
-        public void ResultsFileHoldsEachScriptWithItsResult()
+        public void BatchWritesResultsFileAndReport()
         {
-            var resultsFile = Path.Combine(Path.GetTempPath(), "FeLines.Tests." + Guid.NewGuid().ToString("N"), "scripts");
+            var folder = Path.Combine(Path.GetTempPath(), "FeLines.Tests." + Guid.NewGuid().ToString("N"));
+            var resultsFile = Path.Combine(folder, "scripts");
             var results = new ResultsManager();
             results.CreateResultsDoc("scripts", resultsFile);
             foreach (var passed in new[] { true, false })
@@ -52,15 +59,29 @@ namespace FeLines.Tests
                 results.AddTestResults(test);
             }
             results.WriteResults();
+            var assembly = typeof(ICustomerTest).Assembly;
+            EmbeddedResourceCopier.Copy(assembly, ResultsXmlGenerator.XmlToHtmlStyleSheetResourceName, Path.Combine(folder, ResultsXmlGenerator.XmlToHtmlStyleSheet));
+            EmbeddedResourceCopier.Copy(assembly, ResultsXmlGenerator.CSSResourceName, Path.Combine(folder, ResultsXmlGenerator.CSSFileName));
 
             var document = new XmlDocument();
             document.Load(resultsFile + ".xml");
-            Directory.Delete(Path.GetDirectoryName(resultsFile), true);
+            var xsl = new XslCompiledTransform();
+            xsl.Load(Path.Combine(folder, ResultsXmlGenerator.XmlToHtmlStyleSheet));
+            var html = new StringWriter();
+            xsl.Transform(document, null, html);
+            var hasCss = File.Exists(Path.Combine(folder, "style.css"));
+            Directory.Delete(folder, true);
+
             Assert.Equal("FeLines", document.SelectSingleNode("/ctest/@source").Value);
+            Assert.Contains("href='CustomerTestResultXmlToHtml.xsl'", document.SelectSingleNode("processing-instruction('xml-stylesheet')").Value);
             var tests = document.SelectNodes("/ctest/test");
             Assert.Equal(2, tests.Count);
             Assert.Equal("Passed", tests[0].Attributes["result"].Value);
             Assert.Equal("Failed", tests[1].Attributes["result"].Value);
+            Assert.True(hasCss);
+            Assert.Contains("True.rbct: Passed</h2>", html.ToString());
+            Assert.Contains("False.rbct: Failed</h2>", html.ToString());
+            Assert.Contains("<code>assert x == 1</code>", html.ToString());
         }
     }
 }

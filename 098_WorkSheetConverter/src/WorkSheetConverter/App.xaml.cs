@@ -19,6 +19,11 @@ namespace WorkSheetConverter
     /// </summary>
     public partial class App : Application
     {
+        /// <summary>
+        /// The worksheets named on the command line, as full paths; the main window lists them when
+        /// it is built. Null when none was given.
+        /// </summary>
+        public static string[] SourcePaths { get; private set; }
 
         /// <summary>
         /// Runs before StartupUri creates the main window, so services, handlers and culture are in
@@ -54,6 +59,7 @@ namespace WorkSheetConverter
 
             // Cultures should be set in the command line argument. If invalid info comes through, fall back onto the previous default.
             SetupCultureInfo(converterCommandLineArguments.Culture);
+            SourcePaths = converterCommandLineArguments.SourcePaths?.Select(Path.GetFullPath).ToArray();
         }
 
         /// <summary>

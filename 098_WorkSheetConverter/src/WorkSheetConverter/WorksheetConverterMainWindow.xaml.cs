@@ -57,6 +57,9 @@ namespace WorkSheetConverter
             this.CommandBindings.Add(new CommandBinding(ConvertWorksheet, OnConvertWorksheet, OnCanConvertWorksheet));
             this.CommandBindings.Add(new CommandBinding(PauseOrResumeConversion, OnPauseOrResumeConversion, OnCanPauseOrResumeConversion));
 
+            // The worksheets of the command line are listed as the Add command lists those it is given.
+            ConverterControl.AddSourceWorksheets(App.SourcePaths);
+
             // Move initialization to the Loaded event handler so we can show the license dialog later if we choose
             // instead of right here.
             Loaded += OnLoaded;
