@@ -43,32 +43,25 @@ namespace Valbeza.IO
 
         /// <summary>
         /// As <see cref="TryOpenUrl(string)"/>; an address that is not an internet one must name an
-        /// existing file or folder, and with <paramref name="waitForExit"/> the call returns when
-        /// the started program ends.
+        /// existing file or folder; with <paramref name="isUri"/> it is given as an absolute URI, and a
+        /// file URI names it by its local path. The call returns once the program is started: the
+        /// window that asks stays usable.
         /// </summary>
-        public static bool TryOpenUrl(string url, bool isInternetAddress, bool waitForExit)
+        public static bool TryOpenUrl(string url, bool isInternetAddress, bool isUri)
         {
             if (string.IsNullOrEmpty(url))
             {
                 return false;
             }
+            if (!isInternetAddress && isUri && Uri.TryCreate(url, UriKind.Absolute, out var uri) && uri.IsFile)
+            {
+                url = uri.LocalPath;
+            }
             if (!isInternetAddress && !System.IO.File.Exists(url) && !System.IO.Directory.Exists(url))
             {
                 return false;
             }
-            try
-            {
-                var process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
-                if (waitForExit)
-                {
-                    process?.WaitForExit();
-                }
-                return true;
-            }
-            catch (Exception)
-            {
-                return false;
-            }
+            return TryOpenUrl(url);
         }
 
         /// <summary>

@@ -405,6 +405,16 @@ namespace DevComponents.WpfRibbon
         public static readonly DependencyProperty QuickAccessToolbarLayoutProperty =
             DependencyProperty.Register(nameof(QuickAccessToolbarLayout), typeof(string), typeof(Ribbon));
 
+        /// <summary>
+        /// A focus scope of its own, as a menu or tool bar is: a command its buttons raise and no
+        /// element of the ribbon handles goes on to the element focused in the window (the
+        /// document), and from there up to the window.
+        /// </summary>
+        static Ribbon()
+        {
+            FocusManager.IsFocusScopeProperty.OverrideMetadata(typeof(Ribbon), new FrameworkPropertyMetadata(true));
+        }
+
         public ApplicationMenu ApplicationMenu
         {
             get => (ApplicationMenu)GetValue(ApplicationMenuProperty);

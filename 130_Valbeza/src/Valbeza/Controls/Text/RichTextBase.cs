@@ -106,7 +106,7 @@ namespace Valbeza.Controls.Text
             CommandManager.RegisterClassCommandBinding(_typeOfThis,
                 new CommandBinding(ToggleSuperscriptCommand, (s, e) => ((RichTextBase)s).ToggleScript(BaselineAlignment.Superscript), (s, e) => e.CanExecute = ((RichTextBase)s).ToggleSubSuperscriptCommandCanExecute(e.Parameter)));
             CommandManager.RegisterClassCommandBinding(_typeOfThis,
-                new CommandBinding(ApplicationCommands.Replace, (s, e) => ((RichTextBase)s).HandleReplace(s, e), (s, e) => e.CanExecute = !((RichTextBase)s).Selection.IsEmpty));
+                new CommandBinding(RegionCommands.Replace, (s, e) => ((RichTextBase)s).HandleReplace(s, e), (s, e) => e.CanExecute = !((RichTextBase)s).Selection.IsEmpty));
         }
 
         protected RichTextBase()
@@ -488,6 +488,7 @@ namespace Valbeza.Controls.Text
                 return;
             }
             Selection.Text = query.ValueToReplaceWith ?? "";
+            query.Status = FindReplaceStatus.Empty;
         }
 
         #endregion
