@@ -1,4 +1,6 @@
 using System;
+using Lorrevex;
+using Mpl.Run;
 using Valbeza.Calculation;
 using Valbeza.Calculation.Core;
 using Valbeza.Calculation.Core.Support;
@@ -43,6 +45,26 @@ namespace Calculation.Tests
             Assert.Equal(12.0, ((IRealResultNode)evaluation.Result).Value);
             Assert.Equal("<ml:real xmlns:ml=\"http://schemas.selnozo.com/math50\">12</ml:real>",
                 ResultNodeToXmcdTransform.Transform(evaluation.Result));
+        }
+
+        [Fact]
+        public void RestrictedModeTheWorksheetSendsReachesTheRuntime()
+        {
+            // The worksheet sends its options' restricted mode (on without a premium licence) by
+            // its engine name; the runtime's premium functions then refuse to run. (An engine
+            // error is reported through EngineErrorMessages, WPF resources: followed in the code.)
+            _worksheet.FireCalculationOptionUpdated(CalculationOptionNames.RestrictedMode, true);
+            try
+            {
+                Assert.True(RuntimeOptions.s_restricted_mode);
+                var refused = Record.Exception(() => Function.CheckPremium());
+                Assert.Equal(EngineErrorMessages.FreemiumErrorCode, AppException.asAppException(refused).Message);
+            }
+            finally
+            {
+                _worksheet.FireCalculationOptionUpdated(CalculationOptionNames.RestrictedMode, false);
+            }
+            Assert.False(RuntimeOptions.s_restricted_mode);
         }
     }
 }

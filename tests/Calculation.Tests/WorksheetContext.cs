@@ -41,6 +41,7 @@ namespace Calculation.Tests
         }
 
         public void FireStartEvaluating() => StartEvaluating?.Invoke();
+        public void FireCalculationOptionUpdated(string name, object value) => CalculationOptionUpdated?.Invoke(name, value);
         public void FireSystemVariableUpdated(string name, object value) => SystemVariableUpdated?.Invoke(name, value);
         public void FireWaitForCalculationIdle(int seconds) => WaitForCalculationIdle?.Invoke(seconds, DispatcherPriority.Background);
         public void FireContextUnloaded() => ContextUnloaded?.Invoke();

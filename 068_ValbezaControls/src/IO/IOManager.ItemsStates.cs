@@ -4,7 +4,7 @@ using Valbeza.Controls.Core.IORegions;
 
 namespace Valbeza.Controls.IO
 {
-    public static partial class IOManager
+    public partial class IOManager
     {
         /// <summary>
         /// The input items with their original states and the output items with theirs, as they

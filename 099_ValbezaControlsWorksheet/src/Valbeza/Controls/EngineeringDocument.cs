@@ -20,6 +20,8 @@ using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.IORegions;
 using Valbeza.Controls.Core.Serialization;
 using Valbeza.Controls.Core.Whiteboard;
+using Valbeza.Controls.Include;
+using Valbeza.Controls.IO;
 using Valbeza.Controls.Worksheet;
 using Valbeza.Controls.Worksheet.Printing;
 using Valbeza.Core;
@@ -79,6 +81,10 @@ namespace Valbeza.Controls
             Focusable = false;
 
             InitializeCalculationOptionsAndSystemVariables();
+            _model.InputOutputRegionManager = new IOManager(this, FireWaitForCalculationIdle)
+            {
+                GetAndSetOperationsCompareAliasesCaseInsensitively = ReadonlyOptions.CaseInsensitiveAliasComparisonEnabled
+            };
             DocumentAttachedProperties.SetInputOutputRegionManager(this, _model.InputOutputRegionManager);
             DocumentAttachedProperties.SetBookmarksManager(this, _model.BookmarksManager);
 
@@ -468,7 +474,8 @@ namespace Valbeza.Controls
         /// </summary>
         public void InitializeCalculationOptionsAndSystemVariables()
         {
-            _model.DocCalculationOptions = new CalculationOptions();
+            // Without a premium licence the engine runs restricted: premium functions give "premium%_only".
+            _model.DocCalculationOptions = new CalculationOptions { RestrictedMode = IncludeWorksheetControl.IsInFreemiumMode() };
             _model.DocCalculationVariables = new CalculationVariables();
             DocumentAttachedProperties.SetDocCalculationOptions(this, _model.DocCalculationOptions);
             DocumentAttachedProperties.SetDocCalculationVariables(this, _model.DocCalculationVariables);
@@ -1126,6 +1133,7 @@ namespace Valbeza.Controls
         {
             OnDispose(this);
             _worksheet.Dispose();
+            _model.InputOutputRegionManager.Dispose();
         }
 
         /// <summary>
