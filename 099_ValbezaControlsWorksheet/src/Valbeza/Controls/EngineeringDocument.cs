@@ -13,6 +13,7 @@ using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
+using System.Windows.Xps.Packaging;
 using System.Xml;
 using System.Xml.Linq;
 using Valbeza.Calculation.Core;
@@ -585,8 +586,11 @@ namespace Valbeza.Controls
         }
 
         /// <summary>
-        /// Writes the document as a package to a temporary file and copies it over
-        /// <paramref name="fileName"/>, so that a failed save leaves the old file whole.
+        /// Writes the document to a temporary file and copies it over <paramref name="fileName"/>,
+        /// so that a failed save leaves the old file whole. The extension chooses the format: RTF
+        /// (the worksheet's regions) and XPS (its pages) are exports, which leave the document's
+        /// file, name and dirty state as they were; PDF has no writer in the program; anything
+        /// else is the worksheet package.
         /// </summary>
         public Exception SaveFileAndUpdateCWDState(string fileName, IDocumentSaveOptions options, out bool wasRenamed)
         {
@@ -596,10 +600,28 @@ namespace Valbeza.Controls
             {
                 return exception;
             }
+            var extension = System.IO.Path.GetExtension(fileName)?.ToLowerInvariant();
+            if (extension == FileManager.Extension.Pdf)
+            {
+                return new NotSupportedException("No PDF writer is part of the program; print the pages to a PDF printer.");
+            }
+            var isExport = extension == FileManager.Extension.Rtf || extension == FileManager.Extension.Xps;
             var tempPath = System.IO.Path.GetTempFileName();
             try
             {
-                WritePackage(tempPath);
+                if (extension == FileManager.Extension.Rtf)
+                {
+                    new SaveAsRtfWorksheetItemsVisitor(tempPath, new RtfItemWrapperHelper(this, _worksheet, true))
+                        .VisitAll(_viewModel.WorksheetContent.WhiteboardItems);
+                }
+                else if (extension == FileManager.Extension.Xps)
+                {
+                    WriteXps(tempPath);
+                }
+                else
+                {
+                    WritePackage(tempPath);
+                }
                 File.Copy(tempPath, fileName, true);
             }
             catch (Exception e)
@@ -618,8 +640,8 @@ namespace Valbeza.Controls
                 }
             }
 
-            // A detached copy leaves the document as it was: its file, name and dirty state.
-            if (options == null || !options.IsDetachedCopy)
+            // A detached copy or an export leaves the document as it was: its file, name and dirty state.
+            if (!isExport && (options == null || !options.IsDetachedCopy))
             {
                 _lastSavedDate = DateTime.Now;
                 _isNew = false;
@@ -633,6 +655,18 @@ namespace Valbeza.Controls
             return null;
         }
 
+        /// <summary>
+        /// All the pages, each with its header and footer, as an XPS document.
+        /// </summary>
+        private void WriteXps(string path)
+        {
+            using (var package = PackageOpsProvider.GetPackageForWrite(path))
+            using (var xps = new XpsDocument(package))
+            {
+                XpsDocument.CreateXpsDocumentWriter(xps).Write(CreateFixedDocument(0, PageCount - 1));
+            }
+        }
+
         private void WritePackage(string path)
         {
             _worksheetData.Capture();
@@ -643,10 +677,37 @@ namespace Valbeza.Controls
 
                 WriteSection(package, _viewModel.WorksheetContent, () => PackageOpsProvider.AddMainPartToPackage(package),
                     () => new worksheetRegionType(), new worksheetRegionCollectionSerializer(), true);
-                WriteSection(package, _viewModel.Header, () => PackageOpsProvider.AddHeaderPartToPackage(package),
-                    () => new headerFooterRegionType(), new headerRegionCollectionSerializer(), false);
-                WriteSection(package, _viewModel.Footer, () => PackageOpsProvider.AddFooterPartToPackage(package),
-                    () => new headerFooterRegionType(), new footerRegionCollectionSerializer(), false);
+                // A first-page header (footer) goes with the other one into one container part.
+                if (_viewModel.FirstPageHeader.WhiteboardItems.Count == 0)
+                {
+                    WriteSection(package, _viewModel.Header, () => PackageOpsProvider.AddHeaderPartToPackage(package),
+                        () => new headerFooterRegionType(), new headerRegionCollectionSerializer(), false);
+                }
+                else
+                {
+                    var headers = new headersContainerRegionCollectionSerializer();
+                    WriteSection(package, _viewModel.Header, () => PackageOpsProvider.AddHeadersContainerPartToPackage(package),
+                        () => new headerFooterRegionType(), headers, true, _viewModel.FirstPageHeader, (header, firstPage) =>
+                        {
+                            headers.ContainerWrapper.Container.header = header;
+                            headers.ContainerWrapper.Container.firstPageHeader = firstPage;
+                        });
+                }
+                if (_viewModel.FirstPageFooter.WhiteboardItems.Count == 0)
+                {
+                    WriteSection(package, _viewModel.Footer, () => PackageOpsProvider.AddFooterPartToPackage(package),
+                        () => new headerFooterRegionType(), new footerRegionCollectionSerializer(), false);
+                }
+                else
+                {
+                    var footers = new footersContainerRegionCollectionSerializer();
+                    WriteSection(package, _viewModel.Footer, () => PackageOpsProvider.AddFootersContainerPartToPackage(package),
+                        () => new headerFooterRegionType(), footers, true, _viewModel.FirstPageFooter, (footer, firstPage) =>
+                        {
+                            footers.ContainerWrapper.Container.footer = footer;
+                            footers.ContainerWrapper.Container.firstPageFooter = firstPage;
+                        });
+                }
 
                 using (var stream = metadataPart.GetStream(FileMode.Create))
                 using (var writer = new StreamWriter(stream))
@@ -661,18 +722,19 @@ namespace Valbeza.Controls
         }
 
         /// <summary>
-        /// Writes the regions of one section into its part; an empty header or footer gets no
-        /// part.
+        /// Writes the regions of one section (and of the first page's, into a container part)
+        /// into its part; an empty header or footer gets no part.
         /// </summary>
         private void WriteSection(Package package, IWhiteboardControl section, Func<PackagePart> addPart,
-            Func<IRegionType> createRegion, IRegionCollectionSerializer collectionSerializer, bool writeIfEmpty)
+            Func<IRegionType> createRegion, IRegionCollectionSerializer collectionSerializer, bool writeIfEmpty,
+            IWhiteboardControl firstPageSection = null, Action<headerFooterRegions, headerFooterRegions> fillContainer = null)
         {
             if (section == null || (!writeIfEmpty && section.WhiteboardItems.Count == 0))
             {
                 return;
             }
             var part = addPart();
-            var strategy = new SectionSerializationStrategy(section, createRegion);
+            var strategy = new SectionSerializationStrategy(section, createRegion, firstPageSection, fillContainer);
             new McdxSerializer(part, strategy, _serializationHelper, collectionSerializer).Serialize(part);
         }
 
@@ -740,6 +802,12 @@ namespace Valbeza.Controls
                         _viewModel.Header, new headerRegionCollectionSerializer(), errors);
                     ReadSection(fileName, PackageOpsProvider.GetSinglePartByContentType(package, PackageOperationsProvider.FooterType),
                         _viewModel.Footer, new footerRegionCollectionSerializer(), errors);
+                    var headers = new headersContainerRegionCollectionSerializer();
+                    ReadSection(fileName, PackageOpsProvider.GetSinglePartByContentType(package, PackageOperationsProvider.HeadersContainerType),
+                        _viewModel.Header, headers, errors, _viewModel.FirstPageHeader, () => headers.ContainerWrapper.Container?.firstPageHeader?.regions);
+                    var footers = new footersContainerRegionCollectionSerializer();
+                    ReadSection(fileName, PackageOpsProvider.GetSinglePartByContentType(package, PackageOperationsProvider.FootersContainerType),
+                        _viewModel.Footer, footers, errors, _viewModel.FirstPageFooter, () => footers.ContainerWrapper.Container?.firstPageFooter?.regions);
                     new ResultDataSerializer(PackageOpsProvider).Read(package);
                 }
                 _viewModel.IsSavedWorksheet = true;
@@ -759,13 +827,14 @@ namespace Valbeza.Controls
         }
 
         private void ReadSection(string fileName, PackagePart part, IWhiteboardControl section,
-            IRegionCollectionSerializer collectionSerializer, List<Exception> errors)
+            IRegionCollectionSerializer collectionSerializer, List<Exception> errors,
+            IWhiteboardControl firstPageSection = null, Func<IEnumerable<IRegionType>> firstPageRegions = null)
         {
             if (part == null || section == null)
             {
                 return;
             }
-            var strategy = new SectionDeserializationStrategy(section, RegionFactory);
+            var strategy = new SectionDeserializationStrategy(section, RegionFactory, firstPageSection, firstPageRegions);
             using (var deserializer = new McdxDeserializer(fileName, part, strategy, _serializationHelper, collectionSerializer, true))
             using (var stream = part.GetStream(FileMode.Open, FileAccess.Read))
             {
@@ -779,17 +848,24 @@ namespace Valbeza.Controls
         }
 
         /// <summary>
-        /// The regions of one section, each with its location in the section.
+        /// The regions of one section, each with its location in the section. With a first-page
+        /// section, the regions of both fill the container (default first, as the converter, 091,
+        /// writes them).
         /// </summary>
         private sealed class SectionSerializationStrategy : ISerializationStrategy
         {
             private readonly IWhiteboardControl _section;
             private readonly Func<IRegionType> _createRegion;
+            private readonly IWhiteboardControl _firstPageSection;
+            private readonly Action<headerFooterRegions, headerFooterRegions> _fillContainer;
 
-            public SectionSerializationStrategy(IWhiteboardControl section, Func<IRegionType> createRegion)
+            public SectionSerializationStrategy(IWhiteboardControl section, Func<IRegionType> createRegion,
+                IWhiteboardControl firstPageSection, Action<headerFooterRegions, headerFooterRegions> fillContainer)
             {
                 _section = section;
                 _createRegion = createRegion;
+                _firstPageSection = firstPageSection;
+                _fillContainer = fillContainer;
             }
 
             public void SerializeRegionsEpilog(XmlDocument xmlDocument)
@@ -798,17 +874,30 @@ namespace Valbeza.Controls
 
             public IList<IRegionType> GetRegions(IS11NProvider s11NProvider)
             {
+                var regions = GetRegions(s11NProvider, _section);
+                if (_firstPageSection == null)
+                {
+                    return regions;
+                }
+                var firstPage = GetRegions(s11NProvider, _firstPageSection);
+                _fillContainer(new headerFooterRegions { regions = regions.Cast<headerFooterRegionType>().ToArray() },
+                    new headerFooterRegions { regions = firstPage.Cast<headerFooterRegionType>().ToArray() });
+                return regions.Concat(firstPage).ToList();
+            }
+
+            private IList<IRegionType> GetRegions(IS11NProvider s11NProvider, IWhiteboardControl section)
+            {
                 var regions = new List<IRegionType>();
-                foreach (var item in _section.WhiteboardItems)
+                foreach (var item in section.WhiteboardItems)
                 {
                     if (!(item is UIElement element))
                     {
                         continue;
                     }
-                    regions.Add(ConvertToRegion(s11NProvider, element, _section.GetItemLocation(item)));
+                    regions.Add(ConvertToRegion(s11NProvider, element, section.GetItemLocation(item)));
                 }
                 // The worksheet's page breaks are regions too, kept apart from its items.
-                if (_section is IWorksheetContent content)
+                if (section is IWorksheetContent content)
                 {
                     foreach (var pageBreak in content.PageBreaks)
                     {
@@ -833,18 +922,37 @@ namespace Valbeza.Controls
         }
 
         /// <summary>
-        /// Puts the regions read back into their section, at their saved locations.
+        /// Puts the regions read back into their section, at their saved locations. The regions
+        /// of a container part are the default ones, then those of the first-page section.
         /// </summary>
-        private sealed class SectionDeserializationStrategy : DeserializationStrategy
+        private sealed class SectionDeserializationStrategy : DeserializationStrategy, IDeserializationStrategy
         {
-            private readonly IWhiteboardControl _section;
+            private IWhiteboardControl _section;
             private readonly IRegionFactory _regionFactory;
+            private readonly IWhiteboardControl _firstPageSection;
+            private readonly Func<IEnumerable<IRegionType>> _firstPageRegions;
             private readonly List<UIElement> _regions = new List<UIElement>();
 
-            public SectionDeserializationStrategy(IWhiteboardControl section, IRegionFactory regionFactory)
+            public SectionDeserializationStrategy(IWhiteboardControl section, IRegionFactory regionFactory,
+                IWhiteboardControl firstPageSection, Func<IEnumerable<IRegionType>> firstPageRegions)
             {
                 _section = section;
                 _regionFactory = regionFactory;
+                _firstPageSection = firstPageSection;
+                _firstPageRegions = firstPageRegions;
+            }
+
+            IList<IRegionPersistentData> IDeserializationStrategy.SetRegions(IEnumerable<IRegionType> regions, IDeS11NProvider deS11NProvider)
+            {
+                if (_firstPageSection == null)
+                {
+                    return SetRegions(regions, deS11NProvider);
+                }
+                var all = regions.ToList();
+                var firstPage = (_firstPageRegions() ?? new IRegionType[0]).ToList();
+                var result = SetRegions(all.Take(all.Count - firstPage.Count).ToList(), deS11NProvider);
+                _section = _firstPageSection;
+                return result.Concat(SetRegions(firstPage, deS11NProvider)).ToList();
             }
 
             public override IList<UIElement> Regions => _regions;
