@@ -4,9 +4,9 @@ using System.Globalization;
 namespace Valbeza.Controls.Core
 {
     /// <summary>
-    /// Writes a real number as math input text (the text a math region or table cell parses),
-    /// in the style of a <see cref="NumberFormat"/>: number style, decimal places, trailing
-    /// zeros and the exponential threshold.
+    /// Writes a real or complex number as math input text (the text a math region or table cell
+    /// parses), in the style of a <see cref="NumberFormat"/>: number style, decimal places,
+    /// trailing zeros, the exponential threshold and the imaginary unit.
     /// </summary>
     public class SExpressionFormatter
     {
@@ -43,6 +43,19 @@ namespace Valbeza.Controls.Core
                                        (magnitude >= Math.Pow(10, threshold) || magnitude < Math.Pow(10, -threshold));
                     return exponential ? FormatExponential(value, decimalPlaces) : FormatFixed(value, decimalPlaces);
             }
+        }
+
+        /// <summary>
+        /// A complex number as a+bi, each part written as <see cref="FormatReal"/> writes it, with
+        /// the imaginary unit of the complex style (j for CartesianJ, else i); a zero real part is
+        /// left out.
+        /// </summary>
+        public string FormatComplex(double real, double imaginary)
+        {
+            string imaginaryText = FormatReal(Math.Abs(imaginary)) +
+                                   (_numberFormat.ComplexStyle == NumberFormat.ComplexStyles.CartesianJ ? "j" : "i");
+            string sign = imaginary < 0 ? "-" : real == 0 ? string.Empty : "+";
+            return (real == 0 ? string.Empty : FormatReal(real)) + sign + imaginaryText;
         }
 
         private string FormatFixed(double value, int decimalPlaces)

@@ -116,8 +116,8 @@ internal partial class WorksheetViewModel : ViewModelBase, IWorksheetViewModel, 
 
     private void CreateNewEquationWithInputControl(ICommand command, InputControlTypes? parameter)
     {
-        // A null result from CreateNewEquation here would throw.
-        CreateNewEquation(command, parameter).InputControlOnEquationActivated(parameter);
+        // A type no equation takes adds no equation.
+        CreateNewEquation(command, parameter)?.InputControlOnEquationActivated(parameter);
     }
 
     /// <inheritdoc />

@@ -379,20 +379,13 @@ namespace Valbeza.Controls.Worksheet
         #region CreateControl
         private bool CanCreateInputControlOfType<T>(InputControlTypes? inputControlTypes)
         {
-            // Creation is refused for any type outside BatchRange and the listed plot types. Plot
-            // types are also refused while a non-worksheet addable container exists or the active
-            // section is a header or footer. BatchRange skips that second check, so it is limited
-            // only by CanCreateControlOfType.
-            if (inputControlTypes != InputControlTypes.BatchRange
-                && inputControlTypes != InputControlTypes.Xy2dPlot
-                && inputControlTypes != InputControlTypes.PolarCoordinatesPlot
-                && inputControlTypes != InputControlTypes.Xyz3DScatterPlot
-                && inputControlTypes != InputControlTypes.Xyz3DSurfacePlot
-                && inputControlTypes != InputControlTypes.Xyz3DMeshBagPlot
-                && inputControlTypes != InputControlTypes.BreakEvenPlot
-                || (inputControlTypes != InputControlTypes.BatchRange &&
+            // Every type but BatchRange is refused while a container other than the worksheet
+            // content or a collapsible area is addable, or the active section is a header or
+            // footer (where CanCreateInputControl keeps scriptable controls out too). BatchRange
+            // is limited only by CanCreateControlOfType.
+            if (inputControlTypes != InputControlTypes.BatchRange &&
                 (GetAddableContainerControl(true) != null
-                || ActiveSection is HeaderFooterControl)))       // BatchRanges can be created anywhere
+                || ActiveSection is HeaderFooterControl))       // BatchRanges can be created anywhere
             {
                 return false;
             }

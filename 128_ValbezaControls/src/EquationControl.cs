@@ -70,7 +70,9 @@ namespace Valbeza.Controls
                     (d, e) => ((EquationControl)d).OnDisplayNumberFormatChanged((NumberFormat)e.OldValue, (NumberFormat)e.NewValue)));
 
         public static readonly DependencyProperty ResultMatrixFormatProperty =
-            AttachedProperties.ResultMatrixFormatProperty.AddOwner(typeof(EquationControl));
+            AttachedProperties.ResultMatrixFormatProperty.AddOwner(typeof(EquationControl),
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits,
+                    (d, e) => ((EquationControl)d).OnResultMatrixFormatChanged((MatrixFormat)e.OldValue, (MatrixFormat)e.NewValue)));
 
         public static bool GetOverrideLabelColor(DependencyObject element) => (bool)element.GetValue(OverrideLabelColorProperty);
 
@@ -270,6 +272,13 @@ namespace Valbeza.Controls
                 _model.InsertMatrix(size.Rows, size.Columns);
                 e.Handled = true;
             }, (s, e) => e.CanExecute = !IsReadonly));
+            // The input control bar names the kind of control; the control takes the placeholder
+            // at the caret (a new region becomes the control).
+            CommandBindings.Add(new CommandBinding(EquationCommands.InsertInputControl, (s, e) =>
+            {
+                _model.InsertInputControl(InputControlNode(e.Parameter));
+                e.Handled = true;
+            }, (s, e) => e.CanExecute = !ProhibitInputControl && _model.Current.IsPlaceholder && InputControlNode(e.Parameter) != null));
             CommandBindings.Add(new CommandBinding(EquationCommands.InsertValue, (s, e) =>
             {
                 InsertText(Convert.ToString(e.Parameter, CultureInfo.InvariantCulture));
@@ -284,6 +293,13 @@ namespace Valbeza.Controls
                 e.Handled = true;
             }, (s, e) => e.CanExecute = !IsReadonly));
         }
+
+        /// <summary>
+        /// A new control of the kind named, with its data; null for a kind no equation holds.
+        /// </summary>
+        private static MathNode InputControlNode(object controlType) => controlType is InputControlTypes type
+            ? InputControlNodeCreator.Create(type, InputControlDataCreator.Create(InputControlDataCreator.ScriptableControl, type), null)
+            : null;
 
         private void Bind(ICommand command, Action action, Func<bool> canExecute = null)
         {
@@ -318,8 +334,9 @@ namespace Valbeza.Controls
             Activate(true);
             if (_region.GetNodeAtPoint(e.GetPosition(_region)) is VisualMathNodeHitTestResult hit)
             {
+                // A node of the result after "=" is no part of the math: the caret stays.
                 var node = hit.NodeHit?.NodeInfo?.MathNode;
-                if (node != null)
+                if (node?.Root == _model.Root)
                 {
                     _model.MoveTo(node, hit.CaretSideHit == Direction.Left ? 0 : int.MaxValue);
                     ShowCaret();
@@ -371,7 +388,7 @@ namespace Valbeza.Controls
 
         private void ShowMath()
         {
-            _region.Show(_model.Root, ResultText);
+            _region.Show(_model.Root, ResultMath);
             if (_model.Root.DescriptorName == "DEFINITION" && _region.VisualOf(_model.Root.Children[0]) is UIElement lhs)
             {
                 lhs.Visibility = ShowLhsOfDefinition ? Visibility.Visible : Visibility.Collapsed;
@@ -419,26 +436,27 @@ namespace Valbeza.Controls
         private void HandleDisplayNumberFormatFieldChanged(object sender, PropertyChangedEventArgs e) => ShowMath();
 
         /// <summary>
-        /// What the evaluation shows after its "=": the result written in the display number
-        /// format, or nothing yet.
+        /// A matrix result shows the part its matrix format gives: a new format, or a field of it
+        /// set, shows it again.
         /// </summary>
-        private string ResultText
+        private void OnResultMatrixFormatChanged(MatrixFormat oldFormat, MatrixFormat newFormat)
         {
-            get
-            {
-                switch (_calculation.Result)
-                {
-                    case IRealResultNode real:
-                        return new SExpressionFormatter(DisplayNumberFormat).FormatReal(real.Value);
-                    case IComplexResultNode complex:
-                        return new SExpressionFormatter(DisplayNumberFormat).FormatReal(complex.RValue);
-                    case IStringResultNode text:
-                        return "\"" + text.Value + "\"";
-                    default:
-                        return null;
-                }
-            }
+            if (oldFormat != null)
+                oldFormat.FormatChanged -= HandleResultMatrixFormatFieldChanged;
+            if (newFormat != null)
+                newFormat.FormatChanged += HandleResultMatrixFormatFieldChanged;
+            ShowMath();
         }
+
+        private void HandleResultMatrixFormatFieldChanged(string name, object value) => ShowMath();
+
+        /// <summary>
+        /// What the evaluation shows after its "=": the result in the display number format and
+        /// the result matrix format (its own, else the one it inherits, else a new one), or
+        /// nothing yet.
+        /// </summary>
+        private MathNode ResultMath =>
+            _calculation.ResultMath(DisplayNumberFormat, GetValue(ResultMatrixFormatProperty) as MatrixFormat ?? new MatrixFormat());
 
         public string EquationSExpression
         {
@@ -1322,7 +1340,7 @@ namespace Valbeza.Controls
         public void SimulateMouseClick(Point location, int numberOfClicks)
         {
             Activate(true);
-            if (_region.GetNodeAtPoint(location) is VisualMathNodeHitTestResult hit && hit.NodeHit?.NodeInfo?.MathNode != null)
+            if (_region.GetNodeAtPoint(location) is VisualMathNodeHitTestResult hit && hit.NodeHit?.NodeInfo?.MathNode?.Root == _model.Root)
             {
                 _model.MoveTo(hit.NodeHit.NodeInfo.MathNode, hit.CaretSideHit == Direction.Left ? 0 : int.MaxValue);
                 ShowCaret();

@@ -221,6 +221,22 @@ namespace Valbeza.Controls
             return true;
         }
 
+        /// <summary>
+        /// Puts an input control in the placeholder at the caret, which then stands on it; false
+        /// without a control or away from a placeholder.
+        /// </summary>
+        public bool InsertInputControl(MathNode control)
+        {
+            if (control == null || !Current.IsPlaceholder)
+            {
+                return false;
+            }
+            Replace(Current, control);
+            MoveTo(control, 0);
+            Changed?.Invoke();
+            return true;
+        }
+
         private bool TypeLeafCharacter(char c)
         {
             bool isNumberChar = char.IsDigit(c) || c == '.';

@@ -1,8 +1,11 @@
 using System;
 using Calculation.Tests;
+using Valbeza;
 using Valbeza.Calculation;
 using Valbeza.Calculation.Core;
 using Valbeza.Controls;
+using Valbeza.Controls.Core;
+using Valbeza.EquationEditor.Tree;
 using Valbeza.EquationEditor.Tree.Transform;
 using Xunit;
 
@@ -50,6 +53,46 @@ namespace Controls.Tests
 
             Assert.Null(evaluation.Error);
             Assert.Equal(10.0, ((IRealResultNode)evaluation.Result).Value);
+        }
+
+        EquationCalculatable Calculated(string keys)
+        {
+            var evaluation = new EquationCalculatable(Typed(keys));
+            _worksheet.Add(evaluation);
+            evaluation.Commit();
+            _worksheet.FireWaitForCalculationIdle(60);
+            return evaluation;
+        }
+
+        [Fact]
+        public void ComplexAndMatrixResultsReachTheRegionWhole()
+        {
+            // The nodes the equation control writes after its "=" (in its number and matrix
+            // formats, whose WPF commands Mono cannot load).
+            var complex = Calculated("2i-1/3=");
+            var matrix = Calculated("identity(2)=");
+
+            var number = Assert.IsAssignableFrom<IComplexResultNode>(complex.Result);
+            Assert.Equal(-1.0 / 3, number.RValue, 12);
+            Assert.Equal(2.0, number.IValue);
+            var cells = Assert.IsAssignableFrom<IMatrixResultNode>(matrix.Result);
+            Assert.Equal(new TableSize(2, 2), cells.Size);
+            Assert.Equal(0.0, ((IRealResultNode)cells[1, 0]).Value);
+            Assert.Equal(1.0, ((IRealResultNode)cells[1, 1]).Value);
+        }
+
+        [Fact]
+        public void InputControlTakesTheNewRegionsPlaceholder()
+        {
+            // As the equation control inserts the kind the input control bar names.
+            var type = InputControlTypes.ButtonScriptableControl;
+            var control = InputControlNodeCreator.Create(type, InputControlDataCreator.Create(InputControlDataCreator.ScriptableControl, type), null);
+            var model = new EquationEditModel();
+
+            Assert.True(model.InsertInputControl(control));
+            Assert.Same(control, model.Root);
+            Assert.Same(control, model.Current);
+            Assert.False(model.InsertInputControl(control));
         }
 
         [Fact]

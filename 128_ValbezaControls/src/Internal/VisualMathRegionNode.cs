@@ -57,9 +57,9 @@ namespace Valbeza.Controls.Internal
         }
 
         /// <summary>
-        /// Shows the math, with the result of its evaluation (text) when it has one.
+        /// Shows the math, with the result of its evaluation (its math) when it has one.
         /// </summary>
-        public void Show(MathNode root, string resultText)
+        public void Show(MathNode root, MathNode result)
         {
             RemoveEditor();
             _visuals.Clear();
@@ -67,7 +67,7 @@ namespace Valbeza.Controls.Internal
             {
                 Children.Remove(_rootNode);
             }
-            _rootNode = Build(root, resultText);
+            _rootNode = Build(root, result);
             Children.Add(_rootNode);
             InvalidateMeasure();
         }
@@ -130,7 +130,7 @@ namespace Valbeza.Controls.Internal
 
         #region Building the display
 
-        private VisualMathNode Build(MathNode node, string resultText)
+        private VisualMathNode Build(MathNode node, MathNode result)
         {
             var visual = (VisualMathNode)Create(node);
             _visuals[node] = visual;
@@ -144,29 +144,32 @@ namespace Valbeza.Controls.Internal
                     visual.NodeInfo = new ValueNodeInfo(node, node.Text);
                     break;
                 case "EVALUATION":
-                    visual.NodeInfo = new ValueNodeInfo(node, resultText);
-                    SetChildren(visual, Build(node.Children[0], resultText), Result(node, resultText));
+                    visual.NodeInfo = new ValueNodeInfo(node, result);
+                    SetChildren(visual, Build(node.Children[0], result), Result(result));
                     break;
                 case DefaultDescriptorTable.Apply:
                     visual.NodeInfo = new ValueNodeInfo(node, null);
-                    SetChildren(visual, Build(node.Children[0], resultText), Arguments(node.Children.Skip(1), resultText));
+                    SetChildren(visual, Build(node.Children[0], result), Arguments(node.Children.Skip(1), result));
                     break;
                 case DefaultDescriptorTable.Matrix:
                     visual.NodeInfo = new ValueNodeInfo(node, null);
-                    SetChildren(visual, node.Children.Select(child => (IVisualMathNode)Build(child, resultText)).ToArray());
+                    SetChildren(visual, node.Children.Select(child => (IVisualMathNode)Build(child, result)).ToArray());
                     break;
                 case "LIMIT":
                     // The side is shown by its own node: a placeholder, '-' or '+'.
                     visual.NodeInfo = new ValueNodeInfo(node, null);
-                    SetChildren(visual, Build(node.Children[0], resultText), Build(node.Children[1], resultText),
-                        LimitSide(node.Children[2]), Build(node.Children[3], resultText));
+                    SetChildren(visual, Build(node.Children[0], result), Build(node.Children[1], result),
+                        LimitSide(node.Children[2]), Build(node.Children[3], result));
                     break;
                 case "INDEX":
                     // The array, then its index or its row and column in one subscript.
                     visual.NodeInfo = new ValueNodeInfo(node, null);
-                    SetChildren(visual, Build(node.Children[0], resultText), Separated(node.Children.Skip(1), resultText));
+                    SetChildren(visual, Build(node.Children[0], result), Separated(node.Children.Skip(1), result));
                     break;
                 case "INPUT_CONTROL":
+                    // A scriptable control takes its node's info itself; a combo box is given it.
+                    if (visual is VisualComboBoxControlNode)
+                        visual.NodeInfo = new InputControlNodeInfo(node);
                     break;
                 default:
                     if (!node.IsLeaf && visual is IVisualTextNode)
@@ -177,7 +180,7 @@ namespace Valbeza.Controls.Internal
                     visual.NodeInfo = new ValueNodeInfo(node, null);
                     if (!node.IsLeaf)
                     {
-                        SetChildren(visual, node.Children.Select(child => (IVisualMathNode)Build(child, resultText)).ToArray());
+                        SetChildren(visual, node.Children.Select(child => (IVisualMathNode)Build(child, result)).ToArray());
                     }
                     break;
             }
@@ -239,7 +242,7 @@ namespace Valbeza.Controls.Internal
                 case "GRADIENT":
                     return Factory.CreateGradientNode();
                 case "INPUT_CONTROL":
-                    return Factory.CreateInputControl(node);
+                    return node.InputControlData is ComboBoxInputControlData ? Factory.CreateComboBoxControl() : Factory.CreateInputControl(node);
             }
             if (descriptor.OperatorSymbol.HasValue)
             {
@@ -262,22 +265,22 @@ namespace Valbeza.Controls.Internal
         /// <summary>
         /// The arguments of a function in their parentheses, separated by commas.
         /// </summary>
-        private IVisualMathNode Arguments(IEnumerable<MathNode> arguments, string resultText)
+        private IVisualMathNode Arguments(IEnumerable<MathNode> arguments, MathNode result)
         {
             var parens = Factory.CreateGroupingNode();
-            SetChildren(parens, Separated(arguments, resultText));
+            SetChildren(parens, Separated(arguments, result));
             return parens;
         }
 
         /// <summary>
         /// The nodes separated by commas.
         /// </summary>
-        private IVisualMathNode Separated(IEnumerable<MathNode> nodes, string resultText)
+        private IVisualMathNode Separated(IEnumerable<MathNode> nodes, MathNode result)
         {
             IVisualMathNode list = null;
             foreach (var argument in nodes)
             {
-                var visual = Build(argument, resultText);
+                var visual = Build(argument, result);
                 if (list == null)
                 {
                     list = visual;
@@ -304,15 +307,9 @@ namespace Valbeza.Controls.Internal
             return visual;
         }
 
-        private IVisualMathNode Result(MathNode evaluation, string resultText)
+        private IVisualMathNode Result(MathNode result)
         {
-            if (resultText == null)
-            {
-                return Factory.CreateEmptyEvalResult();
-            }
-            var result = Factory.CreateTextNode();
-            result.NodeInfo = new ValueNodeInfo(evaluation, resultText);
-            return result;
+            return result == null ? Factory.CreateEmptyEvalResult() : Build(result, null);
         }
 
         /// <summary>

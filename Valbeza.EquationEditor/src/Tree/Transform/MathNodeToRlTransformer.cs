@@ -152,6 +152,10 @@ namespace Valbeza.EquationEditor.Tree.Transform
                     }
                     rl.Append("))");
                     return;
+                case "INPUT_CONTROL":
+                    // A control gives the engine the result it keeps in RL; before it has one, nothing.
+                    rl.Append((node.InputControlData as IInputScriptableControlDataWithInputs)?.RL ?? NilRl);
+                    return;
             }
 
             if (descriptor.RlName == null || descriptor.IsLeaf)
