@@ -164,6 +164,25 @@ namespace DevComponents.WpfRibbon
         }
 
         /// <summary>
+        /// A drop-down with a command of its own is a split button: a click on it runs the command
+        /// and closes the menus it is in (its items open when the pointer rests on it).
+        /// </summary>
+        protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
+        {
+            if (!HasItems || Command == null)
+            {
+                base.OnMouseLeftButtonUp(e);
+                return;
+            }
+            e.Handled = true;
+            for (DependencyObject item = this; item is MenuItem menuItem; item = ItemsControl.ItemsControlFromItemContainer(menuItem))
+            {
+                menuItem.IsSubmenuOpen = false;
+            }
+            OnClick();
+        }
+
+        /// <summary>
         /// A command without a parameter of the button's own gets a <see cref="ButtonCommandParameter"/>.
         /// </summary>
         protected override void OnClick()
@@ -400,7 +419,10 @@ namespace DevComponents.WpfRibbon
     public class Ribbon : TabControl
     {
         public static readonly DependencyProperty ApplicationMenuProperty =
-            DependencyProperty.Register(nameof(ApplicationMenu), typeof(ApplicationMenu), typeof(Ribbon));
+            DependencyProperty.Register(nameof(ApplicationMenu), typeof(ApplicationMenu), typeof(Ribbon), new PropertyMetadata(OnPartChanged));
+
+        public static readonly DependencyProperty QuickAccessToolbarProperty =
+            DependencyProperty.Register(nameof(QuickAccessToolbar), typeof(Qat), typeof(Ribbon), new PropertyMetadata(OnPartChanged));
 
         public static readonly DependencyProperty QuickAccessToolbarLayoutProperty =
             DependencyProperty.Register(nameof(QuickAccessToolbarLayout), typeof(string), typeof(Ribbon));
@@ -415,10 +437,76 @@ namespace DevComponents.WpfRibbon
             FocusManager.IsFocusScopeProperty.OverrideMetadata(typeof(Ribbon), new FrameworkPropertyMetadata(true));
         }
 
+        /// <summary>
+        /// The application menu and the quick access toolbar before the tab headers, the selected
+        /// tab's bars below them.
+        /// </summary>
+        private static readonly ControlTemplate RibbonTemplate = CreateTemplate();
+
+        public Ribbon()
+        {
+            Template = RibbonTemplate;
+        }
+
+        private static ControlTemplate CreateTemplate()
+        {
+            var header = new FrameworkElementFactory(typeof(StackPanel));
+            header.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            header.SetValue(DockPanel.DockProperty, Dock.Top);
+            foreach (var part in new[] { ApplicationMenuProperty, QuickAccessToolbarProperty })
+            {
+                var presenter = new FrameworkElementFactory(typeof(ContentPresenter));
+                presenter.SetValue(ContentPresenter.ContentProperty, new TemplateBindingExtension(part));
+                header.AppendChild(presenter);
+            }
+            var tabs = new FrameworkElementFactory(typeof(TabPanel));
+            tabs.SetValue(Panel.IsItemsHostProperty, true);
+            header.AppendChild(tabs);
+            var bars = new FrameworkElementFactory(typeof(ContentPresenter));
+            bars.SetValue(ContentPresenter.ContentSourceProperty, "SelectedContent");
+            var root = new FrameworkElementFactory(typeof(DockPanel));
+            root.AppendChild(header);
+            root.AppendChild(bars);
+            return new ControlTemplate(typeof(Ribbon)) { VisualTree = root };
+        }
+
+        /// <summary>
+        /// The application menu and the quick access toolbar are the ribbon's logical children, so
+        /// the commands their buttons raise go up through the ribbon to the window.
+        /// </summary>
+        private static void OnPartChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var ribbon = (Ribbon)d;
+            ribbon.RemoveLogicalChild(e.OldValue);
+            ribbon.AddLogicalChild(e.NewValue);
+        }
+
+        protected override System.Collections.IEnumerator LogicalChildren
+        {
+            get
+            {
+                var items = base.LogicalChildren;
+                while (items != null && items.MoveNext())
+                {
+                    yield return items.Current;
+                }
+                foreach (var part in new object[] { ApplicationMenu, QuickAccessToolbar }.Where(part => part != null))
+                {
+                    yield return part;
+                }
+            }
+        }
+
         public ApplicationMenu ApplicationMenu
         {
             get => (ApplicationMenu)GetValue(ApplicationMenuProperty);
             set => SetValue(ApplicationMenuProperty, value);
+        }
+
+        public Qat QuickAccessToolbar
+        {
+            get => (Qat)GetValue(QuickAccessToolbarProperty);
+            set => SetValue(QuickAccessToolbarProperty, value);
         }
 
         public string QuickAccessToolbarLayout
