@@ -176,6 +176,7 @@ namespace Valbeza.Controls.Worksheet
             CreateCommandBinding(WorksheetCommands.EditCurrentGotoPage, param => EnableEditCurrentPageNumber = true);
             // The custom margins dialog and the automation API send the margins in DIPs as a Thickness.
             CreateCommandBinding(WorksheetCommands.SetCustomPageMarginInDipsCommand, param => PageLayout.SetPageMarginInDips((Thickness)param), param => param is Thickness);
+            CreateCommandBinding(WorksheetCommands.SetPageBackgroundColorCommand, param => PageLayout.PageBackgroundColor = (System.Windows.Media.Color)param, param => param is System.Windows.Media.Color);
             
             CreateCommandBinding(ApplicationCommands.Copy, param => CopySelection(), param => CanCopySelection());
             CreateCommandBinding(ApplicationCommands.Cut, param => CutSelection(), param => CanCutSelection());

@@ -5,8 +5,8 @@ using Valbeza.Wpf;
 namespace Spirit
 {
     /// <summary>
-    /// The program's commands; the main window binds each to its handler, and the ribbon, the menus
-    /// and the automation server raise them.
+    /// The program's commands; the main window binds each to its handler, and the ribbon, the menus,
+    /// their keys and the automation server raise them.
     /// </summary>
     public static class AppCommands
     {
@@ -20,8 +20,8 @@ namespace Spirit
         public static readonly RoutedUICommand Exit = new RoutedUICommand("Exit", "Exit", typeof(AppCommands));
         public static readonly RoutedUICommand FindNext = new RoutedUICommand("Find Next", "FindNext", typeof(AppCommands));
         public static readonly RoutedUICommand FindPrevious = new RoutedUICommand("Find Previous", "FindPrevious", typeof(AppCommands));
-        public static readonly RoutedUICommand GoToFind = new RoutedUICommand("Go To Find", "GoToFind", typeof(AppCommands));
-        public static readonly RoutedUICommand GoToPage = new RoutedUICommand("Go To Page", "GoToPage", typeof(AppCommands));
+        public static readonly RoutedUICommand GoToFind = new RoutedUICommand("Go To Find", "GoToFind", typeof(AppCommands), new InputGestureCollection { new KeyGesture(Key.F, ModifierKeys.Control) });
+        public static readonly RoutedUICommand GoToPage = new RoutedUICommand("Go To Page", "GoToPage", typeof(AppCommands), new InputGestureCollection { Gestures.CtrlAltG });
         public static readonly RoutedUICommand ImportExcel = new RoutedUICommand("Import Excel", "ImportExcel", typeof(AppCommands));
         public static readonly RoutedUICommand LaunchConverter = new RoutedUICommand("Launch Converter", "LaunchConverter", typeof(AppCommands));
         public static readonly RoutedUICommand MoveTabCommand = new RoutedUICommand("Move Tab", "MoveTabCommand", typeof(AppCommands));

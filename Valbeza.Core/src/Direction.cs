@@ -2,7 +2,7 @@ namespace Valbeza
 {
     /// <summary>
     /// A direction or side: of a move, a caret, a hit on a node or a region. Some members go by
-    /// two spellings (None/NONE, Left/LEFT, Right/RIGHT, Up/up, Down/down).
+    /// two spellings (None/NONE, Left/LEFT/ToTheStart, Right/RIGHT/ToTheEnd, Up/up, Down/down).
     /// </summary>
     public enum Direction
     {
@@ -24,8 +24,6 @@ namespace Valbeza
         Contains,
         ArtificialStart,
         NoneForward,
-        ToTheStart,
-        ToTheEnd,
         ToRight,
         ToBottom,
         Remove,
@@ -33,7 +31,9 @@ namespace Valbeza
         LEFT = Left,
         RIGHT = Right,
         up = Up,
-        down = Down
+        down = Down,
+        ToTheStart = Left,
+        ToTheEnd = Right
     }
 
     public static class DirectionExtensions

@@ -181,6 +181,7 @@ namespace DevComponents.WpfDock
             if (element is TabItem tab && item is DockWindow window)
             {
                 tab.SetBinding(HeaderedContentControl.HeaderProperty, new Binding(nameof(DockWindow.Header)) { Source = window });
+                tab.SetBinding(FrameworkElement.ContextMenuProperty, new Binding(nameof(DockWindow.ContextMenu)) { Source = window });
             }
         }
     }

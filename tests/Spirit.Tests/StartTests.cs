@@ -79,8 +79,8 @@ namespace Spirit.Tests
 
         /// <summary>
         /// What the start loads by pack URI (App's strings, the freemium box, the colour picker's
-        /// cursor, the math font, the damaged-region image) is built into the assembly it names; a
-        /// XAML file is there compiled, as .baml.
+        /// cursor, the math font, the damaged-region image, the window's dock window style) is built
+        /// into the assembly it names; a XAML file is there compiled, as .baml.
         /// </summary>
         [Theory]
         [InlineData("MathcadPrime;component/ApplicationResources.xaml")]
@@ -88,6 +88,7 @@ namespace Spirit.Tests
         [InlineData("MathcadPrime;component/Freemium/FreemiumAboutBoxAboutCategoryTitleResource.xaml")]
         [InlineData("MathcadPrime;component/Freemium/FreemiumAboutBoxHelpLinkResource.xaml")]
         [InlineData("MathcadPrime;component/images/cursors/color_picker_extended_angle.cur")]
+        [InlineData("MathcadPrime;component/WorkAreaStyles/DockWindow.xaml")]
         [InlineData("Valbeza.Controls.Core;component/Fonts/mathcadunimathprime.otf")]
         [InlineData("Valbeza.Controls.Core;component/images/deserialization_failed.png")]
         public void PackUriResourcesAreBuiltIn(string uri)

@@ -200,12 +200,22 @@ namespace Valbeza.Controls
         }
 
         /// <summary>
-        /// Ctrl with the mouse wheel: zooms in or out by a tenth for each notch (120) of
-        /// <paramref name="delta"/>, between 10% and 1000%.
+        /// Ctrl with the mouse wheel: asks the main window to zoom by <paramref name="ticks"/>
+        /// steps (negative zooms out); its zoom control, bound to <see cref="Zoom"/>, sets it.
         /// </summary>
-        public void HandleCtrlMouseWheel(int delta)
+        public void HandleCtrlMouseWheel(int ticks)
         {
-            Zoom = Math.Max(0.1, Math.Min(10.0, Zoom + 0.1 * delta / 120));
+            EngineeringDocCommands.ZoomIn.Execute(ticks, this);
+        }
+
+        protected override void OnPreviewMouseWheel(MouseWheelEventArgs e)
+        {
+            base.OnPreviewMouseWheel(e);
+            if (Keyboard.Modifiers == ModifierKeys.Control)
+            {
+                HandleCtrlMouseWheel(e.Delta / Mouse.MouseWheelDeltaForOneLine);
+                e.Handled = true;
+            }
         }
 
         public IIORegionManager InputOutputRegionManager => _model.InputOutputRegionManager;

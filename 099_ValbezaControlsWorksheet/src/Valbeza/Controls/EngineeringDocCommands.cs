@@ -1,6 +1,6 @@
 using System.Windows.Input;
 
-namespace Spirit
+namespace Valbeza.Controls
 {
     /// <summary>
     /// Commands a document raises for the main window: zooming in by a number of steps (the
