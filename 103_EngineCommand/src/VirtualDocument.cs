@@ -1229,13 +1229,16 @@ namespace Engine.Command
 		}
 
 		/// <summary>
-		/// Query the value, if any, attached to the request at a specified position.
+		/// Query the value, if any, attached to the request at a specified position. The value is
+		/// the engine's once it has computed the region's present request: a notice can come from
+		/// the request the region held before (the placeholder of Replace) while the engine still
+		/// defers the edit that replaces it (as it does until it has started).
 		/// </summary>
 		public IDictionary GetValue(int cursor)
 		{
 			int engine_handle = EngineHandle(cursor);
 			WaitHandle(cursor).WaitOne();
-			return m_Engine.GetValueAsync(engine_handle, 0);
+			return m_Engine.GetValueSync(engine_handle, 0);
 		}
 
 		/// <summary>

@@ -188,9 +188,6 @@ namespace McdDynamicEfi {
             mc_rotate90 = McdRun.values.menufunc(Packages(McdRun.Deprecated.singleton, McdRun.ImageFns.singleton), null, null, stdArgs, rotate90110);
             mc_rotate270 = McdRun.values.menufunc(Packages(McdRun.Deprecated.singleton, McdRun.ImageFns.singleton), null, null, stdArgs, rotate270111);
             mc_rotate180 = McdRun.values.menufunc(Packages(McdRun.Deprecated.singleton, McdRun.ImageFns.singleton), null, null, stdArgs, rotate180112);
-            // Rkadapt10 also sits in op_Rkadapt above. This line gives the same handler a second,
-            // Deprecated menu entry.
-            mc_Rkadapt2 = McdRun.values.menufunc(Packages(McdRun.Deprecated.singleton, McdRun.DiffEqFns.singleton), null, ignoreVectorization, stdArgs, Rkadapt10);
             mc_rkadapt = McdRun.values.menufunc(Packages(McdRun.Deprecated.singleton, McdRun.DiffEqFns.singleton), null, ignoreVectorization, stdArgs, rkadapt113);
             mc_relerror = McdRun.values.menufunc(Packages(McdRun.Deprecated.singleton, McdRun.ImageFns.singleton), null, null, stdArgs, relerror114);
             mc_regress = McdRun.values.menufunc(Packages(McdRun.Deprecated.singleton, McdRun.InterpolationFns.singleton), null, null, stdArgs, regress115);

@@ -430,6 +430,12 @@ namespace McdDynamicEfi {
       public static object mc_Rkadapt(double arg) {
          return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.DiffEqFns.singleton, (object)null), (object)null, (object)McdRun.IgnoreVectorization.singleton, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)Rkadapt10).Call_1<object, double>(arg));
       }
+      /// <summary>
+      /// Rkadapt10 (also op_Rkadapt) with TOL bound, as mc_Rkadapt, under a second, Deprecated menu entry.
+      /// </summary>
+      public static object mc_Rkadapt2(double arg) {
+         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Deprecated.singleton, (object)new Mpl.Run.Cons((object)McdRun.DiffEqFns.singleton, (object)null)), (object)null, (object)McdRun.IgnoreVectorization.singleton, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)Rkadapt10).Call_1<object, double>(arg));
+      }
       public static object mc_READWAV(object arg) {
          return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)READWAV350).Call_1<object, object>(arg));
       }

@@ -124,10 +124,9 @@ public static object mc_rotate90;
 public static object mc_rotate270;
 public static object mc_rotate180;
 /// <summary>
-/// mc_Rkadapt2, rkadapt113 and mc_rkadapt are three distinct fields. Rkadapt10 and op_Rkadapt
-/// earlier in the list are separate again.
+/// rkadapt113 and mc_rkadapt are two distinct fields. Rkadapt10 and op_Rkadapt earlier in the
+/// list are separate again; mc_Rkadapt2, which takes TOL first, is a method (values.5.cs).
 /// </summary>
-public static object mc_Rkadapt2;
 public static object mc_rkadapt;
 public static object mc_relerror;
 public static object mc_regress;

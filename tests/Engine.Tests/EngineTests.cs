@@ -123,6 +123,28 @@ namespace Engine.Tests
             Assert.StartsWith("<ml:real>0.33333", output.Trim());
         }
 
+        // Built-in functions of the function table as a worksheet calls them: a varargs reducer, a
+        // file function (its hidden folder filled; the path is absolute), a string literal, a method
+        // with the hidden ORIGIN, a name the table encodes (J0.sc: mc_J0_2E_sc), a negative literal
+        // (-1+0i), format of the worksheet's values, and rnbinom counting failures as dnbinom does
+        // (mean 3(1-0.5)/0.5 = 3).
+        [Fact]
+        public void BuiltInFunctionsTakeTheWorksheetsArgumentsAndHiddenValues()
+        {
+            string output = RunTool("McEngCmd", "-b", "-q", "-mce", "mean(matrix([[3],[5],[10]]))",
+                "-mce", "READPRN(\"" + File("data.prn", "1 2\n3 4\n") + "\")", "-mce", "strlen(\"hello\")",
+                "-mce", "csort(matrix([[3],[1]]),0)", "-rle", "(J0.sc (number 1))", "-mce", "arg(-1)",
+                "-mce", "format(\"{0}\",3)", "-mce", "mean(rnbinom(4000,3,0.5))");
+
+            string[] lines = output.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal(new[] { "<ml:real>6</ml:real>",
+                "<ml:matrix rows=\"2\" cols=\"2\"><ml:real>1</ml:real><ml:real>3</ml:real><ml:real>2</ml:real><ml:real>4</ml:real></ml:matrix>",
+                "<ml:real>5</ml:real>", "<ml:matrix rows=\"2\" cols=\"1\"><ml:real>1</ml:real><ml:real>3</ml:real></ml:matrix>",
+                "<ml:real>0.76519768655796661</ml:real>", "<ml:real>3.1415926535897931</ml:real>", "<ml:str xml:space=\"preserve\">3</ml:str>" },
+                new ArraySegment<string>(lines, 0, 7));
+            Assert.Equal(3.0, double.Parse(lines[7].Replace("<ml:real>", "").Replace("</ml:real>", ""), System.Globalization.CultureInfo.InvariantCulture), 0);
+        }
+
         [Fact]
         public void McEngCmdLoopAnswersUntilQuit()
         {
@@ -209,8 +231,8 @@ namespace Engine.Tests
         }
 
         // A system variable set through the engine, as the worksheet and mcengtest's
-        // init-for-worksheet send it: the index the editor writes, v[1, reads ORIGIN and is
-        // computed again when ORIGIN changes.
+        // init-for-worksheet send it: the index the editor writes, v[1, and a built-in function
+        // that takes ORIGIN hidden, last(v), read ORIGIN and are computed again when it changes.
         [Fact]
         public void OriginSetThroughTheEngineMovesTheIndex()
         {
@@ -219,10 +241,16 @@ namespace Engine.Tests
             doc.StartRequest("(define (f i j) (op_add i (number 1)))", InputModeName.RL, EditingModeName.Insert);
             doc.StartRequest("(define v (matrix (number 3) (number 1) f))", InputModeName.RL, EditingModeName.Insert);
             doc.StartRequest("(op_elem_1 v (number 1))", InputModeName.RL, EditingModeName.Insert);
+            doc.StartRequest("(last v)", InputModeName.RL, EditingModeName.Insert);
             Assert.Equal("2", m_kernel.ToDisplayString(doc.GetValue(2)["%result"], DisplayModeName.String));
+            Assert.Equal("2", m_kernel.ToDisplayString(doc.GetValue(3)["%result"], DisplayModeName.String));
 
             doc.SetVariable("mc_ORIGIN", 1.0);
-            try { Assert.Equal("1", m_kernel.ToDisplayString(doc.GetValue(2)["%result"], DisplayModeName.String)); }
+            try
+            {
+                Assert.Equal("1", m_kernel.ToDisplayString(doc.GetValue(2)["%result"], DisplayModeName.String));
+                Assert.Equal("3", m_kernel.ToDisplayString(doc.GetValue(3)["%result"], DisplayModeName.String));
+            }
             finally { doc.SetVariable("mc_ORIGIN", 0.0); }
         }
 

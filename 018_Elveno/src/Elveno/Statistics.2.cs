@@ -181,7 +181,8 @@ namespace Efi {
         public static object rhypergeom(object m,object a,object b,object n) { return Draws(m,r => Hypergeometric.Sample(r,Whole(a,2)+Whole(b,3),Whole(a,2),Whole(n,4))); }
         public static object rlnorm(object m,object mu,object sigma) { return Draws(m,r => LogNormal.Sample(r,Real(mu,2),Real(sigma,3))); }
         public static object rlogis(object m,object l,object s) { return Draws(m,r => Logistic.Sample(r,Real(l,2),Real(s,3))); }
-        public static object rnbinom(object m,object n,object p) { return Draws(m,r => NegativeBinomial.Sample(r,Real(n,2),Real(p,3))); }
+        /// <summary>Failures before the n-th success, as dnbinom counts them: Poisson draws of a Gamma(n, p/(1-p)) mean.</summary>
+        public static object rnbinom(object m,object n,object p) { return Draws(m,r => Poisson.Sample(r,Gamma.Sample(r,Real(n,2),Real(p,3)/(1-Real(p,3))))); }
         public static object rnorm(object m,object mu,object sigma) { return Draws(m,r => Normal.Sample(r,Real(mu,2),Real(sigma,3))); }
         public static object rpois(object m,object l) { return Draws(m,r => Poisson.Sample(r,Real(l,2))); }
         public static object rt(object m,object d) { return Draws(m,r => StudentT.Sample(r,0.0,1.0,Real(d,2))); }

@@ -45,13 +45,16 @@ namespace Efi
 		}
 
 		/// <summary>
-		/// format with all its arguments in one array: the first, then the rest.
+		/// format with all its arguments in one array, as the worksheet passes its values: each
+		/// made the (value, type) pair that format takes (a string value as its text; the type t,
+		/// any), and the text made a string value.
 		/// </summary>
 		public static Object formatV(Object[] args)
 		{
-			Object[] rest = new Object[args.Length - 1];
-			Array.Copy(args, 1, rest, 0, rest.Length);
-			return Debug.format(args[0], rest);
+			Object[] pairs = Array.ConvertAll(args, a => (Object)new Object[] { a is StrVal ? ((StrVal)a).m_string : a, "t" });
+			Object[] rest = new Object[pairs.Length - 1];
+			Array.Copy(pairs, 1, rest, 0, rest.Length);
+			return new StrVal((string)Debug.format(pairs[0], rest));
 		}
 
 		public static Object trace(Function func, Object arg, Object[] rest)

@@ -65,7 +65,7 @@ namespace Hex
                     return true;
             // A worksheet name is a module's mc_ member; only names in the modules' own scheme (op_,
             // mc_) go as they are: the modules' other members (x, e...) are not worksheet names.
-            if ((TryMember(null, "mc_" + name, out value) || (name.StartsWith("op_") || name.StartsWith("mc_")) && TryMember(null, name, out value)) && !(value is Delegate))
+            if ((TryMember(null, "mc_" + Encode(name), out value) || (name.StartsWith("op_") || name.StartsWith("mc_")) && TryMember(null, name, out value)) && !(value is Delegate))
                 return true;
             if (!s_system.TryGetValue("mc_" + name, out d) && !s_system.TryGetValue(name, out d))
                 return false;
@@ -74,12 +74,45 @@ namespace Hex
         }
 
         /// <summary>
+        /// A worksheet name as the modules spell it: each character other than a letter or digit
+        /// as _XX_, its code in hex (get_subband: get_5F_subband, J0.sc: J0_2E_sc).
+        /// </summary>
+        static string Encode(string name)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (char ch in name) sb.Append(char.IsLetterOrDigit(ch) ? ch.ToString() : "_" + ((int)ch).ToString("X2") + "_");
+            return sb.ToString();
+        }
+
+        /// <summary>
         /// The worksheet's system variables at their default values, until the host sets them.
         /// </summary>
         static readonly Dictionary<string, double> s_system = new Dictionary<string, double>
         {
-            { "mc_ORIGIN", 0 }, { "mc_TOL", 1e-3 }, { "mc_CTOL", 1e-3 },
+            { "mc_ORIGIN", 0 }, { "mc_TOL", 1e-3 }, { "mc_CTOL", 1e-3 }, { "mc_PRNPRECISION", 4 }, { "mc_PRNCOLWIDTH", 8 },
         };
+
+        /// <summary>
+        /// The system variable that a method-form entry's parameter p takes, by its type: an int
+        /// ORIGIN (the ints after a folder PRNPRECISION, then PRNCOLWIDTH), a double TOL; null for
+        /// any other, the worksheet's folder.
+        /// </summary>
+        public static string HiddenVariable(ParameterInfo p, ParameterInfo first)
+        {
+            System.Type t = p.ParameterType;
+            return t == typeof(double) ? "mc_TOL" : t != typeof(int) ? null : first.ParameterType == typeof(int) ? "mc_ORIGIN" : p.Position == 1 ? "mc_PRNPRECISION" : "mc_PRNCOLWIDTH";
+        }
+
+        /// <summary>
+        /// The hidden value of a method-form entry's parameter p: its system variable, or the
+        /// worksheet's folder (mc_CWD; unset, the current folder).
+        /// </summary>
+        public object Hidden(ParameterInfo p, ParameterInfo first)
+        {
+            object v;
+            if (!TryName(HiddenVariable(p, first) ?? "mc_CWD", out v)) return Directory.GetCurrentDirectory();
+            return p.ParameterType == typeof(int) ? ((DimVal)v).asDimlessInt() : p.ParameterType == typeof(double) ? (object)((NumVal)v).Real : v;
+        }
 
         /// <summary>
         /// The variables the host sets by name (IBuiltin.SetVariable: "mc_ORIGIN", "mc_CWD"...):
@@ -110,7 +143,7 @@ namespace Hex
                 FieldInfo f = m.Value.GetField(name, BindingFlags.Public | BindingFlags.Static);
                 if (f != null) { value = f.GetValue(null); return true; }
                 MethodInfo mi = m.Value.GetMethod(name, BindingFlags.Public | BindingFlags.Static);
-                if (mi != null) { value = new MethodFunction(mi); return true; }
+                if (mi != null) { value = new MethodFunction(mi, this); return true; }
             }
             value = null;
             return false;
@@ -118,15 +151,43 @@ namespace Hex
     }
 
     /// <summary>
-    /// A static method of a module, called as a function.
+    /// A static method of a module, called as a function. A method-form entry of the function
+    /// table (an mc_ method) takes the worksheet's hidden values (ModuleTable.Hidden) and gives the
+    /// function that the worksheet's arguments are applied to; an mc_ method of object parameters,
+    /// one for each argument, that answers the arguments with a value (UnitsOf) takes them itself.
     /// </summary>
     class MethodFunction : Function
     {
         readonly MethodInfo m_method;
+        readonly ModuleTable m_mods;
 
-        public MethodFunction(MethodInfo m) : base(m.GetParameters().Length, 0) { m_method = m; Name = m.Name; }
+        public MethodFunction(MethodInfo m, ModuleTable mods) : base(m.GetParameters().Length, 0) { m_method = m; m_mods = mods; Name = m.Name; }
+
+        public override object Apply(object[] args)
+        {
+            ParameterInfo[] ps = m_method.GetParameters();
+            if (!m_method.Name.StartsWith("mc_")) return base.Apply(args);
+            object r;
+            if (args.Length == ps.Length && Array.TrueForAll(ps, p => p.ParameterType == typeof(object)) && !((r = Rl.Invoke(m_method, args)) is Function)) return r;
+            return ((Function)Rl.Invoke(m_method, Array.ConvertAll(ps, p => m_mods.Hidden(p, ps[0])))).Apply(args);
+        }
 
         public override object InvokeVec(object[] args) { return Rl.Invoke(m_method, args); }
+
+        /// <summary>
+        /// The system variables that an mc_ method takes as hidden values.
+        /// </summary>
+        public List<string> Variables()
+        {
+            ParameterInfo[] ps = m_method.GetParameters();
+            List<string> vs = new List<string>();
+            foreach (ParameterInfo p in ps)
+            {
+                string v = m_method.Name.StartsWith("mc_") ? ModuleTable.HiddenVariable(p, ps[0]) : null;
+                if (v != null) vs.Add(v);
+            }
+            return vs;
+        }
     }
 
     /// <summary>
@@ -410,6 +471,10 @@ namespace Hex
                 string n = s.Full;
                 if (!bound.Contains(n) && !IsNumber(n) && !free.Contains(n))
                     free.Add(n);
+                // A method-form entry reads its system variables: the region depends on them.
+                object m;
+                if (!bound.Contains(n) && mods.TryName(n, out m) && m is MethodFunction)
+                    foreach (string v in ((MethodFunction)m).Variables()) Expr(new Sym { Name = v }, bound, free, mods);
                 return n;
             }
             PCons c = e as PCons;
@@ -585,7 +650,7 @@ namespace Hex
             switch (op)
             {
             case "number": return Number(c.tl.hd);
-            case "string": return Name(c.tl.hd) ?? c.tl.hd;
+            case "string": return new StrVal(Name(c.tl.hd));
             case "unboxed":
             case "numeric": return Eval(c.tl.hd, env);
             case "qualified":
@@ -608,6 +673,9 @@ namespace Hex
                     return Invoke(m, new object[] { ((DimVal)Eval(c.tl.hd, env)).asDimlessInt(), ((DimVal)Eval(c.tl.tl.hd, env)).asDimlessInt(), cells });
                 }
             }
+            // A negative literal, (op_negate (number x)), is 0 - x: its imaginary part stays +0.
+            PCons literal = op == "op_negate" ? c.tl.hd as PCons : null;
+            if (literal != null && Name(literal.hd) == "number") return Prim(s_operators["op_sub"], new[] { NumVal.RealDv(0), Number(literal.tl.hd) });
             List<object> args = new List<object>();
             for (PCons p = c.tl; p != null; p = p.tl) args.Add(Eval(p.hd, env));
             if (op == "op_deriv_n" || op == "op_pderiv_n")

@@ -563,7 +563,7 @@ namespace Mpl.Run
         /// Purity 1024 with varargs set lets any argument count through. m_f always receives them
         /// as a single object[].
         /// </summary>
-        public Fn_varargs(Function f) : base(1024,0) { m_varargs = true; m_f = f; }
+        public Fn_varargs(Function f) : base(1024,0) { m_varargs = true; m_minargs = 0; m_f = f; }
 
         public override string Name
         {
