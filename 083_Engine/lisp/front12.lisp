@@ -33,7 +33,8 @@
 
 (setf member-p (lambda (x l) (some (lambda (y) (eq x y)) l)))
 
-; Regions that define a name: (define x E), (define (f p ...) E), (global x E), (define-eval x E).
+; Regions that define a name: (define x E), (define (f p ...) E), (global x E), (define-eval x E);
+; a spreadsheet's outputs, (define (op_matrix n 1 (list x ...)) E), define x ....
 (setf definition-p (lambda (head) (member-p head '(define global define-eval))))
 
 ; Regions that set up the document for all others: imports and top-level evaluations.
@@ -41,7 +42,10 @@
 
 (setf defined-names
   (lambda (tree)
-    ((lambda (target) (list (if (atom target) target (car target))))
+    ((lambda (target)
+       (if (atom target)
+           (list target)
+           (if (eq (head-of target) 'op_matrix) (cdr (car (cdr (cdr (cdr target))))) (list (car target)))))
      (car (cdr tree)))))
 
 ; ---- computation nodes

@@ -36,7 +36,7 @@ namespace Engine
       std.w* s = std.w.New(rl);
       try
       {
-        env.ExecuteInterruptibly(new TranslateHelper(m_translator, m, s, env).GetThreadStart(), false);
+        env.ExecuteInterruptibly(new TranslateHelper(m_translator, m, s, env, m_engine_id).GetThreadStart(), false);
         if (m->Error != null)
           return new depman.ActionResult(Utility.add_error(new Hashtable(), m->Error), state);
         depman.Action compile = new MplCompile(s->Text, name, new Hashtable(), new Hashtable(), m_moduleenv->Env, m_builder);

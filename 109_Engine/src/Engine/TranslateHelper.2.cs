@@ -12,7 +12,7 @@ namespace Engine
     {
       try
       {
-        s->Text = i->Translate(s->Text, name => e.Lookup(name));
+        s->Text = i->Translate(s->Text, name => e.Lookup(name), engine_id);
       }
       catch (Exception x)
       {

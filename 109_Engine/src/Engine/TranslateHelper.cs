@@ -9,16 +9,19 @@ namespace Engine
     private unsafe Hex.Module *m;
     private unsafe std.w *s;
     private depman.Environment e;
+    private int engine_id;
 
     public unsafe TranslateHelper(Hex.Interpreter *_i,
 				Hex.Module *_m,
 				std.w *_s,
-				depman.Environment _e)
+				depman.Environment _e,
+				int _engine_id)
     {
       i = _i;
       m = _m;
       s = _s;
       e = _e;
+      engine_id = _engine_id;
     }
 
     /// <summary>

@@ -112,11 +112,12 @@ namespace Hex
         /// <summary>
         /// Translates the RL text into the MPL source of one region. lookup answers the
         /// definitions made before, by key ("type x"); a name that is neither defined there nor in
-        /// an imported module is reported as undefined.
+        /// an imported module is reported as undefined. engine_id is the engine whose region it is,
+        /// whose components the region calls.
         /// </summary>
-        public string Translate(string rl, Func<string, IDictionary> lookup)
+        public string Translate(string rl, Func<string, IDictionary> lookup, int engine_id)
         {
-            return Rl.Translate(rl, ModEnv->Table, lookup);
+            return Rl.Translate(rl, ModEnv->Table, lookup, engine_id);
         }
 
         /// <summary>

@@ -4,7 +4,8 @@
 // primitives of Mpl.Run.Primitive, with the foreign methods they name; the members of the
 // imported MPL modules). The region source is itself an S-expression:
 //   (region (imports (x "type") ...) (exports f x _result ...) (body FORM ...))
-// with the forms (define x E), (function f (p ...) E), (result E) and (import "Module" "prefix").
+// with the forms (define x E), (define (x ...) E) (the elements of E), (function f (p ...) E),
+// (result E), (import "Module" "prefix") and (engine n) (the engine whose components it calls).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,6 +15,7 @@ using System.Reflection;
 using System.Text;
 using Engine;
 using Lorrevex;
+using Mathcad.Automation;
 using Mpl.Run;
 
 namespace Hex
@@ -245,7 +247,15 @@ namespace Hex
                 if (op == "import")
                     Modules.Import((string)c.tl.hd, (string)c.tl.tl.hd);
                 else if (op == "define")
-                    results[Rl.Name(c.tl.hd)] = env.Locals[Rl.Name(c.tl.hd)] = Rl.Eval(c.tl.tl.hd, env);
+                {
+                    // (define x E), or (define (x ...) E): x ... the elements of E's value, in order.
+                    object v = Rl.Eval(c.tl.tl.hd, env);
+                    PCons xs = c.tl.hd as PCons;
+                    if (xs == null) results[Rl.Name(c.tl.hd)] = env.Locals[Rl.Name(c.tl.hd)] = v;
+                    for (int k = 0; xs != null; xs = xs.tl, k++) results[Rl.Name(xs.hd)] = env.Locals[Rl.Name(xs.hd)] = ((MatVal)v).GetLinear(k);
+                }
+                else if (op == "engine")
+                    env.Engine = ((DimVal)Rl.Eval(c.tl.hd, env)).asDimlessInt();
                 else if (op == "function")
                 {
                     string name = Rl.Name(c.tl.hd);
@@ -275,11 +285,15 @@ namespace Hex
             public readonly Dictionary<string, object> Locals = new Dictionary<string, object>();
             public readonly Dictionary<string, object> Imports;
             public readonly ModuleTable Modules;
+            /// <summary>
+            /// The engine whose region this is (its components are the ones it calls).
+            /// </summary>
+            public int Engine;
             readonly Env m_outer;
 
             public Env(ModuleTable m) { Modules = m; Imports = new Dictionary<string, object>(); }
 
-            public Env(Env outer) { m_outer = outer; Modules = outer.Modules; Imports = outer.Imports; }
+            public Env(Env outer) { m_outer = outer; Modules = outer.Modules; Imports = outer.Imports; Engine = outer.Engine; }
 
             public bool TryGet(string name, out object v)
             {
@@ -308,6 +322,7 @@ namespace Hex
             { "op_polar", "[EfiMatrix]EfiMatrix.values::op_polar" }, { "op_percent", "[EfiMatrix]EfiMatrix.values::j" },
             { "op_range2", "[Mpl.Run]Lorrevex.RngVal::mkRange2" }, { "op_range3", "[Mpl.Run]Lorrevex.RngVal::mkRange3" },
             { "op_integral", "[EfiCalculus]EfiCalculus.values::op_integral_0" }, { "op_limit", "[EfiCalculus]EfiCalculus.values::op_limit" },
+            { "op_scale_inverse", "[EfiMatrix]EfiMatrix.values::op_scale_inverse" }, { "xyplot2", "[MiviDor]MiviDor.values::op_xy_plot2" },
         };
 
         static readonly Dictionary<string, Func<double, double, bool>> s_comparisons = new Dictionary<string, Func<double, double, bool>>
@@ -317,7 +332,7 @@ namespace Hex
             { "op_leq", (x, y) => Mpl.Run.Primitive.cle_f8(x, y) != 0 }, { "op_geq", (x, y) => Mpl.Run.Primitive.cge_f8(x, y) != 0 },
         };
 
-        static readonly HashSet<string> s_forms = new HashSet<string> { "number", "string", "unboxed", "qualified", "numeric", "op_matrix", "list", "op_deriv_n", "op_pderiv_n", "op_sigmasum", "op_sigmaproduct" };
+        static readonly HashSet<string> s_forms = new HashSet<string> { "number", "string", "unboxed", "qualified", "numeric", "eval", "op_matrix", "list", "op_deriv_n", "op_pderiv_n", "op_sigmasum", "op_sigmaproduct" };
 
         // ---- reading
 
@@ -349,7 +364,7 @@ namespace Hex
         /// definition's type (so the worksheet's definitions hide the imported modules' members);
         /// the others must be members of an imported module.
         /// </summary>
-        public static string Translate(string rl, ModuleTable mods, Func<string, IDictionary> lookup)
+        public static string Translate(string rl, ModuleTable mods, Func<string, IDictionary> lookup, int engine)
         {
             List<string> body = new List<string>();
             List<string> exports = new List<string>();
@@ -363,7 +378,7 @@ namespace Hex
                 object member;
                 if (d == null || !(d.Contains(key) || d.Contains("%errors")))
                 {
-                    if (mods.TryName(v, out member)) continue;
+                    if (mods.TryName(v, out member) || InPlot(Read(rl), v, false)) continue;
                     throw new Error("undefined_variable\t" + v);
                 }
                 sb.Append(" (").Append(v).Append(' ').Append(Quote(d[key] as string ?? "")).Append(')');
@@ -371,6 +386,7 @@ namespace Hex
             sb.Append(") (exports");
             foreach (string e in exports) sb.Append(' ').Append(e);
             sb.Append(") (body");
+            if (engine != 0) sb.Append(" (engine ").Append(engine).Append(')');
             foreach (string b in body) sb.Append(' ').Append(b);
             sb.Append("))");
             return sb.ToString();
@@ -402,7 +418,17 @@ namespace Hex
                     object target = form.tl.hd;
                     object expr = form.tl.tl.hd;
                     PCons sig = target as PCons;
-                    if (sig != null)
+                    if (sig != null && Name(sig.hd) == "op_matrix")
+                    {
+                        // (define (op_matrix n 1 (list x ...)) E), as a spreadsheet defines its
+                        // outputs: x ... the elements of E's value.
+                        List<string> xs = new List<string>();
+                        for (PCons p = ((PCons)sig.tl.tl.tl.hd).tl; p != null; p = p.tl) xs.Add(Name(p.hd));
+                        body.Add("(define (" + string.Join(" ", xs) + ") " + Expr(expr, bound, free, mods) + ")");
+                        bound.UnionWith(xs);
+                        exports.AddRange(xs);
+                    }
+                    else if (sig != null)
                     {
                         string f = Name(sig.hd);
                         HashSet<string> locals = new HashSet<string>(bound);
@@ -488,6 +514,8 @@ namespace Hex
                 return Expr(List(new Sym { Name = "op_elem_2" }, c.tl.hd, new Sym { Name = "mc_ORIGIN" }, c.tl.tl.hd, c.tl.tl.tl.hd), bound, free, mods);
             if (op == "solveblock")
                 return SolveBlockExpr(c.tl, bound, free, mods);
+            if (op == "named-component")
+                return ComponentExpr(c.tl, bound, free, mods);
             // (op_apply f a ...), as the symbolic syntax writes a call: f applied to a ....
             if (op == "op_apply")
                 return Expr(c.tl, bound, free, mods);
@@ -560,6 +588,31 @@ namespace Hex
         /// each, so they are dropped.
         /// </summary>
         static readonly HashSet<string> s_algorithms = new HashSet<string> { "smart", "linear", "levmar", "conjgrad", "sqp", "interpoint", "activeset", "mstart", "optim" };
+
+        /// <summary>
+        /// A component of the worksheet, (named-component V id (fragment F) ... E) as a spreadsheet or
+        /// chart writes it, its fragments spliced in: each F gives the component a value,
+        /// (define (subscript V place) E), written (set place E), or defines a name with one of its
+        /// values, (define x (subscript V place)), written (get place x); V and those names are
+        /// bound in the component's result E.
+        /// </summary>
+        static string ComponentExpr(PCons items, HashSet<string> bound, List<string> free, ModuleTable mods)
+        {
+            HashSet<string> inner = new HashSet<string>(bound) { Name(items.hd) };
+            StringBuilder sb = new StringBuilder("(named-component ").Append(Atom(items.tl.hd));
+            PCons p = items.tl.tl;
+            for (; p.tl != null; p = p.tl)
+            {
+                PCons f = p.hd as PCons, item = f == null ? null : f.tl.hd as PCons;
+                if (item == null) continue;
+                PCons target = item.tl.hd as PCons;
+                PCons place = (PCons)(target ?? item.tl.tl.hd);
+                sb.Append(target != null ? " (set " : " (get ").Append(Expr(place.tl.tl.hd, inner, free, mods)).Append(' ');
+                sb.Append(target != null ? Expr(item.tl.tl.hd, inner, free, mods) : Name(item.tl.hd)).Append(')');
+                if (target == null) inner.Add(Name(item.tl.hd));
+            }
+            return sb.Append(' ').Append(Expr(p.hd, inner, free, mods)).Append(')').ToString();
+        }
 
         /// <summary>
         /// A solve block, (solveblock (fragment E) ... (find x ...)), as region source: its
@@ -652,7 +705,13 @@ namespace Hex
             case "number": return Number(c.tl.hd);
             case "string": return new StrVal(Name(c.tl.hd));
             case "unboxed":
-            case "numeric": return Eval(c.tl.hd, env);
+            case "eval": return Eval(c.tl.hd, env);
+            case "numeric":
+                {
+                    // (numeric (f a ...)): f applied to a ...; with no arguments, (numeric (x)), the value x.
+                    PCons call = c.tl.hd as PCons;
+                    return Eval(call != null && call.tl == null ? call.hd : c.tl.hd, env);
+                }
             case "qualified":
                 {
                     object v;
@@ -660,17 +719,44 @@ namespace Hex
                     throw new Error("undefined_variable\t" + Name(c.tl.hd) + "." + Name(c.tl.tl.hd));
                 }
             case "solveblock": return SolveBlock(c.tl, env);
+            case "named-component": return Component(c.tl, env);
             case "lambda": return new UserFunction("lambda", new[] { Name(((PCons)c.tl.hd).hd) }, c.tl.tl.hd, env);
+            case "list":
+                {
+                    // (list e ...): the list of the values, as the modules take one ((list) is none).
+                    List<object> items = new List<object>();
+                    for (PCons p = c.tl; p != null; p = p.tl) items.Add(Eval(p.hd, env));
+                    return Cells(items);
+                }
             case "op_matrix":
                 {
                     // (op_matrix rows cols (list e ...)): the elements column by column, as McdRun's
                     // init_array takes them.
-                    List<object> items = new List<object>();
-                    for (PCons p = ((PCons)c.tl.tl.tl.hd).tl; p != null; p = p.tl) items.Add(Eval(p.hd, env));
-                    object cells = null;
-                    for (int i = items.Count - 1; i >= 0; i--) cells = new Cons(items[i], cells);
                     MethodInfo m = System.Type.GetType("McdRun.values, McdRun", true).GetMethod("init_array");
-                    return Invoke(m, new object[] { ((DimVal)Eval(c.tl.hd, env)).asDimlessInt(), ((DimVal)Eval(c.tl.tl.hd, env)).asDimlessInt(), cells });
+                    return Invoke(m, new object[] { ((DimVal)Eval(c.tl.hd, env)).asDimlessInt(), ((DimVal)Eval(c.tl.tl.hd, env)).asDimlessInt(), Eval(c.tl.tl.tl.hd, env) });
+                }
+            case "xyplot2":
+                {
+                    // (xyplot2 x y xscale yscale xmin xmax n), as a 2-D trace writes it: x and y as
+                    // functions of the plot's variables, the values of those that are ranges, and a
+                    // quick plot's range xmin..xmax (either NaN: the default range) in n + 1 points.
+                    List<object> ranges = new List<object>(), a = new List<object>();
+                    object[] xy = PlotFunctions(env, ranges, c.tl.hd, c.tl.tl.hd);
+                    for (PCons p = c.tl.tl.tl; p != null; p = p.tl) a.Add(Eval(p.hd, env));
+                    object n = NumVal.RealDv(((DimVal)a[4]).asDimlessInt() + 1);
+                    object[] points = double.IsNaN(Real(a[2])) || double.IsNaN(Real(a[3])) ? new[] { n } : new[] { a[2], a[3], n };
+                    return Prim(s_operators[op], new object[] { 1, xy[0], xy[1], a[0], a[1], ranges.ToArray(), points });
+                }
+            case "plot3d":
+                {
+                    // (plot3d z scale limits grid params), as a 3-D plot writes it: the function
+                    // table's plot3d of z as a function of the plot's variables, the lists as
+                    // vectors (McdTranslator's list2vec), an empty one as not given; with no
+                    // params, the values of the variables that are ranges, which z is sampled over.
+                    List<object> ranges = new List<object>(), a = new List<object> { PlotFunctions(env, ranges, c.tl.hd)[0] };
+                    for (PCons p = c.tl.tl; p != null; p = p.tl) a.Add(Eval(p.hd, env));
+                    if (a.Count == 5 && a[4] == null) a[4] = Cells(ranges);
+                    return ((Function)Eval(c.hd, env)).Apply(a.ConvertAll(v => v is Cons ? Prim("[McdTranslator]McdTranslator.values::list2vec", new[] { v }) : v).ToArray());
                 }
             }
             // A negative literal, (op_negate (number x)), is 0 - x: its imaginary part stays +0.
@@ -705,10 +791,85 @@ namespace Hex
             return f.Apply(args.ToArray());
         }
 
+        static object Cells(List<object> items)
+        {
+            object cells = null;
+            for (int i = items.Count - 1; i >= 0; i--) cells = new Cons(items[i], cells);
+            return cells;
+        }
+
+        /// <summary>
+        /// The expressions of a plot as functions of the plot's variables: the names in them that
+        /// have no value (a quick plot's variable) or whose value is a range (added to ranges). With
+        /// no such name, their values.
+        /// </summary>
+        static object[] PlotFunctions(Env env, List<object> ranges, params object[] exprs)
+        {
+            List<string> vars = new List<string>();
+            foreach (object e in exprs) PlotVariables(e, env, vars, ranges);
+            return Array.ConvertAll(exprs, e => vars.Count == 0 ? Eval(e, env) : new UserFunction("plot", vars.ToArray(), e, env));
+        }
+
+        static void PlotVariables(object e, Env env, List<string> vars, List<object> ranges)
+        {
+            object v;
+            Sym s = e as Sym;
+            if (s != null && !vars.Contains(s.Full) && !IsNumber(s.Full) && (!env.TryGet(s.Full, out v) || v is RngVal))
+            {
+                vars.Add(s.Full);
+                if (v != null) ranges.Add(v);
+            }
+            // Operands only: not the function or operator, nor what a literal or a lambda holds.
+            PCons c = e as PCons;
+            if (c != null && !s_literals.Contains(Name(c.hd) ?? ""))
+                for (PCons p = c.tl; p != null; p = p.tl) PlotVariables(p.hd, env, vars, ranges);
+        }
+
+        static readonly HashSet<string> s_literals = new HashSet<string> { "number", "string", "qualified", "lambda" };
+
+        /// <summary>
+        /// Whether name is an operand in the expressions of a plot (xyplot2, plot3d), where a name
+        /// that is not defined is the plot's variable.
+        /// </summary>
+        static bool InPlot(object e, string name, bool plot)
+        {
+            PCons c = e as PCons;
+            if (c == null) return plot && Name(e) == name;
+            plot |= Name(c.hd) == "xyplot2" || Name(c.hd) == "plot3d";
+            for (c = c.tl; c != null; c = c.tl) if (InPlot(c.hd, name, plot)) return true;
+            return false;
+        }
+
         static readonly Dictionary<string, string> s_senses = new Dictionary<string, string>
         {
             { "op_eq", "E" }, { "op_lt", "L" }, { "op_leq", "L" }, { "op_gt", "G" }, { "op_geq", "G" },
         };
+
+        /// <summary>
+        /// Calls the component that the region's engine registered under id, locked: (set place E)
+        /// gives it the value of E at place, (get place x) defines x as its value at place (values
+        /// as the automation interface holds them); then the result, with those names.
+        /// </summary>
+        static object Component(PCons items, Env env)
+        {
+            object id = ((DimVal)Eval(items.hd, env)).asDimlessInt();
+            IMathcadComponent component = (IMathcadComponent)Prim("[MCFront12]Engine.ComponentSupport::LookupComponent", new object[] { env.Engine, id });
+            Env inner = new Env(env);
+            component.LockComponent(true);
+            try
+            {
+                for (items = items.tl; items.tl != null; items = items.tl)
+                {
+                    PCons item = (PCons)items.hd;
+                    string place = ((StrVal)Eval(item.tl.hd, inner)).m_string;
+                    if (Name(item.hd) == "set") component.SetValue(place, (Mathcad.IValue)ValueFactory.ToAutomation(Eval(item.tl.tl.hd, inner), "V{}"));
+                    else inner.Locals[Name(item.tl.tl.hd)] = ValueFactory.FromAutomation(component.GetValue(place));
+                }
+                component.Commit();
+                return Eval(items.hd, inner);
+            }
+            finally { component.UnlockComponent(); }
+        }
 
         /// <summary>
         /// Solves a solve block with EfiSolver's operator for its solver (find, minerr, minimize,
