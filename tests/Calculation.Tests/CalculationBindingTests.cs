@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Lorrevex;
 using Mpl.Run;
 using Valbeza.Calculation;
@@ -45,6 +46,27 @@ namespace Calculation.Tests
             Assert.Equal(12.0, ((IRealResultNode)evaluation.Result).Value);
             Assert.Equal("<ml:real xmlns:ml=\"http://schemas.selnozo.com/math50\">12</ml:real>",
                 ResultNodeToXmcdTransform.Transform(evaluation.Result));
+        }
+
+        [Fact]
+        public void RegionComputingWhileTheWorksheetSendsItsOptionsGetsItsValue()
+        {
+            // Each option and system variable the worksheet sends (as 099's WorksheetModel does)
+            // stops the engine's workers, interrupting the region they compute (a sum of a million
+            // terms, begun when they come), and starts them again: the region is computed again
+            // and its value comes back.
+            _worksheet.FireWaitForCalculationIdle(60);
+            var sum = new SimpleCalculatable { Rl = "(eval:0x00000001 (op_sigmasum (op_eq i (number 1)) (number 1000000) i))" };
+            _worksheet.Add(sum);
+            sum.Commit();
+            Thread.Sleep(300);
+            _worksheet.FireCalculationOptionUpdated("strict_comparisons", false);
+            foreach (var variable in new[] { "mc_TOL", "mc_CTOL", "mc_PRNCOLWIDTH" })
+                _worksheet.FireSystemVariableUpdated(variable, 1);
+
+            _worksheet.FireWaitForCalculationIdle(60);
+
+            Assert.Equal(500000500000.0, Assert.IsAssignableFrom<IRealResultNode>(sum.Result).Value);
         }
 
         [Fact]

@@ -114,19 +114,23 @@ namespace depman
 			long p;
 			if (m_jobs.TryGetValue(td.Thread.ManagedThreadId, out p)) {
 				m_jobs.Remove(td.Thread.ManagedThreadId);
-				// Changed while it was computed: it is computed again.
+				// Interrupted, or changed while it was computed: it is computed again, first.
 				if (((Position*)p)->get_comp_to_exec() >= 0 && !m_pending.Contains(p))
-					m_pending.Add(p);
+					m_pending.Insert(0, p);
 			}
 			MakeThreadAvailable(td);
 		}
 
 		/// <summary>
-		/// Starts or stops workers until n run. A busy worker that must stop is interrupted.
+		/// Starts or stops workers until n run. A busy worker that must stop is interrupted. It
+		/// returns once the stopped workers have answered (the queue goes on with its messages
+		/// meanwhile): a stopped worker computes no more, and a node it was computing is computed
+		/// again.
 		/// </summary>
 		void SetWorkers(int n)
 		{
 			m_num_threads = n;
+			int stopping = 0;
 			while (m_available_workers.Count + m_busy_workers.Count < n) {
 				NQThreadData td = null;
 				Thread t = new Thread(() => WorkerThread(td), m_thread_context.WorkerStackSize);
@@ -137,6 +141,7 @@ namespace depman
 				t.Start();
 			}
 			while (m_available_workers.Count + m_busy_workers.Count > n) {
+				stopping++;
 				NQThreadData d = PopThreadData(m_available_workers);
 				if (d != null) {
 					d.Inbox.PutMessage(new Msg(MsgCode.Abort, 0, 0, m_queue_thread));
@@ -144,8 +149,13 @@ namespace depman
 				}
 				foreach (NQThreadData b in m_busy_workers.Values) { d = b; break; }
 				RemoveThreadData(m_busy_workers, d);
-				m_jobs.Remove(d.Thread.ManagedThreadId);
 				AbortThread(d);
+			}
+			while (stopping > 0) {
+				Msg m = m_queue_thread.Inbox.GetMessage();
+				if (m.Code == MsgCode.AbortAck)
+					stopping--;
+				OnQueueMessage(m);
 			}
 		}
 

@@ -88,8 +88,9 @@ namespace depman
         }
 
         /// <summary>
-        /// Runs ts on a new background helper thread and waits for it. The helper is recorded under
-        /// interrupt_mutex, so an interrupter sees either no task or a fully set one. Cooperative
+        /// Runs ts on a new background helper thread and waits for it. The helper is recorded and
+        /// started under interrupt_mutex, so an interrupter sees either no task or a started one
+        /// (an unstarted thread cannot be aborted and joined). Cooperative
         /// mode waits without limit. Otherwise the wait is polled so that a pending interrupt
         /// aborts the caller even while the helper is still running.
         /// </summary>
@@ -108,13 +109,13 @@ namespace depman
                 interruptible.IsBackground = true;
                 data.interruptible_task = interruptible;
                 data.coop_interrupt_only = bCoopOnly;
+                interruptible.Start();
             }
             finally
             {
                 data.interrupt_mutex.ReleaseMutex();
             }
 
-            interruptible.Start();
             if (bCoopOnly)
             {
                 interruptible.Join();
