@@ -561,7 +561,7 @@ namespace McdDynamicEfi {
             mc_mirr = McdRun.values.menufunc(Packages(McdRun.FinanceFns.singleton), free, null, stdArgs, mirr472);
             mc_min = McdRun.values.menufunc(Packages(McdRun.VectorFns.singleton), free, ignoreVectorization, varArgs, min473);
             mc_mhyper = McdRun.values.menufunc(Packages(McdRun.SpecialFns.singleton), null, null, stdArgs, Mhyper474);
-            mc_medsmooth = McdRun.values.menufunc(Packages(McdRun.CurveFittingFns.singleton), null, null, new McdRun.OptArgs(1, 3), medsmooth475);
+            mc_medsmooth = McdRun.values.menufunc(Packages(McdRun.CurveFittingFns.singleton), null, null, stdArgs, medsmooth475);
             mc_median = McdRun.values.menufunc(Packages(McdRun.StatisticsFns.singleton), null, ignoreVectorization, varArgs, median476);
             mc_medfit = McdRun.values.menufunc(Packages(McdRun.CurveFittingFns.singleton), null, ignoreVectorization, stdArgs, medfit477);
             mc_mean = McdRun.values.menufunc(Packages(McdRun.StatisticsFns.singleton), null, ignoreVectorization, varArgs, mean478);

@@ -578,7 +578,7 @@ namespace McdDynamicEfi
 		public static object mirr472 = DelegateFunction.make(new F<object, object, object, object>(IxnoRen.mirr), 3);
 		public static object min473 = DelegateFunction.make(new F<object, object[]>(Efi.Matrix.min), 1);
 		public static object Mhyper474 = DelegateFunction.make(new F<object, object, object, object>(CyleZa.Mhyper), 3);
-		public static object medsmooth475 = DelegateFunction.make(new F<object, object, object, object>(Efi.Fitting.medsmooth), 3);
+		public static object medsmooth475 = DelegateFunction.make(new F<object, object, object>(Efi.Fitting.medsmooth), 2);
 		public static object median476 = DelegateFunction.make(new F<object, object[]>(Efi.Statistics.median), 1);
 		public static object medfit477 = DelegateFunction.make(new F<object, object, object>(Efi.Fitting.medfit), 2);
 		public static object mean478 = DelegateFunction.make(new F<object, object[]>(Efi.Statistics.mean), 1);

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Valbeza.Calculation.Core;
 using Valbeza.Calculation.Core.Support;
 using Valbeza.Controls.Core;
@@ -27,8 +28,8 @@ namespace Valbeza.Controls
 
         /// <summary>
         /// The result as the region shows it after its "=": a number written in the number format
-        /// (a complex one as a+bi), a string, a value times its units, the part of a matrix that
-        /// the matrix format shows as a matrix; null for none or another kind.
+        /// (a complex one as a+bi), a string, a function as its name, a value times its units, the
+        /// part of a matrix that the matrix format shows as a matrix; null for none or another kind.
         /// </summary>
         public MathNode ResultMath(NumberFormat numberFormat, MatrixFormat matrixFormat) =>
             ToMath(Result, new SExpressionFormatter(numberFormat), matrixFormat);
@@ -45,6 +46,10 @@ namespace Valbeza.Controls
                     return MathNode.CreateNumber(formatter.FormatComplex(complex.RValue, complex.IValue));
                 case IStringResultNode text:
                     return MathNode.CreateLeaf(DefaultDescriptorTable.String, text.Value);
+                case IFunctionResultNode function:
+                    // A function shows as its name, which the engine gives as the RL writes it
+                    // (mc_q{VARIABLE} is q).
+                    return MathNode.CreateIdentifier(Regex.Replace(function.Description ?? string.Empty, @"^mc_|\{[^}]*\}$", string.Empty));
                 case IUnitedValueResultNode united:
                     return united.Units.Aggregate(ToMath(united.Value, formatter, matrixFormat),
                         (math, unit) => new MathNode("MULTIPLICATION", math, UnitMath(unit)));

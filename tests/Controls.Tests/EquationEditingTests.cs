@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Calculation.Tests;
 using Valbeza;
 using Valbeza.Calculation;
@@ -55,9 +56,11 @@ namespace Controls.Tests
             Assert.Equal(10.0, ((IRealResultNode)evaluation.Result).Value);
         }
 
-        EquationCalculatable Calculated(string keys)
+        EquationCalculatable Calculated(string keys) => Calculated(Typed(keys));
+
+        EquationCalculatable Calculated(EquationEditModel model)
         {
-            var evaluation = new EquationCalculatable(Typed(keys));
+            var evaluation = new EquationCalculatable(model);
             _worksheet.Add(evaluation);
             evaluation.Commit();
             _worksheet.FireWaitForCalculationIdle(60);
@@ -93,6 +96,46 @@ namespace Controls.Tests
             Assert.Same(control, model.Root);
             Assert.Same(control, model.Current);
             Assert.False(model.InsertInputControl(control));
+        }
+
+        [Fact]
+        public void UnitBesideAVariableOfItsName()
+        {
+            // The worksheet sends its unit system (SI); m labelled a unit beside the variable m.
+            _worksheet.FireUnitSystemUpdated(UnitSystems.SI);
+            Calculated("m:5");
+            var unit = Typed("m");
+            unit.SetIdLabel(IdLabels.Unit);
+            unit.Keypress("/cm=");
+
+            Assert.Equal(100.0, ((IRealResultNode)Calculated(unit).Result).Value);
+            Assert.Equal(10.0, ((IRealResultNode)Calculated("m*2=").Result).Value);
+        }
+
+        [Fact]
+        public void FunctionResultNamesTheFunction()
+        {
+            Calculated("q(t):t^3 -2");
+            var function = Assert.IsAssignableFrom<IFunctionResultNode>(Calculated("q=").Result);
+            Assert.Equal("mc_q{VARIABLE}", function.Description);
+            // EquationCalculatable.ResultMath shows it as the name q (its number format holds WPF
+            // commands: followed in the code).
+        }
+
+        [Fact]
+        public void InputControlsValueReachesTheEngine()
+        {
+            // The value a button's script computed, as its model keeps it (the default scripts are
+            // resources the build does not hold).
+            var type = InputControlTypes.ButtonScriptableControl;
+            var data = (IInputControlDataCalculatedValue)InputControlDataCreator.Create(InputControlDataCreator.ScriptableControl, type);
+            data.SelectedCalculatedValue = new List<object> { 4.0 };
+            var definition = Typed("v:");
+            definition.InsertInputControl(InputControlNodeCreator.Create(type, data, null));
+            // As the worksheet saves the region and reads it back.
+            Calculated(new EquationEditModel(XmlNodeToMathNodeTransform.Default.Transform(MathNodeToXmlTransform.Default.Transform(definition.Root), null)));
+
+            Assert.Equal(8.0, ((IRealResultNode)Calculated("v*2=").Result).Value);
         }
 
         [Fact]

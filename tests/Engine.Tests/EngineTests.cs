@@ -145,6 +145,22 @@ namespace Engine.Tests
             Assert.Equal(3.0, double.Parse(lines[7].Replace("<ml:real>", "").Replace("</ml:real>", ""), System.Globalization.CultureInfo.InvariantCulture), 0);
         }
 
+        // A scalar built-in applies element by element over a matrix (combin: 6, 10), one that takes
+        // a matrix does not (rows); a table name with a plain _ (polyroots_1: x^2 - 1); medsmooth(vy, n)
+        // keeps its ends; percentile interpolates at (n - 1)p (1, 2, 3, 4 at 0.4: 2.2).
+        [Fact]
+        public void BuiltInsVectorizeAndTakeTheTablesNames()
+        {
+            string output = RunTool("McEngCmd", "-b", "-q", "-mce", "combin(matrix([[4],[5]]),2)", "-mce", "rows(matrix([[4],[5]]))",
+                "-mce", "polyroots_1(matrix([[-1],[0],[1]]))", "-mce", "medsmooth(matrix([[1],[5],[2],[8],[3]]),3)",
+                "-mce", "percentile(matrix([[4],[1],[3],[2]]),0.4)");
+
+            Assert.Equal(new[] { "<ml:matrix rows=\"2\" cols=\"1\"><ml:real>6</ml:real><ml:real>10</ml:real></ml:matrix>", "<ml:real>2</ml:real>",
+                "<ml:matrix rows=\"2\" cols=\"1\"><ml:real>-1</ml:real><ml:real>1</ml:real></ml:matrix>",
+                "<ml:matrix rows=\"5\" cols=\"1\"><ml:real>1</ml:real><ml:real>2</ml:real><ml:real>5</ml:real><ml:real>3</ml:real><ml:real>3</ml:real></ml:matrix>",
+                "<ml:real>2.2</ml:real>" }, output.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries));
+        }
+
         [Fact]
         public void McEngCmdLoopAnswersUntilQuit()
         {

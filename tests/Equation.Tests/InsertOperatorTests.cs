@@ -43,7 +43,7 @@ namespace Equation.Tests
             integral.Keypress("1");
             integral.NavigateToEnd();
             integral.Keypress("x");
-            Assert.Equal("(op_integral (number 0) (number 1) (op_power x (number 2)) x)", integral.Rl);
+            Assert.Equal("(op_integral (number 0) (number 1) (op_power mc_x{VARIABLE} (number 2)) mc_x{VARIABLE})", integral.Rl);
 
             Assert.False(integral.InsertOperator("NO_SUCH_OPERATOR"));
         }

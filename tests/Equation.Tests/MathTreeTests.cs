@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using System.Xml;
 using Valbeza.EquationEditor.Tree;
 using Valbeza.EquationEditor.Tree.Transform;
@@ -47,8 +48,9 @@ namespace Equation.Tests
         {
             new Lorrevex.RuntimeOptions().SyncToThread();
 
+            // The editor writes each name with its label, as the front end's readers take it.
             Assert.Equal((string)SelveBex.values.mcshowRL("f(x):=x^2+1"),
-                MathNodeToRlTransformer.Default.Transform(FunctionDefinition()));
+                Regex.Replace(MathNodeToRlTransformer.Default.Transform(FunctionDefinition()), @"mc_(\w+)\{VARIABLE\}", "$1"));
         }
 
         [Fact]
@@ -58,8 +60,8 @@ namespace Equation.Tests
                 new MathNode(DefaultDescriptorTable.Apply, MathNode.CreateIdentifier("f"), MathNode.CreateNumber("3")),
                 MathNode.CreatePlaceholder()) { Tag = 2 };
 
-            Assert.Equal("(eval:0x00000002 (f (number 3)))", MathNodeToRlTransformer.Default.Transform(eval));
-            Assert.Equal("(eval (f (number 3)))", SExpressionToRlTransform.Default.Transform(eval.SExpression));
+            Assert.Equal("(eval:0x00000002 (mc_f{VARIABLE} (number 3)))", MathNodeToRlTransformer.Default.Transform(eval));
+            Assert.Equal("(eval (mc_f{VARIABLE} (number 3)))", SExpressionToRlTransform.Default.Transform(eval.SExpression));
         }
 
         [Fact]
@@ -81,7 +83,7 @@ namespace Equation.Tests
 
             Assert.Equal("1324", xml.LastChild.InnerText);
             Assert.Equal(tree.SExpression, ReadXml(xml.OuterXml).SExpression);
-            Assert.Equal("(define m (op_matrix 2 2 (list (number 1) (number 3) (number 2) (number 4))))",
+            Assert.Equal("(define mc_m{VARIABLE} (op_matrix 2 2 (list (number 1) (number 3) (number 2) (number 4))))",
                 MathNodeToRlTransformer.Default.Transform(tree));
         }
 

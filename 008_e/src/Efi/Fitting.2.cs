@@ -432,17 +432,16 @@ namespace Efi
         }
 
         /// <summary>
-        /// Running medians of vy over n points (n odd; vx must match vy in length); the (n - 1)/2
+        /// Running medians of vy over n points (n odd), the worksheet's medsmooth(vy, n); the (n - 1)/2
         /// points at each end stay as they are.
         /// </summary>
-        public static object medsmooth(object vx, object vy, object n)
+        public static object medsmooth(object vy, object n)
         {
-            double[] x, y;
-            Module1.DataVectors(vx, vy, 1, out x, out y);
-            int w = Module1.CountArg(n, 3);
+            double[] y = Module1.RealVector(vy, 1);
+            int w = Module1.CountArg(n, 2);
             if (w % 2 == 0 || w > y.Length)
             {
-                Module1.RaiseError("must be odd and at most the length of the vector", 3);
+                Module1.RaiseError("must be odd and at most the length of the vector", 2);
             }
             int half = w / 2;
             double[] r = (double[])y.Clone();

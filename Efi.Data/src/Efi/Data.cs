@@ -7,9 +7,9 @@ namespace Efi
 {
     /// <summary>
     /// The data analysis functions of the function table (a library no part holds). A leading int
-    /// argument is the worksheet's array origin, as the table hands it. Two compute here with
-    /// MathNet (filterNaN, Spear); for the others the tree holds neither the routine nor enough of
-    /// its definition, so they raise the engine's "not implemented" error.
+    /// argument is the worksheet's array origin, as the table hands it. Three compute here with
+    /// MathNet (filterNaN, percentile, Spear); for the others the tree holds neither the routine nor
+    /// enough of its definition, so they raise the engine's "not implemented" error.
     /// </summary>
     public struct Data
     {
@@ -46,7 +46,16 @@ namespace Efi
         public static object order(int a, object b) => Args.NotImplemented();
         public static object PCAeigenvals(object a) => Args.NotImplemented();
         public static object PCAvariance(object a) => Args.NotImplemented();
-        public static object percentile(object a, object b) => Args.NotImplemented();
+        /// <summary>
+        /// The p-th fraction (0 to 1) of the elements of a real array: linear interpolation between
+        /// the sorted elements at (n - 1)p, as a spreadsheet's PERCENTILE.
+        /// </summary>
+        public static object percentile(object a, object b)
+        {
+            double p = Args.Real(b, 2);
+            if (p < 0 || p > 1) AppException.Raise("must be between 0 and 1", 2);
+            return Args.Number(MathNet.Numerics.Statistics.Statistics.QuantileCustom(Args.RealMatrix(a, 1).Cast<double>(), p, QuantileDefinition.R7));
+        }
         public static object polycoeff(object a, object b) => Args.NotImplemented();
         public static object polyint(object a, object b, object c) => Args.NotImplemented();
         public static object polyiter(object a, object b, object c, object d, object e) => Args.NotImplemented();

@@ -62,12 +62,17 @@ namespace Hex
         public bool TryName(string name, out object value)
         {
             double d;
+            // A name as the worksheet's editor writes it, with its label (mc_m{UNIT}): the modules
+            // hold it by the name alone. The worksheet's own definitions keep the label, so a unit
+            // and a variable of one name are two names.
+            if (name.StartsWith("mc_") && name.EndsWith("}")) name = name.Substring(3, name.IndexOf('{') - 3);
             lock (m_variables)
                 if (m_variables.TryGetValue("mc_" + name, out value) || m_variables.TryGetValue(name, out value))
                     return true;
-            // A worksheet name is a module's mc_ member; only names in the modules' own scheme (op_,
-            // mc_) go as they are: the modules' other members (x, e...) are not worksheet names.
-            if ((TryMember(null, "mc_" + Encode(name), out value) || (name.StartsWith("op_") || name.StartsWith("mc_")) && TryMember(null, name, out value)) && !(value is Delegate))
+            // A worksheet name is a module's mc_ member, its _ encoded or as it is (polyroots_1); only
+            // names in the modules' own scheme (op_, mc_) go as they are: the modules' other members
+            // (x, e...) are not worksheet names.
+            if ((TryMember(null, "mc_" + Encode(name), out value) || name.Contains("_") && TryMember(null, "mc_" + name, out value) || (name.StartsWith("op_") || name.StartsWith("mc_")) && TryMember(null, name, out value)) && !(value is Delegate))
                 return true;
             if (!s_system.TryGetValue("mc_" + name, out d) && !s_system.TryGetValue(name, out d))
                 return false;
@@ -175,6 +180,17 @@ namespace Hex
         }
 
         public override object InvokeVec(object[] args) { return Rl.Invoke(m_method, args); }
+
+        /// <summary>
+        /// Element by element as the table entry says: an mc_ method's function, given its hidden
+        /// values, through its own VecApply.
+        /// </summary>
+        public override object VecApply(object[] args)
+        {
+            ParameterInfo[] ps = m_method.GetParameters();
+            if (!m_method.Name.StartsWith("mc_")) return base.VecApply(args);
+            return ((Function)Rl.Invoke(m_method, Array.ConvertAll(ps, p => m_mods.Hidden(p, ps[0])))).VecApply(args);
+        }
 
         /// <summary>
         /// The system variables that an mc_ method takes as hidden values.
@@ -401,7 +417,11 @@ namespace Hex
 
         static void Analyze(string rl, List<string> body, List<string> exports, List<string> free, ModuleTable mods)
         {
-            PCons form = Read(rl) as PCons;
+            object read = Read(rl);
+            // nil (math still incomplete; the host adds each child of a solve block, spreadsheet
+            // or chart as nil first): a region with nothing to compute.
+            if (Name(read) == "nil") return;
+            PCons form = read as PCons;
             if (form == null) throw new Error("bad_syntax");
             TranslateForm(form, body, exports, new HashSet<string>(), free, mods);
         }
@@ -788,7 +808,16 @@ namespace Hex
                 return NumVal.RealDv(cmp(Real(args[0]), Real(args[1])) ? 1 : 0);
             Function f = Eval(c.hd, env) as Function;
             if (f == null) throw new Error("bad_application\t" + Name(c.hd));
-            return f.Apply(args.ToArray());
+            if (f is UserFunction) return f.Apply(args.ToArray());
+            // A built-in takes its arguments as they are (rows, npv... take matrices); where that fails
+            // on a matrix, it applies element by element through the runtime's VecApply, unless its
+            // table entry ignores vectorization (make_vfunction). If that fails too, the first error stands.
+            try { return f.Apply(args.ToArray()); }
+            catch (Exception x) when (args.Exists(a => a is MatVal) && (x is AppException || x.InnerException is AppException))
+            {
+                try { return f.VecApply(args.ToArray()); }
+                catch (Exception) { throw x; }
+            }
         }
 
         static object Cells(List<object> items)

@@ -333,6 +333,13 @@ namespace Mpl.Run
             m_func.invVec<R>(out r, args);
         }
 
+        // vectorized call: element by element unless the wrapped function ignores vectorization
+        public override object VecApply(object[] args)
+        {
+            Function.CheckPremium();
+            return m_func.VecApply(args);
+        }
+
         // apply delegate
         public override object DynCall(object aa)
         {

@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -6,8 +8,9 @@ using System.Text.RegularExpressions;
 namespace Valbeza.EquationEditor.Tree.Transform
 {
     /// <summary>
-    /// Writes a math tree as the RL the engine computes: "f(x):=x^2+1" becomes
-    /// "(define (f x) (op_add (op_power x (number 2)) (number 1)))", "a=" becomes "(eval a)". A node
+    /// Writes a math tree as the RL the engine computes: "f(x):=x^2+1" becomes "(define
+    /// (mc_f{VARIABLE} mc_x{VARIABLE}) (op_add (op_power mc_x{VARIABLE} (number 2)) (number 1)))",
+    /// "a=" becomes "(eval mc_a{VARIABLE})". A node
     /// with a tag gives it to the engine after its head ("define:0x00000001"), so the errors the
     /// engine reports point back at the node. Math that still holds a placeholder is not complete
     /// and gives <see cref="NilRl"/>; a node the engine has no RL for throws
@@ -94,7 +97,9 @@ namespace Valbeza.EquationEditor.Tree.Transform
             switch (descriptor.Name)
             {
                 case DefaultDescriptorTable.Id:
-                    rl.Append(node.Text);
+                    // An identifier as the engine's readers take it, with its label: "mc_x{VARIABLE}",
+                    // the unit m "mc_m{UNIT}"; one without a label is a variable.
+                    rl.Append("mc_").Append(node.Text).Append('{').Append(node.Label ?? "VARIABLE").Append('}');
                     AppendTag(node, rl);
                     return;
                 case DefaultDescriptorTable.Numeric:
@@ -132,8 +137,9 @@ namespace Valbeza.EquationEditor.Tree.Transform
                     rl.Append(')');
                     return;
                 case "INDEX":
-                    // One index or two (row and column).
-                    Open(node, node.Children.Count == 2 ? "op_elem_1" : "op_elem_2", rl);
+                    // One index (a subscript, as a spreadsheet's cells and a chart's traces are
+                    // written) or two (row and column).
+                    Open(node, node.Children.Count == 2 ? "subscript" : "op_elem_2", rl);
                     WriteChildren(node, rl, 0, node.Children.Count);
                     rl.Append(')');
                     return;
@@ -153,8 +159,11 @@ namespace Valbeza.EquationEditor.Tree.Transform
                     rl.Append("))");
                     return;
                 case "INPUT_CONTROL":
-                    // A control gives the engine the result it keeps in RL; before it has one, nothing.
-                    rl.Append((node.InputControlData as IInputScriptableControlDataWithInputs)?.RL ?? NilRl);
+                    // A control gives the engine the value its script computed (a column of values
+                    // when it has several); before it has one, nothing.
+                    var values = (((node.InputControlData as IInputControlDataCalculatedValue)?.SelectedCalculatedValue as IList) ?? new object[0]).Cast<object>().Select(ValueRl).ToList();
+                    rl.Append(values.Count == 0 ? NilRl : values.Count == 1 ? values[0]
+                        : "(op_matrix " + values.Count.ToString(CultureInfo.InvariantCulture) + " 1 (list " + string.Join(" ", values) + "))");
                     return;
             }
 
@@ -166,6 +175,13 @@ namespace Valbeza.EquationEditor.Tree.Transform
             WriteChildren(node, rl, 0, node.Children.Count);
             rl.Append(')');
         }
+
+        /// <summary>
+        /// A value of a control: a string, else a number.
+        /// </summary>
+        private static string ValueRl(object value) => value is string text
+            ? "(string " + MathNodeToSExpressionTransform.Quote(text) + ")"
+            : "(number " + Convert.ToDouble(value, CultureInfo.InvariantCulture).ToString("R", CultureInfo.InvariantCulture) + ")";
 
         private static bool IsSolver(MathNode function)
         {

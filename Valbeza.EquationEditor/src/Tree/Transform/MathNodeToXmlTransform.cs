@@ -219,7 +219,8 @@ namespace Valbeza.EquationEditor.Tree.Transform
                 var calculatedValue = Create(document, CalculatedValueElement);
                 foreach (var value in list)
                 {
-                    calculatedValue.AppendChild(CreateText(document, "str", ToInvariantString(value)));
+                    // A number stays a number (the value the control gives the engine).
+                    calculatedValue.AppendChild(CreateText(document, value is double || value is int ? "real" : "str", ToInvariantString(value)));
                 }
                 element.AppendChild(calculatedValue);
             }

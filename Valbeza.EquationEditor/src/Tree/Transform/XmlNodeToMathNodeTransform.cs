@@ -206,7 +206,8 @@ namespace Valbeza.EquationEditor.Tree.Transform
                 }
                 else if (child.LocalName == MathNodeToXmlTransform.CalculatedValueElement && data is IInputControlDataCalculatedValue calculated)
                 {
-                    calculated.SelectedCalculatedValue = Elements(child).Select(v => (object)v.InnerText).ToList();
+                    calculated.SelectedCalculatedValue = Elements(child)
+                        .Select(v => v.LocalName == "real" ? double.Parse(v.InnerText, CultureInfo.InvariantCulture) : (object)v.InnerText).ToList();
                 }
                 else if (data is ComboBoxInputControlData comboBox && comboBox.ReadTablePart(child, c => Read(c, args)))
                 {
