@@ -130,8 +130,7 @@ namespace Valbeza.Controls.Core
         /// </summary>
         /// <param name="fileName"></param>
         /// <param name="options"></param>
-        /// <param name="wasRenamed">A too-clever out parameter that indicates whether the new PersistentData instance had to generate a new
-        /// N-Name for the whiteboard.</param>
+        /// <param name="wasRenamed">True when the document was saved under a path other than its own (a new name).</param>
         /// <returns>
         /// an exception that may have been caught during save; null if successful.
         /// This method usually doesn't throw exceptions.
@@ -180,6 +179,11 @@ namespace Valbeza.Controls.Core
         string GetEngineVersion();
 
         UnitSystems DefaultUnitSystem { get; set; }
+
+        /// <summary>
+        /// The unit system a custom unit system starts from; the calculation settings save it.
+        /// </summary>
+        UnitSystems CustomBaseUnitSystem { get; set; }
 
         List<UnitDescriptor> CustomBaseUnitDescriptors { get; set; }
 

@@ -69,6 +69,7 @@ namespace Valbeza.Controls.Worksheet
         private void HandleSelectedItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             OnPropertyChanged(nameof(SelectedItems));
+            _model.InputOutputRegionManager?.HandleElementsListSelectedInParentContainer(GetIORegions<Valbeza.Controls.Core.IORegions.IIORegion>());
         }
 
         private void HandleActiveItemChanged(IWhiteboardItem oldItem, IWhiteboardItem newItem)
@@ -88,6 +89,7 @@ namespace Valbeza.Controls.Worksheet
         private void HandleSelectedDescendantsChanged()
         {
             OnPropertyChanged(nameof(SelectedDescendants));
+            _model.InputOutputRegionManager?.HandleElementsListSelectedInParentContainer(GetIORegions<Valbeza.Controls.Core.IORegions.IIORegion>());
         }
 
         private void UpdateHasSelectionProperty()

@@ -25,8 +25,8 @@ namespace Spirit
         public static readonly RoutedUICommand ImportExcel = new RoutedUICommand("Import Excel", "ImportExcel", typeof(AppCommands));
         public static readonly RoutedUICommand LaunchConverter = new RoutedUICommand("Launch Converter", "LaunchConverter", typeof(AppCommands));
         public static readonly RoutedUICommand MoveTabCommand = new RoutedUICommand("Move Tab", "MoveTabCommand", typeof(AppCommands));
-        public static readonly RoutedUICommand MruNewEngineeringDocWithoutCommandExtender = new RoutedUICommandWithFunctionalityParameterKey("Mru New Engineering Doc Without Command Extender", "MruNewEngineeringDocWithoutCommandExtender", typeof(AppCommands), null);
-        public static readonly RoutedUICommand MruOpenEngineeringDocWithoutCommandExtender = new RoutedUICommandWithFunctionalityParameterKey("Mru Open Engineering Doc Without Command Extender", "MruOpenEngineeringDocWithoutCommandExtender", typeof(AppCommands), null);
+        public static readonly RoutedUICommand MruNewEngineeringDocWithoutCommandExtender = new RoutedUICommandWithFunctionalityParameterKey("Mru New Engineering Doc Without Command Extender", "MruNewEngineeringDocWithoutCommandExtender", typeof(AppCommands), MruFiles.MruFileManager.ExtensionComparer);
+        public static readonly RoutedUICommand MruOpenEngineeringDocWithoutCommandExtender = new RoutedUICommandWithFunctionalityParameterKey("Mru Open Engineering Doc Without Command Extender", "MruOpenEngineeringDocWithoutCommandExtender", typeof(AppCommands), MruFiles.MruFileManager.ExtensionComparer);
         public static readonly RoutedUICommand NewEngineeringDocument = new RoutedUICommand("New Engineering Document", "NewEngineeringDocument", typeof(AppCommands));
         public static readonly RoutedUICommand NewEngineeringDocumentFromExisting = new RoutedUICommand("New Engineering Document From Existing", "NewEngineeringDocumentFromExisting", typeof(AppCommands));
         public static readonly RoutedUICommand OpenEngineeringDocument = new RoutedUICommand("Open Engineering Document", "OpenEngineeringDocument", typeof(AppCommands));

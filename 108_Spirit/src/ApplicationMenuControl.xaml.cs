@@ -3,8 +3,12 @@ using System.Windows;
 using System.Windows.Threading;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Input;
 using DevComponents.WpfRibbon;
 using Valbeza;
+using Valbeza.FunctionalitiesLimitation;
+using Valbeza.Services;
+using Valbeza.Wpf;
 
 namespace Spirit
 {
@@ -22,10 +26,26 @@ namespace Spirit
             AddHandler(
                 DevComponents.WpfRibbon.ButtonDropDown.PopupOpenedEvent,
                     new RoutedEventHandler(this.KeepTooltipOnTopWhenButtonPopupOpened));
+            CommandManager.AddPreviewExecutedHandler(this, this.LimitRecentFileCommands);
         }
         #endregion
 
         #region ***** Events raising and handling *****
+        /// <summary>
+        /// A recent-list entry whose extension names a limited functionality (a template, .mctx)
+        /// opens only while the licence enables it; otherwise the freemium box tells what it needs.
+        /// </summary>
+        private void LimitRecentFileCommands(object sender, ExecutedRoutedEventArgs e)
+        {
+            if (e.Command is RoutedUICommandWithFunctionalityParameterKey command
+                && command.TryGetFunctionalityKey(e.Parameter, out var functionalityKey)
+                && !FunctionalityService.Instance.IsFunctionalityEnabled(functionalityKey))
+            {
+                e.Handled = true;
+                AppCommands.DisplayFreemiumAboutBox.Execute(new DisplayFreemiumAboutBoxCommandParameter(e.OriginalSource, functionalityKey), null);
+            }
+        }
+
         /// <summary>
         /// Tooltip associated with the button on the Application Menu
         /// is initially shown below the button popup submenu item.

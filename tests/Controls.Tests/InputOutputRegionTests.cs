@@ -79,6 +79,24 @@ namespace Controls.Tests
             // followed in the code.
         }
 
+        [Fact]
+        public void AliasesReadBackWithTheWorksheetNameItsItems()
+        {
+            // As the worksheet's integration part is read (IntegrationElementsSerializer, WPF): each
+            // tagged region gets its saved aliases, then the regions are tagged in one batch.
+            var a = Add("a:3");
+            var product = Add("a*2=");
+            IOItemsAliasManager.SetInputAliases(a, new List<string> { "length" });
+            IOItemsAliasManager.SetOutputAliases(product, new List<string> { "twice" });
+            _manager.ToggleInputRegions(new IIORegion[] { a });
+            _manager.ToggleOutputRegions(new IIORegion[] { product });
+
+            Assert.Equal(new[] { "length" }, InputAliases);
+            Assert.Equal("twice", _manager.Outputs.Single().Alias);
+            Assert.Equal(IOManagerErrorCode.NoError, _manager.SetValue("length", 5, null));
+            Assert.Equal(10.0, ((IRealResultNode)product.Calculation.Result).Value);
+        }
+
         // A math region as the equation control (a WPF control) presents itself to the manager.
         class Region : DependencyObject, IInputRegion, IOutputRegion
         {

@@ -70,7 +70,7 @@ namespace Valbeza.Controls.Core.Settings
                     new XElementSerializable(ns + "currentUnitSystem",
                         new PropertySerializableToXmlAttribute(_document, nameof(IEngineeringDocument.DefaultUnitSystem), "name", new UnitSystemsConverter())),
                     new XElementSerializable(ns + "customUnitSystem",
-                        new PropertySerializableToXmlAttribute(_document, nameof(IWorksheetProperties.CustomBaseUnitSystem), "base-unit-system", new UnitSystemsConverter()),
+                        new PropertySerializableToXmlAttribute(_document, nameof(IEngineeringDocument.CustomBaseUnitSystem), "base-unit-system", new UnitSystemsConverter()),
                         new UnitSystemCustomized(_document, "baseUnits", ns.NamespaceName),
                         new UnitSystemCustomized(_document, "derivedUnits", ns.NamespaceName)))
             };

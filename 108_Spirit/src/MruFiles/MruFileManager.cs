@@ -94,6 +94,21 @@ namespace Spirit.MruFiles
     /// </summary>
     public int MaxNumberOfPinnedItems = Math.Min(ItemsToDisplay, Math.Min(TemplatesToDisplay, MixedDocumentsToDisplay));
 
+    /// <summary>
+    /// The recent-file commands key their limited functionalities by extension (".mctx"): an
+    /// entry's path matches the key of its extension, in any letter case.
+    /// </summary>
+    public static readonly IEqualityComparer<object> ExtensionComparer = new FileExtensionComparer();
+
+    private sealed class FileExtensionComparer : IEqualityComparer<object>
+    {
+      public new bool Equals(object x, object y) => StringComparer.OrdinalIgnoreCase.Equals(Extension(x), Extension(y));
+
+      public int GetHashCode(object obj) => StringComparer.OrdinalIgnoreCase.GetHashCode(Extension(obj));
+
+      private static string Extension(object pathOrExtension) => Path.GetExtension(pathOrExtension as string) ?? string.Empty;
+    }
+
     private IMruFilePersistanceManager userConfigPersistance;
 
     public MruFileManager()

@@ -91,6 +91,8 @@ namespace Valbeza.Controls
 
             _viewModel.Changed += (sender, args) => IsDirty = true;
             _viewModel.SetCopyWhiteboardItemsDelegate(CopyWhiteboardItems);
+            // Whether included worksheets are cached is set on the document; its regions inherit it.
+            CommandBindings.Add(new CommandBinding(WorksheetCommands.ToggleCacheWorksheet, (s, e) => CacheWorksheet = !CacheWorksheet));
         }
 
         #region Events
@@ -502,6 +504,12 @@ namespace Valbeza.Controls
             }
         }
 
+        public UnitSystems CustomBaseUnitSystem
+        {
+            get => _model.CustomBaseUnitSystem;
+            set => _model.CustomBaseUnitSystem = value;
+        }
+
         public List<UnitDescriptor> CustomBaseUnitDescriptors
         {
             get => _model.CustomBaseUnitDescriptors;
@@ -656,6 +664,7 @@ namespace Valbeza.Controls
                 _lastSavedDate = DateTime.Now;
                 _isNew = false;
                 IsDocumentATemplate = false;
+                wasRenamed = FilePath != fileName;
                 FilePath = fileName;
                 DocumentName = System.IO.Path.GetFileName(fileName);
                 IsDirty = false;
@@ -727,6 +736,7 @@ namespace Valbeza.Controls
                 PackageSerializable.GetApplicationPropertiesSerializer(PackageOpsProvider, _serializationHelper).Write(package);
                 PackageSerializable.GetCalculationSettingsSerializable(this).Write(package);
                 PackageSerializable.GetPresentationSettingsSerializable(this).Write(package);
+                new IntegrationDataSerializer(this, _worksheet).Write(package);
                 new ResultDataSerializer(PackageOpsProvider).Write(package, true);
             }
         }
@@ -799,6 +809,12 @@ namespace Valbeza.Controls
                         }
                     }
                     PackageSerializable.GetCalculationSettingsSerializable(this).Read(package);
+                    // A custom unit system's base system and units are read after its name: they
+                    // reach the engine now.
+                    if (DefaultUnitSystem == UnitSystems.Custom)
+                    {
+                        _model.HandleCustomBaseDerivedUnitsSystemChanged();
+                    }
                     PackageSerializable.GetPresentationSettingsSerializable(this).Read(package);
                     _viewModel.ApplyWorksheetData(_worksheetData);
                     if (_worksheetData.TextStyles != null && _model.TextStylesManager != null)
@@ -818,6 +834,12 @@ namespace Valbeza.Controls
                     var footers = new footersContainerRegionCollectionSerializer();
                     ReadSection(fileName, PackageOpsProvider.GetSinglePartByContentType(package, PackageOperationsProvider.FootersContainerType),
                         _viewModel.Footer, footers, errors, _viewModel.FirstPageFooter, () => footers.ContainerWrapper.Container?.firstPageFooter?.regions);
+                    // The input/output tags and aliases name the regions read above by their ids;
+                    // tagging them as read is no step to undo.
+                    using (new CommandScope("Read Input/Output Tags", false))
+                    {
+                        new IntegrationDataSerializer(this, _worksheet).Read(package);
+                    }
                     new ResultDataSerializer(PackageOpsProvider).Read(package);
                 }
                 _viewModel.IsSavedWorksheet = true;
