@@ -22,7 +22,8 @@ namespace Valbeza.Controls.Worksheet
     /// worksheet commands (<see cref="WorksheetCommands"/>). The host (the engineering document)
     /// holds one and hands it out as its <see cref="IWorksheetProperties"/>.
     /// </summary>
-    public class WorksheetControl : UserControl, IWorksheetControl, IWorksheetProperties, IWorksheetPageLayoutSize, IDisposable, INotifyPropertyChanged
+    public class WorksheetControl : UserControl, IWorksheetControl, IWorksheetPropertiesSource, IWorksheetPageLayoutSize, IDisposable, INotifyPropertyChanged,
+        Valbeza.Controls.Core.IORegions.IIORegionContainer
     {
         private static readonly Type _typeOfThis = typeof(WorksheetControl);
 
@@ -157,6 +158,9 @@ namespace Valbeza.Controls.Worksheet
             });
             _viewModel = new WorksheetViewModel(_model, Resources, _model.TextStylesManager);
             DataContext = _viewModel;
+            // The regions read the worksheet's properties from this control.
+            _viewModel.PropertyChanged += (s, e) => PropertyChanged?.Invoke(this, e);
+            WorksheetPropertiesManager.SetOrRemoveWorksheetPropertiesSource(this, true);
             // The regions inherit the worksheet's number and matrix formats.
             SetValue(AttachedProperties.DisplayNumberFormatProperty, _viewModel.DisplayNumberFormat);
             SetValue(AttachedProperties.ResultMatrixFormatProperty, _viewModel.ResultMatrixFormat);
@@ -172,6 +176,12 @@ namespace Valbeza.Controls.Worksheet
 
             // The view model's bindings carry the worksheet, editing and equation commands.
             CommandBindings.AddRange(_viewModel.CommandBindings);
+            // The worksheet's spell-check flag; its spell-check regions then take it again.
+            CommandBindings.Add(new System.Windows.Input.CommandBinding(WorksheetCommands.ToggleSpellCheckEnabledCommand, (s, e) =>
+            {
+                SetValue(SpellCheck.IsEnabledProperty, !SpellCheckEnabled);
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SpellCheckEnabled)));
+            }));
             WorksheetBehavior.SetUIEventsHandler(this, _viewModel);
         }
 
@@ -215,7 +225,17 @@ namespace Valbeza.Controls.Worksheet
 
         public ITextStylesManager TextStylesManager => _model.TextStylesManager;
 
-        public Valbeza.Controls.Core.IORegions.IIORegionManager InputOutputRegionManager => _model.InputOutputRegionManager;
+        public Valbeza.Controls.Core.IORegions.IIORegionManager InputOutputRegionManager
+        {
+            get => _model.InputOutputRegionManager;
+            set => _model.InputOutputRegionManager = value;
+        }
+
+        /// <summary>
+        /// The worksheet's items that are input/output regions or hold them (the tags and aliases
+        /// are saved and read for these).
+        /// </summary>
+        public IEnumerable<Valbeza.Controls.Core.IORegions.IIORegionBase> IORegions => WorksheetItems.OfType<Valbeza.Controls.Core.IORegions.IIORegionBase>();
 
         public List<UnitDescriptor> CustomBaseUnitDescriptors
         {
@@ -266,13 +286,9 @@ namespace Valbeza.Controls.Worksheet
         }
 
         /// <summary>
-        /// The view model's property changes (IsHeaderActive, IsFooterActive, ...).
+        /// The view model's property changes (IsHeaderActive, IsFooterActive, ...), sent by the worksheet.
         /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged
-        {
-            add => _viewModel.PropertyChanged += value;
-            remove => _viewModel.PropertyChanged -= value;
-        }
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public IDictionary<IdLabels, ExtendedFont> LabeledIdFormat => _viewModel.LabeledIdFormat;
 
@@ -316,6 +332,10 @@ namespace Valbeza.Controls.Worksheet
         public bool CanToggleInputRegion() => _viewModel.CanToggleRegionsAsInput();
 
         public bool CanToggleOutputRegion() => _viewModel.CanToggleRegionsAsOutput();
+
+        public void ToggleInputRegion() => _viewModel.ToggleInputRegions();
+
+        public void ToggleOutputRegion() => _viewModel.ToggleOutputRegions();
 
         public void PrePrintUpdateWorksheetLayout(PageIndexRange pageRange)
         {
@@ -367,6 +387,7 @@ namespace Valbeza.Controls.Worksheet
         public void Dispose()
         {
             WorksheetBehavior.SetUIEventsHandler(this, null);
+            WorksheetPropertiesManager.SetOrRemoveWorksheetPropertiesSource(this, false);
             _viewModel.Dispose();
             _model.Dispose();
         }

@@ -1,6 +1,7 @@
 using DevComponents.WpfRibbon;
 using Valbeza.Calculation;
 using Valbeza.Calculation.Core;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
@@ -212,6 +213,11 @@ namespace Valbeza.Controls.Worksheet
             // The parameter is unboxed directly to bool. A null or non-bool parameter throws.
             CreateCommandBinding(WorksheetCommands.ToggleAutoCalculation, (param) => HandleToggleAutoCalculation((bool)param));
             CreateCommandBinding(WorksheetCommands.ToggleCalculationsEnabled, (param) => IsCalculationsEnabled = (bool)param);
+            // The parameter is the CalculationOptions property to flip; only the options the command
+            // keys to a functionality are flipped. The model hands the new value to the engine.
+            CreateCommandBinding(WorksheetCommands.ToggleCalculationOptionsCommand, (param) => ToggleCalculationOption((DependencyProperty)param),
+                (param) => ((Valbeza.Wpf.RoutedUICommandWithFunctionalityParameterKey)WorksheetCommands.ToggleCalculationOptionsCommand).TryGetFunctionalityKey(param, out _));
+            CreateCommandBinding(WorksheetCommands.ToggleBinOctHexModeCalculationOptionCommand, (param) => ToggleBinOctHexMode());
             CreateCommandBinding(WorksheetCommands.RemoveAnnotations, (param) => HandleRemoveAnnotations(), (param) => RemoveAnnotationsCanExecute());
             
             // The Dimension argument selects the axis along which overlapping items are pushed
@@ -231,6 +237,7 @@ namespace Valbeza.Controls.Worksheet
             CreateCommandBinding(RichTextBase.AddToDictionaryCommand, (param) => HandleAddToDictionary(), (param) => CanAddToDictionary());
 
             CreateCommandBinding(RichTextBase.TextStyleCreateFromCommand, (param) => HandleCreateStyleFrom(), (param) => CanCreateStyleFrom());
+            CreateCommandBinding(RichTextBase.SetCurrentProofingLanguageCommand, (param) => HandleSetCurrentProofingLanguage((CultureInfo)param), (param) => param is CultureInfo);
             
             // Bookmark tag commands are bound on RegionCommands, so they act through this view
             // model rather than on each region.
@@ -243,6 +250,22 @@ namespace Valbeza.Controls.Worksheet
             CreateCommandBinding(WorksheetCommands.EditFooter, (param) => ToggleFooterActivation());
             CreateCommandBinding(WorksheetCommands.LaunchHeaderAndFooterOptionsDialogCommand,
                 (param) => HeaderFooterOptionsDialog.ShowHeaderFooterOptionsDialog(Application.Current?.MainWindow, this));
+        }
+
+        /// <summary>
+        /// Flips the document's calculation option (a bool property of its CalculationOptions),
+        /// which is saved with the worksheet.
+        /// </summary>
+        private void ToggleCalculationOption(DependencyProperty option)
+        {
+            _model.DocCalculationOptions.SetValue(option, !(bool)_model.DocCalculationOptions.GetValue(option));
+            FireChanged();
+        }
+
+        private void ToggleBinOctHexMode()
+        {
+            _model.DocCalculationOptions.BinOctHexMode = !_model.DocCalculationOptions.BinOctHexMode;
+            FireChanged();
         }
 
         /// <summary>

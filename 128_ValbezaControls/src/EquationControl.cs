@@ -162,6 +162,9 @@ namespace Valbeza.Controls
             Content = _region;
             DataContext = this;
             BindCommands();
+            // An input control in the math raises ContentChanged when its script has computed a new
+            // value: the region gives it to the engine.
+            AddHandler(CommonRoutedEvents.ContentChangedEvent, new RoutedEventHandler((s, e) => Commit()));
             _region.Loaded += (s, e) => ShowMath();
             ShowMath();
         }
@@ -218,6 +221,30 @@ namespace Valbeza.Controls
             Bind(EquationCommands.TransformCharacter, TransformCharacter);
             Bind(EquationCommands.ToggleSubscript, () => Navigate(_model.ToggleSubscript));
             Bind(EquationCommands.Commit, Commit);
+            // A line break changes how the math is drawn, not the math: the result stays.
+            Bind(EquationCommands.SwitchLineBreak, () =>
+            {
+                if (_model.SwitchLineBreak())
+                    ShowMath();
+            }, () => !IsReadonly);
+            // Bold, italic and underline of the math are the region's math format.
+            Bind(EditingCommands.ToggleBold, () => MathFormat.IsBold = MathFormat.IsBold != true);
+            Bind(EditingCommands.ToggleItalic, () => MathFormat.IsItalic = MathFormat.IsItalic != true);
+            Bind(EditingCommands.ToggleUnderline, () => MathFormat.IsUnderline = MathFormat.IsUnderline != true);
+            // So are clear format, the size steps and the colours (ribbon, automation); each is undoable.
+            Bind(MathFormat.ClearMathFormatCommand, () => MathFormat.ClearFormat());
+            Bind(MathFormat.IncreaseFontSizeCommand, () => MathFormat.IncreaseFontSize());
+            Bind(MathFormat.DecreaseFontSizeCommand, () => MathFormat.DecreaseFontSize());
+            CommandBindings.Add(new CommandBinding(MathFormat.ChangeFontColorCommand, (s, e) =>
+            {
+                MathFormat.ChangeFontColor((Color)e.Parameter);
+                e.Handled = true;
+            }));
+            CommandBindings.Add(new CommandBinding(MathFormat.ChangeHighlightColorCommand, (s, e) =>
+            {
+                MathFormat.ChangeHighlightColor((Color?)e.Parameter);
+                e.Handled = true;
+            }));
             CommandBindings.Add(new CommandBinding(EquationCommands.SetIdLabel, (s, e) =>
             {
                 _model.SetIdLabel(e.Parameter as IdLabels?);

@@ -555,6 +555,37 @@ namespace Valbeza.Controls
 
         #endregion
 
+        #region Line breaks
+
+        /// <summary>
+        /// Switches the line break at the binary operator at the caret (the one it scopes, else
+        /// the innermost that holds it); false when no such operator holds the caret. The math
+        /// itself stays as it is.
+        /// </summary>
+        public bool SwitchLineBreak()
+        {
+            var node = Current;
+            while (node != null && !IsInlineBinary(node))
+            {
+                node = node.Parent;
+            }
+            if (node == null)
+            {
+                return false;
+            }
+            node.HasLineBreak = !node.HasLineBreak;
+            return true;
+        }
+
+        /// <summary>
+        /// The binary operators the equation draws between their operands (+, -, ·, comparisons,
+        /// logic...): not a definition, a division or an operator with an operand slot.
+        /// </summary>
+        private static bool IsInlineBinary(MathNode node) => node.Descriptor.ChildCount == 2 && node.OperatorSymbol.HasValue
+            && node.DescriptorName != Definition && node.DescriptorName != "DIVISION" && !OperandSlots.ContainsKey(node.DescriptorName);
+
+        #endregion
+
         #region Navigating
 
         /// <summary>

@@ -45,5 +45,7 @@ namespace Calculation.Tests
         public void FireSystemVariableUpdated(string name, object value) => SystemVariableUpdated?.Invoke(name, value);
         public void FireWaitForCalculationIdle(int seconds) => WaitForCalculationIdle?.Invoke(seconds, DispatcherPriority.Background);
         public void FireContextUnloaded() => ContextUnloaded?.Invoke();
+        public void FireUnitSystemUpdated(UnitSystems unitSystem) => UnitSystemUpdated?.Invoke(unitSystem, null, null);
+        public object FireGetEngineOption(string name) => GetEngineOption?.Invoke(name);
     }
 }

@@ -354,6 +354,11 @@ namespace Valbeza.Controls.Plots.View
 		protected virtual void BindCommands()
 		{
 			CommandBindings.Add(new CommandBinding(ActivateCommand, (s, e) => Activate(true)));
+			CommandBindings.Add(new CommandBinding(RegionCommands.ChangePlotBackgroundCommand, (s, e) => PlotBackgroundType = (BackgroundTypeE)e.Parameter,
+				(s, e) => e.CanExecute = e.Parameter is BackgroundTypeE));
+			// The parameter, when given, is whether the axis expressions show now (one value for a
+			// whole selection); they then show the other way.
+			CommandBindings.Add(new CommandBinding(RegionCommands.ShowAxisExpressionsCommand, (s, e) => ShowAxisExpressions = !(e.Parameter as bool? ?? ShowAxisExpressions)));
 		}
 
 		#endregion

@@ -248,7 +248,9 @@ namespace Valbeza.Controls.Internal
             {
                 if (descriptor.ChildCount == 2)
                 {
-                    return Factory.CreateInlineBinaryNode(descriptor.OperatorSymbol.Value, descriptor.OperatorSymbolMargin);
+                    // A line break puts the operator and the second operand on a new line.
+                    return node.HasLineBreak ? Factory.CreateBiLinearBinaryNode(node)
+                        : Factory.CreateInlineBinaryNode(descriptor.OperatorSymbol.Value, descriptor.OperatorSymbolMargin);
                 }
                 if (descriptor.ChildCount == 1)
                 {

@@ -91,6 +91,12 @@ namespace Valbeza.EquationEditor.Tree
         /// </summary>
         public bool IsAlternateFormPairNary { get; set; }
 
+        /// <summary>
+        /// For a binary operator drawn between its operands: the line breaks before the operator,
+        /// which starts the next line with the second operand.
+        /// </summary>
+        public bool HasLineBreak { get; set; }
+
         public char? OperatorSymbol => Descriptor.OperatorSymbol;
 
         public SymbolMargin OperatorSymbolMargin => Descriptor.OperatorSymbolMargin;
@@ -142,7 +148,8 @@ namespace Valbeza.EquationEditor.Tree
                 Columns = Columns,
                 Tag = Tag,
                 InputControlData = InputControlData,
-                IsAlternateFormPairNary = IsAlternateFormPairNary
+                IsAlternateFormPairNary = IsAlternateFormPairNary,
+                HasLineBreak = HasLineBreak
             };
             return copy;
         }

@@ -103,6 +103,8 @@ namespace Valbeza.Controls.Plots.Contour.View
             _model.TraceRemoved += trace => FireCalculatableContainerCalculatableRemoved(trace);
             _model.ModelChanged += UpdateLines;
             _zEquationsList.RequestAddEquation += (index, previous) => _model.AddNewEquation(index, previous);
+            _zEquationsList.EquationRemoved += (equation, index, previous, direction) => _model.RemoveEquation(equation, index, previous, direction);
+            _model.EquationRemoved += (index, previous, direction) => _zEquationsList.RemoveItemAt(index, previous, direction);
 
             _contours.ItemsSource = _lines;
             _graph.Children.Add(_contours);
@@ -195,6 +197,10 @@ namespace Valbeza.Controls.Plots.Contour.View
             CommandBindings.Add(new CommandBinding(ChangeTraceLineCommand,
                 (s, e) => Change("Change trace line", () => _traceLineStyle, v => { _traceLineStyle = v; UpdateLines(); },
                     e.Parameter is LineStyle style ? style : (LineStyle)Enum.Parse(typeof(LineStyle), e.Parameter.ToString()))));
+            CommandBindings.Add(new CommandBinding(addRowCommand, (s, e) => EquationCommands.InsertRow.Execute(null, _zEquationsList),
+                (s, e) => e.CanExecute = _zEquationsList.IsLogicalFocusWithin()));
+            CommandBindings.Add(new CommandBinding(DeleteTraceCommand, (s, e) => _zEquationsList.RequestRemoveItem(_zEquationsList.SelectedItem, Direction.Reverse),
+                (s, e) => e.CanExecute = _zEquationsList.IsLogicalFocusWithin()));
         }
 
         private static void Change<T>(string name, Func<T> get, Action<T> set, T value)
