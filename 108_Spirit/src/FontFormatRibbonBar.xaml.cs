@@ -1,6 +1,7 @@
 using DevComponents.WpfRibbon;
 using Valbeza;
 using Valbeza.Controls.Core;
+using Valbeza.Core;
 using Valbeza.Controls.Text;
 using System;
 using System.Collections.Generic;
@@ -9,6 +10,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Documents;
 using System.Windows.Markup;
 using System.Windows.Media;
 
@@ -178,10 +180,35 @@ namespace Spirit
         public FontFormatRibbonBar()
         {
             InitializeComponent();
+            RibbonTarget.OnColorPicked(FontColorPicker, brush => SetFocusedTextFormat(TextElement.ForegroundProperty, brush));
+            RibbonTarget.OnColorPicked(HighlightColorPicker, brush => SetFocusedTextFormat(TextElement.BackgroundProperty, brush));
+        }
+
+        /// <summary>
+        /// The font size (in dips) of the focused text's selection; the size box is bound to it.
+        /// </summary>
+        public double? FocusedFontSize
+        {
+            get => (RibbonTarget.FocusedElement(this) as ICurrentTextFormatProperty)?.CurrentTextFormat?.FontSize;
+            set
+            {
+                if (value != null)
+                    SetFocusedTextFormat(TextElement.FontSizeProperty, value.Value);
+            }
+        }
+
+        /// <summary>
+        /// Sets the format property on the focused text (its selection, or all of it with none).
+        /// </summary>
+        private void SetFocusedTextFormat(DependencyProperty property, object value)
+        {
+            (RibbonTarget.FocusedElement(this) as ITextFormatOwner)?.SetTextFormatPropertyValue(property, value, false);
         }
 
         private void ChangeFontSize(DelegateFunction1<double, double> impl)
         {
+            // The box first reads the focused text's size, which the step starts from.
+            fontSizeDropDown.GetBindingExpression(TagProperty)?.UpdateTarget();
             double fontSize;
             // Text is parsed with the invariant culture, so only '.' counts as the decimal
             // separator.

@@ -8,7 +8,8 @@ namespace Spirit
 {
     /// <summary>
     /// The function browser: the functions of <see cref="Functions"/> (a descriptor table, whose
-    /// entries are name / <see cref="VisualFunctionDescriptor"/> pairs) as a tree grouped by their
+    /// entries are name / <see cref="VisualFunctionDescriptor"/> pairs; by default the built-in
+    /// functions, <see cref="VisualFunctionDescriptorTable.Default"/>) as a tree grouped by their
     /// first category. The grouped view is the resource <see cref="FunctionViewByCategory"/>;
     /// choosing a function runs its command (inserting it).
     /// </summary>
@@ -26,7 +27,7 @@ namespace Spirit
         {
             _view.GroupDescriptions.Add(new PropertyGroupDescription("Value.Categories[0]"));
             Resources.Add(FunctionViewByCategory, _view);
-            Functions = new VisualDescriptorTableBase();
+            Functions = VisualFunctionDescriptorTable.Default;
 
             var functionTemplate = new DataTemplate();
             var text = new FrameworkElementFactory(typeof(TextBlock));

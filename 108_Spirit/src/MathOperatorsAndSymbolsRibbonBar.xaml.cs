@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -14,6 +15,11 @@ namespace Spirit
         public MathOperatorsAndSymbolsRibbonBar()
         {
             InitializeComponent();
+            // The symbols are the Greek letters (those Ctrl+G makes of Latin ones), each inserted
+            // as an identifier.
+            operatorsAndSymbolsSymbols.ItemsSource = "αβγδεζηθικλμνξοπρστυφχψωΑΒΓΔΕΖΗΘΙΚΛΜΝΞΟΠΡΣΤΥΦΧΨΩ"
+                .Select(letter => new KeyValuePair<string, SymbolDescriptor>(letter.ToString(), new VisualIdDescriptor { SymbolicRepresentation = letter.ToString() }))
+                .ToList();
         }
 
         /// <summary>

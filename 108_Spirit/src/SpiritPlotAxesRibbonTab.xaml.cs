@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using DevComponents.WpfRibbon;
 using Valbeza.Controls;
+using Valbeza.Controls.Plots;
 
 namespace Spirit
 {
@@ -17,6 +18,7 @@ namespace Spirit
         public PlotAxesRibbonBar()
         {
             InitializeComponent();
+            RibbonTarget.OnColorPicked(GridLineColorPicker, brush => PlotControl.ChangeGridLineColor.Execute(brush, GridLineColorPicker));
         }
     }
 }

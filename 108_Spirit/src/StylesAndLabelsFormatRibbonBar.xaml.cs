@@ -2,6 +2,8 @@ using System;
 using System.Windows.Input;
 using DevComponents.WpfRibbon;
 using System.Windows.Controls;
+using Valbeza.Controls;
+using Valbeza.Controls.Core;
 
 namespace Spirit
 {
@@ -13,6 +15,13 @@ namespace Spirit
         public StylesAndLabelsFormatRibbonBar()
         {
             InitializeComponent();
+            RibbonTarget.OnColorPicked(LabelFontColorPicker, brush => MathFormat.ChangeFontColorCommand.Execute(brush.Color, LabelFontColorPicker));
+        }
+
+        private void OnSelectionChangedLabelSelection(object sender, SelectionChangedEventArgs e)
+        {
+            if (LabelSelectionComboBox.SelectedItem is IdLabels label)
+                EquationCommands.SetIdLabel.Execute(label, LabelSelectionComboBox);
         }
         
         // Everytime a list item is selected the keyboard should lose focus to ensure shortcut keys work.

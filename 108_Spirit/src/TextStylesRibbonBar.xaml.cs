@@ -102,7 +102,8 @@ namespace Spirit
 		/// <param name="e"></param>
 		private void StyleButtonOnContextMenuOpening(object sender, ContextMenuEventArgs e)
     {
-			var button = (ButtonEx)sender;
+			// The gallery's buttons are drop-down buttons; only their data and context menu are read.
+			var button = (FrameworkElement)sender;
 
 			if (button.DataContext is TextStyleData deletedStyle)
 			{

@@ -1,5 +1,6 @@
 using Valbeza.Calculation;
 using Valbeza.Controls;
+using Valbeza.Controls.Core;
 using DevComponents.WpfRibbon;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -51,11 +52,80 @@ namespace Spirit {
 		public MCADRibbonBar() {
 			InitializeComponent();
 		}
+
+		/// <summary>
+		/// The active worksheet shows its input/output designation or not (its regions inherit it).
+		/// </summary>
+		private void ToggleInputOutputDesignation(object sender, System.Windows.RoutedEventArgs e) {
+			if ((System.Windows.Window.GetWindow(this) as SpiritMainWindow)?.ActiveDocument is EngineeringDocument document)
+				document.Worksheet.ShowInputOutputDesignation = !document.Worksheet.ShowInputOutputDesignation;
+		}
 	}
 	public partial class NumberFormatRibbonBar : RibbonBar {
 		public NumberFormatRibbonBar() {
 			InitializeComponent();
 			this.Loaded += NumberFormatRibbonBarLoaded;
+			AddFieldItems(numberStyle, NumberFormatPropertyNames.NumberStyle, System.Enum.GetValues(typeof(NumberFormat.NumberStyles)));
+			AddFieldItems(radixStyle, NumberFormatPropertyNames.RadixStyle, System.Enum.GetValues(typeof(NumberFormat.RadixStyles)));
+			AddFieldItems(displayPrecision, NumberFormatPropertyNames.DecimalPlaces, System.Linq.Enumerable.Range(0, 16));
+			AddFieldItems(complexStyle, NumberFormatPropertyNames.ComplexStyle, System.Enum.GetValues(typeof(NumberFormat.ComplexStyles)));
+			SetFieldOnChange(ComplexThresholdUpDown, NumberFormatPropertyNames.ComplexThreshold);
+			SetFieldOnChange(ZeroThresholdUpDown, NumberFormatPropertyNames.ZeroThreshold);
+			SetFieldOnChange(ExponentialThresholdUpDown, NumberFormatPropertyNames.ExponentialThreshold);
+		}
+
+		/// <summary>
+		/// The parameter of SetNumberFormatFieldCommand: the field and its value. The format given
+		/// only names the field's type; each region the command reaches sets its own format.
+		/// </summary>
+		private static SetPropertyValueCommandParameter FieldValue(string field, object value) {
+			return new SetPropertyValueCommandParameter(new NumberFormat(), field, value);
+		}
+
+		/// <summary>
+		/// One item per value of the field; choosing one sets the field of the focused region's
+		/// number format.
+		/// </summary>
+		private static void AddFieldItems(DropDownSelector selector, string field, System.Collections.IEnumerable values) {
+			foreach (var value in values)
+				selector.Items.Add(new DropDownSelectorItem {
+					Header = value.ToString(),
+					Value = value,
+					Command = EquationCommands.SetNumberFormatFieldCommand,
+					CommandParameter = FieldValue(field, value),
+				});
+		}
+
+		private void SetFieldOnChange(Controls.CustomNumericUpDown.CustomNumericUpDown upDown, string field) {
+			System.ComponentModel.DependencyPropertyDescriptor.FromProperty(Controls.CustomNumericUpDown.CustomNumericUpDown.ValueProperty, upDown.GetType())
+				.AddValueChanged(upDown, (sender, args) => SetField(field, (int?)upDown.Value));
+		}
+
+		private void SetField(string field, object value) {
+			EquationCommands.SetNumberFormatFieldCommand.Execute(FieldValue(field, value), this);
+		}
+
+		private NumberFormat FocusedNumberFormat => (RibbonTarget.FocusedElement(this) as ICurrentNumberFormatProperty)?.CurrentNumberFormat;
+
+		private void MoreDecimalPlaces(object sender, System.Windows.RoutedEventArgs e) {
+			StepDecimalPlaces(1);
+		}
+
+		private void LessDecimalPlaces(object sender, System.Windows.RoutedEventArgs e) {
+			StepDecimalPlaces(-1);
+		}
+
+		/// <summary>
+		/// The focused region's decimal places, one more or one fewer (none below zero).
+		/// </summary>
+		private void StepDecimalPlaces(int step) {
+			if (FocusedNumberFormat?.DecimalPlaces is int places)
+				SetField(NumberFormatPropertyNames.DecimalPlaces, (int?)System.Math.Max(0, places + step));
+		}
+
+		private void ToggleTrailingZeros(object sender, System.Windows.RoutedEventArgs e) {
+			if (FocusedNumberFormat is NumberFormat format)
+				SetField(NumberFormatPropertyNames.ShowTrailingDecimalZeros, !format.ShowTrailingDecimalZeros);
 		}
 
 		private void NumberFormatRibbonBarLoaded(object sender, System.Windows.RoutedEventArgs e) {

@@ -4,7 +4,8 @@ namespace Valbeza.Controls
 {
     /// <summary>
     /// The operators the editor knows (the operator kinds of <see cref="DefaultDescriptorTable"/>),
-    /// keyed by canonical name, each inserted by <see cref="EquationCommands.InsertOperator"/>.
+    /// keyed by canonical name, each listed under the operators' category and inserted by
+    /// <see cref="EquationCommands.InsertOperator"/>.
     /// </summary>
     public class VisualOperatorDescriptorTable : VisualDescriptorTableBase
     {
@@ -22,7 +23,8 @@ namespace Valbeza.Controls
                 {
                     CanonicalName = descriptor.Name,
                     SymbolicRepresentation = descriptor.OperatorSExpName,
-                    ScreenRepresentation = descriptor.OperatorSymbol?.ToString()
+                    ScreenRepresentation = descriptor.OperatorSymbol?.ToString(),
+                    Categories = new[] { (string)VisualCategoriesDictionary.Instance["OperatorsCategory"] }
                 });
             }
         }

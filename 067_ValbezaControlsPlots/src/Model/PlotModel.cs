@@ -15,12 +15,12 @@ namespace Valbeza.Controls.Plots.Model
 	{
 		private readonly List<ITraceModel> _traces = new List<ITraceModel>();
 
-		public PlotModel(PlotType plotType)
+		public PlotModel(PlotType plotType, IPlotTitleModel plotTitleModel)
 		{
 			PlotType = plotType;
 			rangeAxis = new AxisModel(plotType == PlotType.Polar ? AxesType.Angular : AxesType.X, plotType);
 			PrimaryResultAxis = new AxisModel(AxesType.Y, plotType);
-			PlotTitleModel = new PlotTitleModel { TitleType = PlotTitleType.Plot };
+			PlotTitleModel = plotTitleModel;
 			PlotLegendModel = new PlotLegendModel(plotType);
 		}
 

@@ -203,7 +203,7 @@ namespace Valbeza.Controls.Mathboard
 			if( this != e.Source )
 				return;
 
-			RoutedUICommand cmd = e.Command as RoutedUICommand;
+			RoutedCommand cmd = e.Command as RoutedCommand;
 			if( cmd == null )
 				return;
 
@@ -224,7 +224,7 @@ namespace Valbeza.Controls.Mathboard
 			if( this != e.Source )
 				return;
 
-			RoutedUICommand cmd = e.Command as RoutedUICommand;
+			RoutedCommand cmd = e.Command as RoutedCommand;
 			if( cmd == null )
 				return;
 

@@ -3344,7 +3344,7 @@ namespace Valbeza.Controls.Text
                 return;
             using (new CommandScope(e.Command.ToString()))
             {
-                DispatchCommandToItems(e.Command as RoutedUICommand,
+                DispatchCommandToItems(e.Command as RoutedCommand,
                                        e.Parameter,
                                        e.Command == EquationCommands.ClearResultFormat
                                            ? PropertiesForUpdate.ClearNumberFormat
@@ -3358,7 +3358,7 @@ namespace Valbeza.Controls.Text
                 return;
             using (new CommandScope(e.Command.ToString()))
             {
-                DispatchCommandToItems(e.Command as RoutedUICommand,
+                DispatchCommandToItems(e.Command as RoutedCommand,
                                        e.Parameter,
                                        PropertiesForUpdate.MatrixFormat);
             }
