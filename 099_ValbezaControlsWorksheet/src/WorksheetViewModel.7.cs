@@ -16,6 +16,7 @@ using Valbeza.Controls.Include;
 using Valbeza.Controls.Plots;
 using Valbeza.Controls.Text;
 using Valbeza.Controls.Whiteboard;
+using Valbeza.Wpf;
 using Size = System.Windows.Size;
 
 namespace Valbeza.Controls.Worksheet
@@ -243,6 +244,16 @@ namespace Valbeza.Controls.Worksheet
             // model rather than on each region.
             CreateCommandBinding(RegionCommands.TagCommand, (param) => HandleBookmarkTag(), (param) => CanBookmarkTag());
             CreateCommandBinding(RegionCommands.RemoveTagCommand, (param) => HandleRemoveBookmarkTag(), (param) => CanRemoveBookmarkTag());
+
+            // Plot and format commands raised at the worksheet (several regions selected, or the
+            // automation) go to the active region or to the selected ones.
+            CreateRegionCommandBinding(RegionCommands.ChangePlotBackgroundCommand, PropertiesForUpdate.PlotBackgroundType);
+            CreateRegionCommandBinding(RegionCommands.ShowAxisExpressionsCommand, PropertiesForUpdate.PlotShowAxisExpressions);
+            CreateRegionCommandBinding(EquationCommands.SetNumberFormatFieldCommand, PropertiesForUpdate.NumberFormat);
+            CreateRegionCommandBinding(EquationCommands.SetMatrixFormatFieldCommand, PropertiesForUpdate.MatrixFormat);
+            foreach (var mathFormatCommand in new[] { MathFormat.ClearMathFormatCommand, MathFormat.ChangeFontColorCommand,
+                         MathFormat.ChangeHighlightColorCommand, MathFormat.IncreaseFontSizeCommand, MathFormat.DecreaseFontSizeCommand })
+                CreateRegionCommandBinding(mathFormatCommand, PropertiesForUpdate.None);
             
             // Header and footer editing are toggles with no can-execute check. Running the same
             // command again returns to the main content.
@@ -250,6 +261,27 @@ namespace Valbeza.Controls.Worksheet
             CreateCommandBinding(WorksheetCommands.EditFooter, (param) => ToggleFooterActivation());
             CreateCommandBinding(WorksheetCommands.LaunchHeaderAndFooterOptionsDialogCommand,
                 (param) => HeaderFooterOptionsDialog.ShowHeaderFooterOptionsDialog(Application.Current?.MainWindow, this));
+        }
+
+        /// <summary>
+        /// A command raised at the worksheet and not from within a region (with several regions
+        /// selected the focus is on the pages; the automation targets the worksheet) goes to the
+        /// active region, else to the selected regions through their collection, which then reads
+        /// back the shared value named by propertyForUpdate. What a region raises, or sends back up
+        /// unhandled, is left alone.
+        /// </summary>
+        private void CreateRegionCommandBinding(RoutedCommand command, PropertiesForUpdate propertyForUpdate)
+        {
+            CommandBindings.Add(new CommandBinding(command, (s, e) =>
+            {
+                if (ActiveDescendant != null)
+                    command.Execute(e.Parameter, ActiveDescendant as IInputElement);
+                else
+                    new RegionCollectionWithProperty(SelectedDescendants).DispatchCommand(command, e.Parameter, propertyForUpdate);
+            }, (s, e) => e.CanExecute = (e.Source as DependencyObject)?.TryFindAncestorIncludingSelf<IWhiteboardItem>() == null
+                && (ActiveDescendant != null
+                    ? command.CanExecute(e.Parameter, ActiveDescendant as IInputElement)
+                    : SelectedDescendants?.Count > 0 && new RegionCollectionWithProperty(SelectedDescendants).CanExecuteOnAnyRegion(command, e.Parameter))));
         }
 
         /// <summary>

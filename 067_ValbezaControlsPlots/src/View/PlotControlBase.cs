@@ -55,7 +55,7 @@ namespace Valbeza.Controls.Plots.View
 			DependencyProperty.Register("SelectedTracesNumOfPoints", typeof(int), _typeOfThis, new PropertyMetadata(-1));
 
 		public static readonly DependencyProperty PlotBackgroundTypeProperty =
-			DependencyProperty.Register(nameof(PlotBackgroundType), typeof(BackgroundTypeE), _typeOfThis,
+			AttachedProperties.PlotBackgroundTypeProperty.AddOwner(_typeOfThis,
 				new FrameworkPropertyMetadata(default(BackgroundTypeE), (d, e) => ((PlotControlBase)d).OnBackgroundTypeChanged((BackgroundTypeE)e.NewValue)));
 
 		public static readonly DependencyProperty ShowAxisExpressionsProperty =

@@ -821,6 +821,8 @@ namespace Valbeza.Controls.Core
                         CommandBuffer.Execute(new UndoableCommand(toggleBorderCmdInfo, toggleBorder, undoToggleBorder));
 
                         break;
+                    // The math format commands: the shared MathFormat reads its regions' formats.
+                    case PropertiesForUpdate.None:
                     case PropertiesForUpdate.All:
                         // Only the plot regions are resetting, so nothing to do here.
                         break;
