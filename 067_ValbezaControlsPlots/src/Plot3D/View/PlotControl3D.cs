@@ -296,6 +296,8 @@ namespace Valbeza.Controls.Plots.Plot3D.View
         public PlotControl3D()
         {
             ViewModel = new PlotViewModel3D();
+            // The view model's trace, surface, camera and points commands are routed by this control.
+            CommandBindings.AddRange(ViewModel.CommandBindings);
 
             ViewModel.CalculatableAdded += FireCalculatableContainerCalculatableAdded;
             ViewModel.CalculatableRemoved += FireCalculatableContainerCalculatableRemoved;
