@@ -99,13 +99,7 @@ namespace Valbeza.Controls.Plots
         {
             var scope = System.Windows.Input.FocusManager.GetFocusScope(element);
             var focused = scope == null ? null : System.Windows.Input.FocusManager.GetFocusedElement(scope) as DependencyObject;
-            while (focused != null)
-            {
-                if (ReferenceEquals(focused, element))
-                    return true;
-                focused = VisualTreeHelper.GetParent(focused) ?? LogicalTreeHelper.GetParent(focused);
-            }
-            return false;
+            return focused != null && Valbeza.Wpf.WpfUtils.Ancestors(focused, true).Any(ancestor => ReferenceEquals(ancestor, element));
         }
     }
 }

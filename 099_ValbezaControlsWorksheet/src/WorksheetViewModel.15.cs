@@ -252,8 +252,7 @@ namespace Valbeza.Controls.Worksheet
             {
                 return;
             }
-            _pageManager.RemoveItemFromAppropriatePage(item);
-            _pageManager.AddItemToAppropriatePage(item);
+            _pageManager.HandleItemSizeChanged(item, oldSize, newSize);
             if (ReferenceEquals(item, ActiveItem))
             {
                 UpdateIsInLimboProperty();
