@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DevComponents.WpfRibbon;
-using Valbeza.Controls;
 using Valbeza.Controls.Core;
 using Valbeza.Services;
 
@@ -30,7 +29,7 @@ namespace Spirit
     /// </summary>
     private void ToggleRegionBorder(object sender, RoutedEventArgs e)
     {
-      var current = ((Window.GetWindow(this) as SpiritMainWindow)?.ActiveDocument as EngineeringDocument)?.Worksheet.CurrentElement;
+      var current = (Window.GetWindow(this) as SpiritMainWindow)?.ActiveEngineeringDoc?.Worksheet.CurrentElement;
       var regions = current as IRegionCollectionWithProperty
         ?? (current is IWhiteboardItem region ? AppServiceRegistry.GetService<IRegionCollectionWithPropertyCreator>().CreateRegionCollection(new[] { region }) : null);
       regions?.DispatchCommand(ApplicationCommands.NotACommand, null, PropertiesForUpdate.RegionBorderVisibility);

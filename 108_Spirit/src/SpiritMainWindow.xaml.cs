@@ -1159,7 +1159,7 @@ namespace Spirit
             set { SetValue(ActiveDocumentProperty, value); }
         }
 
-        private EngineeringDocument ActiveEngineeringDoc => ActiveDocument as EngineeringDocument;
+        internal EngineeringDocument ActiveEngineeringDoc => ActiveDocument as EngineeringDocument;
 
         internal Zoom ZoomControl => _zoomControl;
 

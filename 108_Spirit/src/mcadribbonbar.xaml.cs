@@ -57,7 +57,7 @@ namespace Spirit {
 		/// The active worksheet shows its input/output designation or not (its regions inherit it).
 		/// </summary>
 		private void ToggleInputOutputDesignation(object sender, System.Windows.RoutedEventArgs e) {
-			if ((System.Windows.Window.GetWindow(this) as SpiritMainWindow)?.ActiveDocument is EngineeringDocument document)
+			if ((System.Windows.Window.GetWindow(this) as SpiritMainWindow)?.ActiveEngineeringDoc is EngineeringDocument document)
 				document.Worksheet.ShowInputOutputDesignation = !document.Worksheet.ShowInputOutputDesignation;
 		}
 	}

@@ -361,6 +361,18 @@ namespace Valbeza.Controls.Plots.View
 			CommandBindings.Add(new CommandBinding(RegionCommands.ShowAxisExpressionsCommand, (s, e) => ShowAxisExpressions = !(e.Parameter as bool? ?? ShowAxisExpressions)));
 		}
 
+		/// <summary>
+		/// A trace is added to or deleted from the expression list that holds the focus (none: the
+		/// commands are disabled).
+		/// </summary>
+		protected void BindTraceRowCommands(Func<EquationList> focusedList)
+		{
+			CommandBindings.Add(new CommandBinding(addRowCommand, (s, e) => EquationCommands.InsertRow.Execute(null, focusedList()),
+				(s, e) => e.CanExecute = focusedList() != null));
+			CommandBindings.Add(new CommandBinding(DeleteTraceCommand, (s, e) => focusedList().RequestRemoveItem(focusedList().SelectedItem, Direction.Reverse),
+				(s, e) => e.CanExecute = focusedList() != null));
+		}
+
 		#endregion
 
 		#region IWhiteboardItem

@@ -176,7 +176,16 @@ namespace Hex
             if (!m_method.Name.StartsWith("mc_")) return base.Apply(args);
             object r;
             if (args.Length == ps.Length && Array.TrueForAll(ps, p => p.ParameterType == typeof(object)) && !((r = Rl.Invoke(m_method, args)) is Function)) return r;
-            return ((Function)Rl.Invoke(m_method, Array.ConvertAll(ps, p => m_mods.Hidden(p, ps[0])))).Apply(args);
+            return WithHiddenValues().Apply(args);
+        }
+
+        /// <summary>
+        /// The function an mc_ method gives for the worksheet's hidden values.
+        /// </summary>
+        Function WithHiddenValues()
+        {
+            ParameterInfo[] ps = m_method.GetParameters();
+            return (Function)Rl.Invoke(m_method, Array.ConvertAll(ps, p => m_mods.Hidden(p, ps[0])));
         }
 
         public override object InvokeVec(object[] args) { return Rl.Invoke(m_method, args); }
@@ -187,9 +196,8 @@ namespace Hex
         /// </summary>
         public override object VecApply(object[] args)
         {
-            ParameterInfo[] ps = m_method.GetParameters();
             if (!m_method.Name.StartsWith("mc_")) return base.VecApply(args);
-            return ((Function)Rl.Invoke(m_method, Array.ConvertAll(ps, p => m_mods.Hidden(p, ps[0])))).VecApply(args);
+            return WithHiddenValues().VecApply(args);
         }
 
         /// <summary>

@@ -197,10 +197,7 @@ namespace Valbeza.Controls.Plots.Contour.View
             CommandBindings.Add(new CommandBinding(ChangeTraceLineCommand,
                 (s, e) => Change("Change trace line", () => _traceLineStyle, v => { _traceLineStyle = v; UpdateLines(); },
                     e.Parameter is LineStyle style ? style : (LineStyle)Enum.Parse(typeof(LineStyle), e.Parameter.ToString()))));
-            CommandBindings.Add(new CommandBinding(addRowCommand, (s, e) => EquationCommands.InsertRow.Execute(null, _zEquationsList),
-                (s, e) => e.CanExecute = _zEquationsList.IsLogicalFocusWithin()));
-            CommandBindings.Add(new CommandBinding(DeleteTraceCommand, (s, e) => _zEquationsList.RequestRemoveItem(_zEquationsList.SelectedItem, Direction.Reverse),
-                (s, e) => e.CanExecute = _zEquationsList.IsLogicalFocusWithin()));
+            BindTraceRowCommands(() => _zEquationsList.IsLogicalFocusWithin() ? _zEquationsList : null);
         }
 
         private static void Change<T>(string name, Func<T> get, Action<T> set, T value)
