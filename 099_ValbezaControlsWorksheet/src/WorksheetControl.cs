@@ -181,6 +181,7 @@ namespace Valbeza.Controls.Worksheet
             {
                 SetValue(SpellCheck.IsEnabledProperty, !SpellCheckEnabled);
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SpellCheckEnabled)));
+                RefreshDictionary();
             }));
             WorksheetBehavior.SetUIEventsHandler(this, _viewModel);
         }

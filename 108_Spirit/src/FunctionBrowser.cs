@@ -28,6 +28,8 @@ namespace Spirit
             _view.GroupDescriptions.Add(new PropertyGroupDescription("Value.Categories[0]"));
             Resources.Add(FunctionViewByCategory, _view);
             Functions = VisualFunctionDescriptorTable.Default;
+            // A focus scope of its own: the worksheet keeps its focused region, to which the command goes on.
+            System.Windows.Input.FocusManager.SetIsFocusScope(this, true);
 
             var functionTemplate = new DataTemplate();
             var text = new FrameworkElementFactory(typeof(TextBlock));

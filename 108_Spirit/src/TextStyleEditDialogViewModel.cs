@@ -537,9 +537,7 @@ namespace Spirit
 
         public void Undo()
         {
-            // Undo restores the old key, style and base, but keeps the new name as the name
-            // argument.
-            _textStylesManager.UpdateTextStyleData(_newTextStyleData.StyleName, _oldTextStyleData.StyleKey, _oldTextStyleData.Style, _oldTextStyleData.BaseOnKey);
+            _textStylesManager.UpdateTextStyleData(_oldTextStyleData.StyleName, _oldTextStyleData.StyleKey, _oldTextStyleData.Style, _oldTextStyleData.BaseOnKey);
         }
 
         public void Redo()

@@ -79,12 +79,12 @@ namespace Spirit.Controls
             if (sender is Slider s)
             {
                 double df = s.Value;
-                // Down and Right raise the value and Up and Left lower it, one unit per press.
-                if (e.Key == Key.Down || e.Key == Key.Right)
+                // Up and Right raise the value and Down and Left lower it, one unit per press.
+                if (e.Key == Key.Up || e.Key == Key.Right)
                 {
                     df++;
                 }
-                else if (e.Key == Key.Up || e.Key == Key.Left)
+                else if (e.Key == Key.Down || e.Key == Key.Left)
                 {
                     df--;
                 }

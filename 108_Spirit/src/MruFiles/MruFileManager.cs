@@ -377,10 +377,9 @@ namespace Spirit.MruFiles
     /// <returns></returns>
     private MruFileItem GetMruFileItem(string fullPathAndName)
     {
-      // Relative paths are made absolute before matching. The match is exact and case-sensitive,
-      // unlike the one in RemoveMruItem.
+      // Relative paths are made absolute before matching; case is ignored, as in RemoveMruItem.
       fullPathAndName = System.IO.Path.GetFullPath(fullPathAndName);
-      return this.userConfigPersistance.MruFileItemsCollection.FirstOrDefault(item => item.FullPathAndFileName == fullPathAndName);
+      return this.userConfigPersistance.MruFileItemsCollection.FirstOrDefault(item => string.Equals(item.FullPathAndFileName, fullPathAndName, StringComparison.OrdinalIgnoreCase));
     }
 
     private MruFileItem RemoveLastNotPinnedItem()
