@@ -32,7 +32,7 @@ namespace Valbeza.PersistentDataObjects
         /// <summary>
         ///     The namespace of the MC14 worksheet XML.
         /// </summary>
-        private const string Worksheet30NamespaceUri = "http://schemas.worksheet.example/worksheet30";
+        private const string Worksheet30NamespaceUri = Valbeza.Xml.XmlWorksheetData.Mathcad14WorksheetNamespaceUri;
         //
         // Excerpted from wingdi.h:
         //

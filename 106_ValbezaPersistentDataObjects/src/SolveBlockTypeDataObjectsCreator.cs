@@ -47,7 +47,7 @@ namespace Valbeza.PersistentDataObjects
                 else if (IsSolveBlockEnd(region) && region.Item is mathType mathRegion && mathRegion.InnerXml.Length > 0 && SolveBlockXmlElements.ContainsMCDXMinMaxSolverFunction(mathRegion.InnerXml[0]))
                 {
                     // MC15 can create min/max solve blocks without definition and evaluation regions, so we need to create a dummy definition region, then call CreateSolveBlockRegion and then remove the definition if VALBEZA_MathcadPrimeSolving_Minimize_Maximize is not present in <cs:requires>.
-                    worksheetRegionType dummyRegion = new worksheetRegionType() { Location = region.Location, Item = null, S11NProvider = region.S11NProvider, SolveBlockMemberType = SolveBlockMemberType.Definition };
+                    worksheetRegionType dummyRegion = new worksheetRegionType() { Location = region.Location, Item = null, S11NProvider = region.S11NProvider, SolveBlockMemberType = SolveBlockMemberType.StartMarker };
                     // The dummy takes index i, so CreateSolveBlockRegion treats it as the block
                     // start and the current end region moves to i + 1.
                     regions.Insert(i, dummyRegion);
@@ -258,7 +258,7 @@ namespace Valbeza.PersistentDataObjects
             // call.
             newFixedSolveBlockRegions.Insert(lastRegionIndex, localSolverFuncRegion);
             // the last solve block region itself is offset by one grid cell
-            lastRegion.Location.Offset(0, gridCellSize);
+            lastRegion.Location += new Vector(0, gridCellSize);
             // The call now targets the helper function instead of the original objective.
             innermostMethodNode.InnerText = localFunctionName;
             return newFixedSolveBlockRegions;
@@ -486,12 +486,12 @@ namespace Valbeza.PersistentDataObjects
 
         private static bool IsSolveBlockStart(worksheetRegionType region)
         {
-            return region.SolveBlockMemberType == SolveBlockMemberType.Definition;
+            return region.SolveBlockMemberType == SolveBlockMemberType.StartMarker;
         }
 
         private static bool IsSolveBlockEnd(worksheetRegionType region)
         {
-            return region.SolveBlockMemberType == SolveBlockMemberType.Evaluation;
+            return region.SolveBlockMemberType == SolveBlockMemberType.EndMarker;
         }
 
         private static IList<worksheetRegionType> ExtractDefinitionsAndEvaluations(ICollection<worksheetRegionType> solveBlockRegions)

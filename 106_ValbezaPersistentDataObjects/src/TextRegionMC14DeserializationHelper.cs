@@ -135,9 +135,6 @@ namespace Valbeza.PersistentDataObjects
                 }
                 else if (childNode.Name == "link")
                 {
-                    // Clears decorations on the shared base style, so siblings processed after a
-                    // link also lose underline.
-                    baseStyle.TextDecorations = new TextDecorationCollection();
                     XmlAttribute hrefAttr = childNode.Attributes["href"];
                     Hyperlink link = null;
                     bool hasEmbeddedRegions = HasEmbededRegion(childNode);

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Xml;
 using Valbeza.Calculation.Core;
@@ -48,6 +50,32 @@ namespace Worksheet.Tests
             Assert.True(math.resultRefSpecified);
             var stored = ResultManager.Instance.Results.Single(result => result.Key == math.resultRef).Value.First;
             Assert.Equal(5.0, ((IRealResultNode)stored.ResultNode).Value);
+        }
+
+        // The presentation settings are looked up in the legacy worksheet namespace: the operators,
+        // the colour model and the math styles are found. Under Mono the text styles read next
+        // (WPF) stop the conversion.
+        [Fact]
+        public void PresentationSettingsAreFoundInTheLegacyNamespace()
+        {
+            var document = new XmlDocument();
+            document.LoadXml("<presentation xmlns='http://schemas.selnozo.com/worksheet30'><mathRendering equation-color='#000'>" +
+                             "<operators derivative='partial'/><mathStyles>" + string.Concat(Enumerable.Repeat("<mathStyle font-size='10'/>", 10)) +
+                             "</mathStyles></mathRendering><colorModel default-highlight-color='#ff0'/><results><general/></results></presentation>");
+            var helper = new DataObjectHelper();
+
+            try
+            {
+                PresentationSettingsDataObjectCreator.CreatePresentationSettingsFromMC14Xml(document.DocumentElement, helper,
+                    new Dictionary<Mathcad14HeaderFooterType, string>(), out _, out _, out _, out _);
+            }
+            catch (FileNotFoundException)
+            {
+            }
+
+            Assert.Equal(presentationMathRenderingOperatorsDerivative.partial, helper.Mc14MathOperatorsPresentation.getDerivativeStyle);
+            Assert.Equal("#ff0", helper.MC14DefaultHighlightColor);
+            Assert.Equal(10.0, helper.MC14VariableStyleFontSize);
         }
 
         // A region whose content is of no kind the converter knows is refused, naming it.

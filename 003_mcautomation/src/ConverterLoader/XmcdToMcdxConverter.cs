@@ -381,8 +381,8 @@ namespace ConverterLoader
         private static ConverterResults StartConverting(string originalFileName, string destinationFileName, bool isSaveToHtml,
             FileSystemWatcher watcherMcdx, FileSystemWatcher watcherHtml)
         {
-            // Once an abort is requested the flag is never cleared in this class, so every later
-            // conversion returns S_ABORTED_BY_CLIENT.
+            // Once an abort is requested, every conversion returns S_ABORTED_BY_CLIENT until the
+            // server is stopped.
             if (_onAborting)
             {
                 return ConverterResults.S_ABORTED_BY_CLIENT;
@@ -846,6 +846,7 @@ namespace ConverterLoader
             _mathcadConverterComServerProcess = null;
 
             UpdateMathcadConverterStatus(ConverterResults.S_NOT_STARTED);
+            _onAborting = false;
         }
 
         private static void ReleaseComObjects()
