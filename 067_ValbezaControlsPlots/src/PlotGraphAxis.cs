@@ -166,7 +166,8 @@ namespace Valbeza.Controls.Plots
 		/// </summary>
 		public static readonly DependencyProperty DisplayNumberFormatProperty =
 			AttachedProperties.DisplayNumberFormatProperty.AddOwner(_typeOfThisAxis,
-				new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits, (d, e) => ((PlotGraphAxis)d).UpdateLabels()));
+				new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits,
+					(d, e) => ((PlotGraphAxis)d).OnDisplayNumberFormatChanged((NumberFormat)e.OldValue, (NumberFormat)e.NewValue)));
 
 		#endregion
 
@@ -195,6 +196,13 @@ namespace Valbeza.Controls.Plots
 				equationList.EquationRemoved += (equation, index, previous, direction) => EquationRemoved?.Invoke(equation, index, previous, direction);
 				equationList.ActiveEquationChanged += equation => ActiveEquationChanged?.Invoke(equation);
 			}
+			// A field of the axis's number format is set on its own copy, never on the worksheet's
+			// it inherits.
+			CommandBindings.Add(new CommandBinding(NumberFormat.SetNumberFormatFieldCommand, (s, e) =>
+			{
+				OwnDisplayNumberFormat().SetPropertyValueWithCommand(e.Command, (SetPropertyValueCommandParameter)e.Parameter);
+				e.Handled = true;
+			}));
 			UpdateLabels();
 		}
 
@@ -655,6 +663,37 @@ namespace Valbeza.Controls.Plots
 		#region Labels and numbers
 
 		private int Decimals => DisplayNumberFormat?.DecimalPlaces ?? 3;
+
+		/// <summary>
+		/// The ticks are written again in a new format, or when a field of it is set.
+		/// </summary>
+		private void OnDisplayNumberFormatChanged(NumberFormat oldFormat, NumberFormat newFormat)
+		{
+			if (oldFormat != null)
+				oldFormat.PropertyChanged -= HandleDisplayNumberFormatFieldChanged;
+			if (newFormat != null)
+				newFormat.PropertyChanged += HandleDisplayNumberFormatFieldChanged;
+			UpdateLabels();
+			InvalidateVisual();
+		}
+
+		private void HandleDisplayNumberFormatFieldChanged(object sender, PropertyChangedEventArgs e)
+		{
+			UpdateLabels();
+			InvalidateVisual();
+		}
+
+		/// <summary>
+		/// The axis's own number format: a copy of the one it inherits, set on it.
+		/// </summary>
+		private NumberFormat OwnDisplayNumberFormat()
+		{
+			if (ReadLocalValue(DisplayNumberFormatProperty) is NumberFormat own)
+				return own;
+			var format = DisplayNumberFormat?.Clone() ?? new NumberFormat();
+			DisplayNumberFormat = format;
+			return format;
+		}
 
 		private void UpdateLabels()
 		{

@@ -100,6 +100,17 @@ namespace Plots.Tests
             Assert.Equal(new double[] { 0.1, 1, 10 }, y.TickValues);
         }
 
+        // An axis writes its tick values in the decimal places of its number format (three while it
+        // has none), which the number format bar sets; the axis and the format are WPF, their
+        // formatter is not.
+        [Fact]
+        public void TickValuesAreWrittenInTheAxisDecimalPlaces()
+        {
+            Assert.Equal("3.142", TickmarkFormatter.Default.FormatReal(Math.PI));
+            Assert.Equal("3.14159", TickmarkFormatter.Default.FormatReal(Math.PI, 5));
+            Assert.Equal("3", TickmarkFormatter.Default.FormatReal(Math.PI, 0));
+        }
+
         [Fact]
         public void LimitsThatCannotBeDrawnAreRefusedAndTheOldOnesStay()
         {

@@ -11,6 +11,7 @@ using Valbeza.Controls.Core;
 using Valbeza.Controls.Internal;
 using Valbeza.Controls.Plots.Presenter;
 using Valbeza.Core;
+using Valbeza.Wpf;
 
 namespace Valbeza.Controls.Plots.View
 {
@@ -79,6 +80,8 @@ namespace Valbeza.Controls.Plots.View
 		protected PlotControlBase()
 		{
 			Focusable = false;
+			// The background the ribbon chose (paper until one is) is drawn behind the plot.
+			SetBinding(BackgroundProperty, new System.Windows.Data.Binding(nameof(PlotBackgroundType)) { Source = this, Converter = BackgroundTypeEToBackgroundConverter.Instance });
 			BindCommands();
 			AddHandler(Keyboard.LostKeyboardFocusEvent,
 				new KeyboardFocusChangedEventHandler((s, e) => HandleLostFocus(e.OldFocus as DependencyObject, e.NewFocus as DependencyObject)), true);
@@ -359,6 +362,16 @@ namespace Valbeza.Controls.Plots.View
 			// The parameter, when given, is whether the axis expressions show now (one value for a
 			// whole selection); they then show the other way.
 			CommandBindings.Add(new CommandBinding(RegionCommands.ShowAxisExpressionsCommand, (s, e) => ShowAxisExpressions = !(e.Parameter as bool? ?? ShowAxisExpressions)));
+			// The number format bar sets a field of the active axis's format (its tick values'), before
+			// an expression of the plot that holds the focus takes it; a command raised at an axis (as
+			// here, or by the automation) the axis handles.
+			this.AddPreemptiveCommandBinding(NumberFormat.SetNumberFormatFieldCommand, (s, e) =>
+			{
+				if (ActiveAxis == null || e.Source is PlotGraphAxis)
+					return;
+				((RoutedCommand)e.Command).Execute(e.Parameter, ActiveAxis);
+				e.Handled = true;
+			}, (s, e) => e.CanExecute = ActiveAxis != null && !(e.Source is PlotGraphAxis));
 		}
 
 		/// <summary>
