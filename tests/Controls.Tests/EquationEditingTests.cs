@@ -122,20 +122,53 @@ namespace Controls.Tests
             // commands: followed in the code).
         }
 
+        // "name:" and a control holding the value its script computed, as its model keeps it (the
+        // default scripts are resources the build does not hold).
+        static EquationEditModel ControlDefinition(string name, InputControlTypes type, object value)
+        {
+            var data = (IInputControlDataCalculatedValue)InputControlDataCreator.Create(InputControlDataCreator.ScriptableControl, type);
+            data.SelectedCalculatedValue = new List<object> { value };
+            var definition = Typed(name + ":");
+            definition.InsertInputControl(InputControlNodeCreator.Create(type, data, null));
+            return definition;
+        }
+
+        // As the worksheet saves the region and reads it back.
+        static EquationEditModel Reopened(EquationEditModel model) =>
+            new EquationEditModel(XmlNodeToMathNodeTransform.Default.Transform(MathNodeToXmlTransform.Default.Transform(model.Root), null));
+
         [Fact]
         public void InputControlsValueReachesTheEngine()
         {
-            // The value a button's script computed, as its model keeps it (the default scripts are
-            // resources the build does not hold).
-            var type = InputControlTypes.ButtonScriptableControl;
-            var data = (IInputControlDataCalculatedValue)InputControlDataCreator.Create(InputControlDataCreator.ScriptableControl, type);
-            data.SelectedCalculatedValue = new List<object> { 4.0 };
-            var definition = Typed("v:");
-            definition.InsertInputControl(InputControlNodeCreator.Create(type, data, null));
-            // As the worksheet saves the region and reads it back.
-            Calculated(new EquationEditModel(XmlNodeToMathNodeTransform.Default.Transform(MathNodeToXmlTransform.Default.Transform(definition.Root), null)));
+            Calculated(Reopened(ControlDefinition("v", InputControlTypes.ButtonScriptableControl, 4.0)));
 
             Assert.Equal(8.0, ((IRealResultNode)Calculated("v*2=").Result).Value);
+        }
+
+        [Fact]
+        public void InputControlsArrayReachesTheEngineAsAMatrix()
+        {
+            // A VBScript output's column and a JScript array, as their engines give them.
+            Calculated(ControlDefinition("c", InputControlTypes.ButtonScriptableControl, new object[] { 1.0, 2, 3 }));
+            Calculated(ControlDefinition("t", InputControlTypes.ButtonScriptableControl, new object[,] { { 1.0, 2 }, { 3, 4 } }));
+
+            var column = Assert.IsAssignableFrom<IMatrixResultNode>(Calculated("c=").Result);
+            var table = Assert.IsAssignableFrom<IMatrixResultNode>(Calculated("t=").Result);
+            Assert.Equal(new TableSize(3, 1), column.Size);
+            Assert.Equal(3.0, ((IRealResultNode)column[2, 0]).Value);
+            Assert.Equal(2.0, ((IRealResultNode)table[0, 1]).Value);
+            Assert.Equal(3.0, ((IRealResultNode)table[1, 0]).Value);
+        }
+
+        [Fact]
+        public void ReopenedInputControlsNumbersStayNumbers()
+        {
+            // A check box's true, which sends 1 (held by a button here: a check box's data holds WPF types).
+            Calculated(Reopened(ControlDefinition("b", InputControlTypes.ButtonScriptableControl, true)));
+            Calculated(Reopened(ControlDefinition("s", InputControlTypes.ButtonScriptableControl, (short)4)));
+
+            Assert.Equal(1.0, ((IRealResultNode)Calculated("b=").Result).Value);
+            Assert.Equal(4.0, ((IRealResultNode)Calculated("s=").Result).Value);
         }
 
         [Fact]

@@ -177,10 +177,14 @@ namespace Valbeza.EquationEditor.Tree.Transform
         }
 
         /// <summary>
-        /// A value of a control: a string, else a number.
+        /// A value of a control: a string, an array (a script's column or table) as a matrix whose
+        /// elements the engine takes column by column, else a number.
         /// </summary>
         private static string ValueRl(object value) => value is string text
             ? "(string " + MathNodeToSExpressionTransform.Quote(text) + ")"
+            : value is Array array
+            ? "(op_matrix " + array.GetLength(0).ToString(CultureInfo.InvariantCulture) + " " + (array.Rank == 1 ? 1 : array.GetLength(1)).ToString(CultureInfo.InvariantCulture) + " (list "
+                + string.Join(" ", Enumerable.Range(0, array.Length).Select(i => ValueRl(array.Rank == 1 ? array.GetValue(i) : array.GetValue(i % array.GetLength(0), i / array.GetLength(0))))) + "))"
             : "(number " + Convert.ToDouble(value, CultureInfo.InvariantCulture).ToString("R", CultureInfo.InvariantCulture) + ")";
 
         private static bool IsSolver(MathNode function)

@@ -219,8 +219,11 @@ namespace Valbeza.EquationEditor.Tree.Transform
                 var calculatedValue = Create(document, CalculatedValueElement);
                 foreach (var value in list)
                 {
-                    // A number stays a number (the value the control gives the engine).
-                    calculatedValue.AppendChild(CreateText(document, value is double || value is int ? "real" : "str", ToInvariantString(value)));
+                    // A number (a check box's true, 1) stays the number the control gives the engine.
+                    var code = Convert.GetTypeCode(value);
+                    var number = code == TypeCode.Boolean || code >= TypeCode.SByte && code <= TypeCode.Decimal;
+                    calculatedValue.AppendChild(CreateText(document, number ? "real" : "str",
+                        number ? Convert.ToDouble(value, CultureInfo.InvariantCulture).ToString("R", CultureInfo.InvariantCulture) : ToInvariantString(value)));
                 }
                 element.AppendChild(calculatedValue);
             }
