@@ -48,8 +48,7 @@ namespace Valbeza.Calculation.Core
         }
 
         /// <summary>
-        /// Order matters and only canonical names are compared. Powers are ignored, so m^1 and m^2
-        /// compare equal.
+        /// Order matters; canonical names and powers are compared.
         /// </summary>
         private bool isUnitsEquals(IList<Unit> comparedUnits)
         {
@@ -59,7 +58,7 @@ namespace Valbeza.Calculation.Core
             {
                 for (int i = 0; i < Units.Count; i++)
                 {
-                    if (!Units[i].CanonicalName.Equals(comparedUnits[i].CanonicalName))
+                    if (!Units[i].CanonicalName.Equals(comparedUnits[i].CanonicalName) || Units[i].PowerNumerator != comparedUnits[i].PowerNumerator || Units[i].PowerDenominator != comparedUnits[i].PowerDenominator)
                         return false;
                 }
                 isUnitsEquals = true;

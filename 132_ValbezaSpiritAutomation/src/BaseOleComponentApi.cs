@@ -184,9 +184,7 @@ namespace Valbeza.SpiritAutomation
 		[SerializableMember]
 		public string RegionErrorSExp
 		{
-			// This wrapper always reports no S-expression for the region error, even when
-			// RegionErrorCount is non-zero.
-			get { return null; }
+			get { return CalculatableApi.RegionErrorSExp; }
 		}
 
 		[SerializableMember]

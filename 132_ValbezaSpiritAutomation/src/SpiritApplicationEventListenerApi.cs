@@ -80,11 +80,9 @@ namespace Valbeza.SpiritAutomation
 
         private void HandleDocumentInputsOutputsSelected(IEngineeringDocument document, List<string> inputs, List<string> outputs)
         {
-            // Parameters: file path, document name, input names, output names. The event name
-            // recorded here is OnDocumentClosed, so consumers filtering by name see this entry
-            // alongside close events.
+            // Parameters: file path, document name, input names, output names.
             List<object> parameters = new List<object> { document.FilePath, document.DocumentName, inputs, outputs };
-            _firedEventList.Add(new SpiritApplicationEventData(SpiritApplicationEventNames.OnDocumentClosed, parameters));
+            _firedEventList.Add(new SpiritApplicationEventData(SpiritApplicationEventNames.OnDocumentInputsOutputsSelected, parameters));
         }
 
         private void HandleInputsOutputsStatesGeneratedWhenSave(IEngineeringDocument document,

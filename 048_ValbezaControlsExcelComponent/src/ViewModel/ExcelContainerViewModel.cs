@@ -45,10 +45,9 @@ namespace Valbeza.Controls.ExcelComponent.ViewModel
         public Size Measure(Size constraint)
         {
             // Measure leaves the constraint untouched when EstablishInitialSize returns a zero
-            // size. A real Size never equals Size.Empty, so this check always passes and the zero
-            // size is used.
+            // size.
             Size initialSize = EstablishInitialSize();
-            if (initialSize != Size.Empty)
+            if (initialSize != new Size())
             {
                 // always Measure against the constraint, even if it's infinity
                 if (_cachedSize == System.Windows.Size.Empty)
