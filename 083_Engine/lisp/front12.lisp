@@ -24,6 +24,7 @@
 (setf *permitted* (make_hash_table))
 (setf *client-status* (make_hash_table))
 (setf *client-count* (make_hash_table))
+(setf *fragments* (make_hash_table))
 (setf *sync-callbacks* nil)
 
 (setf option (lambda (name) (get_hash *options* name)))
@@ -68,6 +69,14 @@
 
 (setf aggregate-p (lambda (expr) (if expr (Contains expr "%@") nil)))
 
+; A fragment region hears the notices of its aggregate's node, before the aggregate (whose errors
+; name it), and has no value of its own. The aggregate's children are kept as last spliced.
+(setf fragment-region-p
+  (lambda (h) (if (contains_hash *requests* h) (fragment-p (read-with-region-id (get_hash *requests* h))) nil)))
+
+(setf fragments-of
+  (lambda (fnode) ((lambda (l) (progn (set_hash *fragments* fnode l) l)) (iengine/children fnode))))
+
 (setf spliced
   (lambda (fnode expr)
     (if (aggregate-p expr)
@@ -75,7 +84,7 @@
           (apply strcat
             (mapenum (lambda (c) ((lambda (r) (if (fragment-p (read-with-region-id r)) (strcat " " r) ""))
                                   (get_hash *requests* c)))
-                     (iengine/children fnode))))
+                     (fragments-of fnode))))
         expr)))
 
 (setf update-aggregate
@@ -121,7 +130,7 @@
 
 (setf region-values
   (lambda (h sync)
-    ((lambda (ce) (if ce (ce-values ce sync) nil)) (ce-of h))))
+    (if (fragment-region-p h) (make_hash_table) ((lambda (ce) (if ce (ce-values ce sync) nil)) (ce-of h)))))
 
 (setf ce-value-at
   (lambda (ce name sync mode)
@@ -143,11 +152,15 @@
 
 (setf on-node
   (lambda (client h s)
-    (if (Equals s Engine.NodeStatus.NODE_READY)
-        (notify-client client Engine.NodeStatus.NOTIFY)
-        (if (Equals s Engine.NodeStatus.NODE_INVALID)
-            (notify-client client Engine.NodeStatus.QUEUE_NOTIFY)
-            nil))))
+    (progn
+      (if (contains_hash *fragments* client)
+          (mapenum (lambda (c) (if (fragment-region-p c) (on-node c h s) nil)) (get_hash *fragments* client))
+          nil)
+      (if (Equals s Engine.NodeStatus.NODE_READY)
+          (notify-client client Engine.NodeStatus.NOTIFY)
+          (if (Equals s Engine.NodeStatus.NODE_INVALID)
+              (notify-client client Engine.NodeStatus.QUEUE_NOTIFY)
+              nil)))))
 
 ; ---- iengine
 

@@ -3,6 +3,9 @@ using System.Windows;
 using Calculation.Tests;
 using Valbeza;
 using Valbeza.Calculation;
+using Valbeza.Calculation.Core;
+using Valbeza.Calculation.Core.Support;
+using Valbeza.EquationEditor.Tree.Transform;
 using Xunit;
 
 namespace Controls.Tests
@@ -36,6 +39,21 @@ namespace Controls.Tests
 
             Assert.True(options.StringsIndexedFromOrigin);
             Assert.Equal(true, _worksheet.FireGetEngineOption("strings_indexed_from_origin"));
+        }
+
+        [Fact]
+        public void SystemVariableTheWorksheetSetsIsShown()
+        {
+            // ORIGIN= as the editor writes it (mc_ORIGIN{VARIABLE}); the worksheet then sets ORIGIN.
+            var origin = new SimpleCalculatable { Rl = SExpressionToRlTransform.Default.Transform("(= ORIGIN)") };
+            _worksheet.Add(origin);
+            origin.Commit();
+            _worksheet.FireWaitForCalculationIdle(60);
+
+            _worksheet.FireSystemVariableUpdated("mc_ORIGIN", 1);
+            _worksheet.FireWaitForCalculationIdle(60);
+
+            Assert.Equal(1.0, ((IRealResultNode)origin.Result).Value);
         }
     }
 }

@@ -73,6 +73,8 @@ namespace Controls.Tests
 
             Assert.Equal(new Dictionary<string, double> { { "A1", 10 }, { "B2", -3 } }, sheet.Received);
             Assert.Equal(-3.0, ((IRealResultNode)y.Result).Value);
+            // The equations, computed with the spreadsheet, show as computed.
+            Assert.All(children, child => Assert.Equal(SynchronizationStatus.Synchronized, child.SynchronizationStatus));
         }
 
         [Fact]

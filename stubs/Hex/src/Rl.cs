@@ -137,6 +137,14 @@ namespace Hex
         }
 
         /// <summary>
+        /// Whether name is one of the host's variables (mc_ORIGIN, mc_CWD...), set or at its default.
+        /// </summary>
+        public bool IsVariable(string name)
+        {
+            lock (m_variables) return m_variables.ContainsKey(name) || s_system.ContainsKey(name);
+        }
+
+        /// <summary>
         /// The member name of the module imported under prefix, or of any module when prefix is
         /// null: a static field's value, or a static method as a function.
         /// </summary>
@@ -525,7 +533,9 @@ namespace Hex
                 string n = s.Full;
                 if (!bound.Contains(n) && !IsNumber(n) && !free.Contains(n))
                     free.Add(n);
-                // A method-form entry reads its system variables: the region depends on them.
+                // A host's variable as the editor writes it (mc_ORIGIN{VARIABLE}), and a method-form
+                // entry, read the host's variables: the region depends on them.
+                if (s.Labels != null && !bound.Contains(n) && mods.IsVariable(s.Name)) Expr(new Sym { Name = s.Name }, bound, free, mods);
                 object m;
                 if (!bound.Contains(n) && mods.TryName(n, out m) && m is MethodFunction)
                     foreach (string v in ((MethodFunction)m).Variables()) Expr(new Sym { Name = v }, bound, free, mods);
