@@ -122,7 +122,7 @@ namespace DOE
                 AppException.Raise("argument dimension mismatch", 4);
 
             if (opt2.Rows != m_nvars)
-                AppException.Raise("argument dimension mismatch", 4);
+                AppException.Raise("argument dimension mismatch", 5);
 
             // The limits and the distributions may come in either order. The argument numbers
             // follow their positions so errors name the right argument.

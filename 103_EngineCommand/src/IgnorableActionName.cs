@@ -7,6 +7,5 @@ namespace Engine.Command
         /// </summary>
         Hurry,
         Optional,
-        Skip,
     }
 }

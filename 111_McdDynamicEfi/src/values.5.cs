@@ -19,7 +19,7 @@ namespace McdDynamicEfi {
          {
             return mc_polyroots_1;
          }
-         return mc_polyroots_1;
+         return mc_polyroots_2;
       }
       public static object op_round(object arg) {
          return TalneLin.values.mc_round(arg, (object)null);

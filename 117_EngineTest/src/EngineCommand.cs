@@ -1584,9 +1584,9 @@ namespace Engine.Test
       m_Script.DisabledTags = tagList;
       m_Script.DisabledKind = kind;
       m_Script.DocumentStatus = DocumentStatusName.disabled;
-      // Only the Skip action stops the script. Interactive sessions keep running and only print a
+      // Only the Hurry action stops the script. Interactive sessions keep running and only print a
       // notice, so the user is not cut off mid-session.
-      if (action == IgnorableActionName.Skip)
+      if (action == IgnorableActionName.Hurry)
       {
         if (!m_Script.Interactive)
         {
@@ -1651,8 +1651,8 @@ namespace Engine.Test
           }
           m_Script.DocumentStatus = status;
           // An optional script stops here as soon as its status is declared, when the run is
-          // configured to skip optional scripts.
-          if (m_Script.Optional && CommandKernel.OptionalScriptAction == IgnorableActionName.Skip)
+          // configured to hurry optional scripts.
+          if (m_Script.Optional && CommandKernel.Hurrying)
           {
             throw new NotRequiredException();
           }

@@ -174,6 +174,7 @@ namespace Engine.Test {
 			} catch (NotRequiredException) {
 				console.WriteLine("{0}: Skipping optional tests to save time.", filename);
 				script.Hurried = true;
+				m_HurryingSeen = true;
 			} catch (Exception e) {
 				console.WriteLine("Uncaught error in script {0}:\n{1}", filename, e);
 				// An abort is counted as a script failure in the summary, even when no command or
@@ -318,8 +319,6 @@ namespace Engine.Test {
                 console.WriteLine(" No tests attempted.");
             } else if (requiredCommandsExecuted == 0) {
                 console.WriteLine(" All tests were optional.");
-				// The optional-hurried line depends on m_HurryingSeen, which this class
-				// initialises to false and never sets to true.
 				if (m_HurryingSeen) {
 					console.WriteLine(" Optional test scripts were hurried.");
 				}

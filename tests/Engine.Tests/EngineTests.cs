@@ -200,6 +200,24 @@ namespace Engine.Tests
             Assert.Contains("Assertions: 1 of 2 (50%) succeeded.", output);
         }
 
+        // mcengtest: a disabled script is skipped (the default DisabledAction, Hurry); --hurry
+        // skips an optional script once its status is declared, and the summary says so.
+        [Fact]
+        public void McEngTestSkipsDisabledAndHurriesOptionalScripts()
+        {
+            CommandKernel.WriteOverview = false;
+            string disabled = File("disabled.test", "disable unless foo because it is broken\ninsert (number 1)\n");
+            string optional = File("optional.test", "document status = prototype\ninsert (number 1)\n");
+            object code;
+            string output;
+            try { output = Run(() => Engine.Test.ScriptDriver.Main(new[] { "--hurry", disabled, optional }), out code); }
+            finally { CommandKernel.OptionalScriptAction = IgnorableActionName.Optional; }
+
+            Assert.Contains("Skipping specially-disabled script because it is broken.", output);
+            Assert.Contains("Skipping optional tests to save time.", output);
+            Assert.Contains("Optional test scripts were hurried.", output);
+        }
+
         [Fact]
         public void ReformatCommandPrintsAndEvaluatesTheWorksheet()
         {

@@ -158,5 +158,15 @@ namespace Functions.Tests
             Assert.Equal("invalid argument", Raised(() => polyfit.Call(1e-7, x, Rows(1, 1, 2, 3, 4), new StrVal(""))).Message);
             Assert.Equal("invalid argument", Raised(() => polyfit.Call(1e-7, x, Rows(1, 1, 2, 3, 4), null)).Message);
         }
+
+        // MonteCarlo(G, n, vals, limits, dists): dists of another row count than vals is argument 5.
+        [Fact]
+        public void MonteCarloReportsTheFifthArgumentsRowsAsItsOwn()
+        {
+            Function g = DelegateFunction.make(new F<object, object>(v => v), 1);
+            var e = Raised(() => Elveno.Sixsigma.MonteCarlo(g, new NumVal(10, 0.0, Dim.identity), Rows(3, 1, 0, 1), Rows(2, -1, 1), Rows(1, 1, 2)));
+            Assert.Equal("argument dimension mismatch", e.Message);
+            Assert.Equal(5u, e.Argument);
+        }
     }
 }

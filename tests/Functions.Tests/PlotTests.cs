@@ -81,6 +81,23 @@ namespace Functions.Tests
             Assert.Equal(new double[] { 0, 5, 10 }, new[] { Num(x, 0), Num(x, 1), Num(x, 2) });
         }
 
+        // A pole is cut (a NaN pair inserted) where the sign flips and probes on both sides
+        // confirm it; probes that are all undefined on one side prove nothing, so nothing is cut.
+        [Fact]
+        public void MassageDataCutsOnlyAPoleBothSidesConfirm()
+        {
+            double[] x = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 };
+            Func<double, double> pole = t => -1 / (t - 4.5);
+            Func<Func<double, double>, int> inserted = f =>
+            {
+                MatVal xs = Column(x), ys = Column(Array.ConvertAll(x, t => pole(t)));
+                new Efi.Plot2D().massageData(0, ref ys, ref xs, DelegateFunction.make(new F<object, object>(t => new NumVal(f(((NumVal)t).Real))), 1));
+                return ys.Rows - x.Length;
+            };
+            Assert.Equal(1, inserted(pole));
+            Assert.Equal(0, inserted(t => t > 4 && t < 4.01 ? throw new ArithmeticException() : pole(t)));
+        }
+
         [Fact]
         public void PlotDataChecksItsInput()
         {

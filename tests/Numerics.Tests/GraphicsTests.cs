@@ -37,5 +37,15 @@ namespace Numerics.Tests
             Assert.Equal("function must return a scalar or a 3 element real vector",
                 Raised(() => Efi.Graphics.CreateMesh(1, Surface((s, t) => new StrVal("x")), null, null)));
         }
+
+        // CreateSpace(F, s0, s1): a second bound in other units than the first is reported at its
+        // own position, 3, as CreateMesh reports its bounds.
+        [Fact]
+        public void SpaceCurveBoundOfOtherUnitsIsReportedAtItsPosition()
+        {
+            var curve = DelegateFunction.make(new F<object, object>(t => t), 1);
+            var bounds = new object[] { new NumVal(1.0, 0.0, Dim.identity), new NumVal(2.0, 0.0, Dim.Parse("V{Length 60000}")) };
+            Assert.Equal(3u, AppException.asAppException(Record.Exception(() => Efi.Graphics.CreateSpace(0, curve, null, bounds))).Argument);
+        }
     }
 }

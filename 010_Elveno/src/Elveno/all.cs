@@ -105,15 +105,13 @@ namespace Efi {
                         s0 = Module1.nl(args[0], (uint)(Module1.offset_space + 2), "must be real");
                         ds = ((DimVal)args[0]).m_dim;
                         s1 = Module1.nl(args[1], (uint)(Module1.offset_space + 3), "must be real");
-                        // The unit mismatch is reported at the first bound's position (+2), even
-                        // though the second bound is read at +3.
-                        ds = Dim.Eq(ds, ((DimVal)args[1]).m_dim, (uint)(Module1.offset_space + 2));
+                        ds = Dim.Eq(ds, ((DimVal)args[1]).m_dim, (uint)(Module1.offset_space + 3));
                         break;
                     case 3:
                         s0 = Module1.nl(args[0], (uint)(Module1.offset_space + 2), "must be real");
                         ds = ((DimVal)args[0]).m_dim;
                         s1 = Module1.nl(args[1], (uint)(Module1.offset_space + 3), "must be real");
-                        ds = Dim.Eq(ds, ((DimVal)args[1]).m_dim, (uint)(Module1.offset_space + 2));
+                        ds = Dim.Eq(ds, ((DimVal)args[1]).m_dim, (uint)(Module1.offset_space + 3));
                         nt = Module1.nd(args[2], (uint)(Module1.offset_space + 4));
                         break;
                     case 4:

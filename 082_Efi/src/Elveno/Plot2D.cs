@@ -1004,10 +1004,7 @@ namespace Efi
                                 //  check the trend right of x2
                                 ytest = y2;
                                 nok = 0;
-                                // This loop runs from 1 to ntest-1, so it makes at most four
-                                // probes. Its nok can therefore never equal ntest, and the "all
-                                // undefined" guard below does not trigger for this side.
-                                for (int i = 1; i < ntest; i++) {
+                                for (int i = 1; i <= ntest; i++) {
                                     double xtest = x2 + delta_x*i;
                                     NumVal ys_tmp = ev(fd, new NumVal(xtest)) as NumVal;
                                     if (ys_tmp == NumVal.mcNaN) {

@@ -41,7 +41,7 @@ namespace Engine
 	  // m_redefs are then the fallback.
 	  if ((r != null) && !r.Contains("%errors"))
 	    {
-	      ldf_name = "location " + export_name;
+	      ldf_name = "location " + utl_mgd.LabelUtils.Unmangle(export_name);
 	      redef = new RedefInfo();
 	      redef.Name = export_name;
 	      redef.OldType = r[ml_name] as string;
