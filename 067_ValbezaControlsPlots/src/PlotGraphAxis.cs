@@ -686,14 +686,7 @@ namespace Valbeza.Controls.Plots
 		/// <summary>
 		/// The axis's own number format: a copy of the one it inherits, set on it.
 		/// </summary>
-		private NumberFormat OwnDisplayNumberFormat()
-		{
-			if (ReadLocalValue(DisplayNumberFormatProperty) is NumberFormat own)
-				return own;
-			var format = DisplayNumberFormat?.Clone() ?? new NumberFormat();
-			DisplayNumberFormat = format;
-			return format;
-		}
+		private NumberFormat OwnDisplayNumberFormat() => AttachedProperties.GetOwnFormat<NumberFormat>(this, DisplayNumberFormatProperty, format => format.Clone());
 
 		private void UpdateLabels()
 		{

@@ -230,6 +230,19 @@ namespace Valbeza.Controls.Core
                 _typeOfThis,
                 new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits));
 
+        /// <summary>
+        /// An element's own format (number or matrix format): a copy of the one it inherits, set on
+        /// it, so a field set there leaves the worksheet's format as it is.
+        /// </summary>
+        public static T GetOwnFormat<T>(DependencyObject element, DependencyProperty property, Func<T, T> clone) where T : class, new()
+        {
+            if (element.ReadLocalValue(property) is T own)
+                return own;
+            var format = element.GetValue(property) is T inherited ? clone(inherited) : new T();
+            element.SetValue(property, format);
+            return format;
+        }
+
         public static DependencyProperty LabeledIdFormatProperty =
             DependencyProperty.RegisterAttached(
             "LabeledIdFormat",

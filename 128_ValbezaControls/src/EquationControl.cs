@@ -451,14 +451,7 @@ namespace Valbeza.Controls
         /// <summary>
         /// The region's own number format: a copy of the one it inherits, set on it.
         /// </summary>
-        private NumberFormat OwnDisplayNumberFormat()
-        {
-            if (ReadLocalValue(DisplayNumberFormatProperty) is NumberFormat own)
-                return own;
-            var format = DisplayNumberFormat?.Clone() ?? new NumberFormat();
-            DisplayNumberFormat = format;
-            return format;
-        }
+        private NumberFormat OwnDisplayNumberFormat() => AttachedProperties.GetOwnFormat<NumberFormat>(this, DisplayNumberFormatProperty, format => format.Clone());
 
         private void HandleDisplayNumberFormatFieldChanged(object sender, PropertyChangedEventArgs e) => ShowMath();
 
@@ -999,14 +992,7 @@ namespace Valbeza.Controls
         /// <summary>
         /// The region's own result matrix format: a copy of the one it inherits, set on it.
         /// </summary>
-        private MatrixFormat OwnResultMatrixFormat()
-        {
-            if (ReadLocalValue(ResultMatrixFormatProperty) is MatrixFormat own)
-                return own;
-            var format = (GetValue(ResultMatrixFormatProperty) as MatrixFormat)?.Clone() ?? new MatrixFormat();
-            SetValue(ResultMatrixFormatProperty, format);
-            return format;
-        }
+        private MatrixFormat OwnResultMatrixFormat() => AttachedProperties.GetOwnFormat<MatrixFormat>(this, ResultMatrixFormatProperty, format => format.Clone());
 
         /// <summary>
         /// The part of the matrix result that shows: the format's offset and size, kept within
