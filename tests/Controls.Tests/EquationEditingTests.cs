@@ -148,9 +148,9 @@ namespace Controls.Tests
         [Fact]
         public void InputControlsArrayReachesTheEngineAsAMatrix()
         {
-            // A VBScript output's column and a JScript array, as their engines give them.
+            // A VBScript output's column and a JScript array, as their engines give them (the table saved and reopened).
             Calculated(ControlDefinition("c", InputControlTypes.ButtonScriptableControl, new object[] { 1.0, 2, 3 }));
-            Calculated(ControlDefinition("t", InputControlTypes.ButtonScriptableControl, new object[,] { { 1.0, 2 }, { 3, 4 } }));
+            Calculated(Reopened(ControlDefinition("t", InputControlTypes.ButtonScriptableControl, new object[,] { { 1.0, 2 }, { 3, 4 } })));
 
             var column = Assert.IsAssignableFrom<IMatrixResultNode>(Calculated("c=").Result);
             var table = Assert.IsAssignableFrom<IMatrixResultNode>(Calculated("t=").Result);

@@ -219,11 +219,7 @@ namespace Valbeza.EquationEditor.Tree.Transform
                 var calculatedValue = Create(document, CalculatedValueElement);
                 foreach (var value in list)
                 {
-                    // A number (a check box's true, 1) stays the number the control gives the engine.
-                    var code = Convert.GetTypeCode(value);
-                    var number = code == TypeCode.Boolean || code >= TypeCode.SByte && code <= TypeCode.Decimal;
-                    calculatedValue.AppendChild(CreateText(document, number ? "real" : "str",
-                        number ? Convert.ToDouble(value, CultureInfo.InvariantCulture).ToString("R", CultureInfo.InvariantCulture) : ToInvariantString(value)));
+                    calculatedValue.AppendChild(CalculatedValue(document, value));
                 }
                 element.AppendChild(calculatedValue);
             }
@@ -264,6 +260,29 @@ namespace Valbeza.EquationEditor.Tree.Transform
                 return engine.CanonicalName();
             }
             return TypeDescriptor.GetConverter(value.GetType()).ConvertToInvariantString(value);
+        }
+
+        /// <summary>
+        /// A value a control computed: a number (a check box's true, 1) stays the number the control
+        /// gives the engine, an array (a script's column or table) a matrix of its elements, row by
+        /// row, else text.
+        /// </summary>
+        private static XmlElement CalculatedValue(XmlDocument document, object value)
+        {
+            if (value is Array array)
+            {
+                var matrix = Create(document, "matrix");
+                matrix.SetAttribute("cols", (array.Rank == 1 ? 1 : array.GetLength(1)).ToString(CultureInfo.InvariantCulture));
+                foreach (var element in array)
+                {
+                    matrix.AppendChild(CalculatedValue(document, element));
+                }
+                return matrix;
+            }
+            var code = Convert.GetTypeCode(value);
+            var number = code == TypeCode.Boolean || code >= TypeCode.SByte && code <= TypeCode.Decimal;
+            return CreateText(document, number ? "real" : "str",
+                number ? Convert.ToDouble(value, CultureInfo.InvariantCulture).ToString("R", CultureInfo.InvariantCulture) : ToInvariantString(value));
         }
 
         internal static XmlElement Create(XmlDocument document, string localName)

@@ -206,8 +206,7 @@ namespace Valbeza.EquationEditor.Tree.Transform
                 }
                 else if (child.LocalName == MathNodeToXmlTransform.CalculatedValueElement && data is IInputControlDataCalculatedValue calculated)
                 {
-                    calculated.SelectedCalculatedValue = Elements(child)
-                        .Select(v => v.LocalName == "real" ? double.Parse(v.InnerText, CultureInfo.InvariantCulture) : (object)v.InnerText).ToList();
+                    calculated.SelectedCalculatedValue = Elements(child).Select(CalculatedValue).ToList();
                 }
                 else if (data is ComboBoxInputControlData comboBox && comboBox.ReadTablePart(child, c => Read(c, args)))
                 {
@@ -254,6 +253,26 @@ namespace Valbeza.EquationEditor.Tree.Transform
         private static XmlElement Last(XmlElement parent, List<XmlElement> children)
         {
             return children.Count > 0 ? children[children.Count - 1] : throw new FormatException("'" + parent.Name + "' is empty.");
+        }
+
+        /// <summary>
+        /// A value a control computed, as it was saved: a number, a matrix (its elements row by row)
+        /// or text.
+        /// </summary>
+        private static object CalculatedValue(XmlElement value)
+        {
+            if (value.LocalName == "matrix")
+            {
+                var elements = Elements(value).Select(CalculatedValue).ToList();
+                var columns = int.Parse(value.GetAttribute("cols"), CultureInfo.InvariantCulture);
+                var matrix = new object[elements.Count / columns, columns];
+                for (var i = 0; i < elements.Count; i++)
+                {
+                    matrix[i / columns, i % columns] = elements[i];
+                }
+                return matrix;
+            }
+            return value.LocalName == "real" ? double.Parse(value.InnerText, CultureInfo.InvariantCulture) : (object)value.InnerText;
         }
 
         internal static IEnumerable<XmlElement> Elements(XmlElement parent)
