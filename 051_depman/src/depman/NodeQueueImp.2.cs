@@ -53,8 +53,9 @@ namespace depman
 					m_pending.Add(m.Data1);
 				break;
 			case MsgCode.EnqueueReply:
-				// The request before it is in; up-to-date may change again.
-				m_uptodate_mediator.Sync();
+				// The request before it is in; up-to-date may change again, once the values queued
+				// before it (computed without the request) are dropped.
+				m_callback_queue.EnqueueTask(new CallBooleanF(b => m_uptodate_mediator.Sync(), true));
 				CheckUptodate();
 				break;
 			case MsgCode.CheckUptodate:
