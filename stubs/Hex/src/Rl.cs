@@ -39,7 +39,7 @@ namespace Hex
     /// </summary>
     class ModuleTable
     {
-        readonly List<KeyValuePair<string, System.Type>> m_modules = new List<KeyValuePair<string, System.Type>>();
+        List<KeyValuePair<string, System.Type>> m_modules = new List<KeyValuePair<string, System.Type>>();
 
         public void Import(string module, string prefix)
         {
@@ -47,10 +47,14 @@ namespace Hex
             if (t == null)
                 throw new Error("bad_import\t" + module);
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
-            lock (m_modules)
+            // The table is shared by the engines, and a computation that imports may be aborted (its
+            // engine disposed): a new list replaces the old one whole, so no abort leaves it half changed.
+            lock (this)
             {
-                m_modules.RemoveAll(p => p.Key == prefix);
-                m_modules.Add(new KeyValuePair<string, System.Type>(prefix, t));
+                List<KeyValuePair<string, System.Type>> modules = new List<KeyValuePair<string, System.Type>>(m_modules);
+                modules.RemoveAll(p => p.Key == prefix);
+                modules.Add(new KeyValuePair<string, System.Type>(prefix, t));
+                m_modules = modules;
             }
         }
 
@@ -150,9 +154,7 @@ namespace Hex
         /// </summary>
         public bool TryMember(string prefix, string name, out object value)
         {
-            List<KeyValuePair<string, System.Type>> modules;
-            lock (m_modules) modules = new List<KeyValuePair<string, System.Type>>(m_modules);
-            foreach (KeyValuePair<string, System.Type> m in modules)
+            foreach (KeyValuePair<string, System.Type> m in m_modules)
             {
                 if (prefix != null && m.Key != prefix) continue;
                 FieldInfo f = m.Value.GetField(name, BindingFlags.Public | BindingFlags.Static);
