@@ -82,8 +82,7 @@
     (if (aggregate-p expr)
         (Replace expr "%@"
           (apply strcat
-            (mapenum (lambda (c) ((lambda (r) (if (fragment-p (read-with-region-id r)) (strcat " " r) ""))
-                                  (get_hash *requests* c)))
+            (mapenum (lambda (c) (if (fragment-region-p c) (strcat " " (get_hash *requests* c)) ""))
                      (fragments-of fnode))))
         expr)))
 
