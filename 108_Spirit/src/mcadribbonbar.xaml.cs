@@ -1,6 +1,7 @@
 using Valbeza.Calculation;
 using Valbeza.Controls;
 using Valbeza.Controls.Core;
+using Valbeza.Wpf;
 using DevComponents.WpfRibbon;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -105,7 +106,17 @@ namespace Spirit {
 			EquationCommands.SetNumberFormatFieldCommand.Execute(FieldValue(field, value), this);
 		}
 
-		private NumberFormat FocusedNumberFormat => (RibbonTarget.FocusedElement(this) as ICurrentNumberFormatProperty)?.CurrentNumberFormat;
+		/// <summary>
+		/// The focused region's number format; on a plot with an active axis, that axis's, which the
+		/// bar's fields set.
+		/// </summary>
+		private NumberFormat FocusedNumberFormat {
+			get {
+				var focused = RibbonTarget.FocusedElement(this);
+				return (focused as System.Windows.DependencyObject)?.TryFindVisualAncestor<Valbeza.Controls.Plots.View.PlotControlBase>()?.ActiveAxis?.DisplayNumberFormat
+					?? (focused as ICurrentNumberFormatProperty)?.CurrentNumberFormat;
+			}
+		}
 
 		private void MoreDecimalPlaces(object sender, System.Windows.RoutedEventArgs e) {
 			StepDecimalPlaces(1);

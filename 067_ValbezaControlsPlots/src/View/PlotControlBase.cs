@@ -375,6 +375,14 @@ namespace Valbeza.Controls.Plots.View
 		}
 
 		/// <summary>
+		/// An axis's expression list shows as the plot's flag says.
+		/// </summary>
+		protected void BindToShowAxisExpressions(EquationList list)
+		{
+			list.SetBinding(VisibilityProperty, new System.Windows.Data.Binding(nameof(ShowAxisExpressions)) { Source = this, Converter = new BooleanToVisibilityConverter() });
+		}
+
+		/// <summary>
 		/// A trace is added to or deleted from the expression list that holds the focus (none: the
 		/// commands are disabled).
 		/// </summary>

@@ -114,6 +114,7 @@ namespace Valbeza.Controls.Plots.Contour.View
             graphArea.Children.Add(YAxis);
             var panel = new DockPanel();
             DockPanel.SetDock(_zEquationsList, Dock.Bottom);
+            BindToShowAxisExpressions(_zEquationsList);
             DockPanel.SetDock(ZAxis, Dock.Right);
             panel.Children.Add(_zEquationsList);
             panel.Children.Add(ZAxis);

@@ -310,6 +310,7 @@ namespace Valbeza.Controls.Plots.Plot3D.View
             ViewModel.EquationRemoved += HandleEquationRemoved;
             ViewModel.RequestActivation += ActivateIfNeeded;
             ZEquationsList.ViewModel = ViewModel;
+            BindToShowAxisExpressions(ZEquationsList);
 
             ZEquationsList.ActiveEquationChanged += HandleActiveEquationChanged;
             ZEquationsList.AddEquationByPosition();
