@@ -686,7 +686,7 @@ namespace Valbeza.Controls.Plots
 		/// <summary>
 		/// The axis's own number format: a copy of the one it inherits, set on it.
 		/// </summary>
-		private NumberFormat OwnDisplayNumberFormat() => AttachedProperties.GetOwnFormat<NumberFormat>(this, DisplayNumberFormatProperty, format => format.Clone());
+		internal NumberFormat OwnDisplayNumberFormat() => AttachedProperties.GetOwnFormat<NumberFormat>(this, DisplayNumberFormatProperty, format => format.Clone());
 
 		private void UpdateLabels()
 		{

@@ -13,6 +13,7 @@ using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.IORegions;
 using Valbeza.Controls.Core.BookmarkTags;
+using Valbeza.Controls.Core.Serialization;
 using Valbeza.Controls.Internal;
 using Valbeza.EquationEditor;
 using Valbeza.EquationEditor.Equation;
@@ -122,7 +123,6 @@ namespace Valbeza.Controls
         private readonly VisualMathRegionNode _region = new VisualMathRegionNode();
         private readonly List<string> _history = new List<string>();
         private string _typeoverSExpression;
-        private XmlNode _regionXmlNode;
         private EngineResult _engineResult;
         private bool _isActive;
         private bool _hideFromCalculationContext;
@@ -883,8 +883,7 @@ namespace Valbeza.Controls
 
         public void SetRegionXmlNode(XmlNode value)
         {
-            _regionXmlNode = value;
-            var math = value is XmlElement element && element.LocalName != "math" ? element : value;
+            var math = value is XmlElement element && element.LocalName == "math" ? element.FirstChild : value;
             if (math != null)
             {
                 _model.SetRoot(XmlNodeToMathNodeTransform.Default.Transform(math, new WorksheetXmlTransformArgs(XmlWorksheetData.McdxNameSpaceManager, null)));
@@ -892,7 +891,16 @@ namespace Valbeza.Controls
             }
         }
 
-        public XmlNode GetRegionXmlNode() => MathNodeToXmlTransform.Default.Transform(_model.Root) ?? _regionXmlNode;
+        /// <summary>
+        /// The region's &lt;math&gt; element, holding its math; SetRegionXmlNode takes it or the math alone.
+        /// </summary>
+        public XmlNode GetRegionXmlNode()
+        {
+            var document = new XmlDocument();
+            var region = document.CreateElement("math", RegionSerialization.WorksheetNamespace);
+            region.AppendChild(MathNodeToXmlTransform.Default.Transform(_model.Root, document));
+            return document.AppendChild(region);
+        }
 
         public void ExecuteOnRootLoaded(Action action)
         {
@@ -1446,7 +1454,8 @@ namespace Valbeza.Controls
         }
 
         /// <summary>
-        /// Reads the region's math (its math50 XML) from the worksheet file.
+        /// Reads the region's math (its math50 XML) from the worksheet file, and the number format
+        /// and math formatting of its own, when it was saved with them.
         /// </summary>
         public IList<IRegionPersistentData> SetRegionPersistentData(IDeS11NProvider deS11NProvider, object data)
         {
@@ -1463,17 +1472,28 @@ namespace Valbeza.Controls
                 {
                     EquationSExpression = math.EquationSExpression[0];
                 }
+                if (math.resultFormat?.Item != null)
+                    new NumberFormatSerializer(OwnDisplayNumberFormat(), RegionSerialization.WorksheetNamespace).SetDataObject(math.resultFormat, null);
+                MathFormat.SetDataObject(math.formattingOverride);
             }
             return null;
         }
 
+        /// <summary>
+        /// Writes the region's math, and the number format and math formatting only when the
+        /// region holds its own (otherwise it goes on taking the worksheet's).
+        /// </summary>
         public object GetRegionPersistentData(IS11NProvider s11NProvider)
         {
             return new mathType
             {
-                InnerXml = new[] { GetRegionXmlNode() },
+                InnerXml = new[] { GetRegionXmlNode().FirstChild },
                 disablecalc = CalcIsDisabled,
-                visibilityLhsOfDefinition = _lhsOfDefinitionVisibility
+                visibilityLhsOfDefinition = _lhsOfDefinitionVisibility,
+                resultFormat = ReadLocalValue(DisplayNumberFormatProperty) is NumberFormat own
+                    ? new NumberFormatSerializer(own, RegionSerialization.WorksheetNamespace).GetDataObject(null)
+                    : null,
+                formattingOverride = MathFormat.AreAnyPropertiesSet ? MathFormat.GetDataObject(false) : null
             };
         }
 

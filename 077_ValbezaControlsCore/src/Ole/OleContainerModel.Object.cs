@@ -283,15 +283,23 @@ namespace Valbeza.Controls.Core.Ole
 
         /// <summary>
         /// Saves the object and packs its storage into the document; null when the server is busy.
+        /// The storage is cleared once packed, so the next save asks the server again.
         /// </summary>
         protected string Pack(IS11NProvider s11NProvider, string uniqueId, ExternalObjectType objectType, Action onServerBusy)
         {
             var storageFileName = Save(onServerBusy);
-            return string.IsNullOrEmpty(storageFileName) ? null : s11NProvider.PackExternalObject(storageFileName, uniqueId, objectType);
+            if (string.IsNullOrEmpty(storageFileName))
+            {
+                return null;
+            }
+            var itemIdRef = s11NProvider.PackExternalObject(storageFileName, uniqueId, objectType);
+            CleanStorage(false);
+            return itemIdRef;
         }
 
         /// <summary>
-        /// Unpacks the object's storage from the document and loads the object from it.
+        /// Unpacks the object's storage from the document and loads the object from it; the
+        /// storage is then cleared (the file is kept), as after loading from XAML.
         /// </summary>
         protected void Unpack(IDeS11NProvider d11NProvider, string itemIdRef)
         {
@@ -300,6 +308,7 @@ namespace Valbeza.Controls.Core.Ole
                 return;
             }
             Load(d11NProvider.UnpackExternalObject(itemIdRef));
+            CleanStorage(false);
         }
 
         #endregion

@@ -590,7 +590,7 @@ namespace Valbeza.Controls.Core.Serialization
 				ResultFormatImaginaryValue = fmt.imaginaryvalue;
 				// The complex threshold is not restored from data objects and keeps its current
 				// value.
-				ExponentialThreshold = fmt.exponentialthreshold;
+				ExponentialThreshold = fmt.exponentialthreshold ?? ExponentialThreshold;
 				RadixStyle = fmt.radix.ToString();
 			}
 			else {

@@ -221,14 +221,15 @@ namespace Valbeza.Controls.Plots.Contour.View
         protected override IWhiteboardItem LastChildItem => _zEquationsList[_zEquationsList.EquationCount - 1].ExpressionItem;
 
         /// <summary>
-        /// A contour plot is kept as its Z equation, the style of its contour lines and whether it
-        /// is left out of the calculation.
+        /// A contour plot is kept as its Z equation, the style of its contour lines, whether it
+        /// shows its axis expressions and whether it is left out of the calculation.
         /// </summary>
         public IList<IRegionPersistentData> SetRegionPersistentData(IDeS11NProvider d11NProvider, object data)
         {
             if (!(data is plotType plot) || !(plot.Item is contourPlotType contour))
                 return null;
             HideFromCalculationContext = plot.disablecalc;
+            ShowAxisExpressions = plot.showaxisexpressions;
             if (contour.plotEquation != null)
                 _zEquationsList[0].SetDataObject(contour.plotEquation);
             if (contour.contour != null)
@@ -248,6 +249,7 @@ namespace Valbeza.Controls.Plots.Contour.View
             return new plotType
             {
                 disablecalc = HideFromCalculationContext,
+                showaxisexpressions = ShowAxisExpressions,
                 Item = new contourPlotType
                 {
                     plotEquation = _zEquationsList[0].GetDataObject(),

@@ -338,34 +338,75 @@ namespace Valbeza.Controls.Plots.Plot3D.Model
         }
 
         /// <summary>
-        /// The plot as the file keeps it: its Z equations and whether it is left out of the
-        /// calculation.
+        /// The plot as the file keeps it: its Z equations, each with its trace's style (a point
+        /// symbol is kept as a filled circle, as the converter writes it), the camera (its
+        /// transform row by row) and whether it is left out of the calculation.
         /// </summary>
         public plotType GetDataObject(IS11NProvider s11NProvider, object context, bool hideFromCalculation)
         {
+            var equations = _equations.Where(e => e.EquationProxy != null).ToList();
+            var m = CameraTransform.Value;
             return new plotType
             {
                 disablecalc = hideFromCalculation,
                 Item = new Plot3DType
                 {
-                    plotEquations = _equations.Where(e => e.EquationProxy != null).Select(e => e.EquationProxy.GetDataObject()).ToArray()
+                    traces = equations.Select(e => e.Trace).Select(t => new trace3DType
+                    {
+                        traceStyle = new traceStyleType
+                        {
+                            Value = t.TraceType == TraceType3D.Surface ? traceStyleEnumCommonType.SURFACE
+                                : t.TraceType == TraceType3D.Curve ? traceStyleEnumCommonType.LINE : traceStyleEnumCommonType.SCATTER,
+                            color = t.Color,
+                            linestyle = (traceLineStyle)t.LineStyle,
+                            lineweight = t.Thickness,
+                            symbol = t.Symbol == TraceSymbol.none ? traceSymbolType.None : traceSymbolType.FCircle
+                        },
+                        SurfaceFill = t.SurfaceFill
+                    }).ToArray(),
+                    plotEquations = equations.Select(e => e.EquationProxy.GetDataObject()).ToArray(),
+                    CameraTransformMatrix = new MatrixOfDoubles
+                    {
+                        Rows = "4",
+                        Columns = "4",
+                        Cells = new[] { m.M11, m.M12, m.M13, m.M14, m.M21, m.M22, m.M23, m.M24, m.M31, m.M32, m.M33, m.M34, m.OffsetX, m.OffsetY, m.OffsetZ, m.M44 }
+                    },
+                    CameraType = (Plot3DTypeCameraType)PlotCameraType
                 }
             };
         }
 
         /// <summary>
         /// Loads the Z equations of a stored plot into the equations the plot has (adding rows as
-        /// needed).
+        /// needed), the style of each one's trace, and the camera.
         /// </summary>
         public void SetDataObject(IDeS11NProvider deS11NProvider, plotType data, object context)
         {
-            var stored = (data?.Item as Plot3DType)?.plotEquations ?? new plotEquation[0];
+            var plot = data?.Item as Plot3DType;
+            var stored = plot?.plotEquations ?? new plotEquation[0];
             for (var i = 0; i < stored.Length; i++)
             {
                 if (i >= _equations.Count)
                     AddNewEquation(i, i - 1);
                 _equations[i].EquationProxy?.SetDataObject(stored[i]);
+                var trace = _equations[i].Trace;
+                var storedTrace = plot.traces?.ElementAtOrDefault(i);
+                var style = storedTrace?.traceStyle;
+                if (style == null)
+                    continue;
+                trace.TraceType = style.Value == traceStyleEnumCommonType.SURFACE ? TraceType3D.Surface
+                    : style.Value == traceStyleEnumCommonType.SCATTER ? TraceType3D.Point : TraceType3D.Curve;
+                trace.Color = style.color ?? trace.Color;
+                trace.SurfaceFill = storedTrace.SurfaceFill;
+                trace.LineStyle = (LineStyle)style.linestyle;
+                trace.Thickness = style.lineweight;
+                trace.Symbol = style.symbol == traceSymbolType.None ? TraceSymbol.none : TraceSymbol.point;
             }
+            var c = plot?.CameraTransformMatrix?.Cells;
+            if (c != null)
+                CameraTransform = new MatrixTransform3D(new Matrix3D(c[0], c[1], c[2], c[3], c[4], c[5], c[6], c[7], c[8], c[9], c[10], c[11], c[12], c[13], c[14], c[15]));
+            if (plot != null)
+                PlotCameraType = (CameraType3D)plot.CameraType;
             DeserializationEnded?.Invoke();
         }
     }

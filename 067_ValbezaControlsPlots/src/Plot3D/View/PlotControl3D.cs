@@ -980,6 +980,7 @@ namespace Valbeza.Controls.Plots.Plot3D.View
         public IList<IRegionPersistentData>? SetRegionPersistentData(IDeS11NProvider d11NProvider, Object data)
         {
             ViewModel.SetDataObject(d11NProvider, (plotType)data);
+            ShowAxisExpressions = ((plotType)data).showaxisexpressions;
             return null;
         }
 
@@ -990,7 +991,9 @@ namespace Valbeza.Controls.Plots.Plot3D.View
 
         public Object GetRegionPersistentData(IS11NProvider s11NProvider)
         {
-            return ViewModel.GetDataObject(s11NProvider);
+            var plot = (plotType)ViewModel.GetDataObject(s11NProvider);
+            plot.showaxisexpressions = ShowAxisExpressions;
+            return plot;
         }
 
         #endregion

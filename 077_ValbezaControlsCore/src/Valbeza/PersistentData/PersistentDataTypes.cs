@@ -32,7 +32,7 @@ namespace Valbeza.PersistentData
     /// A collapsible area: its regions, height and state.
     /// </summary>
     [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
-    public class AreaType : RegionCollectionPreSerializer, IAreaType
+    public class AreaType : RegionCollectionPreSerializer, IAreaType, IProtectableDataType
     {
         [XmlArray("regions")]
         [XmlArrayItem("region")]
@@ -55,6 +55,47 @@ namespace Valbeza.PersistentData
 
         [XmlIgnore]
         public ProtectionData ProtectionDataWrapper { get; set; }
+
+        /// <summary>
+        /// <see cref="ProtectionDataWrapper"/> as written; none when the area is not protected.
+        /// </summary>
+        [XmlElement("protection")]
+        public protectionType protection
+        {
+            get
+            {
+                var data = ProtectionDataWrapper;
+                return data == null ? null : new protectionType { password = data.EncryptedPassword, timestamp = data.Timestamp.GetValueOrDefault(), showtimestamp = data.ShowTimestamp, level = data.Level };
+            }
+            set { ProtectionDataWrapper = value == null ? null : new ProtectionData(value.password, value.timestamp, value.showtimestamp, value.level); }
+        }
+
+        [XmlIgnore]
+        public bool Protect => ProtectionDataWrapper != null;
+
+        [XmlIgnore]
+        public string XmlRootElementName => "area";
+    }
+
+    /// <summary>
+    /// A region's protection: the password as already encrypted (none without one), when it was
+    /// protected, whether that time is shown, and what is blocked.
+    /// </summary>
+    [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
+    public class protectionType
+    {
+        [XmlAttribute("password")]
+        public byte[] password { get; set; }
+
+        [XmlAttribute("timestamp")]
+        public DateTime timestamp { get; set; }
+
+        [XmlAttribute("show-timestamp")]
+        [DefaultValue(false)]
+        public bool showtimestamp { get; set; }
+
+        [XmlAttribute("level")]
+        public ProtectionLevel level { get; set; }
     }
 
     /// <summary>
@@ -505,8 +546,11 @@ namespace Valbeza.PersistentData
     /// Protected data, kept in a part of its own (see IS11NProvider.PackProtectedPart).
     /// </summary>
     [XmlType(Namespace = RegionSerialization.WorksheetNamespace)]
-    public class ProtectedItemType
+    public class ProtectedItemType : S11NProviderLink
     {
+        private string _itemidref;
+        private IProtectableDataType _dataToProtect;
+
         /// <summary>
         /// Element name of the protected data.
         /// </summary>
@@ -514,15 +558,57 @@ namespace Valbeza.PersistentData
         public string itemtype { get; set; }
 
         /// <summary>
-        /// Id of the part holding the data.
+        /// Id of the part holding the data; packs the data, written as its element, on first read.
         /// </summary>
         [XmlAttribute("item-idref")]
-        public string itemidref { get; set; }
+        public string itemidref
+        {
+            get
+            {
+                if (_itemidref == null && _dataToProtect != null && S11NProvider != null)
+                {
+                    var document = new XmlDocument();
+                    RegionSerialization.Serialize(_dataToProtect, itemtype, document, S11NProvider.UseOverrides);
+                    using (var content = new MemoryStream())
+                    {
+                        document.Save(content);
+                        _itemidref = ((IS11NProvider)this).PackProtectedPart(content, Guid.NewGuid().ToString("N"), itemtype);
+                    }
+                }
+                return _itemidref;
+            }
+            set { _itemidref = value; }
+        }
 
         [XmlIgnore]
         public IDeS11NProvider DeS11NProvider { get; set; }
 
+        /// <summary>
+        /// The data; read from the packed part on first use, as the region item that itemtype names.
+        /// </summary>
         [XmlIgnore]
-        public IProtectableDataType DataToProtect { get; set; }
+        public IProtectableDataType DataToProtect
+        {
+            get
+            {
+                if (_dataToProtect == null && _itemidref != null && DeS11NProvider != null)
+                {
+                    var document = new XmlDocument();
+                    using (var content = DeS11NProvider.UnpackProtectedPart(_itemidref))
+                    {
+                        document.Load(content);
+                    }
+                    var type = typeof(worksheetRegionType).GetProperty(nameof(worksheetRegionType.ItemElement)).GetCustomAttributes(typeof(XmlElementAttribute), false)
+                        .Cast<XmlElementAttribute>().First(element => element.ElementName == itemtype).Type;
+                    DataToProtect = (IProtectableDataType)RegionSerialization.Deserialize(type, document.DocumentElement, DeS11NProvider.UseOverrides);
+                }
+                return _dataToProtect;
+            }
+            set
+            {
+                _dataToProtect = value;
+                Attach(value);
+            }
+        }
     }
 }
