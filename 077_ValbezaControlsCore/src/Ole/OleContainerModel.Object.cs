@@ -283,7 +283,7 @@ namespace Valbeza.Controls.Core.Ole
 
         /// <summary>
         /// Saves the object and packs its storage into the document; null when the server is busy.
-        /// The storage is cleared once packed, so the next save asks the server again.
+        /// The storage of a loaded object is cleared once packed, so the next save asks the server again.
         /// </summary>
         protected string Pack(IS11NProvider s11NProvider, string uniqueId, ExternalObjectType objectType, Action onServerBusy)
         {
@@ -293,13 +293,17 @@ namespace Valbeza.Controls.Core.Ole
                 return null;
             }
             var itemIdRef = s11NProvider.PackExternalObject(storageFileName, uniqueId, objectType);
-            CleanStorage(false);
+            if (SiteCreated)
+            {
+                CleanStorage(false);
+            }
             return itemIdRef;
         }
 
         /// <summary>
-        /// Unpacks the object's storage from the document and loads the object from it; the
-        /// storage is then cleared (the file is kept), as after loading from XAML.
+        /// Unpacks the object's storage from the document and loads the object from it; once loaded,
+        /// the storage is cleared (the file is kept), as after loading from XAML. An object that
+        /// fails to load keeps its file, which the next save packs again.
         /// </summary>
         protected void Unpack(IDeS11NProvider d11NProvider, string itemIdRef)
         {
@@ -307,8 +311,10 @@ namespace Valbeza.Controls.Core.Ole
             {
                 return;
             }
-            Load(d11NProvider.UnpackExternalObject(itemIdRef));
-            CleanStorage(false);
+            if (Load(d11NProvider.UnpackExternalObject(itemIdRef)))
+            {
+                CleanStorage(false);
+            }
         }
 
         #endregion
