@@ -737,16 +737,21 @@ namespace Valbeza.Controls.Plots.Plot3D.View
                 case nameof(ViewModel.CameraControlState):
                     MatchTrackballToCameraAndActiveState();
                     break;
+                case nameof(ViewModel.CameraTransform):
+                    _graph.Camera.Transform = ViewModel.CameraTransform;
+                    break;
             }
         }
 
         /// <summary>
         /// After deserialization the dependency property is synced from the restored camera type,
-        /// and the trackball is reset to match the restored camera.
+        /// the graph's camera takes the restored transform, and the trackball is reset to match
+        /// the restored camera.
         /// </summary>
         private void ReadDataOnDeserializationEnd()
         {
             PlotCameraType = ViewModel.PlotCameraType;
+            _graph.Camera.Transform = ViewModel.CameraTransform;
             ViewModel.RequestResetTrackball();
         }
         private void ViewModelModelChanged()

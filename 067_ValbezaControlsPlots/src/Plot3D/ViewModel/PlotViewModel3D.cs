@@ -443,7 +443,7 @@ namespace Valbeza.Controls.Plots.Plot3D.ViewModel
         public Transform3D CameraTransform
         {
             get { return Model.CameraTransform; }
-            set { Model.CameraTransform = value; }
+            set { Model.CameraTransform = value; OnPropertyChanged(PropertyNames.CameraTransform); }
         }
 
         public event Action ResetTrackball;
@@ -456,7 +456,7 @@ namespace Valbeza.Controls.Plots.Plot3D.ViewModel
         public CameraType3D PlotCameraType
         {
             get { return Model.PlotCameraType; }
-            set { Model.PlotCameraType = value; }
+            set { Model.PlotCameraType = value; OnPropertyChanged(PropertyNames.PlotCameraType); }
         }
 
         public CameraControlState CameraControlState
