@@ -1076,6 +1076,7 @@ namespace Valbeza.Controls
             _engineResult = new EngineResult(_engineResult, result);
             ShowMath();
             ResultChanged?.Invoke(result);
+            ExpressionValueChanged?.Invoke(this);
         }
 
         public void SetError(EngineError error)

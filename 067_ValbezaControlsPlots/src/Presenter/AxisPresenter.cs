@@ -28,7 +28,10 @@ namespace Valbeza.Controls.Plots.Presenter
 		{
 			if (equation == null)
 				return;
-			equation.ExpressionValueChanged += changed => limit.Value = LimitValue(changed);
+			// An emptied editor gives the engine nothing to compute (nil), so no result comes to
+			// clear its limit.
+			equation.ExpressionValueChanged += changed => limit.Value =
+				changed.EquationSExpression == SExpressionUtils.PlaceholderNode ? double.NaN : LimitValue(changed);
 		}
 
 		/// <summary>

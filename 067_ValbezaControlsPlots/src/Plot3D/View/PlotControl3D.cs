@@ -686,6 +686,10 @@ namespace Valbeza.Controls.Plots.Plot3D.View
                 return;
             }
 
+            // Every route that changes the camera type (ribbon, undo, the attached property, a
+            // restored worksheet through ReadDataOnDeserializationEnd) ends here, so the graph's
+            // camera follows the property.
+            _graph.SetCameraType((CameraType3D)args.NewValue);
             ViewModel.PlotCameraType = (CameraType3D)args.NewValue;
         }
 
