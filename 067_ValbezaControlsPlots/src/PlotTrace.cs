@@ -118,13 +118,16 @@ namespace Valbeza.Controls.Plots
 
 		/// <summary>
 		/// Coercion can leave the value unchanged, so the event is raised only when the effective
-		/// count really differs.
+		/// count really differs. The trace's presenter hears it as a trace change and passes the
+		/// count to the model.
 		/// </summary>
 		static private void NumberOfPointsChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			var plotTrace = d as PlotTrace;
 			if (plotTrace != null && plotTrace.NumberOfPointsChanged != null && (int)e.OldValue != (int)e.NewValue)
 				plotTrace.NumberOfPointsChanged();
+			if (plotTrace != null)
+				plotTrace.FireTraceChanged();
 		}
 
 		/// <summary>
@@ -151,9 +154,10 @@ namespace Valbeza.Controls.Plots
 				plotTrace.IsNumOfPointsMutableChanged();
 		}
 
+		// A 2-D trace always sends its count with its RL (a quick plot's samples), so it may change.
 		public static readonly DependencyProperty IsNumOfPointsMutableProperty =
 			DependencyProperty.Register("IsNumOfPointsMutable", typeof(bool), _typeOfThis,
-				new FrameworkPropertyMetadata(false,
+				new FrameworkPropertyMetadata(true,
 					IsNumOfPointsMutableChangedCallback));
 
 		private static readonly DependencyPropertyKey _xMinGapPropertyKey =

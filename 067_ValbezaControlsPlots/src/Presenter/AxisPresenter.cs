@@ -78,7 +78,7 @@ namespace Valbeza.Controls.Plots.Presenter
 
 	/// <summary>
 	/// Keeps a trace view and its model in step: the model's points, status and error are shown,
-	/// and a style the user picks on the view goes to the model.
+	/// and a style or number of points the user picks on the view goes to the model.
 	/// </summary>
 	internal class TracePresenter
 	{
@@ -131,6 +131,7 @@ namespace Valbeza.Controls.Plots.Presenter
 			_model.LineWeight = _view.LineWeight;
 			_model.SymbolWeight = _view.SymbolWeight;
 			_model.Type = _view.Type;
+			_model.NumberOfPoints = _view.NumberOfPoints;
 		}
 	}
 

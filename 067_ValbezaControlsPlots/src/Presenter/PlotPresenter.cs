@@ -84,6 +84,8 @@ namespace Valbeza.Controls.Plots.Presenter
             axisModel.StartExpression.ValueChanged += () => AxisModelLimitsValueChanged(axisModel, true, false);
             axisModel.SecondTickExpression.ValueChanged += () => AxisModelLimitsValueChanged(axisModel, false, false);
             axisModel.EndExpression.ValueChanged += () => AxisModelLimitsValueChanged(axisModel, false, true);
+            // A new scaling takes the common range again: a logarithmic one from the traces' smallest positive values.
+            axisModel.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(IAxisModel.Scaling)) AxisModelLimitsValueChanged(axisModel, false, false); };
         }
 
         private void View_YLegendPositionsIndexChanged(int newPositionIndex)
