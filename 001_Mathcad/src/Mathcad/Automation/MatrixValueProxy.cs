@@ -308,7 +308,7 @@ namespace Mathcad.Automation
                 // range is inclusive, e.g. 2..4 gives 3 entries.
                 var count = (endIndex == -1)
                     ? ((a == Mcd.MatAxis.MatAxisRow)
-                    ? this.m_parent.Rows : this.m_parent.Cols)
+                    ? this.m_parent.Rows : this.m_parent.Cols) - (uint)startIndex
                     : (uint)((int)endIndex - (int)startIndex + 1);
                 var i = Enumerable.Range(startIndex, (int)count);
                 return new List<System.Collections.IList>(
