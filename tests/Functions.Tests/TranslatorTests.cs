@@ -47,6 +47,13 @@ namespace Functions.Tests
             var r = (Mathcad.Automation.NumericValue)McdTranslator.values.op_result(N(12));
             Assert.Equal(12.0, r.Real);
         }
+
+        [Fact]
+        public void APureImaginaryResultKeepsItsValueInItsText()
+        {
+            var r = (Mathcad.Automation.NumericValue)McdTranslator.values.op_result(NumVal.NumDv(0.0, 2.5));
+            Assert.Equal("2.5i", r.AsString);
+        }
     }
 
     // 026's wrapper factory: COM clients see the wrapper kinds, the automation values stay inside.

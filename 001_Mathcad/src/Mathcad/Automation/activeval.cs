@@ -489,7 +489,7 @@ namespace Mathcad.Automation {
         // (0.0 + x.xxxx i) has +
         if ((Real==0) && (Imag!=0)) { // special case pure complex
           i = Imag;
-          format = "{0:R}i";
+          format = "{1:R}i";
         }
         else  if (Imag == 0){ // special case pure real 
           format = "{0:R}";
