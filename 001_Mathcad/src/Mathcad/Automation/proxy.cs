@@ -134,7 +134,7 @@ namespace Mathcad.Automation
     public void WriteXml(System.Xml.XmlWriter xml, bool simplify, double scaleFactor)
     {
       Value av = GetAutomationValue();
-      av.WriteXml(xml, simplify);
+      av.WriteXml(xml, simplify, scaleFactor);
     }
 
     public void WriteXml(System.Xml.XmlWriter xml, bool simplify)
