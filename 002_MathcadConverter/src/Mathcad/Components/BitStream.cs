@@ -23,12 +23,17 @@ namespace Mathcad.Components
 		/// <returns>Byte array.</returns>
 		public byte[] ReadSome(int cb)
 		{
-			IntPtr pcbRead = IntPtr.Zero;
+			IntPtr pcbRead = System.Runtime.InteropServices.Marshal.AllocHGlobal(sizeof(int));
 			byte[] buf = new byte[cb];
-			// A zero pointer asks the stream not to report how many bytes it read.
-			stream.Read(buf, cb, pcbRead);
-			if (pcbRead != IntPtr.Zero)
-				throw SerializeException;
+			// The stream reports through the pointer how many bytes it read.
+			try {
+				stream.Read(buf, cb, pcbRead);
+				if (System.Runtime.InteropServices.Marshal.ReadInt32(pcbRead) != cb)
+					throw SerializeException;
+			}
+			finally {
+				System.Runtime.InteropServices.Marshal.FreeHGlobal(pcbRead);
+			}
 			return buf;
 		}
 		

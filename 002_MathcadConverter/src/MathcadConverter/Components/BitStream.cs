@@ -16,12 +16,11 @@ namespace MathcadConverter.Components
 
 		unsafe public byte[] ReadSome(int cb)
 		{
-			// A null pcbRead asks IStream not to report a count, so this check never throws and
-			// short reads are not detected.
-			IntPtr pcbRead = IntPtr.Zero;
+			// The stream reports through pcbRead how many bytes it read.
+			int read = 0;
 			byte[] buf = new byte[cb];
-			stream.Read(buf, cb, pcbRead);
-			if (pcbRead != IntPtr.Zero)
+			stream.Read(buf, cb, (IntPtr)(&read));
+			if (read != cb)
 				throw SerializeException;
 
 			return buf;
