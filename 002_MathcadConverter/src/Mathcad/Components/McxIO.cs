@@ -40,10 +40,9 @@ namespace Mathcad.Components
 				if (action != UnitAction.None && this.data != null) {
 					VSDataValue vsval = this.data as VSDataValue;
 					if (vsval != null) {
-						// Read scaling happens once: the scaled value replaces the stored one and
-						// the action drops to None, so later reads return it unchanged.
-						this.data = new VSDataValue((Lorrevex.MatVal)Utilities.ScaleToSI(vsval.Core, action == UnitAction.Simplify));
-						action = UnitAction.None;
+						// Read scaling is applied to a copy: the stored value and the action stay
+						// as they are, so every value received is scaled when read.
+						return new VSDataValue((Lorrevex.MatVal)Utilities.ScaleToSI(vsval.Core, action == UnitAction.Simplify));
 					}
 				}
 				return this.data;
