@@ -61,6 +61,20 @@ namespace Mathcad.Components
             return stat.cbSize;
         }
 
+        // takes one more reference on the stream wrapper, for a callee that releases it
+        private static IStream AddRef(IStream pStm)
+        {
+            IntPtr unk = Marshal.GetIUnknownForObject(pStm);
+            try
+            {
+                return (IStream)Marshal.GetObjectForIUnknown(unk);
+            }
+            finally
+            {
+                Marshal.Release(unk);
+            }
+        }
+
         #endregion
 
         public bool IsScalar
@@ -404,7 +418,7 @@ namespace Mathcad.Components
                                 // A null string means a nested matrix follows; it is read from the
                                 // same stream at the current position.
                                 IVSDataType val = new VSDataValue();
-                                (val as IPersistStream).Load(pStm);
+                                (val as IPersistStream).Load(AddRef(pStm));
                                 SetElement(i, j, (object)val);
                             }
                         }
@@ -470,7 +484,7 @@ namespace Mathcad.Components
                             {
                                 stream.WriteSome(MatrixMarker);
                                 IVSDataType elem = GetElement((uint)i, (uint)j);
-                                (elem as IPersistStream).Save(pStm, false);
+                                (elem as IPersistStream).Save(AddRef(pStm), false);
                             }
                         }
                     }
@@ -490,14 +504,14 @@ namespace Mathcad.Components
         }
 
         /// <summary>
-        /// Upper bound: 36 header bytes plus 8 per cell, then per pointer cell 7 bytes plus two
-        /// bytes per string character or the nested size plus 7.
+        /// Upper bound: 44 header bytes plus 8 per cell (16 when complex), then per pointer cell 7
+        /// bytes plus two bytes per string character or the nested size plus 7.
         /// </summary>
         public long MaxSize
         {
             get
             {
-                long size = 36 + (long)Matrix.Rows * Matrix.Cols * 8;
+                long size = 44 + (long)Matrix.Rows * Matrix.Cols * 8 * (IsComplex ? 2 : 1);
                 if (Matrix.HasPtrs)
                     foreach (int index in Matrix.m_parr)
                     {
@@ -508,7 +522,7 @@ namespace Mathcad.Components
                         if (str != null)
                             size += str.Length * 2;
                         else
-                            size += (elem as IPersistStream).MaxSize + 7;
+                            size += (GetElement((uint)j, (uint)i) as IPersistStream).MaxSize + 7;
                         size += 7;
                     }
                 return size;

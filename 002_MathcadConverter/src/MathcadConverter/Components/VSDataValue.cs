@@ -533,7 +533,7 @@ namespace MathcadConverter.Components
 							{
 								// read subrecord
 								IVSDataType val = new VSDataValue();
-								((IPersistStream)val).Load(pStm);
+								((IPersistStream)val).Load(AddRef(pStm));
 								SetElement(j, i, val);
 							}
 						}
@@ -582,6 +582,20 @@ namespace MathcadConverter.Components
 			finally
 			{
 				Marshal.FreeHGlobal(pos);
+			}
+		}
+
+		// takes one more reference on the stream wrapper, for a callee that releases it
+		private static IStream AddRef(IStream stm)
+		{
+			IntPtr unk = Marshal.GetIUnknownForObject(stm);
+			try
+			{
+				return (IStream)Marshal.GetObjectForIUnknown(unk);
+			}
+			finally
+			{
+				Marshal.Release(unk);
 			}
 		}
 
@@ -643,7 +657,7 @@ namespace MathcadConverter.Components
 
 								// write subrecord
 								IVSDataType submatrix = GetElement((uint)i, (uint)j);
-								((IPersistStream)submatrix).Save(pStm, false);
+								((IPersistStream)submatrix).Save(AddRef(pStm), false);
 							}
 						}
 					}
@@ -674,9 +688,9 @@ namespace MathcadConverter.Components
 		{
 			get
 			{
-				// Base size: 9 header dwords + 2 complex dwords = 5*4 + 4*4 bytes, plus 8 bytes
-				// per element. For example, 2x3 gives 36+48 = 84.
-				long MaximumSize = 5 * 4 + 4 * 4 + Matrix.Rows * Matrix.Cols * 8;
+				// Base size: 9 header dwords + 2 complex dwords = 11*4 bytes, plus 8 bytes
+				// per element, twice for complex values. For example, a real 2x3 gives 44+48 = 92.
+				long MaximumSize = 11 * 4 + Matrix.Rows * Matrix.Cols * 8 * (IsComplex ? 2 : 1);
 				if (Matrix.HasPtrs)
 				{
 					foreach (int ptr in Matrix.m_parr)
@@ -690,7 +704,7 @@ namespace MathcadConverter.Components
 						}
 						else
 						{
-							MaximumSize += ((IPersistStream)val).MaxSize + 7;
+							MaximumSize += ((IPersistStream)GetElement((uint)i, (uint)j)).MaxSize + 7;
 						}
 						MaximumSize += 7; //extra is allowed ie terminating zeros
 					}
