@@ -1548,6 +1548,6 @@ vp_ir = vp_ir + (x.Data.m_anr - vp_m);
                         }
                         }
 // The result is packed with row stride vp_m, so it no longer shares storage or offset with x.
-return new MatVal (vp_res, vp_tmpx, vp_m, vp_c / vp_m);
+return new MatVal (vp_res, vp_tmpx, vp_m, x.Data.m_cols);
    }
 }
