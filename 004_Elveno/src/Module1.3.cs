@@ -131,9 +131,9 @@ internal partial class Module1 {
                 }
             }
         }
-        // len / nr gives back the column count: a 3 by 4 input has len 12, and 12 / 3 is 4. rr and
+        // The column count is read from ma, so an input with no rows keeps its columns. rr and
         // ii hold the values column after column with no gaps, whatever m_anr the input had.
-        return new Lorrevex.MatVal(rr,ii,nr,len/nr);
+        return new Lorrevex.MatVal(rr,ii,nr,ma.Data.m_cols);
     }
     /// <summary>
     /// Pairs each entry of x with y and calls ff, fh, fg or fi, depending on whether each side is a
@@ -661,7 +661,7 @@ internal partial class Module1 {
                 }
             }
         }
-        return new Lorrevex.MatVal(rr,ii,nr,len/nr);
+        return new Lorrevex.MatVal(rr,ii,nr,ma.Data.m_cols);
     }
     /// <summary>
     /// Same as ln, with fo for scalars and ir for single-column entries.
@@ -759,7 +759,7 @@ internal partial class Module1 {
                 }
             }
         }
-        return new Lorrevex.MatVal(rr,ii,nr,len/nr);
+        return new Lorrevex.MatVal(rr,ii,nr,ma.Data.m_cols);
     }
     /// <summary>
     /// Same as ln, with fp for scalars and it for single-column entries.
@@ -857,7 +857,7 @@ internal partial class Module1 {
                 }
             }
         }
-        return new Lorrevex.MatVal(rr,ii,nr,len/nr);
+        return new Lorrevex.MatVal(rr,ii,nr,ma.Data.m_cols);
     }
     /// <summary>
     /// Same as ln, with fq for scalars and iu for single-column entries.
@@ -955,7 +955,7 @@ internal partial class Module1 {
                 }
             }
         }
-        return new Lorrevex.MatVal(rr,ii,nr,len/nr);
+        return new Lorrevex.MatVal(rr,ii,nr,ma.Data.m_cols);
     }
     /// <summary>
     /// Same dispatch as lp, using fr, ft, fs and fu. ft takes the matrix first and the scalar
