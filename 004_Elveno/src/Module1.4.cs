@@ -283,8 +283,8 @@ internal partial class Module1 {
             }
         }
         // The result is packed densely with rows as its leading dimension, whatever the stride of
-        // the source. When rows is nonzero, count / rows gives back the source column count.
-        return new Lorrevex.MatVal(realParts, imagParts, rows, count / rows);
+        // the source. The column count is taken from the source.
+        return new Lorrevex.MatVal(realParts, imagParts, rows, x.Data.m_cols);
     }
 
     /// <summary>
@@ -362,7 +362,7 @@ internal partial class Module1 {
                 }
             }
         }
-        return new Lorrevex.MatVal(realParts, imagParts, rows, count / rows);
+        return new Lorrevex.MatVal(realParts, imagParts, rows, x.Data.m_cols);
     }
 
     /// <summary>
@@ -695,7 +695,7 @@ internal partial class Module1 {
                 }
             }
         }
-        return new Lorrevex.MatVal(realParts, imagParts, rows, count / rows);
+        return new Lorrevex.MatVal(realParts, imagParts, rows, x.Data.m_cols);
     }
 
     /// <summary>
