@@ -66,7 +66,7 @@ internal partial class Module1 {
             }
         }
         // The output has no padding, so its column stride is rows whatever the input's m_anr was.
-        return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+        return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
     }
     /// <summary>
     /// Applies a two-argument function to each entry of a, which may itself hold scalars or nested
@@ -480,7 +480,7 @@ internal partial class Module1 {
                 }
             }
         }
-        return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+        return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
     }
     /// <summary>
     /// Same per-entry dispatch as pk, sending scalars to gu and column vectors to js.
@@ -554,7 +554,7 @@ internal partial class Module1 {
                 }
             }
         }
-        return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+        return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
     }
     /// <summary>
     /// Same per-entry dispatch as pk, sending scalars to gv and column vectors to jt.
@@ -628,7 +628,7 @@ internal partial class Module1 {
                 }
             }
         }
-        return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+        return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
     }
     /// <summary>
     /// Same per-entry dispatch as pk, sending scalars to gw and column vectors to ju.
@@ -702,7 +702,7 @@ internal partial class Module1 {
                 }
             }
         }
-        return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+        return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
     }
     /// <summary>
     /// Same dispatch as op, using gx, gz, gy and ha, with the entry of a reported as operand 1 and
