@@ -343,8 +343,8 @@ internal partial class Module1 {
                 }
             }
         }
-        // Columns are recovered as count / rows, which equals m_cols whenever rows is not zero.
-        return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+        // Columns are taken from m_cols, so an empty matrix keeps its shape.
+        return new Lorrevex.MatVal(real, imaginary, rows, matrix.Data.m_cols);
     }
 
     /// <summary>
@@ -451,8 +451,8 @@ internal partial class Module1 {
                 }
             }
         }
-        // The column count is rebuilt from count and rows.
-        return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+        // The column count is taken from m_cols.
+        return new Lorrevex.MatVal(real, imaginary, rows, matrix.Data.m_cols);
     }
 
     /// <summary>
