@@ -64,9 +64,9 @@ internal partial class Module1
 				}
 			}
 		}
-		// count / rows gives back the column count. The null second array makes the result
+		// The column count is taken from x. The null second array makes the result
 		// real-only.
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same strided walk and checks as td, applying cv to each element.
@@ -110,7 +110,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying cy.
@@ -154,7 +154,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying cz.
@@ -198,7 +198,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dc.
@@ -242,7 +242,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dd.
@@ -286,7 +286,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dg.
@@ -330,7 +330,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dh.
@@ -374,7 +374,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying di.
@@ -418,7 +418,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dj.
@@ -462,7 +462,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dm.
@@ -506,7 +506,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dn.
@@ -550,7 +550,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dt.
@@ -594,7 +594,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying du.
@@ -638,7 +638,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dv.
@@ -682,7 +682,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dw.
@@ -726,7 +726,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dx.
@@ -770,7 +770,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dy.
@@ -814,7 +814,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dz.
@@ -858,7 +858,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying ea.
@@ -902,7 +902,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, count / rows);
+		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Combines two scalars with cq. The result takes its unit from a, and b's unit goes through
