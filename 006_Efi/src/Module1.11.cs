@@ -236,9 +236,9 @@ partial class Module1
             };
           };
         };
-        // count/rows recovers the column count; when count is zero no elements are read and real
-        // is empty.
-        return new MatVal(real,imag,rows,count/rows);
+        // The column count is taken from the matrix; when count is zero no elements are read and
+        // real is empty.
+        return new MatVal(real,imag,rows,matrix.Data.m_cols);
     }
 
     /// <summary>
@@ -497,7 +497,7 @@ partial class Module1
             };
           };
         };
-        return new MatVal(real,imag,rows,count/rows);
+        return new MatVal(real,imag,rows,matrix.Data.m_cols);
     }
 
     /// <summary>
@@ -536,7 +536,7 @@ partial class Module1
             };
           };
         };
-        return new MatVal(real,imag,rows,count/rows);
+        return new MatVal(real,imag,rows,matrix.Data.m_cols);
     }
 
     /// <summary>
@@ -575,7 +575,7 @@ partial class Module1
             };
           };
         };
-        return new MatVal(real,imag,rows,count/rows);
+        return new MatVal(real,imag,rows,matrix.Data.m_cols);
     }
 
     internal static void ws(ulong argument)
