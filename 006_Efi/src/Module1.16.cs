@@ -210,9 +210,8 @@ internal partial class Module1 {
           }
         }
       }
-      // n / rows gives back cols; when n is 0 rows may be 0 too, which this division needs in
-      // order to be valid.
-      return new Lorrevex.MatVal (res_r, res_i, rows, n / rows);
+      // The column count is taken from the source, since rows may be 0 when n is 0.
+      return new Lorrevex.MatVal (res_r, res_i, rows, x.Data.m_cols);
     }
 
     internal static Lorrevex.MatVal apc (Lorrevex.MatVal x) {
@@ -244,7 +243,7 @@ internal partial class Module1 {
           }
         }
       }
-      return new Lorrevex.MatVal (res_r, (double[])null, rows, n / rows);
+      return new Lorrevex.MatVal (res_r, (double[])null, rows, x.Data.m_cols);
     }
 
     internal static void mctanh (ref Lorrevex.num_val r, ref Lorrevex.num_val a) {
@@ -393,7 +392,7 @@ internal partial class Module1 {
           }
         }
       }
-      return new Lorrevex.MatVal (res_r, res_i, rows, n / rows);
+      return new Lorrevex.MatVal (res_r, res_i, rows, x.Data.m_cols);
     }
 
     internal static Lorrevex.MatVal apj (Lorrevex.MatVal x) {
@@ -423,7 +422,7 @@ internal partial class Module1 {
           }
         }
       }
-      return new Lorrevex.MatVal (res_r, (double[])null, rows, n / rows);
+      return new Lorrevex.MatVal (res_r, (double[])null, rows, x.Data.m_cols);
     }
 
     internal static double mctruncFuzzy (double r) {
