@@ -174,7 +174,7 @@ internal partial class Module1
 
       // The result is a compact rows-by-cols matrix with no padding, even when the source was
       // strided.
-      return new Lorrevex.MatVal(re, im, rows, n / rows);
+      return new Lorrevex.MatVal(re, im, rows, x.Data.m_cols);
    }
 
    /// <summary>
@@ -384,7 +384,7 @@ internal partial class Module1
          }
       }
 
-      return new Lorrevex.MatVal(re, im, rows, n / rows);
+      return new Lorrevex.MatVal(re, im, rows, x.Data.m_cols);
    }
 
    internal static Lorrevex.MatVal arp(Lorrevex.MatVal x)
@@ -418,7 +418,7 @@ internal partial class Module1
       }
 
       // The result is always real.
-      return new Lorrevex.MatVal(re, (double[])null, rows, n / rows);
+      return new Lorrevex.MatVal(re, (double[])null, rows, x.Data.m_cols);
    }
 
    internal static Lorrevex.MatVal ars(Lorrevex.MatVal x)
@@ -458,7 +458,7 @@ internal partial class Module1
          }
       }
 
-      return new Lorrevex.MatVal(re, (double[])null, rows, n / rows);
+      return new Lorrevex.MatVal(re, (double[])null, rows, x.Data.m_cols);
    }
 
    /// <summary>
