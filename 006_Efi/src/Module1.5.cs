@@ -122,8 +122,8 @@ internal partial class Module1 {
                 }
             }
         }
-        // count / rows equals cols whenever rows is nonzero.
-        return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+        // The column count is passed directly, so zero rows gives an empty result.
+        return new Lorrevex.MatVal(real, imaginary, rows, cols);
     }
 
     internal static Lorrevex.MatVal AsinhRealArray(Lorrevex.MatVal matrix) {
@@ -157,7 +157,7 @@ internal partial class Module1 {
                 }
             }
         }
-        return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+        return new Lorrevex.MatVal(real, imaginary, rows, cols);
     }
 
     /// <summary>
@@ -298,7 +298,7 @@ internal partial class Module1 {
                 }
             }
         }
-        return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+        return new Lorrevex.MatVal(real, imaginary, rows, cols);
     }
 
     internal static Lorrevex.MatVal AtanRealArray(Lorrevex.MatVal matrix) {
@@ -326,7 +326,7 @@ internal partial class Module1 {
                 }
             }
         }
-        return new Lorrevex.MatVal(real, (double[])null, rows, count / rows);
+        return new Lorrevex.MatVal(real, (double[])null, rows, cols);
     }
 
     /// <summary>
