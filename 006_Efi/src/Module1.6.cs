@@ -422,9 +422,8 @@ internal partial class Module1 {
 
         }
 
-        // count / rows recovers the column count. It is reached only when rows is nonzero, or when
-        // count is 0 because cols is 0.
-        return new Lorrevex.MatVal(real, imaginary, rows, (count / rows));
+        // The column count is taken from the source, so this also holds when rows is 0.
+        return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
     }
 
     /// <summary>
@@ -478,7 +477,7 @@ internal partial class Module1 {
 
         }
 
-        return new Lorrevex.MatVal(real, imaginary, rows, (count / rows));
+        return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
     }
 
     /// <summary>
