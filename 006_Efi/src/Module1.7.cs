@@ -365,7 +365,7 @@ internal partial class Module1
             }
         }
         // The output is dense, so its leading dimension equals rows and its offset is zero.
-        return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+        return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
     }
     internal static Lorrevex.MatVal CnormReal(Lorrevex.MatVal x)
     {
@@ -402,7 +402,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[]) null, rows, count / rows);
+        return new Lorrevex.MatVal(values, (double[]) null, rows, x.Data.m_cols);
     }
     /// <summary>
     /// Flips the sign of the imaginary part. Real input comes back unchanged.
@@ -545,7 +545,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+        return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
     }
     /// <summary>
     /// Copies the values and checks them for infinity, so an infinite input raises instead of
@@ -583,7 +583,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[]) null, rows, count / rows);
+        return new Lorrevex.MatVal(values, (double[]) null, rows, x.Data.m_cols);
     }
     internal static void mccos(ref Lorrevex.num_val res, ref Lorrevex.num_val a)
     {
@@ -777,7 +777,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+        return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
     }
     internal static Lorrevex.MatVal CosReal(Lorrevex.MatVal x)
     {
@@ -813,7 +813,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[]) null, rows, count / rows);
+        return new Lorrevex.MatVal(values, (double[]) null, rows, x.Data.m_cols);
     }
     internal static void mccosh(ref Lorrevex.num_val res, ref Lorrevex.num_val a)
     {
@@ -1018,7 +1018,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+        return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
     }
     internal static Lorrevex.MatVal CoshReal(Lorrevex.MatVal x)
     {
@@ -1053,7 +1053,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[]) null, rows, count / rows);
+        return new Lorrevex.MatVal(values, (double[]) null, rows, x.Data.m_cols);
     }
     internal static void mccot(ref Lorrevex.num_val res, ref Lorrevex.num_val a)
     {
@@ -1088,14 +1088,14 @@ internal partial class Module1
                 // Rounds x/π to the nearest integer: adding or subtracting 0.5 and then truncating
                 // toward zero. For example, 3.4 gives 3 and −3.6 gives −4.
                 double quotient = (real / 3.141592653589793);
-                int multiple;
+                double multiple;
                 if ((quotient >= 0))
                 {
-                    multiple = (int) (quotient + 0.5);
+                    multiple = Math.Truncate(quotient + 0.5);
                 }
                 else
                 {
-                    multiple = (int) (quotient - 0.5);
+                    multiple = Math.Truncate(quotient - 0.5);
                 }
                 double imaginarySquare = (imaginary * 4 * imaginary);
                 double imaginaryPower = imaginarySquare;
@@ -1301,7 +1301,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+        return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
     }
     internal static Lorrevex.MatVal CotReal(Lorrevex.MatVal x)
     {
@@ -1338,6 +1338,6 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[]) null, rows, count / rows);
+        return new Lorrevex.MatVal(values, (double[]) null, rows, x.Data.m_cols);
     }
 }
