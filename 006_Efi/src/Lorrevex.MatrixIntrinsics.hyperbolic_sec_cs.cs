@@ -310,7 +310,7 @@ internal partial class Module1
             }
         }
         // For an empty input num1 may be 0, so this division assumes a nonzero row count.
-        return new Lorrevex.MatVal(numArray1, numArray2, num1, num2 / num1);
+        return new Lorrevex.MatVal(numArray1, numArray2, num1, x.Data.m_cols);
     }
 
     /// <summary>
@@ -350,7 +350,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(numArray, (double[])null, num1, length / num1);
+        return new Lorrevex.MatVal(numArray, (double[])null, num1, x.Data.m_cols);
     }
 
     internal static void mcsec(ref Lorrevex.num_val r, ref Lorrevex.num_val a)
@@ -529,7 +529,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(numArray1, numArray2, num1, num2 / num1);
+        return new Lorrevex.MatVal(numArray1, numArray2, num1, x.Data.m_cols);
     }
 
     /// <summary>
@@ -568,7 +568,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(numArray, (double[])null, num1, length / num1);
+        return new Lorrevex.MatVal(numArray, (double[])null, num1, x.Data.m_cols);
     }
 
     internal static void mcsech(ref Lorrevex.num_val res, ref Lorrevex.num_val a)
@@ -752,7 +752,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(numArray1, numArray2, num1, num2 / num1);
+        return new Lorrevex.MatVal(numArray1, numArray2, num1, x.Data.m_cols);
     }
 
     internal static Lorrevex.MatVal ajw(Lorrevex.MatVal x)
@@ -786,7 +786,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(numArray, (double[])null, num1, length / num1);
+        return new Lorrevex.MatVal(numArray, (double[])null, num1, x.Data.m_cols);
     }
 
     internal static void mcsignum(ref Lorrevex.num_val r, ref Lorrevex.num_val a, ref Lorrevex.num_val b)

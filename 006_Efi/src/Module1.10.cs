@@ -42,7 +42,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[])null, rows, count / rows);
+        return new Lorrevex.MatVal(values, (double[])null, rows, x.Data.m_cols);
     }
 
     /// <summary>
@@ -81,7 +81,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[])null, rows, count / rows);
+        return new Lorrevex.MatVal(values, (double[])null, rows, x.Data.m_cols);
     }
 
     internal static void mcexp(ref Lorrevex.num_val res, ref Lorrevex.num_val a)
@@ -283,7 +283,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(realValues, imaginaryValues, rows, count / rows);
+        return new Lorrevex.MatVal(realValues, imaginaryValues, rows, x.Data.m_cols);
     }
 
     internal static Lorrevex.MatVal ub(Lorrevex.MatVal x)
@@ -319,7 +319,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[])null, rows, count / rows);
+        return new Lorrevex.MatVal(values, (double[])null, rows, x.Data.m_cols);
     }
 
     /// <summary>
@@ -512,7 +512,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(realValues, imaginaryValues, rows, count / rows);
+        return new Lorrevex.MatVal(realValues, imaginaryValues, rows, x.Data.m_cols);
     }
 
     internal static Lorrevex.MatVal ui(Lorrevex.MatVal x)
@@ -548,7 +548,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[])null, rows, count / rows);
+        return new Lorrevex.MatVal(values, (double[])null, rows, x.Data.m_cols);
     }
 
     internal static int uj(double A_0)

@@ -429,9 +429,8 @@ internal partial class Module1
 				}
 			}
 		}
-		// Since num is cols*rows, num/rows gives the column count back. If rows is zero this
-		// divides by zero even though no element is read.
-		return new MatVal(array2, array, rows, num / rows);
+		// The column count is taken from x, so an input with no rows keeps its columns.
+		return new MatVal(array2, array, rows, x.Data.m_cols);
 	}
 
 	internal unsafe static MatVal HeavisideReal(MatVal x)
@@ -481,7 +480,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(array, null, rows, num / rows);
+		return new MatVal(array, null, rows, x.Data.m_cols);
 	}
 
 	/// <summary>
@@ -1107,7 +1106,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(array2, array, rows, num / rows);
+		return new MatVal(array2, array, rows, x.Data.m_cols);
 	}
 
 	internal unsafe static MatVal Log0Nested(MatVal x)

@@ -101,7 +101,7 @@ internal partial class Module1
     // When no element has a nonzero imaginary part, imag stays null and the result is a real
     // matrix. An empty input gives count 0, so the loop is skipped and a zero-length real array is
     // returned.
-    return new Lorrevex.MatVal(real, imag, rows, count / rows);
+    return new Lorrevex.MatVal(real, imag, rows, x.Data.m_cols);
   }
 
   internal static Lorrevex.MatVal AcotRealArray(Lorrevex.MatVal x)
@@ -138,7 +138,7 @@ internal partial class Module1
         }
       }
     }
-    return new Lorrevex.MatVal(real, (double[])null, rows, count / rows);
+    return new Lorrevex.MatVal(real, (double[])null, rows, x.Data.m_cols);
   }
 
   internal static void mcacoth(ref Lorrevex.num_val res, ref Lorrevex.num_val a)
@@ -333,7 +333,7 @@ internal partial class Module1
         }
       }
     }
-    return new Lorrevex.MatVal(real, imag, rows, count / rows);
+    return new Lorrevex.MatVal(real, imag, rows, x.Data.m_cols);
   }
 
   /// <summary>
@@ -383,7 +383,7 @@ internal partial class Module1
         }
       }
     }
-    return new Lorrevex.MatVal(real, imag, rows, count / rows);
+    return new Lorrevex.MatVal(real, imag, rows, x.Data.m_cols);
   }
 
   internal static void mcacsc(ref Lorrevex.num_val res, ref Lorrevex.num_val a)
@@ -523,7 +523,7 @@ internal partial class Module1
         }
       }
     }
-    return new Lorrevex.MatVal(real, imag, rows, count / rows);
+    return new Lorrevex.MatVal(real, imag, rows, x.Data.m_cols);
   }
 
   /// <summary>
@@ -572,7 +572,7 @@ internal partial class Module1
         }
       }
     }
-    return new Lorrevex.MatVal(real, imag, rows, count / rows);
+    return new Lorrevex.MatVal(real, imag, rows, x.Data.m_cols);
   }
 
   internal static void mcacsch(ref Lorrevex.num_val res, ref Lorrevex.num_val a)
@@ -710,7 +710,7 @@ internal partial class Module1
         }
       }
     }
-    return new Lorrevex.MatVal(real, imag, rows, count / rows);
+    return new Lorrevex.MatVal(real, imag, rows, x.Data.m_cols);
   }
 
   internal static Lorrevex.MatVal AcschRealArray(Lorrevex.MatVal x)
@@ -756,7 +756,7 @@ internal partial class Module1
         }
       }
     }
-    return new Lorrevex.MatVal(real, imag, rows, count / rows);
+    return new Lorrevex.MatVal(real, imag, rows, x.Data.m_cols);
   }
 
   internal static void mcadd(ref Lorrevex.num_val res, ref Lorrevex.num_val a, ref Lorrevex.num_val b)

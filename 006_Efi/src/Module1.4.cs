@@ -230,9 +230,8 @@ internal unsafe partial class Module1
 			}
 			while (true);
 		}
-		// count / rows recovers the column count. This is reached only for nonzero rows unless
-		// count is zero.
-		return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+		// The column count is taken from x, so an input with no rows keeps its columns.
+		return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
 	}
 
 	internal static Lorrevex.MatVal hb(Lorrevex.MatVal x)
@@ -273,7 +272,7 @@ internal unsafe partial class Module1
 			}
 			while (true);
 		}
-		return new Lorrevex.MatVal(real, (double[])null, rows, count / rows);
+		return new Lorrevex.MatVal(real, (double[])null, rows, x.Data.m_cols);
 	}
 
 	/// <summary>
@@ -437,7 +436,7 @@ internal unsafe partial class Module1
 			}
 			while (true);
 		}
-		return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+		return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
 	}
 
 	internal static Lorrevex.MatVal hi(Lorrevex.MatVal x)
@@ -487,7 +486,7 @@ internal unsafe partial class Module1
 			}
 			while (true);
 		}
-		return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+		return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
 	}
 
 	/// <summary>
@@ -649,7 +648,7 @@ internal unsafe partial class Module1
 			}
 			while (true);
 		}
-		return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+		return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
 	}
 
 	internal static Lorrevex.MatVal hp(Lorrevex.MatVal x)
@@ -699,7 +698,7 @@ internal unsafe partial class Module1
 			}
 			while (true);
 		}
-		return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+		return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
 	}
 
 	/// <summary>
@@ -992,7 +991,7 @@ internal unsafe partial class Module1
 			}
 			while (true);
 		}
-		return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+		return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
 	}
 
 	internal static Lorrevex.MatVal hw(Lorrevex.MatVal x)
@@ -1042,7 +1041,7 @@ internal unsafe partial class Module1
 			}
 			while (true);
 		}
-		return new Lorrevex.MatVal(real, imaginary, rows, count / rows);
+		return new Lorrevex.MatVal(real, imaginary, rows, x.Data.m_cols);
 	}
 
 	/// <summary>

@@ -230,10 +230,8 @@ internal partial class Module1
 				}
 			}
 		}
-		// elms / rows recovers the column count; this relies on the loop body not running when
-		// elms is zero, so rows may be zero here only if the division is still reached with a
-		// nonzero rows.
-		return new MatVal(rval, ival, rows, elms / rows);
+		// The column count is taken from x, so an input with no rows keeps its columns.
+		return new MatVal(rval, ival, rows, x.Data.m_cols);
 	}
 
 	internal static MatVal qk(MatVal x)
@@ -269,7 +267,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(rval, null, rows, elms / rows);
+		return new MatVal(rval, null, rows, x.Data.m_cols);
 	}
 
 	/// <summary>
@@ -485,7 +483,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(rval, ival, rows, elms / rows);
+		return new MatVal(rval, ival, rows, x.Data.m_cols);
 	}
 
 	internal static MatVal qr(MatVal x)
@@ -521,7 +519,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(rval, null, rows, elms / rows);
+		return new MatVal(rval, null, rows, x.Data.m_cols);
 	}
 
 	/// <summary>
@@ -728,7 +726,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(rval, ival, rows, elms / rows);
+		return new MatVal(rval, ival, rows, x.Data.m_cols);
 	}
 
 	internal static MatVal qz(MatVal x)
@@ -764,7 +762,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(rval, null, rows, elms / rows);
+		return new MatVal(rval, null, rows, x.Data.m_cols);
 	}
 
 	/// <summary>
@@ -920,7 +918,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(rval, ival, rows, elms / rows);
+		return new MatVal(rval, ival, rows, x.Data.m_cols);
 	}
 
 	internal static MatVal rh(MatVal x)
@@ -960,7 +958,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(rval, null, rows, elms / rows);
+		return new MatVal(rval, null, rows, x.Data.m_cols);
 	}
 
 	/// <summary>

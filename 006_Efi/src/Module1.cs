@@ -301,9 +301,9 @@ internal partial class Module1
 				}
 			}
 		}
-		// count / rows gives back the column count; this division is reached only when count is
-		// nonzero or rows is nonzero. With rows = 0, count is 0 and the division throws.
-		return new Lorrevex.MatVal(array, dIm, rows, count / rows);
+		// The column count is taken from the source, so a matrix with rows = 0 keeps its column
+		// count and yields an empty result.
+		return new Lorrevex.MatVal(array, dIm, rows, x.Data.m_cols);
 	}
 
 	/// <summary>
@@ -344,7 +344,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new Lorrevex.MatVal(array, (double[])null, rows, count / rows);
+		return new Lorrevex.MatVal(array, (double[])null, rows, x.Data.m_cols);
 	}
 
 	/// <summary>
@@ -500,7 +500,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new Lorrevex.MatVal(array, dIm, rows, count / rows);
+		return new Lorrevex.MatVal(array, dIm, rows, x.Data.m_cols);
 	}
 
 	/// <summary>
@@ -557,7 +557,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new Lorrevex.MatVal(array, dIm, rows, count / rows);
+		return new Lorrevex.MatVal(array, dIm, rows, x.Data.m_cols);
 	}
 
 	internal static void mcacosh(ref Lorrevex.num_val res, ref Lorrevex.num_val a)
@@ -847,7 +847,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new Lorrevex.MatVal(array, dIm, rows, count / rows);
+		return new Lorrevex.MatVal(array, dIm, rows, x.Data.m_cols);
 	}
 
 	/// <summary>
@@ -902,7 +902,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new Lorrevex.MatVal(array, dIm, rows, count / rows);
+		return new Lorrevex.MatVal(array, dIm, rows, x.Data.m_cols);
 	}
 
 	internal static void mcacot(ref Lorrevex.num_val res, ref Lorrevex.num_val a)

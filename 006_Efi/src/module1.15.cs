@@ -174,7 +174,7 @@ internal partial class Module1
 			}
 		}
 		// The column count is recovered as num / m_rows.
-		return new MatVal(array2, array, m_rows, num / m_rows);
+		return new MatVal(array2, array, m_rows, x.Data.m_cols);
 	}
 
 	/// <summary>
@@ -220,7 +220,7 @@ internal partial class Module1
 				i += x.Data.m_anr - m_rows;
 			}
 		}
-		return new MatVal(array, null, m_rows, num / m_rows);
+		return new MatVal(array, null, m_rows, x.Data.m_cols);
 	}
 
 	/// <summary>
@@ -434,7 +434,7 @@ internal partial class Module1
 				i += x.Data.m_anr - m_rows;
 			}
 		}
-		return new MatVal(array, iarr, m_rows, num / m_rows);
+		return new MatVal(array, iarr, m_rows, x.Data.m_cols);
 	}
 
 	/// <summary>
@@ -488,7 +488,7 @@ internal partial class Module1
 				i += x.Data.m_anr - m_rows;
 			}
 		}
-		return new MatVal(array2, array, m_rows, num / m_rows);
+		return new MatVal(array2, array, m_rows, x.Data.m_cols);
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]

@@ -52,6 +52,27 @@ namespace Numerics.Tests
         }
 
         [Fact]
+        public void ElementWiseFunctionsOfAnEmptyVectorGiveAnEmptyVector()
+        {
+            var empty = new MatVal(new double[0], null, 0, 1);
+            foreach (var f in new F<object, object>[] { Efi.Core.cosh, Efi.Core.atan, Efi.Core.acosh })
+            {
+                var r = (MatVal)Slot(f).Call_1<object, object>(empty);
+                Assert.Equal(0, r.Rows);
+                Assert.Equal(1, r.Cols);
+            }
+        }
+
+        [Fact]
+        public void ComplexErfcFarUpTheImaginaryAxisMatchesItsAsymptoticSeries()
+        {
+            // erfc(0.5+7i) = -7.244141241089819e19 - 9.649107367735167e19i
+            var z = (NumVal)Efi.Core.erfc(NumVal.NumDv(0.5, 7.0));
+            Assert.Equal(-0.7244141241089819, z.Real / 1e20, 12);
+            Assert.Equal(-0.9649107367735167, z.Imag / 1e20, 12);
+        }
+
+        [Fact]
         public void Str2numReadsAComplexLiteralAndReportsText()
         {
             var z = (NumVal)Efi.Core.str2num(" 1.5-2i ");

@@ -90,7 +90,7 @@ internal unsafe partial class Module1
 					source += checked(x.Data.m_anr - rows);
 				}
 			}
-			return new MatVal(real, imag, rows, checked(count / rows));
+			return new MatVal(real, imag, rows, x.Data.m_cols);
 		}
 	}
 
@@ -131,7 +131,7 @@ internal unsafe partial class Module1
 					source += checked(x.Data.m_anr - rows);
 				}
 			}
-			return new MatVal(array, null, rows, checked(count / rows));
+			return new MatVal(array, null, rows, x.Data.m_cols);
 		}
 	}
 
@@ -758,7 +758,7 @@ internal unsafe partial class Module1
 					}
 				}
 			}
-			return new MatVal(array, null, rows, checked(count / rows));
+			return new MatVal(array, null, rows, x.Data.m_cols);
 		}
 	}
 
@@ -837,7 +837,7 @@ internal unsafe partial class Module1
 					}
 				}
 			}
-			return new MatVal(array, null, rows, checked(count / rows));
+			return new MatVal(array, null, rows, x.Data.m_cols);
 		}
 	}
 
@@ -876,7 +876,7 @@ internal unsafe partial class Module1
 					}
 				}
 			}
-			return new MatVal(array, null, rows, checked(count / rows));
+			return new MatVal(array, null, rows, x.Data.m_cols);
 		}
 	}
 
@@ -916,7 +916,7 @@ internal unsafe partial class Module1
 					}
 				}
 			}
-			return new MatVal(array, null, rows, checked(count / rows));
+			return new MatVal(array, null, rows, x.Data.m_cols);
 		}
 	}
 
