@@ -42,12 +42,13 @@ internal partial class Module1
 		else
 		{
 			double c = b.rp;
+			double ar = a.rp;
 
 			if (c == 0d)
 			{
 				/* imaginary number */
 				res.rp = a.ip / c1;
-				res.ip = -a.rp / b.ip;
+				res.ip = -ar / b.ip;
 			}
 			else
 			{
@@ -56,15 +57,15 @@ internal partial class Module1
 				{
 					m = c1 / c;
 					sav = c1 * m + c;
-					res.rp = (a.ip * m + a.rp) / sav;
-					res.ip = (a.ip - a.rp * m) / sav;
+					res.rp = (a.ip * m + ar) / sav;
+					res.ip = (a.ip - ar * m) / sav;
 				}
 				else
 				{
 					e = c / c1;
 					sav = c * e + c1;
-					res.rp = (a.rp * e + a.ip) / sav;
-					res.ip = (a.ip * e - a.rp) / sav;
+					res.rp = (ar * e + a.ip) / sav;
+					res.ip = (a.ip * e - ar) / sav;
 				}
 			}
 		}
@@ -611,7 +612,7 @@ internal partial class Module1
 
 			}
 		}
-		return new Lorrevex.MatVal(br, bi, i, k / i);
+		return new Lorrevex.MatVal(br, bi, i, x.Data.m_cols);
 	}
 
 	internal static Lorrevex.MatVal tq(Lorrevex.MatVal x)
@@ -716,7 +717,7 @@ internal partial class Module1
 
 			}
 		}
-		return new Lorrevex.MatVal(br, bi, i, k / i);
+		return new Lorrevex.MatVal(br, bi, i, x.Data.m_cols);
 	}
 
 }
