@@ -923,7 +923,7 @@ internal partial class Module
 		{
 			return false;
 		}
-		if (matVal6.Cols > 1)
+		if (matVal6.Cols > 1 || matVal6.Rows * matVal6.Cols < 3)
 		{
 			return false;
 		}
