@@ -221,7 +221,7 @@ internal partial class Module1
 			return false;
 		}
 		double a_ = val.Data.rp;
-		if (ClassifyIntegerRange(a_) != 0)
+		if (double.IsNaN(a_) || ClassifyIntegerRange(a_) != 0)
 		{
 			return false;
 		}
