@@ -475,6 +475,8 @@ namespace dralevik
                 else { AppException.Raise("bad dimension",2u); return; }
 
                 m_Dimension = descriptor;
+                m_A1ref = null;
+                m_R1C1ref = null;
                 // Width and height are taken with Abs before the corners are swapped, so "C5:A1"
                 // gives width 3 and height 5 and is then stored as A1:C5.
                 m_Width = Math.Abs(m_Right - m_Left) + 1;
