@@ -1151,7 +1151,7 @@ namespace Efi
 
             //  Dims have to match
             if (Dim.Eq_b(((DimVal)theNum).m_dim, m_tdim) != noemsg)
-                return false;
+                return true;
 
             vrp = theNum.Data.rp;
             vip = theNum.Data.ip;
