@@ -163,8 +163,8 @@ namespace DOE
                 dmat.m_rarr[dmat.Anr + (h + 1) + dmat.Offset] = blocksOrder[i] + 1;
                 for (int k = 0; k < m_nfacts; k++)
                 {
-                    // Column 0 keeps the original 1-based run number in input order.
-                    dmat.m_rarr[i + 1 + dmat.Offset] = i + 1;
+                    // Column 0 holds the original 1-based run number at the run's grouped row.
+                    dmat.m_rarr[(h + 1) + dmat.Offset] = i + 1;
                     dmat.m_rarr[(k + 2) * dmat.Anr + (h + 1) + dmat.Offset] = m_dmat[i, k];
                 }
             }

@@ -170,11 +170,11 @@ namespace DOE
                 // example, with blocksz 4, the second run of block 1 goes to row 5.
                 int j = m_blocksz * block[i] + blockcount[block[i]]++;
                 // These writes go straight to the backing array in column-major order, with Anr as
-                // the column stride. The Run column still holds i + 1 in original order.
+                // the column stride. The Run column holds the original run number i + 1 at row j + 1.
                 dmat.m_rarr[dmat.Anr + (j + 1) + dmat.m_offset] = block[i] + 1; // block
                 for (int k = 0; k < m_nfacts; k++)
                 {
-                    dmat.m_rarr[i + 1 + dmat.Offset] = i + 1; // run
+                    dmat.m_rarr[j + 1 + dmat.Offset] = i + 1; // run
                     dmat.m_rarr[(k + 2) * dmat.Anr + (j + 1) + dmat.Offset] = m_dmat[i, k];
                 }
             }

@@ -88,6 +88,20 @@ namespace Functions.Tests
             Assert.InRange(Num(t, 2, 5), 0.0, 0.001);
         }
 
+        // Blocking regroups the runs; each row keeps the number of the run whose levels it holds.
+        [Fact]
+        public void BlockKeepsEachRunsNumberWithItsLevels()
+        {
+            var f = (MatVal)fullfact.Call(new NumVal(2), null);
+            var d = (MatVal)block.Call(f, new NumVal(2));
+            for (int r = 1; r <= 4; r++)
+            {
+                int run = (int)Num(d, r, 0);
+                Assert.Equal(Num(f, run, 2), Num(d, r, 2));
+                Assert.Equal(Num(f, run, 3), Num(d, r, 3));
+            }
+        }
+
         [Fact]
         public void PolyfitReturnsTheFittedPolynomialAsAFunction()
         {
@@ -125,6 +139,16 @@ namespace Functions.Tests
             Assert.Equal(sst, Num(t, 7, 1), 9);
             Assert.Equal(sst - sse, Num(t, 1, 1), 9);
             Assert.Equal(1 - sse / sst, Num(s, 2, 1), 9);
+        }
+
+        // The P of a coefficient is the two-sided one of its T, as its confidence interval is.
+        [Fact]
+        public void PolyfitcGivesTheTwoSidedPOfEachCoefficient()
+        {
+            double[] xs = { 0, 1, 2, 3, 4, 5 }, ys = { 1.0, 0.4, 1.9, 1.2, 2.6, 2.1 };
+            var c = (MatVal)polyfitc.Call(1e-7, Rows(1, xs), Rows(1, ys), new NumVal(1), null);
+            Assert.Equal(2.2894828, Num(c, 2, 6), 6);
+            Assert.Equal(0.0839049, Num(c, 2, 7), 6);
         }
 
         [Fact]
