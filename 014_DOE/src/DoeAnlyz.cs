@@ -435,6 +435,7 @@ namespace DOE
 
                 sum = sum / ndups;
                 rYij.set___(yindex[dvec[0]], sum);
+                bdup[dvec[0]] = true;
             }
             for (int ir = 0; ir < Yij.Rows; ir++)
             {
