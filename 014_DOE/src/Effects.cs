@@ -20,7 +20,7 @@ namespace DOE
             // A carries two columns beyond the factors and one header row, so a design with 3
             // factors and 8 runs arrives as a 9 by 5 matrix.
             m_nfacts = (int)A.Cols - 2;
-            m_nruns = (int)A.Rows - 1;
+            m_nruns = (int)m_A.Rows - 1;
 
             bool replicates = false;
             // A run with no observation would leave its average undefined, so construction stops
