@@ -58,6 +58,7 @@ namespace DOE
 				// re-attached row by row from the saved column.
 				m_polymat = (MatVal)MatVal.StripDimension(m_polymat);
 				UnScale();
+				m_IsScaleOn = false;
 				// put back the dimensions
 				for (int i = 0; i < m_polymat.Rows; ++i) {
 					NumVal n = slicedMat[i] as NumVal;
@@ -676,8 +677,8 @@ namespace DOE
 			double ss_model = temp1 - temp2;
 			double ss_error = yy - temp1;
 			double ss_total = yy - temp2;
-			// One degree of freedom is always kept for the mean, even without a constant term.
-			int R_dof = m_nterms - (m_ConstTerm ? 1 : 0), E_dof = m_nruns - R_dof - 1, T_dof = m_nruns - 1;
+			// Error degrees of freedom are n - p, with or without a constant term.
+			int R_dof = m_nterms - (m_ConstTerm ? 1 : 0), E_dof = m_nruns - m_nterms, T_dof = m_nruns - 1;
 			double R_mse = ss_model / R_dof, E_mse = ss_error / E_dof;
 			double Rsq = ss_model / ss_total, Rsq_adj = 1.0 - E_mse * T_dof / ss_total;
 			if (Rsq > 1.0) Rsq = 0;
@@ -708,7 +709,7 @@ namespace DOE
 				double p_val = 0.0;
 				if (stdErr > 0.0) {
 					t_obs = (coeffMat.get_real_mixed(i) / stdErr);
-					p_val = 1.0 - ((DimVal)(Efi.Statistics.Pt(new NumVal(Math.Abs(t_obs)), new NumVal(E_dof)) as NumVal)).asReal();
+					p_val = 2.0 * (1.0 - ((DimVal)(Efi.Statistics.Pt(new NumVal(Math.Abs(t_obs)), new NumVal(E_dof)) as NumVal)).asReal());
 				}
 				double coef = coeffMat.get_real_mixed(i);
 				double ci_lb = coef - t_alph * stdErr;
