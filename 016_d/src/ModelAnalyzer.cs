@@ -87,7 +87,7 @@ internal partial class ModelAnalyzer : IDisposable
         }
         else
         {
-            magnitudeI = dbi;
+            magnitudeI = Math.Abs(dbi);
         }
         // A zero becomes 0.001 because Log10(0) is negative infinity, which gives (int)(-3)+1 =
         // -2. For 250, (int)2.39+1 = 3, so the random offset scales with the number of digits.
@@ -99,7 +99,7 @@ internal partial class ModelAnalyzer : IDisposable
         }
         else
         {
-            magnitudeJ = dbj;
+            magnitudeJ = Math.Abs(dbj);
         }
         int num2 = (int)Math.Log10(magnitudeJ) + 1;
         dbi = Module1.runif2() * (double)num + dbi;
