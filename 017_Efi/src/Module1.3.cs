@@ -1038,7 +1038,7 @@ internal partial class Module1
         }
       }
     }
-    // count / rows gives back the column count, for example 12 / 3 = 4.
-    return new Lorrevex.MatVal(realParts, imagParts, rows, count / rows);
+    // The column count is taken from the source, for example 4 when count is 12 and rows is 3.
+    return new Lorrevex.MatVal(realParts, imagParts, rows, x.Data.m_cols);
   }
 }
