@@ -75,8 +75,8 @@ internal partial class Module1 {
         if (t >= n) { if (t>=m) break; n += r; i += x.Data.m_anr-r; }
       }
     }
-    // m/r gives back the column count, because m = c * r.
-    return new Lorrevex.MatVal(d, vi, r,m/r);
+    // c is the column count, and it stays valid when r is zero.
+    return new Lorrevex.MatVal(d, vi, r,c);
   }
   /// <summary>
   /// Same pattern as ke, using fa for numbers and gg for one-column matrices.
@@ -136,7 +136,7 @@ internal partial class Module1 {
         if (t >= n) { if (t>=m) break; n += r; i += x.Data.m_anr-r; }
       }
     }
-    return new Lorrevex.MatVal(d, vi, r,m/r);
+    return new Lorrevex.MatVal(d, vi, r,c);
   }
   /// <summary>
   /// Pairs each entry of a with the single value b and picks the helper by the types of both.
@@ -449,7 +449,7 @@ internal partial class Module1 {
         if (t >= n) { if (t>=m) break; n += r; i += x.Data.m_anr-r; }
       }
     }
-    return new Lorrevex.MatVal(d, null, r,m/r);
+    return new Lorrevex.MatVal(d, null, r,x.Data.m_cols);
   }
   /// <summary>
   /// Real-only form of kf, applying cf. Stride handling is the same as in lg.
@@ -475,7 +475,7 @@ internal partial class Module1 {
         if (t >= n) { if (t>=m) break; n += r; i += x.Data.m_anr-r; }
       }
     }
-    return new Lorrevex.MatVal(d, null, r,m/r);
+    return new Lorrevex.MatVal(d, null, r,x.Data.m_cols);
   }
   /// <summary>
   /// Real-only form of kh, applying cj.
@@ -501,7 +501,7 @@ internal partial class Module1 {
         if (t >= n) { if (t>=m) break; n += r; i += x.Data.m_anr-r; }
       }
     }
-    return new Lorrevex.MatVal(d, null, r,m/r);
+    return new Lorrevex.MatVal(d, null, r,x.Data.m_cols);
   }
   /// <summary>
   /// Combines two numbers through bt, which is passed the result first and then b before a. When b

@@ -30,6 +30,14 @@ namespace Numerics.Tests
         }
 
         [Fact]
+        public void GammaOfAnEmptyVectorIsAnEmptyVector()
+        {
+            var empty = (MatVal)Slot(CyleZa.Gamma).Call(new MatVal(new double[0]), null);
+            Assert.Equal(0, empty.Rows);
+            Assert.Equal(1, empty.Cols);
+        }
+
+        [Fact]
         public void TwoArgumentFunctionsKeepTheWorksheetOrderForEachScalarMatrixPairing()
         {
             var her = Slot(CyleZa.Her);
