@@ -61,6 +61,21 @@ namespace Numerics.Tests
             Assert.Equal(Math.Sqrt(14.0 / 3.0), Real(Slot(Efi.Statistics.Stdev).Call(new object[] { data })), 12);
         }
 
+        // Real values beside a complex one deviate from the complex mean 2.5+1i in both parts.
+        [Fact]
+        public void KurtosisOfRealValuesBesideAComplexOneTakesTheMeansImaginaryPart()
+        {
+            var kurt = Slot(Efi.Statistics.kurt);
+            foreach (object[] data in new[] {
+                new object[] { new NumVal(1.0), new NumVal(2.0), new NumVal(3.0), new NumVal(4.0, 4.0) },
+                new object[] { new MatVal(new[] { 1.0, 2.0, 3.0 }), new NumVal(4.0, 4.0) } })
+            {
+                var k = (NumVal)kurt.Call(new object[] { data });
+                Assert.Equal(-18.0415224913495, k.Data.rp, 9);
+                Assert.Equal(-11.8339100346021, k.Data.ip, 9);
+            }
+        }
+
         [Fact]
         public void SeedRepeatsTheRandomVectors()
         {

@@ -994,7 +994,7 @@ namespace Efi {
                     var re2=re*re;
                     d2 = re2 + d2;
                     double im=x.Data.ip;
-                    if (im!=0.0) {
+                    if (im!=0.0 || ip!=0.0) {
                         // For a deviation z = re + i*im2, z squared has real part re2 - im4 and
                         // imaginary part 2*re*im2. In what follows, re2 is reused to hold that
                         // real part.
@@ -1018,7 +1018,7 @@ namespace Efi {
                 if (_t3!=null) {
                     var x=_t3;
                     // A matrix with no imaginary array is treated as real, and its deviations skip
-                    // the complex terms.
+                    // the complex terms unless the mean is complex.
                     bool hasImag=(x.m_iarr!=null);
                     int cols=x.Cols;
                     int rows=x.Rows;
@@ -1032,11 +1032,11 @@ namespace Efi {
                             ntot = re + ntot;
                             var re2=re*re;
                             d2 = re2 + d2;
-                            if (hasImag) {
+                            if (hasImag || ip!=0.0) {
                                 // This matches the scalar branch, except the imaginary deviation
                                 // is always taken whenever the array exists, even for zero
-                                // entries.
-                                double im=x.m_iarr[j]-ip;
+                                // entries, or whenever the mean is complex.
+                                double im=(hasImag?x.m_iarr[j]:0.0)-ip;
                                 nn = im + nn;
                                 double im4=im*im;
                                 d2 = im4 + d2;
