@@ -346,6 +346,12 @@ if (jf != null && jf.HasPtrs) {
 if (jn != null && jn.HasPtrs) {
   AppException.Raise("may not be nested",4);
 }
+if (ja == null && jf == null) {
+  AppException.Raise("must be a scalar or a matrix",1);
+}
+if (jd == null && jn == null) {
+  AppException.Raise("must be a scalar or a matrix",4);
+}
 Dim ko = ((DimVal)d).m_dim;
 Dim kp = ((DimVal)c).m_dim;
 Dim kq = ((DimVal)b).m_dim;
