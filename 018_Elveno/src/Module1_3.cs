@@ -538,6 +538,14 @@ internal partial class Module1
 		{
 			AppException.Raise("may not be nested", 4u);
 		}
+		if (numVal == null && matVal == null)
+		{
+			AppException.Raise("must be a scalar or a matrix", 1u);
+		}
+		if (numVal4 == null && matVal2 == null)
+		{
+			AppException.Raise("must be a scalar or a matrix", 4u);
+		}
 		// The casts to DimVal run after the type checks so that a non-value argument has already
 		// raised its own message; a null argument would pass those checks only if Raise returned.
 		Dim dim = ((DimVal)d).m_dim;
