@@ -92,7 +92,7 @@ public static string unitMonomial(string expr, string signature) {
       }
       double mag = non_unit_powers.Magnitude;
       if ((mag != 1)) {
-        result.Append(String.Format(", {0})", mag));
+        result.Append(String.Format(System.Globalization.CultureInfo.InvariantCulture, ", {0})", mag));
       }
       result.Append(")");
       return result.ToString();
