@@ -809,9 +809,15 @@ namespace Valbeza.FeLines
         public void SwitchCurrentCulture(CultureInfo cultureInfo)
         {
             // Closing FeLines window as doing so on a running app that's expecting to run other Mcp code locks up.
-            if (_app?.MainWindow != null)
+            if (_app != null)
             {
-                _app.MainWindow.Close();
+                _app.Dispatcher.Invoke(DispatcherPriority.Normal, new Delegate0(() =>
+                {
+                    if (_app.MainWindow != null)
+                    {
+                        _app.MainWindow.Close();
+                    }
+                }));
             }
             
             CurrentCulture = cultureInfo;
