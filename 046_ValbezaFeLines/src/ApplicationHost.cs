@@ -223,7 +223,7 @@ namespace Valbeza.FeLines
         {
             try
             {
-                _app.ShutdownMode = ShutdownMode.OnLastWindowClose;
+                _app.ShutdownMode = ShutdownMode.OnExplicitShutdown;
                 // Dispatcher exceptions are forwarded to test subscribers. Exceptions escaping Run
                 // are handled below.
                 _app.Dispatcher.UnhandledException += (sender, args) => UnhandledDispatcherExceptionHandler(args);
@@ -597,9 +597,15 @@ namespace Valbeza.FeLines
 
         public void SwitchCurrentCulture(CultureInfo cultureInfo)
         {
-            if (_app != null && _app.MainWindow != null)
+            if (_app != null)
             {
-                _app.MainWindow.Close();
+                _app.Dispatcher.Invoke(DispatcherPriority.Normal, new Delegate0(() =>
+                {
+                    if (_app.MainWindow != null)
+                    {
+                        _app.MainWindow.Close();
+                    }
+                }));
             }
 
             // Stored as well, so an application created later picks up the same culture.
