@@ -151,20 +151,21 @@ namespace Valbeza.FeLines
                                                                    }
                                                                });
             // With no dispatcher, the code runs synchronously on the calling thread.
-            if (ClientDispatcher != null)
+            Dispatcher dispatcher = ClientDispatcher;
+            if (dispatcher != null)
             {
                 // Ten minutes is used both for the invoke wait and, as 600, for the idle wait.
                 var timeSpan = new TimeSpan(0, 10, 0);
 
                 // Code runs asynchronously at Normal priority on the dispatcher's thread, and this
                 // thread blocks on Wait.
-                DispatcherOperation operation = ClientDispatcher.BeginInvoke(DispatcherPriority.Normal, dFunc, code);
+                DispatcherOperation operation = dispatcher.BeginInvoke(DispatcherPriority.Normal, dFunc, code);
 
                 if (operation.Wait(timeSpan) != DispatcherOperationStatus.Completed)
                 {
                     OnInvokeTimeout("Invoke code timed out or failed: " + code);
                 }
-                else if (!(ClientDispatcher.Thread.WaitForIdle((int)timeSpan.TotalSeconds)))
+                else if (!(dispatcher.Thread.WaitForIdle((int)timeSpan.TotalSeconds)))
                 {
                     OnInvokeTimeout("Wait for idle timed out or failed: " + code);
                 }
@@ -188,19 +189,21 @@ namespace Valbeza.FeLines
             _responseHandler.ShowError("BuildException: " + message);
 
             bool threadSuspended = false;
+            Dispatcher dispatcher = null;
             try
             {
                 // The thread is suspended only if it is Running. Otherwise capturing the trace may
                 // throw, and the catch below handles it.
-                if (ClientDispatcher.Thread.ThreadState == System.Threading.ThreadState.Running)
+                dispatcher = ClientDispatcher;
+                if (dispatcher.Thread.ThreadState == System.Threading.ThreadState.Running)
                 {
-                    ClientDispatcher.Thread.Suspend();
+                    dispatcher.Thread.Suspend();
                     threadSuspended = true;
                 }
 
                 IApplicationLogger logger = AppServiceRegistry.GetService<IApplicationLogger>();
 
-                string logFileName = logger.WriteToLog("InvokeTimeout", message + "\n" + new StackTrace(ClientDispatcher.Thread, true));
+                string logFileName = logger.WriteToLog("InvokeTimeout", message + "\n" + new StackTrace(dispatcher.Thread, true));
                 _responseHandler.ShowInfo(string.Format(@"Log on machine \\{0}, file name ""{1}""", Environment.MachineName, logFileName));
             }
             catch (Exception e)
@@ -213,7 +216,7 @@ namespace Valbeza.FeLines
                 // after logging.
                 if (threadSuspended)
                 {
-                    ClientDispatcher.Thread.Resume();
+                    dispatcher.Thread.Resume();
                 }
             }
         }
