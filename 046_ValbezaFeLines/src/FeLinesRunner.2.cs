@@ -459,6 +459,7 @@ namespace Valbeza.FeLines
 			if (CurrentTest == null) return null;
 			// Clearing the exited flag lets a new test run after a previous one was aborted.
 			_testExited = false;
+			_currentLineNumber = 0;
 			CurrentTest.FileName = fileName;
 			CurrentTest.Alias = Path.GetFileName(fileName);
 			_executioner.DefineGlobalVariable(RubyVariableCurrentTest, CurrentTest);

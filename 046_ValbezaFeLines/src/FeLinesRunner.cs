@@ -253,6 +253,7 @@ namespace Valbeza.FeLines
 
             // If the factory returns null, this flag keeps its value from the previous test.
             _testExited = false;
+            _currentLineNumber = 0;
 
             CurrentTest.FileName = fileName;
             // Alias is the bare file name, so "C:\tests\area.rbct" becomes "area.rbct".
