@@ -100,9 +100,10 @@ namespace Valbeza.FeLines
 				}
 			}
 
-			// Both names must be non-null here, because Path.Combine rejects null. The output is
-			// out\t1_imageRemoved.rtf.
-			string text = Path.Combine(directory, originalFileName) + FileWithRemovedImagesSuffix;
+			// A null name is replaced by the input file's folder or base name, because Path.Combine
+			// rejects null. The output is out\t1_imageRemoved.rtf.
+			string text = Path.Combine(directory ?? Path.GetDirectoryName(Path.GetFullPath(inputFile)),
+				originalFileName ?? Path.GetFileNameWithoutExtension(inputFile)) + FileWithRemovedImagesSuffix;
 			rtfTree.SaveRtf(text);
 			return text;
 		}
