@@ -140,8 +140,8 @@ namespace Valbeza.FeLines
 					CurrentTest.AbortTest("");
 					break;
 				case ConsoleCommands.Reset:
-					// Reset empties the save buffer and starts a new test, but the line counter
-					// carries on.
+					// Reset empties the save buffer and starts a new test, which restarts the line
+					// counter.
 					_bufferContents.Length = 0;
 					Console.Clear();
 					CreateCustomerTest("");
@@ -156,8 +156,16 @@ namespace Valbeza.FeLines
 					}
 					else
 					{
-						// Convert.ToBoolean throws on text other than true or false, in any case.
-						_waitOnFirstFailure = Convert.ToBoolean(argument);
+						// Text other than true or false, in any case, shows the usage message.
+						bool waitOnFirstFailure;
+						if (bool.TryParse(argument, out waitOnFirstFailure))
+						{
+							_waitOnFirstFailure = waitOnFirstFailure;
+						}
+						else
+						{
+							ResponseHandler.ShowError("Usage: WaitOnFirstFailure [true|false]");
+						}
 					}
 					break;
 				case ConsoleCommands.Unknown:
