@@ -145,9 +145,15 @@ namespace Valbeza.FeLines
                             break;
                         }
 
-                        // Accepts "true" or "false" in any letter case; any other text makes
-                        // Convert.ToBoolean throw.
-                        _waitOnFirstFailure = Convert.ToBoolean(argument);
+                        // Accepts "true" or "false" in any letter case; any other text shows the
+                        // usage message.
+                        bool wait;
+                        if (!bool.TryParse(argument, out wait))
+                        {
+                            ResponseHandler.ShowError("Usage: WaitOnFirstFailure [true|false]");
+                            break;
+                        }
+                        _waitOnFirstFailure = wait;
                         break;
                 }
             }
