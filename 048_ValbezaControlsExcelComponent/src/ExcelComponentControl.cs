@@ -113,6 +113,7 @@ namespace Valbeza.Controls.ExcelComponent
                 // The model's resources are taken from the first merged dictionary, so that
                 // dictionary order must be kept.
                 _exModel.Resources = Resources.MergedDictionaries[0];
+                _exModel.QueryHiddenFromCalculationContext += () => HideFromCalculationContext;
             }
         }
 
