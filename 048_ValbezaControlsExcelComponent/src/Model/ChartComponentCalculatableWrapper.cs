@@ -292,7 +292,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
             bool indexValue = index.HasValue;
             // Fails when the type has no identifier, or when index presence disagrees with what
             // the type expects.
-            if (DebugTools.DevAssert(ChartComponentConstants.TypeToIdentifier.TryGetValue(chartType, out var value) || indexValue == value.Second)
+            if (DebugTools.DevAssert(ChartComponentConstants.TypeToIdentifier.TryGetValue(chartType, out var value) && indexValue == value.Second)
                 .Failed)
             {
                 return null;
