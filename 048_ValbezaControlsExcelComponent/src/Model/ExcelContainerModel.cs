@@ -448,7 +448,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
         {
             // The address is given without absolute markers, for example "Sheet1!B2:C4", in the
             // same "Sheet!Range" form that GetRange accepts.
-            return String.Format("{0}!{1}", range.Worksheet.Name, range[false, false, Microsoft.Office.Interop.Excel.XlReferenceStyle.xlA1]);
+            return String.Format("{0}!{1}", range.Worksheet.Name, range.Address[false, false, Microsoft.Office.Interop.Excel.XlReferenceStyle.xlA1]);
         }
 
         public bool Select(string rangeAddress, bool forceRun)

@@ -237,20 +237,19 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>
         /// The address in A1 form, with or without the absolute markers.
         /// </summary>
-        public string this[bool rowAbsolute, bool columnAbsolute, XlReferenceStyle referenceStyle]
+        public AddressIndexer Address => new AddressIndexer(this);
+
+        internal string GetAddress(bool rowAbsolute, bool columnAbsolute, XlReferenceStyle referenceStyle)
         {
-            get
+            if (referenceStyle != XlReferenceStyle.xlA1)
             {
-                if (referenceStyle != XlReferenceStyle.xlA1)
-                {
-                    throw new COMException("Only the A1 reference style is supported.", unchecked((int)0x800A03EC));
-                }
-                return string.Join(",", _areas.Select(a =>
-                {
-                    var first = Format(a.Top, a.Left, rowAbsolute, columnAbsolute);
-                    return a.Rows * a.Columns == 1 ? first : first + ":" + Format(a.Bottom, a.Right, rowAbsolute, columnAbsolute);
-                }));
+                throw new COMException("Only the A1 reference style is supported.", unchecked((int)0x800A03EC));
             }
+            return string.Join(",", _areas.Select(a =>
+            {
+                var first = Format(a.Top, a.Left, rowAbsolute, columnAbsolute);
+                return a.Rows * a.Columns == 1 ? first : first + ":" + Format(a.Bottom, a.Right, rowAbsolute, columnAbsolute);
+            }));
         }
 
         public void Select()
@@ -267,7 +266,7 @@ namespace Microsoft.Office.Interop.Excel
 
         private static string Format(int row, int column, bool rowAbsolute, bool columnAbsolute)
         {
-            var cell = Address.Format(row, column);
+            var cell = Excel.Address.Format(row, column);
             var split = cell.IndexOfAny("0123456789".ToCharArray());
             return (columnAbsolute ? "$" : string.Empty) + cell.Substring(0, split) + (rowAbsolute ? "$" : string.Empty) + cell.Substring(split);
         }
@@ -308,6 +307,19 @@ namespace Microsoft.Office.Interop.Excel
 
         public Range this[object rowSize, object columnSize] =>
             _range.Sub(_range.Top, _range.Left, Convert.ToInt32(rowSize), Convert.ToInt32(columnSize));
+    }
+
+    public class AddressIndexer
+    {
+        private readonly Range _range;
+
+        internal AddressIndexer(Range range)
+        {
+            _range = range;
+        }
+
+        public string this[bool rowAbsolute, bool columnAbsolute, XlReferenceStyle referenceStyle] =>
+            _range.GetAddress(rowAbsolute, columnAbsolute, referenceStyle);
     }
 
     public class CellIndexer
