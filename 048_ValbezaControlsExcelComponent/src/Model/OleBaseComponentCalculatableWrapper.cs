@@ -174,8 +174,11 @@ namespace Valbeza.Controls.ExcelComponent.Model
                         DebugTools.DevAssert(Error == null);
                 }
 
-                // An empty error list clears Error, custom errors included.
-                Error = value.Errors.IsNullOrEmpty() ? null : value.Errors[0];
+                // An empty error list clears Error, except a placement or formatting error.
+                Error = value.Errors.IsNullOrEmpty()
+                    ? (currentCustomErrorType == OleWrapperCustomErrorType.Placement ||
+                       currentCustomErrorType == OleWrapperCustomErrorType.Formatting ? Error : null)
+                    : value.Errors[0];
             }
         }
 
