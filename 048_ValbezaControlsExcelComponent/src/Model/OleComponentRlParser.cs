@@ -26,6 +26,10 @@ namespace Valbeza.Controls.ExcelComponent.Model
             var indexOfSeperator = expression.StartsWith("(")
                 ? FindPairCloseBracket(expression)
                 : expression.IndexOf(" ");
+            if (indexOfSeperator < 0)
+            {
+                indexOfSeperator = expression.Length;
+            }
             lhsExp = indexOfSeperator < expression.Length ? expression.Remove(indexOfSeperator) : expression;
             rhsExp = indexOfSeperator + 1 < expression.Length
                 ? expression.Remove(0, indexOfSeperator + 1)
@@ -39,7 +43,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
         private static int FindPairCloseBracket(string def)
         {
             var brackCount = 1;
-            var index = 1;
+            var index = 0;
             var charArray = new[] {'(', ')'};
             while (brackCount != 0)
             {
