@@ -67,8 +67,8 @@ namespace Valbeza.Controls.ExcelComponent.View
                    new ChartComponentDictionary())
         {
             this._chartModel = (ChartComponentModel)this._model;
-            // Only this constructor subscribes to label update requests; the cloning constructor
-            // does not.
+            // Both this constructor and the cloning constructor subscribe to label update
+            // requests.
             _chartModel.RequestUpdateIdentifierLabels += HandleRequestUpdateIdentifierLabels;
             _chartViewModel = (ChartComponentViewModel)this.ViewModel;
             Init();
@@ -105,6 +105,7 @@ namespace Valbeza.Controls.ExcelComponent.View
                  // Assumes at least one merged dictionary exists after the copy; an empty
                  // collection would throw here.
                  _chartModel.Resources = this.Resources.MergedDictionaries[0];
+                 _chartModel.RequestUpdateIdentifierLabels += HandleRequestUpdateIdentifierLabels;
             }
             this._chartViewModel.EndInit();
         }
