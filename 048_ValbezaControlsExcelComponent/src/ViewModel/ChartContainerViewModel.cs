@@ -36,9 +36,9 @@ namespace Valbeza.Controls.ExcelComponent.ViewModel
                 OleViewportSize = oleContainerInitialSize;
                 DebugTools.FailAssertionDoNotThrow();
             }
-            // The default 480 by 288 dips still passes through the size limits, so a larger
+            // The viewport size still passes through the size limits, so a larger
             // minimum size wins.
-            return ApplySizeRestrictions(oleContainerInitialSize);
+            return ApplySizeRestrictions(OleViewportSize);
         }
 
         public override void OnWorksheetPropertiesChanged(string[] propertyNames, IWorksheetProperties oldProperties, IWorksheetProperties newProperties)
