@@ -2066,6 +2066,7 @@ namespace Valbeza.Controls.ExcelComponent.ViewModel
          public override void Undo()
          {
             _viewModel.ContentHeight = _oldHeight;
+            _oleBaseComponentViewModel.InputSectionActualHeight = _oldInputHeight;
             if (_moveCommand != null)
             {
                _moveCommand.Undo();
