@@ -40,6 +40,11 @@ namespace depman
         {
             return full.GetHashCode();
         }
+
+        public override bool Equals(object obj)
+        {
+            return obj is DependencySymbol && full == ((DependencySymbol)obj).full;
+        }
         public string name;
         public utl_mgd.LabelSet labels;
 
