@@ -91,7 +91,7 @@ namespace depman
 			{IDisposable queue = m_queue ; if (queue != null) queue.Dispose() ;}
 			{IDisposable message_queue = m_message_queue ; if (message_queue != null) message_queue.Dispose() ;}
 			Unload () ;
-			{NativeStd.NodePositionMap* node_to_pos = m_node_to_pos ; if (node_to_pos != null) NativeMethods.DeleteNodePositionMap (node_to_pos, 1u) ;}
+			{NativeStd.NodePositionMap* node_to_pos = m_node_to_pos ; m_node_to_pos = null ; if (node_to_pos != null) NativeMethods.DeleteNodePositionMap (node_to_pos, 1u) ;}
 		}
 
 		/// <summary>
