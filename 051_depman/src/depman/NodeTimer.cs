@@ -27,6 +27,7 @@ namespace depman
             PerformanceTimer* timer = m_timer;
             if (timer != null)
             {
+                m_timer = null;
                 timer->Destroy();
                 Native.Delete(timer);
             }
