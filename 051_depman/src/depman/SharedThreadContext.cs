@@ -182,7 +182,15 @@ namespace depman
         public void RegisterThread(int threadId)
         {
             ThreadData data = new ThreadData();
-            m_thread_map[threadId] = data;
+            m_data_mutex.WaitOne();
+            try
+            {
+                m_thread_map[threadId] = data;
+            }
+            finally
+            {
+                m_data_mutex.ReleaseMutex();
+            }
         }
 
         public void UnregisterThread(int threadId)
