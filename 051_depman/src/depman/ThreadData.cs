@@ -29,6 +29,10 @@ namespace depman
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
+            if (interrupt_control_umgd == null)
+            {
+                return;
+            }
             if (disposing)
             {
                 Native.Delete(interrupt_control_umgd);
@@ -37,6 +41,7 @@ namespace depman
             {
                 finalize_interrupt_control();
             }
+            interrupt_control_umgd = null;
         }
 
         public void Dispose()
