@@ -45,12 +45,12 @@ namespace gen {
                                          Hex.Tag* einfo, 
                                          Type return_type, Type[] parameters) {
       /*
-       * A primitive argument value is boxed so that it is represented
+       * A value type argument is boxed so that it is represented
        * as an object; any other argument is passed through unchanged.
        */
-      if (m_box.IsPrimitive) {
+      if (m_box.IsValueType) {
         // Box needs the exact value type of the stack item, so m_box must match the argument's
-        // static type; a non-primitive value type is left unboxed here.
+        // static type.
         emit.emit_instr(OpCodes.Box, m_box);
       }
     }
