@@ -68,12 +68,14 @@ namespace gen {
     /// <param name="bcasm">IL assembler context</param>
     public override void BegArgs(IlAsm bcasm) {
       var emit = bcasm.Emitter();
-      // The function value on the stack is spilled to a fresh object local so that it can be
-      // reloaded as a function argument.
-      var loc  = emit.DefineLocal(IlAsm.ObjType());
-      m_func = MetaObj.NewMetaObj("func", loc);
-      m_func.StVal(bcasm.Emitter());
-      m_func.LdFuncArg(bcasm.Emitter(), m_ret, m_params);
+      // When no function was given, the function value on the stack is spilled to a fresh object
+      // local so that it can be reloaded as a function argument.
+      if (m_func == null) {
+        var loc  = emit.DefineLocal(IlAsm.ObjType());
+        m_func = MetaObj.NewMetaObj("func", loc);
+        m_func.StVal(bcasm.Emitter());
+        m_func.LdFuncArg(bcasm.Emitter(), m_ret, m_params);
+      }
       // When nargs exceeds maxargs, the array of length nargs is pushed before any argument, so
       // each argument's hooks can store into it.
       if (m_nargs > m_func.maxargs()) {
