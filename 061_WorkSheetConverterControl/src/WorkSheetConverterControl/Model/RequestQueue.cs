@@ -115,6 +115,10 @@ namespace WorkSheetConverterControl.Model
             if (!IsClosing)
             {
                 _closing = lastRequest;
+                if (IsClosing)
+                {
+                    _waitForEmptyQ.Reset();
+                }
                 _waitForNonEmptyQ.Set();
             }
             Monitor.Exit(_queue);
@@ -167,11 +171,11 @@ namespace WorkSheetConverterControl.Model
                 // finds the wake event set.
                 if (!self.CanProcessItems)
                 {
-                    self._waitForEmptyQ.Set();
                     // While closing, the wake event stays set so the loop does not sit in the
-                    // wait.
+                    // wait, and the empty event stays reset until the closing request has run.
                     if (!self.IsClosing)
                     {
+                        self._waitForEmptyQ.Set();
                         self._waitForNonEmptyQ.Reset();
                     }
                 }
