@@ -61,7 +61,10 @@ namespace WorkSheetConverterControl.Model
         private void InitializeWatcher()
         {
             // Both watchers cover only the source file's folder, not its subfolders.
-            WatcherMcdx.Path = Path.GetDirectoryName(SourceFile);
+            string directory = string.IsNullOrEmpty(SourceFile) ? null : Path.GetDirectoryName(SourceFile);
+            if (string.IsNullOrEmpty(directory))
+                return;
+            WatcherMcdx.Path = directory;
             // Only watch mcdx/mctx 
             WatcherMcdx.Filter = Path.GetFileNameWithoutExtension(SourceFile) + ".mc?x";
             // Only name changes are reported; content edits to an output file raise nothing, and
@@ -71,7 +74,7 @@ namespace WorkSheetConverterControl.Model
             WatcherMcdx.Renamed += WatcherMcdx_Changed;
             WatcherMcdx.EnableRaisingEvents = true;
 
-            WatcherHtml.Path = Path.GetDirectoryName(SourceFile);
+            WatcherHtml.Path = directory;
             WatcherHtml.Filter = Path.GetFileName(HtmlFile);
             WatcherHtml.NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName;
             WatcherHtml.Deleted += WatcherHtml_Changed;
@@ -85,18 +88,19 @@ namespace WorkSheetConverterControl.Model
 
         /// <summary>
         /// Runs on a thread-pool thread, so PropertyChanged is raised off the UI thread. Only a
-        /// CompleteOK status is touched; it drops to None when the event's path no longer exists.
+        /// CompleteOK status is touched; it drops to None when the event's path (for a rename, the
+        /// old path) no longer exists.
         /// </summary>
         private void WatcherMcdx_Changed(object sender, FileSystemEventArgs e)
         {
             if (ConversionStatus == ConverterStatus.CompleteOK)
-                ConversionStatus = File.Exists(e.FullPath) ? ConverterStatus.CompleteOK : ConverterStatus.None;
+                ConversionStatus = File.Exists(e is RenamedEventArgs r ? r.OldFullPath : e.FullPath) ? ConverterStatus.CompleteOK : ConverterStatus.None;
         }
 
         private void WatcherHtml_Changed(object sender, FileSystemEventArgs e)
         {
             if (SaveStatus == ConverterStatus.CompleteOK)
-                SaveStatus = File.Exists(e.FullPath) ? ConverterStatus.CompleteOK : ConverterStatus.None;
+                SaveStatus = File.Exists(e is RenamedEventArgs r ? r.OldFullPath : e.FullPath) ? ConverterStatus.CompleteOK : ConverterStatus.None;
         }
 
         /// <summary>
