@@ -36,7 +36,7 @@ namespace Valbeza.Controls.Plots.Model
             {
                 // Dirty when either this model or its rich text has changed. Setting false clears
                 // only this model's own flag.
-                return _isDirty || Title.IsDirty;
+                return _isDirty || (Title != null && Title.IsDirty);
             }
             set
             {
@@ -133,8 +133,7 @@ namespace Valbeza.Controls.Plots.Model
             element.SetAttribute("title-position", Position.ToString());
             element.SetAttribute("is-vertical", XmlConvert.ToString(IsVertical));
 
-            // Title must be checked first because IsDirty reads Title.IsDirty. A clean title
-            // writes only the four attributes, with no title child.
+            // A missing or clean title writes only the four attributes, with no title child.
             if(Title == null || !IsDirty)
             {
                 return element;
