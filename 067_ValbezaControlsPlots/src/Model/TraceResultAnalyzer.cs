@@ -162,11 +162,11 @@ namespace Valbeza.Controls.Plots.Model
 				else if (stringVector != null)
 				{
 					// The offset carries on across string vectors, so two string vectors of 3 and
-					// 2 entries are numbered 0..2 and 3..4. It grows by the full vector count, NaN
-					// entries included.
+					// 2 entries are numbered 0..2 and 3..4. It grows by the meaningful value count,
+					// NaN entries excluded.
 					var indices = TraceResultAnalyzer.StringVectorToIndices(stringVector, offset);
 					dataList.Add(indices);
-					offset += indices.Count;
+					offset += stringVector.MeaningfulValuesCount;
 				}
 				else
 				{
