@@ -5,8 +5,8 @@ namespace Valbeza.Controls.Plots.Model
     public class VectorsConverterBase
     {
         /// <summary>
-        /// Maps the OR-combined plain types of a set of vectors to one value type. Integer or
-        /// Double alone becomes Complex, String alone becomes String, and NoData alone becomes
+        /// Maps the OR-combined plain types of a set of vectors to one value type. Integer,
+        /// Double or both become Complex, String alone becomes String, and NoData alone becomes
         /// NoData.
         /// </summary>
         public static ResultValueType GetVectorsValueType(PlainDataTypes vectorType)
@@ -32,7 +32,7 @@ namespace Valbeza.Controls.Plots.Model
             {
                 // Missing values (NoData) combined with other types are ignored.
                 vectorType &= ~PlainDataTypes.NoData;
-                if (IsOfExactPlainType(vectorType, PlainDataTypes.Integer))
+                if (IsOfExactPlainType(vectorType, PlainDataTypes.Integer) || IsOfExactPlainType(vectorType, PlainDataTypes.Integer | PlainDataTypes.Double))
                 {
                     ret = ResultValueType.Complex;
                 }
