@@ -213,7 +213,7 @@ namespace Valbeza.Controls.Plots; public abstract class PlotGraphAxisBase : Fram
     protected static void TickmarksChanged(DependencyObject d,
         DependencyPropertyChangedEventArgs e)
     {
-        var artifact = (PlotGraphAxis)d;
+        var artifact = d as PlotGraphAxis;
         if (artifact != null)
         {
             // The override runs before the event fires, so listeners see the state it has updated.
