@@ -95,7 +95,7 @@ namespace Valbeza.Controls.Plots
                     ColOrRowIndex1 = rowNumber - 1;
                     ColOrRowIndex2 = rowNumber;
                 }
-                else if (Splitter.HorizontalAlignment == HorizontalAlignment.Right)
+                else if (Splitter.VerticalAlignment == VerticalAlignment.Bottom)
                 {
                     ColOrRowIndex1 = rowNumber;
                     ColOrRowIndex2 = rowNumber + 1;
@@ -368,6 +368,10 @@ namespace Valbeza.Controls.Plots
 
         void CalcPositionTickMark(Positions newPosition)
         {
+            if (OtherLinearAxis == null)
+            {
+                return;
+            }
             // With origin positioning the tick nearest zero on the other axis is used, or an edge
             // slot when zero is out of range.
             if (HasOriginPositioning)
