@@ -311,10 +311,12 @@ public partial class PlotLegend : PlotItem, IPlotLegend
         var legendItem = FindByTrace(trace) as PlotLegendItem;
         DebugTools.AssertNotNullDoNotThrow(legendItem, "Trace does not exist in PlotLegend");
         var index = PlotLegendGrid.Children.IndexOf(legendItem);
-        if (legendItem != null)
+        if (legendItem == null)
         {
-            legendItem.SizeChanged -= PlotLegendItemSizeChanged;
+            return legendItem;
         }
+
+        legendItem.SizeChanged -= PlotLegendItemSizeChanged;
 
         if (legendItem.LegendLabel != null)
         {
