@@ -1102,7 +1102,7 @@ namespace Valbeza.Controls.Plots
 			if (viewportChanged)
 				UpdateViewPortRectOnAxisPropertyChanged();
 
-			if (!ViewModel.IsUsingDensityVisualization
+			if ((ViewModel == null || !ViewModel.IsUsingDensityVisualization)
 				&& (viewportChanged || e.PropertyName == "Offset" || e.PropertyName == "PositionTickmrak"))
 				InvalidateVisual();
 		}
