@@ -210,7 +210,7 @@ namespace Valbeza.Controls.IO
             // them. double.Equals treats two NaN values as equal.
             if (idDef.IdSExpression.Equals(IdSExpression))
                 if (idDef.Value.Equals(Value))
-                    return idDef.ScalingSExpression.Equals(ScalingSExpression);
+                    return string.Equals(idDef.ScalingSExpression, ScalingSExpression);
 
             return false;
         }
@@ -219,7 +219,7 @@ namespace Valbeza.Controls.IO
         {
             // Combines the same three fields Equals compares, so equal definitions hash alike.
             return IdSExpression.GetHashCode() ^ Value.GetHashCode()
-                 ^ ScalingSExpression.GetHashCode();
+                 ^ (ScalingSExpression == null ? 0 : ScalingSExpression.GetHashCode());
         }
         #endregion
 
