@@ -68,6 +68,14 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void AnEmptyMatrixValueIsRefused()
+        {
+            _manager.ToggleInputRegions(new IIORegion[] { Add("b:5") });
+            // A matrix of one row and no columns.
+            Assert.Equal(IOManagerErrorCode.InputInvalid, _manager.SetValue("b", new[] { new double[0] }, null));
+        }
+
+        [Fact]
         public void AliasesOfOneNameAreMadeUnique()
         {
             _manager.ToggleInputRegions(new IIORegion[] { Add("a:3"), Add("a:4") });

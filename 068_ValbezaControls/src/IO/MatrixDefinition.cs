@@ -121,7 +121,7 @@ namespace Valbeza.Controls.IO
             }
 
             // Starting at index 1 drops the leading space added before the first element.
-            return valStr.ToString(1, valStr.Length - 1);
+            return valStr.Length == 0 ? string.Empty : valStr.ToString(1, valStr.Length - 1);
         }
 
         /// <summary>
@@ -239,15 +239,15 @@ namespace Valbeza.Controls.IO
             var mDef = (MatrixDefinition)obj;
 
             // Id, matrix contents and scaling must all match.
-            return mDef.IdSExpression.Equals(IdSExpression) && IsMatrixEqual(mDef.Value, Value) && mDef.ScalingSExpression.Equals(ScalingSExpression);
+            return mDef.IdSExpression.Equals(IdSExpression) && IsMatrixEqual(mDef.Value, Value) && string.Equals(mDef.ScalingSExpression, ScalingSExpression);
         }
 
         public override int GetHashCode()
         {
             // Uses only the element count of the matrix, not its contents, so matrices that
             // compare equal also hash alike.
-            return IdSExpression.GetHashCode() ^ Value.Length.GetHashCode()
-                 ^ ScalingSExpression.GetHashCode();
+            return IdSExpression.GetHashCode() ^ (Value == null ? 0 : Value.Length.GetHashCode())
+                 ^ (ScalingSExpression == null ? 0 : ScalingSExpression.GetHashCode());
         }
 
         #endregion
