@@ -306,5 +306,33 @@ namespace Engine.Tests
             Assert.False(d.Contains("%errors"));
             Assert.Equal(2.0, double.Parse(m_kernel.ToDisplayString(d["%result"], DisplayModeName.String), System.Globalization.CultureInfo.InvariantCulture), 6);
         }
+
+        // The engine's task queue (Engine.Utilities): a task queued before the worker starts still
+        // runs, and a task that throws does not end the worker.
+        [Fact]
+        public void QueueWorkerRunsEarlierTasksAndOutlivesAThrowingTask()
+        {
+            var queue = new EngQueue();
+            var ran = new System.Threading.ManualResetEvent(false);
+            queue.EnableThreading(true);
+            queue.AddTask(new QueuedAction(() => ran.Set()));
+            queue.StartWorker();
+            try
+            {
+                Assert.True(ran.WaitOne(5000));
+                ran.Reset();
+                queue.AddTask(new QueuedAction(() => { throw new InvalidOperationException(); }));
+                queue.AddTask(new QueuedAction(() => ran.Set()));
+                Assert.True(ran.WaitOne(5000));
+            }
+            finally { queue.StopWorker(); }
+        }
+
+        class QueuedAction : utl_mgd.FunctionBase
+        {
+            readonly Action m_action;
+            public QueuedAction(Action action) { m_action = action; }
+            public override object Invoke(object[] args) { m_action(); return null; }
+        }
     }
 }

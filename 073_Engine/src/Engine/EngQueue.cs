@@ -65,6 +65,11 @@ namespace Engine
 									{
 										function.Invoke0();
 									}
+									catch (Exception ex) when (!(ex is ThreadAbortException))
+									{
+										// A failing task does not end the worker; the remaining
+										// tasks still run.
+									}
 									finally
 									{
 										m_mutex.WaitOne();
@@ -128,7 +133,23 @@ namespace Engine
 				ThreadStart start = Execute;
 				m_worker = new Thread(start);
 				m_worker.Name = $"Worker{m_count}";
-				m_worker_can_continue.Reset();
+				m_mutex.WaitOne();
+				try
+				{
+					// Tasks queued before the worker starts must still wake it.
+					if (m_queue.Count > 0)
+					{
+						m_worker_can_continue.Set();
+					}
+					else
+					{
+						m_worker_can_continue.Reset();
+					}
+				}
+				finally
+				{
+					m_mutex.ReleaseMutex();
+				}
 				m_not_stopped = true;
 				m_worker.IsBackground = true;
 				m_worker.Start();
