@@ -117,11 +117,11 @@ namespace Engine
 				{
 					throw new Exception("StreamIsClosed");
 				}
-				if (value < 0)
+				if (value < 0 || value > MemStreamMaxLength)
 				{
 					throw new ArgumentOutOfRangeException("value");
 				}
-				// Values past int.MaxValue are truncated by the cast; positions past length are
+				// Values past int.MaxValue are rejected above; positions past length are
 				// allowed and read as end of stream.
 				_position = (int)value;
 			}
