@@ -1160,7 +1160,7 @@ public static object kurt(object[] A_0) {
                 l_central2_r = l_central * l_central;
                 l_residual2 = l_central2_r + l_residual2;
                 double l_imag = l_x.Data.ip;
-                if (!(l_imag == 0)) {
+                if (!(l_imag == 0 && l_mean_i == 0)) {
                     l_central_im = l_imag - l_mean_i;
                     l_sum_i = l_central_im + l_sum_i;
                     l_central_im2 = l_central_im * l_central_im;
@@ -1175,14 +1175,14 @@ public static object kurt(object[] A_0) {
                     l_sum_central4_r = l_sum_central4_r - l_central2_i * l_central2_i;
                     l_sum_central4_i = l_central2_r * 2 * l_central2_i + l_sum_central4_i;
                 }
-                // For a real value, l_central2_r is still a², so this adds a⁴. Moving this line
-                // inside the if block would drop real samples.
+                // When the if block is skipped, l_central2_r is still a², so this adds a⁴. Moving
+                // this line inside the if block would drop real samples.
                 l_sum_central4_r = l_central2_r * l_central2_r + l_sum_central4_r;
             } else {
                 Lorrevex.MatVal l_x_1 = l_item as Lorrevex.MatVal;
                 // A matrix without imaginary storage is treated as having every imaginary part
                 // equal to 0. Its elements then follow the same path as real scalars.
-                bool l_has_imag = l_x_1.m_iarr != null;
+                bool l_has_imag = l_x_1.m_iarr != null || l_mean_i != 0;
                 int l_cols = l_x_1.Cols;
                 int l_rows = l_x_1.Rows;
                 for (int i_j = 0; i_j < l_cols; ++i_j) {
@@ -1196,7 +1196,7 @@ public static object kurt(object[] A_0) {
                         l_central2_r = l_central * l_central;
                         l_residual2 = l_central2_r + l_residual2;
                         if (l_has_imag) {
-                            l_central_im = l_x_1.m_iarr[l_elem] - l_mean_i;
+                            l_central_im = (l_x_1.m_iarr != null ? l_x_1.m_iarr[l_elem] : 0) - l_mean_i;
                             l_sum_i = l_central_im + l_sum_i;
                             l_central_im2 = l_central_im * l_central_im;
                             l_residual2 = l_central_im2 + l_residual2;
