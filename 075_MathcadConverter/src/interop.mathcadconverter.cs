@@ -548,11 +548,12 @@ namespace MathcadConverter {
     }
 
     /// <summary>
-    /// Only the window operations used for navigation are declared, starting at DISPID 10. Their
-    /// vtable positions still have to match the native interface.
+    /// Only the window operations used for navigation are declared, starting at DISPID 10. They
+    /// are called through IDispatch, so only their DISPIDs have to match the native interface.
     /// </summary>
     [Guid("5AEF6FF3-640B-4B40-804A-841FCF8410B9"),
      TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [ComImport()]
     public interface IMathcadWindow {
         [MethodImpl(MethodImplOptions.InternalCall), DispId(10)]
