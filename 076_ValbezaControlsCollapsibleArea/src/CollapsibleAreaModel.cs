@@ -190,6 +190,7 @@ namespace Valbeza.Controls.CollapsibleArea
         protected void CopyStateTo(CollapsibleAreaModel copy)
         {
             copy.IsCollapsed = IsCollapsed;
+            copy.IsBorderVisible = IsBorderVisible;
             if (ProtectionData != null)
             {
                 // The copy shares the same ProtectionData instance and raises no change
