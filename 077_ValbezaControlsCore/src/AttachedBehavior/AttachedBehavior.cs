@@ -15,8 +15,8 @@ namespace Valbeza.Controls.Core.AttachedBehavior
 
         /// <summary>
         /// The type is object so that a bool can be stored and then coerced. True becomes a new
-        /// FocusActivator and false stays false, which is why the getter's cast to bool only holds
-        /// while the value is false.
+        /// FocusActivator and false stays false, which is why the getter reports true whenever a
+        /// behaviour is stored.
         /// </summary>
         public static readonly DependencyProperty CanBeActivatedProperty = DependencyProperty.RegisterAttached("CanBeActivated", typeof(object), _typeOfThis,
             new PropertyMetadata(false, OnAttachedBehaviorValueChanged, CoerceBooleanToAttachedBehavior<FocusActivator>));
@@ -32,7 +32,7 @@ namespace Valbeza.Controls.Core.AttachedBehavior
             new PropertyMetadata(null, OnAttachedBehaviorValueChanged, CoerceItemToCollection<PropertiesBinder, PropertyBindersCollection>));
         /// <summary>
         /// The stored value is a RoutedEventHandlersBinder that wraps the collection, so
-        /// GetRoutedEventBindings only casts cleanly while the value is null.
+        /// GetRoutedEventBindings reads the collection back from the binder.
         /// </summary>
         public static readonly DependencyProperty RoutedEventBindingsProperty = DependencyProperty.RegisterAttached("RoutedEventBindings", typeof(object), _typeOfThis,
             new PropertyMetadata(null, OnAttachedBehaviorValueChanged, CoerceAttachedBehavior<RoutedEventHandlersBinder, RoutedEventBindingCollection>));
@@ -44,7 +44,7 @@ namespace Valbeza.Controls.Core.AttachedBehavior
         #endregion
         public static bool GetCanBeActivated(FrameworkElement elem)
         {
-            return (bool)elem.GetValue(CanBeActivatedProperty);
+            return elem.GetValue(CanBeActivatedProperty) is IAttachedBehavior;
         }
 
         public static void SetCanBeActivated(FrameworkElement elem, bool value)
@@ -96,7 +96,8 @@ namespace Valbeza.Controls.Core.AttachedBehavior
         #endregion
         public static RoutedEventBindingCollection GetRoutedEventBindings(FrameworkElement element)
         {
-            return (RoutedEventBindingCollection)element.GetValue(RoutedEventBindingsProperty);
+            var binder = element.GetValue(RoutedEventBindingsProperty) as IAttachedBehavior<RoutedEventBindingCollection>;
+            return binder == null ? null : binder.OriginalValue;
         }
         #region Visual Studio Attributes
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
