@@ -75,6 +75,7 @@ namespace Valbeza.Controls.Core
 			// SubTree capture keeps move and up events coming to the container even when the
 			// pointer leaves it.
 			Mouse.Capture(_container, CaptureMode.SubTree);
+			_container.LostMouseCapture += ContainerLostMouseCapture;
 		}
 
 		/// <summary>
@@ -91,11 +92,17 @@ namespace Valbeza.Controls.Core
 
 			_container.MouseMove -= MouseMove;
 			_container.MouseUp -= MouseUp;
+			_container.LostMouseCapture -= ContainerLostMouseCapture;
 			NotifyDragEnd(_currentPoint);
 		}
 		private void MouseUp(object sender, MouseButtonEventArgs e)
 		{
 			_currentPoint = e.GetPosition(_container);
+			EndCaptureEvents();
+		}
+
+		private void ContainerLostMouseCapture(object sender, MouseEventArgs e)
+		{
 			EndCaptureEvents();
 		}
 
