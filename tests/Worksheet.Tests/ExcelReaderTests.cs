@@ -63,6 +63,25 @@ namespace Worksheet.Tests
             Assert.False(rows[2].Cells.ContainsKey("C"));
         }
 
+        [Fact]
+        public void InlineStringCellsKeepTheirText()
+        {
+            using (var document = SpreadsheetDocument.Create(_file, SpreadsheetDocumentType.Workbook))
+            {
+                var workbookPart = document.AddWorkbookPart();
+                workbookPart.Workbook = new Workbook();
+                var sheetPart = workbookPart.AddNewPart<WorksheetPart>();
+                sheetPart.Worksheet = new DocumentFormat.OpenXml.Spreadsheet.Worksheet(new SheetData(
+                    new Row(new Cell(new InlineString(new Text("width"))) { CellReference = "A1", DataType = CellValues.InlineString }) { RowIndex = 1 }));
+                workbookPart.Workbook.AppendChild(new Sheets(new Sheet { Id = workbookPart.GetIdOfPart(sheetPart), SheetId = 1, Name = "Inputs" }));
+            }
+            var reader = new ExcelReader();
+
+            reader.LoadExcelBook(_file);
+
+            Assert.Equal("width", reader.WorkBook.Sheets.Single().Rows.Single().Cells["A"].Value);
+        }
+
         [Theory]
         [InlineData("A", "B")]
         [InlineData("z", "AA")]

@@ -115,7 +115,7 @@ namespace Valbeza.Controls.Core.Excel
             var typeAtt = element.GetAttribute("t");
 
             var value = string.Empty;
-            var valueNode = element.SelectSingleNode("s:v", _nsManager);
+            var valueNode = element.SelectSingleNode(typeAtt == "inlineStr" ? "s:is" : "s:v", _nsManager);
 
             if (valueNode != null)
             {
@@ -265,6 +265,7 @@ namespace Valbeza.Controls.Core.Excel
         {
             // The file is opened read-only with full sharing so a workbook still open elsewhere
             // can be read.
+            _sharedStringDoc = null;
             using (Stream fileStream = PackageOperationsProvider.OpenFileStreamForReadWithFullShare(fileName))
             {
                 // _doc is disposed at the end of this block, so shared strings must be resolved
