@@ -17,9 +17,9 @@ namespace Valbeza.Controls.Core
 
         public static bool IsAtDocumentBoundary(this FindReplaceStatus findReplaceStatus)
         {
-            // True if either boundary flag is set, even when other flags are also set.
-            return findReplaceStatus.HasFlag(FindReplaceStatus.EndOfDocument) ||
-                   findReplaceStatus.HasFlag(FindReplaceStatus.BeginningOfDocument);
+            // True if the status is either document boundary value.
+            return findReplaceStatus == FindReplaceStatus.EndOfDocument ||
+                   findReplaceStatus == FindReplaceStatus.BeginningOfDocument;
         }
     }
 }
