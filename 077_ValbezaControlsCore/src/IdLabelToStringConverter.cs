@@ -19,7 +19,7 @@ if(value.Equals(IdLabels.None))
 //Even if noneNotNull is true, the string for "None" in EE is "*"
 return "*";}
 //return the value as string exactly as it is except all upper case
-return value.ToString().ToUpper();}
+return value.ToString().ToUpperInvariant();}
 /// <summary>
 /// Converts an IdLabels enum to a string readable in XAML
 /// Implementation of IValueConverter.Convert
@@ -44,7 +44,7 @@ public static IdLabels?ConvertBack(string value,bool?noneNotNull=true)
 return null;}
 // Matching ignores case, so "Unit" and "UNIT" both give IdLabels.Unit. Output of Convert
 // round-trips: Variable becomes "VARIABLE", which becomes Variable again.
-switch(value.ToUpper())
+switch(value.ToUpperInvariant())
 {case"VARIABLE":
 return IdLabels.Variable;
 case"CONSTANT":
