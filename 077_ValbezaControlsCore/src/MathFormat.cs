@@ -279,7 +279,7 @@ namespace Valbeza.Controls.Core
                     }
 
                     // check for changes and notify owner if enabled
-                    if ((oldValue == null ? newValue == null : oldValue.Equals(newValue)) &&
+                    if (!(oldValue == null ? newValue == null : oldValue.Equals(newValue)) &&
                        mathFormatOwner != null &&
                        MathFormatAttachedProperties.GetHandleChangesEnabled((DependencyObject)mathFormatOwner))
                     {
@@ -809,9 +809,8 @@ namespace Valbeza.Controls.Core
         #region Persistent Data Object
 
         /// <summary>
-        /// The "||" binds looser than "&amp;&amp;". So with copyInheritedProperties, every
-        /// Specified flag is true even when the value is null. In that case FontSize is written as
-        /// 0 and the flags as false.
+        /// The "||" is grouped before "&amp;&amp;". So with copyInheritedProperties, a
+        /// Specified flag is true only when the value is not null.
         /// </summary>
         public mathFormattingType GetDataObject(bool copyInheritedProperties = false)
         {
@@ -819,12 +818,12 @@ namespace Valbeza.Controls.Core
             {
                 FontFamily = copyInheritedProperties || IsFontFamilyNameSet ? FontFamilyName : null,
                 FontSize = FontSize.GetValueOrDefault(),
-                FontSizeSpecified = copyInheritedProperties || IsFontSizeSet && FontSize.HasValue,
-                BoldSpecified = copyInheritedProperties || IsBoldSet && IsBold.HasValue,
+                FontSizeSpecified = (copyInheritedProperties || IsFontSizeSet) && FontSize.HasValue,
+                BoldSpecified = (copyInheritedProperties || IsBoldSet) && IsBold.HasValue,
                 Bold = IsBold.GetValueOrDefault(),
-                ItalicSpecified = copyInheritedProperties || IsItalicSet && IsItalic.HasValue,
+                ItalicSpecified = (copyInheritedProperties || IsItalicSet) && IsItalic.HasValue,
                 Italic = IsItalic.GetValueOrDefault(),
-                UnderlineSpecified = copyInheritedProperties || IsUnderlineSet && IsUnderline.HasValue,
+                UnderlineSpecified = (copyInheritedProperties || IsUnderlineSet) && IsUnderline.HasValue,
                 Underline = IsUnderline.GetValueOrDefault()
             };
 
