@@ -117,7 +117,7 @@ namespace Valbeza.Controls.Core.Ole
 
                 // Resize container if needed
                 this.CoerceAndUpdateSize(
-                    Size.Empty,
+                    new Size(this.Width, this.Height),
                     this.CalculateDiagonalLength(new Size(this.Width, this.Height)));
             }
             // This is raised on both branches, including the fallback when the size is empty or
