@@ -542,7 +542,7 @@ public class RegionCollectionWithProperty : DependencyObject,
     private static bool GetCalcIsDisabled(IList regions, bool? initialVal)
     {
         if (initialVal.HasValue && initialVal.Value == false)
-            return true;
+            return false;
         // The result is false as soon as one hideable region is still in the calculation context.
         // It is true when all are hidden, when none are hideable, or when the list is empty.
         foreach (IWhiteboardItem r in regions)
