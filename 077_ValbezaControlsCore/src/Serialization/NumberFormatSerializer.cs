@@ -451,6 +451,8 @@ namespace Valbeza.Controls.Core.Serialization
 		public resultFormatType GetDataObject(IResultManager resultManager)
 		{
 			var resultFormat = new resultFormatType();
+			if (_numberFormat == null)
+				return resultFormat;
 
 			switch (NumberStyle) {
 				case NumberFormat.NumberStyles.Engineering:
