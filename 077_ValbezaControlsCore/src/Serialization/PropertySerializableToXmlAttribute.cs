@@ -179,9 +179,16 @@ namespace Valbeza.Controls.Core.Serialization
         }
         else
         {
-          // Unlike the XElement overload, a missing attribute here always resets the property and
-          // ignores any configured default.
-          this.ResetValue();
+          // As in the XElement overload, a missing attribute gets the configured default back.
+          // With no configured default the property is reset.
+          if (_serializationInfo?.DefaultValue != null)
+          {
+            this.StringPropertyValue = _serializationInfo.DefaultValue.ToString();
+          }
+          else
+          {
+            this.ResetValue();
+          }
         }
       }
     }
