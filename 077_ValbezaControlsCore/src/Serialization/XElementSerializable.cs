@@ -175,7 +175,7 @@ namespace Valbeza.Controls.Core.Serialization
         public void WriteXml(XmlWriter writer)
         {
             var root = GetThisElement();
-            root.Save(writer);
+            root.WriteTo(writer);
         }
         
         protected static string GetXmlAttributeName(PropertyInfo propertyInfo)

@@ -50,7 +50,7 @@ public abstract class PresentationSettings : IXmlAndXElementSerializable, IXDocu
         ReadXml(xElement);
     }
 
-    public void WriteXml(XmlWriter writer) => CreateXElement().Save(writer);
+    public void WriteXml(XmlWriter writer) => CreateXElement().WriteTo(writer);
 
     private XElement CreateXElement()
     {
