@@ -244,9 +244,9 @@ namespace Valbeza.Controls.Core.Settings
                 {
                     children.Add(new PropertySerializableToXmlAttribute(_textFormat, nameof(textStyle.FontStyle), "font-style"));
                 }
-                // The decorations are detected by "underline" alone, so an element with only
-                // overline or strikethrough is skipped when the style has no decorations.
-                if (textStyle.TextDecorations != null || thisElement?.Attribute("underline") != null)
+                // The decorations are detected by any of the four decoration attributes.
+                if (textStyle.TextDecorations != null || thisElement?.Attribute("underline") != null || thisElement?.Attribute("overline") != null ||
+                    thisElement?.Attribute("strikethrough") != null || thisElement?.Attribute("baseline") != null)
                 {
                     children.Add(new SerializableAsElementContents(TextDecorationSerializer));
                 }
@@ -334,10 +334,10 @@ namespace Valbeza.Controls.Core.Settings
 
         public void Add(string key, ITextStyleObject value)
         {
-            // The existing-key check uses value.StyleKey before it might be replaced by key, so a
-            // style with an empty key is checked under the empty key, not under key. The first
-            // style with a given key wins, and later duplicates are ignored.
-            if (!_styles.ContainsKey(value.StyleKey))
+            // The existing-key check uses the key the style will be stored under, so a style with
+            // an empty key is checked under key. The first style with a given key wins, and
+            // later duplicates are ignored.
+            if (!_styles.ContainsKey(value.StyleKey.IsNullOrEmpty() ? key : value.StyleKey))
             {
                 if (value.StyleKey.IsNullOrEmpty())
                     value.StyleKey = key;
