@@ -58,6 +58,11 @@ namespace Valbeza.Controls.Core
         /// </summary>
         protected override Point? RecalculateOffset()
         {
+            if (_zombie.SnapsToPixelItem == null)
+            {
+                return default(Point?);
+            }
+
             var snappable = _zombie.SnapsToPixelItem.SnappingHelper;
             if (!snappable.HasPointThatSnapsToPixel)
             {
