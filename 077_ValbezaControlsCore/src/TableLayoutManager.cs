@@ -91,6 +91,7 @@ namespace Valbeza.Controls.Core
             this._columnWidths = other._columnWidths;
             this._cellsInfo = other._cellsInfo;
             this._padding = other._padding;
+            this.CellArrangements = new List<Rect>(other.CellArrangements);
         }
         #endregion
 
