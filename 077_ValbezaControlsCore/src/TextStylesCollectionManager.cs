@@ -156,7 +156,7 @@ namespace Valbeza.Controls.Core
             {
                 if (textStyle.Key.StartsWith("Legacy"))
                 {
-                    return;
+                    continue;
                 }
 
                 // Convert to the Exis FontFamily .. like "Name:ExistingFontName"
@@ -306,7 +306,7 @@ namespace Valbeza.Controls.Core
                         }
 
                         // A built-in name that clashes with a saved one gets a counter suffix.
-                        if (stylesCollection.ContainsKey(styleName))
+                        while (stylesCollection.ContainsKey(styleName))
                         {
                             styleName = RenameStyleNameToCounter(styleName);
                         }
@@ -443,7 +443,7 @@ namespace Valbeza.Controls.Core
             {
                 var basedOnTextData = GetTextStyleDataByKey(textStyleData.BaseOnKey);
 
-                if (basedOnTextData != null && textStyleData.BaseOnKey != styleKey)
+                if (basedOnTextData != null && textStyleData.BaseOnKey != styleKey && !collection.Contains(basedOnTextData))
                 {
                     KeyIsBasedOnKey(styleKey, basedOnTextData, collection);
                 }
