@@ -169,7 +169,7 @@ namespace Valbeza.Controls.Core
                 return;
             }
 
-            if (adorner.Parent is AdornerLayer parentLayer)
+            if (VisualTreeHelper.GetParent(adorner) is AdornerLayer parentLayer)
             {
                 if (ReferenceEquals(parentLayer, adornerLayer))
                 {
