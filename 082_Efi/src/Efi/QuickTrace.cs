@@ -338,7 +338,7 @@ namespace Efi
         public bool HasSingularityY (List<Pair<double>> trace, int i, ref double xsing)
         {
             // Needs four earlier points, and none of the last four may be a curve break marker.
-            if (i < 3 || trace [i].y == -Util.MARKER || trace [i - 1].y == -Util.MARKER || trace [i - 2].y == -Util.MARKER || trace [i - 3].y == -Util.MARKER)
+            if (i < 3 || Math.Abs (trace [i].y) == Util.MARKER || Math.Abs (trace [i - 1].y) == Util.MARKER || Math.Abs (trace [i - 2].y) == Util.MARKER || Math.Abs (trace [i - 3].y) == Util.MARKER)
                 return false;
 
             //wrap around the array on top of dynamic memory
@@ -353,7 +353,7 @@ namespace Efi
 
         public bool HasSingularityX (List<Pair<double>> trace, int i, ref double ysing)
         {
-            if (i < 3 || trace [i].x == -Util.MARKER || trace [i - 1].x == -Util.MARKER || trace [i - 2].x == -Util.MARKER || trace [i - 3].x == -Util.MARKER)
+            if (i < 3 || Math.Abs (trace [i].x) == Util.MARKER || Math.Abs (trace [i - 1].x) == Util.MARKER || Math.Abs (trace [i - 2].x) == Util.MARKER || Math.Abs (trace [i - 3].x) == Util.MARKER)
                 return false;
 
             //wrap around the array on top of dynamic memory
