@@ -20,7 +20,7 @@ namespace Efi
 
 		internal static bool FuzzyEquals (double val, double tst)
 		{
-			return tst >= 1.0 ? (Math.Abs (val - tst) / tst < 1e-323) : (Math.Abs (val - tst) < 1e-323);
+			return tst >= 1.0 ? (Math.Abs (val - tst) / tst < 1E-10) : (Math.Abs (val - tst) < 1E-10);
 		}
 
 		internal static bool SameSign (double a, double b)
