@@ -98,6 +98,25 @@ namespace Functions.Tests
             Assert.Equal(0, inserted(t => t > 4 && t < 4.01 ? throw new ArithmeticException() : pole(t)));
         }
 
+        // Create data (x, y and z grids) whose first x sample lies left of the clipping limit.
+        [Fact]
+        public void ContourDataKeepsTheGridLeftByTheClippingLimits()
+        {
+            Func<Func<int, int, double>, MatVal> grid = f =>
+            {
+                var g = new MatVal(new double[9], null, 3, 3);
+                g.m_dim = Dim.identity;
+                for (int i = 0; i < 3; i++) for (int j = 0; j < 3; j++) g.SetAt(i, j, new NumVal(f(i, j), 0.0, Dim.identity));
+                return g;
+            };
+            var data = new MatVal(3);
+            data.SetAt(0, 0, grid((i, j) => i));
+            data.SetAt(1, 0, grid((i, j) => j));
+            data.SetAt(2, 0, grid((i, j) => i + j));
+            var contours = new Efi.ContourMain(data, 0, Column(1.5, double.NaN, double.NaN, double.NaN), null).getContours(Column(2.5));
+            Assert.NotNull(contours);
+        }
+
         [Fact]
         public void PlotDataChecksItsInput()
         {

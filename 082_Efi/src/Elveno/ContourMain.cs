@@ -97,11 +97,11 @@ namespace Efi
             shpPoint3D[] vertices = null;
             // Three input shapes are accepted. A 3-element column or row holding x, y and z
             // matrices, a 3-column list of points, and otherwise a plain z matrix.
-            if (m.Cols == 1 || (m.Cols == 3) && m.Rows == 1)
+            if (m.Cols == 1 || m.Cols == 3)
             {
                 MatVal x = null, y = null;
                 bool isUgly = false;
-                if (m.Cols == 3)            // normalize so just a vertical vector of 3-vectors
+                if (m.Cols == 3 && m.Rows == 1)            // normalize so just a vertical vector of 3-vectors
                     m = m.Transpose();
 
                 if (m.Cols == 1)
@@ -151,7 +151,7 @@ namespace Efi
                         }
                     }
                 }
-                else if (m.Cols == 3 && m.Rows > 2)
+                else if (m.Cols == 3)
                 {
                     // this is the MathCad "matrix of 3-vectors" case
                     if (m.Rows < 2) AppException.Raise("invalid argument", AppException.APP_CODE.CODE_ARGUMENT);
@@ -243,8 +243,8 @@ namespace Efi
                     AppException.Raise("out of range clipping limits", AppException.APP_CODE.CODE_NO_HANDLING);
 
                 vertices = new shpPoint3D[m_rows * m_cols];
-                for (int i = 0; i < m_rows; i++)
-                    for (int j = 0; j < m_cols; j++)
+                for (int i = 0; i < y.Cols; i++)
+                    for (int j = 0; j < x.Rows; j++)
                     {
                         double basey = y.get_real(j, i);
                         if (basey < minvy || basey > maxvy)
