@@ -398,7 +398,7 @@ namespace Efi
                     else // j>2
                     {
                         if (C[0] > rect.ymin) minx = 0.5 * (C[0] + rect.ymin);
-                        else if (C[0] < rect.ymax) minx = 0.5 * (C1[0] + rect.ymax);
+                        else if (C1[0] < rect.ymax) minx = 0.5 * (C1[0] + rect.ymax);
                         else found = false;
                     }
                 }
