@@ -107,7 +107,7 @@ namespace Efi {
             }
 
             // MODIFY LIMITS, if necessary to allow a "gap" in scaling 
-            if ( Util.FuzzyEquals( mn, mx ) ) {
+            if ( Util.FuzzyEquals( mn, mx ) && !( mn == Util.MARKER && mx == Util.MARKER ) ) {
                 MakeLimitsDifferent( axis, ref mn, ref mx );
             }
 
