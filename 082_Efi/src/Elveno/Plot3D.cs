@@ -838,7 +838,7 @@ namespace Efi
 								MatVal Z_1 = out_val[2] as MatVal;
 								Dim fd_1 = out_val[3] as Dim;
 								int c = 0;
-								object[] p = new object[m_param.Length];
+								object[] p = (object[])m_param.Clone();
 								explicitSurfaceRangized_loop_function(ref X_1, ref Y_1, ref Z_1, ref p, mv_start, mv_end, 0, m_u.Isize - 1, c, ref fd_1, token);
 							},
 							inData = new object[] { grid[i].index_start, grid[i].index_end },
