@@ -62,7 +62,12 @@ namespace Engine{
 				    break;
 				}
 			    }
-			    catch (System.Exception) {}
+			    catch (System.Exception) {
+				// A name that fails without an existing file points at the directory itself,
+				// so no later number can succeed either.
+				if (!File.Exists(file))
+				    throw;
+			    }
 			} while (true);
 		    }
 		    finally {
