@@ -123,6 +123,12 @@ GC.KeepAlive(this);
 GC.KeepAlive(this);
 			
 		}
+		void ce_clear_child(LinkedListNode<NodeCollection> n)
+		{
+			n.Value.m_child_scope = null;
+			foreach (int x in n.Value.m_ce_nodes)
+				m_depman.SetEnvScope(x, n.Value.m_scope);
+		}
 		void ce_sync_child(LinkedListNode<NodeCollection> n)
 		{
 			foreach (int x in n.Value.m_ce_nodes)
@@ -207,10 +213,14 @@ GC.KeepAlive(this);
 				y = y.Next;
 				if (x == n) 
 				{
+					// With bChildrenOnly, n stays in its scope and loses its child scope. It keeps
+					// its computation nodes and its map entry.
+					if (bChildrenOnly)
+					{
+						if (x.Value.m_child_scope != null) ce_clear_child(x);
+						break;
+					}
 					scope_detach(x);
-					// With bChildrenOnly, n is only detached from its scope. It keeps its
-					// computation nodes and its map entry.
-					if (bChildrenOnly) break;
 				}
 
 				DeleteCENodes(x);
