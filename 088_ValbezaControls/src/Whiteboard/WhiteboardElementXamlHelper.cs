@@ -23,10 +23,10 @@ public class WhiteboardElementXamlHelper : FrameworkElementXamlHelper
     /// <returns></returns>
     public override UIElement? GetPrintView(UIElement element)
     {
-        // Only whiteboard controls get a print view; any other element returns null.
+        // Only whiteboard controls get a special print view; any other element gets the base print view.
         if (element is not IWhiteboardControl)
         {
-            return null;
+            return base.GetPrintView(element);
         }
 
         var dataContext = base.GetPrintView(element);
