@@ -754,7 +754,11 @@ internal static MAT minusRow_CC(MAT a,MAT  b)
       {
         bobj = o as MAT;
         if( bobj != null )
-          o = minusColumnVector(bobj,anum);
+        {
+          if( bobj.Data.m_cols != 1 )
+            AppException.Raise("must be vector",2U);
+          o = rminusVector(bobj,anum);
+        }
         else
           AppException.Raise("must be a scalar or a vector",1U);
       }
