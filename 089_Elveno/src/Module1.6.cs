@@ -1020,7 +1020,8 @@ partial class Module1
 						double num16 = num15;
 						num12.rp *= num16;
 						num12.ip *= num16;
-						mcdiv(ref num12, ref num12, ref num11);
+						num_val num19 = num12;
+						mcdiv(ref num12, ref num19, ref num11);
 						if (Math.Abs(num12.rp) <= Math.Abs(num2.rp) * 1E-16 && Math.Abs(num12.ip) <= Math.Abs(num2.ip) * 1E-16)
 						{
 							break;
