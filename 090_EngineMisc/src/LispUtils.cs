@@ -150,7 +150,7 @@ namespace Engine.Misc
                     if (!skipLine(str, ref pos))
                         break;
 
-                    Dbg("stringList skipped comment; pos=" + pos + " str[pos]=" + str[pos] +
+                    Dbg("stringList skipped comment; pos=" + pos + " str[pos]=" + (pos < str.Length ? str[pos].ToString() : "eof") +
                         " level=" + level);
                     continue;
                 }
@@ -160,7 +160,7 @@ namespace Engine.Misc
                     if (!skipString(str, ref pos))
                         break;
 
-                    Dbg("stringList skipped string; pos=" + pos + " str[pos]=" + str[pos] +
+                    Dbg("stringList skipped string; pos=" + pos + " str[pos]=" + (pos < str.Length ? str[pos].ToString() : "eof") +
                         " level=" + level);
                     continue;
                 }
@@ -426,7 +426,7 @@ namespace Engine.Misc
             int p = cursor;
             int q = cursor;
 
-            Dbg($"* Looking at {s[p]}");
+            Dbg($"* Looking at {(p < s.Length ? s[p].ToString() : "eof")}");
 
             if (!findExpressionStart(s, ref p))
                 return null;

@@ -19,6 +19,14 @@ namespace EngineCommand.Tests
         }
 
         [Fact]
+        public void LinePartitionIsNullOnceTheInputIsRead()
+        {
+            int cursor = 0;
+            Assert.NotNull(LispUtils.partitionExpressionLine("a (b c)", ref cursor, true));
+            Assert.Null(LispUtils.partitionExpressionLine("a (b c)", ref cursor, true));
+        }
+
+        [Fact]
         public void UnclosedXmlElementIsIllFormed()
         {
             int cursor = 0;
