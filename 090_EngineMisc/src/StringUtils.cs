@@ -122,13 +122,13 @@ namespace Engine.Misc
         {
             List<string> lines1 = new List<string>();
             List<string> lines2 = new List<string>();
-            foreach (string s in str1.Split('\n'))
+            foreach (string s in str1.Substring(start1, end1 - start1).Split('\n'))
             {
                 string trimmed = s.Trim();
                 if (trimmed != "")
                     lines1.Add(trimmed);
             }
-            foreach (string s in str2.Split('\n'))
+            foreach (string s in str2.Substring(start2, end2 - start2).Split('\n'))
             {
                 string trimmed = s.Trim();
                 if (trimmed != "")
@@ -196,14 +196,14 @@ namespace Engine.Misc
         public static string StringQuote(string str, char quoter, char escaper)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append('"');
+            sb.Append(quoter);
             foreach (char ch in str)
             {
                 if (ch == quoter || ch == escaper)
                     sb.Append(escaper);
                 sb.Append(ch);
             }
-            sb.Append('"');
+            sb.Append(quoter);
             return sb.ToString();
         }
 
