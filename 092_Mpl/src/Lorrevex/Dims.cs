@@ -55,12 +55,14 @@ namespace Lorrevex
     }
 
     private static Dim intern(int[] v) {
-      Object o = s_map[v];
-      if (o != null) return (Dim) o;
-      // The scratch array is about to become the owned key of a new Dim. It is replaced so that
-      // later writes cannot alter an interned entry.
-      if ((Object)v == (Object)s_vec) s_vec = new int[s_rank];
-      return new Dim(v);
+      lock (s_map) {
+	Object o = s_map[v];
+	if (o != null) return (Dim) o;
+	// The scratch array is about to become the owned key of a new Dim. It is replaced so that
+	// later writes cannot alter an interned entry.
+	if ((Object)v == (Object)s_vec) s_vec = new int[s_rank];
+	return new Dim(v);
+      }
     }
 
     private static Dim intern() {
