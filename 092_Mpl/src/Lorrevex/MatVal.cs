@@ -111,7 +111,7 @@ public sealed unsafe partial class MatVal : DimVal
 
 	public override bool IsUniformDimOf(Dim d)
 	{
-		// Each tagged element must carry the matrix's own unit, otherwise the answer is false.
+		// Each tagged element must carry the queried unit d, otherwise the answer is false.
 		// Only when every cell is such an element is d adopted as the matrix unit. In all other
 		// cases the answer is a plain comparison of m_dim with d.
 		if (m_parr != null)
@@ -122,7 +122,7 @@ public sealed unsafe partial class MatVal : DimVal
 				int offset = (int) de.Key;
 				if (IsPtrNan(ref m_rarr[offset]))
 				{
-					if (IsDimOf(de.Value, m_dim)) { nptrs++; }
+					if (IsDimOf(de.Value, d)) { nptrs++; }
 					else { return false; }
 				}
 			}
@@ -2232,7 +2232,7 @@ public sealed unsafe partial class MatVal : DimVal
 	private double[] Pack(double[] arr, int r1, int r2, int c1, int c2)
 	{
 		int anr = RowStride;
-		int idx = Offset + r1;
+		int idx = Offset + r1 + (anr * c1);
 		int dr = r2 - r1; // target rows
 		int dc = c2 - c1; // target cols
 		double[] tarr = new double[dr * dc];
