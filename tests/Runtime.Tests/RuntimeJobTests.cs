@@ -84,6 +84,28 @@ namespace Runtime.Tests
         }
 
         [Fact]
+        public void AWholeNumberBeyondTheIntRangeIsNotAnInteger()
+        {
+            Assert.Equal("must be integer", Raised(() => new NumVal(3e9).asInt()).Message);
+            Assert.Equal("must be integer", Raised(() => new NumVal(1e10).asInt()).Message);
+        }
+
+        [Fact]
+        public void PackingASubmatrixStartsAtItsFirstColumn()
+        {
+            var m = new MatVal(new[] { 1.0, 2.0, 3.0, 4.0, 5.0, 6.0 }, null, 2, 3);
+            Assert.Equal(new[] { 3.0, 4.0, 5.0, 6.0 }, m.PackReal(0, 2, 1, 3));
+        }
+
+        [Fact]
+        public void ARangeWithEqualEndsHoldsItsStart()
+        {
+            var r = RngVal.Range(1.0, 1.5, 1.0, Dim.identity);
+            Assert.Equal(1, r.Isize);
+            Assert.Equal(1.0, r.get(0));
+        }
+
+        [Fact]
         public void BackquoteTemplateExpandsToListConstruction()
         {
             var template = MplMacro.values.slist(List(MplMacro.values.sym("f"), new Cm(MplMacro.values.sym("x"))));

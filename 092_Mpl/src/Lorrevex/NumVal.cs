@@ -389,8 +389,12 @@ namespace Lorrevex
             // and the gap is 1e-10, so res becomes 1000.
             var fuzz = 2.2737367544323206e-13;
             var attenuation = Math.Abs(r) * fuzz;
-            // Rounds to nearest with ties to even, and throws OverflowException for NaN or values
-            // outside the int range.
+            // Rounds to nearest with ties to even; NaN and values outside the int range are not
+            // ints.
+            if (!(r >= int.MinValue && r <= int.MaxValue))
+            {
+                return false;
+            }
             res = Convert.ToInt32(r);
             if (Math.Abs(res - r) < attenuation)
             {
@@ -411,13 +415,13 @@ namespace Lorrevex
                 // matches.
                 double dd = Data.rp + normalize_exponent;
                 // Reads the first 32 bits of dd, which on little-endian are the low mantissa bits.
-                // Only non-negative integers below 2^32 pass the exact test; negatives and larger
+                // Only non-negative integers below 2^31 pass the exact test; negatives and larger
                 // values fall through to isNearInt.
                 uint uu = *(uint*)&dd;
 
                 // NOTE: uu has endian vs. union cNumVal issues, but we
                 // are worried only about *identical* memory layout here
-                if (Data.rp == uu)
+                if (Data.rp == uu && uu <= int.MaxValue)
                 {
                     *res = (int)uu;
                     return true;
