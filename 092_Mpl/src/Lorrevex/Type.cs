@@ -109,11 +109,19 @@ namespace Lorrevex
                     case 'F':
                     case 'R':
                     case 'V':
+                        if (!(t is Application))
+                        {
+                            return null;
+                        }
                         t = t[1];
                         break;
                     // 'M' only unwraps and loops again, so nested wrappers are peeled until a
                     // non-'M' root is reached.
                     case 'M':
+                        if (!(t is Application))
+                        {
+                            return null;
+                        }
                         t = t[1];
                         continue;
                     case '{':
@@ -788,11 +796,25 @@ namespace Lorrevex
                         m_out.Append(')');
                         break;
                     case '>':
+                        bool nested = '>' == t.Operands[0].Root;
+                        if (nested)
+                        {
+                            m_out.Append('(');
+                        }
                         Traverse(t.Operands[0]);
+                        if (nested)
+                        {
+                            m_out.Append(')');
+                        }
                         m_out.Append("->");
-                        // No parentheses are written around a function domain, so a function-typed
-                        // domain prints as "a->b->c", which reparses as right-nested.
+                        // A function-typed domain is parenthesized, e.g. "(a->b)->c", so it
+                        // reparses as the same left-nested function.
                         Traverse(t.Operands[1]);
+                        break;
+                    case '[':
+                        m_out.Append('[');
+                        Traverse(t.Operands[0]);
+                        m_out.Append(']');
                         break;
                     default:
                         // Generic applications are fully parenthesized so the output reparses
