@@ -360,11 +360,13 @@ namespace Lorrevex {
 		public int[] ChangeBasis(double[] local) {
 			int[] global = new int[m_rank];
 			for(int k = 0; k != m_rank; k++) {
+				double s = 0;
 				for(int l = 0; l != m_rank; l++) {
-					// Each term is truncated toward zero before it is added, so fractional
-					// products lose their fraction.
-					global[k] += (int)(m_ltog[k, l] * local[l]);
+					// The terms are summed exactly and the total is rounded to the nearest
+					// integer.
+					s += m_ltog[k, l] * local[l];
 				}
+				global[k] = (int)Math.Round(s);
 			}
 			return global;
 		}
