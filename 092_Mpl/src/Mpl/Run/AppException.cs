@@ -110,14 +110,14 @@ public class AppException : ApplicationException {
 	public static object Raise(object[] msgs, uint handle) {
 	    // Null or empty input still raises, with the generic message "error".
 	    if (msgs == null || msgs.Length == 0)
-		return Raise("error", handle);
+		return Raise("error", uint.MaxValue, handle);
 	    if (msgs.Length == 1)
-		return Raise(msgs[0].ToString(), handle);
+		return Raise(msgs[0].ToString(), uint.MaxValue, handle);
 	    String msg = msgs[0].ToString();
 	    // Joins the parts with tabs: {"a", 1, 2} gives "a\t1\t2".
 	    for (int i = 1; i < msgs.Length; i++)
 		msg = String.Format("{0}\t{1}", msg, msgs[i]);
-	    return Raise(msg, handle);
+	    return Raise(msg, uint.MaxValue, handle);
 	}
 
 	public static object Raise(object thing) {
