@@ -18,11 +18,11 @@ namespace Mpl.Run
 
 		public Atom(int tag) : base(tag) { }
 
-		public virtual int KeyNum { get { new AppException("not a keyword", (uint)m_tag); return 0; } }
-		public virtual double RealCon { get { new AppException("not a real constant", (uint)m_tag); return 0.0; } }
-		public virtual int IntCon { get { new AppException("not an integer constant", (uint)m_tag); return 0; } }
-		public virtual char CharCon { get { new AppException("not a character constant"); return '\0'; } }
-		public virtual string StrCon { get { new AppException("not a string constant"); return null; } }
+		public virtual int KeyNum { get { throw new AppException("not a keyword", (uint)m_tag); } }
+		public virtual double RealCon { get { throw new AppException("not a real constant", (uint)m_tag); } }
+		public virtual int IntCon { get { throw new AppException("not an integer constant", (uint)m_tag); } }
+		public virtual char CharCon { get { throw new AppException("not a character constant"); } }
+		public virtual string StrCon { get { throw new AppException("not a string constant"); } }
 
 		/// <summary>
 		/// Atoms without an override, such as char_constant, cannot be quoted, and asking throws.
