@@ -124,6 +124,7 @@ namespace Mpl.Run {
 		{
 			BindingInfo bi = lookup_local(s);
 			if (bi != null) return bi;
+			if (m_parent == null) return null;
 			return m_parent.lookup(s);
 		}
 
