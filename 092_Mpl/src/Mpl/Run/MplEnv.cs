@@ -61,25 +61,24 @@ namespace Mpl.Run
         public Atom(int tag) : base(tag) { }
         public virtual int KeyNum { 
             get { 
-                // The exception is built but not thrown, so this getter returns 0 for any
-                // non-keyword atom.
-                new AppException("not a keyword", (uint)m_tag);
+                // The exception is thrown for any non-keyword atom.
+                throw new AppException("not a keyword", (uint)m_tag);
                 return 0; }
         }
         public virtual double RealCon {
-            get { new AppException("not a real constant", (uint)m_tag); 
+            get { throw new AppException("not a real constant", (uint)m_tag); 
                 return 0.0; }
         }
         public virtual int IntCon {
-            get { new AppException("not an integer constant", (uint)m_tag); 
+            get { throw new AppException("not an integer constant", (uint)m_tag); 
                 return 0; }
         }
         public virtual char CharCon {
-            get { new AppException("not a character constant"); 
+            get { throw new AppException("not a character constant"); 
                 return '\x00'; }
         }
         public virtual string StrCon {
-            get { new AppException("not a string constant"); 
+            get { throw new AppException("not a string constant"); 
                 return null; }
         }
         /// <summary>
@@ -789,8 +788,8 @@ namespace Mpl.Run
         public override BindingInfo lookup(Sym s)
         { BindingInfo x = lookup_local(s); 
         // An unbound name falls through to the parent; the root has no parent, so a miss there
-        // throws a null reference.
-        if (x != null) return x; return m_parent.lookup(s); }
+        // gives null.
+        if (x != null || m_parent == null) return x; return m_parent.lookup(s); }
         /// <summary>
         /// Foreign macros are always resolved by the outermost environment, through its parent
         /// chain.
