@@ -96,9 +96,9 @@ namespace Lorrevex
       } else {
           AppException.Raise("range too many elements");
       }
-      // Integer steps, and ranges that do not end on last, use the start plus i times the step.
-      // Otherwise it interpolates so the last point is exactly last.
-      if (Math.Floor(incr) == incr ||
+      // Integer steps, single-element ranges, and ranges that do not end on last, use the start
+      // plus i times the step. Otherwise it interpolates so the last point is exactly last.
+      if (Math.Floor(incr) == incr || n == 0 ||
           Math.Abs(first + n*incr - last) > (last - first)*5.0e-12) {
         return new RngVal(first, incr, n + 1, d);
       } else
