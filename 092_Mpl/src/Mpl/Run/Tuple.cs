@@ -41,8 +41,8 @@ namespace Mpl.Run {
     /// Cons.
     /// </summary>
     string FormatItems() {
-      return (Field2 == null) ? Field1.ToString() :
-        (Field1.ToString() + ", " + (Field2 as Cons).FormatItems());
+      return (Field2 == null) ? Convert.ToString(Field1) :
+        (Convert.ToString(Field1) + ", " + (Field2 as Cons).FormatItems());
     }
 
     public override String ToString() {
