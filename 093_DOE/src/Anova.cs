@@ -652,9 +652,8 @@ namespace DOE
             double ssb_temp = 0.0;
             for (int col = 0; col < m_nblocks; col++)
             {
-                // Each pass overwrites ssb_temp, so only the last block's deviation reaches
-                // m_blocks_ssb.
-                ssb_temp = (m_blockmean[col] - m_gavg) * (m_blockmean[col] - m_gavg);
+                // Each pass adds one block's squared deviation to ssb_temp.
+                ssb_temp += (m_blockmean[col] - m_gavg) * (m_blockmean[col] - m_gavg);
             }
             m_blocks_ssb *= ssb_temp;
             m_blocks_msb = m_blocks_ssb / m_blocks_df;
