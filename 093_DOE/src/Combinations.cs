@@ -639,9 +639,10 @@ namespace DOE
 					AppException.Raise("nan", 2U);
 				Yavg /= ndups;
                 ret[srce2dest[d[0]]] = Yavg;
+				dropped[d[0]] = true;
 			}
-			// Group first rows are not marked dropped, so this pass overwrites them with their own
-			// row average. Only rows in no group keep their value unchanged.
+			// Group first rows are marked dropped once their pooled average is stored, so this
+			// pass only handles rows in no group, each taking its own row average.
 			for (int r = 0; r < Yij.Rows; r++)
 			{
 				if (dropped[r])
