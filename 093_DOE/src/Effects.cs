@@ -32,7 +32,7 @@ namespace DOE
             // A carries two columns and one row beyond the factors and runs, so they are taken off
             // here. For example, a 4 x 6 matrix gives 4 factors and 3 runs.
             m_nfacts = (int)A.Cols - 2;
-            m_nruns = (int)A.Rows - 1;
+            m_nruns = (int)m_A.Rows - 1;
 
             bool dummy;
             // Every run needs at least one observation, otherwise its average response would be
