@@ -288,10 +288,11 @@ namespace DOE
             // other generators
             Combinations c = new Combinations(ugens.GetEnumerator());
             int nGensIdx = 1;
+            int combLen = k;
             while (nGensIdx < m_q)
             {
                 // initialize combination length
-                c.k = k - nGensIdx;
+                c.k = --combLen;
                 c.Reset();
 
                 // All combinations of the current length are used before moving to shorter ones,
@@ -367,15 +368,16 @@ namespace DOE
             // sort all entries based on word length
             foreach (string def in m_defRel)
             {
-                if (m_sdefRel.ContainsKey(def.Length))
+                int defLen = def.TrimStart('-').Length;
+                if (m_sdefRel.ContainsKey(defLen))
                 {
-                    m_sdefRel[def.Length].Add(def);
+                    m_sdefRel[defLen].Add(def);
                 }
                 else
                 {
                     List<string> wl = new List<string>();
                     wl.Add(def);
-                    m_sdefRel[def.Length] = wl;
+                    m_sdefRel[defLen] = wl;
                 }
             }
 
@@ -413,6 +415,7 @@ namespace DOE
             }
 
             // This is only a capacity hint. The list still grows to hold every word added below.
+            m_defRel.Clear();
             m_defRel.Capacity = nwords;
 
             // list generators, generators are defined in order
@@ -580,7 +583,7 @@ namespace DOE
                 // An order above 0 keeps only aliases with exactly that many factors.
                 if (order > 0)
                 {
-                    if (ueffect2.Length != order)
+                    if (ueffect2.TrimStart('-').Length != order)
                     {
                         continue;
                     }
