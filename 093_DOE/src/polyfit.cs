@@ -25,6 +25,7 @@ namespace DOE
         private MatVal m_LHS;
         private MatVal m_LHS_ns;
         private bool m_IsScaleOn;
+        private bool m_IsUnscaled;
         private bool m_ConstTerm;
         private Array m_scale;
         private double m_tol;
@@ -81,8 +82,7 @@ namespace DOE
         {
             get
             {
-                // Unscaling rewrites m_polymat in place, so reading this after an unscaled
-                // coefficient read changes what later reads return.
+                // Unscaling rewrites m_polymat in place, once per fit.
                 unscale_polymat();
                 return m_polymat;
             }
@@ -90,9 +90,10 @@ namespace DOE
         // function to unscale the polynomial coefficent when scaling is on. 
 		private void unscale_polymat()
 		{
-			if(m_IsScaleOn)
+			if(m_IsScaleOn && !m_IsUnscaled)
 			{
 				UnScale();
+				m_IsUnscaled = true;
 			
 				for (int t = 0; t < m_polymat.Rows; t++)
 				{
@@ -173,6 +174,7 @@ namespace DOE
                 {
                     m_polymat[i, 0] = new NumVal(b.m_rarr[i + offset]);
                 }
+                m_IsUnscaled = false;
             }
         }
 
@@ -223,8 +225,7 @@ namespace DOE
             // Scaling turns on only when the term count equals the full monomial count for the
             // highest power. UnScale relies on every lower-order term existing to receive the
             // expanded parts.
-            if (m_nterms == NumCumulativeMonomials(m_nfacts, m_hpwr))
-                m_IsScaleOn = true;
+            m_IsScaleOn = m_nterms == NumCumulativeMonomials(m_nfacts, m_hpwr);
             dofitting(ftyp);
 
         }
@@ -277,8 +278,7 @@ namespace DOE
                 }
             }
            verify_unique_gens();
-            if (m_nterms == NumCumulativeMonomials(m_nfacts, m_hpwr))
-                m_IsScaleOn = true;
+            m_IsScaleOn = m_nterms == NumCumulativeMonomials(m_nfacts, m_hpwr);
             dofitting(ftyp);
         }
         /// <summary>
@@ -451,9 +451,8 @@ namespace DOE
 					if (pwr > 0)
 					{
 						// This scaled branch matches coefficients only while they are still in
-						// scaled form. After unscale_polymat runs, evaluation with scaling on
-						// mixes unscaled coefficients with scaled inputs.
-						if (m_IsScaleOn)
+						// scaled form. After unscale_polymat runs, raw inputs are used.
+						if (m_IsScaleOn && !m_IsUnscaled)
 						{
 							double[] s = m_scale.GetValue(k) as double[];
 							value *= Math.Pow((m_work[k] - s[0]) / s[1], pwr);
@@ -770,9 +769,8 @@ namespace DOE
 
             // degrees of freedom
             int dof_f = m_nterms - (m_ConstTerm ? 1 : 0);
-            // Error dof is n - p when the constant is present. Without a constant it is n - p - 1,
-            // since dof_f then equals p.
-            int dof_e = m_nruns - dof_f - 1;
+            // Error dof is n - p, with or without a constant.
+            int dof_e = m_nruns - m_nterms;
             int dof_t = m_nruns - 1;
 
             // Mean squares
@@ -820,8 +818,8 @@ namespace DOE
                 // SE_j = sqrt(MS_E * [(X'X)^-1]_jj).
                 double stderr = Math.Pow(covariance_matrix.get_real(j, j) * MS_E, 0.5);
                 double testt = coefficients.get_real(j) / stderr;
-				// One-sided upper tail of |t|. This is not doubled.
-				double t_pvalue = 1.0 - (double)(Statistics.Pt(new NumVal(Math.Abs(testt)), new NumVal(dof_e)) as NumVal).asReal();
+				// Two-sided p-value: upper tail of |t|, doubled.
+				double t_pvalue = 2.0 * (1.0 - (double)(Statistics.Pt(new NumVal(Math.Abs(testt)), new NumVal(dof_e)) as NumVal).asReal());
 
                 double coef = coefficients.get_real(j);
                 double ci_lo = coef - tval * stderr;
