@@ -429,7 +429,7 @@ unsafe partial class Module1
                 bool placed = false;
                 // Walks back from the bound, shifting entries up one slot until one with error
                 // above errmin is found, then writes Last just after it.
-                for (int j = 1; j <= jbnd; j++)
+                for (int j = position; j <= jbnd; j++)
                 {
                     int isucc = Iord[k - 1];
                     if (errmin < Elist[isucc - 1])
