@@ -91,7 +91,7 @@ internal class SolverAggregate : SolveBlockCalculatable, ISolverAggregate
                 ParseWrappedRl();
             }
         }
-        if (DebugTools.AssertNotNull(SolverName).Failed)
+        if (DebugTools.AssertNotNull(SolverName).Failed || SolverName.Length == 0)
         {
             _rl = RL_NIL;
             return;
