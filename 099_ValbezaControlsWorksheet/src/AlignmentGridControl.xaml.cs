@@ -117,10 +117,11 @@ namespace Valbeza.Controls.Worksheet
 
             // Lines per tile, e.g. height 100 with cell height 20 gives 5.
             int numHorzGridLines = (int)(System.Math.Round(height / cellHeight));
+            int numVertGridLines = cellWidth > 0 ? (int)(System.Math.Round(width / cellWidth)) : 0;
             // minor grid lines
-            1.UpTo(numHorzGridLines - 1, (int i) =>
+            1.UpTo(numVertGridLines - 1, (int i) =>
             {
-                // draw two, one in each direction
+                // vertical lines
                 double j = cellWidth * i;
                 GeometryDrawing lines = new GeometryDrawing()
                 {
@@ -128,9 +129,12 @@ namespace Valbeza.Controls.Worksheet
                     Geometry = new LineGeometry(new Point(j, 0), new Point(j, height))
                 };
                 TileGeometry.Children.Add(lines);
-
+            });
+            1.UpTo(numHorzGridLines - 1, (int i) =>
+            {
+                // horizontal lines
                 double k = cellHeight * i;
-                lines = new GeometryDrawing()
+                GeometryDrawing lines = new GeometryDrawing()
                 {
                     Pen = minorLinePen,
                     Geometry = new LineGeometry(new Point(0, k), new Point(width, k))

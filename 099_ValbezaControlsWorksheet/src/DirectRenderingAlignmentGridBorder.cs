@@ -346,14 +346,12 @@ namespace Valbeza.Controls.Worksheet
       // Number of cells per major span; for example a span of 100 with cells of 20 gives 5, so
       // minor lines go at 20, 40, 60 and 80.
       var index = (int)Math.Round(majorRect.Height / rowHeight);
+      var columnIndex = columnWidth > 0 ? (int)Math.Round(majorRect.Width / columnWidth) : 0;
 
       // minor line starting at one because we work on 2 loop at same time
-      // not using <= index because AddGeometryMinorLines will draw intersection twice (second time on the line before) that mess with minor pen opacity.
-      1.UpTo(index - 1, i =>
-      {
-        // Uses the same index for X and Y, which assumes the span holds as many columns as rows.
-        AddGeometryMinorLines(columnWidth * i, rowHeight * i);
-      });
+      // not using <= index because AddGeometryMinorLineX/Y will draw intersection twice (second time on the line before) that mess with minor pen opacity.
+      1.UpTo(columnIndex - 1, i => AddGeometryMinorLineX(columnWidth * i));
+      1.UpTo(index - 1, i => AddGeometryMinorLineY(rowHeight * i));
 
       // add 4 side and set the guide line.
       patternGroup.Children.Add(new GeometryDrawing
@@ -389,7 +387,7 @@ namespace Valbeza.Controls.Worksheet
       patternGroup.Freeze();
       return patternGroup;
 
-      void AddGeometryMinorLines(double x, double y)
+      void AddGeometryMinorLineX(double x)
       {
         patternGroup.Children.Add(new GeometryDrawing
         {
@@ -397,13 +395,17 @@ namespace Valbeza.Controls.Worksheet
           Geometry = new LineGeometry(new Point(x, majorRect.Top),
             new Point(x, majorRect.Bottom))
         });
+        guidelines.GuidelinesX.Add(x + minorLinePen.Thickness / 2);
+      }
+
+      void AddGeometryMinorLineY(double y)
+      {
         patternGroup.Children.Add(new GeometryDrawing
         {
           Pen = minorLinePen,
           Geometry = new LineGeometry(new Point(majorRect.Left, y),
             new Point(majorRect.Right, y))
         });
-        guidelines.GuidelinesX.Add(x + minorLinePen.Thickness / 2);
         guidelines.GuidelinesY.Add(y + minorLinePen.Thickness / 2);
       }
     }
