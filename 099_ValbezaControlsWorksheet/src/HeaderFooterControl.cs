@@ -67,7 +67,7 @@ namespace Valbeza.Controls.Worksheet
         /// </summary>
         public Size BodySize => new Size(Width, Height);
 
-        public event Action<Direction, bool> NavigateOutOfHeaderFooter;
+        public event Action<Direction, bool> NavigateOutOfHeaderFooter = delegate{ };
 
         /// <summary>
         /// These events start with an empty delegate, so raising them with no subscriber does
