@@ -18,6 +18,7 @@ namespace Valbeza.Controls.Worksheet
         public HeaderFooterOptionsViewModel(IWorksheetViewModel worksheetViewModel)
         {
             _worksheetViewModel = worksheetViewModel;
+            _isUsingDefaultTotalPagesValue = worksheetViewModel.TotalPagesOffset == 0;
         }
 
         public bool IsFirstPageHeaderFooterDifferent
