@@ -17,10 +17,10 @@ namespace Valbeza.Controls.Worksheet
                 return null;
             }
 
-            int sheetNumber = (int)values[0];
-            bool isRemoved = (bool)values[1];
+            int sheetNumber = values[0] is int ? (int)values[0] : 0;
+            bool isRemoved = values[1] is bool && (bool)values[1];
 
-            var customSheetControl = (IHeaderFooterControl)values[3];
+            var customSheetControl = values[3] as IHeaderFooterControl;
             // The custom control is used only on sheet 1, when isRemoved is set and a custom
             // control exists.
             if (sheetNumber == 1 && isRemoved && customSheetControl != null)
@@ -28,7 +28,7 @@ namespace Valbeza.Controls.Worksheet
                 return customSheetControl;
             }
 
-            return (IHeaderFooterControl)values[2];
+            return values[2] as IHeaderFooterControl;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
