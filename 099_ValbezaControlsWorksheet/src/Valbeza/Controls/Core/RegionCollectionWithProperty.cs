@@ -468,7 +468,7 @@ namespace Valbeza.Controls.Core
         private static bool GetCalcIsDisabled(IList regions, bool? initialVal)
         {
             if (initialVal.HasValue && initialVal.Value == false)
-                return true;
+                return false;
             // With no hideable region, All() is true.
             return regions.OfType<ICalculationHideableChild>().All(hideable => hideable == null || hideable.HideFromCalculationContext);
         }
@@ -608,7 +608,7 @@ namespace Valbeza.Controls.Core
             var commonState = oleObjects
                 .All(oleObjectControl => oleObjectControl.OleObjectAutoResize == stateToCompare)
                 ? (bool?) stateToCompare
-                : (bool?) true;
+                : (bool?) null;
             return commonState;
         }
 
