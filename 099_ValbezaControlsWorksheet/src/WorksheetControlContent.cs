@@ -832,7 +832,7 @@ namespace Valbeza.Controls.Worksheet
 
             // The move is refused if any item other than a collapsible area would stay where it
             // is.
-            var moves = itemsAtNewLocations.All(item => item.Key is ICollapsibleAreaControl || movesToALocation(item.Key, item.Value));
+            var moves = itemsAtNewLocations.Count > 0 && itemsAtNewLocations.All(item => item.Key is ICollapsibleAreaControl || movesToALocation(item.Key, item.Value));
             if (moves)
             {
                 Func<IWhiteboardItem, double> getItemTop =
