@@ -163,8 +163,10 @@ namespace Valbeza.Controls.Worksheet
             /// <param name="e">The DependencyPropertyChangedEventArgs instance containing the event data.</param>
             private void HandlerOnActiveTabChanged(object sender, DependencyPropertyChangedEventArgs e)
             {
-                // Rebinds only while debugging is enabled.
-                if (_isDebuggingEnabled)
+                // Rebinds only while debugging is enabled and the new document hosts a
+                // WorksheetControl. Otherwise the previous document stays bound.
+                ContentControl newDocument = e.NewValue as ContentControl;
+                if (_isDebuggingEnabled && e.NewValue is IEngineeringDocument && newDocument != null && newDocument.Content is WorksheetControl)
                 {
                     // Handlers are removed while the fields still point at the previous document.
                     // Once the fields are refilled, the old objects could no longer be
@@ -493,14 +495,14 @@ namespace Valbeza.Controls.Worksheet
                     {
                         _grid.RowDefinitions.Add(new RowDefinition()
                         {
-                            Height = new GridLength(0)
+                            Height = GridLength.Auto
                         });
 
                         for (int j = 0; j < _coordinateSystemNameEnumCount; j++)
                         {
                             _grid.ColumnDefinitions.Add(new ColumnDefinition()
                             {
-                                Width = new GridLength(0)
+                                Width = GridLength.Auto
                             });
 
                             // Cells ignore hit testing and only display values. Row colours
