@@ -72,11 +72,11 @@ namespace Valbeza.Controls.Worksheet
         /// <param name="offset"></param>
         public static void MoveItemsByGridLocation(this WorksheetControl control, IEnumerable<IWhiteboardItem> items, Vector offset)
         {
-            // Both axes are scaled by the cell width only, so an offset of (2, 3) with a 20 x 25
-            // cell moves by (40, 60), not (40, 75). The cell size follows the active section:
+            // Each axis is scaled by its own cell dimension, so an offset of (2, 3) with a 20 x 25
+            // cell moves by (40, 75). The cell size follows the active section:
             // content cells while content is active, header and footer cells otherwise.
             var gridCellSize = control.GetViewModel().IsContentActive ? control.GetViewModel().PageLayout.GridCellSize : control.GetViewModel().PageLayout.HeaderFooterGridCellSize;
-            control.GetViewModel().MoveItemsBy(items, offset * gridCellSize.Width);
+            control.GetViewModel().MoveItemsBy(items, new Vector(offset.X * gridCellSize.Width, offset.Y * gridCellSize.Height));
         }
         /// <summary>
         /// Returns the top left corner of a specific item in the worksheet's coordinates.
