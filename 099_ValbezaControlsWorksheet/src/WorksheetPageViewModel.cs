@@ -31,7 +31,12 @@ namespace Valbeza.Controls.Worksheet
     {
       PageBody = new WorksheetPageBody(gridCellSize, isPrinting);
       PageBody.RequestScrollTo += OnSectionRequestScrollTo;
-      PageBody.Activated += PageBodyActivated;
+      PageBody.Activated += OnPageBodyActivated;
+    }
+
+    void OnPageBodyActivated()
+    {
+      PageBodyActivated();
     }
 
     public void OnRequestBringIntoView(object sender, RequestBringIntoViewEventArgs args)
@@ -134,7 +139,7 @@ namespace Valbeza.Controls.Worksheet
       Header = null;
       Footer = null;
       PageBody.RequestScrollTo -= OnSectionRequestScrollTo;
-      PageBody.Activated -= PageBodyActivated;
+      PageBody.Activated -= OnPageBodyActivated;
       PageBody.Dispose();
       if (HeaderZombie != null)
       {
