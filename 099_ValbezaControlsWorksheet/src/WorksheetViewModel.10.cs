@@ -448,7 +448,7 @@ internal partial class WorksheetViewModel : ViewModelBase, IWorksheetViewModel
     // Don't try to bring anything into view if the object wanting to be brought into view isn't a
     // whiteboard item or doesn't contain a whiteboard item.
     var intoViewItem = intoViewObject != null 
-                        ? WpfUtils.TryFindAncestorIncludingSelf<IWhiteboardItem>(intoViewObject, includeSelf: false) 
+                        ? WpfUtils.TryFindAncestorIncludingSelf<IWhiteboardItem>(intoViewObject, includeSelf: true) 
                         : null;
 
 
