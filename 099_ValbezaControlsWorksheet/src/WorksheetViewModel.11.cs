@@ -370,7 +370,7 @@ internal partial class WorksheetViewModel : ViewModelBase, IWorksheetViewModel
                         // of the page.
                         if (translatedPoint.Y < _worksheetViewModel.PageLayout.PageMargin.Top)
                         {
-                            var header = _worksheetViewModel.IsFirstPageHeaderFooterDifferent && _worksheetViewModel.ActivePage?.PageNumber == 1
+                            var header = _worksheetViewModel.IsFirstPageHeaderFooterDifferent && worksheetPage.PageNumber == 1
                                 ? _worksheetViewModel.FirstPageHeader
                                 : (IHeaderFooterControl)_worksheetViewModel.Header;
                             DebugTools.DevAssert(worksheetPage.PageNumber == header.PageNumber, "The page number of header should be the same to one of the page");
@@ -378,7 +378,7 @@ internal partial class WorksheetViewModel : ViewModelBase, IWorksheetViewModel
                         }
                         else if (translatedPoint.Y > _worksheetViewModel.PageLayout.PageHeight - _worksheetViewModel.PageLayout.PageMargin.Bottom)
                         {
-                            var footer = _worksheetViewModel.IsFirstPageHeaderFooterDifferent && _worksheetViewModel.ActivePage?.PageNumber == 1
+                            var footer = _worksheetViewModel.IsFirstPageHeaderFooterDifferent && worksheetPage.PageNumber == 1
                                 ? _worksheetViewModel.FirstPageFooter
                                 : (IHeaderFooterControl)_worksheetViewModel.Footer;
                             DebugTools.DevAssert(worksheetPage.PageNumber == footer.PageNumber, "The page number of footer should be the same to one of the page");
