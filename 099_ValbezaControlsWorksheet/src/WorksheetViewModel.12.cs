@@ -110,6 +110,11 @@ namespace Valbeza.Controls.Worksheet
 			{
 				base.Undo();
 
+				if (_item == null)
+				{
+					return;
+				}
+
 				// Re-adds the item at its recorded location, not at the current cursor, by passing
 				// false so that the stored point is kept.
 				new AddItemAtInsertionPointAndActivateCommand(ViewModelInterface, _item, "Undo RemoveActiveItemCommand", false, _itemLocation).Do();
@@ -185,8 +190,11 @@ namespace Valbeza.Controls.Worksheet
 				base.Undo();
 
 				RemoveItem(_textRegion);
-				AddItem(_mathRegion);
-				ViewModelInterface.WorksheetContent.CommitItem(_mathRegion);
+				if (_mathRegion != null)
+				{
+					AddItem(_mathRegion);
+					ViewModelInterface.WorksheetContent.CommitItem(_mathRegion);
+				}
 			}
 
 			public override void Redo()
@@ -579,9 +587,9 @@ namespace Valbeza.Controls.Worksheet
 					itemsNotToMove = ViewModelInterface.WorksheetItems.Except(itemsToMove);
 				}
 
-				_movedItems = _direction == Direction.Below ?
+				_movedItems = _direction == Direction.Below || _direction == Direction.Down ?
 					itemsToMove.Where(item => ViewModelInterface.WorksheetContent.GetItemLocation(item).Y.IsGreaterThan(_referencePoint.Y)) :
-					itemsToMove.Where(item => ViewModelInterface.WorksheetContent.GetItemLocation(item).Y.IsGreaterThan(_referencePoint.Y));
+					itemsToMove.Where(item => ViewModelInterface.WorksheetContent.GetItemLocation(item).Y.IsGreaterThanOrEqual(_referencePoint.Y));
 
 				if (_useInsertionPoint)
 				{
@@ -599,7 +607,7 @@ namespace Valbeza.Controls.Worksheet
 						_referencePointOffset = _offset.Y = GetOffsetForPageBreakRemoval();
 					}
 
-					if (_direction == Direction.Above)
+					if (_direction == Direction.Above || _direction == Direction.Up)
 					{
 						// Clamps the upward shift so the reference point never goes above Y = 0.
 						// Example: cursor at Y 30 with offset −60 gives −30.
