@@ -61,9 +61,9 @@ namespace Valbeza.Controls.Worksheet
                 }
                 var header = HeaderFooterSearchRestrictor.CreateFindRestrictor(firstRestrictor);
                 var footer = HeaderFooterSearchRestrictor.CreateFindRestrictor(lastRestrictor);
-                // If either restrictor cannot search, the header/footer search reports no match,
-                // even when the other one could be searched.
-                if (header.CanSearch == false || footer.CanSearch == false)
+                // If neither restrictor can search, the header/footer search reports no match.
+                // If only one can, only that one is searched.
+                if (header.CanSearch == false && footer.CanSearch == false)
                 {
                     // Not found
                     return false;
