@@ -497,7 +497,12 @@ namespace Valbeza.Controls.Worksheet
                     this.HandleItemsRemoved(args.OldItems.OfType<IWhiteboardItem>());
                     break;
                 case NotifyCollectionChangedAction.Move:
-                    // We do not need this since we have retained references to our children
+                    // No rewiring is needed since we have retained references to our children,
+                    // but change handling suppressed while the items were moving is restored.
+                    args.NewItems.OfType<IWhiteboardItem>().Each(item =>
+                    {
+                        ((IFrameworkElementFacade) ItemManager).ClearHandleChangesEnabled(item);
+                    });
                     break;
                 default:
                     DebugTools.FailAssertion("Unsupported action: {0}", args.Action);
