@@ -394,9 +394,9 @@ namespace Valbeza.Controls.Worksheet
                                 continue;
                             }
 
-                            // baselineRegion is set to the resized item itself, so items at or
+                            // baselineRegion is set to the highest covered item, so items at or
                             // below its top are moved.
-                            baselineRegion = item;
+                            baselineRegion = otherItem;
                         }
                     }
                 }
