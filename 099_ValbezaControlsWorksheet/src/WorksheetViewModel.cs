@@ -1031,6 +1031,11 @@ namespace Valbeza.Controls.Worksheet
         /// </summary>
         private void UpdateActiveSectionForDifferentFirstPage()
         {
+            if (Pages.IsEmpty())
+            {
+                return;
+            }
+
             IWorksheetPage firstPage = Pages[0];
             // This only matters while the first page is active, because only there does the option
             // change which section instance is being edited. Re-activating at the current
