@@ -180,8 +180,8 @@ namespace Valbeza.Controls.Worksheet
             int oldLastVisibleIndex = LastVisiblePageIndex;
             // Every visible page from the first removed index onward is dropped. Example: visible
             // 2..6 and page 4 removed gives a new last of 3, so old 4, 5 and 6 leave. Removing
-            // page 0 still keeps index 0 as the last.
-            int lastVisibleIndex = Math.Max(indexOfFirstRemovedPage - 1,0);
+            // page 0 gives a last of -1, so no page stays visible.
+            int lastVisibleIndex = indexOfFirstRemovedPage - 1;
 
             _visiblePagesRange.Update(FirstVisiblePageIndex, lastVisibleIndex);
 
