@@ -309,6 +309,7 @@ namespace Valbeza.Controls.Worksheet
                 // The first zombie whose clip extends below the active child's Y becomes the
                 // active zombie.
                 if (activeZombie == null &&
+                    itemVVisibleWhiteboardItemLocation >= zombieClipTop &&
                     itemVVisibleWhiteboardItemLocation < zombieClipLocationAdjustedTop)
                 {
                     activeZombie = zombie;
