@@ -412,7 +412,9 @@ namespace Valbeza.Calculation.Core
             {
                 Pair<EngineResult, ICalculatableResultOwner> pair = _results[resultId];
                 pair.First = engineResult;
+                var lastResultKey = _resultKey;
                 AddResult(resultId, pair);
+                _resultKey = lastResultKey;
             }
         }
 
