@@ -448,9 +448,9 @@ namespace Valbeza.Calculation.Core
                 else
                 {
                     char[] buffer = new char[MaximumChunkSizeInBytes];
-                    // Loops on the stream position. The reader's internal buffering moves that
-                    // position ahead, and the final short block is still written by count.
-                    while (tempMemoryStream.Position < tempMemoryStream.Length)
+                    // Loops until the reader has no characters left, whether buffered or still in
+                    // the stream. The final short block is written by count.
+                    while (!tempStreamReader.EndOfStream)
                     {
                         int chunkSize = tempStreamReader.ReadBlock(buffer, 0, MaximumChunkSizeInBytes);
                         currentXmlWriter.WriteChars(buffer, 0, chunkSize);
