@@ -164,9 +164,9 @@ namespace Valbeza.Calculation.Core.Trace2DResults
                     //NaN otherwise, so we will have "holes" in places where there is no data.
                     var indData = StringVectorToIndices(strVect, strOffset);
                     resList.Add(indData);
-                    // The offset grows by the whole vector length, including non-meaningful
-                    // entries, so indices of later string vectors never overlap earlier ones.
-                    strOffset += indData.Count;
+                    // The offset grows by the number of meaningful entries only, so indices of
+                    // later string vectors follow on from earlier ones and match GetLabels.
+                    strOffset += strVect.MeaningfulValuesCount;
                 }
                 else
                 {
