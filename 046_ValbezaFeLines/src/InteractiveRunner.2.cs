@@ -150,22 +150,16 @@ namespace Valbeza.FeLines
 					_feLines.ListConstantsAndEnums(argument);
 					break;
 				case ConsoleCommands.WaitOnFirstFailure:
-					if (string.IsNullOrEmpty(argument))
+					// No argument, or text other than true or false in any case, shows the usage
+					// message.
+					bool waitOnFirstFailure;
+					if (bool.TryParse(argument, out waitOnFirstFailure))
 					{
-						ResponseHandler.ShowError("Usage: WaitOnFirstFailure [true|false]");
+						_waitOnFirstFailure = waitOnFirstFailure;
 					}
 					else
 					{
-						// Text other than true or false, in any case, shows the usage message.
-						bool waitOnFirstFailure;
-						if (bool.TryParse(argument, out waitOnFirstFailure))
-						{
-							_waitOnFirstFailure = waitOnFirstFailure;
-						}
-						else
-						{
-							ResponseHandler.ShowError("Usage: WaitOnFirstFailure [true|false]");
-						}
+						ResponseHandler.ShowError("Usage: WaitOnFirstFailure [true|false]");
 					}
 					break;
 				case ConsoleCommands.Unknown:

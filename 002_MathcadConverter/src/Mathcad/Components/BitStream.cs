@@ -21,19 +21,14 @@ namespace Mathcad.Components
 		/// </summary>
 		/// <param name="cb">Count.</param>
 		/// <returns>Byte array.</returns>
-		public byte[] ReadSome(int cb)
+		unsafe public byte[] ReadSome(int cb)
 		{
-			IntPtr pcbRead = System.Runtime.InteropServices.Marshal.AllocHGlobal(sizeof(int));
+			// The stream reports through pcbRead how many bytes it read.
+			int read = 0;
 			byte[] buf = new byte[cb];
-			// The stream reports through the pointer how many bytes it read.
-			try {
-				stream.Read(buf, cb, pcbRead);
-				if (System.Runtime.InteropServices.Marshal.ReadInt32(pcbRead) != cb)
-					throw SerializeException;
-			}
-			finally {
-				System.Runtime.InteropServices.Marshal.FreeHGlobal(pcbRead);
-			}
+			stream.Read(buf, cb, (IntPtr)(&read));
+			if (read != cb)
+				throw SerializeException;
 			return buf;
 		}
 		

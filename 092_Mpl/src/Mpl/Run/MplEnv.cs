@@ -62,24 +62,19 @@ namespace Mpl.Run
         public virtual int KeyNum { 
             get { 
                 // The exception is thrown for any non-keyword atom.
-                throw new AppException("not a keyword", (uint)m_tag);
-                return 0; }
+                throw new AppException("not a keyword", (uint)m_tag); }
         }
         public virtual double RealCon {
-            get { throw new AppException("not a real constant", (uint)m_tag); 
-                return 0.0; }
+            get { throw new AppException("not a real constant", (uint)m_tag); }
         }
         public virtual int IntCon {
-            get { throw new AppException("not an integer constant", (uint)m_tag); 
-                return 0; }
+            get { throw new AppException("not an integer constant", (uint)m_tag); }
         }
         public virtual char CharCon {
-            get { throw new AppException("not a character constant"); 
-                return '\x00'; }
+            get { throw new AppException("not a character constant"); }
         }
         public virtual string StrCon {
-            get { throw new AppException("not a string constant"); 
-                return null; }
+            get { throw new AppException("not a string constant"); }
         }
         /// <summary>
         /// Derived atoms override this to build an expression that rebuilds the constant; the base
