@@ -156,9 +156,9 @@ namespace Engine.Command
         {
             string fn = given_name == null ? "" : given_name;
             if (default_filename == null || default_filename == "") { return fn; }
-            // This looks for the two-character sequence "/\", not for either slash alone. Any
-            // other name is prefixed with the default file's folder.
-            if (fn.IndexOf(@"/\") >= 0) { return fn; }
+            // A rooted name is returned as is. Any other name, one with a relative folder
+            // too, is prefixed with the default file's folder.
+            if (Path.IsPathRooted(fn)) { return fn; }
             return string.Format("{0}{1}", FilenameFolder(default_filename), fn);
         }
     #endregion
