@@ -186,7 +186,7 @@ namespace Engine.Command
             if (EngineUtils.s_MaybeSuspiciousUnboxedPattern.Match(literal).Success)
             {
                 // maybe
-                string txt = literal.Replace('\n', ' ');
+                string txt = literal;
                 Match litMatch = EngineUtils.s_SuspiciousUnboxedPattern.Match(txt);
                 // Match() always returns a Match, so a failed match is not null; it has Index 0
                 // and Length 0, so this Substring yields "" and problem reads "Suspicious unboxed
