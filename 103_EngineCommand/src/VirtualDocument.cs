@@ -1701,7 +1701,10 @@ namespace Engine.Command
 						{
 							throw new RequestFailure("Cursor is out of bounds: {0}/{1}", m_Cursor, ActiveSize);
 						}
-						AddRequestBefore(m_Cursor, request);
+						if (m_Cursor == ActiveSize)
+							AddRequestAfter(m_Cursor-1, request);
+						else
+							AddRequestBefore(m_Cursor, request);
 						break;
 
 					case EditingModeName.AddBeforeAndSet:
@@ -1709,7 +1712,10 @@ namespace Engine.Command
 						{
 							throw new RequestFailure("Cursor is out of bounds: {0}/{1}", m_Cursor, ActiveSize);
 						}
-						AddRequestBeforeAndSet(m_Cursor, request, value_spec);
+						if (m_Cursor == ActiveSize)
+							AddRequestAfterAndSet(m_Cursor-1, request, value_spec);
+						else
+							AddRequestBeforeAndSet(m_Cursor, request, value_spec);
 						break;
 					
 					case EditingModeName.AddRegionBefore:
@@ -1717,7 +1723,10 @@ namespace Engine.Command
 						{
 							throw new RequestFailure("Cursor is out of bounds: {0}/{1}", m_Cursor, ActiveSize);
 						}
-						AddRegionBefore(m_Cursor);
+						if (m_Cursor == ActiveSize)
+							AddRegionAfter(m_Cursor-1);
+						else
+							AddRegionBefore(m_Cursor);
 						break;
 					
 					case EditingModeName.AddRegionAfter:

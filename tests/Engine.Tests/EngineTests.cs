@@ -245,6 +245,55 @@ namespace Engine.Tests
             Assert.Contains("Unknown argument: --bogus", RunTool("ReformatCommand", "--bogus"));
         }
 
+        // Both tools read requests until their console input ends, without a quit.
+        [Fact]
+        public void ToolsStopAtTheEndOfTheirInput()
+        {
+            TextReader old = Console.In;
+            try
+            {
+                Console.SetIn(new StringReader("(op_mult (number 6) (number 7))\n"));
+                string output = RunTool("McEngCmd");
+                Assert.Contains("<ml:real>42</ml:real>", output);
+                Assert.DoesNotContain("!!!ERROR!!!", output);
+
+                // mcengtest's interactive script (ScriptDriver would keep it queued for later runs).
+                EndedInput input = new EndedInput();
+                Console.SetIn(input);
+                Type script = Type.GetType("Engine.Test.TestScript, mcengtest", true);
+                object[] args = { null, m_kernel };
+                object interactive = script.GetMethod("TryCreateInteractively").Invoke(null, args);
+                object ignored;
+                Run(() => script.GetMethod("Execute").Invoke(interactive, null), out ignored);
+                Assert.Equal(1, input.Reads);
+            }
+            finally { Console.SetIn(old); }
+        }
+
+        class EndedInput : TextReader
+        {
+            public int Reads;
+            public override string ReadLine()
+            {
+                if (++Reads > 100) throw new InvalidOperationException("read past the end of input");
+                return null;
+            }
+        }
+
+        // Add-before at the end of the document (the cursor after the last region) adds there.
+        [Fact]
+        public void AddBeforeAtTheEndAddsTheRequest()
+        {
+            m_kernel.Initialize();
+            VirtualDocument doc = m_kernel.CurrentDocument;
+            doc.StartRequest("(number 1)", InputModeName.RL, EditingModeName.Insert);
+            doc.StartRequest("(number 2)", InputModeName.RL, EditingModeName.AddBefore);
+            doc.StartRequest("(number 3)", InputModeName.RL, EditingModeName.AddBeforeAndSet, "(number 4)");
+            Assert.Equal(3, doc.ActiveSize);
+            Assert.Equal("2", m_kernel.ToDisplayString(doc.GetValue(1)["%result"], DisplayModeName.String));
+            Assert.Equal("4", m_kernel.ToDisplayString(doc.GetValue(2)["%result"], DisplayModeName.String));
+        }
+
         // The kernel's regions: a changed definition recomputes the regions that use it, and the
         // document waits for the new value.
         [Fact]
