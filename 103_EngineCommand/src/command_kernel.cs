@@ -381,14 +381,14 @@ namespace Engine.Command
             Initialize();            
             try
             {
-                // The loop ends in one of two ways. One is an exact, case-sensitive "q", "quit" or
-                // "(quit)". The other is a DoneException from Done when a batch run has emptied
-                // its queue.
+                // The loop ends in one of two ways. One is an exact, case-sensitive "q", "quit",
+                // "(quit)" or the end of console input. The other is a DoneException from Done
+                // when a batch run has emptied its queue.
                 while (true)
                 {
                     InputModeName mode;
                     string request = NextRequest(out mode);
-                    if (request.Equals("q") || request.Equals("quit") || request.Equals("(quit)"))
+                    if (request == null || request.Equals("q") || request.Equals("quit") || request.Equals("(quit)"))
                         return;
                     ProcessRequest(request, mode);
                 }
