@@ -536,7 +536,7 @@ internal partial class Module1
 		{
 			return false;
 		}
-		double* data = (double*)(*(int*)((nint)v + 20));
+		double* data = (double*)(*(int*)((nint)v + 16));
 		if (data != null)
 		{
 			int stride = *(int*)v;
