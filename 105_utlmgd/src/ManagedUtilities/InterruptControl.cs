@@ -23,10 +23,10 @@ public class InterruptControl {
 
   public void BeginRequestInterrupt()
   {
-    m_request_mutex.WaitOne();
     // Blocks until the target leaves any protected section. Holding m_abort_mutex until
     // EndRequestInterrupt keeps it from starting another.
     m_abort_mutex.WaitOne();
+    m_request_mutex.WaitOne();
     m_interrupt_requested = true;
     m_request_mutex.ReleaseMutex();
   }
@@ -66,11 +66,12 @@ public class InterruptControl {
 	  s.m_request_mutex.ReleaseMutex();
 	  Thread.CurrentThread.Abort(); // Should not return
 	}
+	s.m_request_mutex.ReleaseMutex();
 	s.m_abort_mutex.WaitOne();
       }
       finally {
-	// On the abort path the mutex was already released above, so this makes one attempt whose
-	// failure is ignored.
+	// The mutex was already released above, so this makes one attempt whose failure is
+	// ignored.
 	s.m_request_mutex.EnsureReleased(1);
       }
     }

@@ -22,8 +22,8 @@ public class InterruptControl
   /// </summary>
   public void BeginRequestInterrupt()
   {
-    m_request_mutex.WaitOne();
     m_abort_mutex.WaitOne(); // Hang until critical section is passed.
+    m_request_mutex.WaitOne();
     m_interrupt_requested = true;
     m_request_mutex.ReleaseMutex();
   }
@@ -51,7 +51,9 @@ public class InterruptControl
           // Released before aborting so the requester is not left waiting on this thread.
           c.m_request_mutex.ReleaseMutex();
           Thread.CurrentThread.Abort(); }
-        else c.m_abort_mutex.WaitOne(); }
+        else {
+          c.m_request_mutex.ReleaseMutex();
+          c.m_abort_mutex.WaitOne(); } }
       finally {c.m_request_mutex.EnsureReleased(1);} }
   }
 
