@@ -215,13 +215,12 @@ namespace Valbeza.PersistentDataObjects
             {
                 //find corresponding quantity from base unit system and add to output list if found.
                 MC14customBaseUnitType mcUnit = mc14Units.customUnitSystem.baseUnits.unit.FirstOrDefault(x => x.quantityname.ToString() == item.Value.Quantity);
-                if (mcUnit != null)
-                    item.Value.CanonicalName = mcUnit.unitname;
+                string unitName = mcUnit != null ? mcUnit.unitname : item.Value.CanonicalName;
 
                 sortedUnits.Add(new customUnitType
                 {
                     quantityname = item.Value.Quantity,
-                    unitname = item.Value.CanonicalName
+                    unitname = unitName
                 });
             }
             return sortedUnits.ToArray();
