@@ -409,7 +409,7 @@ namespace Valbeza.PersistentDataObjects
                            readFile,
                            fileName,
                            contentType,
-                           CreateBoundsXml(row, useCommaAsSeparator),
+                           CreateBoundsXml(row, useCommaAsSeparator || !IsDefaultBounds(column)),
                            CreateBoundsXml(column, useCommaAsSeparator),
                            useCommaAsSeparator ? MissigValueReplacementAndSeparatorFormat : string.Empty);
     }
@@ -463,7 +463,7 @@ namespace Valbeza.PersistentDataObjects
                            formatStr,
                            secondParmeterXml,
                            thirdParameterXml,
-                           CreateBoundsXml( row, useCommaAsSeparator ),
+                           CreateBoundsXml( row, useCommaAsSeparator || !IsDefaultBounds(column) ),
                            CreateBoundsXml( column, useCommaAsSeparator ),
                            useCommaAsSeparator ? SeparatorFormat : string.Empty );
     }
@@ -637,7 +637,7 @@ namespace Valbeza.PersistentDataObjects
             double firstN;
             double.TryParse(rowNums[0].Trim(), out firstN); // OK to ignore return value -- default value is valid
             rangeXml += (firstN + start -1).ToString() + "-";
-            if (rowNums.Length > 1)
+            if (rowNums.Length > 1 && rowNums[1].Trim().Length > 0)
             {
               double secondN;
               double.TryParse(rowNums[1].Trim(), out secondN); // OK to ignore return value -- default value is valid

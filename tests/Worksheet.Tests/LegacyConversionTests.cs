@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using Valbeza.Calculation.Core;
+using Valbeza.Controls.Core;
+using Valbeza.EquationEditor.Tree;
 using Valbeza.PersistentDataObjects;
 using Xunit;
 
@@ -76,6 +78,64 @@ namespace Worksheet.Tests
             Assert.Equal(presentationMathRenderingOperatorsDerivative.partial, helper.Mc14MathOperatorsPresentation.getDerivativeStyle);
             Assert.Equal("#ff0", helper.MC14DefaultHighlightColor);
             Assert.Equal(10.0, helper.MC14VariableStyleFontSize);
+        }
+
+        private class FileInput : IMathcad14FileInput
+        {
+            public XmlElement OutputExpression { get; set; }
+            public Mathcad14ComponentInputOutputFileFormat FileFormat { get; set; }
+            public string FileName { get; set; }
+            public bool UseCommaAsDecimal { get; set; }
+            public bool UseRelativePath { get; set; }
+            public string DataRangeAsString { get; set; }
+            public string Worksheet { get; set; }
+            public int StartAtRow { get; set; }
+            public int StopAtRow { get; set; }
+            public int StartAtColumn { get; set; }
+            public int StopAtColumn { get; set; }
+        }
+
+        // A text file input that reads every row from column 2 on: READFILE takes its bounds by
+        // position, so the default first row is written before the first column.
+        [Fact]
+        public void FileInputWithOnlyColumnBoundsKeepsTheRowBoundInItsPlace()
+        {
+            var region = Region("<component/>");
+            var input = new FileInput
+            {
+                OutputExpression = Region("<ml:id xml:space='preserve'>d</ml:id>"),
+                FileFormat = Mathcad14ComponentInputOutputFileFormat.Text, FileName = "data.txt",
+                StartAtRow = 1, StopAtRow = -1, StartAtColumn = 2, StopAtColumn = -1
+            };
+
+            var math = InputOutputFileDataObjectCreator.CreateMathFromMC14FileInput(input, region, new DataObjectHelper());
+
+            var arguments = math.InnerXml.Single().SelectNodes("//*[local-name()='sequence']/*").Cast<XmlNode>();
+            Assert.Equal(new[] { "data.txt", "delimited", "1", "2" }, arguments.Select(argument => argument.InnerText));
+        }
+
+        // The buttons of one radio group become one control: each later button adds its caption,
+        // as text, and the control grows by one row per button.
+        [Fact]
+        public void RadioButtonsOfAGroupAreMergedIntoOneGrowingControl()
+        {
+            var document = new XmlDocument();
+            document.LoadXml("<define><id>r</id><RadioButtonScriptableControl Height='16'><Values><Value>One</Value></Values>" +
+                             "</RadioButtonScriptableControl></define>");
+            var first = new mathType { InnerXml = new XmlNode[] { document.DocumentElement } };
+            var cache = new System.Collections.Hashtable();
+            // Each button comes with the fresh data made for it alone.
+            object Add(mathType math, string caption) => ScriptableControlTypeDataObjectCreator.AggregateRadioButtons(cache, math,
+                new Mathcad14SelnozoControlButtonProperties(caption, false, false, false, false, false, false, false, 7, 0, "", ""),
+                InputControlDataCreator.Create(InputControlDataCreator.ScriptableControl, InputControlTypes.ButtonScriptableControl));
+
+            Assert.Same(first, Add(first, "One"));
+            Assert.Null(Add(new mathType(), "Two & three"));
+            Assert.Null(Add(new mathType(), "<b>Four</b>"));
+
+            var control = (XmlElement)document.DocumentElement.ChildNodes[1];
+            Assert.Equal(new[] { "One", "Two & three", "<b>Four</b>" }, control.FirstChild.ChildNodes.Cast<XmlNode>().Select(value => value.InnerText));
+            Assert.Equal("48", control.GetAttribute("Height"));
         }
 
         // A region whose content is of no kind the converter knows is refused, naming it.
