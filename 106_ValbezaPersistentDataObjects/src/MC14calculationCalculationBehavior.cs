@@ -105,6 +105,18 @@ public class MC14calculationCalculationBehavior
             this.zerooverzeroField = value;
         }
     }
+    
+    /// <remarks/>
+    [System.Xml.Serialization.XmlAttributeAttribute("cache-worksheet")]
+    [System.ComponentModel.DefaultValueAttribute(false)]
+    public bool cacheworksheet {
+        get {
+            return this.cacheworksheetField;
+        }
+        set {
+            this.cacheworksheetField = value;
+        }
+    }
  
 }
 }
