@@ -261,8 +261,8 @@ namespace Valbeza.PersistentDataObjects
             // At this point, PrimePlotCameraPosition should be (0, 0, PrimePlotDistance)
             var zCameraPositionOffset = GetZCameraPositionOffset(isPerspectiveCamera, viewingDistance, cameraPosition.Z, graphSizeHeight);
 
-            var rotateTransformXReverse = new RotateTransform3D(new AxisAngleRotation3D(_zAxisVector, -angleForRotationByYAxis));
-            var rotateTransformYReverse = new RotateTransform3D(new AxisAngleRotation3D(_yAxisVector, angleForRotationByXAxis));
+            var rotateTransformXReverse = new RotateTransform3D(new AxisAngleRotation3D(_xAxisVector, -angleForRotationByXAxis));
+            var rotateTransformYReverse = new RotateTransform3D(new AxisAngleRotation3D(_yAxisVector, angleForRotationByYAxis));
             // The offset from GetZCameraPositionOffset is put on X in this translation. That
             // offset is currently always 0.0, so the translation has no effect.
             var translateTransform = new TranslateTransform3D(zCameraPositionOffset, 0, 0);
