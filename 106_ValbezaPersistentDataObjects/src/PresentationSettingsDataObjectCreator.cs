@@ -710,6 +710,7 @@ namespace Valbeza.PersistentDataObjects
                 // matches only while every character of the pane text encodes to a single byte in
                 // the default encoding.
                 ms.Write(System.Text.Encoding.Default.GetBytes(hfPaneText), 0, hfPaneText.Length);
+                ms.Position = 0;
                 textRange.Load(ms, System.Windows.DataFormats.Rtf);
             }
 
