@@ -167,14 +167,14 @@ namespace Valbeza.PersistentDataObjects
                 XmlElement radioButtonMathNode = controlMathNode.InnerXml[0].ChildNodes[1] as XmlElement;
                 if (radioButtonMathNode != null)
                 {
-                    // Count holds the number of captions in the group, so it is raised before it
-                    // is used to size the control below.
-                    data.Count++;
+                    // Count is set to the number of captions in the group, including the new one,
+                    // before it is used to size the control below.
+                    data.Count = radioButtonMathNode.ChildNodes[0].ChildNodes.Count + 1;
 
                     // A copy of the first caption node is used as a template, so the new entry
                     // keeps the same element name and attributes and only its text changes.
                     XmlNode collectionNode = radioButtonMathNode.ChildNodes[0].ChildNodes[0].Clone();
-                    collectionNode.InnerXml = buttonProperties.Caption;
+                    collectionNode.InnerText = buttonProperties.Caption;
                     radioButtonMathNode.ChildNodes[0].AppendChild(collectionNode);
 
                     XmlAttribute attr = radioButtonMathNode.Attributes["Height"];
