@@ -198,7 +198,7 @@ namespace Valbeza.PersistentDataObjects
                     }
                 }
 
-                while ((found ? matchContentsCount > textRegion.VisualNumberOfLines : matchContentsCount < textRegion.VisualNumberOfLines) && iterations < 51)
+                while ((found ? matchContentsCount > textRegion.VisualNumberOfLines : matchContentsCount < textRegion.VisualNumberOfLines) && iterations < 51 && (found || newWidth > widthDifference))
                 {
                     newWidth += (found ? 1 : -1) * widthDifference;
                     matchContentsCount = GetRichTextBoxLineCount(richTextBox, newWidth);
@@ -212,9 +212,11 @@ namespace Valbeza.PersistentDataObjects
                 if (iterations == 51)
                 {
                     textRegion.VisualNumberOfLines = GetRichTextBoxLineCount(richTextBox, originalWidth + 10.5);
+                    richTextBox.Document = new FlowDocument();
                     return originalWidth + 10.5;
                 }
             }
+            richTextBox.Document = new FlowDocument();
             return (float)newWidth;
         }
     }
