@@ -31,14 +31,13 @@ namespace manageApp
                 {
                     if (ModifyApplicationSettings.IsOnPrem)
                     {
-                        // The existence check runs against baseKey, but deletion targets a fixed
-                        // hive chosen by IsOnPrem, so baseKey only gates whether deletion happens.
+                        // The existence check and the deletion both run against baseKey.
                         // Passing false means a missing branch is ignored rather than throwing.
-                        Registry.LocalMachine.DeleteSubKeyTree(fullPath, false);
+                        baseKey.DeleteSubKeyTree(fullPath, false);
                     }
                     else
                     {
-                        Registry.CurrentUser.DeleteSubKeyTree(fullPath, false);
+                        baseKey.DeleteSubKeyTree(fullPath, false);
                     }
                     regKey.Close();
                 }
