@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 namespace Spirit
 {
@@ -8,6 +9,8 @@ namespace Spirit
         /// </summary>
         public static bool Is64Bit()
         {
+            if (IntPtr.Size == 8)
+                return true;
             var result = false;
             try
             {
