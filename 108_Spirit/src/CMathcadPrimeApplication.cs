@@ -202,16 +202,9 @@ namespace Spirit
             _isUiInteractiveModeDisabled = true;
         }
 
-        /// <summary>
-        /// _subscribedEvents2 is created only when isUiInteractiveModeDisabled is true. Otherwise
-        /// it stays null, and ReleaseComEvents clears it with ?. for that reason.
-        /// </summary>
         internal CMathcadPrimeApplication(bool isUiInteractiveModeDisabled)
         {
-            if (isUiInteractiveModeDisabled)
-            {
-                _subscribedEvents2 = new List<MathcadPrimeEvents>();
-            }
+            _subscribedEvents2 = new List<MathcadPrimeEvents>();
             _isUiInteractiveModeDisabled = isUiInteractiveModeDisabled;
         }
 

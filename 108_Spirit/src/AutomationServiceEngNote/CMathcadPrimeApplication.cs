@@ -40,8 +40,7 @@ namespace Spirit.AutomationServiceEngNote
 		/// <param name="isUiInteractiveModeDisabled">Is some of the interactive UI elements disabled.</param>
 		internal CMathcadPrimeApplication(bool isUiInteractiveModeDisabled)
 		{
-			if (isUiInteractiveModeDisabled)
-				this._subscribedEvents2 = new List<MathcadPrimeEvents>();
+			this._subscribedEvents2 = new List<MathcadPrimeEvents>();
 			this._isUiInteractiveModeDisabled = isUiInteractiveModeDisabled;
 		}
 

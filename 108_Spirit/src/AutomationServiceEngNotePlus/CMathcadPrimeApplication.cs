@@ -275,10 +275,7 @@ namespace Spirit.AutomationServiceEngNotePlus
 
         internal CMathcadPrimeApplication(bool isUiInteractiveModeDisabled)
         {
-            // The event list exists only when interactive UI is disabled. ReleaseComEvents uses ?.
-            // to handle the other case.
-            if (isUiInteractiveModeDisabled)
-                _subscribedEvents2 = new List<MathcadPrimeEvents>();
+            _subscribedEvents2 = new List<MathcadPrimeEvents>();
 
             _isUiInteractiveModeDisabled = isUiInteractiveModeDisabled;
         }
