@@ -303,8 +303,8 @@ namespace Spirit.AutomationServiceEngNote
                     else if (isPrimeExtension)
                     {
                         // The server path is tried first and a local Prime-format save is only the
-                        // fallback. When no addons are loaded, TrySaveAsToPtcServer returns true,
-                        // so the local save is skipped in that case.
+                        // fallback. When no addons are loaded, TrySaveAsToPtcServer returns false,
+                        // so the local save is used in that case.
                         if (TrySaveAsToPtcServer(newDocumentPath))
                         {
                             hasBeenSavedInPtc = true;
@@ -379,13 +379,13 @@ namespace Spirit.AutomationServiceEngNote
         }
 
         /// <summary>
-        /// With no addons loaded this reports success without doing any work, which means the local
-        /// save in DoSaveAs is skipped.
+        /// With no addons loaded this reports failure without doing any work, which means the local
+        /// save in DoSaveAs is used.
         /// </summary>
         private bool TrySaveAsToPtcServer(string newDocumentPath)
         {
             if (SpiritMainWindow.Addons == null)
-                return true;
+                return false;
             else
                 return SpiritMainWindow.Addons.CallAddonsSaveToPtcServer(worksheetData.DocumentFullName, newDocumentPath);
         }
