@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Threading;
 using Valbeza;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.Core.IORegions;
@@ -815,7 +816,15 @@ namespace Spirit.AutomationServiceEngNote
                     if (!isClosed && !isComClientControlled && saveOption == SaveOption.psoDefault)
                     {
                         while (!isClosed)
+                        {
+                            Dispatcher.CurrentDispatcher.Invoke(DispatcherPriority.Background, new Action(() => { }));
+                            if (GetAssociatedEngineeringDocument() == null)
+                            {
+                                isClosed = true;
+                                break;
+                            }
                             isClosed = MathcadPrimeComServerManager.Instance.PrimeWindow.HandleCloseEngineeringDocument(engineeringDocument);
+                        }
                     }
 
                     // Removing the entry keeps the Prime UI visible once the controlling client

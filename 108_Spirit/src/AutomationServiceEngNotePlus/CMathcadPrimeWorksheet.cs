@@ -935,15 +935,21 @@ namespace Spirit.AutomationServiceEngNotePlus
 
                     bool wasClosed = MathcadPrimeComServerManager.Instance.PrimeWindow.HandleCloseEngineeringDocument(foundOpenDocument);
                     // If the first close attempt fails for a worksheet the automation client does
-                    // not control, and the user is to be prompted, the close is retried with no
-                    // delay until it succeeds. This call blocks the UI thread for the whole wait
-                    // and never gives up, so a close that can never succeed hangs here.
+                    // not control, and the user is to be prompted, the close is retried until it
+                    // succeeds or the document is no longer open. Pending UI work is processed
+                    // between attempts.
                     if (wasClosed == false && isComClientControlled == false && saveOption == SaveOption.PromptToSaveChanges)
                     {
                         //There is no sync wait for the saves of the embeds.
                         //Check until the document is closed.
                         while (wasClosed == false)
                         {
+                            Dispatcher.CurrentDispatcher.Invoke(DispatcherPriority.Background, new Action(() => { }));
+                            if (GetAssociatedEngineeringDocument() == null)
+                            {
+                                wasClosed = true;
+                                break;
+                            }
                             wasClosed = MathcadPrimeComServerManager.Instance.PrimeWindow.HandleCloseEngineeringDocument(foundOpenDocument);
                         }
                     }
