@@ -473,7 +473,7 @@ namespace Spirit
 
         private bool TrySaveAsToPtcServer(string newDocumentPath)
         {
-            return SpiritMainWindow.Addons == null || SpiritMainWindow.Addons.CallAddonsSaveToPtcServer(worksheetData.DocumentFullName, newDocumentPath);
+            return SpiritMainWindow.Addons != null && SpiritMainWindow.Addons.CallAddonsSaveToPtcServer(worksheetData.DocumentFullName, newDocumentPath);
         }
 
         /// <summary>
