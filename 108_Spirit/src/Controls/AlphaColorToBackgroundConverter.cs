@@ -20,8 +20,8 @@ namespace Spirit.Controls
                     return parameter; // Color with transparency
                 }
             }
-            // A null value reaches the cast here and is not handled.
-            return new SolidColorBrush((Color)value);
+            // A null value is treated like a colour with transparency.
+            return value == null ? parameter : new SolidColorBrush((Color)value);
         }
         public object ConvertBack(object value, System.Type targetTypes, object parameter, CultureInfo culture)
         {
