@@ -6,10 +6,10 @@ namespace Spirit.Controls
     public class ColorInfoToGreenGradientStartConverter : ColorInfoToRedGradientStartConverter
     {
         /// <summary>
-        /// This is declared virtual, not override, so calls through the base type still run the red
+        /// This is declared override, so calls through the base type run the green
         /// version.
         /// </summary>
-        public virtual object Convert(object value, System.Type targetType, object parameter, CultureInfo culture)
+        public override object Convert(object value, System.Type targetType, object parameter, CultureInfo culture)
         {
             return Color.FromRgb((byte)((ColorInfo)value).Red, 0, (byte)((ColorInfo)value).Blue);
         }
