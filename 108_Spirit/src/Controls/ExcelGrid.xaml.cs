@@ -341,6 +341,8 @@ namespace Spirit.Controls
 			// 1 to 20.
 			firstRow = Math.Min(firstRow, Rows.Count());
 			lastRow = Math.Min(lastRow, Rows.Count());
+			if (firstRow < 1)
+				return;
 
 			// The handler is detached while the cells are replaced, so the partial selection made
 			// here does not write back into SelectedColumns and SelectedRows halfway through. It
