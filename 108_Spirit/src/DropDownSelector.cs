@@ -317,12 +317,12 @@ namespace Spirit
             {
                 this.CheckedValue = castItem.Value;
 
-                // Only a binding whose mode is set to TwoWay receives the click. A binding left at
-                // Default is not pushed to, and without a push CurrentValue, the checks and the
+                // Only a binding whose mode is TwoWay, set or by default, receives the click. Any
+                // other binding is not pushed to, and without a push CurrentValue, the checks and the
                 // header stay as they were.
                 var binding = BindingOperations.GetBinding(this, CurrentValueProperty);
 
-                if ((binding != null) && (binding.Mode == BindingMode.TwoWay))
+                if ((binding != null) && (binding.Mode == BindingMode.TwoWay || binding.Mode == BindingMode.Default))
                 {
                     this.CurrentValue = this.CheckedValue;
                 }

@@ -58,9 +58,9 @@ namespace Spirit
             {
                 CheckedValue = selectedItem.Value;
                 Binding currentValueBinding = BindingOperations.GetBinding(this, CurrentValueProperty);
-                // CurrentValue is written back only for an explicit TwoWay binding. Setting a
+                // CurrentValue is written back only for a TwoWay binding, set or by default. Setting a
                 // local value over a OneWay binding would remove that binding.
-                if (currentValueBinding != null && currentValueBinding.Mode == BindingMode.TwoWay)
+                if (currentValueBinding != null && (currentValueBinding.Mode == BindingMode.TwoWay || currentValueBinding.Mode == BindingMode.Default))
                 {
                     CurrentValue = CheckedValue;
                 }
