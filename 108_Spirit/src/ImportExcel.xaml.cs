@@ -114,7 +114,7 @@ namespace Spirit
 						// thread so that the UI doesn't appear hung or inoperable.
 						Mouse.OverrideCursor = Cursors.AppStarting;
 						// The whole grid, including Browse and Insert, stays disabled until
-						// OnExcelLoaded enables it again.
+						// OnExcelLoaded, or a failed load, enables it again.
 						_mainGrid.IsEnabled = false;
 
 						// A background thread does not keep the process alive if the application
@@ -183,6 +183,8 @@ namespace Spirit
 						{
 								BeginInvoke(() =>
 								{
+										Mouse.OverrideCursor = null;
+										_mainGrid.IsEnabled = true;
 										MessageBox.Show(ex.Message, Title, MessageBoxButton.OK, MessageBoxImage.Error);
 								});
 						}
