@@ -66,7 +66,7 @@ namespace Spirit
         public bool WcEnable
         {
             get { return _wcEnable; }
-            set { WpfUtils.SetPropertyAndNotify(ref this._wcEnable, value, this, this.PropertyChanged, "WCEnable"); }
+            set { WpfUtils.SetPropertyAndNotify(ref this._wcEnable, value, this, this.PropertyChanged, nameof(WcEnable)); }
         }    
 
         public event PropertyChangedEventHandler PropertyChanged;
