@@ -378,7 +378,7 @@ namespace Spirit
             var temp = new System.Collections.Generic.KeyValuePair<string, string>(name, fullName);
             if (!_listOfControlledWorksheets.Contains(temp))
             {
-                _listOfControlledWorksheets.Add(temp);
+                _listOfControlledWorksheets[temp.Key] = temp.Value;
             }
         }
 
