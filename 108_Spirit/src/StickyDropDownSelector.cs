@@ -74,9 +74,10 @@ namespace Spirit
 
         protected override void OnClick()
         {
-            // When a Command is set nothing happens here. Base OnClick is never called.
+            // When a Command is set the base OnClick handles the click.
             if (Command != null)
             {
+                base.OnClick();
                 return;
             }
             foreach (IDropDownSelectorItem element in DropDownItems)
