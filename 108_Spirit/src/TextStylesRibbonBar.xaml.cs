@@ -71,8 +71,12 @@ namespace Spirit
 		public void HandleDeleteTextStyle(object sender, ExecutedRoutedEventArgs e)
 		{
 			var deleteTextStyleData = e.Parameter as TextStyleData;
-			// Unlike edit and create, there is no check here that a worksheet is active.
+			// Like edit and create, nothing is done unless a worksheet is active.
 			var worksheet = (Application.Current.MainWindow as SpiritMainWindow)?.ActiveDocument.Worksheet as WorksheetControl;
+			if (worksheet == null)
+			{
+				return;
+			}
 			var deleteTextStyleCommand = new DeleteTextStyleCommand(deleteTextStyleData, worksheet.TextStylesManager);
 			deleteTextStyleCommand.Execute();
 		}
