@@ -121,7 +121,7 @@ namespace Engine
       n = exports.Length;
       
       for (i = 0; i < n; ++i)
-	defs.Add("value " + exports[i].name);
+	defs.Add("value " + utl_mgd.LabelUtils.Unmangle(exports[i].name));
 
       return defs;
     }
