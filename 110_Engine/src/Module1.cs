@@ -720,12 +720,12 @@ internal partial class Module1 {
                 length = 2147483647;
             }
             *(int*)((nint)buffer + 64) = (int)((nint)_Gp + (int)length);
-            // With a put area, the text from _Gp to _Pp is readable and the put area runs length
-            // bytes from _Pp.
+            // With a put area, the text from _Gp to _Pp is readable and the put area runs from _Pp
+            // to length bytes past _Gp.
             if (_Pp != null)
             {
                 SetBufferPointers((std.ar*)buffer, _Gp, _Gp, _Pp);
-                SetBufferRangeShort((std.ar*)buffer, _Pp, (sbyte*)((int)length + (nint)_Pp));
+                SetBufferRangeShort((std.ar*)buffer, _Pp, (sbyte*)((int)length + (nint)_Gp));
             }
             else
             {
@@ -1998,10 +1998,10 @@ internal partial class Module1 {
                         }
                         catch (System.OutOfMemoryException)
                         {
-                            // If the large growth runs out of memory, it falls back to 8 more
-                            // bytes while the count rises by 4. The count then exceeds the real
-                            // capacity by 2 slots.
-                            IntPtr resized = Marshal.ReAllocHGlobal(new IntPtr((void*)begin), new IntPtr((int)(*__pexit_list_size * 4 + 8)));
+                            // If the large growth runs out of memory, it falls back to 16 more
+                            // bytes while the count rises by 4, so the count matches the real
+                            // capacity.
+                            IntPtr resized = Marshal.ReAllocHGlobal(new IntPtr((void*)begin), new IntPtr((int)(*__pexit_list_size * 4 + 16)));
                             // end is moved by the same distance the block moved, so its offset
                             // from begin stays the same.
                             end = (delegate*<void>*)((nint)resized.ToPointer() - (nint)begin + (nint)end);
