@@ -241,12 +241,11 @@ namespace McdDynamicEfi {
       /// descending range becomes ascending for lspline.
       /// </summary>
       public static object make_interp(object reversed, object data, object lowBound, object highBound, int column) {
-         // Both bounds are negated as well. Once reversed, the old high bound is still stored as
-         // "high", though it is now the smaller value; be compares x >= state[0] and x <=
-         // state[1], so with reversed data the range check passes only when the two negated bounds
-         // happen to be ordered.
-         object high = reversed == null ? highBound : (object)Efi.Core.neg(highBound);
-         object low = reversed == null ? lowBound : (object)Efi.Core.neg(lowBound);
+         // Both bounds are negated as well. Once reversed, the negated low bound is the larger
+         // value, so it is stored as "high"; be compares x >= state[0] and x <= state[1], so the
+         // negated bounds are swapped to keep them ordered.
+         object high = reversed == null ? highBound : (object)Efi.Core.neg(lowBound);
+         object low = reversed == null ? lowBound : (object)Efi.Core.neg(highBound);
          object ys = Lorrevex.MatVal.mcd_column(data, column);
          object xs = reversed == null ? (object)Lorrevex.MatVal.mcd_column(data, 0) : (object)Efi.Core.neg((object)Lorrevex.MatVal.mcd_column(data, 0));
          object spline = Efi.Fitting.lspline(xs, ys);

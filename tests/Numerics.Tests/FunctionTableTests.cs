@@ -44,6 +44,17 @@ namespace Numerics.Tests
             Assert.Equal(new[] { 2.0, 1, 1, -1 }, new[] { Cell(design, 2, 0), Cell(design, 2, 1), Cell(design, 2, 2), Cell(design, 2, 3) });
         }
 
+        // An interpolant over a solution whose abscissa descends (x = 2, 1, 0): make_interp flips
+        // the table to ascending order and evaluates inside [low, high].
+        [Fact]
+        public void ReversedInterpolantEvaluatesInsideItsBounds()
+        {
+            var data = new MatVal(new[] { 2.0, 1, 0, 4, 1, 0 }, null, 3, 2);
+            var f = Slot(Table.make_interp(true, data, new NumVal(0.0), new NumVal(2.0), 1));
+            Assert.Equal(1.0, Real(f.Call(new NumVal(1.0))), 10);
+            Assert.Equal(4.0, Real(f.Call(new NumVal(2.0))), 10);
+        }
+
         [Fact]
         public void PremiumSlotsAreRefusedInRestrictedModeAndLibraryErrorsComeThrough()
         {
