@@ -88,18 +88,18 @@ namespace MCDXConverter
                     Array iRsArrayData = iArray as Array;
                     if (iRsArrayData != null && iRsArrayData.Rank == 1)
                     {
-                        // Indexes from 0 rather than from rsLowerBound, so these loops assume a
-                        // zero-based one-dimensional array.
+                        // Reads from rsLowerBound and writes from 0, so the array's lower bound
+                        // may be nonzero.
                         for (int row = 0; row < arraySize; row++)
                         {
-                            ((object[])MatrixData.Items)[row] = GetMatrixItemData(rsArrayData.GetValue(row), iRsArrayData.GetValue(row));
+                            ((object[])MatrixData.Items)[row] = GetMatrixItemData(rsArrayData.GetValue(rsLowerBound + row), iRsArrayData.GetValue(rsLowerBound + row));
                         }
                     }
                     else
                     {
                         for (int row = 0; row < arraySize; row++)
                         {
-                            ((object[])MatrixData.Items)[row] = GetMatrixItemData(rsArrayData.GetValue(row), null);
+                            ((object[])MatrixData.Items)[row] = GetMatrixItemData(rsArrayData.GetValue(rsLowerBound + row), null);
                         }
                     }
                 }
