@@ -17,9 +17,9 @@ namespace MCDXConverter
     /// <param name="notation">The notation.</param>
     public void SetNumberFormatNotation(NumberFormatNotation notation)
     {
-      // The argument is converted implicitly from NumberFormatNotation to the stored
+      // The argument is converted explicitly from NumberFormatNotation to the stored
       // Mathcad14NumberFormatNotation type.
-      NumberFormatNotation = notation;
+      NumberFormatNotation = (Mathcad14NumberFormatNotation)notation;
     }
 
     /// <summary>
