@@ -25,7 +25,7 @@ namespace MCDXConverter
         /// </summary>
         public Plot2DAxis(AxisType axisType)
         {
-            this.AxisType = axisType;
+            this.AxisType = (Mathcad14AxesTypes)axisType;
             AxisExpressionsWithTraces = new List<IMathcad14AxisExpressionWithTrace>();
         }
         /// <summary>
