@@ -16,8 +16,8 @@ namespace MCDXConverter
     /// <param name="axisType">Type of the axis.</param>
     public Plot3DAxis(AxisType axisType)
     {
-      // The argument is converted implicitly from AxisType to the stored Mathcad14AxesTypes type.
-      AxisType = axisType;
+      // The argument is converted explicitly from AxisType to the stored Mathcad14AxesTypes type.
+      AxisType = (Mathcad14AxesTypes)axisType;
     }
 
     /// <summary>
