@@ -305,13 +305,13 @@ namespace MCDXConverter12
 
 
 
-                // GetValue is called with zero-based indexes here, while the row count comes from
-                // the array's own bounds.
+                // GetValue is called with indexes offset by each array's lower bound, while the row
+                // count comes from the array's own bounds.
                 for (int index = 0; index < rows; ++index)
 
                 {
 
-                    ((object[])MatrixData.Items)[index] = GetMatrixItemData(realArray.GetValue(index), hasImaginary ? imaginaryArray.GetValue(index) : null);
+                    ((object[])MatrixData.Items)[index] = GetMatrixItemData(realArray.GetValue(rowLowerBound + index), hasImaginary ? imaginaryArray.GetValue(imaginaryArray.GetLowerBound(0) + index) : null);
 
                 }
 

@@ -96,7 +96,7 @@ namespace MCDXConverter7
       // Assign data to the channel data of rsArray and iArray.
       for (int i = 0; i < items; i++)
       {
-       ((object[]) MatrixData.Items)[i] = GetMatrixItemData(rsArrayObj.GetValue(i), iArrayObj.GetValue(i));
+       ((object[]) MatrixData.Items)[i] = GetMatrixItemData(rsArrayObj.GetValue(loRow + i), iArrayObj.GetValue(loRow + i));
       }
      }
      else
@@ -104,7 +104,7 @@ namespace MCDXConverter7
       // Assign data to the channel data of rsArray.
       for (int i = 0; i < items; i++)
       {
-       ((object[]) MatrixData.Items)[i] = GetMatrixItemData(rsArrayObj.GetValue(i), null);
+       ((object[]) MatrixData.Items)[i] = GetMatrixItemData(rsArrayObj.GetValue(loRow + i), null);
       }
      }
     }
