@@ -70,7 +70,7 @@ namespace MCDXConverter
         public Mathcad14DrawAspect DrawAspect { get; private set; }
         public void SetDrawAspect(DrawAspect drawAspect)
         {
-            DrawAspect = drawAspect;
+            DrawAspect = (Mathcad14DrawAspect)drawAspect;
         }
 
         #endregion

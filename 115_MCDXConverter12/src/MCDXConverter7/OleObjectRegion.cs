@@ -51,7 +51,7 @@ namespace MCDXConverter7
         {
             // The DrawAspect value is assigned to a Mathcad14DrawAspect property, relying on a
             // conversion between the two types.
-            DrawAspect = drawAspect;
+            DrawAspect = (Mathcad14DrawAspect)drawAspect;
         }
 
         /// <inheritdoc/> 
