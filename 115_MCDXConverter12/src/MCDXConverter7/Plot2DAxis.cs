@@ -14,7 +14,7 @@ namespace MCDXConverter7
         /// <inheritdoc/> 
         public Plot2DAxis(AxisType axisType)
         {
-            AxisType = axisType;
+            AxisType = (Mathcad14AxesTypes)axisType;
 
             AxisExpressionsWithTraces = new List<IMathcad14AxisExpressionWithTrace>();
         }
