@@ -1349,8 +1349,8 @@ namespace Engine.Test
 				Console.WriteLine(s_AssemblyDescription);
 				Console.WriteLine("Type 'help' for documentation.");
 
-				// Only a DoneException from an exit command leaves this loop. The verbosity
-				// stashed on entry is restored however the method exits.
+				// Only a DoneException, from an exit command or the end of console input, leaves
+				// this loop. The verbosity stashed on entry is restored however the method exits.
 				while (true)
 				{
 					string s = GetSomeInputLines();
@@ -2100,7 +2100,14 @@ namespace Engine.Test
 
 			StringBuilder lines = new StringBuilder();
 
-			lines.Append(Console.ReadLine());
+			string firstLine = Console.ReadLine();
+
+			if (firstLine == null)
+			{
+				Done();
+			}
+
+			lines.Append(firstLine);
 
 			// An empty line returns at once, so it is never passed to preprocessing.
 			if (lines.Length == 0)
