@@ -125,8 +125,8 @@ namespace System.Reflection.Emit.PTC.Mathcad.Mpl
                 typeIndexInfo
             );
 
-            // Only a placeholder entry is stored here; no handle is assigned yet.
-            _moduleBuilder._definedTypes[new EntityWrappers.TypeReferenceWrapper(typeBuilder)] = default;
+            // The handle is built from this type's row number; the <Module> row comes first.
+            _moduleBuilder._definedTypes[new EntityWrappers.TypeReferenceWrapper(typeBuilder)] = MetadataTokens.TypeDefinitionHandle(typeIndexInfo.typeIndex + 1);
         }
 
         /// <summary>
