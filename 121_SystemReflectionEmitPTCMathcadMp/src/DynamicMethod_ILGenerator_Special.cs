@@ -137,7 +137,7 @@ class DynamicMethod_ILGenerator_Special : DynamicMethod_ILGenerator
                     "Probe0", BindingFlags.Public | BindingFlags.Static, null,
                     new Type[] { typeof(object) }, null
                 );
-            _ilGenerator.Emit(OpCodes.Ldstr, meth.DeclaringType.FullName + "::" + meth.Name);
+            _ilGenerator.Emit(OpCodes.Ldstr, meth.DeclaringType?.FullName + "::" + meth.Name);
             Logger.Log($"IlGenerator {Id} opcode = {OpCodes.Ldstr}, str = {meth.Name}");
             _ilGenerator.Emit(OpCodes.Call, Probe0Method);
             Logger.Log($"IlGenerator {Id} opcode = {OpCodes.Call} , MethodInfo = {LoggerAssistant.GetFullNameWithAssembly(Probe0Method)}");
@@ -156,7 +156,7 @@ class DynamicMethod_ILGenerator_Special : DynamicMethod_ILGenerator
                     "Probe1", BindingFlags.Public | BindingFlags.Static, null,
                     new Type[] { typeof(object) }, null
                 );
-            _ilGenerator.Emit(OpCodes.Ldstr, meth.DeclaringType.FullName + "::" + meth.Name);
+            _ilGenerator.Emit(OpCodes.Ldstr, meth.DeclaringType?.FullName + "::" + meth.Name);
             Logger.Log($"IlGenerator {Id} opcode = {OpCodes.Ldstr}, str = {meth.Name}");
             _ilGenerator.Emit(OpCodes.Call, Probe1Method);
             Logger.Log($"IlGenerator {Id} opcode = {OpCodes.Call} , MethodInfo = {LoggerAssistant.GetFullNameWithAssembly(Probe1Method)}");
