@@ -11,6 +11,7 @@ namespace System.Reflection.Emit.PTC.Mathcad.Mpl
   {
     MethodBase _method;
     List<Type> _locals = new List<Type>();
+    List<bool> _pinned = new List<bool>();
 
     public LocalVariableManager(MethodBase method)
     {
@@ -29,6 +30,7 @@ namespace System.Reflection.Emit.PTC.Mathcad.Mpl
       // not used.
       int m_count = _locals.Count;
       _locals.Add(type);
+      _pinned.Add(pinned);
 
       return new LocalBuilder(m_count, type, _method, pinned);
     }
@@ -45,9 +47,9 @@ namespace System.Reflection.Emit.PTC.Mathcad.Mpl
       // The count given here must equal the number of variables added below, or the encoder fails.
       LocalVariablesEncoder lve = blobEncoder.LocalVariableSignature(_locals.Count);
 
-      foreach (var t in _locals)
+      for (int i = 0; i < _locals.Count; i++)
       {
-        lve.AddVariable().Type().FromType(t, typeBuilder, typeHandle);
+        lve.AddVariable().Type(false, _pinned[i]).FromType(_locals[i], typeBuilder, typeHandle);
       }
 
       StandaloneSignatureHandle res = metadata.AddStandaloneSignature(metadata.GetOrAddBlob(blobBuilder));
