@@ -82,8 +82,10 @@ public class MetadataReferenceTracker
         // The resolution scope comes from AssemblyNameResolver, not from type.Assembly directly.
         var resolvedAssemblyName = AssemblyNameResolver.GetResolvedAssemblyName(type);
         var typeAssemblyReference = _metadata.AddTypeReference(
-            GetOrAddAssemblyReference(resolvedAssemblyName),
-            _metadata.GetOrAddString(type.Namespace ?? string.Empty),
+            type.IsNested && type.DeclaringType is not null
+                ? GetOrAddTypeReference(type.DeclaringType)
+                : (EntityHandle)GetOrAddAssemblyReference(resolvedAssemblyName),
+            _metadata.GetOrAddString(type.IsNested ? string.Empty : type.Namespace ?? string.Empty),
             _metadata.GetOrAddString(type.Name)
         );
         
@@ -139,7 +141,11 @@ public class MetadataReferenceTracker
 
         var declaringType = method.DeclaringType
                             ?? throw new InvalidOperationException("method.DeclaringType must be not null");
-        var paramInfos = method.GetParameters();
+        // Members of a constructed generic type are signed with the type's own parameters.
+        var declaredMethod = declaringType.IsConstructedGenericType
+            ? (MethodInfo)declaringType.GetGenericTypeDefinition().GetMemberWithSameMetadataDefinitionAs(method)
+            : method;
+        var paramInfos = declaredMethod.GetParameters();
         var isInstance = !method.IsStatic;
         // The generic parameter count is written only for generic method definitions.
         // GetOrAddMethodSpecification passes the definition here, so the count comes from it.
@@ -161,14 +167,14 @@ public class MetadataReferenceTracker
         signatureEncoder.Parameters(paramInfos.Length,
             methodParam =>
             {
-                if (method.ReturnType == typeof(void))
+                if (declaredMethod.ReturnType == typeof(void))
                 {
                     methodParam.Void();
                     return;
                 }
                 var returnEncoder = methodParam.Type();
                 returnEncoder.FromType(
-                    method.ReturnType,
+                    declaredMethod.ReturnType,
                     _module._currentType,
                     _module._currentTypeHandle);
             },
@@ -261,7 +267,10 @@ public class MetadataReferenceTracker
 
         var declaringType = ctor.DeclaringType 
                             ?? throw new InvalidOperationException("ctor.DeclaringType must be not null");
-        var paramInfos = ctor.GetParameters();
+        var declaredCtor = declaringType.IsConstructedGenericType
+            ? (ConstructorInfo)declaringType.GetGenericTypeDefinition().GetMemberWithSameMetadataDefinitionAs(ctor)
+            : ctor;
+        var paramInfos = declaredCtor.GetParameters();
         // A static constructor gets a signature without the instance flag. This keeps it distinct
         // from an instance constructor with the same parameters.
         var isInstance = !ctor.IsStatic;
@@ -315,8 +324,10 @@ public class MetadataReferenceTracker
 
         if (fieldInfo.DeclaringType is null)
             throw new InvalidOperationException("fieldInfo.DeclaringType must be not null");
-        // The field's parent is always a TypeRef, even when the declaring type is generic.
-        var dtHandler = GetOrAddTypeReference(fieldInfo.DeclaringType);
+        // The field's parent is a TypeSpec when the declaring type is generic, else a TypeRef.
+        var dtHandler = fieldInfo.DeclaringType.IsGenericType
+            ? GetOrAddTypeSpecification(fieldInfo.DeclaringType)
+            : (EntityHandle)GetOrAddTypeReference(fieldInfo.DeclaringType);
         
         // construction de la signature
         var signatureBlobBuilder = new BlobBuilder(256);
@@ -324,8 +335,12 @@ public class MetadataReferenceTracker
         
         // A field signature holds only the field type, with no return or parameter list.
         var fieldSigEnc = blobEncoder.FieldSignature();
+        // A field of a constructed generic type is signed with the type's own parameters.
+        var declaredField = fieldInfo.DeclaringType.IsConstructedGenericType
+            ? (FieldInfo)fieldInfo.DeclaringType.GetGenericTypeDefinition().GetMemberWithSameMetadataDefinitionAs(fieldInfo)
+            : fieldInfo;
         fieldSigEnc.FromType(
-            fieldInfo.FieldType,
+            declaredField.FieldType,
             _module._currentType,
             _module._currentTypeHandle);
         
