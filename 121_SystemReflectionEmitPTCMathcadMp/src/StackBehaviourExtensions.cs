@@ -39,9 +39,9 @@ namespace System.Reflection.Emit.PTC.Mathcad.Mpl
                         // по-прежнему рискованна, поэтому мы рассматриваем все, что возвращает объект (non-void).
                         return method.ReturnType != typeof(void) ? 1 : 0;
                     }
-                    // Any other variable-push operand, such as a constructor, is counted as
-                    // pushing one value.
-                    return 1;
+                    // A constructor called directly pushes nothing; any other variable-push
+                    // operand is counted as pushing one value.
+                    return operand is ConstructorInfo ? 0 : 1;
 
                 default:
                     return 0;
@@ -67,19 +67,26 @@ namespace System.Reflection.Emit.PTC.Mathcad.Mpl
                     return 1;
                 case StackBehaviour.Popref_pop1:
                 case StackBehaviour.Popref_popi:
+                case StackBehaviour.Popi_pop1:
+                case StackBehaviour.Popi_popi:
+                case StackBehaviour.Popi_popi8:
+                case StackBehaviour.Popi_popr4:
+                case StackBehaviour.Popi_popr8:
                     return 2;
                 case StackBehaviour.Popref_popi_popi:
                 case StackBehaviour.Popref_popi_popi8:
                 case StackBehaviour.Popref_popi_popr4:
                 case StackBehaviour.Popref_popi_popr8:
                 case StackBehaviour.Popref_popi_popref:
+                case StackBehaviour.Popi_popi_popi:
+                case StackBehaviour.Popref_popi_pop1:
                     return 3;
                 case StackBehaviour.Varpop:
                     // NOTE:
                     // StackBehaviour.Varpop means variable number of pops, typically for method calls.
                     // — Delegate Invoke calls count the Invoke parameters plus the delegate instance.
                     // — General method calls count their parameters plus 'this' for instance methods.
-                    // — constructor calls count the number of constructor parameters.
+                    // — constructor calls count the constructor parameters, plus 'this' unless the opcode is newobj.
 
                     // if this call is a delegate invocation, only calls to Invoke methods of delegates are counted here
                     if (IsDelegateInvocationOpCode(opCode))
@@ -113,9 +120,9 @@ namespace System.Reflection.Emit.PTC.Mathcad.Mpl
                     // if the call is a constructor (constructors don't have return value)
                     if (operand is ConstructorInfo ci)
                     {
-                        // Only the parameters are counted for constructors, with no 'this', since
-                        // the object is created by the instruction itself.
-                        return ci.GetParameters().Length;
+                        // With newobj only the parameters are counted, since the object is created
+                        // by the instruction itself; a direct constructor call also pops 'this'.
+                        return ci.GetParameters().Length + (opCode == OpCodes.Newobj ? 0 : 1);
                     }
 
                     // Without a method or constructor operand nothing is counted as popped.
