@@ -25,7 +25,10 @@ namespace System.Reflection.Emit.PTC.Mathcad.Mpl
 
             else if (type.GetType() != typeof(TypeBuilder) && type.IsGenericParameter)
             {
-                encoder.GenericMethodTypeParameter((byte)type.GenericParameterPosition);
+                if (type.DeclaringMethod != null)
+                    encoder.GenericMethodTypeParameter((byte)type.GenericParameterPosition);
+                else
+                    encoder.GenericTypeParameter((byte)type.GenericParameterPosition);
                 return;
             }
 
@@ -78,16 +81,16 @@ namespace System.Reflection.Emit.PTC.Mathcad.Mpl
                     // anything else becomes a reference through the shared tracker.
                     var resolvedAssemblyName = AssemblyNameResolver.GetResolvedAssemblyName(type);
 
-                    if (typeBuilder != null && resolvedAssemblyName == typeBuilder.Assembly.GetName())
+                    if (typeBuilder != null && resolvedAssemblyName?.FullName == typeBuilder.Assembly.GetName().FullName)
                     {
                         var module = (ModuleBuilder)typeBuilder.Module;
                         var wrapper = new EntityWrappers.TypeReferenceWrapper(type);
 
                         if (module._definedTypes.ContainsKey(wrapper))
                         {
-                            // The second argument false marks the type as a reference type in the
-                            // signature, including value types.
-                            encoder.Type(module._definedTypes[wrapper], false);
+                            // The second argument marks whether the type is a value type in the
+                            // signature.
+                            encoder.Type(module._definedTypes[wrapper], type.IsValueType);
                         }
                         else
                         {
@@ -103,7 +106,7 @@ namespace System.Reflection.Emit.PTC.Mathcad.Mpl
                         // is an error rather than a silent skip.
                         var tracker = MetadataReferenceTracker.GetInstance() ?? throw new ArgumentNullException("Object is null.");
                         var typeRef = tracker.GetOrAddTypeReference(type);
-                        encoder.Type(typeRef, false);
+                        encoder.Type(typeRef, type.IsValueType);
                     }
 
                     break;
