@@ -89,6 +89,8 @@ internal class CtxtTry : Ctxt {
 					m_BlockValue.LdVal(e);
 				}
 			}
+		} else {
+			e.emit_end_exception_block();
 		}
 	}
 
