@@ -221,6 +221,7 @@ namespace Generation {
       // A label can be the target of a jump from elsewhere, so code after it is treated as
       // reachable even if the previous instruction was unconditional.
       m_il.MarkLabel(lab);
+      m_current_handle = -1;
       this.m_reachable = true;
       return lab;
     }
@@ -233,6 +234,7 @@ namespace Generation {
       // Marking the label restores reachability whether or not any branch to it was actually
       // emitted.
       m_il.MarkLabel(lab);
+      m_current_handle = -1;
       this.m_reachable = true;
       return lab;
     }
@@ -602,6 +604,7 @@ namespace Generation {
     /// <param name="ty">The <see cref="Type"/> of the exception to catch.</param>
     public void emit_begin_catch_block(Type ty) {
       m_il.BeginCatchBlock(ty);
+      m_current_handle = -1;
       // The handler is entered only through the exception, so it is reachable even when the end of
       // the try block was not.
       m_reachable = true;
@@ -611,6 +614,7 @@ namespace Generation {
     /// </summary>
     public void emit_begin_filter_block() {
       m_il.BeginExceptFilterBlock();
+      m_current_handle = -1;
       // Like a catch block, a filter is entered by the runtime rather than by a fall-through, so
       // it starts out reachable.
       m_reachable = true;
@@ -620,6 +624,7 @@ namespace Generation {
     /// </summary>
     public void emit_end_exception_block() {
       m_il.EndExceptionBlock();
+      m_current_handle = -1;
       // Code after the block is treated as reachable, because a leave from the try or handler
       // normally targets this point.
       m_reachable = true;
@@ -644,7 +649,7 @@ namespace Generation {
           handle = 0;
         // The unsigned handle is compared with the int cache. A null einfo maps to handle 0, which
         // after a change is stored like any other handle.
-        if (handle != m_current_handle) {
+        if (m_reachable && handle != m_current_handle) {
           m_current_handle = (int)handle;
           emit_word((int)handle);
           // The handle is pushed and stored before the call, so the callee sees the handle that
