@@ -508,7 +508,7 @@ namespace Generation {
                ci = FunctionUtilities.CloCtor(ClosureType());
             else 
                ci = FunctionUtilities.FcnCtor;
-            emit.emit_instr(OpCodes.Call, ci);
+            emit.emit_instr(OpCodes.Newobj, ci);
          } else {
             // Above maxargs no delegate type is used: the function value is built from the
             // method's token, its arity and, if present, the closure record.
