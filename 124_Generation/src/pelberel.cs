@@ -831,7 +831,7 @@ namespace Generation
             for (i = 0; i < Arity(); i++)
             {
                 BegArg(fun, i, method_arity);
-                fun.Ldarg(i);
+                fun.Ldarg(i + module.ClosureArgs());
                 EndArg((IlEmit)fun, i, MplParameterTypes()[i], method_arity);
             }
             CallFunc(fun, Arity(), true, null, ReturnType(),
