@@ -50,21 +50,21 @@ namespace alnerex {
       info.AddValue("m_package",(object)m_package);
       // Only values whose runtime type is serializable are written. Any other value is skipped and
       // the symbol is saved as unset.
+      bool not_set = m_not_set;
       if ((object)m_value != null) {
 	if (m_value.GetType().IsSerializable) {
 	  info.AddValue("is_value",(bool)true);
 	  info.AddValue("m_value",(object)m_value);
 	} else {
 	  info.AddValue("is_value",(bool)false);
-	  // Setting the flag here, before it is written below, marks the copy as unset. It also sets
-	  // the live symbol's flag, so not_set then returns true even though the value is still held
-	  // in memory.
-	  m_not_set = (bool)true;
+	  // Setting the flag here, before it is written below, marks the copy as unset. The live
+	  // symbol's flag is left as it was.
+	  not_set = (bool)true;
 	}
       } else {
 	info.AddValue("is_value",(bool)false);
       }
-      info.AddValue("m_not_set",(bool)m_not_set);
+      info.AddValue("m_not_set",(bool)not_set);
       GC.KeepAlive(this);
     }
 
