@@ -83,11 +83,11 @@ namespace alnerex {
     public FileStream(string f) {
       string n = f;
       int i = 0;
-      if (!TryDelete(f)) {
+      if (!TryDelete(f) && File.Exists(f)) {
 	do {
 	  i += 1;
 	  n = f + "." + i;
-	} while (!TryDelete(n));
+	} while (!TryDelete(n) && File.Exists(n));
       }
       m_file = n;
       m_mutex = GetMutex(n);
