@@ -919,7 +919,8 @@ namespace alnerex
                     {
                         Expression e;
 
-                        e = analyze(((LambdaExpr)me).Invoke((cdr).ToArray()), env);
+                        // A macro call with no arguments has a null tail and gets no arguments.
+                        e = analyze(((LambdaExpr)me).Invoke(cdr == null ? new object[0] : cdr.ToArray()), env);
                         GC.KeepAlive(this);
                         return e;
                     }
@@ -1046,12 +1047,19 @@ namespace alnerex
             m_current_package = lisp;
             TextReader t;
 
-            t = File.OpenText(find_file(s));
-            load(t);
-            t.Close();
-            // Only reached when loading succeeds; if reading or evaluating throws, the saved state
-            // stays on m_state_stack and the file reader is left open.
-            pop_state();
+            t = null;
+            // The reader is closed and the caller's state restored even when loading throws.
+            try
+            {
+                t = File.OpenText(find_file(s));
+                load(t);
+            }
+            finally
+            {
+                if (t != null)
+                    t.Close();
+                pop_state();
+            }
         }
 
         //

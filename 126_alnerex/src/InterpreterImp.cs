@@ -500,8 +500,8 @@ public virtual Expression analyze (object o, Env env) {
    TalmeNor talmeNor = (symbol1.get_value() as TalmeNor);
    if (talmeNor != null) {
     LambdaExpr lambdaExpr = talmeNor;
-    // A macro call with no arguments has a null tail, and calling ToArray on it throws.
-    return analyze(lambdaExpr.Invoke((tl.ToArray() as object[])), env);
+    // A macro call with no arguments has a null tail, so it is passed an empty argument array.
+    return analyze(lambdaExpr.Invoke((tl == null) ? new object[0] : (tl.ToArray() as object[])), env);
    }
   }
   // Special forms are matched by symbol identity, so they work only when the head resolves to the
@@ -590,12 +590,18 @@ public virtual void add_to_load_path (string path) {
 	 Package package = get_package("lisp");
 	 m_used_packages.Push(package);
 	 m_current_package = package;
-	 // An exception while loading skips both Close and pop_state, leaving the file's package state
-	 // in place.
-	 StreamReader streamReader = File.OpenText(find_file(s));
-	 load((streamReader as TextReader));
-	 streamReader.Close();
-	 pop_state();
+	 // The stream is closed and the caller's package state restored even if loading throws.
+	 StreamReader streamReader = null;
+	 try {
+	  streamReader = File.OpenText(find_file(s));
+	  load((streamReader as TextReader));
+	 }
+	 finally {
+	  if (streamReader != null) {
+	   streamReader.Close();
+	  }
+	  pop_state();
+	 }
  }
 	public object _load(object[] args) {
 	 if (args.Length != 1) {

@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.Threading.Tasks;
+using Engine;
 using alnerex;
 using utl_mgd;
 using Xunit;
@@ -56,6 +59,61 @@ namespace Lisp.Tests
             Condition c = Assert.Throws<Condition>(() => i.eval("(f 1)"));
 
             Assert.Equal("too_few_arguments\t2\t1", c.args[0]);
+        }
+
+        [Fact]
+        public void FailedLoadRestoresCallersPackage()
+        {
+            Interpreter i = Load("(setf front12.f (lambda (a) a))\n");
+            string bad = Path.Combine(Path.GetTempPath(), "lisp-tests-" + Path.GetRandomFileName() + ".lisp");
+            File.WriteAllText(bad, "(error \"stop\")\n");
+            try
+            {
+                Assert.ThrowsAny<Exception>(() => i.load_file(bad));
+            }
+            finally
+            {
+                File.Delete(bad);
+            }
+
+            Assert.Equal(7, i.eval("(f 7)"));
+        }
+
+        [Fact]
+        public void MacroCalledWithoutArgumentsExpands()
+        {
+            Interpreter i = Load("(in-package \"front12\")\n(defmacro five () (quote (quote 5)))\n");
+
+            Assert.Equal(5, i.eval("(five)"));
+        }
+
+        [Fact]
+        public void MaptreeAccumStopsAtCyclicTail()
+        {
+            PCons l = new PCons(1, new PCons(2, null));
+            l.tl.tl = l;
+
+            Task<PCons> t = Task.Run(() => StandardBuiltins.maptree_accum(new Twice(), l));
+
+            Assert.True(t.Wait(TimeSpan.FromSeconds(5)));
+            Assert.Equal(new object[] { 2, 4, "%circular" }, t.Result.ToArray());
+        }
+
+        [Fact]
+        public void FileStreamOnPathThatCannotBeDeletedIsCreated()
+        {
+            // The folder part names a file, so no delete on this path or its numbered variants can succeed.
+            string folder = Path.GetTempFileName();
+            try
+            {
+                Task<alnerex.FileStream> t = Task.Run(() => new alnerex.FileStream(Path.Combine(folder, "out.txt")));
+
+                Assert.True(t.Wait(TimeSpan.FromSeconds(5)));
+            }
+            finally
+            {
+                File.Delete(folder);
+            }
         }
     }
 }
