@@ -23,7 +23,10 @@ namespace alnerex {
 	} else {
 	  hash[tree] = true;
 	  if (tree != null) {
+	    Dictionary<object,bool> tails = new Dictionary<object,bool>();
 	    do {
+	      if (tails.ContainsKey(tree)) { l = new PCons("%circular",l); break; }
+	      tails[tree] = true;
 	      l = maptree_accum1(hash,f,l,tree.hd);
 	      tree = tree.tl;
 	    } while (tree != null);

@@ -33,7 +33,13 @@ namespace alnerex {
 				// The cons is recorded before its elements are walked, so a cycle back to it stops
 				// here rather than recursing without end.
 				seen[o] = True;
+				Hashtable tails = new Hashtable();
 				for (PCons p = o as PCons; p != null; p = p.tl) {
+					if (tails.ContainsKey(p)) {
+						acc = new PCons("%circular", acc);
+						break;
+					}
+					tails[p] = True;
 					acc = maptree_accum1(seen, f, acc, p.hd);
 				}
 			}
