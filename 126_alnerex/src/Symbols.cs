@@ -45,21 +45,22 @@ namespace alnerex {
 	    info.AddValue("m_name", m_name);
 	    info.AddValue("m_package", m_package);
 	    object o = m_value;
+	    bool   n = m_not_set;
 	    if (o != null) {
 		System.Type t = o.GetType();
 		// A non-serializable value is dropped and the symbol marked unset, so after loading it is
-		// resolved again. This also marks the live symbol unset.
+		// resolved again. The live symbol keeps its state.
 		if (t.IsSerializable) {
 		    info.AddValue("is_value", true);
 		    info.AddValue("m_value", m_value);
 		} else {
 		    info.AddValue("is_value", false);
-		    m_not_set = true;
+		    n = true;
 		}
 	    } else {
 		info.AddValue("is_value", false);
 	    }
-	    info.AddValue("m_not_set", m_not_set);
+	    info.AddValue("m_not_set", n);
 	}
 	public override string ToString() {
 	    return m_name;
