@@ -125,7 +125,7 @@ namespace Valbeza.Calculation
 
         private readonly ICalculatableContext _context;
 
-        private string customUnitSystemRl = EngineBuilder.ImportRequestFormat;
+        private string customUnitSystemRl = EngineBuilder.RL_NIL;
         private readonly Dictionary<int, ICalculatable> _handleToICalculatableMap = new Dictionary<int, ICalculatable>();
         private readonly Dictionary<ICalculatable, CalculatableMapInfo> _iCalculatableToHandleMap = new Dictionary<ICalculatable, CalculatableMapInfo>();
         private readonly IEngine _engine;
