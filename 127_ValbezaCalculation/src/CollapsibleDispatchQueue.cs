@@ -173,16 +173,20 @@ namespace Valbeza.Calculation
 
             var dispatchAction  = new Action(() =>
             {
-              // If the action throws, the entry is never marked Completed and this key stays
-              // blocked for good.
-              taskToDispatch.First();
-
-              //after the task completes
-              lock (queue)
+              // The entry is marked Completed even if the action throws, so the key is released.
+              try
               {
-                queue.Remove(taskToDispatch);
-                taskToDispatch.Second = Status.Completed;
-                queue.Add(taskToDispatch);
+                taskToDispatch.First();
+              }
+              finally
+              {
+                //after the task completes
+                lock (queue)
+                {
+                  queue.Remove(taskToDispatch);
+                  taskToDispatch.Second = Status.Completed;
+                  queue.Add(taskToDispatch);
+                }
               }
 
             });
