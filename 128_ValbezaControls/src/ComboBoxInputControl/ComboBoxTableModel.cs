@@ -274,6 +274,10 @@ namespace Valbeza.Controls.ComboBoxInputControl
             var actualIndex = index - 1;
             _nameValuesRows.RemoveAt(actualIndex);
             UpdateCellsPositionForShiftedNameValuesRows(actualIndex, cell => cell.Row -= 1);
+            if (_selectedRowIndex >= Rows)
+            {
+                _selectedRowIndex = Rows - 1;
+            }
 
             return true;
         }

@@ -255,6 +255,8 @@ namespace Valbeza.Controls.InputControls
             // After RemoveAt, the rows from nvIndex onward are the ones that moved up, so each of
             // their cells gets Row - 1.
             UpdateCellsPositionForShiftedNameValuesRows(nvIndex, cell => cell.Row -= 1);
+            if (_selectedRowIndex >= Rows)
+                _selectedRowIndex = Rows - 1;
             return true;
         }
 
