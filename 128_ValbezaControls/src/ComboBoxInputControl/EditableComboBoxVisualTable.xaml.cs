@@ -114,7 +114,7 @@ namespace Valbeza.Controls.ComboBoxInputControl
 		/// <param name="operatorFormat">New values of operator visualization format.</param>
 		public void Refresh(EditableComboBoxTableCellsFontFormats newCellsFontFormats, ExtendedFont operatorFormat)
 		{
-			CellsFontFormats = newCellsFontFormats;
+			CellsFontFormats = newCellsFontFormats ?? CellsFontFormats;
 			OperatorFormat = operatorFormat;
 			// The children are rebuilt only when their count or cell objects differ from the view
 			// model, so existing text boxes and their focus survive a refresh that only changes
@@ -130,6 +130,17 @@ namespace Valbeza.Controls.ComboBoxInputControl
 					.Each(cellData => Children.Add(BuildTextBoxControl(cellData)));
 
 				DebugTools.DevAssert(IsCellCountValid());
+			}
+			else if (CellsFontFormats != null)
+			{
+				foreach (TextBox textBox in Children.OfType<TextBox>())
+				{
+					var cellData = GetCellDataFromTextBox(textBox, out _);
+					if (cellData != null)
+					{
+						SetTextBoxCellFontFormatProperties(cellData, textBox);
+					}
+				}
 			}
 		}
 		protected override Size MeasureOverride(Size availableSize)
