@@ -133,6 +133,7 @@ public partial class MatrixResizeAdorner : VisualAdorner
             // The point where the size changed is kept absolute. DragUpDown and DragLeftRight
             // subtract the current start point from it.
             _positionBeforeSizeChanged = _activeDragger.DragStartPoint + e.DraggingVector;
+            _matrixSizeChanged = true;
 
             MatrixFormat.SetMatrixFormatFieldCommand.Execute(
                 new SetPropertyValueCommandParameter(MatrixFormat, "Size", newSize), _eqControl);
@@ -272,7 +273,7 @@ public partial class MatrixResizeAdorner : VisualAdorner
         DebugTools.DevAssert(newMatrix == VisualMatrix);
 
         if (VisualMatrix != null)
-            VisualMatrix.ResizeAdorner = null;
+            VisualMatrix.ResizeAdorner = this;
 
         MatrixFormat = _eqControl.GetFormatForVisualMatrix(VisualMatrix);
         MatrixPathFromRoot = _eqControl.GetMatrixPathFromRoot(VisualMatrix);
