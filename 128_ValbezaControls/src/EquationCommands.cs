@@ -216,7 +216,7 @@ namespace Valbeza.Controls
       // FullyExpandScope also takes Ctrl+A, so select-all in an equation means expanding the scope
       // to its widest.
       FullyExpandScope.InputGestures.Add(Gestures.CtrlA);
-      FullyExpandScope.InputGestures.Add(Gestures.ShiftUp);
+      FullyExpandScope.InputGestures.Add(new KeyGesture(Key.Up, ModifierKeys.Control));
       FullyExpandScope.InputGestures.Add(Gestures.CtrlShiftSpace);
       FullyContractScope.InputGestures.Add(Gestures.Escape);
       NavigateToStartOfScope.InputGestures.Add(Gestures.ShiftHome);
