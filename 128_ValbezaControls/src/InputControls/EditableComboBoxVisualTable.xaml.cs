@@ -144,7 +144,12 @@ namespace Valbeza.Controls.InputControls
             // If every child already binds to the same cell object, in view-model order, the
             // children are kept. Only fonts are updated.
             if( IsVisualDataEqualsViewModelTableData() )
+            {
+                foreach( UIElement child in Children )
+                    if( IsTextBoxDataContextIsCellData( child, out var existingCellData, out var existingTextBox ) )
+                        SetTextBoxCellFontFormatProperties( existingCellData!, existingTextBox );
                 return;
+            }
 
             // Otherwise all text boxes are rebuilt from the view model in flat row-major order.
             Children.Clear();
