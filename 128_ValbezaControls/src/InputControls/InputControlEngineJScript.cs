@@ -170,7 +170,7 @@ namespace Valbeza.Controls.InputControls
                     }
                     // Column count comes from the first row; a first row of length zero still
                     // yields one column, and shorter rows are padded with 0 below.
-                    var arr = new object[out1.Count, ((object[])out1[0]).Length != 0 ? ((object[])out1[0]).Length : 1];
+                    var arr = new object[out1.Count, out1.Count != 0 && ((object[])out1[0]).Length != 0 ? ((object[])out1[0]).Length : 1];
                     for (int i = 0; i < arr.GetLength(0); i++)
                     {
                         for (int j = 0; j < arr.GetLength(1); j++)
@@ -261,7 +261,7 @@ namespace Valbeza.Controls.InputControls
                                 var element = i1[j, k];
                                 // Strings are quoted and doubles use the invariant culture, so 1.5
                                 // is emitted as 1.5 and never as 1,5 under a comma-decimal locale.
-                                if (element is string) element = EscapeAndFormatString(element.ToString());
+                                if (element is string || element == null) element = EscapeAndFormatString(element + string.Empty);
                                 else if (element is double d) element = d.ToString(CultureInfo.InvariantCulture);
                                 rowElementValues[k] = element.ToString();
                             }
@@ -285,7 +285,7 @@ namespace Valbeza.Controls.InputControls
                             for (int k = 0; k < cols; k++)
                             {
                                 var element = arr[j, k];
-                                if (element is string) element = EscapeAndFormatString(element.ToString());
+                                if (element is string || element == null) element = EscapeAndFormatString(element + string.Empty);
                                 else if (element is double d) element = d.ToString(CultureInfo.InvariantCulture);
                                 strArr[j + k] = element.ToString();
                             }

@@ -271,11 +271,11 @@ namespace Valbeza.Controls.InputControls
                                 for (int c = 0; c < cols; c++)
                                 {
                                     object value = ((object[,])inputs[n])[r, c];
-                                    if (value is string)
+                                    if (value is string || value == null)
                                     {
                                         // Double quotes inside strings are turned into single
                                         // quotes so the VBScript literal cannot end early.
-                                        value = "\"" + value.ToString().Replace("\"", "'") + "\"";
+                                        value = "\"" + (value + string.Empty).Replace("\"", "'").Replace("\r", "\" & vbCr & \"").Replace("\n", "\" & vbLf & \"") + "\"";
                                     }
                                     else if (value is double)
                                     {
@@ -298,9 +298,9 @@ namespace Valbeza.Controls.InputControls
                                 for (int c = 0; c < cols; c++)
                                 {
                                     object value = ((object[,])inputs[n])[r, c];
-                                    if (value is string)
+                                    if (value is string || value == null)
                                     {
-                                        value = "\"" + value.ToString().Replace("\"", "'") + "\"";
+                                        value = "\"" + (value + string.Empty).Replace("\"", "'").Replace("\r", "\" & vbCr & \"").Replace("\n", "\" & vbLf & \"") + "\"";
                                     }
                                     else if (value is double)
                                     {
@@ -315,7 +315,7 @@ namespace Valbeza.Controls.InputControls
                         {
                             // This branch is only reached for strings, since null inputs are
                             // skipped above.
-                            _scriptInternalInputsInit += "Inputs(" + n + ").Value = \"" + (inputs[n]?.ToString() + string.Empty).Replace("\"", "'") + "\"\r\n";
+                            _scriptInternalInputsInit += "Inputs(" + n + ").Value = \"" + (inputs[n]?.ToString() + string.Empty).Replace("\"", "'").Replace("\r", "\" & vbCr & \"").Replace("\n", "\" & vbLf & \"") + "\"\r\n";
                         }
                         else if (inputs[n] is double)
                         {
