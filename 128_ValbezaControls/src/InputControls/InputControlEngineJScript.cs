@@ -327,9 +327,9 @@ namespace Valbeza.Controls.InputControls
         /// <returns></returns>
         public static string EscapeAndFormatString(string input)
         {
-            // Backslashes are doubled, but double quotes are replaced by single quotes rather than
-            // escaped. For example, a"b\c becomes "a'b\\c".
-            return "\"" + input.Replace("\\", "\\\\").Replace("\"", "'") + "\"";
+            // Backslashes are doubled and line breaks escaped, but double quotes are replaced by
+            // single quotes rather than escaped. For example, a"b\c becomes "a'b\\c".
+            return "\"" + input.Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\"", "'") + "\"";
         }
 
         /// <inheritdoc />

@@ -74,7 +74,7 @@ namespace Valbeza.Controls.InputControls
     public int GetPyListColCount(PyList pyList)
     {
       // Check if the first row is a list
-      if (!IsPythonList(pyList.First()))
+      if (!pyList.Any() || !IsPythonList(pyList.First()))
       {
         return 0;
       }
@@ -264,11 +264,11 @@ namespace Valbeza.Controls.InputControls
               for (int num4 = 0; num4 < num1; num4++)
               {
                 object row = parsedMatrix1[num3, num4];
-                if (row is string)
+                if (row is string || row == null)
                 {
                   // Embedded double quotes become single quotes so that the value stays inside the
                   // double-quoted Python string literal.
-                  row = "\"" + row.ToString().Replace("\"", "'") + "\"";
+                  row = "\"" + (row + string.Empty).Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\"", "'") + "\"";
                 }
                 else if (row is double)
                 {
@@ -296,9 +296,9 @@ namespace Valbeza.Controls.InputControls
               for (int num4 = 0; num4 < num1; num4++)
               {
                 object item = parsedMatrix2[num3, num4];
-                if (item is string)
+                if (item is string || item == null)
                 {
-                  item = "\"" + item.ToString().Replace("\"", "'") + "\"";
+                  item = "\"" + (item + string.Empty).Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\"", "'") + "\"";
                 }
                 else if (item is double)
                 {
@@ -321,7 +321,7 @@ namespace Valbeza.Controls.InputControls
             {
               // A null input becomes an empty Python string, because null concatenated with
               // string.Empty gives "".
-              scriptInternalInputs += "{'Value': " + "\"" + (inputs[i] + string.Empty).Replace("\"", "'") + "\"" + string.Format(options, 0, 0) + "}";
+              scriptInternalInputs += "{'Value': " + "\"" + (inputs[i] + string.Empty).Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\"", "'") + "\"" + string.Format(options, 0, 0) + "}";
             }
             else if (inputs[i] is double)
             {
@@ -440,9 +440,9 @@ namespace Valbeza.Controls.InputControls
           }
           else if (IsPythonNumber(item))
           {
-            // Parses the Python text of the number with the current culture, so the result depends
-            // on the locale's decimal separator.
-            matrix[rowIndex, colIndex++] = double.Parse(item.ToString());
+            // Parses the Python text of the number with the invariant culture, so the result does
+            // not depend on the locale's decimal separator.
+            matrix[rowIndex, colIndex++] = IsPythonBool(item) ? (item.ToString() == "True" ? 1.0 : 0.0) : double.Parse(item.ToString(), CultureInfo.InvariantCulture);
           }
           else if (IsPythonString(item))
           {
@@ -457,14 +457,25 @@ namespace Valbeza.Controls.InputControls
     }
 
     /// <summary>
-    /// The column count is taken only from the first row. A first item that is not a list gives
-    /// zero columns.
+    /// The column count is taken only from the first row. A first item that is not a list makes
+    /// the whole list a single column, as a one-column input reaches the script as a flat list.
     /// </summary>
     private object[,] ConvertPythonListToMatrix(dynamic pyObj)
     {
       PyList pyList = PyList.AsList(pyObj);
       var rowSize = GetPyListRowCount(pyList);
       var colSize = GetPyListColCount(pyList);
+      if (rowSize > 0 && !IsPythonList(pyList.First()))
+      {
+        var row = new object[1, rowSize];
+        FillMatrix(pyList, row);
+        var column = new object[rowSize, 1];
+        for (int i = 0; i < rowSize; i++)
+        {
+          column[i, 0] = row[0, i];
+        }
+        return column;
+      }
       var matrix = new object[rowSize, colSize];
       FillMatrix(pyList, matrix);
       return matrix;
@@ -521,7 +532,8 @@ namespace Valbeza.Controls.InputControls
             // None values are skipped
             break;
           default:
-            val.Add(double.Parse(output["Value"].ToString()));
+            var outputValue = output["Value"];
+            val.Add(IsPythonBool(outputValue) ? (outputValue.ToString() == "True" ? 1.0 : 0.0) : double.Parse(outputValue.ToString(), CultureInfo.InvariantCulture));
             break;
         }
       }
