@@ -47,7 +47,7 @@ namespace Valbeza.Controls.InputControls
 
         #region ---[ Const ]---
         /// <summary>
-        /// Marker that ParsePrimeEngineResult cuts off subscript-form results; it is 23 characters
+        /// Marker of the dimensions in a one-by-two subscript-form result; it is 23 characters
         /// long.
         /// </summary>
         private const string splitRL = "(unboxed 1) (unboxed 2)";
@@ -392,7 +392,12 @@ namespace Valbeza.Controls.InputControls
             if (gResult.Value.StartsWith("(subscript:") && gResult.Value.Contains("ui_result1{*}:"))
             {
                 // remove the extra content from the right so it will be similar to other input controls result
-                var normalized = gResult.Value.Substring(gResult.Value.IndexOf(splitRL, StringComparison.Ordinal) + splitRL.Length + 1);
+                var marker = Regex.Match(gResult.Value, @"\(unboxed [^)]*\) \(unboxed [^)]*\)", RegexOptions.IgnoreCase);
+                if (!marker.Success)
+                {
+                    return 0.0;
+                }
+                var normalized = gResult.Value.Substring(marker.Index + marker.Length + 1);
                 return ParsePrimeEngineResult(normalized);
             }
 
@@ -512,7 +517,10 @@ namespace Valbeza.Controls.InputControls
                 else
                 {
                     valueFromResultNode = ResultConverter.ConvertFromIResultNode(node[0, 0]);
-                    Data.SelectedCalculatedValue = new List<object>() { ResultConverter.ConvertFromIResultNode(node[1, 0]) };
+                    // One output was saved as itself, several as a column with one row each.
+                    var calculatedValue = ResultConverter.ConvertFromIResultNode(node[1, 0]);
+                    Data.SelectedCalculatedValue = (Data.OutputFieldSize.Height > 1 ? MapResultToOutputSize(calculatedValue, Data.OutputFieldSize) : null)
+                                                   ?? new List<object>() { calculatedValue };
                 }
                 
             }
