@@ -78,7 +78,7 @@ namespace Valbeza.Controls.InputControls
             {
                 Hashtable hash_table = scriptObjectProperties as Hashtable;
                 if (hash_table != null && hash_table.ContainsKey(position))
-                    value = Double.Parse(hash_table[position].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+                    value = Double.Parse(Convert.ToString(hash_table[position], System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture);
             }
 
             ((ScriptEngine)_scriptEngine).Script[ScriptClassObjectName].Position(value);

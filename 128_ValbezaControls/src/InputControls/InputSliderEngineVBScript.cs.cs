@@ -92,7 +92,7 @@ namespace Valbeza.Controls.InputControls
             if (!engineParams.IsInteractChanged)
             {
                 if (scriptObjectProperties is Hashtable hash && hash.ContainsKey("position"))
-                    value = double.Parse(hash["position"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+                    value = double.Parse(Convert.ToString(hash["position"], System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture);
             }
 
             // Position is always written back, so the script object holds the final value
