@@ -75,11 +75,15 @@ namespace Valbeza.Controls.InputControls
         {
           // Sorting uses DataListItem.Name, ascending.
           this.internalListBox.Items.SortDescriptions.Add(new SortDescription("Name", ListSortDirection.Ascending));
-          var itemsView = ((CollectionViewSource) this.Resources["Items"]).View;
+          var itemsView = ((CollectionViewSource) this.Resources["Items"]).View as ListCollectionView;
           // After sorting, the stored index is read as a position in the sorted view and the
           // matching item is selected. For example, index 0 selects the alphabetically first name.
-          itemsView.MoveCurrentToPosition((int) ((ListBoxViewModel) this.ViewModel).SelectedIndex);
-          this.internalListBox.SelectedItem = itemsView.CurrentItem;
+          var index = (int) ((ListBoxViewModel) this.ViewModel).SelectedIndex;
+          if (itemsView.Count > index)
+          {
+            itemsView.MoveCurrentToPosition(index);
+            this.internalListBox.SelectedItem = itemsView.CurrentItem;
+          }
         }
       }
       else
