@@ -18,8 +18,8 @@ public partial class RadioButtonControl : IInputScriptableControl
     /// <param name="radioButtonEventAggregator">The event aggregator of the radio button</param>
     public RadioButtonControl(IInputControlDataCalculatedValue data, RadioButtonEventAggregator radioButtonEventAggregator = null)
     {
-        // The aggregator parameter is not passed on. The view model always receives null.
-        DataContext = new RadioButtonViewModel(data, null);
+        // The aggregator parameter is passed on to the view model.
+        DataContext = new RadioButtonViewModel(data, radioButtonEventAggregator);
         ViewModel.PropertyChanged += this.ViewModelPropertyChanged;
         InitializeComponent();
     }
