@@ -98,6 +98,10 @@ namespace Valbeza.Controls.InputControls
                             IsDirty = !isRecalculate;
                             OnPropertyChanged("SelectedIndex");
                         }
+                        else if (IsDataSourceChanged)
+                        {
+                            OnPropertyChanged("SelectedIndex");
+                        }
                     }
                     else if (IsDataSourceChanged)
                     {
