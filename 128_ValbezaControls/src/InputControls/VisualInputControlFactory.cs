@@ -65,10 +65,10 @@ public static class VisualInputControlFactory
                             );
 
                     case InputControlTypes.RadioButtonScriptableControl:
-                        // The second argument is null here, so this radio button is created
-                        // without an aggregator.
+                        // The second argument is the shared aggregator, so radio buttons in a
+                        // group coordinate their checked state.
                         return new ScriptableInputControl(
-                            new RadioButtonControl( inputControlDataCalculatedValue, null )
+                            new RadioButtonControl( inputControlDataCalculatedValue, _radioButtonEventAggregator )
                         );
 
                     // An unknown control type fails an assertion and yields null.
