@@ -138,7 +138,7 @@ namespace Valbeza.Controls.InputControls
                 using (var stream = saveFileDialog.OpenFile())
                 {
                     if(stream != null){
-                        var fileContentBytes = Encoding.ASCII.GetBytes(tbScript.Text);
+                        var fileContentBytes = Encoding.UTF8.GetBytes(tbScript.Text);
                         stream.Write(fileContentBytes, 0, fileContentBytes.Length);
                         stream.Close();
                     }
