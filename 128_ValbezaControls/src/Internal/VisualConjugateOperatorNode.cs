@@ -45,9 +45,14 @@ namespace Valbeza.Controls.Internal
                 }
 
                 var node = value as VisualMathNode;
+                var oldNode = _nodeChildren[index];
+                if (oldNode != null)
+                {
+                    Children.Remove(oldNode);
+                }
                 _nodeChildren[index] = node;
-                // Each assignment adds the node again, so setting the same index twice leaves the
-                // old child in Children as well.
+                // Any previous operand at this index is taken out of Children before the new one
+                // is added.
                 Children.Add(node);
             }
         }

@@ -145,9 +145,11 @@ namespace Valbeza.Controls.Internal
 			set
 			{
 				VisualMathNode visualNode = value as VisualMathNode;
+				// A previous child at this index is taken out of Children before the new one is
+				// added.
+				if (_nodeChildren[index] != null)
+					Children.Remove(_nodeChildren[index]);
 				_nodeChildren[index] = visualNode;
-				// The setter also adds the visual child, so assigning the same index twice would
-				// add a second child.
 				Children.Add(visualNode);
 			}
 		}

@@ -83,9 +83,11 @@ namespace Valbeza.Controls.Internal
                     }
                 }
 
+                // A previous child at this index is taken out of Children before the new one is
+                // added.
+                if (_nodeChildren[index] != null)
+                    this.Children.Remove( _nodeChildren[index] );
                 _nodeChildren[index] = elem;
-                // Setting the same index twice adds a second visual child without removing the
-                // previous one.
                 this.Children.Add( elem );
             }
         }
