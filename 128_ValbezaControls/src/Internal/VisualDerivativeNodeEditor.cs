@@ -75,7 +75,7 @@ namespace Valbeza.Controls.Internal
         {
             base.GetFocus();
 
-            SetVisibilityOfEditorSymbols(Visibility.Visible);
+            SetVisibilityOfEditorSymbols(OperatorSelected ? Visibility.Visible : Visibility.Hidden);
         }
 
         public override void Remove()
