@@ -76,7 +76,7 @@ namespace Valbeza.Controls.Internal {
             }
             // Points left of or above the base operands place the cursor to the left of this node.
             if (hitPoint.X < BaseOperandsOffset.X || hitPoint.Y < BaseOperandsOffset.Y) {
-                if (hitPoint.Y < ActualWidth) {
+                if (hitPoint.Y < ActualHeight) {
                     return new VisualMathNodeHitTestResult(this, Direction.Left, Direction.Left, hitPoint);
                 }
             }
@@ -162,12 +162,13 @@ namespace Valbeza.Controls.Internal {
                     double.PositiveInfinity));
 
             // Operands start right of the lower symbol; vertically they sit below the upper
-            // symbol, bar and both paddings.
+            // symbol, bar, both paddings and both vertical offsets.
             BaseOperandsOffset = new Point(
                 FRACTIONBAR_SIDE_OVERHANG + _lowerDerivativeSymbol.DesiredSize.Width,
                     this.DerivativeSymbolVerticalOffset +
                     _upperDerivativeSymbol.DesiredSize.Height +
-                    _fractionBar.DesiredSize.Height + 2 * FRACTIONBAR_VERTICAL_PADDING);
+                    _fractionBar.DesiredSize.Height + 2 * FRACTIONBAR_VERTICAL_PADDING +
+                    this.DerivativeSymbolVerticalOffset);
 
             // Text baseline runs through the middle of the bar, corrected by the font's baseline
             // adjustment.
@@ -175,7 +176,10 @@ namespace Valbeza.Controls.Internal {
                         FRACTIONBAR_VERTICAL_PADDING + _fractionBar.DesiredSize.Height / 2.0 -
                         Font.BaselineAdjustment;
 
-            return new Size(_fractionBar.DesiredSize.Width, BaseOperandsOffset.Y + BaseOperandsSize.Height);
+            // BaseOperandsSize.Height includes the order's lift, which BaseOperandsOffset.Y already
+            // holds, so the lift is counted once.
+            return new Size(_fractionBar.DesiredSize.Width,
+                BaseOperandsOffset.Y + BaseOperandsSize.Height - this.DerivativeSymbolVerticalOffset);
         }
 
         protected override Size ArrangeStaticLayout(Size finalSize) {
