@@ -150,14 +150,14 @@ namespace Valbeza.Controls.Internal
         }
 
         /// <summary>
-        /// Uses FirstOperand in the calculation and adds the bar height, unlike the layout in
-        /// MeasureStaticLayout.
+        /// Uses FirstOperand in the calculation and leaves out the bar height, as the layout in
+        /// ArrangeStaticLayout does.
         /// </summary>
         private double DenominatorY()
         {
             VisualMathNode denominator = (VisualMathNode) FirstOperand;
             double barHeight = _fractionBar.DesiredSize.Height;
-            return denominator.DesiredSize.Height + barHeight + 2 * FractionBarVerticalPad;
+            return denominator.DesiredSize.Height + 2 * FractionBarVerticalPad;
         }
 
         #endregion Protected Methods
