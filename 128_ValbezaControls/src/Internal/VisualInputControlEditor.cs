@@ -55,6 +55,19 @@ namespace Valbeza.Controls.Internal
         public VisualInputControlEditor(VisualInputControlNode editNode, FrameworkElement adornedElement, VisualMathRegionNode region)
             : base(editNode, adornedElement, region)
         {
+            _caret = new Caret();
+            _border = new Border
+            {
+                BorderThickness = new Thickness(BORDER_THICKNESS),
+                BorderBrush = _caret.Color.CreateSolidWpfBrush()
+            };
+
+            // The frame is added before the caret line, so the caret is drawn on top of it.
+            VisualChildren.Add(_border);
+            VisualChildren.Add(_caret.Line);
+
+            BindToSettings();
+            base.Add();
         }
 
         public EquationEditor.View.CaretStateValues CaretState
