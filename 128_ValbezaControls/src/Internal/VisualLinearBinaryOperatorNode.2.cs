@@ -113,11 +113,11 @@ namespace Valbeza.Controls.Internal
         /// <returns>The bounds of the node.</returns>
         protected override Size MeasureStaticLayout(Size availableSize)
         {
-            // All three are running maxima or minima, so they must restart from zero on every
-            // measure or stale values from an earlier layout would stick.
+            // All three are running maxima or minima, so they must restart on every measure or
+            // stale values from an earlier layout would stick.
             _topLineBaseline = 0;
             _effectiveBaseline = 0;
-            _effectiveScriptBaseline = 0;
+            _effectiveScriptBaseline = double.PositiveInfinity;
 
             var depth = 0.0;
             var width = 0.0;
@@ -153,6 +153,9 @@ namespace Valbeza.Controls.Internal
                 // The depth for the operator node is the max of the depths for its children.
                 depth = Math.Max(depth, child.DepthBelowBaseline);
             }
+
+            if (double.IsPositiveInfinity(_effectiveScriptBaseline))
+                _effectiveScriptBaseline = 0;
 
             // Height is the tallest ascent plus the deepest descent, e.g. operands with baseline
             // 10/depth 3 and baseline 8/depth 5 give 10 + 5 = 15.

@@ -60,7 +60,7 @@ namespace Valbeza.Controls.Internal {
         protected override Size MeasureStaticLayout(Size availableSize) {
             _baseline = 0;
             _effectiveBaseline = 0;
-            _effectiveScriptBaseline = 0;
+            _effectiveScriptBaseline = double.PositiveInfinity;
             double depthBelowBaseline = 0;
             double width = 0;
             foreach (VisualMathNode child in Children) {
@@ -71,12 +71,13 @@ namespace Valbeza.Controls.Internal {
                 if (!(child is VisualSymbolNode)) {
                     _baseline = Math.Max(_baseline, child.TextBaselineY);
                     _effectiveBaseline = Math.Max(_effectiveBaseline, child.EffectiveBaselineY);
-                    // Min, because the script baseline starts at 0 and only a lower child value
-                    // can replace it.
+                    // The lowest child script baseline; 0 when no operand gives one.
                     _effectiveScriptBaseline = Math.Min(_effectiveScriptBaseline, child.EffectiveScriptBaselineY);
                     depthBelowBaseline = Math.Max(depthBelowBaseline, child.DepthBelowBaseline);
                 }
             }
+            if (double.IsPositiveInfinity(_effectiveScriptBaseline))
+                _effectiveScriptBaseline = 0;
             double height = _baseline + depthBelowBaseline;
             return new Size(width, height);
         }
