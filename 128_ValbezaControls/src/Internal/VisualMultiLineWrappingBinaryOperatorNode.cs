@@ -218,14 +218,14 @@ namespace Valbeza.Controls.Internal
         /// <param name="finalSize">The final size that this element should use to arrange itself and its children.</param>
         protected override Size ArrangeStaticLayout(Size finalSize)
         {
-            _firstOperandTopLeft = new Point(_firstNodeArrangeHoffset, 0);
+            _firstOperandTopLeft = new Point(_firstNodeArrangeHoffset, _firstNodeArrangeVoffset);
             FirstMathNode.ArrangeMathNode(new Rect(_firstOperandTopLeft, FirstMathNode.DesiredSize));
 
             // Puts the wrap sign just after the first operand's bottom line, with its text
             // baseline matched to that line's baseline.
             _wrappingSignTopLeft = new Point(
                 _firstOperandTopLeft.X + FirstVariantLineNode.BottomLineWidth,
-                FirstVariantLineNode.TotalLinesHeightAboveBottom + FirstVariantLineNode.BottomLineBaseLine - WrappingSign.TextBaselineY + WrappingSign.YOffset);
+                _firstOperandTopLeft.Y + FirstVariantLineNode.TotalLinesHeightAboveBottom + FirstVariantLineNode.BottomLineBaseLine - WrappingSign.TextBaselineY + WrappingSign.YOffset);
             WrappingSign.ArrangeMathNode(new Rect(_wrappingSignTopLeft, WrappingSign.DesiredSize));
             _wrappingSignHitRectangle = ComputeWrappingSignRectangle();
 
