@@ -303,10 +303,11 @@ namespace Valbeza.Controls.Internal
             //remove all highlighters
             foreach (var highlighter in _operandHighlighters)
             {
-                // The highlighters are removed from display but stay in the list, so the new ones
-                // are added after them.
+                // The highlighters are removed from display and from the list, so only the new
+                // ones stay in it.
                 highlighter.Remove();
             }
+            _operandHighlighters.Clear();
 
             //create new highlighters for the specified items
             foreach (var visualMathNode in nodes)
@@ -338,11 +339,12 @@ namespace Valbeza.Controls.Internal
         /// </summary>
         public void RemoveNodeHighlights()
         {
-            // The list is not cleared here, unlike RemoveHighlighters.
+            // The list is cleared here, like in RemoveHighlighters.
             foreach (var highlighter in _operandHighlighters)
             {
                 highlighter.Remove();
             }
+            _operandHighlighters.Clear();
         }
 
         public void ShowOperatorHighlight(bool show)
