@@ -144,8 +144,8 @@ internal class VisualProgramNodeEditor : VisualMathNodeEditor<VisualProgramNode>
          SetVisibilityOfEditorSymbols(Visibility.Visible);
          _operatorSymbol.MathFormat.FontColor = GetCaretColor().GdiToWpf();
          _operatorSymbol.Opacity = 1;
-         // Each selection replaces the stored highlighter reference, and only the latest one is
-         // removed later.
+         // Each update removes the previous highlighter before storing the new one.
+         RemoveHighlighter();
          _operandHighlighter = CreateNodeHighlighter(
               AdornedElement,
               HighlightCornerStyle.Left,
@@ -173,6 +173,7 @@ internal class VisualProgramNodeEditor : VisualMathNodeEditor<VisualProgramNode>
    {
       if (_operandHighlighter != null)
          _operandHighlighter.Remove();
+      _operandHighlighter = null;
    }
 
    protected override void UpdateCaretBlinking()
