@@ -54,6 +54,10 @@ internal class VisualScaledSymbolNode : VisualSymbolNode, System.ICloneable
       {
          _scaleFactor.ScaleX = _scaleFactor.ScaleY / 3.0;
       }
+      else
+      {
+         _scaleFactor.ScaleX = 1;
+      }
    }
 
    protected override void OnRender(DrawingContext dc)
