@@ -180,9 +180,12 @@ namespace Valbeza.Controls.Internal {
                         excludedElementsExtendDirections: primalChildTypeoverExtendDirections
                     );
             }
-            // A new highlighter always starts with the selection colours; typeover colours come
-            // only from a later change of ScoperMode.
+            // A new highlighter starts with the selection colours, then takes the typeover colours
+            // if ScoperMode is already TYPEOVER.
             BindToScopeSettings();
+            if ((EquationEditModeEnum)GetValue(ScoperModeProperty) == EquationEditModeEnum.TYPEOVER) {
+                BindToTypeover();
+            }
         }
 
         private void UpdateHighlight(List<List<IVisualMathNode>> scopedNodes, IEnumerable<IVisualMathNode> excludedNodes,
@@ -288,6 +291,9 @@ namespace Valbeza.Controls.Internal {
         /// Any other mode keeps whatever colour and corner bindings are already in place.
         /// </summary>
         private void OnScoperModeChanged(EquationEditModeEnum newMode) {
+            if (null == _highlighter) {
+                return; // Applied when the highlighter is created
+            }
             switch (newMode) {
                 case EquationEditModeEnum.SELECT:
                     BindToScopeSettings();
