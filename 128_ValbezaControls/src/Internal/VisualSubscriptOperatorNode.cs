@@ -156,9 +156,9 @@ namespace Valbeza.Controls.Internal
             if (hitPoint.X > this.ActualWidth && symbolPoint.Y < symbolBounds.Top)
                 return new VisualMathNodeHitTestResult( this, Direction.Right, Direction.Down, hitPoint );
 
-            // Tests are in the symbol's coordinate space: anything left of it or above it belongs
-            // to the first operand.
-            bool firstChildBounds = symbolPoint.X < symbolBounds.Left || symbolPoint.Y < symbolBounds.Top;
+            // Tests are in the symbol's coordinate space: anything left of it, or above it and not
+            // right of it, belongs to the first operand.
+            bool firstChildBounds = symbolPoint.X < symbolBounds.Left || (symbolPoint.Y < symbolBounds.Top && symbolPoint.X <= symbolBounds.Right);
             bool secondChildBounds = symbolPoint.X > symbolBounds.Right;
 
             if (firstChildBounds)
