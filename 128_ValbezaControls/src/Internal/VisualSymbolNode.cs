@@ -69,6 +69,7 @@ namespace Valbeza.Controls.Internal
 
         protected override void OnVisualParentChanged( DependencyObject oldParent )
         {
+            base.OnVisualParentChanged( oldParent );
             // Rebinds to the new parent's ShowOperatorOnlyWhenActive each time the symbol is
             // reparented, so the flag follows whichever node holds it.
             var binding = new Binding
