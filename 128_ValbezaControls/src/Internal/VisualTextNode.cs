@@ -271,10 +271,11 @@ namespace Valbeza.Controls.Internal
             _formattedText = new FormattedText( text, currentUI, flowDirection, typeface, fontSize, foreground );
             _formattedText.SetTextDecorations( textDecorations );
 
-            // Empty text stops here. Only the formatted text is replaced, and the baselines and
-            // character widths keep the values from the last non-empty text.
+            // Empty text stops here. The formatted text is replaced and the character widths are
+            // cleared, while the baselines keep the values from the last non-empty text.
             if( text == string.Empty )
             {
+                _characterWidths = new List<double>();
                 return;
             }
 

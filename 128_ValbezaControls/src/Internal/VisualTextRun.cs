@@ -137,11 +137,12 @@ namespace Valbeza.Controls.Internal
 
         protected virtual void UpdateText()
         {
-            // Null or empty text, or a missing font, clears only the formatted text. The baselines
-            // and widths keep their previous values.
+            // Null or empty text, or a missing font, clears the formatted text and the widths. The
+            // baselines keep their previous values.
             if( string.IsNullOrEmpty( Text ) || Font == null )
             {
                 _formattedText = null;
+                _characterWidths.Clear();
                 return;
             }
 
