@@ -207,6 +207,9 @@ namespace Valbeza.Controls.Internal
             VisualSymbolNode symbol = GetSymbolNode();
             if (symbol != null)
             {
+                // The copy on the other side stops blinking.
+                VisualSymbolNode otherSymbol = (symbol == _tryOperator) ? _onErrorOperator : _tryOperator;
+                otherSymbol.Blink(0);
                 // A period of 0 is passed when Blink is off.
                 int blinkPeriod = 0;
                 if (Blink)
