@@ -23,5 +23,5 @@ public class IncludedCalculatableAggregateWithComponentWrapper(ICalculatableAggr
 	public int ComponentCookieMultiThreaded => WrappedCalculatableWithComponent.ComponentCookieMultiThreaded;
 
 	public int IncrementComponentCookieMultiThreaded(bool isAutoCalc = false) =>
-		WrappedCalculatableWithComponent.IncrementComponentCookieMultiThreaded();
+		WrappedCalculatableWithComponent.IncrementComponentCookieMultiThreaded(isAutoCalc);
 }
