@@ -98,10 +98,11 @@ namespace Valbeza.Controls.Text
 
         public RichTextTitle()
         {
-            // This constructor does not register the ToggleOrientation class binding; only the
-            // string constructor does.
+            // This constructor also registers the ToggleOrientation class binding, as the string
+            // constructor does.
             SetInitialTitleText();
             SetParagraphMarginToZero();
+            CommandManager.RegisterClassCommandBinding(typeof (RichTextTitle), new CommandBinding(ToggleOrientation, HandleToggleOrientationExecuted, ToggleOrientationCanExecute));
         }
 
         protected override void PrePasting()
