@@ -637,7 +637,7 @@ namespace Valbeza.Controls.Text
                 // A relative address is resolved against the folder of the worksheet file, or the
                 // working directory when the worksheet is unsaved.
                 if (!e.Uri.IsAbsoluteUri)
-                    path = (link.DataContext as RichTextWithEmbeddedItem)?.BaseRelativeDirectory + "\\" + path;
+                    path = richText.BaseRelativeDirectory + "\\" + path;
 
                 string addressWithoutTag, tag;
                 if (UrlUtils.HasTag(path, out addressWithoutTag, out tag)
