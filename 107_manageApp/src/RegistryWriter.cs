@@ -29,16 +29,9 @@ namespace manageApp
             {
                 if (regKey != null)
                 {
-                    if (ModifyApplicationSettings.IsOnPrem)
-                    {
-                        // The existence check and the deletion both run against baseKey.
-                        // Passing false means a missing branch is ignored rather than throwing.
-                        baseKey.DeleteSubKeyTree(fullPath, false);
-                    }
-                    else
-                    {
-                        baseKey.DeleteSubKeyTree(fullPath, false);
-                    }
+                    // The existence check and the deletion both run against baseKey.
+                    // Passing false means a missing branch is ignored rather than throwing.
+                    baseKey.DeleteSubKeyTree(fullPath, false);
                     regKey.Close();
                 }
             }

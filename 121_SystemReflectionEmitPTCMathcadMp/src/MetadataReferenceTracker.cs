@@ -134,6 +134,13 @@ public class MetadataReferenceTracker
         _typeSpecs[typeWrapper] = typeSpecification;
         return typeSpecification;
     }
+    // A member of a constructed generic type is signed with the type's own parameters.
+    private static T GetDeclaredMember<T>(T member) where T : MemberInfo
+    {
+        return member.DeclaringType!.IsConstructedGenericType
+            ? (T)member.DeclaringType.GetGenericTypeDefinition().GetMemberWithSameMetadataDefinitionAs(member)
+            : member;
+    }
     public MemberReferenceHandle GetOrAddMethodReference(MethodInfo method)
     {
         var methodWrapper = new EntityWrappers.MethodReferenceWrapper(method);
@@ -141,10 +148,7 @@ public class MetadataReferenceTracker
 
         var declaringType = method.DeclaringType
                             ?? throw new InvalidOperationException("method.DeclaringType must be not null");
-        // Members of a constructed generic type are signed with the type's own parameters.
-        var declaredMethod = declaringType.IsConstructedGenericType
-            ? (MethodInfo)declaringType.GetGenericTypeDefinition().GetMemberWithSameMetadataDefinitionAs(method)
-            : method;
+        var declaredMethod = GetDeclaredMember(method);
         var paramInfos = declaredMethod.GetParameters();
         var isInstance = !method.IsStatic;
         // The generic parameter count is written only for generic method definitions.
@@ -267,9 +271,7 @@ public class MetadataReferenceTracker
 
         var declaringType = ctor.DeclaringType 
                             ?? throw new InvalidOperationException("ctor.DeclaringType must be not null");
-        var declaredCtor = declaringType.IsConstructedGenericType
-            ? (ConstructorInfo)declaringType.GetGenericTypeDefinition().GetMemberWithSameMetadataDefinitionAs(ctor)
-            : ctor;
+        var declaredCtor = GetDeclaredMember(ctor);
         var paramInfos = declaredCtor.GetParameters();
         // A static constructor gets a signature without the instance flag. This keeps it distinct
         // from an instance constructor with the same parameters.
@@ -335,10 +337,7 @@ public class MetadataReferenceTracker
         
         // A field signature holds only the field type, with no return or parameter list.
         var fieldSigEnc = blobEncoder.FieldSignature();
-        // A field of a constructed generic type is signed with the type's own parameters.
-        var declaredField = fieldInfo.DeclaringType.IsConstructedGenericType
-            ? (FieldInfo)fieldInfo.DeclaringType.GetGenericTypeDefinition().GetMemberWithSameMetadataDefinitionAs(fieldInfo)
-            : fieldInfo;
+        var declaredField = GetDeclaredMember(fieldInfo);
         fieldSigEnc.FromType(
             declaredField.FieldType,
             _module._currentType,

@@ -268,7 +268,7 @@ namespace Valbeza.Controls.InputControls
                 {
                   // Embedded double quotes become single quotes so that the value stays inside the
                   // double-quoted Python string literal.
-                  row = "\"" + (row + string.Empty).Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\"", "'") + "\"";
+                  row = InputControlEngineJScript.EscapeAndFormatString(row + string.Empty);
                 }
                 else if (row is double)
                 {
@@ -298,7 +298,7 @@ namespace Valbeza.Controls.InputControls
                 object item = parsedMatrix2[num3, num4];
                 if (item is string || item == null)
                 {
-                  item = "\"" + (item + string.Empty).Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\"", "'") + "\"";
+                  item = InputControlEngineJScript.EscapeAndFormatString(item + string.Empty);
                 }
                 else if (item is double)
                 {
@@ -321,7 +321,7 @@ namespace Valbeza.Controls.InputControls
             {
               // A null input becomes an empty Python string, because null concatenated with
               // string.Empty gives "".
-              scriptInternalInputs += "{'Value': " + "\"" + (inputs[i] + string.Empty).Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\"", "'") + "\"" + string.Format(options, 0, 0) + "}";
+              scriptInternalInputs += "{'Value': " + InputControlEngineJScript.EscapeAndFormatString(inputs[i] + string.Empty) + string.Format(options, 0, 0) + "}";
             }
             else if (inputs[i] is double)
             {
@@ -442,7 +442,7 @@ namespace Valbeza.Controls.InputControls
           {
             // Parses the Python text of the number with the invariant culture, so the result does
             // not depend on the locale's decimal separator.
-            matrix[rowIndex, colIndex++] = IsPythonBool(item) ? (item.ToString() == "True" ? 1.0 : 0.0) : double.Parse(item.ToString(), CultureInfo.InvariantCulture);
+            matrix[rowIndex, colIndex++] = ToDouble(item);
           }
           else if (IsPythonString(item))
           {
@@ -454,6 +454,14 @@ namespace Valbeza.Controls.InputControls
         rowIndex++;
       }
       return rowIndex;
+    }
+
+    /// <summary>
+    /// A Python bool gives 1 or 0; any other number is parsed with the invariant culture.
+    /// </summary>
+    private double ToDouble(dynamic item)
+    {
+      return IsPythonBool(item) ? (item.ToString() == "True" ? 1.0 : 0.0) : double.Parse(item.ToString(), CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -532,8 +540,7 @@ namespace Valbeza.Controls.InputControls
             // None values are skipped
             break;
           default:
-            var outputValue = output["Value"];
-            val.Add(IsPythonBool(outputValue) ? (outputValue.ToString() == "True" ? 1.0 : 0.0) : double.Parse(outputValue.ToString(), CultureInfo.InvariantCulture));
+            val.Add(ToDouble(output["Value"]));
             break;
         }
       }

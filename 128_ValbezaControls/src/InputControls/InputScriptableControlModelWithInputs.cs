@@ -46,12 +46,6 @@ namespace Valbeza.Controls.InputControls
         #endregion
 
         #region ---[ Const ]---
-        /// <summary>
-        /// Marker of the dimensions in a one-by-two subscript-form result; it is 23 characters
-        /// long.
-        /// </summary>
-        private const string splitRL = "(unboxed 1) (unboxed 2)";
-
         public const string SexpressionTagInputs = "(@ScriptableControl ";
         #endregion
 

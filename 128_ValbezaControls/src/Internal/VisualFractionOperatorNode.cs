@@ -156,7 +156,6 @@ namespace Valbeza.Controls.Internal
         private double DenominatorY()
         {
             VisualMathNode denominator = (VisualMathNode) FirstOperand;
-            double barHeight = _fractionBar.DesiredSize.Height;
             return denominator.DesiredSize.Height + 2 * FractionBarVerticalPad;
         }
 

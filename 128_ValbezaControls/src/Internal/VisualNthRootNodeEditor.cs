@@ -301,13 +301,7 @@ namespace Valbeza.Controls.Internal
         public void SetNodeHighlights(params IVisualMathNode[] nodes)
         {
             //remove all highlighters
-            foreach (var highlighter in _operandHighlighters)
-            {
-                // The highlighters are removed from display and from the list, so only the new
-                // ones stay in it.
-                highlighter.Remove();
-            }
-            _operandHighlighters.Clear();
+            RemoveHighlighters();
 
             //create new highlighters for the specified items
             foreach (var visualMathNode in nodes)
@@ -339,12 +333,7 @@ namespace Valbeza.Controls.Internal
         /// </summary>
         public void RemoveNodeHighlights()
         {
-            // The list is cleared here, like in RemoveHighlighters.
-            foreach (var highlighter in _operandHighlighters)
-            {
-                highlighter.Remove();
-            }
-            _operandHighlighters.Clear();
+            RemoveHighlighters();
         }
 
         public void ShowOperatorHighlight(bool show)
