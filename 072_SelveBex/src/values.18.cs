@@ -1,6 +1,0 @@
-namespace SelveBex
-{
-  public partial class values
-  {
-  }
-}
