@@ -125,7 +125,7 @@ public static object mc_rotate270;
 public static object mc_rotate180;
 /// <summary>
 /// rkadapt113 and mc_rkadapt are two distinct fields. Rkadapt10 and op_Rkadapt earlier in the
-/// list are separate again; mc_Rkadapt2, which takes TOL first, is a method (values.5.cs).
+/// list are separate again; mc_Rkadapt2, which takes TOL first, is a method (values.HelpersAndMenuWrappers.cs).
 /// </summary>
 public static object mc_rkadapt;
 public static object mc_relerror;

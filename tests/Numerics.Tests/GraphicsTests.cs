@@ -9,7 +9,7 @@ namespace Numerics.Tests
     {
         public GraphicsTests() { new RuntimeOptions().SyncToThread(); }
 
-        // A function of two variables as the table hands it on (111's values.5.cs: arity 1, no mapping).
+        // A function of two variables as the table hands it on (111's values.HelpersAndMenuWrappers.cs: arity 1, no mapping).
         static Function Surface(Func<double, double, object> f) =>
             DelegateFunction.make(new F<object, object, object>((s, t) => f(((NumVal)s).Real, ((NumVal)t).Real)), 2);
 

@@ -9,7 +9,7 @@ namespace Numerics.Tests
     {
         public WaveletsTests() { new RuntimeOptions().SyncToThread(); }
 
-        // The slots as 111's function table binds them (values.4.cs: dwt183, idwt160, daublet198, get_detail171).
+        // The slots as 111's function table binds them (values.LibraryBindings.cs: dwt183, idwt160, daublet198, get_detail171).
         static Function dwt => DelegateFunction.make(new F<object, object, object, object, object, object>(Efi.Wavelets.dwt), 5);
         static Function idwt => DelegateFunction.make(new F<object, object, object, object, object, object>(Efi.Wavelets.idwt), 5);
         static Function daublet => DelegateFunction.make(new F<object, object>(Efi.Wavelets.daublet), 1);

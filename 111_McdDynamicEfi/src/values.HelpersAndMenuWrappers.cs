@@ -2,7 +2,7 @@ using Mpl.Run;
 using Lorrevex;
 
 namespace McdDynamicEfi {
-   // Name-only module: its functions live in the DOE library (see values.4.cs).
+   // Name-only module: its functions live in the DOE library (see values.LibraryBindings.cs).
    using ZalveTo = Elveno.Sixsigma;
 
    using static values;
