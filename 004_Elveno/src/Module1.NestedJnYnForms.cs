@@ -5,7 +5,7 @@ internal partial class Module1
 	/// native code built with C++/CLI can hold a pointer to it across garbage collections.
 	/// </summary>
 	[System.Runtime.CompilerServices.FixedAddressValueType]
-	internal static global::d.Progress.State be;
+	internal static global::CrtImplementationDetails.Progress.State be;
 	/// <summary>
 	/// Combines two matrices. The fast path runs only when neither operand has nested elements.
 	/// Otherwise aaw handles the whole operation element by element. The result carries the unit

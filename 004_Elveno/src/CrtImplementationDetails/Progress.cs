@@ -1,4 +1,4 @@
-namespace d
+namespace CrtImplementationDetails
 {
     /// <summary>
     /// Start-up progress of the C++/CLI module (the CRT's own bookkeeping type): the state the

@@ -2,7 +2,7 @@ using System;
 using System.Runtime;
 using System.Security;
 using System.Runtime.CompilerServices;
-using d;
+using CrtImplementationDetails;
 using Mpl;
 using Mpl.Run;
 using Lorrevex;
