@@ -10,10 +10,10 @@ internal partial class Module1
 	internal static int stateValue;
 
 	[FixedAddressValueType()]
-	internal static f.Progress progressA;
+	internal static CrtImplementationDetails.Progress progressA;
 
 	[FixedAddressValueType()]
-	internal static f.Progress progressB;
+	internal static CrtImplementationDetails.Progress progressB;
 
 	[FixedAddressValueType()]
 	internal static int levelValue;
@@ -22,10 +22,10 @@ internal partial class Module1
 	internal static bool flagValue;
 
 	[FixedAddressValueType()]
-	internal static f.Progress progressC;
+	internal static CrtImplementationDetails.Progress progressC;
 
 	[FixedAddressValueType()]
-	internal static f.Progress progressD;
+	internal static CrtImplementationDetails.Progress progressD;
 
 
 	[FixedAddressValueType()]

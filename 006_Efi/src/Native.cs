@@ -9,7 +9,7 @@ internal struct _EXCEPTION_POINTERS
     private long _value;
 }
 
-namespace f
+namespace CrtImplementationDetails
 {
     /// <summary>The CRT's start-up progress of the module (fields of Module1; nothing reads them).</summary>
     internal enum Progress
