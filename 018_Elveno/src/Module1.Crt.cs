@@ -1,6 +1,7 @@
-// The C++ run-time start-up state and helpers of this module that the decompiled Module1.9.cs uses
-// and no file holds. Plain stand-ins: the module's native start-up does not run here (the engine
-// loads the assembly as managed code), so these keep the bookkeeping Module1.9.cs reads and writes.
+// The C++ run-time start-up state and helpers of this module that the decompiled
+// Module1.NestedCellMapsVarianceCrt.cs uses and no file holds. Plain stand-ins: the module's native
+// start-up does not run here (the engine loads the assembly as managed code), so these keep the
+// bookkeeping that file reads and writes.
 internal unsafe partial class Module1
 {
     internal static uint __native_dllmain_reason = uint.MaxValue;

@@ -35,7 +35,7 @@ internal enum __enative_startup_state
     __uninitialized
 }
 
-namespace f
+namespace CrtImplementationDetails
 {
     internal struct Progress
     {

@@ -1093,25 +1093,25 @@ internal partial class Module1 {
     {
         // Raised when a second exception occurs while the first load failure is being handled.
         // Both exceptions are kept on the new one.
-        throw new global::f.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new global::CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
     internal static unsafe void bbl(string errorMessage)
     {
-        throw new global::f.ModuleLoadException(errorMessage);
+        throw new global::CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
     internal static unsafe void bbl( string errorMessage
                                    , global::System.Exception innerException
                                    )
     {
-        throw new global::f.ModuleLoadException(errorMessage, innerException);
+        throw new global::CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
     internal static unsafe void bbm(global::System.EventHandler handler)
     {
         // bcn is registered through this method, so this is how the unload event reaches it.
-        global::f.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        global::CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     [global::System.Security.SecuritySafeCritical]
@@ -1157,26 +1157,26 @@ internal partial class Module1 {
 
     internal static unsafe void bbz()
     {
-        ProgressState1 = (global::f.Progress.State)0;
+        ProgressState1 = (global::CrtImplementationDetails.Progress.State)0;
     }
 
     internal static unsafe void bca()
     {
-        ProgressState3 = (global::f.Progress.State)0;
+        ProgressState3 = (global::CrtImplementationDetails.Progress.State)0;
     }
 
     internal static unsafe void bcb()
     {
-        ProgressState4 = (global::f.Progress.State)0;
+        ProgressState4 = (global::CrtImplementationDetails.Progress.State)0;
     }
 
     internal static unsafe void bcc()
     {
-        ProgressState2 = (global::f.Progress.State)0;
+        ProgressState2 = (global::CrtImplementationDetails.Progress.State)0;
     }
 
     [global::System.Security.SecurityCritical]
-    internal static unsafe void bce(global::f.LanguageSupport* languageSupport)
+    internal static unsafe void bce(global::CrtImplementationDetails.LanguageSupport* languageSupport)
     {
         // The failure message is registered before bbv runs, so an error raised during that step
         // is reported with this text.
@@ -1186,7 +1186,7 @@ internal partial class Module1 {
 
     [global::System.Diagnostics.DebuggerStepThrough]
     [global::System.Security.SecurityCritical]
-    internal static unsafe void bci(global::f.LanguageSupport* languageSupport)
+    internal static unsafe void bci(global::CrtImplementationDetails.LanguageSupport* languageSupport)
     {
         // The failure message is registered before bcn is added as an unload handler, so a failure
         // while registering is reported with this text.

@@ -12,19 +12,19 @@ internal partial class Module1
 	/// code can hold pointers to them across garbage collections.
 	/// </summary>
 	[FixedAddressValueType]
-	internal static f.Progress.State ProgressState1;
+	internal static CrtImplementationDetails.Progress.State ProgressState1;
 	[FixedAddressValueType]
 	internal static bool ProgressFlag;
 	[FixedAddressValueType]
-	internal static f.Progress.State ProgressState2;
+	internal static CrtImplementationDetails.Progress.State ProgressState2;
 	[FixedAddressValueType]
-	internal static f.Progress.State ProgressState3;
+	internal static CrtImplementationDetails.Progress.State ProgressState3;
 	[FixedAddressValueType]
 	internal static int ProgressCount1;
 	[FixedAddressValueType]
 	internal static int ProgressCount2;
 	[FixedAddressValueType]
-	internal static f.Progress.State ProgressState4;
+	internal static CrtImplementationDetails.Progress.State ProgressState4;
 	/// <summary>
 	/// These three fields track the per-domain exit callback list run at domain shutdown; its size
 	/// and its begin and end pointers must stay consistent with each other.
