@@ -11,7 +11,7 @@ internal enum __scrt_native_startup_state
     initialized
 }
 
-namespace e
+namespace CrtImplementationDetails
 {
     /// <summary>A type of this module, to find the module's handle.</summary>
     internal class ThisModule
@@ -54,7 +54,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Runs the module's initialisers and registers the unload events.</summary>
-    internal static void op(e.LanguageSupport* support)
+    internal static void op(CrtImplementationDetails.LanguageSupport* support)
     {
         RegisterUnloadEvents(support);
         initialized = 1;

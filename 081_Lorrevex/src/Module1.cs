@@ -25,10 +25,10 @@ internal unsafe partial class Module1
     internal static int unloading;
 
     [FixedAddressValueType]
-    internal static e.Progress stage1Progress;
+    internal static CrtImplementationDetails.Progress stage1Progress;
 
     [FixedAddressValueType]
-    internal static e.Progress stage2Progress;
+    internal static CrtImplementationDetails.Progress stage2Progress;
 
     [FixedAddressValueType]
     internal static int initialized;
@@ -37,10 +37,10 @@ internal unsafe partial class Module1
     internal static bool domainFlag;
 
     [FixedAddressValueType]
-    internal static e.Progress stage3Progress;
+    internal static CrtImplementationDetails.Progress stage3Progress;
 
     [FixedAddressValueType]
-    internal static e.Progress stage4Progress;
+    internal static CrtImplementationDetails.Progress stage4Progress;
 
     [FixedAddressValueType]
     internal static unsafe delegate*<void>* __onexitend_app_domain;
@@ -1043,22 +1043,22 @@ internal unsafe partial class Module1
 
     internal static void ThrowNestedLoadException(Exception innerException, Exception nestedException)
     {
-        throw new e.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
     internal static void ThrowLoadException(string errorMessage)
     {
-        throw new e.ModuleLoadException(errorMessage);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
     internal static void ThrowLoadException(string errorMessage, Exception innerException)
     {
-        throw new e.ModuleLoadException(errorMessage, innerException);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
     internal static void RegisterUnloadHandler(EventHandler handler)
     {
-        e.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     /// <summary>
@@ -1116,26 +1116,26 @@ internal unsafe partial class Module1
 
     internal static void ResetStage3Progress()
     {
-        stage3Progress = e.Progress.NotStarted;
+        stage3Progress = CrtImplementationDetails.Progress.NotStarted;
     }
 
     internal static void ResetStage1Progress()
     {
-        stage1Progress = e.Progress.NotStarted;
+        stage1Progress = CrtImplementationDetails.Progress.NotStarted;
     }
 
     internal static void ResetStage4Progress()
     {
-        stage4Progress = e.Progress.NotStarted;
+        stage4Progress = CrtImplementationDetails.Progress.NotStarted;
     }
 
     internal static void ResetStage2Progress()
     {
-        stage2Progress = e.Progress.NotStarted;
+        stage2Progress = CrtImplementationDetails.Progress.NotStarted;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe void InitializeDefaultDomain(e.LanguageSupport* support)
+    internal static unsafe void InitializeDefaultDomain(CrtImplementationDetails.LanguageSupport* support)
     {
         SetMessage((bq*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         oa();
@@ -1143,7 +1143,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void RegisterUnloadEvents(e.LanguageSupport* support)
+    internal static unsafe void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* support)
     {
         SetMessage((bq*)support, "The C++ module failed to load during registration for the unload events.\n");
         RegisterUnloadHandler(new EventHandler(DomainUnload));
@@ -1198,7 +1198,7 @@ internal unsafe partial class Module1
     [DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityCritical]
-    internal static unsafe void Cleanup(e.LanguageSupport* support, Exception innerException)
+    internal static unsafe void Cleanup(CrtImplementationDetails.LanguageSupport* support, Exception innerException)
     {
         // An exception during cleanup is reported together with the original load failure, so
         // neither one is lost.
@@ -1218,14 +1218,14 @@ internal unsafe partial class Module1
     }
 
     [SecurityCritical]
-    internal static unsafe e.LanguageSupport* ConstructLanguageSupport(e.LanguageSupport* support)
+    internal static unsafe CrtImplementationDetails.LanguageSupport* ConstructLanguageSupport(CrtImplementationDetails.LanguageSupport* support)
     {
         AllocateMessage((bq*)support);
         return support;
     }
 
     [SecurityCritical]
-    internal static unsafe void DestroyLanguageSupport(e.LanguageSupport* support)
+    internal static unsafe void DestroyLanguageSupport(CrtImplementationDetails.LanguageSupport* support)
     {
         FreeMessage((bq*)support);
     }
@@ -1238,7 +1238,7 @@ internal unsafe partial class Module1
     [DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityCritical]
-    internal static unsafe void InitializeLanguageSupport(e.LanguageSupport* support)
+    internal static unsafe void InitializeLanguageSupport(CrtImplementationDetails.LanguageSupport* support)
     {
         bool counted = false;
         RuntimeHelpers.PrepareConstrainedRegions();
@@ -1481,7 +1481,7 @@ internal unsafe partial class Module1
     [DebuggerStepThrough]
     internal static ModuleHandle GetThisModuleHandle()
     {
-        return typeof(e.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     /// <summary>

@@ -77,7 +77,7 @@ namespace std
     internal struct bm { private byte _value; }
 }
 
-namespace e
+namespace CrtImplementationDetails
 {
     /// <summary>The CRT's start-up progress of the module (fields of Module1).</summary>
     internal enum Progress

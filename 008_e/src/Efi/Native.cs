@@ -237,7 +237,7 @@ internal struct NativeValue8
     private long _value;
 }
 
-namespace e
+namespace CrtImplementationDetails
 {
     [StructLayout(LayoutKind.Sequential, Size=8), NativeCppClass]
     internal struct LanguageSupport
