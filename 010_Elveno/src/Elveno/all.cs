@@ -273,7 +273,7 @@ internal class EvsaToLoader
         }
     }
 }
-namespace b {
+namespace CrtImplementationDetails {
     /// <summary>
     /// This is a stack of handlers that run when the AppDomain unloads or the process exits.
     /// Because it is a stack, enumeration runs them in reverse order of registration.
