@@ -17,10 +17,10 @@ internal unsafe partial class Module1
     internal static int shutdownStarted;
 
     [FixedAddressValueType]
-    internal static i.Progress initProgress;
+    internal static CrtImplementationDetails.Progress initProgress;
 
     [FixedAddressValueType]
-    internal static i.Progress termProgress;
+    internal static CrtImplementationDetails.Progress termProgress;
 
     [FixedAddressValueType]
     internal static int moduleLoaded;
@@ -29,10 +29,10 @@ internal unsafe partial class Module1
     internal static bool isUnloading;
 
     [FixedAddressValueType]
-    internal static i.Progress loadProgress;
+    internal static CrtImplementationDetails.Progress loadProgress;
 
     [FixedAddressValueType]
-    internal static i.Progress unloadProgress;
+    internal static CrtImplementationDetails.Progress unloadProgress;
 
     [FixedAddressValueType]
     internal static delegate*<void>* __onexitend_app_domain;
@@ -1644,17 +1644,17 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void ThrowNestedLoadFailure(Exception innerException, Exception nestedException)
     {
-        throw new i.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
     internal static void ThrowModuleLoadFailure(string errorMessage)
     {
-        throw new i.ModuleLoadException(errorMessage);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
     internal static void ThrowModuleLoadFailureWithInner(string errorMessage, Exception innerException)
     {
-        throw new i.ModuleLoadException(errorMessage, innerException);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
     /// <summary>
@@ -1662,7 +1662,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void AddUnloadHandler(EventHandler handler)
     {
-        i.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -1724,26 +1724,26 @@ internal unsafe partial class Module1
 
     internal static void ResetLoadProgress()
     {
-        loadProgress = i.Progress.NotStarted;
+        loadProgress = CrtImplementationDetails.Progress.NotStarted;
     }
 
     internal static void ResetInitProgress()
     {
-        initProgress = i.Progress.NotStarted;
+        initProgress = CrtImplementationDetails.Progress.NotStarted;
     }
 
     internal static void ResetUnloadProgress()
     {
-        unloadProgress = i.Progress.NotStarted;
+        unloadProgress = CrtImplementationDetails.Progress.NotStarted;
     }
 
     internal static void ResetTermProgress()
     {
-        termProgress = i.Progress.NotStarted;
+        termProgress = CrtImplementationDetails.Progress.NotStarted;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe void FailDefaultAppDomainInit(i.LanguageSupport *a)
+    internal static unsafe void FailDefaultAppDomainInit(CrtImplementationDetails.LanguageSupport *a)
     {
         // The message is set before akw runs, so if akw fails the error that surfaces carries this
         // text.
@@ -1753,7 +1753,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void FailUnloadRegistration(i.LanguageSupport *a)
+    internal static unsafe void FailUnloadRegistration(CrtImplementationDetails.LanguageSupport *a)
     {
         // The message is set before the handler is registered, so a failure during registration
         // reports this text.
@@ -1811,7 +1811,7 @@ internal unsafe partial class Module1
     [SecurityCritical]
     [DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static unsafe void ReleaseLoadLock(i.LanguageSupport *a, Exception innerException)
+    internal static unsafe void ReleaseLoadLock(CrtImplementationDetails.LanguageSupport *a, Exception innerException)
     {
         // The increment made by LoadNativeModule is undone here. Anything thrown while doing so is
         // wrapped together with the original load failure.
@@ -1835,14 +1835,14 @@ internal unsafe partial class Module1
     }
 
     [SecurityCritical]
-    internal static unsafe i.LanguageSupport *AllocateLoadHandle(i.LanguageSupport *a)
+    internal static unsafe CrtImplementationDetails.LanguageSupport *AllocateLoadHandle(CrtImplementationDetails.LanguageSupport *a)
     {
         AllocateErrorHandle((ie *)a);
         return a;
     }
 
     [SecurityCritical]
-    internal static unsafe void FreeLoadHandle(i.LanguageSupport *a)
+    internal static unsafe void FreeLoadHandle(CrtImplementationDetails.LanguageSupport *a)
     {
         FreeErrorHandle((ie *)a);
     }
@@ -1850,7 +1850,7 @@ internal unsafe partial class Module1
     [DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityCritical]
-    internal static unsafe void LoadNativeModule(i.LanguageSupport *a)
+    internal static unsafe void LoadNativeModule(CrtImplementationDetails.LanguageSupport *a)
     {
         var flag = false;
         RuntimeHelpers.PrepareConstrainedRegions();
@@ -2068,7 +2068,7 @@ internal unsafe partial class Module1
     [DebuggerStepThrough]
     internal static ModuleHandle GetThisModuleHandle()
     {
-        return typeof(i.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     [SecurityCritical]

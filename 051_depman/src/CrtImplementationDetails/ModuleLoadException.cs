@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace i
+namespace CrtImplementationDetails
 {
 	[Serializable()]
 	internal class ModuleLoadException : Exception

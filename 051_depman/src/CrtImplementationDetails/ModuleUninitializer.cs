@@ -5,7 +5,7 @@ using System.Runtime.ConstrainedExecution;
 using System.Security;
 using System.Threading;
 
-namespace i
+namespace CrtImplementationDetails
 {
 	/// <summary>
 	/// Handlers run in reverse of registration order because the stack enumerates from the most
