@@ -276,19 +276,19 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void ThrowNestedLoadError(Exception innerException, Exception nestedException)
     {
-        throw new d.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
     internal static void ThrowLoadError(string errorMessage)
     {
-        throw new d.ModuleLoadException(errorMessage);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
     internal static void ThrowLoadErrorWithCause(string errorMessage, Exception innerException)
     {
-        throw new d.ModuleLoadException(errorMessage, innerException);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
     internal static void RegisterUnloadHandler(EventHandler handler)
     {
-        d.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
     /// <summary>
     /// Native DllMain reasons 0 and 1 mean managed code must not run yet. Every other state allows
@@ -347,33 +347,33 @@ internal unsafe partial class Module1
     }
     internal static void ResetReportedProgress()
     {
-        ReportedProgress = default(d.Progress);
+        ReportedProgress = default(CrtImplementationDetails.Progress);
     }
     internal static void ResetPendingProgress()
     {
-        PendingProgress = default(d.Progress);
+        PendingProgress = default(CrtImplementationDetails.Progress);
     }
     internal static void ResetFinalProgress()
     {
-        FinalProgress = default(d.Progress);
+        FinalProgress = default(CrtImplementationDetails.Progress);
     }
     internal static void ResetCurrentProgress()
     {
-        CurrentProgress = default(d.Progress);
+        CurrentProgress = default(CrtImplementationDetails.Progress);
     }
     /// <summary>
     /// The error message is set before the step, so if fg throws, the load error reports this
     /// stage.
     /// </summary>
     [SecuritySafeCriticalAttribute]
-    internal static void InitializeDefaultAppDomain(d.LanguageSupport* context)
+    internal static void InitializeDefaultAppDomain(CrtImplementationDetails.LanguageSupport* context)
     {
         SetErrorMessage((RuntimeHandle*)context, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         fg();
     }
     [DebuggerStepThroughAttribute]
     [SecurityCriticalAttribute]
-    internal static void RegisterUnloadEvents(d.LanguageSupport* context)
+    internal static void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* context)
     {
         SetErrorMessage((RuntimeHandle*)context, "The C++ module failed to load during registration for the unload events.\n");
         RegisterUnloadHandler(new EventHandler(OnProcessExit));
@@ -422,7 +422,7 @@ internal unsafe partial class Module1
     [DebuggerStepThroughAttribute]
     [SecurityCriticalAttribute]
     [ReliabilityContractAttribute(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static void CleanupOnFailure(d.LanguageSupport* context, Exception innerException)
+    internal static void CleanupOnFailure(CrtImplementationDetails.LanguageSupport* context, Exception innerException)
     {
         try
         {
@@ -443,13 +443,13 @@ internal unsafe partial class Module1
         }
     }
     [SecurityCriticalAttribute]
-    internal static d.LanguageSupport* AllocRuntimeHandle(d.LanguageSupport* context)
+    internal static CrtImplementationDetails.LanguageSupport* AllocRuntimeHandle(CrtImplementationDetails.LanguageSupport* context)
     {
         AllocErrorHandle((RuntimeHandle*)context);
         return context;
     }
     [SecurityCriticalAttribute]
-    internal static void FreeRuntimeHandle(d.LanguageSupport* context)
+    internal static void FreeRuntimeHandle(CrtImplementationDetails.LanguageSupport* context)
     {
         FreeErrorHandle((RuntimeHandle*)context);
     }
@@ -460,7 +460,7 @@ internal unsafe partial class Module1
     [ReliabilityContractAttribute(Consistency.WillNotCorruptState, Cer.Success)]
     [DebuggerStepThroughAttribute]
     [SecurityCriticalAttribute]
-    internal static void LoadModule(d.LanguageSupport* context)
+    internal static void LoadModule(CrtImplementationDetails.LanguageSupport* context)
     {
         bool registered = false;
         RuntimeHelpers.PrepareConstrainedRegions();
@@ -695,7 +695,7 @@ internal unsafe partial class Module1
     [DebuggerStepThroughAttribute]
     internal static ModuleHandle GetThisModuleHandle()
     {
-        return typeof(d.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
     /// <summary>
     /// The argument is a metadata token carried in a pointer-typed value, not an address. It is
@@ -716,17 +716,17 @@ internal unsafe partial class Module1
     [FixedAddressValueType]
     internal static int ShutdownFlag = 0;
     [FixedAddressValueType]
-    internal static d.Progress PendingProgress;
+    internal static CrtImplementationDetails.Progress PendingProgress;
     [FixedAddressValueType]
-    internal static d.Progress CurrentProgress;
+    internal static CrtImplementationDetails.Progress CurrentProgress;
     [FixedAddressValueType]
     internal static int InitState = 0;
     [FixedAddressValueType]
     internal static bool IsShuttingDown = false;
     [FixedAddressValueType]
-    internal static d.Progress ReportedProgress;
+    internal static CrtImplementationDetails.Progress ReportedProgress;
     [FixedAddressValueType]
-    internal static d.Progress FinalProgress;
+    internal static CrtImplementationDetails.Progress FinalProgress;
     [FixedAddressValueType]
     internal static unsafe delegate*<void>* __onexitend_app_domain = null;
     /// <summary>

@@ -18,19 +18,19 @@ using Mpl.Run;
 
 internal partial class Module1 {
     [FixedAddressValueType]
-    internal static d.Progress InitProgressA;
+    internal static CrtImplementationDetails.Progress InitProgressA;
     [FixedAddressValueType]
     internal static int UnloadGuard;
     [FixedAddressValueType]
-    internal static d.Progress InitProgressB;
+    internal static CrtImplementationDetails.Progress InitProgressB;
     [FixedAddressValueType]
     internal static int UnloadRequested;
     [FixedAddressValueType]
-    internal static d.Progress InitProgressC;
+    internal static CrtImplementationDetails.Progress InitProgressC;
     [FixedAddressValueType]
     internal static bool StartupFlag;
     [FixedAddressValueType]
-    internal static d.Progress InitProgressD;
+    internal static CrtImplementationDetails.Progress InitProgressD;
 
     [FixedAddressValueType]
     internal static unsafe delegate*<void>* __onexitend_app_domain;
@@ -1477,7 +1477,7 @@ internal partial class Module1 {
 
     internal static void ThrowNestedLoadException(Exception innerException, Exception nestedException)
     {
-        throw new d.ModuleLoadExceptionHandlerException(
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException(
             "A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n",
             innerException,
             nestedException);
@@ -1485,18 +1485,18 @@ internal partial class Module1 {
 
     internal static void ThrowModuleLoadException(string errorMessage)
     {
-        throw new d.ModuleLoadException(errorMessage);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
     internal static void ThrowModuleLoadExceptionWithInner(string errorMessage, Exception innerException)
     {
-        throw new d.ModuleLoadException(errorMessage, innerException);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
 
     internal static void RegisterUnloadHandler(EventHandler handler)
     {
-        d.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     [SecuritySafeCritical]
@@ -1586,30 +1586,30 @@ internal partial class Module1 {
 
     internal static void ResetProgressD()
     {
-        InitProgressD = d.Progress.NotStarted;
+        InitProgressD = CrtImplementationDetails.Progress.NotStarted;
     }
 
 
     internal static void ResetProgressC()
     {
-        InitProgressC = d.Progress.NotStarted;
+        InitProgressC = CrtImplementationDetails.Progress.NotStarted;
     }
 
 
     internal static void ResetProgressA()
     {
-        InitProgressA = d.Progress.NotStarted;
+        InitProgressA = CrtImplementationDetails.Progress.NotStarted;
     }
 
 
     internal static void ResetProgressB()
     {
-        InitProgressB = d.Progress.NotStarted;
+        InitProgressB = CrtImplementationDetails.Progress.NotStarted;
     }
 
 
     [SecuritySafeCritical]
-    internal static unsafe void ThrowDefaultDomainLoadFailure(d.LanguageSupport* support)
+    internal static unsafe void ThrowDefaultDomainLoadFailure(CrtImplementationDetails.LanguageSupport* support)
     {
         SetLoadErrorMessage((dd*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         vc();
@@ -1618,7 +1618,7 @@ internal partial class Module1 {
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void RegisterUnloadEvents(d.LanguageSupport* support)
+    internal static unsafe void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* support)
     {
         SetLoadErrorMessage((dd*)support, "The C++ module failed to load during registration for the unload events.\n");
         RegisterUnloadHandler(new EventHandler(OnAppDomainUnload));
@@ -1675,7 +1675,7 @@ internal partial class Module1 {
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void ReleaseUnloadLockAndRethrow(d.LanguageSupport* support, Exception innerException)
+    internal static unsafe void ReleaseUnloadLockAndRethrow(CrtImplementationDetails.LanguageSupport* support, Exception innerException)
     {
         try
         {
@@ -1697,7 +1697,7 @@ internal partial class Module1 {
     }
 
     [SecurityCritical]
-    internal static unsafe d.LanguageSupport* CreateLanguageSupportHandle(d.LanguageSupport* support)
+    internal static unsafe CrtImplementationDetails.LanguageSupport* CreateLanguageSupportHandle(CrtImplementationDetails.LanguageSupport* support)
     {
         CreateErrorHandle((dd*)support);
         return support;
@@ -1705,7 +1705,7 @@ internal partial class Module1 {
 
 
     [SecurityCritical]
-    internal static unsafe void FreeLanguageSupportHandle(d.LanguageSupport* support)
+    internal static unsafe void FreeLanguageSupportHandle(CrtImplementationDetails.LanguageSupport* support)
     {
         FreeErrorHandle((dd*)support);
         return;
@@ -1714,7 +1714,7 @@ internal partial class Module1 {
     [SecurityCritical]
     [DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static unsafe void LoadModuleWithGuard(d.LanguageSupport* support)
+    internal static unsafe void LoadModuleWithGuard(CrtImplementationDetails.LanguageSupport* support)
     {
         // counted is set inside a finally block of a constrained region, so the increment of om
         // and the flag cannot be torn apart by an asynchronous exception.
@@ -2074,7 +2074,7 @@ internal partial class Module1 {
     [DebuggerStepThrough]
     internal static System.ModuleHandle GetThisModuleHandle()
     {
-        return typeof(d.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     [DebuggerStepThrough]

@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ConstrainedExecution;
 using System.Security;
 using System.Security.Permissions;
-using g;
+using CrtImplementationDetails;
 using mplrun;
 using mplrun.core;
 using mplrun.desynex;

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace g
+namespace CrtImplementationDetails
 {
 	[Serializable]
 	internal class ModuleLoadException : Exception

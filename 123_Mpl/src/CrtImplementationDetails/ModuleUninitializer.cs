@@ -6,7 +6,7 @@ using System;
 using System.Threading;
 using System.Collections;
 
-namespace b
+namespace CrtImplementationDetails
 {
         /// <summary>
         /// Handlers are kept on a stack, so they run in reverse order of registration: the last one

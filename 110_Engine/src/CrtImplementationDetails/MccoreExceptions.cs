@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using System.Security;
-namespace d
+namespace CrtImplementationDetails
 {
     [Serializable]
 	internal class ModuleLoadException : System.Exception {

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Security;
 using System.Threading;
-namespace d {
+namespace CrtImplementationDetails {
 	/// <summary>
 	/// Stack of cleanup handlers run when the application domain unloads or the process exits.
 	/// </summary>

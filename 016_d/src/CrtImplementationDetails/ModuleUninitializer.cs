@@ -1,4 +1,4 @@
-namespace d
+namespace CrtImplementationDetails
 {
     using System;
     using System.Collections;

@@ -5,7 +5,7 @@ using System.Runtime.ConstrainedExecution;
 using System.Security;
 using System.Threading;
 
-namespace g
+namespace CrtImplementationDetails
 {
 	/// <summary>
 	/// Stack of cleanup handlers, all run under one lock when the domain unloads or the process
