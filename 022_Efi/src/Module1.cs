@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ConstrainedExecution;
 using System.Threading;
 using std;
-using e;
+using CrtImplementationDetails;
 using fpu;
 using Lorrevex;
 using Mpl.Run;

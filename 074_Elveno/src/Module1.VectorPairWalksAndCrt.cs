@@ -1246,7 +1246,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void bdu(Exception innerException, Exception nestedException)
     {
-        throw new f.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
     /// <summary>
@@ -1254,12 +1254,12 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void bdv(string errorMessage)
     {
-        throw new f.ModuleLoadException(errorMessage);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
     internal static void bdv(string errorMessage, Exception innerException)
     {
-        throw new f.ModuleLoadException(errorMessage, innerException);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
     /// <summary>
@@ -1267,7 +1267,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void bdw(EventHandler handler)
     {
-        f.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     /// <summary>
@@ -1376,7 +1376,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static void beo(f.LanguageSupport* support)
+    internal static void beo(CrtImplementationDetails.LanguageSupport* support)
     {
         // bfd receives this stage's message before bef runs.
         Module1.bfd((ah*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
@@ -1385,7 +1385,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static void bes(f.LanguageSupport* support)
+    internal static void bes(CrtImplementationDetails.LanguageSupport* support)
     {
         // Same pattern as beo, then bex is registered to run on module unload.
         Module1.bfd((ah*)support, "The C++ module failed to load during registration for the unload events.\n");
@@ -1450,7 +1450,7 @@ internal unsafe partial class Module1
     [System.Diagnostics.DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityCritical]
-    internal static void bey(f.LanguageSupport* support, Exception innerException)
+    internal static void bey(CrtImplementationDetails.LanguageSupport* support, Exception innerException)
     {
         try
         {
@@ -1480,7 +1480,7 @@ internal unsafe partial class Module1
     /// Hands support to bff and returns the same pointer unchanged.
     /// </summary>
     [SecurityCritical]
-    internal static f.LanguageSupport* bez(f.LanguageSupport* support)
+    internal static CrtImplementationDetails.LanguageSupport* bez(CrtImplementationDetails.LanguageSupport* support)
     {
         Module1.bff((ah*)support);
         return support;

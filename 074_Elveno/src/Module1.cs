@@ -10,25 +10,25 @@ using Mpl.Run;
 internal partial class Module1
 {
     [FixedAddressValueType]
-    internal static f.Progress eg;
+    internal static CrtImplementationDetails.Progress eg;
 
     [FixedAddressValueType]
     internal static int ei;
 
     [FixedAddressValueType]
-    internal static f.Progress ej;
+    internal static CrtImplementationDetails.Progress ej;
 
     [FixedAddressValueType]
     internal static int eo;
 
     [FixedAddressValueType]
-    internal static f.Progress ep;
+    internal static CrtImplementationDetails.Progress ep;
 
     [FixedAddressValueType]
     internal static bool er;
 
     [FixedAddressValueType]
-    internal static f.Progress es;
+    internal static CrtImplementationDetails.Progress es;
 
     [FixedAddressValueType]
     internal unsafe static delegate*<void>* __onexitend_app_domain;

@@ -21,28 +21,28 @@ internal partial class Module1
 	internal static int uninitializedFlag;
 
 	[FixedAddressValueType]
-	internal static e.Progress.State firstInitState;
+	internal static CrtImplementationDetails.Progress.State firstInitState;
 
 	[FixedAddressValueType]
 	internal static bool initializationStarted;
 
 	[FixedAddressValueType]
-	internal static e.Progress.State secondInitState;
+	internal static CrtImplementationDetails.Progress.State secondInitState;
 
 	[FixedAddressValueType]
 	internal static int initializedFlag;
 
 	[FixedAddressValueType]
-	internal static e.Progress.State thirdInitState;
+	internal static CrtImplementationDetails.Progress.State thirdInitState;
 
 	[FixedAddressValueType]
-	internal static e.Progress.State fourthInitState;
+	internal static CrtImplementationDetails.Progress.State fourthInitState;
 
 	[FixedAddressValueType]
 	internal static uint __exit_list_size_app_domain;
 
 	[FixedAddressValueType]
-	internal static e.j exitHandle;
+	internal static CrtImplementationDetails.j exitHandle;
 
 	[FixedAddressValueType]
 	internal unsafe static delegate*<void>* __onexitbegin_app_domain;
@@ -198,32 +198,32 @@ internal partial class Module1
 
 	internal static void ResetThirdInitState()
 	{
-		thirdInitState = e.Progress.State.Uninitialized;
+		thirdInitState = CrtImplementationDetails.Progress.State.Uninitialized;
 	}
 
 	internal static void ResetSecondInitState()
 	{
-		secondInitState = e.Progress.State.Uninitialized;
+		secondInitState = CrtImplementationDetails.Progress.State.Uninitialized;
 	}
 
 	internal static void ResetFourthInitState()
 	{
-		fourthInitState = e.Progress.State.Uninitialized;
+		fourthInitState = CrtImplementationDetails.Progress.State.Uninitialized;
 	}
 
 	internal static void ResetFirstInitState()
 	{
-		firstInitState = e.Progress.State.Uninitialized;
+		firstInitState = CrtImplementationDetails.Progress.State.Uninitialized;
 	}
 
-	internal unsafe static void InitializeDefaultDomain(e.LanguageSupport* support)
+	internal unsafe static void InitializeDefaultDomain(CrtImplementationDetails.LanguageSupport* support)
 	{
 		SetMessage((f*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
 		dw();
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void InitializeUnloadHandler(e.LanguageSupport* support)
+	internal unsafe static void InitializeUnloadHandler(CrtImplementationDetails.LanguageSupport* support)
 	{
 		SetMessage((f*)support, "The C++ module failed to load during registration for the unload events.\n");
 		AddUnloadHandler(OnDomainUnload);
@@ -270,7 +270,7 @@ internal partial class Module1
 
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[DebuggerStepThrough]
-	internal unsafe static void Cleanup(e.LanguageSupport* support, Exception innerException)
+	internal unsafe static void Cleanup(CrtImplementationDetails.LanguageSupport* support, Exception innerException)
 	{
 		try
 		{
@@ -291,7 +291,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-	internal unsafe static void Initialize(e.LanguageSupport* support)
+	internal unsafe static void Initialize(CrtImplementationDetails.LanguageSupport* support)
 	{
 		bool counted = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
@@ -323,13 +323,13 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static e.LanguageSupport* Construct(e.LanguageSupport* support)
+	internal unsafe static CrtImplementationDetails.LanguageSupport* Construct(CrtImplementationDetails.LanguageSupport* support)
 	{
 		AllocHandle((f*)support);
 		return support;
 	}
 
-	internal unsafe static void Destruct(e.LanguageSupport* support)
+	internal unsafe static void Destruct(CrtImplementationDetails.LanguageSupport* support)
 	{
 		FreeHandle((f*)support);
 	}
@@ -420,7 +420,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static ValueType GetHandleValue(e.j* slot)
+	internal unsafe static ValueType GetHandleValue(CrtImplementationDetails.j* slot)
 	{
 		// A zero slot means no handle, so it returns null instead of a GCHandle.
 		uint value = (uint)(*(int*)slot);
@@ -435,7 +435,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal static ModuleHandle GetThisModuleHandle()
 	{
-		return typeof(e.ThisModule).Module.ModuleHandle;
+		return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
 	}
 
 	[DebuggerStepThrough]

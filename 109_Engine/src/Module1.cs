@@ -19,19 +19,19 @@ using Mpl.Run;
 internal unsafe static partial class Module1
 {
     [FixedAddressValueType]
-    internal static d.Progress.State initializedVtables;
+    internal static CrtImplementationDetails.Progress.State initializedVtables;
     [FixedAddressValueType]
     internal static bool isDefaultDomain;
     [FixedAddressValueType]
-    internal static d.Progress.State initializedNative;
+    internal static CrtImplementationDetails.Progress.State initializedNative;
     [FixedAddressValueType]
-    internal static d.Progress.State initializedPerProcess;
+    internal static CrtImplementationDetails.Progress.State initializedPerProcess;
     [FixedAddressValueType]
     internal static int uninitialized;
     [FixedAddressValueType]
     internal static int initialized;
     [FixedAddressValueType]
-    internal static d.Progress.State initializedPerAppDomain;
+    internal static CrtImplementationDetails.Progress.State initializedPerAppDomain;
     [FixedAddressValueType]
     internal static ulong __exit_list_size_app_domain;
     [FixedAddressValueType]
@@ -1047,28 +1047,28 @@ internal unsafe static partial class Module1
 
     internal static void ThrowModuleLoadExceptionHandlerFailure(Exception innerException, Exception nestedException)
     {
-        throw new d.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
     /// <summary> Helper for throwing a module load exception. </summary>
 
     internal static void ThrowModuleLoadException(string errorMessage)
     {
-        throw new d.ModuleLoadException(errorMessage);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
     /// <summary> Helper for throwing a module load exception with an inner exception. </summary>
 
     internal static void ThrowModuleLoadException(string errorMessage, Exception innerException)
     {
-        throw new d.ModuleLoadException(errorMessage, innerException);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
     /// <summary> Registers the handler for the appropriate event. </summary>
 
     internal static void AddProcessExitCleanup(EventHandler handler)
     {
-        d.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     [SecuritySafeCritical]
@@ -1110,26 +1110,26 @@ internal unsafe static partial class Module1
 
     internal static void ResetInitializedVtables()
     {
-        initializedVtables = d.Progress.State.NotStarted;
+        initializedVtables = CrtImplementationDetails.Progress.State.NotStarted;
     }
 
     internal static void ResetInitializedPerProcess()
     {
-        initializedPerProcess = d.Progress.State.NotStarted;
+        initializedPerProcess = CrtImplementationDetails.Progress.State.NotStarted;
     }
 
     internal static void ResetInitializedPerAppDomain()
     {
-        initializedPerAppDomain = d.Progress.State.NotStarted;
+        initializedPerAppDomain = CrtImplementationDetails.Progress.State.NotStarted;
     }
 
     internal static void ResetInitializedNative()
     {
-        initializedNative = d.Progress.State.NotStarted;
+        initializedNative = CrtImplementationDetails.Progress.State.NotStarted;
     }
 
     [SecurityCritical]
-    internal static void InitializeDefaultAppDomain(d.LanguageSupport* m)
+    internal static void InitializeDefaultAppDomain(CrtImplementationDetails.LanguageSupport* m)
     {
         SetErrorMessage((ek*)m, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         aar();
@@ -1137,7 +1137,7 @@ internal unsafe static partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static void RegisterProcessExitCleanup(d.LanguageSupport* m)
+    internal static void RegisterProcessExitCleanup(CrtImplementationDetails.LanguageSupport* m)
     {
         SetErrorMessage((ek*)m, "The C++ module failed to load during registration for the unload events.\n");
         AddProcessExitCleanup(new EventHandler(ProcessExitUnloadCallback));
@@ -1193,7 +1193,7 @@ internal unsafe static partial class Module1
     [SecurityCritical]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [DebuggerStepThrough]
-    internal static void ResetModuleLoaderOnFailure(d.LanguageSupport* m, Exception innerException)
+    internal static void ResetModuleLoaderOnFailure(CrtImplementationDetails.LanguageSupport* m, Exception innerException)
     {
         try
         {
@@ -1219,14 +1219,14 @@ internal unsafe static partial class Module1
     }
 
     [SecurityCritical]
-    internal static d.LanguageSupport* LoadNativeModuleImpl_ctor(d.LanguageSupport* m)
+    internal static CrtImplementationDetails.LanguageSupport* LoadNativeModuleImpl_ctor(CrtImplementationDetails.LanguageSupport* m)
     {
         AllocateErrorHandle((ek*)m);
         return m;
     }
 
     [SecurityCritical]
-    internal static void LoadNativeModuleImpl_dtor(d.LanguageSupport* m)
+    internal static void LoadNativeModuleImpl_dtor(CrtImplementationDetails.LanguageSupport* m)
     {
         FreeErrorHandle((ek*)m);
     }
@@ -1234,7 +1234,7 @@ internal unsafe static partial class Module1
     [SecurityCritical]
     [DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static void InitializeLanguageSupport(d.LanguageSupport* m)
+    internal static void InitializeLanguageSupport(CrtImplementationDetails.LanguageSupport* m)
     {
         bool incrementedThreadCount = false;
         RuntimeHelpers.PrepareConstrainedRegions();
@@ -1423,7 +1423,7 @@ internal unsafe static partial class Module1
     [DebuggerStepThrough]
     internal static ModuleHandle ThisModuleHandle()
     {
-        return typeof(d.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     [SecurityCritical]

@@ -17,22 +17,22 @@ internal partial class Module1
 	internal static int unloadHandled;
 
 	[FixedAddressValueType]
-	internal static i.Progress.State initStateA;
+	internal static CrtImplementationDetails.Progress.State initStateA;
 
 	[FixedAddressValueType]
 	internal static bool moduleEntered;
 
 	[FixedAddressValueType]
-	internal static i.Progress.State initStateB;
+	internal static CrtImplementationDetails.Progress.State initStateB;
 
 	[FixedAddressValueType]
 	internal static int domainInitialized;
 
 	[FixedAddressValueType]
-	internal static i.Progress.State initStateC;
+	internal static CrtImplementationDetails.Progress.State initStateC;
 
 	[FixedAddressValueType]
-	internal static i.Progress.State initStateD;
+	internal static CrtImplementationDetails.Progress.State initStateD;
 
 	[FixedAddressValueType]
 	internal static uint __exit_list_size_app_domain;
@@ -300,32 +300,32 @@ internal partial class Module1
 
 	internal static void ResetInitStateC()
 	{
-		initStateC = default(i.Progress.State);
+		initStateC = default(CrtImplementationDetails.Progress.State);
 	}
 
 	internal static void ResetInitStateB()
 	{
-		initStateB = default(i.Progress.State);
+		initStateB = default(CrtImplementationDetails.Progress.State);
 	}
 
 	internal static void ResetInitStateD()
 	{
-		initStateD = default(i.Progress.State);
+		initStateD = default(CrtImplementationDetails.Progress.State);
 	}
 
 	internal static void ResetInitStateA()
 	{
-		initStateA = default(i.Progress.State);
+		initStateA = default(CrtImplementationDetails.Progress.State);
 	}
 
-	internal unsafe static void InitializeDefaultDomain(i.LanguageSupport* a)
+	internal unsafe static void InitializeDefaultDomain(CrtImplementationDetails.LanguageSupport* a)
 	{
 		SetMessage((j*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
 		ix();
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void RegisterUnloadEvents(i.LanguageSupport* a)
+	internal unsafe static void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* a)
 	{
 		SetMessage((j*)a, "The C++ module failed to load during registration for the unload events.\n");
 		AddDomainUnload(OnDomainUnload);
@@ -377,7 +377,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-	internal unsafe static void CleanupAfterFailure(i.LanguageSupport* a, Exception innerException)
+	internal unsafe static void CleanupAfterFailure(CrtImplementationDetails.LanguageSupport* a, Exception innerException)
 	{
 		// Any exception thrown during cleanup is combined with the original failure rather than
 		// replacing it.
@@ -402,7 +402,7 @@ internal partial class Module1
 
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[DebuggerStepThrough]
-	internal unsafe static void LoadModule(i.LanguageSupport* a)
+	internal unsafe static void LoadModule(CrtImplementationDetails.LanguageSupport* a)
 	{
 		// The counter is raised inside an empty try's finally block so it cannot be interrupted by
 		// an asynchronous abort. The flag records that it was raised, so cleanup after a failure
@@ -443,13 +443,13 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static i.LanguageSupport* ConstructLanguageSupport(i.LanguageSupport* a)
+	internal unsafe static CrtImplementationDetails.LanguageSupport* ConstructLanguageSupport(CrtImplementationDetails.LanguageSupport* a)
 	{
 		AllocMessageHandle((j*)a);
 		return a;
 	}
 
-	internal unsafe static void DestroyLanguageSupport(i.LanguageSupport* a)
+	internal unsafe static void DestroyLanguageSupport(CrtImplementationDetails.LanguageSupport* a)
 	{
 		FreeMessageHandle((j*)a);
 	}
@@ -541,7 +541,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static ValueType GetHandleValue(i.w* a)
+	internal unsafe static ValueType GetHandleValue(CrtImplementationDetails.w* a)
 	{
 		// A stored value of zero means no handle, so null is returned instead of converting a zero
 		// pointer.
@@ -557,7 +557,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal static ModuleHandle GetThisModuleHandle()
 	{
-		return typeof(i.ThisModule).Module.ModuleHandle;
+		return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
 	}
 
 	[DebuggerStepThrough]
