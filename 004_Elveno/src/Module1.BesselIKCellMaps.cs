@@ -80,7 +80,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 // The helper is chosen from the pair of operand kinds: gl for scalar with scalar,
                 // gn for scalar with matrix, gm for matrix with scalar, and go for matrix with
@@ -121,7 +121,7 @@ internal partial class Module1 {
                         value = go(matrix, vector);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -138,7 +138,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null) {
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
@@ -177,7 +177,7 @@ internal partial class Module1 {
                         value = wd(matrix, vector);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -195,8 +195,8 @@ internal partial class Module1 {
                 object value;
                 // b is indexed with a's row and column counts, so b must be at least as large as a
                 // in both directions.
-                object other = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object other = b.GetAt(row, col);
+                object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null) {
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
@@ -240,7 +240,7 @@ internal partial class Module1 {
                         value = go(matrix, vector);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -256,7 +256,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null) {
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
@@ -288,7 +288,7 @@ internal partial class Module1 {
                         value = gs(matrix, vector);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -304,7 +304,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null) {
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
@@ -340,7 +340,7 @@ internal partial class Module1 {
                         value = wg(matrix, vector);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -356,8 +356,8 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object other = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object other = b.GetAt(row, col);
+                object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null) {
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
@@ -399,7 +399,7 @@ internal partial class Module1 {
                         value = gs(matrix, vector);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -415,7 +415,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = x.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null) {
                     value = gt(number);
@@ -433,7 +433,7 @@ internal partial class Module1 {
                     }
                     value = jr(vector);
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -492,7 +492,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = x.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null) {
                     value = gu(number);
@@ -508,7 +508,7 @@ internal partial class Module1 {
                     }
                     value = js(vector);
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -566,7 +566,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = x.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null) {
                     value = gv(number);
@@ -582,7 +582,7 @@ internal partial class Module1 {
                     }
                     value = jt(vector);
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -640,7 +640,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = x.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null) {
                     value = gw(number);
@@ -656,7 +656,7 @@ internal partial class Module1 {
                     }
                     value = ju(vector);
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -715,7 +715,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null) {
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
@@ -747,7 +747,7 @@ internal partial class Module1 {
                         value = ha(matrix, vector);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -763,7 +763,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null) {
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
@@ -799,7 +799,7 @@ internal partial class Module1 {
                         value = wj(matrix, vector);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -815,8 +815,8 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object other = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object other = b.GetAt(row, col);
+                object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null) {
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
@@ -858,7 +858,7 @@ internal partial class Module1 {
                         value = ha(matrix, vector);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;

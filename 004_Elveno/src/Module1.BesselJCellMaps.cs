@@ -23,7 +23,7 @@ internal partial class Module1 {
                 i = 0;
                 if (0 < nr) {
                     do {
-                        val = x.get___nd4735e3a265e16eee03f5971(i,l);
+                        val = x.GetAt(i,l);
                         nm = val as Lorrevex.NumVal;
                         if (nm != null) {
                             lc = fe(nm);
@@ -43,7 +43,7 @@ internal partial class Module1 {
                             }
                             lc = ih(r);
                         }
-                        y.set___nd4735e3a265e16eee03f5971(i,l,lc);
+                        y.SetAt(i,l,lc);
                         i = i+1;
                     } while (i<nr);
                 }
@@ -160,7 +160,7 @@ internal partial class Module1 {
                 m = 0;
                 if (0 < nr) {
                     do {
-                        nb = x.get___nd4735e3a265e16eee03f5971(m,r);
+                        nb = x.GetAt(m,r);
                         nn = nb as Lorrevex.NumVal;
                         if (nn != null) {
                             rm = y as Lorrevex.NumVal;
@@ -197,7 +197,7 @@ internal partial class Module1 {
                                 cc = fi(ll, mm);
                             }
                         }
-                        z.set___nd4735e3a265e16eee03f5971(m,r,cc);
+                        z.SetAt(m,r,cc);
                         m = m+1;
                     } while (m<nr);
                 }
@@ -230,7 +230,7 @@ internal partial class Module1 {
                 nr = 0;
                 if (0 < pc) {
                     do {
-                        nb = x.get___nd4735e3a265e16eee03f5971(nr,r);
+                        nb = x.GetAt(nr,r);
                         pr = nb as Lorrevex.NumVal;
                         if (pr != null) {
                             rm = y as Lorrevex.NumVal;
@@ -268,7 +268,7 @@ internal partial class Module1 {
                                 cc = vl(ll,mm);
                             }
                         }
-                        z.set___nd4735e3a265e16eee03f5971(nr,r,cc);
+                        z.SetAt(nr,r,cc);
                         nr = nr+1;
                     } while (nr<pc);
                 }
@@ -305,8 +305,8 @@ internal partial class Module1 {
                         // y is indexed with x's row and column counts, and its own size is never
                         // compared with x's. It must therefore have at least as many rows and
                         // columns as x.
-                        tt = y.get___nd4735e3a265e16eee03f5971(r,c);
-                        nb = x.get___nd4735e3a265e16eee03f5971(r,c);
+                        tt = y.GetAt(r,c);
+                        nb = x.GetAt(r,c);
                         kk = nb as Lorrevex.NumVal;
                         if (kk != null) {
                             pp = tt as Lorrevex.NumVal;
@@ -349,7 +349,7 @@ internal partial class Module1 {
                                 cc = fi(ll, rm);
                             }
                         }
-                        z.set___nd4735e3a265e16eee03f5971(r,c,cc);
+                        z.SetAt(r,c,cc);
                         r = r+1;
                     } while (r<nr);
                 }
@@ -382,7 +382,7 @@ internal partial class Module1 {
                 m = 0;
                 if (0 < nr) {
                     do {
-                        nb = x.get___nd4735e3a265e16eee03f5971(m,r);
+                        nb = x.GetAt(m,r);
                         nn = nb as Lorrevex.NumVal;
                         if (nn != null) {
                             rm = y as Lorrevex.NumVal;
@@ -414,7 +414,7 @@ internal partial class Module1 {
                                 cc = fm(ll, mm);
                             }
                         }
-                        z.set___nd4735e3a265e16eee03f5971(m,r,cc);
+                        z.SetAt(m,r,cc);
                         m = m+1;
                     } while (m<nr);
                 }
@@ -445,7 +445,7 @@ internal partial class Module1 {
                 nr = 0;
                 if (0 < pc) {
                     do {
-                        nb = x.get___nd4735e3a265e16eee03f5971(nr,r);
+                        nb = x.GetAt(nr,r);
                         pr = nb as Lorrevex.NumVal;
                         if (pr != null) {
                             rm = y as Lorrevex.NumVal;
@@ -481,7 +481,7 @@ internal partial class Module1 {
                                 cc = vo(ll,mm);
                             }
                         }
-                        z.set___nd4735e3a265e16eee03f5971(nr,r,cc);
+                        z.SetAt(nr,r,cc);
                         nr = nr+1;
                     } while (nr<pc);
                 }
@@ -514,8 +514,8 @@ internal partial class Module1 {
                 r = 0;
                 if (0 < nr) {
                     do {
-                        tt = y.get___nd4735e3a265e16eee03f5971(r,c);
-                        nb = x.get___nd4735e3a265e16eee03f5971(r,c);
+                        tt = y.GetAt(r,c);
+                        nb = x.GetAt(r,c);
                         kk = nb as Lorrevex.NumVal;
                         if (kk != null) {
                             pp = tt as Lorrevex.NumVal;
@@ -555,7 +555,7 @@ internal partial class Module1 {
                                 cc = fm(ll, rm);
                             }
                         }
-                        z.set___nd4735e3a265e16eee03f5971(r,c,cc);
+                        z.SetAt(r,c,cc);
                         r = r+1;
                     } while (r<nr);
                 }
@@ -583,7 +583,7 @@ internal partial class Module1 {
                 i = 0;
                 if (0 < nr) {
                     do {
-                        val = x.get___nd4735e3a265e16eee03f5971(i,l);
+                        val = x.GetAt(i,l);
                         nm = val as Lorrevex.NumVal;
                         if (nm != null) {
                             lc = fn(nm);
@@ -599,7 +599,7 @@ internal partial class Module1 {
                             }
                             lc = iq(r);
                         }
-                        y.set___nd4735e3a265e16eee03f5971(i,l,lc);
+                        y.SetAt(i,l,lc);
                         i = i+1;
                     } while (i<nr);
                 }
@@ -682,7 +682,7 @@ internal partial class Module1 {
                 i = 0;
                 if (0 < nr) {
                     do {
-                        val = x.get___nd4735e3a265e16eee03f5971(i,l);
+                        val = x.GetAt(i,l);
                         nm = val as Lorrevex.NumVal;
                         if (nm != null) {
                             lc = fo(nm);
@@ -698,7 +698,7 @@ internal partial class Module1 {
                             }
                             lc = ir(r);
                         }
-                        y.set___nd4735e3a265e16eee03f5971(i,l,lc);
+                        y.SetAt(i,l,lc);
                         i = i+1;
                     } while (i<nr);
                 }
@@ -780,7 +780,7 @@ internal partial class Module1 {
                 i = 0;
                 if (0 < nr) {
                     do {
-                        val = x.get___nd4735e3a265e16eee03f5971(i,l);
+                        val = x.GetAt(i,l);
                         nm = val as Lorrevex.NumVal;
                         if (nm != null) {
                             lc = fp(nm);
@@ -796,7 +796,7 @@ internal partial class Module1 {
                             }
                             lc = it(r);
                         }
-                        y.set___nd4735e3a265e16eee03f5971(i,l,lc);
+                        y.SetAt(i,l,lc);
                         i = i+1;
                     } while (i<nr);
                 }
@@ -878,7 +878,7 @@ internal partial class Module1 {
                 i = 0;
                 if (0 < nr) {
                     do {
-                        val = x.get___nd4735e3a265e16eee03f5971(i,l);
+                        val = x.GetAt(i,l);
                         nm = val as Lorrevex.NumVal;
                         if (nm != null) {
                             lc = fq(nm);
@@ -894,7 +894,7 @@ internal partial class Module1 {
                             }
                             lc = iu(r);
                         }
-                        y.set___nd4735e3a265e16eee03f5971(i,l,lc);
+                        y.SetAt(i,l,lc);
                         i = i+1;
                     } while (i<nr);
                 }
@@ -981,7 +981,7 @@ internal partial class Module1 {
                 m = 0;
                 if (0 < nr) {
                     do {
-                        nb = x.get___nd4735e3a265e16eee03f5971(m,r);
+                        nb = x.GetAt(m,r);
                         nn = nb as Lorrevex.NumVal;
                         if (nn != null) {
                             rm = y as Lorrevex.NumVal;
@@ -1015,7 +1015,7 @@ internal partial class Module1 {
                                 cc = fu(ll, mm);
                             }
                         }
-                        z.set___nd4735e3a265e16eee03f5971(m,r,cc);
+                        z.SetAt(m,r,cc);
                         m = m+1;
                     } while (m<nr);
                 }
@@ -1046,7 +1046,7 @@ internal partial class Module1 {
                 nr = 0;
                 if (0 < pc) {
                     do {
-                        nb = x.get___nd4735e3a265e16eee03f5971(nr,r);
+                        nb = x.GetAt(nr,r);
                         pr = nb as Lorrevex.NumVal;
                         if (pr != null) {
                             rm = y as Lorrevex.NumVal;
@@ -1084,7 +1084,7 @@ internal partial class Module1 {
                                 cc = vr(ll,mm);
                             }
                         }
-                        z.set___nd4735e3a265e16eee03f5971(nr,r,cc);
+                        z.SetAt(nr,r,cc);
                         nr = nr+1;
                     } while (nr<pc);
                 }

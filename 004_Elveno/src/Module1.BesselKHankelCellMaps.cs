@@ -29,7 +29,7 @@ internal partial class Module1 {
                 if (!(row < rows)) {
                     break;
                 }
-                element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                element = matrix.GetAt(row, col);
                 if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
                     if ((object)(numberOperand = (operand as Lorrevex.NumVal)) != null) {
                         result = hb(elementNumber, numberOperand);
@@ -65,7 +65,7 @@ internal partial class Module1 {
                 }
                 // Every branch that reaches this line has set result, so each cell is written
                 // exactly once.
-                output.set___nd4735e3a265e16eee03f5971(row, col, result);
+                output.SetAt(row, col, result);
                 row = row + 1;
             }
             col = col + 1;
@@ -97,7 +97,7 @@ internal partial class Module1 {
                 if (!(row < rows)) {
                     break;
                 }
-                element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                element = matrix.GetAt(row, col);
                 if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
                     if ((object)(numberOperand = (operand as Lorrevex.NumVal)) != null) {
                         result = wk(elementNumber, numberOperand);
@@ -136,7 +136,7 @@ internal partial class Module1 {
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return output;
                 }
-                output.set___nd4735e3a265e16eee03f5971(row, col, result);
+                output.SetAt(row, col, result);
                 row = row + 1;
             }
             col = col + 1;
@@ -171,8 +171,8 @@ internal partial class Module1 {
                     break;
                 }
                 // The right cell is fetched before the left one; both reads use left's indices.
-                rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-                leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+                rightElement = right.GetAt(row, col);
+                leftElement = left.GetAt(row, col);
                 if ((object)(leftNumber = (leftElement as Lorrevex.NumVal)) != null) {
                     if ((object)(rightNumber = (rightElement as Lorrevex.NumVal)) != null) {
                         result = hb(leftNumber, rightNumber);
@@ -218,7 +218,7 @@ internal partial class Module1 {
                     AppException.Raise("must be a scalar or a vector", 1u);
                     return output;
                 }
-                output.set___nd4735e3a265e16eee03f5971(row, col, result);
+                output.SetAt(row, col, result);
                 row = row + 1;
             }
             col = col + 1;
@@ -248,7 +248,7 @@ internal partial class Module1 {
                 if (!(row < rows)) {
                     break;
                 }
-                element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                element = matrix.GetAt(row, col);
                 if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
                     result = hf(elementNumber);
                 }
@@ -264,7 +264,7 @@ internal partial class Module1 {
                     AppException.Raise("must be a scalar or a vector", 1u);
                     return output;
                 }
-                output.set___nd4735e3a265e16eee03f5971(row, col, result);
+                output.SetAt(row, col, result);
                 row = row + 1;
             }
             col = col + 1;
@@ -368,7 +368,7 @@ internal partial class Module1 {
                 if (!(row < rows)) {
                     break;
                 }
-                element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                element = matrix.GetAt(row, col);
                 if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
                     result = hg(elementNumber);
                 }
@@ -384,7 +384,7 @@ internal partial class Module1 {
                     AppException.Raise("must be a scalar or a vector", 1u);
                     return output;
                 }
-                output.set___nd4735e3a265e16eee03f5971(row, col, result);
+                output.SetAt(row, col, result);
                 row = row + 1;
             }
             col = col + 1;
@@ -480,7 +480,7 @@ internal partial class Module1 {
                 if (!(row < rows)) {
                     break;
                 }
-                element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                element = matrix.GetAt(row, col);
                 if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
                     if ((object)(numberOperand = (operand as Lorrevex.NumVal)) != null) {
                         result = hh(elementNumber, numberOperand);
@@ -510,7 +510,7 @@ internal partial class Module1 {
                     AppException.Raise("must be a scalar or a vector", 1u);
                     return output;
                 }
-                output.set___nd4735e3a265e16eee03f5971(row, col, result);
+                output.SetAt(row, col, result);
                 row = row + 1;
             }
             col = col + 1;
@@ -542,7 +542,7 @@ internal partial class Module1 {
                 if (!(row < rows)) {
                     break;
                 }
-                element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                element = matrix.GetAt(row, col);
                 if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
                     if ((object)(numberOperand = (operand as Lorrevex.NumVal)) != null) {
                         result = wn(elementNumber, numberOperand);
@@ -577,7 +577,7 @@ internal partial class Module1 {
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return output;
                 }
-                output.set___nd4735e3a265e16eee03f5971(row, col, result);
+                output.SetAt(row, col, result);
                 row = row + 1;
             }
             col = col + 1;
@@ -610,8 +610,8 @@ internal partial class Module1 {
                 if (!(row < rows)) {
                     break;
                 }
-                rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-                leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+                rightElement = right.GetAt(row, col);
+                leftElement = left.GetAt(row, col);
                 if ((object)(leftNumber = (leftElement as Lorrevex.NumVal)) != null) {
                     if ((object)(rightNumber = (rightElement as Lorrevex.NumVal)) != null) {
                         result = hh(leftNumber, rightNumber);
@@ -653,7 +653,7 @@ internal partial class Module1 {
                     AppException.Raise("must be a scalar or a vector", 1u);
                     return output;
                 }
-                output.set___nd4735e3a265e16eee03f5971(row, col, result);
+                output.SetAt(row, col, result);
                 row = row + 1;
             }
             col = col + 1;
@@ -686,7 +686,7 @@ internal partial class Module1 {
                 if (!(row < rows)) {
                     break;
                 }
-                element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                element = matrix.GetAt(row, col);
                 if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
                     if ((object)(numberOperand = (operand as Lorrevex.NumVal)) != null) {
                         result = hl(elementNumber, numberOperand);
@@ -716,7 +716,7 @@ internal partial class Module1 {
                     AppException.Raise("must be a scalar or a vector", 1u);
                     return output;
                 }
-                output.set___nd4735e3a265e16eee03f5971(row, col, result);
+                output.SetAt(row, col, result);
                 row = row + 1;
             }
             col = col + 1;
@@ -747,7 +747,7 @@ internal partial class Module1 {
                 if (!(row < rows)) {
                     break;
                 }
-                element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                element = matrix.GetAt(row, col);
                 if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
                     if ((object)(numberOperand = (operand as Lorrevex.NumVal)) != null) {
                         result = wq(elementNumber, numberOperand);
@@ -781,7 +781,7 @@ internal partial class Module1 {
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return output;
                 }
-                output.set___nd4735e3a265e16eee03f5971(row, col, result);
+                output.SetAt(row, col, result);
                 row = row + 1;
             }
             col = col + 1;
@@ -814,8 +814,8 @@ internal partial class Module1 {
                 if (!(row < rows)) {
                     break;
                 }
-                rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-                leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+                rightElement = right.GetAt(row, col);
+                leftElement = left.GetAt(row, col);
                 if ((object)(leftNumber = (leftElement as Lorrevex.NumVal)) != null) {
                     if ((object)(rightNumber = (rightElement as Lorrevex.NumVal)) != null) {
                         result = hl(leftNumber, rightNumber);
@@ -853,7 +853,7 @@ internal partial class Module1 {
                     AppException.Raise("must be a scalar or a vector", 1u);
                     return output;
                 }
-                output.set___nd4735e3a265e16eee03f5971(row, col, result);
+                output.SetAt(row, col, result);
                 row = row + 1;
             }
             col = col + 1;
@@ -886,7 +886,7 @@ internal partial class Module1 {
                 if (!(row < rows)) {
                     break;
                 }
-                element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                element = matrix.GetAt(row, col);
                 if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
                     if ((object)(numberOperand = (operand as Lorrevex.NumVal)) != null) {
                         result = hp(elementNumber, numberOperand);
@@ -916,7 +916,7 @@ internal partial class Module1 {
                     AppException.Raise("must be a scalar or a vector", 1u);
                     return output;
                 }
-                output.set___nd4735e3a265e16eee03f5971(row, col, result);
+                output.SetAt(row, col, result);
                 row = row + 1;
             }
             col = col + 1;
@@ -947,7 +947,7 @@ internal partial class Module1 {
                 if (!(row < rows)) {
                     break;
                 }
-                element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                element = matrix.GetAt(row, col);
                 if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
                     if ((object)(numberOperand = (operand as Lorrevex.NumVal)) != null) {
                         result = wt(elementNumber, numberOperand);
@@ -981,7 +981,7 @@ internal partial class Module1 {
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return output;
                 }
-                output.set___nd4735e3a265e16eee03f5971(row, col, result);
+                output.SetAt(row, col, result);
                 row = row + 1;
             }
             col = col + 1;
@@ -1014,8 +1014,8 @@ internal partial class Module1 {
                 if (!(row < rows)) {
                     break;
                 }
-                rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-                leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+                rightElement = right.GetAt(row, col);
+                leftElement = left.GetAt(row, col);
                 if ((object)(leftNumber = (leftElement as Lorrevex.NumVal)) != null) {
                     if ((object)(rightNumber = (rightElement as Lorrevex.NumVal)) != null) {
                         result = hp(leftNumber, rightNumber);
@@ -1056,7 +1056,7 @@ internal partial class Module1 {
                     AppException.Raise("must be a scalar or a vector", 1u);
                     return output;
                 }
-                output.set___nd4735e3a265e16eee03f5971(row, col, result);
+                output.SetAt(row, col, result);
                 row = row + 1;
             }
             col = col + 1;

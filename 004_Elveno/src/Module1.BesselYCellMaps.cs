@@ -15,8 +15,8 @@ internal partial class Module1 {
             for (int row = 0; row < rows; row++) {
                 // Both cells are fetched before either is type-tested, so a bad cell in b is read
                 // even when the cell in a will be rejected.
-                object second = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object first = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object second = b.GetAt(row, col);
+                object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
                 if ((object)firstNum != null) {
@@ -54,7 +54,7 @@ internal partial class Module1 {
                 }
                 // Each cell receives whatever the selected helper returned, which may be a scalar
                 // or a nested vector.
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -74,7 +74,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object first = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
                 if ((object)firstNum != null) {
@@ -98,7 +98,7 @@ internal partial class Module1 {
                         value = fy(firstMat, secondMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -115,7 +115,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object first = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
                 if ((object)firstNum != null) {
@@ -140,7 +140,7 @@ internal partial class Module1 {
                         value = vu(firstMat, secondMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -156,8 +156,8 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object second = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object first = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object second = b.GetAt(row, col);
+                object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
                 if ((object)firstNum != null) {
@@ -185,7 +185,7 @@ internal partial class Module1 {
                         value = fy(firstVec, secondMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -201,7 +201,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = x.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal num = element as Lorrevex.NumVal;
                 if ((object)num != null) {
@@ -214,7 +214,7 @@ internal partial class Module1 {
                     if (vec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 1u); return result; }
                     value = jb(vec);
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -297,7 +297,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = x.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal num = element as Lorrevex.NumVal;
                 if ((object)num != null) {
@@ -308,7 +308,7 @@ internal partial class Module1 {
                     if (vec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 1u); return result; }
                     value = jc(vec);
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -376,7 +376,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object first = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
                 if ((object)firstNum != null) {
@@ -400,7 +400,7 @@ internal partial class Module1 {
                         value = ge(firstMat, secondMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -417,7 +417,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object first = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
                 if ((object)firstNum != null) {
@@ -442,7 +442,7 @@ internal partial class Module1 {
                         value = vx(firstMat, secondMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -458,8 +458,8 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object second = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object first = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object second = b.GetAt(row, col);
+                object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
                 if ((object)firstNum != null) {
@@ -487,7 +487,7 @@ internal partial class Module1 {
                         value = ge(firstVec, secondMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -504,7 +504,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object first = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
                 if ((object)firstNum != null) {
@@ -528,7 +528,7 @@ internal partial class Module1 {
                         value = gi(firstMat, secondMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -545,7 +545,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object first = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
                 if ((object)firstNum != null) {
@@ -570,7 +570,7 @@ internal partial class Module1 {
                         value = wa(firstMat, secondMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -585,8 +585,8 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object second = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object first = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object second = b.GetAt(row, col);
+                object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
                 if ((object)firstNum != null) {
@@ -614,7 +614,7 @@ internal partial class Module1 {
                         value = gi(firstVec, secondMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -630,7 +630,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = x.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal num = element as Lorrevex.NumVal;
                 if ((object)num != null) {
@@ -641,7 +641,7 @@ internal partial class Module1 {
                     if (vec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 1u); return result; }
                     value = jj(vec);
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -708,7 +708,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = x.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal num = element as Lorrevex.NumVal;
                 if ((object)num != null) {
@@ -719,7 +719,7 @@ internal partial class Module1 {
                     if (vec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 1u); return result; }
                     value = jk(vec);
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;

@@ -423,8 +423,8 @@ internal partial class Module1
         {
             for (i = 0; i < m_rows; i++)
             {
-                rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-                leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+                rightItem = right.GetAt(i, j);
+                leftItem = left.GetAt(i, j);
                 leftNum = leftItem as Lorrevex.NumVal;
                 if (leftNum != null)
                 {
@@ -482,7 +482,7 @@ internal partial class Module1
                         item = Module1.ack(mat, rightMat);
                     }
                 }
-                cmat.set___nd4735e3a265e16eee03f5971(i, j, item);
+                cmat.SetAt(i, j, item);
             }
         }
         return cmat;
@@ -513,8 +513,8 @@ internal partial class Module1
         {
             for (i = 0; i < m_rows; i++)
             {
-                rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-                leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+                rightItem = right.GetAt(i, j);
+                leftItem = left.GetAt(i, j);
                 leftNum = leftItem as Lorrevex.NumVal;
                 if (leftNum != null)
                 {
@@ -568,7 +568,7 @@ internal partial class Module1
                         item = Module1.acm(mat, rightMat);
                     }
                 }
-                cmat.set___nd4735e3a265e16eee03f5971(i, j, item);
+                cmat.SetAt(i, j, item);
             }
         }
         return cmat;
@@ -599,8 +599,8 @@ internal partial class Module1
         {
             for (i = 0; i < m_rows; i++)
             {
-                rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-                leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+                rightItem = right.GetAt(i, j);
+                leftItem = left.GetAt(i, j);
                 leftNum = leftItem as Lorrevex.NumVal;
                 if (leftNum != null)
                 {
@@ -651,7 +651,7 @@ internal partial class Module1
                         item = Module1.aco(mat, rightMat);
                     }
                 }
-                cmat.set___nd4735e3a265e16eee03f5971(i, j, item);
+                cmat.SetAt(i, j, item);
             }
         }
         return cmat;
@@ -682,8 +682,8 @@ internal partial class Module1
         {
             for (i = 0; i < m_rows; i++)
             {
-                rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-                leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+                rightItem = right.GetAt(i, j);
+                leftItem = left.GetAt(i, j);
                 leftNum = leftItem as Lorrevex.NumVal;
                 if (leftNum != null)
                 {
@@ -734,7 +734,7 @@ internal partial class Module1
                         item = Module1.acq(mat, rightMat);
                     }
                 }
-                cmat.set___nd4735e3a265e16eee03f5971(i, j, item);
+                cmat.SetAt(i, j, item);
             }
         }
         return cmat;
@@ -765,8 +765,8 @@ internal partial class Module1
         {
             for (i = 0; i < m_rows; i++)
             {
-                rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-                leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+                rightItem = right.GetAt(i, j);
+                leftItem = left.GetAt(i, j);
                 leftNum = leftItem as Lorrevex.NumVal;
                 if (leftNum != null)
                 {
@@ -817,7 +817,7 @@ internal partial class Module1
                         item = Module1.acs(mat, rightMat);
                     }
                 }
-                cmat.set___nd4735e3a265e16eee03f5971(i, j, item);
+                cmat.SetAt(i, j, item);
             }
         }
         return cmat;
@@ -848,8 +848,8 @@ internal partial class Module1
         {
             for (i = 0; i < m_rows; i++)
             {
-                rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-                leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+                rightItem = right.GetAt(i, j);
+                leftItem = left.GetAt(i, j);
                 leftNum = leftItem as Lorrevex.NumVal;
                 if (leftNum != null)
                 {
@@ -900,7 +900,7 @@ internal partial class Module1
                         item = Module1.acu(mat, rightMat);
                     }
                 }
-                cmat.set___nd4735e3a265e16eee03f5971(i, j, item);
+                cmat.SetAt(i, j, item);
             }
         }
         return cmat;
@@ -931,8 +931,8 @@ internal partial class Module1
         {
             for (i = 0; i < m_rows; i++)
             {
-                rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-                leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+                rightItem = right.GetAt(i, j);
+                leftItem = left.GetAt(i, j);
                 leftNum = leftItem as Lorrevex.NumVal;
                 if (leftNum != null)
                 {
@@ -983,7 +983,7 @@ internal partial class Module1
                         item = Module1.acw(mat, rightMat);
                     }
                 }
-                cmat.set___nd4735e3a265e16eee03f5971(i, j, item);
+                cmat.SetAt(i, j, item);
             }
         }
         return cmat;
@@ -1014,8 +1014,8 @@ internal partial class Module1
         {
             for (i = 0; i < m_rows; i++)
             {
-                rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-                leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+                rightItem = right.GetAt(i, j);
+                leftItem = left.GetAt(i, j);
                 leftNum = leftItem as Lorrevex.NumVal;
                 if (leftNum != null)
                 {
@@ -1067,7 +1067,7 @@ internal partial class Module1
                         item = Module1.acy(mat, rightMat);
                     }
                 }
-                cmat.set___nd4735e3a265e16eee03f5971(i, j, item);
+                cmat.SetAt(i, j, item);
             }
         }
         return cmat;
@@ -1098,8 +1098,8 @@ internal partial class Module1
         {
             for (i = 0; i < m_rows; i++)
             {
-                rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-                leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+                rightItem = right.GetAt(i, j);
+                leftItem = left.GetAt(i, j);
                 leftNum = leftItem as Lorrevex.NumVal;
                 if (leftNum != null)
                 {
@@ -1150,7 +1150,7 @@ internal partial class Module1
                         item = Module1.ada(mat, rightMat);
                     }
                 }
-                cmat.set___nd4735e3a265e16eee03f5971(i, j, item);
+                cmat.SetAt(i, j, item);
             }
         }
         return cmat;
@@ -1181,8 +1181,8 @@ internal partial class Module1
         {
             for (i = 0; i < m_rows; i++)
             {
-                rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-                leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+                rightItem = right.GetAt(i, j);
+                leftItem = left.GetAt(i, j);
                 leftNum = leftItem as Lorrevex.NumVal;
                 if (leftNum != null)
                 {
@@ -1233,7 +1233,7 @@ internal partial class Module1
                         item = Module1.adc(mat, rightMat);
                     }
                 }
-                cmat.set___nd4735e3a265e16eee03f5971(i, j, item);
+                cmat.SetAt(i, j, item);
             }
         }
         return cmat;

@@ -27,7 +27,7 @@ internal partial class Module1 {
 				row = 0;
 				if (0 < rows) {
 					do {
-						object element = left.get___nd4735e3a265e16eee03f5971(row, col);
+						object element = left.GetAt(row, col);
 						NumVal leftNum = element as NumVal;
 						// Starts null so it is definitely assigned on every path, including those
 						// that only call Raise. If control reaches the store after a Raise, the
@@ -79,7 +79,7 @@ internal partial class Module1 {
 						}
 						// Every (row, col) of the result is written exactly once, walking down
 						// each column before moving to the next.
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 					}
 					while (row < rows);
@@ -112,8 +112,8 @@ internal partial class Module1 {
 						// The right matrix is read at the left matrix's row and column, so it must
 						// have at least as many rows and columns as the left. No size check is
 						// made here, and the result always takes the left's shape.
-						object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-						object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+						object rightElement = right.GetAt(row, col);
+						object leftElement = left.GetAt(row, col);
 						NumVal leftNum = leftElement as NumVal;
 						object value = null;
 						if (leftNum != null) {
@@ -162,7 +162,7 @@ internal partial class Module1 {
 								}
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 					}
 					while (row < rows);
@@ -190,7 +190,7 @@ internal partial class Module1 {
 				row = 0;
 				if (0 < rows) {
 					do {
-						object element = left.get___nd4735e3a265e16eee03f5971(row, col);
+						object element = left.GetAt(row, col);
 						NumVal leftNum = element as NumVal;
 						object value = null;
 						if (leftNum != null) {
@@ -229,7 +229,7 @@ internal partial class Module1 {
 								}
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 					}
 					while (row < rows);
@@ -259,8 +259,8 @@ internal partial class Module1 {
 					do {
 						// right is indexed with left's bounds, so a smaller right is outside what
 						// this method checks.
-						object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-						object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+						object rightElement = right.GetAt(row, col);
+						object leftElement = left.GetAt(row, col);
 						NumVal leftNum = leftElement as NumVal;
 						object value = null;
 						if (leftNum != null) {
@@ -299,7 +299,7 @@ internal partial class Module1 {
 								}
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 					}
 					while (row < rows);
@@ -327,7 +327,7 @@ internal partial class Module1 {
 				row = 0;
 				if (0 < rows) {
 					do {
-						object element = left.get___nd4735e3a265e16eee03f5971(row, col);
+						object element = left.GetAt(row, col);
 						NumVal leftNum = element as NumVal;
 						object value = null;
 						if (leftNum != null) {
@@ -366,7 +366,7 @@ internal partial class Module1 {
 								}
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 					}
 					while (row < rows);
@@ -395,8 +395,8 @@ internal partial class Module1 {
 				if (0 < rows) {
 					do {
 						// right is indexed with left's bounds and must be at least that large.
-						object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-						object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+						object rightElement = right.GetAt(row, col);
+						object leftElement = left.GetAt(row, col);
 						NumVal leftNum = leftElement as NumVal;
 						object value = null;
 						if (leftNum != null) {
@@ -435,7 +435,7 @@ internal partial class Module1 {
 								}
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 					}
 					while (row < rows);
@@ -462,7 +462,7 @@ internal partial class Module1 {
 				row = 0;
 				if (0 < rows) {
 					do {
-						object element = left.get___nd4735e3a265e16eee03f5971(row, col);
+						object element = left.GetAt(row, col);
 						NumVal leftNum = element as NumVal;
 						object value = null;
 						if (leftNum != null) {
@@ -501,7 +501,7 @@ internal partial class Module1 {
 								}
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 					}
 					while (row < rows);
@@ -530,8 +530,8 @@ internal partial class Module1 {
 				if (0 < rows) {
 					do {
 						// right is indexed with left's bounds and must be at least that large.
-						object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-						object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+						object rightElement = right.GetAt(row, col);
+						object leftElement = left.GetAt(row, col);
 						NumVal leftNum = leftElement as NumVal;
 						object value = null;
 						if (leftNum != null) {
@@ -570,7 +570,7 @@ internal partial class Module1 {
 								}
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 					}
 					while (row < rows);
@@ -597,7 +597,7 @@ internal partial class Module1 {
 				row = 0;
 				if (0 < rows) {
 					do {
-						object element = left.get___nd4735e3a265e16eee03f5971(row, col);
+						object element = left.GetAt(row, col);
 						NumVal leftNum = element as NumVal;
 						object value = null;
 						if (leftNum != null) {
@@ -636,7 +636,7 @@ internal partial class Module1 {
 								}
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 					}
 					while (row < rows);
@@ -665,8 +665,8 @@ internal partial class Module1 {
 				if (0 < rows) {
 					do {
 						// right is indexed with left's bounds and must be at least that large.
-						object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-						object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+						object rightElement = right.GetAt(row, col);
+						object leftElement = left.GetAt(row, col);
 						NumVal leftNum = leftElement as NumVal;
 						object value = null;
 						if (leftNum != null) {
@@ -705,7 +705,7 @@ internal partial class Module1 {
 								}
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 					}
 					while (row < rows);
@@ -732,7 +732,7 @@ internal partial class Module1 {
 				row = 0;
 				if (0 < rows) {
 					do {
-						object element = left.get___nd4735e3a265e16eee03f5971(row, col);
+						object element = left.GetAt(row, col);
 						NumVal leftNum = element as NumVal;
 						object value = null;
 						if (leftNum != null) {
@@ -771,7 +771,7 @@ internal partial class Module1 {
 								}
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 					}
 					while (row < rows);
@@ -800,8 +800,8 @@ internal partial class Module1 {
 				if (0 < rows) {
 					do {
 						// right is indexed with left's bounds and must be at least that large.
-						object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-						object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+						object rightElement = right.GetAt(row, col);
+						object leftElement = left.GetAt(row, col);
 						NumVal leftNum = leftElement as NumVal;
 						object value = null;
 						if (leftNum != null) {
@@ -840,7 +840,7 @@ internal partial class Module1 {
 								}
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 					}
 					while (row < rows);
@@ -867,7 +867,7 @@ internal partial class Module1 {
 				row = 0;
 				if (0 < rows) {
 					do {
-						object element = left.get___nd4735e3a265e16eee03f5971(row, col);
+						object element = left.GetAt(row, col);
 						NumVal leftNum = element as NumVal;
 						object value = null;
 						if (leftNum != null) {
@@ -906,7 +906,7 @@ internal partial class Module1 {
 								}
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 					}
 					while (row < rows);
@@ -935,8 +935,8 @@ internal partial class Module1 {
 				if (0 < rows) {
 					do {
 						// right is indexed with left's bounds and must be at least that large.
-						object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-						object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+						object rightElement = right.GetAt(row, col);
+						object leftElement = left.GetAt(row, col);
 						NumVal leftNum = leftElement as NumVal;
 						object value = null;
 						if (leftNum != null) {
@@ -975,7 +975,7 @@ internal partial class Module1 {
 								}
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 					}
 					while (row < rows);
@@ -1003,7 +1003,7 @@ internal partial class Module1 {
 				row = 0;
 				if (0 < rows) {
 					do {
-						object element = left.get___nd4735e3a265e16eee03f5971(row, col);
+						object element = left.GetAt(row, col);
 						NumVal leftNum = element as NumVal;
 						object value = null;
 						if (leftNum != null) {
@@ -1042,7 +1042,7 @@ internal partial class Module1 {
 								}
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 					}
 					while (row < rows);

@@ -387,7 +387,7 @@ internal partial class Module1
 					do
 					{	/* doFor1 */
 						object _vo1;
-						object _vo0 = a.get___nd4735e3a265e16eee03f5971(v3, v4);
+						object _vo0 = a.GetAt(v3, v4);
 						// Each element is first tried as a scalar, then as a matrix. Any other
 						// kind raises error code 2.
 						global::Lorrevex.NumVal _v6 = _vo0 as global::Lorrevex.NumVal;
@@ -442,7 +442,7 @@ internal partial class Module1
 						}	/*if31*/
 						// The result cell is written at the same row and column that were read
 						// from a.
-						v5.set___nd4735e3a265e16eee03f5971(v3, v4, _vo1);
+						v5.SetAt(v3, v4, _vo1);
 						v3 = v3 + 1;
 					}	while (v3 < c0);	/*doFor1*/
 				}	/*if29*/
@@ -479,8 +479,8 @@ internal partial class Module1
 						object _vo11;
 						// b's element is fetched before a's. Both are fetched before any type
 						// checks.
-						object _vo10 = b.get___nd4735e3a265e16eee03f5971(b0, b1);
-						object _vo12 = a.get___nd4735e3a265e16eee03f5971(b0, b1);
+						object _vo10 = b.GetAt(b0, b1);
+						object _vo12 = a.GetAt(b0, b1);
 						global::Lorrevex.NumVal _v19 = _vo12 as global::Lorrevex.NumVal;
 						if ((((object)((_v19))!=((object)default(global::Lorrevex.NumVal)))))
 						{
@@ -533,7 +533,7 @@ internal partial class Module1
 							// written.
 							_eo6 = _vo11;
 						}	/*if50*/
-						v6.set___nd4735e3a265e16eee03f5971(b0, b1, _eo6);
+						v6.SetAt(b0, b1, _eo6);
 						b0 = b0 + 1;
 					}	while (b0 < c2);	/*doFor3*/
 				}	/*if48*/
@@ -565,7 +565,7 @@ internal partial class Module1
 					do
 					{	/* doFor5 */
 						object _vo13;
-						object _vo14 = a.get___nd4735e3a265e16eee03f5971(v7, v8);
+						object _vo14 = a.GetAt(v7, v8);
 						global::Lorrevex.NumVal _v34 = _vo14 as global::Lorrevex.NumVal;
 						if ((((object)((_v34))!=((object)default(global::Lorrevex.NumVal)))))
 						{
@@ -610,7 +610,7 @@ internal partial class Module1
 							}	/*if83*/
 						}	/*if69*/
 						// Cells are filled in column-major order at a's indices.
-						v9.set___nd4735e3a265e16eee03f5971(v7, v8, _vo13);
+						v9.SetAt(v7, v8, _vo13);
 						v7 = v7 + 1;
 					}	while (v7 < c4);	/*doFor5*/
 				}	/*if67*/
@@ -644,8 +644,8 @@ internal partial class Module1
 						object _eo7;
 						object _vo19;
 						// b's element is read before a's.
-						object _vo18 = b.get___nd4735e3a265e16eee03f5971(b2, b3);
-						object _vo20 = a.get___nd4735e3a265e16eee03f5971(b2, b3);
+						object _vo18 = b.GetAt(b2, b3);
+						object _vo20 = a.GetAt(b2, b3);
 						global::Lorrevex.NumVal _v47 = _vo20 as global::Lorrevex.NumVal;
 						if ((((object)((_v47))!=((object)default(global::Lorrevex.NumVal)))))
 						{
@@ -691,7 +691,7 @@ internal partial class Module1
 							// Both paths end with _eo7 assigned before the cell is written.
 							_eo7 = _vo19;
 						}	/*if88*/
-						v10.set___nd4735e3a265e16eee03f5971(b2, b3, _eo7);
+						v10.SetAt(b2, b3, _eo7);
 						b2 = b2 + 1;
 					}	while (b2 < c6);	/*doFor7*/
 				}	/*if86*/
@@ -723,7 +723,7 @@ internal partial class Module1
 					do
 					{	/* doFor9 */
 						object _vo21;
-						object _vo22 = a.get___nd4735e3a265e16eee03f5971(v11, v12);
+						object _vo22 = a.GetAt(v11, v12);
 						global::Lorrevex.NumVal _v62 = _vo22 as global::Lorrevex.NumVal;
 						if ((((object)((_v62))!=((object)default(global::Lorrevex.NumVal)))))
 						{
@@ -768,7 +768,7 @@ internal partial class Module1
 							}	/*if121*/
 						}	/*if107*/
 						// Each cell is written once, in column-major order.
-						v13.set___nd4735e3a265e16eee03f5971(v11, v12, _vo21);
+						v13.SetAt(v11, v12, _vo21);
 						v11 = v11 + 1;
 					}	while (v11 < c8);	/*doFor9*/
 				}	/*if105*/
@@ -803,8 +803,8 @@ internal partial class Module1
 						object _eo8;
 						object _vo27;
 						// b's element is fetched first, then a's.
-						object _vo26 = b.get___nd4735e3a265e16eee03f5971(b4, b5);
-						object _vo28 = a.get___nd4735e3a265e16eee03f5971(b4, b5);
+						object _vo26 = b.GetAt(b4, b5);
+						object _vo28 = a.GetAt(b4, b5);
 						global::Lorrevex.NumVal _v75 = _vo28 as global::Lorrevex.NumVal;
 						if ((((object)((_v75))!=((object)default(global::Lorrevex.NumVal)))))
 						{
@@ -850,7 +850,7 @@ internal partial class Module1
 							// The value from either nested branch ends up in _eo8.
 							_eo8 = _vo27;
 						}	/*if126*/
-						v14.set___nd4735e3a265e16eee03f5971(b4, b5, _eo8);
+						v14.SetAt(b4, b5, _eo8);
 						b4 = b4 + 1;
 					}	while (b4 < c10);	/*doFor11*/
 				}	/*if124*/
@@ -882,7 +882,7 @@ internal partial class Module1
 					do
 					{	/* doFor13 */
 						object _vo29;
-						object _vo30 = a.get___nd4735e3a265e16eee03f5971(v15, v16);
+						object _vo30 = a.GetAt(v15, v16);
 						global::Lorrevex.NumVal _v90 = _vo30 as global::Lorrevex.NumVal;
 						if ((((object)((_v90))!=((object)default(global::Lorrevex.NumVal)))))
 						{
@@ -927,7 +927,7 @@ internal partial class Module1
 							}	/*if159*/
 						}	/*if145*/
 						// Results are stored at a's indices in column-major order.
-						v17.set___nd4735e3a265e16eee03f5971(v15, v16, _vo29);
+						v17.SetAt(v15, v16, _vo29);
 						v15 = v15 + 1;
 					}	while (v15 < c12);	/*doFor13*/
 				}	/*if143*/
@@ -961,8 +961,8 @@ internal partial class Module1
 						object _eo9;
 						object _vo35;
 						// b's element is read before a's.
-						object _vo34 = b.get___nd4735e3a265e16eee03f5971(b6, b7);
-						object _vo36 = a.get___nd4735e3a265e16eee03f5971(b6, b7);
+						object _vo34 = b.GetAt(b6, b7);
+						object _vo36 = a.GetAt(b6, b7);
 						global::Lorrevex.NumVal _v103 = _vo36 as global::Lorrevex.NumVal;
 						if ((((object)((_v103))!=((object)default(global::Lorrevex.NumVal)))))
 						{
@@ -1008,7 +1008,7 @@ internal partial class Module1
 							// Both branches set _eo9 before the write.
 							_eo9 = _vo35;
 						}	/*if164*/
-						v18.set___nd4735e3a265e16eee03f5971(b6, b7, _eo9);
+						v18.SetAt(b6, b7, _eo9);
 						b6 = b6 + 1;
 					}	while (b6 < c14);	/*doFor15*/
 				}	/*if162*/
@@ -1040,7 +1040,7 @@ internal partial class Module1
 					do
 					{	/* doFor17 */
 						object _vo37;
-						object _vo38 = a.get___nd4735e3a265e16eee03f5971(v19, v20);
+						object _vo38 = a.GetAt(v19, v20);
 						global::Lorrevex.NumVal _v118 = _vo38 as global::Lorrevex.NumVal;
 						if ((((object)((_v118))!=((object)default(global::Lorrevex.NumVal)))))
 						{
@@ -1085,7 +1085,7 @@ internal partial class Module1
 							}	/*if197*/
 						}	/*if183*/
 						// Cells are written at a's indices in column-major order.
-						v21.set___nd4735e3a265e16eee03f5971(v19, v20, _vo37);
+						v21.SetAt(v19, v20, _vo37);
 						v19 = v19 + 1;
 					}	while (v19 < c16);	/*doFor17*/
 				}	/*if181*/
@@ -1119,8 +1119,8 @@ internal partial class Module1
 						object _eo10;
 						object _vo43;
 						// b's element is fetched before a's.
-						object _vo42 = b.get___nd4735e3a265e16eee03f5971(b8, b9);
-						object _vo44 = a.get___nd4735e3a265e16eee03f5971(b8, b9);
+						object _vo42 = b.GetAt(b8, b9);
+						object _vo44 = a.GetAt(b8, b9);
 						global::Lorrevex.NumVal _v131 = _vo44 as global::Lorrevex.NumVal;
 						if ((((object)((_v131))!=((object)default(global::Lorrevex.NumVal)))))
 						{
@@ -1165,7 +1165,7 @@ internal partial class Module1
 							// Both branches leave a value in _eo10.
 							_eo10 = _vo43;
 						}	/*if202*/
-						v22.set___nd4735e3a265e16eee03f5971(b8, b9, _eo10);
+						v22.SetAt(b8, b9, _eo10);
 						b8 = b8 + 1;
 					}	while (b8 < c18);	/*doFor19*/
 				}	/*if200*/
@@ -1197,7 +1197,7 @@ internal partial class Module1
 					do
 					{	/* doFor21 */
 						object _vo45;
-						object _vo46 = a.get___nd4735e3a265e16eee03f5971(v23, v24);
+						object _vo46 = a.GetAt(v23, v24);
 						global::Lorrevex.NumVal _v146 = _vo46 as global::Lorrevex.NumVal;
 						if ((((object)((_v146))!=((object)default(global::Lorrevex.NumVal)))))
 						{
@@ -1242,7 +1242,7 @@ internal partial class Module1
 							}	/*if235*/
 						}	/*if221*/
 						// Each cell of the a-shaped result is written once.
-						v25.set___nd4735e3a265e16eee03f5971(v23, v24, _vo45);
+						v25.SetAt(v23, v24, _vo45);
 						v23 = v23 + 1;
 					}	while (v23 < c20);	/*doFor21*/
 				}	/*if219*/
@@ -1276,8 +1276,8 @@ internal partial class Module1
 						object _eo11;
 						object _vo51;
 						// b's element is read before a's.
-						object _vo50 = b.get___nd4735e3a265e16eee03f5971(b10, b11);
-						object _vo52 = a.get___nd4735e3a265e16eee03f5971(b10, b11);
+						object _vo50 = b.GetAt(b10, b11);
+						object _vo52 = a.GetAt(b10, b11);
 						global::Lorrevex.NumVal _v159 = _vo52 as global::Lorrevex.NumVal;
 						if ((((object)((_v159))!=((object)default(global::Lorrevex.NumVal)))))
 						{
@@ -1323,7 +1323,7 @@ internal partial class Module1
 							// Both branches leave a value in _eo11 before the cell is stored.
 							_eo11 = _vo51;
 						}	/*if240*/
-						v26.set___nd4735e3a265e16eee03f5971(b10, b11, _eo11);
+						v26.SetAt(b10, b11, _eo11);
 						b10 = b10 + 1;
 					}	while (b10 < c22);	/*doFor23*/
 				}	/*if238*/

@@ -14,8 +14,8 @@ internal partial class Module1 {
             for (int row = 0; row < rows; row++) {
                 // The right cell is read before the left, but both reads come before any type
                 // check, so the read order has no effect on which error is raised.
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal leftNum = left as Lorrevex.NumVal;
                 if (leftNum != null) {
@@ -61,7 +61,7 @@ internal partial class Module1 {
                         value = wy(leftMat, rightMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;

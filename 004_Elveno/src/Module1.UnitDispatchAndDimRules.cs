@@ -1439,7 +1439,7 @@ vr_mdef = new MatVal (vp_nr, vp_nc);
                         {
                         Object vp_item;
 // Cells are read as objects, because a cell may hold either a scalar or a nested matrix.
-vp_item = x.get___nd4735e3a265e16eee03f5971 (vp_rr, vp_cc);
+vp_item = x.GetAt (vp_rr, vp_cc);
 vr_ssm = vp_item as NumVal;
                         if (((object)vr_ssm) != (null))
                         {
@@ -1464,7 +1464,7 @@ vr_block = ig(vr_ms);
                         }
 // Each mapped result is stored at the same row and column as its source cell, so the output shape
 // always matches x.
-vr_mdef.set___nd4735e3a265e16eee03f5971 (vp_rr, vp_cc, vr_block);
+vr_mdef.SetAt (vp_rr, vp_cc, vr_block);
                         }
                         }
 return vr_mdef;

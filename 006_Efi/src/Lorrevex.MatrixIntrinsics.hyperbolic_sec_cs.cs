@@ -61,8 +61,8 @@ internal partial class Module1
                 {
                     do
                     {
-                        object input1 = b.get___nd4735e3a265e16eee03f5971(index2, index1);
-                        object input2 = a.get___nd4735e3a265e16eee03f5971(index2, index1);
+                        object input1 = b.GetAt(index2, index1);
+                        object input2 = a.GetAt(index2, index1);
                         object obj;
                         if (input2 is Lorrevex.NumVal)
                         {
@@ -99,7 +99,7 @@ internal partial class Module1
                             Module1.aim(Module1.ahq(1UL));
                             return result;
                         }
-                        result.set___nd4735e3a265e16eee03f5971(index2, index1, obj);
+                        result.SetAt(index2, index1, obj);
                     }
                     while (++index2 < num1);
                 }
@@ -128,8 +128,8 @@ internal partial class Module1
                 {
                     do
                     {
-                        object input1 = b.get___nd4735e3a265e16eee03f5971(index2, index1);
-                        object input2 = a.get___nd4735e3a265e16eee03f5971(index2, index1);
+                        object input1 = b.GetAt(index2, index1);
+                        object input2 = a.GetAt(index2, index1);
                         object obj;
                         if (input2 is Lorrevex.NumVal)
                         {
@@ -163,7 +163,7 @@ internal partial class Module1
                             Module1.ain(Module1.ahr(1UL));
                             return result;
                         }
-                        result.set___nd4735e3a265e16eee03f5971(index2, index1, obj);
+                        result.SetAt(index2, index1, obj);
                     }
                     while (++index2 < num1);
                 }
@@ -238,7 +238,7 @@ internal partial class Module1
                 {
                     do
                     {
-                        object input = x.get___nd4735e3a265e16eee03f5971(index2, index1);
+                        object input = x.GetAt(index2, index1);
                         object obj;
                         if (input is Lorrevex.NumVal)
                             obj = (object)Module1.aje((Lorrevex.NumVal)input);
@@ -249,7 +249,7 @@ internal partial class Module1
                             Module1.ajc();
                             return result;
                         }
-                        result.set___nd4735e3a265e16eee03f5971(index2, index1, obj);
+                        result.SetAt(index2, index1, obj);
                     }
                     while (++index2 < num1);
                 }
@@ -462,7 +462,7 @@ internal partial class Module1
                 {
                     do
                     {
-                        object input = x.get___nd4735e3a265e16eee03f5971(index2, index1);
+                        object input = x.GetAt(index2, index1);
                         object obj;
                         if (input is Lorrevex.NumVal)
                             obj = (object)Module1.ajl((Lorrevex.NumVal)input);
@@ -473,7 +473,7 @@ internal partial class Module1
                             Module1.ajj();
                             return result;
                         }
-                        result.set___nd4735e3a265e16eee03f5971(index2, index1, obj);
+                        result.SetAt(index2, index1, obj);
                     }
                     while (++index2 < num1);
                 }
@@ -685,7 +685,7 @@ internal partial class Module1
                 {
                     do
                     {
-                        object input = x.get___nd4735e3a265e16eee03f5971(index2, index1);
+                        object input = x.GetAt(index2, index1);
                         object obj;
                         if (input is Lorrevex.NumVal)
                             obj = (object)Module1.ajs((Lorrevex.NumVal)input);
@@ -696,7 +696,7 @@ internal partial class Module1
                             Module1.ajq();
                             return result;
                         }
-                        result.set___nd4735e3a265e16eee03f5971(index2, index1, obj);
+                        result.SetAt(index2, index1, obj);
                     }
                     while (++index2 < num1);
                 }
@@ -962,8 +962,8 @@ internal partial class Module1
                 {
                     do
                     {
-                        object input1 = b.get___nd4735e3a265e16eee03f5971(index2, index1);
-                        object input2 = a.get___nd4735e3a265e16eee03f5971(index2, index1);
+                        object input1 = b.GetAt(index2, index1);
+                        object input2 = a.GetAt(index2, index1);
                         object obj;
                         if (input2 is Lorrevex.NumVal)
                         {
@@ -997,7 +997,7 @@ internal partial class Module1
                             Module1.ajx(Module1.ajy(1UL));
                             return result;
                         }
-                        result.set___nd4735e3a265e16eee03f5971(index2, index1, obj);
+                        result.SetAt(index2, index1, obj);
                     }
                     while (++index2 < num1);
                 }

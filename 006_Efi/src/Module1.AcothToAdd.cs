@@ -26,7 +26,7 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+        object element = x.GetAt(row, col);
         object value;
         if (element is Lorrevex.NumVal scalar)
         {
@@ -41,7 +41,7 @@ internal partial class Module1
           AcotElementError();
           return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -266,7 +266,7 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+        object element = x.GetAt(row, col);
         object value;
         if (element is Lorrevex.NumVal scalar)
         {
@@ -283,7 +283,7 @@ internal partial class Module1
           AcothElementError();
           return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -458,7 +458,7 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+        object element = x.GetAt(row, col);
         object value;
         if (element is Lorrevex.NumVal scalar)
         {
@@ -473,7 +473,7 @@ internal partial class Module1
           AcscElementError();
           return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -645,7 +645,7 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+        object element = x.GetAt(row, col);
         object value;
         if (element is Lorrevex.NumVal scalar)
         {
@@ -660,7 +660,7 @@ internal partial class Module1
           AcschElementError();
           return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -929,7 +929,7 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object element = a.GetAt(row, col);
         object sum;
         if (element is Lorrevex.NumVal scalar)
         {
@@ -957,7 +957,7 @@ internal partial class Module1
           ReversedAddOperandError(ReversedOperandIndex(1ul));
           return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, sum);
+        result.SetAt(row, col, sum);
       }
     }
     return result;
@@ -972,7 +972,7 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object element = a.GetAt(row, col);
         object sum;
         if (element is Lorrevex.NumVal scalar)
         {
@@ -1000,7 +1000,7 @@ internal partial class Module1
           AddOperandError(AddOperandIndex(1ul));
           return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, sum);
+        result.SetAt(row, col, sum);
       }
     }
     return result;
@@ -1019,8 +1019,8 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-        object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object right = b.GetAt(row, col);
+        object left = a.GetAt(row, col);
         object sum;
         if (left is Lorrevex.NumVal leftScalar)
         {
@@ -1066,7 +1066,7 @@ internal partial class Module1
           AddOperandError(AddOperandIndex(1ul));
           return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, sum);
+        result.SetAt(row, col, sum);
       }
     }
     return result;

@@ -156,7 +156,7 @@ partial class Module1
       for(int row = 0; row < rows; row++)
       {
         object item;
-        object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object element = a.GetAt(row, col);
         NumVal num = element as NumVal;
         if((object)num != null)
         {
@@ -203,7 +203,7 @@ partial class Module1
             item = et(mat, matrix);
           }
         }
-        rv.set___nd4735e3a265e16eee03f5971(row, col, item);
+        rv.SetAt(row, col, item);
       }
     }
     // The checks run from the highest code down. Each reports an argument position, which es swaps
@@ -236,8 +236,8 @@ partial class Module1
       for(int row = 0; row < rows; row++)
       {
         object item;
-        object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-        object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object right = b.GetAt(row, col);
+        object left = a.GetAt(row, col);
         NumVal leftNum = left as NumVal;
         if((object)leftNum != null)
         {
@@ -283,7 +283,7 @@ partial class Module1
             item = ef(leftMat, rightMat);
           }
         }
-        rv.set___nd4735e3a265e16eee03f5971(row, col, item);
+        rv.SetAt(row, col, item);
       }
     }
     // Same failure codes as ej. Here the positions come from ee and are reported through ed.
@@ -418,8 +418,8 @@ partial class Module1
       for(int row = 0; row < rows; row++)
       {
         object item;
-        object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-        object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object right = b.GetAt(row, col);
+        object left = a.GetAt(row, col);
         NumVal leftNum = left as NumVal;
         if((object)leftNum != null)
         {
@@ -463,7 +463,7 @@ partial class Module1
             item = et(leftMat, rightMat);
           }
         }
-        rv.set___nd4735e3a265e16eee03f5971(row, col, item);
+        rv.SetAt(row, col, item);
       }
     }
     if(failure >= 3)
@@ -746,8 +746,8 @@ partial class Module1
       for(int row = 0; row < rows; row++)
       {
         object item;
-        object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-        object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object right = b.GetAt(row, col);
+        object left = a.GetAt(row, col);
         NumVal leftNum = left as NumVal;
         if((object)leftNum != null)
         {
@@ -791,7 +791,7 @@ partial class Module1
             item = fc(leftMat, rightMat);
           }
         }
-        rv.set___nd4735e3a265e16eee03f5971(row, col, item);
+        rv.SetAt(row, col, item);
       }
     }
     if(failure >= 3)
@@ -824,7 +824,7 @@ partial class Module1
       for(int row = 0; row < rows; row++)
       {
         object item;
-        object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object element = a.GetAt(row, col);
         NumVal num = element as NumVal;
         if((object)num != null)
         {
@@ -868,7 +868,7 @@ partial class Module1
             item = fy(mat, matrix);
           }
         }
-        rv.set___nd4735e3a265e16eee03f5971(row, col, item);
+        rv.SetAt(row, col, item);
       }
     }
     // Positions pass through fg, which swaps 1 and 2, before fx reports them.
@@ -898,7 +898,7 @@ partial class Module1
       for(int row = 0; row < rows; row++)
       {
         object item;
-        object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object element = a.GetAt(row, col);
         NumVal num = element as NumVal;
         if((object)num != null)
         {
@@ -942,7 +942,7 @@ partial class Module1
             item = fc(mat, matrix);
           }
         }
-        rv.set___nd4735e3a265e16eee03f5971(row, col, item);
+        rv.SetAt(row, col, item);
       }
     }
     if(failure >= 3)
@@ -1125,8 +1125,8 @@ partial class Module1
       for(int row = 0; row < rows; row++)
       {
         object item;
-        object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-        object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object right = b.GetAt(row, col);
+        object left = a.GetAt(row, col);
         NumVal leftNum = left as NumVal;
         if((object)leftNum != null)
         {
@@ -1170,7 +1170,7 @@ partial class Module1
             item = fy(leftMat, rightMat);
           }
         }
-        rv.set___nd4735e3a265e16eee03f5971(row, col, item);
+        rv.SetAt(row, col, item);
       }
     }
     if(failure >= 3)
@@ -1202,7 +1202,7 @@ partial class Module1
       for(int row = 0; row < rows; row++)
       {
         object item;
-        object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object element = a.GetAt(row, col);
         NumVal num = element as NumVal;
         if((object)num != null)
         {
@@ -1246,7 +1246,7 @@ partial class Module1
             item = gn(mat, matrix);
           }
         }
-        rv.set___nd4735e3a265e16eee03f5971(row, col, item);
+        rv.SetAt(row, col, item);
       }
     }
     if(failure >= 3)

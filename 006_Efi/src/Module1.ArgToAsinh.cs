@@ -19,8 +19,8 @@ internal unsafe partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-				object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+				object right = b.GetAt(row, col);
+				object left = a.GetAt(row, col);
 				object element;
 				if (left is Lorrevex.NumVal leftNumber)
 				{
@@ -59,7 +59,7 @@ internal unsafe partial class Module1
 					gm(gb(1uL));
 					return result;
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, element);
+				result.SetAt(row, col, element);
 			}
 		}
 		return result;
@@ -154,7 +154,7 @@ internal unsafe partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object item = x.get___nd4735e3a265e16eee03f5971(row, col);
+				object item = x.GetAt(row, col);
 				object element;
 				if (item is Lorrevex.NumVal number)
 				{
@@ -169,7 +169,7 @@ internal unsafe partial class Module1
 					}
 					element = gw(matrix);
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, element);
+				result.SetAt(row, col, element);
 			}
 		}
 		return result;
@@ -367,7 +367,7 @@ internal unsafe partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object item = x.get___nd4735e3a265e16eee03f5971(row, col);
+				object item = x.GetAt(row, col);
 				object element;
 				if (item is Lorrevex.NumVal number)
 				{
@@ -382,7 +382,7 @@ internal unsafe partial class Module1
 					}
 					element = hd(matrix);
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, element);
+				result.SetAt(row, col, element);
 			}
 		}
 		return result;
@@ -579,7 +579,7 @@ internal unsafe partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object item = x.get___nd4735e3a265e16eee03f5971(row, col);
+				object item = x.GetAt(row, col);
 				object element;
 				if (item is Lorrevex.NumVal number)
 				{
@@ -594,7 +594,7 @@ internal unsafe partial class Module1
 					}
 					element = hk(matrix);
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, element);
+				result.SetAt(row, col, element);
 			}
 		}
 		return result;
@@ -922,7 +922,7 @@ internal unsafe partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object item = x.get___nd4735e3a265e16eee03f5971(row, col);
+				object item = x.GetAt(row, col);
 				object element;
 				if (item is Lorrevex.NumVal number)
 				{
@@ -937,7 +937,7 @@ internal unsafe partial class Module1
 					}
 					element = hr(matrix);
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, element);
+				result.SetAt(row, col, element);
 			}
 		}
 		return result;

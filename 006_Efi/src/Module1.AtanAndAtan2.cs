@@ -66,7 +66,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 object value;
                 if (element is Lorrevex.NumVal number) {
                     value = AsinhScalar(number);
@@ -78,7 +78,7 @@ internal partial class Module1 {
                     hx();
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -250,7 +250,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 object value;
                 if (element is Lorrevex.NumVal number) {
                     value = AtanScalar(number);
@@ -261,7 +261,7 @@ internal partial class Module1 {
                     ReportAtanElement();
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -503,8 +503,8 @@ internal partial class Module1 {
         // set.
         for (int col = 0; col < cols && failure == OperandFailure.None; col++) {
             for (int row = 0; row < rows; row++) {
-                object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-                object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+                object rightElement = right.GetAt(row, col);
+                object leftElement = left.GetAt(row, col);
                 object value;
                 if (leftElement is Lorrevex.NumVal leftNumber) {
                     if (rightElement is Lorrevex.NumVal rightNumber) {
@@ -528,7 +528,7 @@ internal partial class Module1 {
                     failure = OperandFailure.Element;
                     break;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         // The checks run from the most specific failure kind to the most general: PairedWithScalar
@@ -558,7 +558,7 @@ internal partial class Module1 {
         object other = scalar;
         for (int col = 0; col < cols && failure == OperandFailure.None; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = array.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = array.GetAt(row, col);
                 object value;
                 if (element is Lorrevex.NumVal number) {
                     if (other is Lorrevex.NumVal otherNumber) {
@@ -582,7 +582,7 @@ internal partial class Module1 {
                     failure = OperandFailure.Element;
                     break;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         // The reports use the exchanged numbering, so 2 is reported as 1 and 1 as 2.
@@ -606,7 +606,7 @@ internal partial class Module1 {
         object other = scalar;
         for (int col = 0; col < cols && failure == OperandFailure.None; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = array.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = array.GetAt(row, col);
                 object value;
                 if (element is Lorrevex.NumVal number) {
                     if (other is Lorrevex.NumVal otherNumber) {
@@ -630,7 +630,7 @@ internal partial class Module1 {
                     failure = OperandFailure.Element;
                     break;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (failure == OperandFailure.PairedWithScalar) {
@@ -753,8 +753,8 @@ internal partial class Module1 {
         OperandFailure failure = OperandFailure.None;
         for (int col = 0; col < cols && failure == OperandFailure.None; col++) {
             for (int row = 0; row < rows; row++) {
-                object secondElement = second.get___nd4735e3a265e16eee03f5971(row, col);
-                object firstElement = first.get___nd4735e3a265e16eee03f5971(row, col);
+                object secondElement = second.GetAt(row, col);
+                object firstElement = first.GetAt(row, col);
                 object value;
                 if (firstElement is Lorrevex.NumVal firstNumber) {
                     if (secondElement is Lorrevex.NumVal secondNumber) {
@@ -778,7 +778,7 @@ internal partial class Module1 {
                     failure = OperandFailure.Element;
                     break;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (failure == OperandFailure.PairedWithScalar) {
@@ -805,7 +805,7 @@ internal partial class Module1 {
         object other = scalar;
         for (int col = 0; col < cols && failure == OperandFailure.None; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = array.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = array.GetAt(row, col);
                 object value;
                 if (element is Lorrevex.NumVal number) {
                     if (other is Lorrevex.NumVal otherNumber) {
@@ -829,7 +829,7 @@ internal partial class Module1 {
                     failure = OperandFailure.Element;
                     break;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (failure == OperandFailure.PairedWithScalar) {

@@ -79,8 +79,8 @@ internal partial class Module1 {
             for (int row = 0; (row < rows); row = (row + 1)) {
                 // b is read before a. Keep this order if a read can raise, so the same error is
                 // reported first.
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 object element;
                 Lorrevex.NumVal leftNum = (left as Lorrevex.NumVal);
                 if ((leftNum is not null)) {
@@ -125,7 +125,7 @@ internal partial class Module1 {
 
                 }
 
-                result.set___nd4735e3a265e16eee03f5971(row, col, element);
+                result.SetAt(row, col, element);
             }
 
         }
@@ -341,7 +341,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; (col < cols); col = (col + 1)) {
             for (int row = 0; (row < rows); row = (row + 1)) {
-                object item = x.get___nd4735e3a265e16eee03f5971(row, col);
+                object item = x.GetAt(row, col);
                 object element;
                 Lorrevex.NumVal number = (item as Lorrevex.NumVal);
                 if ((number is not null)) {
@@ -358,7 +358,7 @@ internal partial class Module1 {
                     element = AtanhVector(matrix);
                 }
 
-                result.set___nd4735e3a265e16eee03f5971(row, col, element);
+                result.SetAt(row, col, element);
             }
 
         }
@@ -1119,8 +1119,8 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; (col < cols); col = (col + 1)) {
             for (int row = 0; (row < rows); row = (row + 1)) {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 object element;
                 Lorrevex.NumVal leftNum = (left as Lorrevex.NumVal);
                 if ((leftNum is not null)) {
@@ -1165,7 +1165,7 @@ internal partial class Module1 {
 
                 }
 
-                result.set___nd4735e3a265e16eee03f5971(row, col, element);
+                result.SetAt(row, col, element);
             }
 
         }
@@ -1183,7 +1183,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; (col < cols); col = (col + 1)) {
             for (int row = 0; (row < rows); row = (row + 1)) {
-                object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object item = a.GetAt(row, col);
                 object scalar = b;
                 object element;
                 Lorrevex.NumVal itemNum = (item as Lorrevex.NumVal);
@@ -1229,7 +1229,7 @@ internal partial class Module1 {
 
                 }
 
-                result.set___nd4735e3a265e16eee03f5971(row, col, element);
+                result.SetAt(row, col, element);
             }
 
         }
@@ -1247,7 +1247,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; (col < cols); col = (col + 1)) {
             for (int row = 0; (row < rows); row = (row + 1)) {
-                object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object item = a.GetAt(row, col);
                 object scalar = b;
                 object element;
                 Lorrevex.NumVal itemNum = (item as Lorrevex.NumVal);
@@ -1293,7 +1293,7 @@ internal partial class Module1 {
 
                 }
 
-                result.set___nd4735e3a265e16eee03f5971(row, col, element);
+                result.SetAt(row, col, element);
             }
 
         }

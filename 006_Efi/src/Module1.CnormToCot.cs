@@ -40,8 +40,8 @@ internal partial class Module1
                 {
                     do
                     {
-                        object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                        object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                        object right = b.GetAt(row, col);
+                        object left = a.GetAt(row, col);
                         object value;
                         if (left is Lorrevex.NumVal leftNumber)
                         {
@@ -83,7 +83,7 @@ internal partial class Module1
                             CeilFuzzyNotScalarOrVector(CeilFuzzyArgumentIndex(1UL));
                             return result;
                         }
-                        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                        result.SetAt(row, col, value);
                         row = row + 1;
                     }
                     while ((row < rows));
@@ -115,8 +115,8 @@ internal partial class Module1
                 {
                     do
                     {
-                        object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                        object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                        object right = b.GetAt(row, col);
+                        object left = a.GetAt(row, col);
                         object value;
                         if (left is Lorrevex.NumVal leftNumber)
                         {
@@ -158,7 +158,7 @@ internal partial class Module1
                             CeilNotScalarOrVector(CeilArgumentIndex(1UL));
                             return result;
                         }
-                        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                        result.SetAt(row, col, value);
                         row = row + 1;
                     }
                     while ((row < rows));
@@ -280,7 +280,7 @@ internal partial class Module1
                 {
                     do
                     {
-                        object cell = x.get___nd4735e3a265e16eee03f5971(row, col);
+                        object cell = x.GetAt(row, col);
                         object value;
                         if (cell is Lorrevex.NumVal number)
                         {
@@ -295,7 +295,7 @@ internal partial class Module1
                             CnormShapeError();
                             return result;
                         }
-                        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                        result.SetAt(row, col, value);
                         row = row + 1;
                     }
                     while ((row < rows));
@@ -465,7 +465,7 @@ internal partial class Module1
                 {
                     do
                     {
-                        object cell = x.get___nd4735e3a265e16eee03f5971(row, col);
+                        object cell = x.GetAt(row, col);
                         object value;
                         if (cell is Lorrevex.NumVal number)
                         {
@@ -480,7 +480,7 @@ internal partial class Module1
                             ConjugateShapeError();
                             return result;
                         }
-                        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                        result.SetAt(row, col, value);
                         row = row + 1;
                     }
                     while ((row < rows));
@@ -701,7 +701,7 @@ internal partial class Module1
                 {
                     do
                     {
-                        object cell = x.get___nd4735e3a265e16eee03f5971(row, col);
+                        object cell = x.GetAt(row, col);
                         object value;
                         if (cell is Lorrevex.NumVal number)
                         {
@@ -716,7 +716,7 @@ internal partial class Module1
                             CosShapeError();
                             return result;
                         }
-                        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                        result.SetAt(row, col, value);
                         row = row + 1;
                     }
                     while ((row < rows));
@@ -942,7 +942,7 @@ internal partial class Module1
                 {
                     do
                     {
-                        object cell = x.get___nd4735e3a265e16eee03f5971(row, col);
+                        object cell = x.GetAt(row, col);
                         object value;
                         if (cell is Lorrevex.NumVal number)
                         {
@@ -957,7 +957,7 @@ internal partial class Module1
                             CoshShapeError();
                             return result;
                         }
-                        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                        result.SetAt(row, col, value);
                         row = row + 1;
                     }
                     while ((row < rows));
@@ -1225,7 +1225,7 @@ internal partial class Module1
                 {
                     do
                     {
-                        object cell = x.get___nd4735e3a265e16eee03f5971(row, col);
+                        object cell = x.GetAt(row, col);
                         object value;
                         if (cell is Lorrevex.NumVal number)
                         {
@@ -1240,7 +1240,7 @@ internal partial class Module1
                             CotShapeError();
                             return result;
                         }
-                        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                        result.SetAt(row, col, value);
                         row = row + 1;
                     }
                     while ((row < rows));

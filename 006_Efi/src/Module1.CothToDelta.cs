@@ -152,7 +152,7 @@ internal partial class Module1
 		{
 			for (int i = 0; i < rows; i++)
 			{
-				object obj0 = x.get___nd4735e3a265e16eee03f5971(i, j);
+				object obj0 = x.GetAt(i, j);
 				object obj;
 				NumVal val = obj0 as NumVal;
 				if (val != null)
@@ -169,7 +169,7 @@ internal partial class Module1
 					}
 					obj = qf(val1);
 				}
-				res.set___nd4735e3a265e16eee03f5971(i, j, obj);
+				res.SetAt(i, j, obj);
 			}
 		}
 		return res;
@@ -412,7 +412,7 @@ internal partial class Module1
 		{
 			for (int i = 0; i < rows; i++)
 			{
-				object obj0 = x.get___nd4735e3a265e16eee03f5971(i, j);
+				object obj0 = x.GetAt(i, j);
 				object obj;
 				NumVal val = obj0 as NumVal;
 				if (val != null)
@@ -429,7 +429,7 @@ internal partial class Module1
 					}
 					obj = qm(val1);
 				}
-				res.set___nd4735e3a265e16eee03f5971(i, j, obj);
+				res.SetAt(i, j, obj);
 			}
 		}
 		return res;
@@ -655,7 +655,7 @@ internal partial class Module1
 		{
 			for (int i = 0; i < rows; i++)
 			{
-				object obj0 = x.get___nd4735e3a265e16eee03f5971(i, j);
+				object obj0 = x.GetAt(i, j);
 				object obj;
 				NumVal val = obj0 as NumVal;
 				if (val != null)
@@ -672,7 +672,7 @@ internal partial class Module1
 					}
 					obj = qu(val1);
 				}
-				res.set___nd4735e3a265e16eee03f5971(i, j, obj);
+				res.SetAt(i, j, obj);
 			}
 		}
 		return res;
@@ -847,7 +847,7 @@ internal partial class Module1
 		{
 			for (int i = 0; i < rows; i++)
 			{
-				object obj0 = x.get___nd4735e3a265e16eee03f5971(i, j);
+				object obj0 = x.GetAt(i, j);
 				object obj;
 				NumVal val = obj0 as NumVal;
 				if (val != null)
@@ -864,7 +864,7 @@ internal partial class Module1
 					}
 					obj = rb(val1);
 				}
-				res.set___nd4735e3a265e16eee03f5971(i, j, obj);
+				res.SetAt(i, j, obj);
 			}
 		}
 		return res;
@@ -1215,8 +1215,8 @@ internal partial class Module1
 		{
 			for (int i = 0; i < rows; i++)
 			{
-				object obj0 = b.get___nd4735e3a265e16eee03f5971(i, j);
-				object o_at_x = a.get___nd4735e3a265e16eee03f5971(i, j);
+				object obj0 = b.GetAt(i, j);
+				object o_at_x = a.GetAt(i, j);
 				object o_at_y;
 				NumVal val = o_at_x as NumVal;
 				if (val != null)
@@ -1264,7 +1264,7 @@ internal partial class Module1
 						o_at_y = rk(val3, val4);
 					}
 				}
-				res.set___nd4735e3a265e16eee03f5971(i, j, o_at_y);
+				res.SetAt(i, j, o_at_y);
 			}
 		}
 		return res;

@@ -19,7 +19,7 @@ internal partial class Module1
 		{
 			for (i = 0; i < rows; ++i)
 			{
-				object v1 = a.get___nd4735e3a265e16eee03f5971(i, ii);
+				object v1 = a.GetAt(i, ii);
 				object val;
 				// A nested MatVal element must be a column vector further down (sj, si). Any other
 				// element type stops the loop and returns the partly filled result.
@@ -64,7 +64,7 @@ internal partial class Module1
 					sh(ro(1UL));
 					return result;
 				}
-				result.set___nd4735e3a265e16eee03f5971(i, ii, val);
+				result.SetAt(i, ii, val);
 			}
 		}
 		return result;
@@ -83,7 +83,7 @@ internal partial class Module1
 		{
 			for (i = 0; i < rows; ++i)
 			{
-				object v1 = a.get___nd4735e3a265e16eee03f5971(i, ii);
+				object v1 = a.GetAt(i, ii);
 				object val;
 				if ((v1 is Lorrevex.NumVal va))
 				{
@@ -122,7 +122,7 @@ internal partial class Module1
 					ri(rj(1UL));
 					return result;
 				}
-				result.set___nd4735e3a265e16eee03f5971(i, ii, val);
+				result.SetAt(i, ii, val);
 			}
 		}
 		return result;
@@ -293,8 +293,8 @@ internal partial class Module1
 		{
 			for (i = 0; i < rows; ++i)
 			{
-				object v2 = b.get___nd4735e3a265e16eee03f5971(i, ii);
-				object v1 = a.get___nd4735e3a265e16eee03f5971(i, ii);
+				object v2 = b.GetAt(i, ii);
+				object v1 = a.GetAt(i, ii);
 				object val;
 				if ((v1 is Lorrevex.NumVal va))
 				{
@@ -333,7 +333,7 @@ internal partial class Module1
 					sh(ro(1UL));
 					return result;
 				}
-				result.set___nd4735e3a265e16eee03f5971(i, ii, val);
+				result.SetAt(i, ii, val);
 			}
 		}
 		return result;
@@ -353,7 +353,7 @@ internal partial class Module1
 		{
 			for (i = 0; i < rows; ++i)
 			{
-				object v1 = a.get___nd4735e3a265e16eee03f5971(i, ii);
+				object v1 = a.GetAt(i, ii);
 				object val;
 				if ((v1 is Lorrevex.NumVal va))
 				{
@@ -392,7 +392,7 @@ internal partial class Module1
 					sw(sl(1UL));
 					return result;
 				}
-				result.set___nd4735e3a265e16eee03f5971(i, ii, val);
+				result.SetAt(i, ii, val);
 			}
 		}
 		return result;
@@ -511,8 +511,8 @@ internal partial class Module1
 		{
 			for (i = 0; i < rows; ++i)
 			{
-				object v2 = b.get___nd4735e3a265e16eee03f5971(i, ii);
-				object v1 = a.get___nd4735e3a265e16eee03f5971(i, ii);
+				object v2 = b.GetAt(i, ii);
+				object v1 = a.GetAt(i, ii);
 				object val;
 				if ((v1 is Lorrevex.NumVal va))
 				{
@@ -551,7 +551,7 @@ internal partial class Module1
 					sw(sl(1UL));
 					return result;
 				}
-				result.set___nd4735e3a265e16eee03f5971(i, ii, val);
+				result.SetAt(i, ii, val);
 			}
 		}
 		return result;

@@ -210,7 +210,7 @@ internal partial class Module1
             {
                 // Each element must be a scalar or a single-column array; nested arrays recurse
                 // through tw and ty.
-                object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = x.GetAt(row, col);
                 object value;
                 if (element is Lorrevex.NumVal number)
                 {
@@ -227,7 +227,7 @@ internal partial class Module1
                     // filled so far.
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
 
@@ -442,7 +442,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = x.GetAt(row, col);
                 object value;
                 if (element is Lorrevex.NumVal number)
                 {
@@ -457,7 +457,7 @@ internal partial class Module1
                     uc();
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
 
@@ -1227,8 +1227,8 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 object value;
                 if (left is Lorrevex.NumVal leftNumber)
                 {
@@ -1275,7 +1275,7 @@ internal partial class Module1
                     uk(ul(1));
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
 

@@ -150,8 +150,8 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-				object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+				object right = b.GetAt(row, col);
+				object left = a.GetAt(row, col);
 				object result;
 				NumVal leftNum = left as NumVal;
 				if (leftNum != null)
@@ -196,7 +196,7 @@ internal partial class Module1
 						result = Module1.xy(leftMat, rightMat);
 					}
 				}
-				matVal.set___nd4735e3a265e16eee03f5971(row, col, result);
+				matVal.SetAt(row, col, result);
 			}
 		}
 		return matVal;
@@ -211,8 +211,8 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-				object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+				object right = b.GetAt(row, col);
+				object left = a.GetAt(row, col);
 				object result;
 				NumVal leftNum = left as NumVal;
 				if (leftNum != null)
@@ -257,7 +257,7 @@ internal partial class Module1
 						result = Module1.FloorVectors(leftMat, rightMat);
 					}
 				}
-				matVal.set___nd4735e3a265e16eee03f5971(row, col, result);
+				matVal.SetAt(row, col, result);
 			}
 		}
 		return matVal;
@@ -352,7 +352,7 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+				object element = x.GetAt(row, col);
 				object result;
 				NumVal numVal = element as NumVal;
 				if (numVal != null)
@@ -369,7 +369,7 @@ internal partial class Module1
 					}
 					result = Module1.HeavisideVector(matVal2);
 				}
-				matVal.set___nd4735e3a265e16eee03f5971(row, col, result);
+				matVal.SetAt(row, col, result);
 			}
 		}
 		return matVal;
@@ -842,8 +842,8 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-				object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+				object right = b.GetAt(row, col);
+				object left = a.GetAt(row, col);
 				object result;
 				NumVal leftNum = left as NumVal;
 				if (leftNum != null)
@@ -888,7 +888,7 @@ internal partial class Module1
 						result = Module1.LogbVectors(leftMat, rightMat);
 					}
 				}
-				matVal.set___nd4735e3a265e16eee03f5971(row, col, result);
+				matVal.SetAt(row, col, result);
 			}
 		}
 		return matVal;
@@ -906,7 +906,7 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+				object element = a.GetAt(row, col);
 				object result;
 				NumVal elementNum = element as NumVal;
 				if (elementNum != null)
@@ -955,7 +955,7 @@ internal partial class Module1
 						result = Module1.aag(elementMat, operandMat);
 					}
 				}
-				matVal.set___nd4735e3a265e16eee03f5971(row, col, result);
+				matVal.SetAt(row, col, result);
 			}
 		}
 		return matVal;
@@ -971,7 +971,7 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+				object element = a.GetAt(row, col);
 				object result;
 				NumVal elementNum = element as NumVal;
 				if (elementNum != null)
@@ -1016,7 +1016,7 @@ internal partial class Module1
 						result = Module1.LogbVectors(elementMat, operandMat);
 					}
 				}
-				matVal.set___nd4735e3a265e16eee03f5971(row, col, result);
+				matVal.SetAt(row, col, result);
 			}
 		}
 		return matVal;
@@ -1031,7 +1031,7 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+				object element = x.GetAt(row, col);
 				object result;
 				NumVal numVal = element as NumVal;
 				if (numVal != null)
@@ -1048,7 +1048,7 @@ internal partial class Module1
 					}
 					result = Module1.LogVector(matVal2);
 				}
-				matVal.set___nd4735e3a265e16eee03f5971(row, col, result);
+				matVal.SetAt(row, col, result);
 			}
 		}
 		return matVal;
@@ -1118,7 +1118,7 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+				object element = x.GetAt(row, col);
 				object result;
 				NumVal numVal = element as NumVal;
 				if (numVal != null)
@@ -1135,7 +1135,7 @@ internal partial class Module1
 					}
 					result = Module1.Log0Vector(matVal2);
 				}
-				matVal.set___nd4735e3a265e16eee03f5971(row, col, result);
+				matVal.SetAt(row, col, result);
 			}
 		}
 		return matVal;

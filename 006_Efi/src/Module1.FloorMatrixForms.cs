@@ -43,7 +43,7 @@ partial class Module1
         if (0<cols) do {
         row=0;
         if (0<rows) do {
-        element=left.get___nd4735e3a265e16eee03f5971(row,col);
+        element=left.GetAt(row,col);
         switch (element) {
             // right is statically a NumVal, so the MatVal arm and default arm are reached only
             // through the object cast.
@@ -80,7 +80,7 @@ partial class Module1
             wt(vd(1UL));
             return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row,col,value);
+        result.SetAt(row,col,value);
         row=row+1;
         } while(row<rows);
         col=col+1;
@@ -101,7 +101,7 @@ partial class Module1
         if (0<cols) do {
         row=0;
         if (0<rows) do {
-        element=left.get___nd4735e3a265e16eee03f5971(row,col);
+        element=left.GetAt(row,col);
         switch (element) {
             case NumVal numLeft:switch ((object)right) {
                 case NumVal numRight:
@@ -134,7 +134,7 @@ partial class Module1
             uk(ul(1UL));
             return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row,col,value);
+        result.SetAt(row,col,value);
         row=row+1;
         } while(row<rows);
         col=col+1;
@@ -154,7 +154,7 @@ partial class Module1
         if (0<cols) do {
         row=0;
         if (0<rows) do {
-        var element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+        var element = matrix.GetAt(row,col);
         object value;
         switch (element) {
             case NumVal number:
@@ -167,7 +167,7 @@ partial class Module1
             um();
             return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row,col,value);
+        result.SetAt(row,col,value);
         row=row+1;
         } while(row<rows);
         col=col+1;
@@ -260,8 +260,8 @@ partial class Module1
         if (0<rows) do {
         // The right element is fetched before the left one; both are read before any result is
         // stored.
-        rightElement=right.get___nd4735e3a265e16eee03f5971(row,col);
-        leftElement=left.get___nd4735e3a265e16eee03f5971(row,col);
+        rightElement=right.GetAt(row,col);
+        leftElement=left.GetAt(row,col);
         switch (leftElement) {
             case NumVal numLeft:switch (rightElement) {
                 case NumVal numRight:
@@ -294,7 +294,7 @@ partial class Module1
             un(uo(1UL));
             return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row,col,value);
+        result.SetAt(row,col,value);
         row=row+1;
         } while(row<rows);
         col=col+1;
@@ -315,7 +315,7 @@ partial class Module1
         if (0<cols) do {
         row=0;
         if (0<rows) do {
-        element=left.get___nd4735e3a265e16eee03f5971(row,col);
+        element=left.GetAt(row,col);
         switch (element) {
             case NumVal numLeft:switch ((object)right) {
                 case NumVal numRight:
@@ -348,7 +348,7 @@ partial class Module1
             ws(vc(1UL));
             return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row,col,value);
+        result.SetAt(row,col,value);
         row=row+1;
         } while(row<rows);
         col=col+1;
@@ -369,7 +369,7 @@ partial class Module1
         if (0<cols) do {
         row=0;
         if (0<rows) do {
-        element=left.get___nd4735e3a265e16eee03f5971(row,col);
+        element=left.GetAt(row,col);
         switch (element) {
             case NumVal numLeft:switch ((object)right) {
                 case NumVal numRight:
@@ -402,7 +402,7 @@ partial class Module1
             un(uo(1UL));
             return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row,col,value);
+        result.SetAt(row,col,value);
         row=row+1;
         } while(row<rows);
         col=col+1;
@@ -422,7 +422,7 @@ partial class Module1
         if (0<cols) do {
         row=0;
         if (0<rows) do {
-        var element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+        var element = matrix.GetAt(row,col);
         object value;
         switch (element) {
             case NumVal number:
@@ -435,7 +435,7 @@ partial class Module1
             up();
             return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row,col,value);
+        result.SetAt(row,col,value);
         row=row+1;
         } while(row<rows);
         col=col+1;
@@ -822,8 +822,8 @@ partial class Module1
         if (0<cols) do {
         row=0;
         if (0<rows) do {
-        rightElement=right.get___nd4735e3a265e16eee03f5971(row,col);
-        leftElement=left.get___nd4735e3a265e16eee03f5971(row,col);
+        rightElement=right.GetAt(row,col);
+        leftElement=left.GetAt(row,col);
         switch (leftElement) {
             case NumVal numLeft:switch (rightElement) {
                 case NumVal numRight:
@@ -856,7 +856,7 @@ partial class Module1
             ws(vc(1UL));
             return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row,col,value);
+        result.SetAt(row,col,value);
         row=row+1;
         } while(row<rows);
         col=col+1;
@@ -877,7 +877,7 @@ partial class Module1
         if (0<cols) do {
         row=0;
         if (0<rows) do {
-        element=left.get___nd4735e3a265e16eee03f5971(row,col);
+        element=left.GetAt(row,col);
         switch (element) {
             case NumVal numLeft:switch ((object)right) {
                 case NumVal numRight:
@@ -910,7 +910,7 @@ partial class Module1
             xx(xb(1UL));
             return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row,col,value);
+        result.SetAt(row,col,value);
         row=row+1;
         } while(row<rows);
         col=col+1;
@@ -931,8 +931,8 @@ partial class Module1
         if (0<cols) do {
         row=0;
         if (0<rows) do {
-        rightElement=right.get___nd4735e3a265e16eee03f5971(row,col);
-        leftElement=left.get___nd4735e3a265e16eee03f5971(row,col);
+        rightElement=right.GetAt(row,col);
+        leftElement=left.GetAt(row,col);
         switch (leftElement) {
             case NumVal numLeft:switch (rightElement) {
                 case NumVal numRight:
@@ -965,7 +965,7 @@ partial class Module1
             wt(vd(1UL));
             return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row,col,value);
+        result.SetAt(row,col,value);
         row=row+1;
         } while(row<rows);
         col=col+1;
@@ -986,7 +986,7 @@ partial class Module1
         if (0<cols) do {
         row=0;
         if (0<rows) do {
-        element=left.get___nd4735e3a265e16eee03f5971(row,col);
+        element=left.GetAt(row,col);
         switch (element) {
             case NumVal numLeft:switch ((object)right) {
                 case NumVal numRight:
@@ -1019,7 +1019,7 @@ partial class Module1
             xw(xa(1UL));
             return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row,col,value);
+        result.SetAt(row,col,value);
         row=row+1;
         } while(row<rows);
         col=col+1;

@@ -64,12 +64,12 @@ internal partial class Module1
         for (int col = 0; col < cols; col++)
             for (int row = 0; row < rows; row++)
             {
-                object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = x.GetAt(row, col);
                 object value;
                 if (element is NumVal number) value = scalar(number);
                 else if (element is MatVal matrix) value = vector(matrix);
                 else { error(); return result; }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         return result;
     }

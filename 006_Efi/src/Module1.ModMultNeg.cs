@@ -33,8 +33,8 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object rightItem = right.get___nd4735e3a265e16eee03f5971(row, col);
-				object leftItem = left.get___nd4735e3a265e16eee03f5971(row, col);
+				object rightItem = right.GetAt(row, col);
+				object leftItem = left.GetAt(row, col);
 				object value;
 				if (leftItem is NumVal leftNumber)
 				{
@@ -76,7 +76,7 @@ internal partial class Module1
 					ReportModOperand(abi(1uL));
 					return result;
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, value);
+				result.SetAt(row, col, value);
 			}
 		}
 		return result;
@@ -95,7 +95,7 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object item = array.get___nd4735e3a265e16eee03f5971(row, col);
+				object item = array.GetAt(row, col);
 				object value;
 				if (item is NumVal number)
 				{
@@ -123,7 +123,7 @@ internal partial class Module1
 					ReportModOperand(ace(1uL));
 					return result;
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, value);
+				result.SetAt(row, col, value);
 			}
 		}
 		return result;
@@ -231,8 +231,8 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object rightItem = right.get___nd4735e3a265e16eee03f5971(row, col);
-				object leftItem = left.get___nd4735e3a265e16eee03f5971(row, col);
+				object rightItem = right.GetAt(row, col);
+				object leftItem = left.GetAt(row, col);
 				object value;
 				if (leftItem is NumVal leftNumber)
 				{
@@ -278,7 +278,7 @@ internal partial class Module1
 					ReportModOperand(ace(1uL));
 					return result;
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, value);
+				result.SetAt(row, col, value);
 			}
 		}
 		return result;
@@ -485,7 +485,7 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object item = array.get___nd4735e3a265e16eee03f5971(row, col);
+				object item = array.GetAt(row, col);
 				object value;
 				if (item is NumVal number)
 				{
@@ -513,7 +513,7 @@ internal partial class Module1
 					ReportSwappedProductOperand(SwappedProductOperand(1uL));
 					return result;
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, value);
+				result.SetAt(row, col, value);
 			}
 		}
 		return result;
@@ -528,7 +528,7 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object item = array.get___nd4735e3a265e16eee03f5971(row, col);
+				object item = array.GetAt(row, col);
 				object value;
 				if (item is NumVal number)
 				{
@@ -556,7 +556,7 @@ internal partial class Module1
 					ReportProductOperand(ProductOperand(1uL));
 					return result;
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, value);
+				result.SetAt(row, col, value);
 			}
 		}
 		return result;
@@ -571,8 +571,8 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object rightItem = right.get___nd4735e3a265e16eee03f5971(row, col);
-				object leftItem = left.get___nd4735e3a265e16eee03f5971(row, col);
+				object rightItem = right.GetAt(row, col);
+				object leftItem = left.GetAt(row, col);
 				object value;
 				if (leftItem is NumVal leftNumber)
 				{
@@ -614,7 +614,7 @@ internal partial class Module1
 					ReportProductOperand(ProductOperand(1uL));
 					return result;
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, value);
+				result.SetAt(row, col, value);
 			}
 		}
 		return result;
@@ -738,7 +738,7 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object item = array.get___nd4735e3a265e16eee03f5971(row, col);
+				object item = array.GetAt(row, col);
 				object value;
 				if (item is NumVal number)
 				{
@@ -766,7 +766,7 @@ internal partial class Module1
 					ReportSwappedInnerOperand(SwappedInnerOperand(1uL));
 					return result;
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, value);
+				result.SetAt(row, col, value);
 			}
 		}
 		return result;
@@ -785,8 +785,8 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object rightItem = right.get___nd4735e3a265e16eee03f5971(row, col);
-				object leftItem = left.get___nd4735e3a265e16eee03f5971(row, col);
+				object rightItem = right.GetAt(row, col);
+				object leftItem = left.GetAt(row, col);
 				object value;
 				if (leftItem is NumVal leftNumber)
 				{
@@ -828,7 +828,7 @@ internal partial class Module1
 					ReportSwappedProductOperand(SwappedProductOperand(1uL));
 					return result;
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, value);
+				result.SetAt(row, col, value);
 			}
 		}
 		return result;
@@ -926,8 +926,8 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object rightItem = right.get___nd4735e3a265e16eee03f5971(row, col);
-				object leftItem = left.get___nd4735e3a265e16eee03f5971(row, col);
+				object rightItem = right.GetAt(row, col);
+				object leftItem = left.GetAt(row, col);
 				object value;
 				if (leftItem is NumVal leftNumber)
 				{
@@ -969,7 +969,7 @@ internal partial class Module1
 					ReportSwappedInnerOperand(SwappedInnerOperand(1uL));
 					return result;
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, value);
+				result.SetAt(row, col, value);
 			}
 		}
 		return result;
@@ -1044,7 +1044,7 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object item = array.get___nd4735e3a265e16eee03f5971(row, col);
+				object item = array.GetAt(row, col);
 				object value;
 				if (item is NumVal number)
 				{
@@ -1059,7 +1059,7 @@ internal partial class Module1
 					ReportNegateOperand();
 					return result;
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, value);
+				result.SetAt(row, col, value);
 			}
 		}
 		return result;

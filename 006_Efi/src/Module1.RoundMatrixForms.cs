@@ -147,14 +147,14 @@ internal partial class Module1
           do {
             // Each cell may itself be a number or a nested matrix, so the four type pairings each
             // dispatch to their own routine.
-            object bItem = b.get___nd4735e3a265e16eee03f5971(num2, num1);
-            object aItem = a.get___nd4735e3a265e16eee03f5971(num2, num1);
+            object bItem = b.GetAt(num2, num1);
+            object aItem = a.GetAt(num2, num1);
             NumVal numVal = aItem as NumVal;
             if (numVal != null) {
               NumVal numVal1 = bItem as NumVal;
               if (numVal1 != null) {
                 object obj = afu(numVal, numVal1);
-                val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                val.SetAt(num2, num1, obj);
               }
               else
               {
@@ -168,7 +168,7 @@ internal partial class Module1
                 else
                 {
                   object obj = afs(matVal, numVal);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
               }
             }
@@ -184,7 +184,7 @@ internal partial class Module1
                 NumVal numVal1 = bItem as NumVal;
                 if (numVal1 != null) {
                   object obj = aft(matVal, numVal1);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
                 else
                 {
@@ -196,7 +196,7 @@ internal partial class Module1
                   else
                   {
                     object obj = afr(matVal, matVal1);
-                    val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                    val.SetAt(num2, num1, obj);
                   }
                 }
               }
@@ -230,13 +230,13 @@ internal partial class Module1
         int num2 = 0;
         if (0 < num) {
           do {
-            object item = a.get___nd4735e3a265e16eee03f5971(num2, num1);
+            object item = a.GetAt(num2, num1);
             NumVal numVal = item as NumVal;
             if (numVal != null) {
               NumVal numVal1 = b as NumVal;
               if (numVal1 != null) {
                 object obj = ahp(numVal, numVal1);
-                val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                val.SetAt(num2, num1, obj);
               }
               else
               {
@@ -248,7 +248,7 @@ internal partial class Module1
                 else
                 {
                   object obj = aho(matVal, numVal);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
               }
             }
@@ -264,7 +264,7 @@ internal partial class Module1
                 NumVal numVal1 = b as NumVal;
                 if (numVal1 != null) {
                   object obj = afs(matVal, numVal1);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
                 else
                 {
@@ -276,7 +276,7 @@ internal partial class Module1
                   else
                   {
                     object obj = ahn(matVal, mat1);
-                    val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                    val.SetAt(num2, num1, obj);
                   }
                 }
               }
@@ -307,13 +307,13 @@ internal partial class Module1
         int num2 = 0;
         if (0 < num) {
           do {
-            object item = a.get___nd4735e3a265e16eee03f5971(num2, num1);
+            object item = a.GetAt(num2, num1);
             NumVal numVal = item as NumVal;
             if (numVal != null) {
               NumVal numVal1 = b as NumVal;
               if (numVal1 != null) {
                 object obj = afu(numVal, numVal1);
-                val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                val.SetAt(num2, num1, obj);
               }
               else
               {
@@ -325,7 +325,7 @@ internal partial class Module1
                 else
                 {
                   object obj = afs(matVal, numVal);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
               }
             }
@@ -341,7 +341,7 @@ internal partial class Module1
                 NumVal numVal1 = b as NumVal;
                 if (numVal1 != null) {
                   object obj = aft(matVal, numVal1);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
                 else
                 {
@@ -353,7 +353,7 @@ internal partial class Module1
                   else
                   {
                     object obj = afr(matVal, matVal1);
-                    val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                    val.SetAt(num2, num1, obj);
                   }
                 }
               }
@@ -385,14 +385,14 @@ internal partial class Module1
         int num2 = 0;
         if (0 < num) {
           do {
-            object bItem = b.get___nd4735e3a265e16eee03f5971(num2, num1);
-            object aItem = a.get___nd4735e3a265e16eee03f5971(num2, num1);
+            object bItem = b.GetAt(num2, num1);
+            object aItem = a.GetAt(num2, num1);
             NumVal numVal = aItem as NumVal;
             if (numVal != null) {
               NumVal numVal1 = bItem as NumVal;
               if (numVal1 != null) {
                 object obj = afy(numVal, numVal1);
-                val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                val.SetAt(num2, num1, obj);
               }
               else
               {
@@ -404,7 +404,7 @@ internal partial class Module1
                 else
                 {
                   object obj = afw(matVal, numVal);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
               }
             }
@@ -420,7 +420,7 @@ internal partial class Module1
                 NumVal mat = bItem as NumVal;
                 if (mat != null) {
                   object obj = afx(matVal, mat);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
                 else
                 {
@@ -432,7 +432,7 @@ internal partial class Module1
                   else
                   {
                     object obj = afv(matVal, mat1);
-                    val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                    val.SetAt(num2, num1, obj);
                   }
                 }
               }
@@ -463,13 +463,13 @@ internal partial class Module1
         int num2 = 0;
         if (0 < num) {
           do {
-            object item = a.get___nd4735e3a265e16eee03f5971(num2, num1);
+            object item = a.GetAt(num2, num1);
             NumVal numVal = item as NumVal;
             if (numVal != null) {
               NumVal numVal1 = b as NumVal;
               if (numVal1 != null) {
                 object obj = ahm(numVal, numVal1);
-                val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                val.SetAt(num2, num1, obj);
               }
               else
               {
@@ -481,7 +481,7 @@ internal partial class Module1
                 else
                 {
                   object obj = ahl(matVal, numVal);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
               }
             }
@@ -497,7 +497,7 @@ internal partial class Module1
                 NumVal mat = b as NumVal;
                 if (mat != null) {
                   object obj = afw(matVal, mat);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
                 else
                 {
@@ -509,7 +509,7 @@ internal partial class Module1
                   else
                   {
                     object obj = ahk(matVal, mat1);
-                    val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                    val.SetAt(num2, num1, obj);
                   }
                 }
               }
@@ -537,13 +537,13 @@ internal partial class Module1
         int num2 = 0;
         if (0 < num) {
           do {
-            object item = a.get___nd4735e3a265e16eee03f5971(num2, num1);
+            object item = a.GetAt(num2, num1);
             NumVal numVal = item as NumVal;
             if (numVal != null) {
               NumVal numVal1 = b as NumVal;
               if (numVal1 != null) {
                 object obj = afy(numVal, numVal1);
-                val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                val.SetAt(num2, num1, obj);
               }
               else
               {
@@ -555,7 +555,7 @@ internal partial class Module1
                 else
                 {
                   object obj = afw(matVal, numVal);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
               }
             }
@@ -571,7 +571,7 @@ internal partial class Module1
                 NumVal numVal1 = b as NumVal;
                 if (numVal1 != null) {
                   object obj = afx(matVal, numVal1);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
                 else
                 {
@@ -583,7 +583,7 @@ internal partial class Module1
                   else
                   {
                     object obj = afv(matVal, matVal1);
-                    val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                    val.SetAt(num2, num1, obj);
                   }
                 }
               }
@@ -863,14 +863,14 @@ internal partial class Module1
         int num2 = 0;
         if (0 < num) {
           do {
-            object bItem = b.get___nd4735e3a265e16eee03f5971(num2, num1);
-            object aItem = a.get___nd4735e3a265e16eee03f5971(num2, num1);
+            object bItem = b.GetAt(num2, num1);
+            object aItem = a.GetAt(num2, num1);
             NumVal numVal = aItem as NumVal;
             if (numVal != null) {
               NumVal numVal1 = bItem as NumVal;
               if (numVal1 != null) {
                 object obj = ahm(numVal, numVal1);
-                val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                val.SetAt(num2, num1, obj);
               }
               else
               {
@@ -882,7 +882,7 @@ internal partial class Module1
                 else
                 {
                   object obj = ahl(matVal, numVal);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
               }
             }
@@ -898,7 +898,7 @@ internal partial class Module1
                 NumVal mat = bItem as NumVal;
                 if (mat != null) {
                   object obj = afw(matVal, mat);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
                 else
                 {
@@ -910,7 +910,7 @@ internal partial class Module1
                   else
                   {
                     object obj = ahk(matVal, mat1);
-                    val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                    val.SetAt(num2, num1, obj);
                   }
                 }
               }
@@ -942,13 +942,13 @@ internal partial class Module1
         int num2 = 0;
         if (0 < num) {
           do {
-            object item = a.get___nd4735e3a265e16eee03f5971(num2, num1);
+            object item = a.GetAt(num2, num1);
             NumVal numVal = item as NumVal;
             if (numVal != null) {
               NumVal numVal1 = b as NumVal;
               if (numVal1 != null) {
                 object obj = air(numVal, numVal1);
-                val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                val.SetAt(num2, num1, obj);
               }
               else
               {
@@ -960,7 +960,7 @@ internal partial class Module1
                 else
                 {
                   object obj = afw(matVal, numVal);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
               }
             }
@@ -976,7 +976,7 @@ internal partial class Module1
                 NumVal numVal1 = b as NumVal;
                 if (numVal1 != null) {
                   object obj = ahl(matVal, numVal1);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
                 else
                 {
@@ -988,7 +988,7 @@ internal partial class Module1
                   else
                   {
                     object obj = aiq(matVal, matVal1);
-                    val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                    val.SetAt(num2, num1, obj);
                   }
                 }
               }
@@ -1019,14 +1019,14 @@ internal partial class Module1
         int num2 = 0;
         if (0 < num) {
           do {
-            object bItem = b.get___nd4735e3a265e16eee03f5971(num2, num1);
-            object aItem = a.get___nd4735e3a265e16eee03f5971(num2, num1);
+            object bItem = b.GetAt(num2, num1);
+            object aItem = a.GetAt(num2, num1);
             NumVal numVal = aItem as NumVal;
             if (numVal != null) {
               NumVal numVal1 = bItem as NumVal;
               if (numVal1 != null) {
                 object obj = ahp(numVal, numVal1);
-                val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                val.SetAt(num2, num1, obj);
               }
               else
               {
@@ -1038,7 +1038,7 @@ internal partial class Module1
                 else
                 {
                   object obj = aho(matVal, numVal);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
               }
             }
@@ -1054,7 +1054,7 @@ internal partial class Module1
                 NumVal mat = bItem as NumVal;
                 if (mat != null) {
                   object obj = afs(matVal, mat);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
                 else
                 {
@@ -1066,7 +1066,7 @@ internal partial class Module1
                   else
                   {
                     object obj = ahn(matVal, mat1);
-                    val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                    val.SetAt(num2, num1, obj);
                   }
                 }
               }
@@ -1097,13 +1097,13 @@ internal partial class Module1
         int num2 = 0;
         if (0 < num) {
           do {
-            object item = a.get___nd4735e3a265e16eee03f5971(num2, num1);
+            object item = a.GetAt(num2, num1);
             NumVal numVal = item as NumVal;
             if (numVal != null) {
               NumVal numVal1 = b as NumVal;
               if (numVal1 != null) {
                 object obj = aip(numVal, numVal1);
-                val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                val.SetAt(num2, num1, obj);
               }
               else
               {
@@ -1115,7 +1115,7 @@ internal partial class Module1
                 else
                 {
                   object obj = afs(matVal, numVal);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
               }
             }
@@ -1131,7 +1131,7 @@ internal partial class Module1
                 NumVal numVal1 = b as NumVal;
                 if (numVal1 != null) {
                   object obj = aho(matVal, numVal1);
-                  val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                  val.SetAt(num2, num1, obj);
                 }
                 else
                 {
@@ -1143,7 +1143,7 @@ internal partial class Module1
                   else
                   {
                     object obj = aio(matVal, matVal1);
-                    val.set___nd4735e3a265e16eee03f5971(num2, num1, obj);
+                    val.SetAt(num2, num1, obj);
                   }
                 }
               }

@@ -86,7 +86,7 @@ internal partial class Module1
 				{
 					do
 					{
-						object obj = x.get___nd4735e3a265e16eee03f5971(num2, num);
+						object obj = x.GetAt(num2, num);
 						if (obj is NumVal num3)
 						{
 							obj = amp(num3);
@@ -100,7 +100,7 @@ internal partial class Module1
 							}
 							obj = amo(mx);
 						}
-						result.set___nd4735e3a265e16eee03f5971(num2, num, obj);
+						result.SetAt(num2, num, obj);
 					}
 					while (++num2 < m_rows);
 				}
@@ -356,7 +356,7 @@ internal partial class Module1
 				{
 					do
 					{
-						object obj = x.get___nd4735e3a265e16eee03f5971(num2, num);
+						object obj = x.GetAt(num2, num);
 						if (obj is NumVal a)
 						{
 							obj = amw(a);
@@ -370,7 +370,7 @@ internal partial class Module1
 							}
 							obj = amv(mx);
 						}
-						result.set___nd4735e3a265e16eee03f5971(num2, num, obj);
+						result.SetAt(num2, num, obj);
 					}
 					while (++num2 < m_rows);
 				}
@@ -669,7 +669,7 @@ internal partial class Module1
 				{
 					do
 					{
-						object obj = a.get___nd4735e3a265e16eee03f5971(num2, num);
+						object obj = a.GetAt(num2, num);
 						if (obj is NumVal num3)
 						{
 							if ((object)b is NumVal num4)
@@ -713,7 +713,7 @@ internal partial class Module1
 								return result;
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(num2, num, obj);
+						result.SetAt(num2, num, obj);
 					}
 					while (++num2 < m_rows);
 				}
@@ -742,7 +742,7 @@ internal partial class Module1
 				{
 					do
 					{
-						object obj = a.get___nd4735e3a265e16eee03f5971(num2, num);
+						object obj = a.GetAt(num2, num);
 						if (obj is NumVal num3)
 						{
 							if ((object)b is NumVal a2)
@@ -783,7 +783,7 @@ internal partial class Module1
 								return result;
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(num2, num, obj);
+						result.SetAt(num2, num, obj);
 					}
 					while (++num2 < m_rows);
 				}
@@ -816,8 +816,8 @@ internal partial class Module1
 				{
 					do
 					{
-						object obj = b.get___nd4735e3a265e16eee03f5971(num2, num);
-						object obj2 = a.get___nd4735e3a265e16eee03f5971(num2, num);
+						object obj = b.GetAt(num2, num);
+						object obj2 = a.GetAt(num2, num);
 						if (obj2 is NumVal num3)
 						{
 							if (obj is NumVal num4)
@@ -858,7 +858,7 @@ internal partial class Module1
 								return result;
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(num2, num, obj);
+						result.SetAt(num2, num, obj);
 					}
 					while (++num2 < m_rows);
 				}
@@ -972,7 +972,7 @@ internal partial class Module1
 				{
 					do
 					{
-						object obj = a.get___nd4735e3a265e16eee03f5971(num2, num);
+						object obj = a.GetAt(num2, num);
 						if (obj is NumVal num3)
 						{
 							if ((object)b is NumVal a2)
@@ -1013,7 +1013,7 @@ internal partial class Module1
 								return result;
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(num2, num, obj);
+						result.SetAt(num2, num, obj);
 					}
 					while (++num2 < m_rows);
 				}
@@ -1042,8 +1042,8 @@ internal partial class Module1
 				{
 					do
 					{
-						object obj = b.get___nd4735e3a265e16eee03f5971(num2, num);
-						object obj2 = a.get___nd4735e3a265e16eee03f5971(num2, num);
+						object obj = b.GetAt(num2, num);
+						object obj2 = a.GetAt(num2, num);
 						if (obj2 is NumVal num3)
 						{
 							if (obj is NumVal num4)
@@ -1084,7 +1084,7 @@ internal partial class Module1
 								return result;
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(num2, num, obj);
+						result.SetAt(num2, num, obj);
 					}
 					while (++num2 < m_rows);
 				}

@@ -17,8 +17,8 @@ internal partial class Module1 {
       for (int c = 0; c < cols && badStage == 0; c = c + 1) {
         for (int r = 0; r < rows; r = r + 1) {
           object item;
-          object br = b.get___nd4735e3a265e16eee03f5971 (r, c);
-          object x = a.get___nd4735e3a265e16eee03f5971 (r, c);
+          object br = b.GetAt (r, c);
+          object x = a.GetAt (r, c);
           if (x is Lorrevex.NumVal xNum) {
             if (br is Lorrevex.NumVal bNum) {
               item = aoq (xNum, bNum);
@@ -41,7 +41,7 @@ internal partial class Module1 {
             badStage = 1;
             break;
           }
-          howto.set___nd4735e3a265e16eee03f5971 (r, c, item);
+          howto.SetAt (r, c, item);
         }
       }
       // The checks fall through on purpose, so a higher stage also raises the lower-stage errors;
@@ -147,7 +147,7 @@ internal partial class Module1 {
       for (int c = 0; c < cols && !bad; c = c + 1) {
         for (int r = 0; r < rows; r = r + 1) {
           object item;
-          object xrc = x.get___nd4735e3a265e16eee03f5971 (r, c);
+          object xrc = x.GetAt (r, c);
           if (xrc is Lorrevex.NumVal num) {
             item = aoy (num);
           } else if (xrc is Lorrevex.MatVal mat) {
@@ -156,7 +156,7 @@ internal partial class Module1 {
             bad = true;
             break;
           }
-          howto.set___nd4735e3a265e16eee03f5971 (r, c, item);
+          howto.SetAt (r, c, item);
         }
       }
       if (bad) {
@@ -335,7 +335,7 @@ internal partial class Module1 {
       for (int c = 0; c < cols && !bad; c = c + 1) {
         for (int r = 0; r < rows; r = r + 1) {
           object item;
-          object xrc = x.get___nd4735e3a265e16eee03f5971 (r, c);
+          object xrc = x.GetAt (r, c);
           if (xrc is Lorrevex.NumVal num) {
             item = apf (num);
           } else if (xrc is Lorrevex.MatVal mat) {
@@ -344,7 +344,7 @@ internal partial class Module1 {
             bad = true;
             break;
           }
-          howto.set___nd4735e3a265e16eee03f5971 (r, c, item);
+          howto.SetAt (r, c, item);
         }
       }
       if (bad) {
@@ -850,8 +850,8 @@ internal partial class Module1 {
       for (int c = 0; c < cols && badStage == 0; c = c + 1) {
         for (int r = 0; r < rows; r = r + 1) {
           object item;
-          object br = b.get___nd4735e3a265e16eee03f5971 (r, c);
-          object x = a.get___nd4735e3a265e16eee03f5971 (r, c);
+          object br = b.GetAt (r, c);
+          object x = a.GetAt (r, c);
           if (x is Lorrevex.NumVal xNum) {
             if (br is Lorrevex.NumVal bNum) {
               item = apt (xNum, bNum);
@@ -874,7 +874,7 @@ internal partial class Module1 {
             badStage = 1;
             break;
           }
-          howto.set___nd4735e3a265e16eee03f5971 (r, c, item);
+          howto.SetAt (r, c, item);
         }
       }
       if (badStage >= 3) {

@@ -24,7 +24,7 @@ internal partial class Module1
       Lorrevex.MatVal z = new Lorrevex.MatVal(rows, cols);
       for (int j = 0; j < cols; ++j) {
          for (int i = 0; i < rows; ++i) {
-            object l = a.get___nd4735e3a265e16eee03f5971(i, j);
+            object l = a.GetAt(i, j);
             object r;
             Lorrevex.NumVal ln = l as Lorrevex.NumVal;
             if (!System.Object.ReferenceEquals(ln, null)) {
@@ -46,7 +46,7 @@ internal partial class Module1
                }
                r = apr(lm, b);
             }
-            z.set___nd4735e3a265e16eee03f5971(i, j, r);
+            z.SetAt(i, j, r);
          }
       }
 
@@ -60,7 +60,7 @@ internal partial class Module1
       Lorrevex.MatVal z = new Lorrevex.MatVal(rows, cols);
       for (int j = 0; j < cols; ++j) {
          for (int i = 0; i < rows; ++i) {
-            object l = a.get___nd4735e3a265e16eee03f5971(i, j);
+            object l = a.GetAt(i, j);
             object r;
             Lorrevex.NumVal ln = l as Lorrevex.NumVal;
             if (!System.Object.ReferenceEquals(ln, null)) {
@@ -82,7 +82,7 @@ internal partial class Module1
                }
                r = aps(lm, b);
             }
-            z.set___nd4735e3a265e16eee03f5971(i, j, r);
+            z.SetAt(i, j, r);
          }
       }
 
@@ -100,7 +100,7 @@ internal partial class Module1
       Lorrevex.MatVal z = new Lorrevex.MatVal(rows, cols);
       for (int j = 0; j < cols; ++j) {
          for (int i = 0; i < rows; ++i) {
-            object l = x.get___nd4735e3a265e16eee03f5971(i, j);
+            object l = x.GetAt(i, j);
             object r;
             Lorrevex.NumVal ln = l as Lorrevex.NumVal;
             if (!System.Object.ReferenceEquals(ln, null)) {
@@ -114,7 +114,7 @@ internal partial class Module1
                }
                r = apu(lm);
             }
-            z.set___nd4735e3a265e16eee03f5971(i, j, r);
+            z.SetAt(i, j, r);
          }
       }
 
@@ -187,8 +187,8 @@ internal partial class Module1
       Lorrevex.MatVal z = new Lorrevex.MatVal(rows, cols);
       for (int j = 0; j < cols; ++j) {
          for (int i = 0; i < rows; ++i) {
-            object rv = b.get___nd4735e3a265e16eee03f5971(i, j);
-            object l = a.get___nd4735e3a265e16eee03f5971(i, j);
+            object rv = b.GetAt(i, j);
+            object l = a.GetAt(i, j);
             object r;
             Lorrevex.NumVal ln = l as Lorrevex.NumVal;
             if (!System.Object.ReferenceEquals(ln, null)) {
@@ -224,7 +224,7 @@ internal partial class Module1
                   r = apw(lm, rm);
                }
             }
-            z.set___nd4735e3a265e16eee03f5971(i, j, r);
+            z.SetAt(i, j, r);
          }
       }
 
@@ -238,7 +238,7 @@ internal partial class Module1
       Lorrevex.MatVal z = new Lorrevex.MatVal(rows, cols);
       for (int j = 0; j < cols; ++j) {
          for (int i = 0; i < rows; ++i) {
-            object l = a.get___nd4735e3a265e16eee03f5971(i, j);
+            object l = a.GetAt(i, j);
             object r;
             Lorrevex.NumVal ln = l as Lorrevex.NumVal;
             if (!System.Object.ReferenceEquals(ln, null)) {
@@ -260,7 +260,7 @@ internal partial class Module1
                }
                r = apx(lm, b);
             }
-            z.set___nd4735e3a265e16eee03f5971(i, j, r);
+            z.SetAt(i, j, r);
          }
       }
 
@@ -274,7 +274,7 @@ internal partial class Module1
       Lorrevex.MatVal z = new Lorrevex.MatVal(rows, cols);
       for (int j = 0; j < cols; ++j) {
          for (int i = 0; i < rows; ++i) {
-            object l = a.get___nd4735e3a265e16eee03f5971(i, j);
+            object l = a.GetAt(i, j);
             object r;
             Lorrevex.NumVal ln = l as Lorrevex.NumVal;
             if (!System.Object.ReferenceEquals(ln, null)) {
@@ -296,7 +296,7 @@ internal partial class Module1
                }
                r = apy(lm, b);
             }
-            z.set___nd4735e3a265e16eee03f5971(i, j, r);
+            z.SetAt(i, j, r);
          }
       }
 
@@ -313,7 +313,7 @@ internal partial class Module1
       Lorrevex.MatVal z = new Lorrevex.MatVal(rows, cols);
       for (int j = 0; j < cols; ++j) {
          for (int i = 0; i < rows; ++i) {
-            object l = x.get___nd4735e3a265e16eee03f5971(i, j);
+            object l = x.GetAt(i, j);
             object r;
             Lorrevex.NumVal ln = l as Lorrevex.NumVal;
             if (!System.Object.ReferenceEquals(ln, null)) {
@@ -327,7 +327,7 @@ internal partial class Module1
                }
                r = aqa(lm);
             }
-            z.set___nd4735e3a265e16eee03f5971(i, j, r);
+            z.SetAt(i, j, r);
          }
       }
 
@@ -778,8 +778,8 @@ internal partial class Module1
       Lorrevex.MatVal z = new Lorrevex.MatVal(rows, cols);
       for (int j = 0; j < cols; ++j) {
          for (int i = 0; i < rows; ++i) {
-            object rv = b.get___nd4735e3a265e16eee03f5971(i, j);
-            object l = a.get___nd4735e3a265e16eee03f5971(i, j);
+            object rv = b.GetAt(i, j);
+            object l = a.GetAt(i, j);
             object r;
             Lorrevex.NumVal ln = l as Lorrevex.NumVal;
             if (!System.Object.ReferenceEquals(ln, null)) {
@@ -820,7 +820,7 @@ internal partial class Module1
                   r = arx(lm, rm);
                }
             }
-            z.set___nd4735e3a265e16eee03f5971(i, j, r);
+            z.SetAt(i, j, r);
          }
       }
 
@@ -834,7 +834,7 @@ internal partial class Module1
       Lorrevex.MatVal z = new Lorrevex.MatVal(rows, cols);
       for (int j = 0; j < cols; ++j) {
          for (int i = 0; i < rows; ++i) {
-            object l = a.get___nd4735e3a265e16eee03f5971(i, j);
+            object l = a.GetAt(i, j);
             object r;
             Lorrevex.NumVal ln = l as Lorrevex.NumVal;
             if (!System.Object.ReferenceEquals(ln, null)) {
@@ -856,7 +856,7 @@ internal partial class Module1
                }
                r = ary(lm, b);
             }
-            z.set___nd4735e3a265e16eee03f5971(i, j, r);
+            z.SetAt(i, j, r);
          }
       }
 
@@ -873,8 +873,8 @@ internal partial class Module1
       Lorrevex.MatVal z = new Lorrevex.MatVal(rows, cols);
       for (int j = 0; j < cols; ++j) {
          for (int i = 0; i < rows; ++i) {
-            object rv = b.get___nd4735e3a265e16eee03f5971(i, j);
-            object l = a.get___nd4735e3a265e16eee03f5971(i, j);
+            object rv = b.GetAt(i, j);
+            object l = a.GetAt(i, j);
             object r;
             Lorrevex.NumVal ln = l as Lorrevex.NumVal;
             if (!System.Object.ReferenceEquals(ln, null)) {
@@ -910,7 +910,7 @@ internal partial class Module1
                   r = asa(lm, rm);
                }
             }
-            z.set___nd4735e3a265e16eee03f5971(i, j, r);
+            z.SetAt(i, j, r);
          }
       }
 
@@ -928,7 +928,7 @@ internal partial class Module1
       Lorrevex.MatVal z = new Lorrevex.MatVal(rows, cols);
       for (int j = 0; j < cols; ++j) {
          for (int i = 0; i < rows; ++i) {
-            object l = a.get___nd4735e3a265e16eee03f5971(i, j);
+            object l = a.GetAt(i, j);
             object r;
             Lorrevex.NumVal ln = l as Lorrevex.NumVal;
             if (!System.Object.ReferenceEquals(ln, null)) {
@@ -950,7 +950,7 @@ internal partial class Module1
                }
                r = asb(lm, b);
             }
-            z.set___nd4735e3a265e16eee03f5971(i, j, r);
+            z.SetAt(i, j, r);
          }
       }
 

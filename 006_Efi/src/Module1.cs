@@ -213,7 +213,7 @@ internal partial class Module1
 				{
 					do
 					{
-						object element = x.get___nd4735e3a265e16eee03f5971(j, i);
+						object element = x.GetAt(j, i);
 						Lorrevex.NumVal numVal;
 						if ((numVal = element as Lorrevex.NumVal) != null)
 						{
@@ -229,7 +229,7 @@ internal partial class Module1
 							}
 							value = AbsVector(matVal2);
 						}
-						matVal.set___nd4735e3a265e16eee03f5971(j, i, value);
+						matVal.SetAt(j, i, value);
 						j++;
 					}
 					while (j < rows);
@@ -420,7 +420,7 @@ internal partial class Module1
 				{
 					do
 					{
-						object element = x.get___nd4735e3a265e16eee03f5971(j, i);
+						object element = x.GetAt(j, i);
 						Lorrevex.NumVal numVal;
 						if ((numVal = element as Lorrevex.NumVal) != null)
 						{
@@ -436,7 +436,7 @@ internal partial class Module1
 							}
 							value = AcosVector(matVal2);
 						}
-						matVal.set___nd4735e3a265e16eee03f5971(j, i, value);
+						matVal.SetAt(j, i, value);
 						j++;
 					}
 					while (j < rows);
@@ -767,7 +767,7 @@ internal partial class Module1
 				{
 					do
 					{
-						object element = x.get___nd4735e3a265e16eee03f5971(j, i);
+						object element = x.GetAt(j, i);
 						Lorrevex.NumVal numVal;
 						if ((numVal = element as Lorrevex.NumVal) != null)
 						{
@@ -783,7 +783,7 @@ internal partial class Module1
 							}
 							value = AcoshVector(matVal2);
 						}
-						matVal.set___nd4735e3a265e16eee03f5971(j, i, value);
+						matVal.SetAt(j, i, value);
 						j++;
 					}
 					while (j < rows);

@@ -521,7 +521,7 @@ internal partial class Module1
 			{
 				object val;
 
-				object temp = x.get___nd4735e3a265e16eee03f5971(r, c);
+				object temp = x.GetAt(r, c);
 				{
 					Lorrevex.NumVal va = (temp as Lorrevex.NumVal);
 					if (va != null)
@@ -543,7 +543,7 @@ internal partial class Module1
 					}
 				}
 
-				result.set___nd4735e3a265e16eee03f5971(r, c, val);
+				result.SetAt(r, c, val);
 			}
 		}
 
@@ -628,7 +628,7 @@ internal partial class Module1
 			{
 				object val;
 
-				object temp = x.get___nd4735e3a265e16eee03f5971(r, c);
+				object temp = x.GetAt(r, c);
 				{
 					Lorrevex.NumVal va = (temp as Lorrevex.NumVal);
 					if (va != null)
@@ -650,7 +650,7 @@ internal partial class Module1
 					}
 				}
 
-				result.set___nd4735e3a265e16eee03f5971(r, c, val);
+				result.SetAt(r, c, val);
 			}
 		}
 

@@ -57,78 +57,78 @@ internal class GenfitFuncWrap
 
             case 1:
             {
-                object p1 = VectorParams.get___n6b86b273ff34fce19d6b804e(1);
-                object p0 = VectorParams.get___n6b86b273ff34fce19d6b804e(0);
+                object p1 = VectorParams.GetLinear(1);
+                object p0 = VectorParams.GetLinear(0);
                 return Target.Call(Input, p0, p1);
             }
             case 2:
             {
-                object p2 = VectorParams.get___n6b86b273ff34fce19d6b804e(2);
-                object p1 = VectorParams.get___n6b86b273ff34fce19d6b804e(1);
-                object p0 = VectorParams.get___n6b86b273ff34fce19d6b804e(0);
+                object p2 = VectorParams.GetLinear(2);
+                object p1 = VectorParams.GetLinear(1);
+                object p0 = VectorParams.GetLinear(0);
                 return Target.Call(Input, p0, p1, p2);
             }
             case 3:
             {
-                object p3 = VectorParams.get___n6b86b273ff34fce19d6b804e(3);
-                object p2 = VectorParams.get___n6b86b273ff34fce19d6b804e(2);
-                object p1 = VectorParams.get___n6b86b273ff34fce19d6b804e(1);
-                object p0 = VectorParams.get___n6b86b273ff34fce19d6b804e(0);
+                object p3 = VectorParams.GetLinear(3);
+                object p2 = VectorParams.GetLinear(2);
+                object p1 = VectorParams.GetLinear(1);
+                object p0 = VectorParams.GetLinear(0);
                 return Target.Call(Input, p0, p1, p2, p3);
             }
             case 4:
             {
-                object p4 = VectorParams.get___n6b86b273ff34fce19d6b804e(4);
-                object p3 = VectorParams.get___n6b86b273ff34fce19d6b804e(3);
-                object p2 = VectorParams.get___n6b86b273ff34fce19d6b804e(2);
-                object p1 = VectorParams.get___n6b86b273ff34fce19d6b804e(1);
-                object p0 = VectorParams.get___n6b86b273ff34fce19d6b804e(0);
+                object p4 = VectorParams.GetLinear(4);
+                object p3 = VectorParams.GetLinear(3);
+                object p2 = VectorParams.GetLinear(2);
+                object p1 = VectorParams.GetLinear(1);
+                object p0 = VectorParams.GetLinear(0);
                 return Target.Call(Input, p0, p1, p2, p3, p4);
             }
             case 5:
             {
-                object p5 = VectorParams.get___n6b86b273ff34fce19d6b804e(5);
-                object p4 = VectorParams.get___n6b86b273ff34fce19d6b804e(4);
-                object p3 = VectorParams.get___n6b86b273ff34fce19d6b804e(3);
-                object p2 = VectorParams.get___n6b86b273ff34fce19d6b804e(2);
-                object p1 = VectorParams.get___n6b86b273ff34fce19d6b804e(1);
-                object p0 = VectorParams.get___n6b86b273ff34fce19d6b804e(0);
+                object p5 = VectorParams.GetLinear(5);
+                object p4 = VectorParams.GetLinear(4);
+                object p3 = VectorParams.GetLinear(3);
+                object p2 = VectorParams.GetLinear(2);
+                object p1 = VectorParams.GetLinear(1);
+                object p0 = VectorParams.GetLinear(0);
                 return Target.Call(Input, p0, p1, p2, p3, p4, p5);
             }
             case 6:
             {
-                object p6 = VectorParams.get___n6b86b273ff34fce19d6b804e(6);
-                object p5 = VectorParams.get___n6b86b273ff34fce19d6b804e(5);
-                object p4 = VectorParams.get___n6b86b273ff34fce19d6b804e(4);
-                object p3 = VectorParams.get___n6b86b273ff34fce19d6b804e(3);
-                object p2 = VectorParams.get___n6b86b273ff34fce19d6b804e(2);
-                object p1 = VectorParams.get___n6b86b273ff34fce19d6b804e(1);
-                object p0 = VectorParams.get___n6b86b273ff34fce19d6b804e(0);
+                object p6 = VectorParams.GetLinear(6);
+                object p5 = VectorParams.GetLinear(5);
+                object p4 = VectorParams.GetLinear(4);
+                object p3 = VectorParams.GetLinear(3);
+                object p2 = VectorParams.GetLinear(2);
+                object p1 = VectorParams.GetLinear(1);
+                object p0 = VectorParams.GetLinear(0);
                 return Target.Call(Input, p0, p1, p2, p3, p4, p5, p6);
             }
             case 7:
             {
-                object p7 = VectorParams.get___n6b86b273ff34fce19d6b804e(7);
-                object p6 = VectorParams.get___n6b86b273ff34fce19d6b804e(6);
-                object p5 = VectorParams.get___n6b86b273ff34fce19d6b804e(5);
-                object p4 = VectorParams.get___n6b86b273ff34fce19d6b804e(4);
-                object p3 = VectorParams.get___n6b86b273ff34fce19d6b804e(3);
-                object p2 = VectorParams.get___n6b86b273ff34fce19d6b804e(2);
-                object p1 = VectorParams.get___n6b86b273ff34fce19d6b804e(1);
-                object p0 = VectorParams.get___n6b86b273ff34fce19d6b804e(0);
+                object p7 = VectorParams.GetLinear(7);
+                object p6 = VectorParams.GetLinear(6);
+                object p5 = VectorParams.GetLinear(5);
+                object p4 = VectorParams.GetLinear(4);
+                object p3 = VectorParams.GetLinear(3);
+                object p2 = VectorParams.GetLinear(2);
+                object p1 = VectorParams.GetLinear(1);
+                object p0 = VectorParams.GetLinear(0);
                 return Target.Call(Input, p0, p1, p2, p3, p4, p5, p6, p7);
             }
             case 8:
             {
-                object p8 = VectorParams.get___n6b86b273ff34fce19d6b804e(8);
-                object p7 = VectorParams.get___n6b86b273ff34fce19d6b804e(7);
-                object p6 = VectorParams.get___n6b86b273ff34fce19d6b804e(6);
-                object p5 = VectorParams.get___n6b86b273ff34fce19d6b804e(5);
-                object p4 = VectorParams.get___n6b86b273ff34fce19d6b804e(4);
-                object p3 = VectorParams.get___n6b86b273ff34fce19d6b804e(3);
-                object p2 = VectorParams.get___n6b86b273ff34fce19d6b804e(2);
-                object p1 = VectorParams.get___n6b86b273ff34fce19d6b804e(1);
-                object p0 = VectorParams.get___n6b86b273ff34fce19d6b804e(0);
+                object p8 = VectorParams.GetLinear(8);
+                object p7 = VectorParams.GetLinear(7);
+                object p6 = VectorParams.GetLinear(6);
+                object p5 = VectorParams.GetLinear(5);
+                object p4 = VectorParams.GetLinear(4);
+                object p3 = VectorParams.GetLinear(3);
+                object p2 = VectorParams.GetLinear(2);
+                object p1 = VectorParams.GetLinear(1);
+                object p0 = VectorParams.GetLinear(0);
                 return Target.Call(Input, p0, p1, p2, p3, p4, p5, p6, p7, p8);
             }
         }

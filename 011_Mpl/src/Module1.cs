@@ -192,9 +192,9 @@ internal partial class Module1
 		Lorrevex.MatVal val2 = new Lorrevex.MatVal(Y, null, rows, cols, rows);
 		Lorrevex.MatVal val3 = new Lorrevex.MatVal(Z, null, rows, cols, rows);
 		Lorrevex.MatVal val4 = new Lorrevex.MatVal(3);
-		val4.set___n6b86b273ff34fce19d6b804e(0, val);
-		val4.set___n6b86b273ff34fce19d6b804e(1, val2);
-		val4.set___n6b86b273ff34fce19d6b804e(2, val3);
+		val4.SetLinear(0, val);
+		val4.SetLinear(1, val2);
+		val4.SetLinear(2, val3);
 		Lorrevex.MatVal val5 = new Lorrevex.MatVal(1);
 		val5.mcd_set_1(0, val4);
 		return val5;

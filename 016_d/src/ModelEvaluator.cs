@@ -518,7 +518,7 @@ public partial class ModelEvaluator : IDisposable
             throw new AppException("first derivative function malformed", 1u);
         for (i = 0; i < m_nvars; ++i)
         {
-            gradNum = gradMat.get___nd4735e3a265e16eee03f5971(i, 0) as NumVal;
+            gradNum = gradMat.GetAt(i, 0) as NumVal;
             if (gradNum == null || !(Math.Abs(gradNum.Data.ip) < 1e-13))
             {
                 GC.KeepAlive(this);

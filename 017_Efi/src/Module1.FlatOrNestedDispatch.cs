@@ -941,7 +941,7 @@ for (int col = 0; col < cols; col++)
 {
 for (int row = 0; row < rows; row++)
 {
-object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+object item = a.GetAt(row, col);
 object value;
 Lorrevex.NumVal itemNum = item as Lorrevex.NumVal;
 if ((object) itemNum != null)
@@ -989,7 +989,7 @@ return result;
 value = qx( itemMat, bMat);
 }
 }
-result.set___nd4735e3a265e16eee03f5971(row, col, value);
+result.SetAt(row, col, value);
 }
 }
 return result;
@@ -1009,8 +1009,8 @@ for (int col = 0; col < cols; col++)
 for (int row = 0; row < rows; row++)
 {
 // b's element is read before a's. Any failure in the getter for b comes first.
-object itemB = b.get___nd4735e3a265e16eee03f5971(row, col);
-object itemA = a.get___nd4735e3a265e16eee03f5971(row, col);
+object itemB = b.GetAt(row, col);
+object itemA = a.GetAt(row, col);
 object value;
 Lorrevex.NumVal aNum = itemA as Lorrevex.NumVal;
 if ((object) aNum != null)
@@ -1057,7 +1057,7 @@ return result;
 value = mi( aMat, bMat);
 }
 }
-result.set___nd4735e3a265e16eee03f5971(row, col, value);
+result.SetAt(row, col, value);
 }
 }
 return result;
@@ -1074,7 +1074,7 @@ for (int col = 0; col < cols; col++)
 {
 for (int row = 0; row < rows; row++)
 {
-object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+object item = a.GetAt(row, col);
 object value;
 Lorrevex.NumVal itemNum = item as Lorrevex.NumVal;
 if ((object) itemNum != null)
@@ -1119,7 +1119,7 @@ return result;
 value = qz( itemMat, bMat);
 }
 }
-result.set___nd4735e3a265e16eee03f5971(row, col, value);
+result.SetAt(row, col, value);
 }
 }
 return result;
@@ -1137,8 +1137,8 @@ for (int col = 0; col < cols; col++)
 {
 for (int row = 0; row < rows; row++)
 {
-object itemB = b.get___nd4735e3a265e16eee03f5971(row, col);
-object itemA = a.get___nd4735e3a265e16eee03f5971(row, col);
+object itemB = b.GetAt(row, col);
+object itemA = a.GetAt(row, col);
 object value;
 Lorrevex.NumVal aNum = itemA as Lorrevex.NumVal;
 if ((object) aNum != null)
@@ -1183,7 +1183,7 @@ return result;
 value = ml( aMat, bMat);
 }
 }
-result.set___nd4735e3a265e16eee03f5971(row, col, value);
+result.SetAt(row, col, value);
 }
 }
 return result;
@@ -1200,7 +1200,7 @@ for (int col = 0; col < cols; col++)
 {
 for (int row = 0; row < rows; row++)
 {
-object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+object item = a.GetAt(row, col);
 object value;
 Lorrevex.NumVal itemNum = item as Lorrevex.NumVal;
 if ((object) itemNum != null)
@@ -1245,7 +1245,7 @@ return result;
 value = rb( itemMat, bMat);
 }
 }
-result.set___nd4735e3a265e16eee03f5971(row, col, value);
+result.SetAt(row, col, value);
 }
 }
 return result;

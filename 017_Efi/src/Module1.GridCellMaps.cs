@@ -22,7 +22,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
                 if ((object)itemNum != null) {
                     // b is declared NumVal, so this cast fails only when b is null. The MatVal
@@ -65,7 +65,7 @@ internal partial class Module1 {
                     }
                 }
                 // Each result is written at the same row and column its cell was read from.
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -81,7 +81,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
                 if ((object)itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
@@ -122,7 +122,7 @@ internal partial class Module1 {
                         value = Module1.mo(itemMat, bMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -141,8 +141,8 @@ internal partial class Module1 {
             for (int row = 0; row < rows; row++) {
                 object value;
                 // At each position b's cell is read before a's.
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 NumVal leftNum = left as NumVal;
                 if ((object)leftNum != null) {
                     NumVal rightNum = right as NumVal;
@@ -190,7 +190,7 @@ internal partial class Module1 {
                         value = Module1.ei(leftMat, rightMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -206,7 +206,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
                 if ((object)itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
@@ -240,7 +240,7 @@ internal partial class Module1 {
                         value = Module1.em(itemMat, bMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -256,7 +256,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
                 if ((object)itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
@@ -294,7 +294,7 @@ internal partial class Module1 {
                         value = Module1.mr(itemMat, bMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -310,8 +310,8 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 NumVal leftNum = left as NumVal;
                 if ((object)leftNum != null) {
                     NumVal rightNum = right as NumVal;
@@ -355,7 +355,7 @@ internal partial class Module1 {
                         value = Module1.em(leftMat, rightMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -371,7 +371,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
                 if ((object)itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
@@ -405,7 +405,7 @@ internal partial class Module1 {
                         value = Module1.eq(itemMat, bMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -421,7 +421,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
                 if ((object)itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
@@ -458,7 +458,7 @@ internal partial class Module1 {
                         value = Module1.mu(itemMat, bMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -474,8 +474,8 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 NumVal leftNum = left as NumVal;
                 if ((object)leftNum != null) {
                     NumVal rightNum = right as NumVal;
@@ -518,7 +518,7 @@ internal partial class Module1 {
                         value = Module1.eq(leftMat, rightMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -534,7 +534,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
                 if ((object)itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
@@ -568,7 +568,7 @@ internal partial class Module1 {
                         value = Module1.eu(itemMat, bMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -584,7 +584,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
                 if ((object)itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
@@ -621,7 +621,7 @@ internal partial class Module1 {
                         value = Module1.my(itemMat, bMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -637,8 +637,8 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 NumVal leftNum = left as NumVal;
                 if ((object)leftNum != null) {
                     NumVal rightNum = right as NumVal;
@@ -681,7 +681,7 @@ internal partial class Module1 {
                         value = Module1.eu(leftMat, rightMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -697,7 +697,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
                 if ((object)itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
@@ -731,7 +731,7 @@ internal partial class Module1 {
                         value = Module1.ey(itemMat, bMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -747,7 +747,7 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
                 if ((object)itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
@@ -784,7 +784,7 @@ internal partial class Module1 {
                         value = Module1.nb(itemMat, bMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -800,8 +800,8 @@ internal partial class Module1 {
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
                 object value;
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 NumVal leftNum = left as NumVal;
                 if ((object)leftNum != null) {
                     NumVal rightNum = right as NumVal;
@@ -845,7 +845,7 @@ internal partial class Module1 {
                         value = Module1.ey(leftMat, rightMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;

@@ -101,7 +101,7 @@ internal partial class Module1
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int j = 0; j < cols; j++)
             for (int i = 0; i < rows; i++)
-                result.set___nd4735e3a265e16eee03f5971(i, j, f(a.get___nd4735e3a265e16eee03f5971(i, j), b.get___nd4735e3a265e16eee03f5971(i, j)));
+                result.SetAt(i, j, f(a.GetAt(i, j), b.GetAt(i, j)));
         return result;
     }
 

@@ -35,8 +35,8 @@ internal static Lorrevex.MatVal ot(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 		if (0 < rows) for (; ; ) {
 			// Right is read at the same index as left. A right matrix smaller than left is not
 			// caught here.
-			rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-			leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+			rightItem = right.GetAt(i, j);
+			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
 				rightNumA = rightItem as Lorrevex.NumVal;
@@ -67,7 +67,7 @@ internal static Lorrevex.MatVal ot(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 			}
 			// Each cell is written only after its helper returns, so an error leaves the later
 			// cells unset.
-			result.set___nd4735e3a265e16eee03f5971(i, j, element);
+			result.SetAt(i, j, element);
 			// The inner loop stops after row rows-1. For example, with rows = 3 it visits i = 0,
 			// 1, 2.
 			if (i + 1 < rows) { ++i; continue; } else break;
@@ -103,7 +103,7 @@ internal static Lorrevex.MatVal ox(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 	if (0 < cols) for (; ; ) {
 		int i = 0;
 		if (0 < rows) for (; ; ) {
-			leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
 				// Right is typed as a scalar, so this branch is the one normally taken; the matrix
@@ -130,7 +130,7 @@ internal static Lorrevex.MatVal ox(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 					element = rd(leftMat, rightMatB);
 				}
 			}
-			result.set___nd4735e3a265e16eee03f5971(i, j, element);
+			result.SetAt(i, j, element);
 			if (i + 1 < rows) { ++i; continue; } else break;
 		}
 		if (j + 1 < cols) { ++j; continue; } else break;
@@ -165,8 +165,8 @@ internal static Lorrevex.MatVal pa(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 	if (0 < cols) for (; ; ) {
 		int i = 0;
 		if (0 < rows) for (; ; ) {
-			rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-			leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+			rightItem = right.GetAt(i, j);
+			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
 				rightNumA = rightItem as Lorrevex.NumVal;
@@ -191,7 +191,7 @@ internal static Lorrevex.MatVal pa(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 					element = mr(leftMat, rightMatB);
 				}
 			}
-			result.set___nd4735e3a265e16eee03f5971(i, j, element);
+			result.SetAt(i, j, element);
 			if (i + 1 < rows) { ++i; continue; } else break;
 		}
 		if (j + 1 < cols) { ++j; continue; } else break;
@@ -224,7 +224,7 @@ internal static Lorrevex.MatVal pe(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 	if (0 < cols) for (; ; ) {
 		int i = 0;
 		if (0 < rows) for (; ; ) {
-			leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
 				rightNumA = right as Lorrevex.NumVal;
@@ -247,7 +247,7 @@ internal static Lorrevex.MatVal pe(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 					element = rf(leftMat, rightMatB);
 				}
 			}
-			result.set___nd4735e3a265e16eee03f5971(i, j, element);
+			result.SetAt(i, j, element);
 			if (i + 1 < rows) { ++i; continue; } else break;
 		}
 		if (j + 1 < cols) { ++j; continue; } else break;
@@ -281,8 +281,8 @@ internal static Lorrevex.MatVal ph(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 	if (0 < cols) for (; ; ) {
 		int i = 0;
 		if (0 < rows) for (; ; ) {
-			rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-			leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+			rightItem = right.GetAt(i, j);
+			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
 				rightNumA = rightItem as Lorrevex.NumVal;
@@ -305,7 +305,7 @@ internal static Lorrevex.MatVal ph(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 					element = mu(leftMat, rightMatB);
 				}
 			}
-			result.set___nd4735e3a265e16eee03f5971(i, j, element);
+			result.SetAt(i, j, element);
 			if (i + 1 < rows) { ++i; continue; } else break;
 		}
 		if (j + 1 < cols) { ++j; continue; } else break;
@@ -338,7 +338,7 @@ internal static Lorrevex.MatVal pl(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 	if (0 < cols) for (; ; ) {
 		int i = 0;
 		if (0 < rows) for (; ; ) {
-			leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
 				rightNumA = right as Lorrevex.NumVal;
@@ -361,7 +361,7 @@ internal static Lorrevex.MatVal pl(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 					element = rh(leftMat, rightMatB);
 				}
 			}
-			result.set___nd4735e3a265e16eee03f5971(i, j, element);
+			result.SetAt(i, j, element);
 			if (i + 1 < rows) { ++i; continue; } else break;
 		}
 		if (j + 1 < cols) { ++j; continue; } else break;
@@ -395,8 +395,8 @@ internal static Lorrevex.MatVal po(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 	if (0 < cols) for (; ; ) {
 		int i = 0;
 		if (0 < rows) for (; ; ) {
-			rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-			leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+			rightItem = right.GetAt(i, j);
+			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
 				rightNumA = rightItem as Lorrevex.NumVal;
@@ -419,7 +419,7 @@ internal static Lorrevex.MatVal po(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 					element = my(leftMat, rightMatB);
 				}
 			}
-			result.set___nd4735e3a265e16eee03f5971(i, j, element);
+			result.SetAt(i, j, element);
 			if (i + 1 < rows) { ++i; continue; } else break;
 		}
 		if (j + 1 < cols) { ++j; continue; } else break;
@@ -452,7 +452,7 @@ internal static Lorrevex.MatVal ps(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 	if (0 < cols) for (; ; ) {
 		int i = 0;
 		if (0 < rows) for (; ; ) {
-			leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
 				rightNumA = right as Lorrevex.NumVal;
@@ -475,7 +475,7 @@ internal static Lorrevex.MatVal ps(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 					element = rj(leftMat, rightMatB);
 				}
 			}
-			result.set___nd4735e3a265e16eee03f5971(i, j, element);
+			result.SetAt(i, j, element);
 			if (i + 1 < rows) { ++i; continue; } else break;
 		}
 		if (j + 1 < cols) { ++j; continue; } else break;
@@ -509,8 +509,8 @@ internal static Lorrevex.MatVal pv(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 	if (0 < cols) for (; ; ) {
 		int i = 0;
 		if (0 < rows) for (; ; ) {
-			rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-			leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+			rightItem = right.GetAt(i, j);
+			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
 				rightNumA = rightItem as Lorrevex.NumVal;
@@ -533,7 +533,7 @@ internal static Lorrevex.MatVal pv(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 					element = nb(leftMat, rightMatB);
 				}
 			}
-			result.set___nd4735e3a265e16eee03f5971(i, j, element);
+			result.SetAt(i, j, element);
 			if (i + 1 < rows) { ++i; continue; } else break;
 		}
 		if (j + 1 < cols) { ++j; continue; } else break;
@@ -566,7 +566,7 @@ internal static Lorrevex.MatVal pz(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 	if (0 < cols) for (; ; ) {
 		int i = 0;
 		if (0 < rows) for (; ; ) {
-			leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
 				rightNumA = right as Lorrevex.NumVal;
@@ -589,7 +589,7 @@ internal static Lorrevex.MatVal pz(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 					element = rl(leftMat, rightMatB);
 				}
 			}
-			result.set___nd4735e3a265e16eee03f5971(i, j, element);
+			result.SetAt(i, j, element);
 			if (i + 1 < rows) { ++i; continue; } else break;
 		}
 		if (j + 1 < cols) { ++j; continue; } else break;
@@ -623,8 +623,8 @@ internal static Lorrevex.MatVal qc(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 	if (0 < cols) for (; ; ) {
 		int i = 0;
 		if (0 < rows) for (; ; ) {
-			rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-			leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+			rightItem = right.GetAt(i, j);
+			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
 				rightNumA = rightItem as Lorrevex.NumVal;
@@ -647,7 +647,7 @@ internal static Lorrevex.MatVal qc(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 					element = ne(leftMat, rightMatB);
 				}
 			}
-			result.set___nd4735e3a265e16eee03f5971(i, j, element);
+			result.SetAt(i, j, element);
 			if (i + 1 < rows) { ++i; continue; } else break;
 		}
 		if (j + 1 < cols) { ++j; continue; } else break;
@@ -680,7 +680,7 @@ internal static Lorrevex.MatVal qg(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 	if (0 < cols) for (; ; ) {
 		int i = 0;
 		if (0 < rows) for (; ; ) {
-			leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
 				rightNumA = right as Lorrevex.NumVal;
@@ -703,7 +703,7 @@ internal static Lorrevex.MatVal qg(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 					element = rn(leftMat, rightMatB);
 				}
 			}
-			result.set___nd4735e3a265e16eee03f5971(i, j, element);
+			result.SetAt(i, j, element);
 			if (i + 1 < rows) { ++i; continue; } else break;
 		}
 		if (j + 1 < cols) { ++j; continue; } else break;
@@ -737,8 +737,8 @@ internal static Lorrevex.MatVal qj(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 	if (0 < cols) for (; ; ) {
 		int i = 0;
 		if (0 < rows) for (; ; ) {
-			rightItem = right.get___nd4735e3a265e16eee03f5971(i, j);
-			leftItem = left.get___nd4735e3a265e16eee03f5971(i, j);
+			rightItem = right.GetAt(i, j);
+			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
 				rightNumA = rightItem as Lorrevex.NumVal;
@@ -761,7 +761,7 @@ internal static Lorrevex.MatVal qj(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 					element = nh(leftMat, rightMatB);
 				}
 			}
-			result.set___nd4735e3a265e16eee03f5971(i, j, element);
+			result.SetAt(i, j, element);
 			if (i + 1 < rows) { ++i; continue; } else break;
 		}
 		if (j + 1 < cols) { ++j; continue; } else break;

@@ -757,8 +757,8 @@ partial class Module1
         {
             for (num = 0; num < mRows; num = num + 1)
             {
-                item = b.get___nd4735e3a265e16eee03f5971(num, num1);
-                obj = a.get___nd4735e3a265e16eee03f5971(num, num1);
+                item = b.GetAt(num, num1);
+                obj = a.GetAt(num, num1);
                 mCols = obj as Lorrevex.NumVal;
                 // Four pairings are possible: scalar with scalar, scalar with vector, vector with
                 // vector, and vector with scalar. Any element that is neither a NumVal nor a
@@ -818,7 +818,7 @@ partial class Module1
                 }
                 // Each cell holds whatever its pairing produced, so one result can mix scalars and
                 // vectors.
-                matv2.set___nd4735e3a265e16eee03f5971(num, num1, matv1);
+                matv2.SetAt(num, num1, matv1);
             }
         }
         return matv2;
@@ -846,8 +846,8 @@ partial class Module1
         {
             for (num = 0; num < mRows; num = num + 1)
             {
-                item = b.get___nd4735e3a265e16eee03f5971(num, num1);
-                obj = a.get___nd4735e3a265e16eee03f5971(num, num1);
+                item = b.GetAt(num, num1);
+                obj = a.GetAt(num, num1);
                 mCols = obj as Lorrevex.NumVal;
                 if (mCols != null)
                 {
@@ -895,7 +895,7 @@ partial class Module1
                         matv1 = nk(rows, numV);
                     }
                 }
-                matv2.set___nd4735e3a265e16eee03f5971(num, num1, matv1);
+                matv2.SetAt(num, num1, matv1);
             }
         }
         return matv2;
@@ -923,8 +923,8 @@ partial class Module1
         {
             for (num = 0; num < mRows; num = num + 1)
             {
-                item = b.get___nd4735e3a265e16eee03f5971(num, num1);
-                obj = a.get___nd4735e3a265e16eee03f5971(num, num1);
+                item = b.GetAt(num, num1);
+                obj = a.GetAt(num, num1);
                 mCols = obj as Lorrevex.NumVal;
                 if (mCols != null)
                 {
@@ -972,7 +972,7 @@ partial class Module1
                         matv1 = nm(rows, numV);
                     }
                 }
-                matv2.set___nd4735e3a265e16eee03f5971(num, num1, matv1);
+                matv2.SetAt(num, num1, matv1);
             }
         }
         return matv2;
@@ -1001,8 +1001,8 @@ partial class Module1
         {
             for (num = 0; num < mRows; num = num + 1)
             {
-                item = b.get___nd4735e3a265e16eee03f5971(num, num1);
-                obj = a.get___nd4735e3a265e16eee03f5971(num, num1);
+                item = b.GetAt(num, num1);
+                obj = a.GetAt(num, num1);
                 mCols = obj as Lorrevex.NumVal;
                 if (mCols != null)
                 {
@@ -1050,7 +1050,7 @@ partial class Module1
                         matv1 = no(rows, numV);
                     }
                 }
-                matv2.set___nd4735e3a265e16eee03f5971(num, num1, matv1);
+                matv2.SetAt(num, num1, matv1);
             }
         }
         return matv2;
@@ -1079,8 +1079,8 @@ partial class Module1
         {
             for (num = 0; num < mRows; num = num + 1)
             {
-                item = b.get___nd4735e3a265e16eee03f5971(num, num1);
-                obj = a.get___nd4735e3a265e16eee03f5971(num, num1);
+                item = b.GetAt(num, num1);
+                obj = a.GetAt(num, num1);
                 mCols = obj as Lorrevex.NumVal;
                 if (mCols != null)
                 {
@@ -1128,7 +1128,7 @@ partial class Module1
                         matv1 = nq(rows, numV);
                     }
                 }
-                matv2.set___nd4735e3a265e16eee03f5971(num, num1, matv1);
+                matv2.SetAt(num, num1, matv1);
             }
         }
         return matv2;

@@ -626,7 +626,7 @@ internal partial class Module1
     object right = b;
     for (int col = 0; col < cols; col++) {
       for (int row = 0; row < rows; row++) {
-        object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object element = a.GetAt(row, col);
         object value;
         if (element is Lorrevex.NumVal) {
           Lorrevex.NumVal scalar = (Lorrevex.NumVal)element;
@@ -659,7 +659,7 @@ internal partial class Module1
           Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
           return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -677,7 +677,7 @@ internal partial class Module1
     object right = b;
     for (int col = 0; col < cols; col++) {
       for (int row = 0; row < rows; row++) {
-        object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object element = a.GetAt(row, col);
         object value;
         if (element is Lorrevex.NumVal) {
           Lorrevex.NumVal scalar = (Lorrevex.NumVal)element;
@@ -716,7 +716,7 @@ internal partial class Module1
           Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
           return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -734,8 +734,8 @@ internal partial class Module1
     Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
     for (int col = 0; col < cols; col++) {
       for (int row = 0; row < rows; row++) {
-        object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-        object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object right = b.GetAt(row, col);
+        object left = a.GetAt(row, col);
         object value;
         if (left is Lorrevex.NumVal) {
           Lorrevex.NumVal leftScalar = (Lorrevex.NumVal)left;
@@ -777,7 +777,7 @@ internal partial class Module1
           Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
           return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -794,7 +794,7 @@ internal partial class Module1
     object right = b;
     for (int col = 0; col < cols; col++) {
       for (int row = 0; row < rows; row++) {
-        object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object element = a.GetAt(row, col);
         object value;
         if (element is Lorrevex.NumVal) {
           Lorrevex.NumVal scalar = (Lorrevex.NumVal)element;
@@ -826,7 +826,7 @@ internal partial class Module1
           Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
           return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -844,7 +844,7 @@ internal partial class Module1
     object right = b;
     for (int col = 0; col < cols; col++) {
       for (int row = 0; row < rows; row++) {
-        object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object element = a.GetAt(row, col);
         object value;
         if (element is Lorrevex.NumVal) {
           Lorrevex.NumVal scalar = (Lorrevex.NumVal)element;
@@ -881,7 +881,7 @@ internal partial class Module1
           Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
           return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -897,8 +897,8 @@ internal partial class Module1
     Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
     for (int col = 0; col < cols; col++) {
       for (int row = 0; row < rows; row++) {
-        object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-        object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object right = b.GetAt(row, col);
+        object left = a.GetAt(row, col);
         object value;
         if (left is Lorrevex.NumVal) {
           Lorrevex.NumVal leftScalar = (Lorrevex.NumVal)left;
@@ -939,7 +939,7 @@ internal partial class Module1
           Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
           return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -956,7 +956,7 @@ internal partial class Module1
     Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
     for (int col = 0; col < cols; col++) {
       for (int row = 0; row < rows; row++) {
-        object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+        object element = x.GetAt(row, col);
         object value;
         if (element is Lorrevex.NumVal) {
           value = ee((Lorrevex.NumVal)element);
@@ -973,7 +973,7 @@ internal partial class Module1
           Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
           return result;
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;

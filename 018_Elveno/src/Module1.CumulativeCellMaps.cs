@@ -20,7 +20,7 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object cell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object cell = a.GetAt(row, col);
         object value;
         Lorrevex.NumVal cellNum = cell as Lorrevex.NumVal;
         if (cellNum != null)
@@ -73,7 +73,7 @@ internal partial class Module1
             value = rz(cellMat, operandMat);
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -93,7 +93,7 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object cell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object cell = a.GetAt(row, col);
         object value;
         Lorrevex.NumVal cellNum = cell as Lorrevex.NumVal;
         if (cellNum != null)
@@ -147,7 +147,7 @@ internal partial class Module1
             value = amd(cellMat, operandMat);
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -170,8 +170,8 @@ internal partial class Module1
       {
         // b is read at every index of a, so b needs at least a's row and column counts. Extra
         // cells of b are never read, and the result always has a's shape.
-        object operand = b.get___nd4735e3a265e16eee03f5971(row, col);
-        object cell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object operand = b.GetAt(row, col);
+        object cell = a.GetAt(row, col);
         object value;
         Lorrevex.NumVal cellNum = cell as Lorrevex.NumVal;
         if (cellNum != null)
@@ -231,7 +231,7 @@ internal partial class Module1
             value = rz(cellMat, operandMat);
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -251,7 +251,7 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object cell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object cell = a.GetAt(row, col);
         object value;
         Lorrevex.NumVal cellNum = cell as Lorrevex.NumVal;
         if (cellNum != null)
@@ -298,7 +298,7 @@ internal partial class Module1
             value = sd(cellMat, operandMat);
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -318,7 +318,7 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object cell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object cell = a.GetAt(row, col);
         object value;
         Lorrevex.NumVal cellNum = cell as Lorrevex.NumVal;
         if (cellNum != null)
@@ -368,7 +368,7 @@ internal partial class Module1
             value = amg(cellMat, operandMat);
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -387,8 +387,8 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object operand = b.get___nd4735e3a265e16eee03f5971(row, col);
-        object cell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object operand = b.GetAt(row, col);
+        object cell = a.GetAt(row, col);
         object value;
         Lorrevex.NumVal cellNum = cell as Lorrevex.NumVal;
         if (cellNum != null)
@@ -443,7 +443,7 @@ internal partial class Module1
             value = sd(cellMat, operandMat);
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -462,7 +462,7 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object cell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object cell = a.GetAt(row, col);
         object value;
         Lorrevex.NumVal cellNum = cell as Lorrevex.NumVal;
         if (cellNum != null)
@@ -507,7 +507,7 @@ internal partial class Module1
             value = sh(cellMat, operandMat);
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -527,7 +527,7 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object cell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object cell = a.GetAt(row, col);
         object value;
         Lorrevex.NumVal cellNum = cell as Lorrevex.NumVal;
         if (cellNum != null)
@@ -577,7 +577,7 @@ internal partial class Module1
             value = amj(cellMat, operandMat);
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -596,8 +596,8 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object operand = b.get___nd4735e3a265e16eee03f5971(row, col);
-        object cell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object operand = b.GetAt(row, col);
+        object cell = a.GetAt(row, col);
         object value;
         Lorrevex.NumVal cellNum = cell as Lorrevex.NumVal;
         if (cellNum != null)
@@ -652,7 +652,7 @@ internal partial class Module1
             value = sh(cellMat, operandMat);
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -671,7 +671,7 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object cell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object cell = a.GetAt(row, col);
         object value;
         Lorrevex.NumVal cellNum = cell as Lorrevex.NumVal;
         if (cellNum != null)
@@ -716,7 +716,7 @@ internal partial class Module1
             value = sl(cellMat, operandMat);
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -735,7 +735,7 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object cell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object cell = a.GetAt(row, col);
         object value;
         Lorrevex.NumVal cellNum = cell as Lorrevex.NumVal;
         if (cellNum != null)
@@ -785,7 +785,7 @@ internal partial class Module1
             value = amm(cellMat, operandMat);
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -804,8 +804,8 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object operand = b.get___nd4735e3a265e16eee03f5971(row, col);
-        object cell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object operand = b.GetAt(row, col);
+        object cell = a.GetAt(row, col);
         object value;
         Lorrevex.NumVal cellNum = cell as Lorrevex.NumVal;
         if (cellNum != null)
@@ -860,7 +860,7 @@ internal partial class Module1
             value = sl(cellMat, operandMat);
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -879,7 +879,7 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object cell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object cell = a.GetAt(row, col);
         object value;
         Lorrevex.NumVal cellNum = cell as Lorrevex.NumVal;
         if (cellNum != null)
@@ -924,7 +924,7 @@ internal partial class Module1
             value = sp(cellMat, operandMat);
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -943,7 +943,7 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object cell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object cell = a.GetAt(row, col);
         object value;
         Lorrevex.NumVal cellNum = cell as Lorrevex.NumVal;
         if (cellNum != null)
@@ -993,7 +993,7 @@ internal partial class Module1
             value = amp(cellMat, operandMat);
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;
@@ -1012,8 +1012,8 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object operand = b.get___nd4735e3a265e16eee03f5971(row, col);
-        object cell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object operand = b.GetAt(row, col);
+        object cell = a.GetAt(row, col);
         object value;
         Lorrevex.NumVal cellNum = cell as Lorrevex.NumVal;
         if (cellNum != null)
@@ -1068,7 +1068,7 @@ internal partial class Module1
             value = sp(cellMat, operandMat);
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;

@@ -22,7 +22,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, column);
+                object element = a.GetAt(row, column);
                 object value;
                 // The entry of a is tested before the operand. A bad entry therefore raises code 2
                 // even when b would also fail, and code 1 is reached only through a good entry.
@@ -75,7 +75,7 @@ internal partial class Module1
                 }
                 // Each cell of result is written exactly once, at the same position it was read
                 // from in a.
-                result.set___nd4735e3a265e16eee03f5971(row, column, value);
+                result.SetAt(row, column, value);
             }
         }
         return result;
@@ -96,8 +96,8 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, column);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, column);
+                object right = b.GetAt(row, column);
+                object left = a.GetAt(row, column);
                 object value;
                 // The outer test is on a's entry. When both entries are bad, code 2 is raised.
                 // Code 1 is raised only when a's entry is good and b's is not. A null on either
@@ -148,7 +148,7 @@ internal partial class Module1
                 }
                 // Because the result follows a's shape, any extra rows or columns of b are
                 // ignored.
-                result.set___nd4735e3a265e16eee03f5971(row, column, value);
+                result.SetAt(row, column, value);
             }
         }
         return result;
@@ -169,7 +169,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, column);
+                object element = a.GetAt(row, column);
                 object value;
                 if (element is Lorrevex.NumVal number)
                 {
@@ -208,7 +208,7 @@ internal partial class Module1
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, column, value);
+                result.SetAt(row, column, value);
             }
         }
         return result;
@@ -227,8 +227,8 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, column);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, column);
+                object right = b.GetAt(row, column);
+                object left = a.GetAt(row, column);
                 object value;
                 if (left is Lorrevex.NumVal leftNumber)
                 {
@@ -267,7 +267,7 @@ internal partial class Module1
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, column, value);
+                result.SetAt(row, column, value);
             }
         }
         return result;
@@ -287,7 +287,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, column);
+                object element = a.GetAt(row, column);
                 object value;
                 if (element is Lorrevex.NumVal number)
                 {
@@ -326,7 +326,7 @@ internal partial class Module1
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, column, value);
+                result.SetAt(row, column, value);
             }
         }
         return result;
@@ -345,8 +345,8 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, column);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, column);
+                object right = b.GetAt(row, column);
+                object left = a.GetAt(row, column);
                 object value;
                 if (left is Lorrevex.NumVal leftNumber)
                 {
@@ -385,7 +385,7 @@ internal partial class Module1
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, column, value);
+                result.SetAt(row, column, value);
             }
         }
         return result;
@@ -405,7 +405,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, column);
+                object element = a.GetAt(row, column);
                 object value;
                 if (element is Lorrevex.NumVal number)
                 {
@@ -444,7 +444,7 @@ internal partial class Module1
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, column, value);
+                result.SetAt(row, column, value);
             }
         }
         return result;
@@ -463,8 +463,8 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, column);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, column);
+                object right = b.GetAt(row, column);
+                object left = a.GetAt(row, column);
                 object value;
                 if (left is Lorrevex.NumVal leftNumber)
                 {
@@ -503,7 +503,7 @@ internal partial class Module1
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, column, value);
+                result.SetAt(row, column, value);
             }
         }
         return result;
@@ -523,7 +523,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, column);
+                object element = a.GetAt(row, column);
                 object value;
                 if (element is Lorrevex.NumVal number)
                 {
@@ -562,7 +562,7 @@ internal partial class Module1
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, column, value);
+                result.SetAt(row, column, value);
             }
         }
         return result;
@@ -581,8 +581,8 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, column);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, column);
+                object right = b.GetAt(row, column);
+                object left = a.GetAt(row, column);
                 object value;
                 if (left is Lorrevex.NumVal leftNumber)
                 {
@@ -621,7 +621,7 @@ internal partial class Module1
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, column, value);
+                result.SetAt(row, column, value);
             }
         }
         return result;
@@ -641,7 +641,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, column);
+                object element = a.GetAt(row, column);
                 object value;
                 if (element is Lorrevex.NumVal number)
                 {
@@ -680,7 +680,7 @@ internal partial class Module1
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, column, value);
+                result.SetAt(row, column, value);
             }
         }
         return result;
@@ -699,8 +699,8 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, column);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, column);
+                object right = b.GetAt(row, column);
+                object left = a.GetAt(row, column);
                 object value;
                 if (left is Lorrevex.NumVal leftNumber)
                 {
@@ -739,7 +739,7 @@ internal partial class Module1
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, column, value);
+                result.SetAt(row, column, value);
             }
         }
         return result;
@@ -759,7 +759,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, column);
+                object element = a.GetAt(row, column);
                 object value;
                 if (element is Lorrevex.NumVal number)
                 {
@@ -798,7 +798,7 @@ internal partial class Module1
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, column, value);
+                result.SetAt(row, column, value);
             }
         }
         return result;
@@ -817,8 +817,8 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, column);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, column);
+                object right = b.GetAt(row, column);
+                object left = a.GetAt(row, column);
                 object value;
                 if (left is Lorrevex.NumVal leftNumber)
                 {
@@ -857,7 +857,7 @@ internal partial class Module1
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, column, value);
+                result.SetAt(row, column, value);
             }
         }
         return result;
@@ -877,7 +877,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, column);
+                object element = a.GetAt(row, column);
                 object value;
                 if (element is Lorrevex.NumVal number)
                 {
@@ -916,7 +916,7 @@ internal partial class Module1
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, column, value);
+                result.SetAt(row, column, value);
             }
         }
         return result;
@@ -935,8 +935,8 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, column);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, column);
+                object right = b.GetAt(row, column);
+                object left = a.GetAt(row, column);
                 object value;
                 if (left is Lorrevex.NumVal leftNumber)
                 {
@@ -975,7 +975,7 @@ internal partial class Module1
                     AppException.Raise("must be a scalar or a vector", 2u);
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, column, value);
+                result.SetAt(row, column, value);
             }
         }
         return result;

@@ -21,7 +21,7 @@ internal partial class Module1
         {
             for (int i = 0; i < a.Data.m_rows; ++i)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(i,j);
+                object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 // The cast to object makes this a reference test, so no == operator defined on
@@ -84,7 +84,7 @@ internal partial class Module1
                     }
                 }
                 // Each result cell is written once, at the same position it was read from in a.
-                res.set___nd4735e3a265e16eee03f5971(i,j,value);
+                res.SetAt(i,j,value);
             }
         }
         return res;
@@ -102,7 +102,7 @@ internal partial class Module1
         {
             for (int i = 0; i < a.Data.m_rows; ++i)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(i,j);
+                object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object) number != null)
@@ -157,7 +157,7 @@ internal partial class Module1
                         value = alo(matrix, vector);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i,j,value);
+                res.SetAt(i,j,value);
             }
         }
         return res;
@@ -176,8 +176,8 @@ internal partial class Module1
             for (int i = 0; i < a.Data.m_rows; ++i)
             {
                 // b is read at a's indices, so b must have at least a's rows and columns.
-                object other = b.get___nd4735e3a265e16eee03f5971(i,j);
-                object element = a.get___nd4735e3a265e16eee03f5971(i,j);
+                object other = b.GetAt(i,j);
+                object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object) number != null)
@@ -239,7 +239,7 @@ internal partial class Module1
                         value = rd(matrix, vector);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i,j,value);
+                res.SetAt(i,j,value);
             }
         }
         return res;
@@ -256,7 +256,7 @@ internal partial class Module1
         {
             for (int i = 0; i < a.Data.m_rows; ++i)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(i,j);
+                object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object) number != null)
@@ -303,7 +303,7 @@ internal partial class Module1
                         value = rh(matrix, vector);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i,j,value);
+                res.SetAt(i,j,value);
             }
         }
         return res;
@@ -321,7 +321,7 @@ internal partial class Module1
         {
             for (int i = 0; i < a.Data.m_rows; ++i)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(i,j);
+                object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object) number != null)
@@ -373,7 +373,7 @@ internal partial class Module1
                         value = alr(matrix, vector);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i,j,value);
+                res.SetAt(i,j,value);
             }
         }
         return res;
@@ -390,8 +390,8 @@ internal partial class Module1
         {
             for (int i = 0; i < a.Data.m_rows; ++i)
             {
-                object other = b.get___nd4735e3a265e16eee03f5971(i,j);
-                object element = a.get___nd4735e3a265e16eee03f5971(i,j);
+                object other = b.GetAt(i,j);
+                object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object) number != null)
@@ -451,7 +451,7 @@ internal partial class Module1
                         value = rh(matrix, vector);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i,j,value);
+                res.SetAt(i,j,value);
             }
         }
         return res;
@@ -468,7 +468,7 @@ internal partial class Module1
         {
             for (int i = 0; i < a.Data.m_rows; ++i)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(i,j);
+                object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object) number != null)
@@ -515,7 +515,7 @@ internal partial class Module1
                         value = rl(matrix, vector);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i,j,value);
+                res.SetAt(i,j,value);
             }
         }
         return res;
@@ -532,7 +532,7 @@ internal partial class Module1
         {
             for (int i = 0; i < a.Data.m_rows; ++i)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(i,j);
+                object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object) number != null)
@@ -584,7 +584,7 @@ internal partial class Module1
                         value = alu(matrix, vector);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i,j,value);
+                res.SetAt(i,j,value);
             }
         }
         return res;
@@ -601,8 +601,8 @@ internal partial class Module1
         {
             for (int i = 0; i < a.Data.m_rows; ++i)
             {
-                object other = b.get___nd4735e3a265e16eee03f5971(i,j);
-                object element = a.get___nd4735e3a265e16eee03f5971(i,j);
+                object other = b.GetAt(i,j);
+                object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object) number != null)
@@ -661,7 +661,7 @@ internal partial class Module1
                         value = rl(matrix, vector);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i,j,value);
+                res.SetAt(i,j,value);
             }
         }
         return res;
@@ -678,7 +678,7 @@ internal partial class Module1
         {
             for (int i = 0; i < a.Data.m_rows; ++i)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(i,j);
+                object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object) number != null)
@@ -725,7 +725,7 @@ internal partial class Module1
                         value = rq(matrix, vector);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i,j,value);
+                res.SetAt(i,j,value);
             }
         }
         return res;
@@ -742,7 +742,7 @@ internal partial class Module1
         {
             for (int i = 0; i < a.Data.m_rows; ++i)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(i,j);
+                object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object) number != null)
@@ -794,7 +794,7 @@ internal partial class Module1
                         value = alx(matrix, vector);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i,j,value);
+                res.SetAt(i,j,value);
             }
         }
         return res;
@@ -811,8 +811,8 @@ internal partial class Module1
         {
             for (int i = 0; i < a.Data.m_rows; ++i)
             {
-                object other = b.get___nd4735e3a265e16eee03f5971(i,j);
-                object element = a.get___nd4735e3a265e16eee03f5971(i,j);
+                object other = b.GetAt(i,j);
+                object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object) number != null)
@@ -871,7 +871,7 @@ internal partial class Module1
                         value = rq(matrix, vector);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i,j,value);
+                res.SetAt(i,j,value);
             }
         }
         return res;
@@ -888,7 +888,7 @@ internal partial class Module1
         {
             for (int i = 0; i < a.Data.m_rows; ++i)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(i,j);
+                object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object) number != null)
@@ -935,7 +935,7 @@ internal partial class Module1
                         value = rv(matrix, vector);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i,j,value);
+                res.SetAt(i,j,value);
             }
         }
         return res;
@@ -952,7 +952,7 @@ internal partial class Module1
         {
             for (int i = 0; i < a.Data.m_rows; ++i)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(i,j);
+                object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object) number != null)
@@ -1004,7 +1004,7 @@ internal partial class Module1
                         value = ama(matrix, vector);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i,j,value);
+                res.SetAt(i,j,value);
             }
         }
         return res;
@@ -1021,8 +1021,8 @@ internal partial class Module1
         {
             for (int i = 0; i < a.Data.m_rows; ++i)
             {
-                object other = b.get___nd4735e3a265e16eee03f5971(i,j);
-                object element = a.get___nd4735e3a265e16eee03f5971(i,j);
+                object other = b.GetAt(i,j);
+                object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object) number != null)
@@ -1081,7 +1081,7 @@ internal partial class Module1
                         value = rv(matrix, vector);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i,j,value);
+                res.SetAt(i,j,value);
             }
         }
         return res;

@@ -32,7 +32,7 @@ internal partial class Module1
         {
           do
           {
-            element = a.get___nd4735e3a265e16eee03f5971(row, col);
+            element = a.GetAt(row, col);
             elementNum = element as Lorrevex.NumVal;
             if (elementNum != null)
             {
@@ -88,7 +88,7 @@ internal partial class Module1
             }
 
             // Each result entry is set exactly once, at the position it was read from in a.
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             row = row + 1;
           } while (row < rows);
         }
@@ -126,8 +126,8 @@ internal partial class Module1
           do
           {
             // b's entry is read before a's, and both are read before either is type-tested.
-            right = b.get___nd4735e3a265e16eee03f5971(row, col);
-            element = a.get___nd4735e3a265e16eee03f5971(row, col);
+            right = b.GetAt(row, col);
+            element = a.GetAt(row, col);
             elementNum = element as Lorrevex.NumVal;
             if (elementNum != null)
             {
@@ -176,7 +176,7 @@ internal partial class Module1
               }
             }
 
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             row = row + 1;
           } while (row < rows);
         }
@@ -213,7 +213,7 @@ internal partial class Module1
         {
           do
           {
-            element = a.get___nd4735e3a265e16eee03f5971(row, col);
+            element = a.GetAt(row, col);
             elementNum = element as Lorrevex.NumVal;
             if (elementNum != null)
             {
@@ -260,7 +260,7 @@ internal partial class Module1
               }
             }
 
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             row = row + 1;
           } while (row < rows);
         }
@@ -296,8 +296,8 @@ internal partial class Module1
         {
           do
           {
-            right = b.get___nd4735e3a265e16eee03f5971(row, col);
-            element = a.get___nd4735e3a265e16eee03f5971(row, col);
+            right = b.GetAt(row, col);
+            element = a.GetAt(row, col);
             elementNum = element as Lorrevex.NumVal;
             if (elementNum != null)
             {
@@ -343,7 +343,7 @@ internal partial class Module1
               }
             }
 
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             row = row + 1;
           } while (row < rows);
         }
@@ -380,7 +380,7 @@ internal partial class Module1
         {
           do
           {
-            element = a.get___nd4735e3a265e16eee03f5971(row, col);
+            element = a.GetAt(row, col);
             elementNum = element as Lorrevex.NumVal;
             if (elementNum != null)
             {
@@ -427,7 +427,7 @@ internal partial class Module1
               }
             }
 
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             row = row + 1;
           } while (row < rows);
         }
@@ -463,8 +463,8 @@ internal partial class Module1
         {
           do
           {
-            right = b.get___nd4735e3a265e16eee03f5971(row, col);
-            element = a.get___nd4735e3a265e16eee03f5971(row, col);
+            right = b.GetAt(row, col);
+            element = a.GetAt(row, col);
             elementNum = element as Lorrevex.NumVal;
             if (elementNum != null)
             {
@@ -510,7 +510,7 @@ internal partial class Module1
               }
             }
 
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             row = row + 1;
           } while (row < rows);
         }
@@ -547,7 +547,7 @@ internal partial class Module1
         {
           do
           {
-            element = a.get___nd4735e3a265e16eee03f5971(row, col);
+            element = a.GetAt(row, col);
             elementNum = element as Lorrevex.NumVal;
             if (elementNum != null)
             {
@@ -594,7 +594,7 @@ internal partial class Module1
               }
             }
 
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             row = row + 1;
           } while (row < rows);
         }
@@ -630,8 +630,8 @@ internal partial class Module1
         {
           do
           {
-            right = b.get___nd4735e3a265e16eee03f5971(row, col);
-            element = a.get___nd4735e3a265e16eee03f5971(row, col);
+            right = b.GetAt(row, col);
+            element = a.GetAt(row, col);
             elementNum = element as Lorrevex.NumVal;
             if (elementNum != null)
             {
@@ -677,7 +677,7 @@ internal partial class Module1
               }
             }
 
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             row = row + 1;
           } while (row < rows);
         }
@@ -714,7 +714,7 @@ internal partial class Module1
         {
           do
           {
-            element = a.get___nd4735e3a265e16eee03f5971(row, col);
+            element = a.GetAt(row, col);
             elementNum = element as Lorrevex.NumVal;
             if (elementNum != null)
             {
@@ -761,7 +761,7 @@ internal partial class Module1
               }
             }
 
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             row = row + 1;
           } while (row < rows);
         }
@@ -797,8 +797,8 @@ internal partial class Module1
         {
           do
           {
-            right = b.get___nd4735e3a265e16eee03f5971(row, col);
-            element = a.get___nd4735e3a265e16eee03f5971(row, col);
+            right = b.GetAt(row, col);
+            element = a.GetAt(row, col);
             elementNum = element as Lorrevex.NumVal;
             if (elementNum != null)
             {
@@ -844,7 +844,7 @@ internal partial class Module1
               }
             }
 
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             row = row + 1;
           } while (row < rows);
         }
@@ -881,7 +881,7 @@ internal partial class Module1
         {
           do
           {
-            element = a.get___nd4735e3a265e16eee03f5971(row, col);
+            element = a.GetAt(row, col);
             elementNum = element as Lorrevex.NumVal;
             if (elementNum != null)
             {
@@ -928,7 +928,7 @@ internal partial class Module1
               }
             }
 
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             row = row + 1;
           } while (row < rows);
         }
@@ -964,8 +964,8 @@ internal partial class Module1
         {
           do
           {
-            right = b.get___nd4735e3a265e16eee03f5971(row, col);
-            element = a.get___nd4735e3a265e16eee03f5971(row, col);
+            right = b.GetAt(row, col);
+            element = a.GetAt(row, col);
             elementNum = element as Lorrevex.NumVal;
             if (elementNum != null)
             {
@@ -1011,7 +1011,7 @@ internal partial class Module1
               }
             }
 
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             row = row + 1;
           } while (row < rows);
         }
@@ -1048,7 +1048,7 @@ internal partial class Module1
         {
           do
           {
-            element = a.get___nd4735e3a265e16eee03f5971(row, col);
+            element = a.GetAt(row, col);
             elementNum = element as Lorrevex.NumVal;
             if (elementNum != null)
             {
@@ -1095,7 +1095,7 @@ internal partial class Module1
               }
             }
 
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             row = row + 1;
           } while (row < rows);
         }
@@ -1131,8 +1131,8 @@ internal partial class Module1
         {
           do
           {
-            right = b.get___nd4735e3a265e16eee03f5971(row, col);
-            element = a.get___nd4735e3a265e16eee03f5971(row, col);
+            right = b.GetAt(row, col);
+            element = a.GetAt(row, col);
             elementNum = element as Lorrevex.NumVal;
             if (elementNum != null)
             {
@@ -1178,7 +1178,7 @@ internal partial class Module1
               }
             }
 
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             row = row + 1;
           } while (row < rows);
         }
@@ -1215,7 +1215,7 @@ internal partial class Module1
         {
           do
           {
-            element = a.get___nd4735e3a265e16eee03f5971(row, col);
+            element = a.GetAt(row, col);
             elementNum = element as Lorrevex.NumVal;
             if (elementNum != null)
             {
@@ -1262,7 +1262,7 @@ internal partial class Module1
               }
             }
 
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             row = row + 1;
           } while (row < rows);
         }
@@ -1298,8 +1298,8 @@ internal partial class Module1
         {
           do
           {
-            right = b.get___nd4735e3a265e16eee03f5971(row, col);
-            element = a.get___nd4735e3a265e16eee03f5971(row, col);
+            right = b.GetAt(row, col);
+            element = a.GetAt(row, col);
             elementNum = element as Lorrevex.NumVal;
             if (elementNum != null)
             {
@@ -1345,7 +1345,7 @@ internal partial class Module1
               }
             }
 
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             row = row + 1;
           } while (row < rows);
         }

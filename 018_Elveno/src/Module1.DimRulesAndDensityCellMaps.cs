@@ -280,7 +280,7 @@ object value;
             {
               do
               {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 if (element is NumVal)
                 {
                   NumVal scalarElement = (NumVal)element;
@@ -331,7 +331,7 @@ object value;
                 }
                 // Each cell of the result is written exactly once, in the same position it was
                 // read from.
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
                 row = row + 1;
               } while (row < rows);
             }
@@ -369,7 +369,7 @@ object value;
             {
               do
               {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 if (element is NumVal)
                 {
                   NumVal scalarElement = (NumVal)element;
@@ -421,7 +421,7 @@ object value;
                   AppException.Raise("must be a scalar or a vector", 2);
                   value = (Object)null;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
                 row = row + 1;
               } while (row < rows);
             }
@@ -460,8 +460,8 @@ object value;
             {
               do
               {
-                object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-                object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+                object rightElement = right.GetAt(row, col);
+                object leftElement = left.GetAt(row, col);
                 if (leftElement is NumVal)
                 {
                   NumVal leftScalar = (NumVal)leftElement;
@@ -521,7 +521,7 @@ object value;
                 }
                 // The result cell takes whatever the helper returned; left and right are only
                 // read.
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
                 row = row + 1;
               } while (row < rows);
             }
@@ -558,7 +558,7 @@ object value;
             {
               do
               {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 if (element is NumVal)
                 {
                   NumVal scalarElement = (NumVal)element;
@@ -605,7 +605,7 @@ object value;
                   AppException.Raise("must be a scalar or a vector", 1);
                   value = (Object)null;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
                 row = row + 1;
               } while (row < rows);
             }
@@ -642,7 +642,7 @@ object value;
             {
               do
               {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 if (element is NumVal)
                 {
                   NumVal scalarElement = (NumVal)element;
@@ -693,7 +693,7 @@ object value;
                   AppException.Raise("must be a scalar or a vector", 2);
                   value = (Object)null;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
                 row = row + 1;
               } while (row < rows);
             }
@@ -730,8 +730,8 @@ object value;
             {
               do
               {
-                object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-                object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+                object rightElement = right.GetAt(row, col);
+                object leftElement = left.GetAt(row, col);
                 if (leftElement is NumVal)
                 {
                   NumVal leftScalar = (NumVal)leftElement;
@@ -786,7 +786,7 @@ object value;
                   AppException.Raise("must be a scalar or a vector", 1);
                   value = (Object)null;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
                 row = row + 1;
               } while (row < rows);
             }
@@ -823,7 +823,7 @@ object value;
             {
               do
               {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 if (element is NumVal)
                 {
                   NumVal scalarElement = (NumVal)element;
@@ -868,7 +868,7 @@ object value;
                   AppException.Raise("must be a scalar or a vector", 1);
                   value = (Object)null;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
                 row = row + 1;
               } while (row < rows);
             }
@@ -905,7 +905,7 @@ object value;
             {
               do
               {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 if (element is NumVal)
                 {
                   NumVal scalarElement = (NumVal)element;
@@ -956,7 +956,7 @@ object value;
                   AppException.Raise("must be a scalar or a vector", 2);
                   value = (Object)null;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
                 row = row + 1;
               } while (row < rows);
             }
@@ -993,8 +993,8 @@ object value;
             {
               do
               {
-                object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-                object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+                object rightElement = right.GetAt(row, col);
+                object leftElement = left.GetAt(row, col);
                 if (leftElement is NumVal)
                 {
                   NumVal leftScalar = (NumVal)leftElement;
@@ -1049,7 +1049,7 @@ object value;
                   AppException.Raise("must be a scalar or a vector", 1);
                   value = (Object)null;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
                 row = row + 1;
               } while (row < rows);
             }
@@ -1086,7 +1086,7 @@ object value;
             {
               do
               {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 if (element is NumVal)
                 {
                   NumVal scalarElement = (NumVal)element;
@@ -1131,7 +1131,7 @@ object value;
                   AppException.Raise("must be a scalar or a vector", 1);
                   value = (Object)null;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
                 row = row + 1;
               } while (row < rows);
             }
@@ -1168,7 +1168,7 @@ object value;
             {
               do
               {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 if (element is NumVal)
                 {
                   NumVal scalarElement = (NumVal)element;
@@ -1219,7 +1219,7 @@ object value;
                   AppException.Raise("must be a scalar or a vector", 2);
                   value = (Object)null;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
                 row = row + 1;
               } while (row < rows);
             }
@@ -1256,8 +1256,8 @@ object value;
             {
               do
               {
-                object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-                object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+                object rightElement = right.GetAt(row, col);
+                object leftElement = left.GetAt(row, col);
                 if (leftElement is NumVal)
                 {
                   NumVal leftScalar = (NumVal)leftElement;
@@ -1312,7 +1312,7 @@ object value;
                   AppException.Raise("must be a scalar or a vector", 1);
                   value = (Object)null;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
                 row = row + 1;
               } while (row < rows);
             }

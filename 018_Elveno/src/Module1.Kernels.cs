@@ -144,7 +144,7 @@ internal partial class Module1
         MatVal result = new MatVal(rows, cols);
         for (int j = 0; j < cols; j++)
             for (int i = 0; i < rows; i++)
-                result.set___nd4735e3a265e16eee03f5971(i, j, f(i, j));
+                result.SetAt(i, j, f(i, j));
         return result;
     }
 
@@ -160,7 +160,7 @@ internal partial class Module1
     static MatVal Cells2(Kernel2 k, MatVal a, NumVal b, bool swapped)
     {
         if (swapped) wl(((DimVal)a).m_dim, ((DimVal)b).m_dim); else wl(((DimVal)b).m_dim, ((DimVal)a).m_dim);
-        if (a.HasPtrs) return Nested(a, (i, j) => Cell2(k, a.get___nd4735e3a265e16eee03f5971(i, j), b, swapped));
+        if (a.HasPtrs) return Nested(a, (i, j) => Cell2(k, a.GetAt(i, j), b, swapped));
         double y = Re(b, swapped ? 1u : 2u);
         return Cells(a, (i, j) => swapped ? k(y, At(a, i, j, 2u)) : k(At(a, i, j, 1u), y));
     }
@@ -175,7 +175,7 @@ internal partial class Module1
         if (b.Data.m_cols != 1) AppException.Raise("must be vector", 2u);
         if (a.Data.m_rows != b.Data.m_rows) AppException.Raise("array size mismatch", uint.MaxValue);
         if (swapped) wl(((DimVal)a).m_dim, ((DimVal)b).m_dim); else wl(((DimVal)b).m_dim, ((DimVal)a).m_dim);
-        if (a.HasPtrs || b.HasPtrs) return Nested(a, (i, j) => swapped ? Cell2(k, b.get___nd4735e3a265e16eee03f5971(i, j), a.get___nd4735e3a265e16eee03f5971(i, j), false) : Cell2(k, a.get___nd4735e3a265e16eee03f5971(i, j), b.get___nd4735e3a265e16eee03f5971(i, j), false));
+        if (a.HasPtrs || b.HasPtrs) return Nested(a, (i, j) => swapped ? Cell2(k, b.GetAt(i, j), a.GetAt(i, j), false) : Cell2(k, a.GetAt(i, j), b.GetAt(i, j), false));
         return Cells(a, (i, j) => swapped ? k(At(b, i, j, 1u), At(a, i, j, 2u)) : k(At(a, i, j, 1u), At(b, i, j, 2u)));
     }
 

@@ -30,8 +30,8 @@ internal partial class Module1 {
         {
             for (i = 0; i < rows; i = i + 1)
             {
-                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
-                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                oi = b.GetAt(i, j);
+                ai = a.GetAt(i, j);
                 h = ai as global::Lorrevex.NumVal;
                 if (h != null)
                 {
@@ -98,7 +98,7 @@ internal partial class Module1 {
                         o = awj(d, m);
                     }
                 }
-                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+                c.SetAt(i, j, o);
             }
         }
         return c;
@@ -130,8 +130,8 @@ internal partial class Module1 {
         {
             for (i = 0; i < rows; i = i + 1)
             {
-                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
-                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                oi = b.GetAt(i, j);
+                ai = a.GetAt(i, j);
                 h = ai as global::Lorrevex.NumVal;
                 if (h != null)
                 {
@@ -185,7 +185,7 @@ internal partial class Module1 {
                         o = awl(d, m);
                     }
                 }
-                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+                c.SetAt(i, j, o);
             }
         }
         return c;
@@ -217,8 +217,8 @@ internal partial class Module1 {
         {
             for (i = 0; i < rows; i = i + 1)
             {
-                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
-                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                oi = b.GetAt(i, j);
+                ai = a.GetAt(i, j);
                 h = ai as global::Lorrevex.NumVal;
                 if (h != null)
                 {
@@ -272,7 +272,7 @@ internal partial class Module1 {
                         o = awn(d, m);
                     }
                 }
-                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+                c.SetAt(i, j, o);
             }
         }
         return c;
@@ -304,8 +304,8 @@ internal partial class Module1 {
         {
             for (i = 0; i < rows; i = i + 1)
             {
-                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
-                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                oi = b.GetAt(i, j);
+                ai = a.GetAt(i, j);
                 h = ai as global::Lorrevex.NumVal;
                 if (h != null)
                 {
@@ -359,7 +359,7 @@ internal partial class Module1 {
                         o = awp(d, m);
                     }
                 }
-                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+                c.SetAt(i, j, o);
             }
         }
         return c;
@@ -391,8 +391,8 @@ internal partial class Module1 {
         {
             for (i = 0; i < rows; i = i + 1)
             {
-                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
-                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                oi = b.GetAt(i, j);
+                ai = a.GetAt(i, j);
                 h = ai as global::Lorrevex.NumVal;
                 if (h != null)
                 {
@@ -446,7 +446,7 @@ internal partial class Module1 {
                         o = awr(d, m);
                     }
                 }
-                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+                c.SetAt(i, j, o);
             }
         }
         return c;
@@ -478,8 +478,8 @@ internal partial class Module1 {
         {
             for (i = 0; i < rows; i = i + 1)
             {
-                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
-                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                oi = b.GetAt(i, j);
+                ai = a.GetAt(i, j);
                 h = ai as global::Lorrevex.NumVal;
                 if (h != null)
                 {
@@ -533,7 +533,7 @@ internal partial class Module1 {
                         o = awt(d, m);
                     }
                 }
-                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+                c.SetAt(i, j, o);
             }
         }
         return c;
@@ -565,8 +565,8 @@ internal partial class Module1 {
         {
             for (i = 0; i < rows; i = i + 1)
             {
-                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
-                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                oi = b.GetAt(i, j);
+                ai = a.GetAt(i, j);
                 h = ai as global::Lorrevex.NumVal;
                 if (h != null)
                 {
@@ -620,7 +620,7 @@ internal partial class Module1 {
                         o = awv(d, m);
                     }
                 }
-                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+                c.SetAt(i, j, o);
             }
         }
         return c;
@@ -652,8 +652,8 @@ internal partial class Module1 {
         {
             for (i = 0; i < rows; i = i + 1)
             {
-                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
-                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                oi = b.GetAt(i, j);
+                ai = a.GetAt(i, j);
                 h = ai as global::Lorrevex.NumVal;
                 if (h != null)
                 {
@@ -707,7 +707,7 @@ internal partial class Module1 {
                         o = awx(d, m);
                     }
                 }
-                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+                c.SetAt(i, j, o);
             }
         }
         return c;
@@ -739,8 +739,8 @@ internal partial class Module1 {
         {
             for (i = 0; i < rows; i = i + 1)
             {
-                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
-                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                oi = b.GetAt(i, j);
+                ai = a.GetAt(i, j);
                 h = ai as global::Lorrevex.NumVal;
                 if (h != null)
                 {
@@ -794,7 +794,7 @@ internal partial class Module1 {
                         o = awz(d, m);
                     }
                 }
-                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+                c.SetAt(i, j, o);
             }
         }
         return c;
@@ -826,8 +826,8 @@ internal partial class Module1 {
         {
             for (i = 0; i < rows; i = i + 1)
             {
-                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
-                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                oi = b.GetAt(i, j);
+                ai = a.GetAt(i, j);
                 h = ai as global::Lorrevex.NumVal;
                 if (h != null)
                 {
@@ -884,7 +884,7 @@ internal partial class Module1 {
                         o = axb(d, m);
                     }
                 }
-                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+                c.SetAt(i, j, o);
             }
         }
         return c;
@@ -916,8 +916,8 @@ internal partial class Module1 {
         {
             for (i = 0; i < rows; i = i + 1)
             {
-                oi = b.get___nd4735e3a265e16eee03f5971(i, j);
-                ai = a.get___nd4735e3a265e16eee03f5971(i, j);
+                oi = b.GetAt(i, j);
+                ai = a.GetAt(i, j);
                 h = ai as global::Lorrevex.NumVal;
                 if (h != null)
                 {
@@ -971,7 +971,7 @@ internal partial class Module1 {
                         o = axd(d, m);
                     }
                 }
-                c.set___nd4735e3a265e16eee03f5971(i, j, o);
+                c.SetAt(i, j, o);
             }
         }
         return c;

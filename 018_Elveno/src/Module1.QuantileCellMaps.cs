@@ -18,7 +18,7 @@ internal static Lorrevex.MatVal afu(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  // operand of the wrong type goes unreported and an empty result comes back.
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
-   object element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+   object element = matrix.GetAt(row,col);
    Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
    Lorrevex.MatVal elementMat = element as Lorrevex.MatVal;
    object value;
@@ -49,7 +49,7 @@ internal static Lorrevex.MatVal afu(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
     return result;
    }
    // Each cell is written once. Cells after a raised error stay as the constructor left them.
-   result.set___nd4735e3a265e16eee03f5971(row,col,value);
+   result.SetAt(row,col,value);
   }
  }
  return result;
@@ -68,7 +68,7 @@ internal static Lorrevex.MatVal afx(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
-   object element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+   object element = matrix.GetAt(row,col);
    Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
    Lorrevex.MatVal elementMat = element as Lorrevex.MatVal;
    object value;
@@ -103,7 +103,7 @@ internal static Lorrevex.MatVal afx(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
     AppException.Raise("must be a scalar or a vector",2);
     return result;
    }
-   result.set___nd4735e3a265e16eee03f5971(row,col,value);
+   result.SetAt(row,col,value);
   }
  }
  return result;
@@ -120,8 +120,8 @@ internal static Lorrevex.MatVal aga(Lorrevex.MatVal matrix,Lorrevex.MatVal other
  Lorrevex.MatVal result = new Lorrevex.MatVal(rows,cols);
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
-   object otherElement = other.get___nd4735e3a265e16eee03f5971(row,col);
-   object element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+   object otherElement = other.GetAt(row,col);
+   object element = matrix.GetAt(row,col);
    Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
    Lorrevex.MatVal elementMat = element as Lorrevex.MatVal;
    Lorrevex.NumVal otherNum = otherElement as Lorrevex.NumVal;
@@ -161,7 +161,7 @@ internal static Lorrevex.MatVal aga(Lorrevex.MatVal matrix,Lorrevex.MatVal other
     AppException.Raise("must be a scalar or a vector",1);
     return result;
    }
-   result.set___nd4735e3a265e16eee03f5971(row,col,value);
+   result.SetAt(row,col,value);
   }
  }
  return result;
@@ -178,7 +178,7 @@ internal static Lorrevex.MatVal age(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
-   object element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+   object element = matrix.GetAt(row,col);
    Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
    Lorrevex.MatVal elementMat = element as Lorrevex.MatVal;
    object value;
@@ -204,7 +204,7 @@ internal static Lorrevex.MatVal age(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
     AppException.Raise("must be a scalar or a vector",1);
     return result;
    }
-   result.set___nd4735e3a265e16eee03f5971(row,col,value);
+   result.SetAt(row,col,value);
   }
  }
  return result;
@@ -221,7 +221,7 @@ internal static Lorrevex.MatVal agh(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
-   object element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+   object element = matrix.GetAt(row,col);
    Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
    Lorrevex.MatVal elementMat = element as Lorrevex.MatVal;
    object value;
@@ -251,7 +251,7 @@ internal static Lorrevex.MatVal agh(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
     AppException.Raise("must be a scalar or a vector",2);
     return result;
    }
-   result.set___nd4735e3a265e16eee03f5971(row,col,value);
+   result.SetAt(row,col,value);
   }
  }
  return result;
@@ -266,8 +266,8 @@ internal static Lorrevex.MatVal agk(Lorrevex.MatVal matrix,Lorrevex.MatVal other
  Lorrevex.MatVal result = new Lorrevex.MatVal(rows,cols);
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
-   object otherElement = other.get___nd4735e3a265e16eee03f5971(row,col);
-   object element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+   object otherElement = other.GetAt(row,col);
+   object element = matrix.GetAt(row,col);
    Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
    Lorrevex.MatVal elementMat = element as Lorrevex.MatVal;
    Lorrevex.NumVal otherNum = otherElement as Lorrevex.NumVal;
@@ -303,7 +303,7 @@ internal static Lorrevex.MatVal agk(Lorrevex.MatVal matrix,Lorrevex.MatVal other
     AppException.Raise("must be a scalar or a vector",1);
     return result;
    }
-   result.set___nd4735e3a265e16eee03f5971(row,col,value);
+   result.SetAt(row,col,value);
   }
  }
  return result;
@@ -319,7 +319,7 @@ internal static Lorrevex.MatVal ago(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
-   object element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+   object element = matrix.GetAt(row,col);
    Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
    Lorrevex.MatVal elementMat = element as Lorrevex.MatVal;
    object value;
@@ -345,7 +345,7 @@ internal static Lorrevex.MatVal ago(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
     AppException.Raise("must be a scalar or a vector",1);
     return result;
    }
-   result.set___nd4735e3a265e16eee03f5971(row,col,value);
+   result.SetAt(row,col,value);
   }
  }
  return result;
@@ -362,7 +362,7 @@ internal static Lorrevex.MatVal agr(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
-   object element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+   object element = matrix.GetAt(row,col);
    Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
    Lorrevex.MatVal elementMat = element as Lorrevex.MatVal;
    object value;
@@ -392,7 +392,7 @@ internal static Lorrevex.MatVal agr(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
     AppException.Raise("must be a scalar or a vector",2);
     return result;
    }
-   result.set___nd4735e3a265e16eee03f5971(row,col,value);
+   result.SetAt(row,col,value);
   }
  }
  return result;
@@ -407,8 +407,8 @@ internal static Lorrevex.MatVal agu(Lorrevex.MatVal matrix,Lorrevex.MatVal other
  Lorrevex.MatVal result = new Lorrevex.MatVal(rows,cols);
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
-   object otherElement = other.get___nd4735e3a265e16eee03f5971(row,col);
-   object element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+   object otherElement = other.GetAt(row,col);
+   object element = matrix.GetAt(row,col);
    Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
    Lorrevex.MatVal elementMat = element as Lorrevex.MatVal;
    Lorrevex.NumVal otherNum = otherElement as Lorrevex.NumVal;
@@ -444,7 +444,7 @@ internal static Lorrevex.MatVal agu(Lorrevex.MatVal matrix,Lorrevex.MatVal other
     AppException.Raise("must be a scalar or a vector",1);
     return result;
    }
-   result.set___nd4735e3a265e16eee03f5971(row,col,value);
+   result.SetAt(row,col,value);
   }
  }
  return result;
@@ -460,7 +460,7 @@ internal static Lorrevex.MatVal agy(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
-   object element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+   object element = matrix.GetAt(row,col);
    Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
    Lorrevex.MatVal elementMat = element as Lorrevex.MatVal;
    object value;
@@ -486,7 +486,7 @@ internal static Lorrevex.MatVal agy(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
     AppException.Raise("must be a scalar or a vector",1);
     return result;
    }
-   result.set___nd4735e3a265e16eee03f5971(row,col,value);
+   result.SetAt(row,col,value);
   }
  }
  return result;
@@ -503,7 +503,7 @@ internal static Lorrevex.MatVal ahb(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
-   object element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+   object element = matrix.GetAt(row,col);
    Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
    Lorrevex.MatVal elementMat = element as Lorrevex.MatVal;
    object value;
@@ -533,7 +533,7 @@ internal static Lorrevex.MatVal ahb(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
     AppException.Raise("must be a scalar or a vector",2);
     return result;
    }
-   result.set___nd4735e3a265e16eee03f5971(row,col,value);
+   result.SetAt(row,col,value);
   }
  }
  return result;
@@ -548,8 +548,8 @@ internal static Lorrevex.MatVal ahe(Lorrevex.MatVal matrix,Lorrevex.MatVal other
  Lorrevex.MatVal result = new Lorrevex.MatVal(rows,cols);
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
-   object otherElement = other.get___nd4735e3a265e16eee03f5971(row,col);
-   object element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+   object otherElement = other.GetAt(row,col);
+   object element = matrix.GetAt(row,col);
    Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
    Lorrevex.MatVal elementMat = element as Lorrevex.MatVal;
    Lorrevex.NumVal otherNum = otherElement as Lorrevex.NumVal;
@@ -585,7 +585,7 @@ internal static Lorrevex.MatVal ahe(Lorrevex.MatVal matrix,Lorrevex.MatVal other
     AppException.Raise("must be a scalar or a vector",1);
     return result;
    }
-   result.set___nd4735e3a265e16eee03f5971(row,col,value);
+   result.SetAt(row,col,value);
   }
  }
  return result;
@@ -601,7 +601,7 @@ internal static Lorrevex.MatVal ahi(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
-   object element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+   object element = matrix.GetAt(row,col);
    Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
    Lorrevex.MatVal elementMat = element as Lorrevex.MatVal;
    object value;
@@ -627,7 +627,7 @@ internal static Lorrevex.MatVal ahi(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
     AppException.Raise("must be a scalar or a vector",1);
     return result;
    }
-   result.set___nd4735e3a265e16eee03f5971(row,col,value);
+   result.SetAt(row,col,value);
   }
  }
  return result;
@@ -644,7 +644,7 @@ internal static Lorrevex.MatVal ahl(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
-   object element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+   object element = matrix.GetAt(row,col);
    Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
    Lorrevex.MatVal elementMat = element as Lorrevex.MatVal;
    object value;
@@ -674,7 +674,7 @@ internal static Lorrevex.MatVal ahl(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
     AppException.Raise("must be a scalar or a vector",2);
     return result;
    }
-   result.set___nd4735e3a265e16eee03f5971(row,col,value);
+   result.SetAt(row,col,value);
   }
  }
  return result;
@@ -689,8 +689,8 @@ internal static Lorrevex.MatVal aho(Lorrevex.MatVal matrix,Lorrevex.MatVal other
  Lorrevex.MatVal result = new Lorrevex.MatVal(rows,cols);
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
-   object otherElement = other.get___nd4735e3a265e16eee03f5971(row,col);
-   object element = matrix.get___nd4735e3a265e16eee03f5971(row,col);
+   object otherElement = other.GetAt(row,col);
+   object element = matrix.GetAt(row,col);
    Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
    Lorrevex.MatVal elementMat = element as Lorrevex.MatVal;
    Lorrevex.NumVal otherNum = otherElement as Lorrevex.NumVal;
@@ -726,7 +726,7 @@ internal static Lorrevex.MatVal aho(Lorrevex.MatVal matrix,Lorrevex.MatVal other
     AppException.Raise("must be a scalar or a vector",1);
     return result;
    }
-   result.set___nd4735e3a265e16eee03f5971(row,col,value);
+   result.SetAt(row,col,value);
   }
  }
  return result;

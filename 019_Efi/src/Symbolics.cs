@@ -254,9 +254,9 @@ public static MatVal _sym_realloc( MatVal m, int r, int c, object _default)
             // Only cells inside both the old row and old column ranges are copied; all others get
             // _default.
             if ((row_long  <  old_rows) && (col  <   cols))
-              temp = (object)m.get___nd4735e3a265e16eee03f5971(row, col);
+              temp = (object)m.GetAt(row, col);
             else temp = _default;
-            result.set___nd4735e3a265e16eee03f5971(row,col,(object)temp);
+            result.SetAt(row,col,(object)temp);
             col = (col + 1);
           } while ((col  <  c));
       }

@@ -845,7 +845,7 @@ internal partial class Module1
             }
 
             matrix = new Lorrevex.MatVal(1);
-            matrix.set___n6b86b273ff34fce19d6b804e(0, value);
+            matrix.SetLinear(0, value);
             return matrix;
         }
 

@@ -26,7 +26,7 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -85,7 +85,7 @@ static partial class Module1
 						value = si(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		afo_ret = r;
@@ -112,8 +112,8 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object bElement = b.get___nd4735e3a265e16eee03f5971(row,col);
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object bElement = b.GetAt(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -167,7 +167,7 @@ static partial class Module1
 						value = sm(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		afr_ret = r;
@@ -194,7 +194,7 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -244,7 +244,7 @@ static partial class Module1
 						value = ami(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		afv_ret = r;
@@ -270,7 +270,7 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -318,7 +318,7 @@ static partial class Module1
 						value = sm(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		afy_ret = r;
@@ -344,8 +344,8 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object bElement = b.get___nd4735e3a265e16eee03f5971(row,col);
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object bElement = b.GetAt(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -393,7 +393,7 @@ static partial class Module1
 						value = sq(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		agb_ret = r;
@@ -419,7 +419,7 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -467,7 +467,7 @@ static partial class Module1
 						value = amf(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		agf_ret = r;
@@ -492,7 +492,7 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -540,7 +540,7 @@ static partial class Module1
 						value = sq(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		agi_ret = r;
@@ -566,8 +566,8 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object bElement = b.get___nd4735e3a265e16eee03f5971(row,col);
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object bElement = b.GetAt(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -615,7 +615,7 @@ static partial class Module1
 						value = su(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		agl_ret = r;
@@ -641,7 +641,7 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -689,7 +689,7 @@ static partial class Module1
 						value = amc(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		agp_ret = r;
@@ -714,7 +714,7 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -762,7 +762,7 @@ static partial class Module1
 						value = su(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		ags_ret = r;
@@ -788,8 +788,8 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object bElement = b.get___nd4735e3a265e16eee03f5971(row,col);
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object bElement = b.GetAt(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -837,7 +837,7 @@ static partial class Module1
 						value = sy(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		agv_ret = r;
@@ -863,7 +863,7 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -911,7 +911,7 @@ static partial class Module1
 						value = alz(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		agz_ret = r;
@@ -936,7 +936,7 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -984,7 +984,7 @@ static partial class Module1
 						value = sy(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		ahc_ret = r;
@@ -1010,8 +1010,8 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object bElement = b.get___nd4735e3a265e16eee03f5971(row,col);
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object bElement = b.GetAt(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -1059,7 +1059,7 @@ static partial class Module1
 						value = tc(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		ahf_ret = r;
@@ -1085,7 +1085,7 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -1133,7 +1133,7 @@ static partial class Module1
 						value = alw(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		ahj_ret = r;
@@ -1158,7 +1158,7 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -1206,7 +1206,7 @@ static partial class Module1
 						value = tc(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		ahm_ret = r;
@@ -1232,8 +1232,8 @@ static partial class Module1
 		{
 			for(row = 0; row < nRow; row = row + 1)
 			{
-				object bElement = b.get___nd4735e3a265e16eee03f5971(row,col);
-				object element = a.get___nd4735e3a265e16eee03f5971(row,col);
+				object bElement = b.GetAt(row,col);
+				object element = a.GetAt(row,col);
 				object value;
 				Lorrevex.NumVal elementNum = element as Lorrevex.NumVal;
 				if(elementNum != null)
@@ -1281,7 +1281,7 @@ static partial class Module1
 						value = tg(elementMat,bMat);
 					}
 				}
-				r.set___nd4735e3a265e16eee03f5971(row,col,value);
+				r.SetAt(row,col,value);
 			}
 		}
 		ahp_ret = r;

@@ -25,7 +25,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 // Comparing through object makes this a plain reference test, bypassing any ==
@@ -84,7 +84,7 @@ internal partial class Module1
                 }
                 // This store is reached only after value was assigned. Every failure path breaks
                 // out first, so a failing position is never written.
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         // The checks run from the highest stage down, so the first call reached is the one for the
@@ -112,7 +112,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null)
@@ -157,7 +157,7 @@ internal partial class Module1
                         value = qo(nested, matrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         // As in abe, 2u marks an unusable b and 1u an unusable entry in a. The stage-3 check comes
@@ -183,8 +183,8 @@ internal partial class Module1
             for (int row = 0; row < rows; row++)
             {
                 // b's entry is fetched before a's, even when a's entry then fails the type tests.
-                object other = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object other = b.GetAt(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null)
@@ -235,7 +235,7 @@ internal partial class Module1
                         value = qs(nested, otherMatrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (errorStage >= 3) kc(kd(2u));
@@ -258,7 +258,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null)
@@ -304,7 +304,7 @@ internal partial class Module1
                         value = anq(nested, matrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (errorStage >= 3) alm(uf(2u));
@@ -327,7 +327,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null)
@@ -372,7 +372,7 @@ internal partial class Module1
                         value = qs(nested, matrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (errorStage >= 3) kc(kd(2u));
@@ -394,8 +394,8 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object other = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object other = b.GetAt(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null)
@@ -441,7 +441,7 @@ internal partial class Module1
                         value = qw(nested, otherMatrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (errorStage >= 3) ke(kf(2u));
@@ -463,7 +463,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null)
@@ -508,7 +508,7 @@ internal partial class Module1
                         value = ann(nested, matrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (errorStage >= 3) all(ue(2u));
@@ -529,7 +529,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null)
@@ -574,7 +574,7 @@ internal partial class Module1
                         value = qw(nested, matrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (errorStage >= 3) ke(kf(2u));
@@ -596,8 +596,8 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object other = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object other = b.GetAt(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null)
@@ -643,7 +643,7 @@ internal partial class Module1
                         value = ra(nested, otherMatrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (errorStage >= 3) kg(kh(2u));
@@ -665,7 +665,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null)
@@ -710,7 +710,7 @@ internal partial class Module1
                         value = ank(nested, matrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (errorStage >= 3) alk(ud(2u));
@@ -731,7 +731,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null)
@@ -776,7 +776,7 @@ internal partial class Module1
                         value = ra(nested, matrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (errorStage >= 3) kg(kh(2u));
@@ -798,8 +798,8 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object other = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object other = b.GetAt(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null)
@@ -845,7 +845,7 @@ internal partial class Module1
                         value = re(nested, otherMatrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (errorStage >= 3) ki(kj(2u));
@@ -867,7 +867,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null)
@@ -912,7 +912,7 @@ internal partial class Module1
                         value = anh(nested, matrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (errorStage >= 3) alj(uc(2u));
@@ -933,7 +933,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null)
@@ -978,7 +978,7 @@ internal partial class Module1
                         value = re(nested, matrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (errorStage >= 3) ki(kj(2u));
@@ -1000,8 +1000,8 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object other = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object other = b.GetAt(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null)
@@ -1047,7 +1047,7 @@ internal partial class Module1
                         value = ri(nested, otherMatrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (errorStage >= 3) kk(kl(2u));
@@ -1069,7 +1069,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null)
@@ -1114,7 +1114,7 @@ internal partial class Module1
                         value = ane(nested, matrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (errorStage >= 3) ali(ub(2u));
@@ -1135,7 +1135,7 @@ internal partial class Module1
         {
             for (int row = 0; row < rows; row++)
             {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 if ((object)number != null)
@@ -1180,7 +1180,7 @@ internal partial class Module1
                         value = ri(nested, matrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         if (errorStage >= 3) kk(kl(2u));

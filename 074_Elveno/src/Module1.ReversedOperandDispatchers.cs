@@ -1396,8 +1396,8 @@ internal partial class Module1
     {
       for (int row = 0; row < rows; row++)
       {
-        object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-        object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+        object right = b.GetAt(row, col);
+        object left = a.GetAt(row, col);
         object value;
         // Each cell pair goes to the routine for its kind: scalar with scalar, scalar with matrix,
         // matrix with scalar, or matrix with matrix. Submatrix pairs recurse through the same kind
@@ -1461,7 +1461,7 @@ internal partial class Module1
         } /* end if */
         // The cell is stored only after its kind was resolved. A cell left at an early return
         // keeps whatever value the new MatVal holds there.
-        result.set___nd4735e3a265e16eee03f5971(row, col, value);
+        result.SetAt(row, col, value);
       }
     }
     return result;

@@ -19,7 +19,7 @@ internal partial class Module1
 		{
 			for (int j1 = 0; j1 < rows; j1++)
 			{
-				object lhs = a.get___nd4735e3a265e16eee03f5971(j1, j);
+				object lhs = a.GetAt(j1, j);
 				object value;
 				Lorrevex.NumVal lhsNum = lhs as Lorrevex.NumVal;
 				if (lhsNum != null)
@@ -81,7 +81,7 @@ internal partial class Module1
 						value = alt(lhsMat, rhsMat);
 					}
 				}
-				c.set___nd4735e3a265e16eee03f5971(j1, j, value);
+				c.SetAt(j1, j, value);
 			}
 		}
 		return c;
@@ -101,7 +101,7 @@ internal partial class Module1
 		{
 			for (int j1 = 0; j1 < rows; j1++)
 			{
-				object lhs = a.get___nd4735e3a265e16eee03f5971(j1, j);
+				object lhs = a.GetAt(j1, j);
 				object value;
 				Lorrevex.NumVal lhsNum = lhs as Lorrevex.NumVal;
 				if (lhsNum != null)
@@ -149,7 +149,7 @@ internal partial class Module1
 						value = tg(lhsMat, rhsMat);
 					}
 				}
-				c.set___nd4735e3a265e16eee03f5971(j1, j, value);
+				c.SetAt(j1, j, value);
 			}
 		}
 		return c;
@@ -171,8 +171,8 @@ internal partial class Module1
 			{
 				// b is read before a. The order only matters if either getter has side effects or
 				// throws.
-				object rhs = b.get___nd4735e3a265e16eee03f5971(j1, j);
-				object lhs = a.get___nd4735e3a265e16eee03f5971(j1, j);
+				object rhs = b.GetAt(j1, j);
+				object lhs = a.GetAt(j1, j);
 				object value;
 				Lorrevex.NumVal lhsNum = lhs as Lorrevex.NumVal;
 				if (lhsNum != null)
@@ -220,7 +220,7 @@ internal partial class Module1
 						value = tk(lhsMat, rhsMat);
 					}
 				}
-				c.set___nd4735e3a265e16eee03f5971(j1, j, value);
+				c.SetAt(j1, j, value);
 			}
 		}
 		return c;
@@ -239,7 +239,7 @@ internal partial class Module1
 		{
 			for (int j1 = 0; j1 < rows; j1++)
 			{
-				object lhs = a.get___nd4735e3a265e16eee03f5971(j1, j);
+				object lhs = a.GetAt(j1, j);
 				object value;
 				Lorrevex.NumVal lhsNum = lhs as Lorrevex.NumVal;
 				if (lhsNum != null)
@@ -289,7 +289,7 @@ internal partial class Module1
 						value = alq(lhsMat, rhsMat);
 					}
 				}
-				c.set___nd4735e3a265e16eee03f5971(j1, j, value);
+				c.SetAt(j1, j, value);
 			}
 		}
 		return c;
@@ -308,7 +308,7 @@ internal partial class Module1
 		{
 			for (int j1 = 0; j1 < rows; j1++)
 			{
-				object lhs = a.get___nd4735e3a265e16eee03f5971(j1, j);
+				object lhs = a.GetAt(j1, j);
 				object value;
 				Lorrevex.NumVal lhsNum = lhs as Lorrevex.NumVal;
 				if (lhsNum != null)
@@ -356,7 +356,7 @@ internal partial class Module1
 						value = tk(lhsMat, rhsMat);
 					}
 				}
-				c.set___nd4735e3a265e16eee03f5971(j1, j, value);
+				c.SetAt(j1, j, value);
 			}
 		}
 		return c;

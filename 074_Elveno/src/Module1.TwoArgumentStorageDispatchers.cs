@@ -512,20 +512,20 @@ internal partial class Module1
         if( 0 < m )
           do
           {
-            if( x.get___nd4735e3a265e16eee03f5971( i, j ) is Lorrevex.NumVal ) 
-            { (r).set___nd4735e3a265e16eee03f5971( i, j, qf( (Lorrevex.NumVal) x.get___nd4735e3a265e16eee03f5971( i, j ) ) ); }
+            if( x.GetAt( i, j ) is Lorrevex.NumVal ) 
+            { (r).SetAt( i, j, qf( (Lorrevex.NumVal) x.GetAt( i, j ) ) ); }
             else
             {
               // A cell that is neither a number nor a matrix, null included, stops the walk. jv is
               // called once and r is returned partly filled. Cells are visited column by column,
               // so in a 2×3 x with a bad cell at (1,1), cells (0,0), (1,0) and (0,1) are set and
               // the rest stay as the constructor made them.
-              if( !(x.get___nd4735e3a265e16eee03f5971( i, j ) is Lorrevex.MatVal) )
+              if( !(x.GetAt( i, j ) is Lorrevex.MatVal) )
               {
                 jv();
                 return r;
               }
-              (r).set___nd4735e3a265e16eee03f5971( i, j, qe( (Lorrevex.MatVal) x.get___nd4735e3a265e16eee03f5971( i, j ) ) );
+              (r).SetAt( i, j, qe( (Lorrevex.MatVal) x.GetAt( i, j ) ) );
             }
             i = i + 1;
           }
@@ -558,15 +558,15 @@ internal partial class Module1
         if( 0 < m )
           do
           {
-            object elemB = b.get___nd4735e3a265e16eee03f5971( i, j );
-            object elemA = a.get___nd4735e3a265e16eee03f5971( i, j );
+            object elemB = b.GetAt( i, j );
+            object elemA = a.GetAt( i, j );
             if( elemA is Lorrevex.NumVal )
             {
               if( elemB is Lorrevex.NumVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qj( (Lorrevex.NumVal) elemA, (elemB)
+              { (r).SetAt( i, j, qj( (Lorrevex.NumVal) elemA, (elemB)
 as Lorrevex.NumVal ) ); }
               else if( elemB is Lorrevex.MatVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qh( (Lorrevex.MatVal) elemB, (Lorrevex.NumVal) elemA ) ); }
+              { (r).SetAt( i, j, qh( (Lorrevex.MatVal) elemB, (Lorrevex.NumVal) elemA ) ); }
               else
               {
                 // A bad b cell beside a number cell makes three report calls and returns r partly
@@ -581,10 +581,10 @@ as Lorrevex.NumVal ) ); }
             else if( elemA is Lorrevex.MatVal )
             {
               if( elemB is Lorrevex.NumVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qi( (Lorrevex.MatVal) elemA,
+              { (r).SetAt( i, j, qi( (Lorrevex.MatVal) elemA,
                (elemB) as Lorrevex.NumVal ) ); }
               else if( elemB is Lorrevex.MatVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qg( (Lorrevex.MatVal) elemA, (Lorrevex.MatVal) elemB ) ); }
+              { (r).SetAt( i, j, qg( (Lorrevex.MatVal) elemA, (Lorrevex.MatVal) elemB ) ); }
               else
               {
                 jw( jx( 2u ) );
@@ -630,17 +630,17 @@ as Lorrevex.NumVal ) ); }
         if( 0 < m )
           do
           {
-            object elem = a.get___nd4735e3a265e16eee03f5971( i, j );
+            object elem = a.GetAt( i, j );
             if( elem is Lorrevex.NumVal )
             {
               // b is declared NumVal, so this test is false only when b is null, and null also
               // fails the MatVal test. A null b therefore ends the walk at cell (0,0) on one of
               // the report paths, whatever that cell holds.
               if( b is Lorrevex.NumVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, aob( (Lorrevex.NumVal) elem, (Lorrevex.NumVal)
+              { (r).SetAt( i, j, aob( (Lorrevex.NumVal) elem, (Lorrevex.NumVal)
 b ) ); }
               else if( (object) b is Lorrevex.MatVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, aoa( (Lorrevex.MatVal)(object) b, (Lorrevex.NumVal) elem ) ); }
+              { (r).SetAt( i, j, aoa( (Lorrevex.MatVal)(object) b, (Lorrevex.NumVal) elem ) ); }
               else
               {
                 alp( ui( 2u ) );
@@ -652,10 +652,10 @@ b ) ); }
             else if( elem is Lorrevex.MatVal )
             {
               if( b is Lorrevex.NumVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qh( (Lorrevex.MatVal) elem, (Lorrevex.NumVal)
+              { (r).SetAt( i, j, qh( (Lorrevex.MatVal) elem, (Lorrevex.NumVal)
 b ) ); }
               else if( (object) b is Lorrevex.MatVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, anz( (Lorrevex.MatVal) elem, (Lorrevex.MatVal)(object)
+              { (r).SetAt( i, j, anz( (Lorrevex.MatVal) elem, (Lorrevex.MatVal)(object)
 b ) ); }
               else
               {
@@ -699,14 +699,14 @@ b ) ); }
         if( 0 < m )
           do
           {
-            object elem = a.get___nd4735e3a265e16eee03f5971( i, j );
+            object elem = a.GetAt( i, j );
             if( elem is Lorrevex.NumVal )
             {
               if( b is Lorrevex.NumVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qj( (Lorrevex.NumVal) elem, (Lorrevex.NumVal)
+              { (r).SetAt( i, j, qj( (Lorrevex.NumVal) elem, (Lorrevex.NumVal)
 b ) ); }
               else if( (object) b is Lorrevex.MatVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qh( (Lorrevex.MatVal)(object) b, (Lorrevex.NumVal)
+              { (r).SetAt( i, j, qh( (Lorrevex.MatVal)(object) b, (Lorrevex.NumVal)
  elem ) ); }
               else
               {
@@ -719,10 +719,10 @@ b ) ); }
             else if( elem is Lorrevex.MatVal )
             {
               if( b is Lorrevex.NumVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qi( (Lorrevex.MatVal) elem, (Lorrevex.NumVal)
+              { (r).SetAt( i, j, qi( (Lorrevex.MatVal) elem, (Lorrevex.NumVal)
 b ) ); }
               else if( (object) b is Lorrevex.MatVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qg( (Lorrevex.MatVal) elem, (Lorrevex.MatVal)(object)
+              { (r).SetAt( i, j, qg( (Lorrevex.MatVal) elem, (Lorrevex.MatVal)(object)
 b ) ); }
               else
               {
@@ -766,15 +766,15 @@ b ) ); }
         if( 0 < m )
           do
           {
-            object elemB = b.get___nd4735e3a265e16eee03f5971( i, j );
-            object elemA = a.get___nd4735e3a265e16eee03f5971( i, j );
+            object elemB = b.GetAt( i, j );
+            object elemA = a.GetAt( i, j );
             if( elemA is Lorrevex.NumVal )
             {
               if( elemB is Lorrevex.NumVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qn( (Lorrevex.NumVal) elemA, (Lorrevex.NumVal)
+              { (r).SetAt( i, j, qn( (Lorrevex.NumVal) elemA, (Lorrevex.NumVal)
 (elemB) as Lorrevex.NumVal ) ); }
               else if( elemB is Lorrevex.MatVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, ql( (Lorrevex.MatVal) elemB, (Lorrevex.NumVal) elemA ) ); }
+              { (r).SetAt( i, j, ql( (Lorrevex.MatVal) elemB, (Lorrevex.NumVal) elemA ) ); }
               else
               {
                 jy( jz( 2u ) );
@@ -786,10 +786,10 @@ b ) ); }
             else if( elemA is Lorrevex.MatVal )
             {
               if( elemB is Lorrevex.NumVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qm( (Lorrevex.MatVal) elemA, (Lorrevex.NumVal)
+              { (r).SetAt( i, j, qm( (Lorrevex.MatVal) elemA, (Lorrevex.NumVal)
 (elemB) as Lorrevex.NumVal ) ); }
               else if( elemB is Lorrevex.MatVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qk( (Lorrevex.MatVal) elemA, (Lorrevex.MatVal) elemB ) ); }
+              { (r).SetAt( i, j, qk( (Lorrevex.MatVal) elemA, (Lorrevex.MatVal) elemB ) ); }
               else
               {
                 jy( jz( 2u ) );
@@ -832,14 +832,14 @@ b ) ); }
         if( 0 < m )
           do
           {
-            object elem = a.get___nd4735e3a265e16eee03f5971( i, j );
+            object elem = a.GetAt( i, j );
             if( elem is Lorrevex.NumVal )
             {
               if( b is Lorrevex.NumVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, any( (Lorrevex.NumVal) elem, (Lorrevex.NumVal)
+              { (r).SetAt( i, j, any( (Lorrevex.NumVal) elem, (Lorrevex.NumVal)
 b ) ); }
               else if( (object) b is Lorrevex.MatVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, anx( (Lorrevex.MatVal)(object) b, (Lorrevex.NumVal) elem ) ); }
+              { (r).SetAt( i, j, anx( (Lorrevex.MatVal)(object) b, (Lorrevex.NumVal) elem ) ); }
               else
               {
                 alo( uh( 2u ) );
@@ -851,10 +851,10 @@ b ) ); }
             else if( elem is Lorrevex.MatVal )
             {
               if( b is Lorrevex.NumVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, ql( (Lorrevex.MatVal) elem, (Lorrevex.NumVal)
+              { (r).SetAt( i, j, ql( (Lorrevex.MatVal) elem, (Lorrevex.NumVal)
 b ) ); }
               else if( (object) b is Lorrevex.MatVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, anw( (Lorrevex.MatVal) elem, (Lorrevex.MatVal)(object)
+              { (r).SetAt( i, j, anw( (Lorrevex.MatVal) elem, (Lorrevex.MatVal)(object)
 b ) ); }
               else
               {
@@ -897,14 +897,14 @@ b ) ); }
         if( 0 < m )
           do
           {
-            object elem = a.get___nd4735e3a265e16eee03f5971( i, j );
+            object elem = a.GetAt( i, j );
             if( elem is Lorrevex.NumVal )
             {
               if( b is Lorrevex.NumVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qn( (Lorrevex.NumVal) elem, (Lorrevex.NumVal)
+              { (r).SetAt( i, j, qn( (Lorrevex.NumVal) elem, (Lorrevex.NumVal)
 b ) ); }
               else if( (object) b is Lorrevex.MatVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, ql( (Lorrevex.MatVal)(object) b, (Lorrevex.NumVal)
+              { (r).SetAt( i, j, ql( (Lorrevex.MatVal)(object) b, (Lorrevex.NumVal)
  elem ) ); }
               else
               {
@@ -917,10 +917,10 @@ b ) ); }
             else if( elem is Lorrevex.MatVal )
             {
               if( b is Lorrevex.NumVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qm( (Lorrevex.MatVal) elem, (Lorrevex.NumVal)
+              { (r).SetAt( i, j, qm( (Lorrevex.MatVal) elem, (Lorrevex.NumVal)
 b ) ); }
               else if( (object) b is Lorrevex.MatVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qk( (Lorrevex.MatVal) elem, (Lorrevex.MatVal)(object)
+              { (r).SetAt( i, j, qk( (Lorrevex.MatVal) elem, (Lorrevex.MatVal)(object)
 b ) ); }
               else
               {
@@ -964,15 +964,15 @@ b ) ); }
         if( 0 < m )
           do
           {
-            object elemB = b.get___nd4735e3a265e16eee03f5971( i, j );
-            object elemA = a.get___nd4735e3a265e16eee03f5971( i, j );
+            object elemB = b.GetAt( i, j );
+            object elemA = a.GetAt( i, j );
             if( elemA is Lorrevex.NumVal )
             {
               if( elemB is Lorrevex.NumVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qr( (Lorrevex.NumVal) elemA, (Lorrevex.NumVal)
+              { (r).SetAt( i, j, qr( (Lorrevex.NumVal) elemA, (Lorrevex.NumVal)
 (elemB) as Lorrevex.NumVal ) ); }
               else if( elemB is Lorrevex.MatVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qp( (Lorrevex.MatVal) elemB, (Lorrevex.NumVal) elemA ) ); }
+              { (r).SetAt( i, j, qp( (Lorrevex.MatVal) elemB, (Lorrevex.NumVal) elemA ) ); }
               else
               {
                 ka( kb( 2u ) );
@@ -984,10 +984,10 @@ b ) ); }
             else if( elemA is Lorrevex.MatVal )
             {
               if( elemB is Lorrevex.NumVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qq( (Lorrevex.MatVal) elemA, (Lorrevex.NumVal)
+              { (r).SetAt( i, j, qq( (Lorrevex.MatVal) elemA, (Lorrevex.NumVal)
 (elemB) as Lorrevex.NumVal ) ); }
               else if( elemB is Lorrevex.MatVal )
-              { (r).set___nd4735e3a265e16eee03f5971( i, j, qo( (Lorrevex.MatVal) elemA, (Lorrevex.MatVal) elemB ) ); }
+              { (r).SetAt( i, j, qo( (Lorrevex.MatVal) elemA, (Lorrevex.MatVal) elemB ) ); }
               else
               {
                 ka( kb( 2u ) );

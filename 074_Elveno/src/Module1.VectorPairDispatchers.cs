@@ -871,8 +871,8 @@ partial class Module1
         {
             for (Int32 row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 object value;
                 // Each side may hold either a number or a nested matrix. Any other object stops
                 // the walk at that cell.
@@ -930,7 +930,7 @@ partial class Module1
                         value = axu(leftMat, rightMat);
                     };
                 };
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             };
         };
         return result;
@@ -950,8 +950,8 @@ partial class Module1
         {
             for (Int32 row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 object value;
                 if (left is NumVal leftNum)
                 {
@@ -993,7 +993,7 @@ partial class Module1
                         value = axw(leftMat, rightMat);
                     };
                 };
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             };
         };
         return result;
@@ -1013,8 +1013,8 @@ partial class Module1
         {
             for (Int32 row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 object value;
                 if (left is NumVal leftNum)
                 {
@@ -1056,7 +1056,7 @@ partial class Module1
                         value = axy(leftMat, rightMat);
                     };
                 };
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             };
         };
         return result;
@@ -1076,8 +1076,8 @@ partial class Module1
         {
             for (Int32 row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 object value;
                 if (left is NumVal leftNum)
                 {
@@ -1119,7 +1119,7 @@ partial class Module1
                         value = aya(leftMat, rightMat);
                     };
                 };
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             };
         };
         return result;
@@ -1139,8 +1139,8 @@ partial class Module1
         {
             for (Int32 row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 object value;
                 if (left is NumVal leftNum)
                 {
@@ -1182,7 +1182,7 @@ partial class Module1
                         value = ayc(leftMat, rightMat);
                     };
                 };
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             };
         };
         return result;
@@ -1202,8 +1202,8 @@ partial class Module1
         {
             for (Int32 row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 object value;
                 if (left is NumVal leftNum)
                 {
@@ -1245,7 +1245,7 @@ partial class Module1
                         value = aye(leftMat, rightMat);
                     };
                 };
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             };
         };
         return result;
@@ -1265,8 +1265,8 @@ partial class Module1
         {
             for (Int32 row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 object value;
                 if (left is NumVal leftNum)
                 {
@@ -1308,7 +1308,7 @@ partial class Module1
                         value = ayg(leftMat, rightMat);
                     };
                 };
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             };
         };
         return result;
@@ -1328,8 +1328,8 @@ partial class Module1
         {
             for (Int32 row = 0; row < rows; row++)
             {
-                object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object right = b.GetAt(row, col);
+                object left = a.GetAt(row, col);
                 object value;
                 if (left is NumVal leftNum)
                 {
@@ -1371,7 +1371,7 @@ partial class Module1
                         value = ayi(leftMat, rightMat);
                     };
                 };
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             };
         };
         return result;

@@ -10,7 +10,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 if (element is Lorrevex.NumVal number) {
                     // A null scalar is reported as argument 2 and stops the walk; the check sits
@@ -31,7 +31,7 @@ internal partial class Module1 {
                     axc(aof(1u));
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -48,8 +48,8 @@ internal partial class Module1 {
             for (int row = 0; row < rows; row++) {
                 // b is read before a, so if reading b fails, that failure shows up before any
                 // problem in a is seen.
-                object other = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object other = b.GetAt(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 if (element is Lorrevex.NumVal number) {
                     if (other is Lorrevex.NumVal otherNumber) {
@@ -73,7 +73,7 @@ internal partial class Module1 {
                     aln(ug(1u));
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -88,7 +88,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 if (element is Lorrevex.NumVal number) {
                     if (b is null) {
@@ -106,7 +106,7 @@ internal partial class Module1 {
                     axb(aoe(1u));
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -121,8 +121,8 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object other = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object other = b.GetAt(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 if (element is Lorrevex.NumVal number) {
                     if (other is Lorrevex.NumVal otherNumber) {
@@ -146,7 +146,7 @@ internal partial class Module1 {
                     alo(uh(1u));
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -161,7 +161,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 if (element is Lorrevex.NumVal number) {
                     if (b is null) {
@@ -179,7 +179,7 @@ internal partial class Module1 {
                     axa(aod(1u));
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -194,8 +194,8 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object other = b.get___nd4735e3a265e16eee03f5971(row, col);
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object other = b.GetAt(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 if (element is Lorrevex.NumVal number) {
                     if (other is Lorrevex.NumVal otherNumber) {
@@ -219,7 +219,7 @@ internal partial class Module1 {
                     alp(ui(1u));
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -234,7 +234,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = a.GetAt(row, col);
                 object value;
                 if (element is Lorrevex.NumVal number) {
                     if (b is null) {
@@ -252,7 +252,7 @@ internal partial class Module1 {
                     awz(aoc(1u));
                     return result;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;

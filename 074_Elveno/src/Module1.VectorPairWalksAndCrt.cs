@@ -48,8 +48,8 @@ internal unsafe partial class Module1
                     {
                         // Right is fetched before left. Each cell is handled fresh, and nothing is
                         // carried between cells.
-                        ins = right.get___nd4735e3a265e16eee03f5971(cndx, rndx);
-                        iv = left.get___nd4735e3a265e16eee03f5971(cndx, rndx);
+                        ins = right.GetAt(cndx, rndx);
+                        iv = left.GetAt(cndx, rndx);
                         nt = iv as Lorrevex.NumVal;
                         if (nt is not null)
                         {
@@ -108,7 +108,7 @@ internal unsafe partial class Module1
 
                         // The result is stored at the same indices it was read from, whatever type
                         // the cell operation returned.
-                        ret.set___nd4735e3a265e16eee03f5971(cndx, rndx, dr);
+                        ret.SetAt(cndx, rndx, dr);
                         cndx = cndx + 1;
                     }
                     while (cndx < cnt);
@@ -150,8 +150,8 @@ internal unsafe partial class Module1
                 {
                     do
                     {
-                        ins = right.get___nd4735e3a265e16eee03f5971(cndx, rndx);
-                        iv = left.get___nd4735e3a265e16eee03f5971(cndx, rndx);
+                        ins = right.GetAt(cndx, rndx);
+                        iv = left.GetAt(cndx, rndx);
                         nt = iv as Lorrevex.NumVal;
                         if (nt is not null)
                         {
@@ -194,7 +194,7 @@ internal unsafe partial class Module1
                             }
                         }
 
-                        ret.set___nd4735e3a265e16eee03f5971(cndx, rndx, dr);
+                        ret.SetAt(cndx, rndx, dr);
                         cndx = cndx + 1;
                     }
                     while (cndx < cnt);
@@ -236,8 +236,8 @@ internal unsafe partial class Module1
                 {
                     do
                     {
-                        ins = right.get___nd4735e3a265e16eee03f5971(cndx, rndx);
-                        iv = left.get___nd4735e3a265e16eee03f5971(cndx, rndx);
+                        ins = right.GetAt(cndx, rndx);
+                        iv = left.GetAt(cndx, rndx);
                         nt = iv as Lorrevex.NumVal;
                         if (nt is not null)
                         {
@@ -280,7 +280,7 @@ internal unsafe partial class Module1
                             }
                         }
 
-                        ret.set___nd4735e3a265e16eee03f5971(cndx, rndx, dr);
+                        ret.SetAt(cndx, rndx, dr);
                         cndx = cndx + 1;
                     }
                     while (cndx < cnt);
@@ -322,8 +322,8 @@ internal unsafe partial class Module1
                 {
                     do
                     {
-                        ins = right.get___nd4735e3a265e16eee03f5971(cndx, rndx);
-                        iv = left.get___nd4735e3a265e16eee03f5971(cndx, rndx);
+                        ins = right.GetAt(cndx, rndx);
+                        iv = left.GetAt(cndx, rndx);
                         nt = iv as Lorrevex.NumVal;
                         if (nt is not null)
                         {
@@ -366,7 +366,7 @@ internal unsafe partial class Module1
                             }
                         }
 
-                        ret.set___nd4735e3a265e16eee03f5971(cndx, rndx, dr);
+                        ret.SetAt(cndx, rndx, dr);
                         cndx = cndx + 1;
                     }
                     while (cndx < cnt);
@@ -408,8 +408,8 @@ internal unsafe partial class Module1
                 {
                     do
                     {
-                        ins = right.get___nd4735e3a265e16eee03f5971(cndx, rndx);
-                        iv = left.get___nd4735e3a265e16eee03f5971(cndx, rndx);
+                        ins = right.GetAt(cndx, rndx);
+                        iv = left.GetAt(cndx, rndx);
                         nt = iv as Lorrevex.NumVal;
                         if (nt is not null)
                         {
@@ -452,7 +452,7 @@ internal unsafe partial class Module1
                             }
                         }
 
-                        ret.set___nd4735e3a265e16eee03f5971(cndx, rndx, dr);
+                        ret.SetAt(cndx, rndx, dr);
                         cndx = cndx + 1;
                     }
                     while (cndx < cnt);
@@ -494,8 +494,8 @@ internal unsafe partial class Module1
                 {
                     do
                     {
-                        ins = right.get___nd4735e3a265e16eee03f5971(cndx, rndx);
-                        iv = left.get___nd4735e3a265e16eee03f5971(cndx, rndx);
+                        ins = right.GetAt(cndx, rndx);
+                        iv = left.GetAt(cndx, rndx);
                         nt = iv as Lorrevex.NumVal;
                         if (nt is not null)
                         {
@@ -538,7 +538,7 @@ internal unsafe partial class Module1
                             }
                         }
 
-                        ret.set___nd4735e3a265e16eee03f5971(cndx, rndx, dr);
+                        ret.SetAt(cndx, rndx, dr);
                         cndx = cndx + 1;
                     }
                     while (cndx < cnt);
@@ -580,8 +580,8 @@ internal unsafe partial class Module1
                 {
                     do
                     {
-                        ins = right.get___nd4735e3a265e16eee03f5971(cndx, rndx);
-                        iv = left.get___nd4735e3a265e16eee03f5971(cndx, rndx);
+                        ins = right.GetAt(cndx, rndx);
+                        iv = left.GetAt(cndx, rndx);
                         nt = iv as Lorrevex.NumVal;
                         if (nt is not null)
                         {
@@ -624,7 +624,7 @@ internal unsafe partial class Module1
                             }
                         }
 
-                        ret.set___nd4735e3a265e16eee03f5971(cndx, rndx, dr);
+                        ret.SetAt(cndx, rndx, dr);
                         cndx = cndx + 1;
                     }
                     while (cndx < cnt);
@@ -666,8 +666,8 @@ internal unsafe partial class Module1
                 {
                     do
                     {
-                        ins = right.get___nd4735e3a265e16eee03f5971(cndx, rndx);
-                        iv = left.get___nd4735e3a265e16eee03f5971(cndx, rndx);
+                        ins = right.GetAt(cndx, rndx);
+                        iv = left.GetAt(cndx, rndx);
                         nt = iv as Lorrevex.NumVal;
                         if (nt is not null)
                         {
@@ -710,7 +710,7 @@ internal unsafe partial class Module1
                             }
                         }
 
-                        ret.set___nd4735e3a265e16eee03f5971(cndx, rndx, dr);
+                        ret.SetAt(cndx, rndx, dr);
                         cndx = cndx + 1;
                     }
                     while (cndx < cnt);
@@ -752,8 +752,8 @@ internal unsafe partial class Module1
                 {
                     do
                     {
-                        ins = right.get___nd4735e3a265e16eee03f5971(cndx, rndx);
-                        iv = left.get___nd4735e3a265e16eee03f5971(cndx, rndx);
+                        ins = right.GetAt(cndx, rndx);
+                        iv = left.GetAt(cndx, rndx);
                         nt = iv as Lorrevex.NumVal;
                         if (nt is not null)
                         {
@@ -796,7 +796,7 @@ internal unsafe partial class Module1
                             }
                         }
 
-                        ret.set___nd4735e3a265e16eee03f5971(cndx, rndx, dr);
+                        ret.SetAt(cndx, rndx, dr);
                         cndx = cndx + 1;
                     }
                     while (cndx < cnt);
@@ -838,8 +838,8 @@ internal unsafe partial class Module1
                 {
                     do
                     {
-                        ins = right.get___nd4735e3a265e16eee03f5971(cndx, rndx);
-                        iv = left.get___nd4735e3a265e16eee03f5971(cndx, rndx);
+                        ins = right.GetAt(cndx, rndx);
+                        iv = left.GetAt(cndx, rndx);
                         nt = iv as Lorrevex.NumVal;
                         if (nt is not null)
                         {
@@ -882,7 +882,7 @@ internal unsafe partial class Module1
                             }
                         }
 
-                        ret.set___nd4735e3a265e16eee03f5971(cndx, rndx, dr);
+                        ret.SetAt(cndx, rndx, dr);
                         cndx = cndx + 1;
                     }
                     while (cndx < cnt);
@@ -924,8 +924,8 @@ internal unsafe partial class Module1
                 {
                     do
                     {
-                        ins = right.get___nd4735e3a265e16eee03f5971(cndx, rndx);
-                        iv = left.get___nd4735e3a265e16eee03f5971(cndx, rndx);
+                        ins = right.GetAt(cndx, rndx);
+                        iv = left.GetAt(cndx, rndx);
                         nt = iv as Lorrevex.NumVal;
                         if (nt is not null)
                         {
@@ -968,7 +968,7 @@ internal unsafe partial class Module1
                             }
                         }
 
-                        ret.set___nd4735e3a265e16eee03f5971(cndx, rndx, dr);
+                        ret.SetAt(cndx, rndx, dr);
                         cndx = cndx + 1;
                     }
                     while (cndx < cnt);
@@ -1010,8 +1010,8 @@ internal unsafe partial class Module1
                 {
                     do
                     {
-                        ins = right.get___nd4735e3a265e16eee03f5971(cndx, rndx);
-                        iv = left.get___nd4735e3a265e16eee03f5971(cndx, rndx);
+                        ins = right.GetAt(cndx, rndx);
+                        iv = left.GetAt(cndx, rndx);
                         nt = iv as Lorrevex.NumVal;
                         if (nt is not null)
                         {
@@ -1054,7 +1054,7 @@ internal unsafe partial class Module1
                             }
                         }
 
-                        ret.set___nd4735e3a265e16eee03f5971(cndx, rndx, dr);
+                        ret.SetAt(cndx, rndx, dr);
                         cndx = cndx + 1;
                     }
                     while (cndx < cnt);
@@ -1096,8 +1096,8 @@ internal unsafe partial class Module1
                 {
                     do
                     {
-                        ins = right.get___nd4735e3a265e16eee03f5971(cndx, rndx);
-                        iv = left.get___nd4735e3a265e16eee03f5971(cndx, rndx);
+                        ins = right.GetAt(cndx, rndx);
+                        iv = left.GetAt(cndx, rndx);
                         nt = iv as Lorrevex.NumVal;
                         if (nt is not null)
                         {
@@ -1140,7 +1140,7 @@ internal unsafe partial class Module1
                             }
                         }
 
-                        ret.set___nd4735e3a265e16eee03f5971(cndx, rndx, dr);
+                        ret.SetAt(cndx, rndx, dr);
                         cndx = cndx + 1;
                     }
                     while (cndx < cnt);

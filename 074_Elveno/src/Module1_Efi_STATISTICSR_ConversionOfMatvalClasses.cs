@@ -20,7 +20,7 @@ internal partial class Module1
         {
             for (var row = 0; row <= a.Data.m_rows - 1; row += 1)
             {
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                a_ij = a.GetAt(row, col);
                 // switch (true) with "var x when x == test" cases works as an if/else chain. Each
                 // case binds true and matches only when its type test is true, and the cases are
                 // tried top to bottom. A null element fails both tests and reaches default.
@@ -37,14 +37,14 @@ internal partial class Module1
                                 case var case1 when case1 == (argm1 is Lorrevex.NumVal):
                                     {
                                         var argm2 = argm1 as Lorrevex.NumVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ayr(argm, argm2));
+                                        result.SetAt(row, col, ayr(argm, argm2));
                                         break;
                                     }
 
                                 case var case2 when case2 == (argm1 is Lorrevex.MatVal):
                                     {
                                         var argm3 = argm1 as Lorrevex.MatVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, sb(argm3, argm));
+                                        result.SetAt(row, col, sb(argm3, argm));
                                         break;
                                     }
 
@@ -75,14 +75,14 @@ internal partial class Module1
                                         // The nested matrix is passed first and the number second.
                                         // Every mixed-type routine in this file takes its
                                         // arguments in that order.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ams(argm4, argm6));
+                                        result.SetAt(row, col, ams(argm4, argm6));
                                         break;
                                     }
 
                                 case var case5 when case5 == (argm5 is Lorrevex.MatVal):
                                     {
                                         var argm7 = argm5 as Lorrevex.MatVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ayq(argm4, argm7));
+                                        result.SetAt(row, col, ayq(argm4, argm7));
                                         break;
                                     }
 
@@ -132,8 +132,8 @@ internal partial class Module1
             {
                 // b's element is fetched before a's. If reading b at this index throws, it does so
                 // before a is read.
-                b_ij = b.get___nd4735e3a265e16eee03f5971(row, col);
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                b_ij = b.GetAt(row, col);
+                a_ij = a.GetAt(row, col);
                 // This is an if/else chain over types: a's element is tested first, then b's
                 // inside each branch, and the first true test wins.
                 switch (true)
@@ -146,7 +146,7 @@ internal partial class Module1
                                 case var case1 when case1 == (b_ij is Lorrevex.NumVal):
                                     {
 
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, amt(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, amt(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -157,7 +157,7 @@ internal partial class Module1
                                         // that the nested matrix comes first. This case goes to
                                         // ams, a different routine from sb, which handles the
                                         // matrix-left case below.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ams(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, ams(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -181,13 +181,13 @@ internal partial class Module1
                             {
                                 case var case4 when case4 == (b_ij is Lorrevex.NumVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, sb(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, sb(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
                                 case var case5 when case5 == (b_ij is Lorrevex.MatVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, amr(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
+                                        result.SetAt(row, col, amr(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
                                         break;
                                     }
 
@@ -232,8 +232,8 @@ internal partial class Module1
             {
                 // b is read before a at every position. Both are read at indices bounded only by
                 // a's size.
-                b_ij = b.get___nd4735e3a265e16eee03f5971(row, col);
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                b_ij = b.GetAt(row, col);
+                a_ij = a.GetAt(row, col);
                 switch (true)
                 {
                     case var @case when @case == (a_ij is Lorrevex.NumVal):
@@ -244,7 +244,7 @@ internal partial class Module1
                                 case var case1 when case1 == (b_ij is Lorrevex.NumVal):
                                     {
 
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, amw(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, amw(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -253,7 +253,7 @@ internal partial class Module1
 
                                         // The number is on the left, so the arguments are swapped
                                         // to put the matrix first, and amv is used instead of rx.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, amv(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, amv(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -276,13 +276,13 @@ internal partial class Module1
                             {
                                 case var case4 when case4 == (b_ij is Lorrevex.NumVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, rx(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, rx(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
                                 case var case5 when case5 == (b_ij is Lorrevex.MatVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, amu(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
+                                        result.SetAt(row, col, amu(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
                                         break;
                                     }
 
@@ -325,7 +325,7 @@ internal partial class Module1
         {
             for (var row = 0; row <= a.Data.m_rows - 1; row += 1)
             {
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                a_ij = a.GetAt(row, col);
                 switch (true)
                 {
                     case var @case when @case == (a_ij is Lorrevex.NumVal):
@@ -339,14 +339,14 @@ internal partial class Module1
                                 case var case1 when case1 == (argm1 is Lorrevex.NumVal):
                                     {
                                         var argm2 = argm1 as Lorrevex.NumVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ayp(argm, argm2));
+                                        result.SetAt(row, col, ayp(argm, argm2));
                                         break;
                                     }
 
                                 case var case2 when case2 == (argm1 is Lorrevex.MatVal):
                                     {
                                         var argm3 = argm1 as Lorrevex.MatVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, rx(argm3, argm));
+                                        result.SetAt(row, col, rx(argm3, argm));
                                         break;
                                     }
 
@@ -371,13 +371,13 @@ internal partial class Module1
                                     {
                                         // The nested element is passed first and the scalar
                                         // second.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, amv(a_ij as Lorrevex.MatVal, b as Lorrevex.NumVal));
+                                        result.SetAt(row, col, amv(a_ij as Lorrevex.MatVal, b as Lorrevex.NumVal));
                                         break;
                                     }
 
                                 case var case5 when case5 == ((object)b is Lorrevex.MatVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ayo(a_ij as Lorrevex.MatVal, (object)b as Lorrevex.MatVal));
+                                        result.SetAt(row, col, ayo(a_ij as Lorrevex.MatVal, (object)b as Lorrevex.MatVal));
                                         break;
                                     }
 
@@ -421,8 +421,8 @@ internal partial class Module1
         {
             for (var row = 0; row <= a.Data.m_rows - 1; row += 1)
             {
-                b_ij = b.get___nd4735e3a265e16eee03f5971(row, col);
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                b_ij = b.GetAt(row, col);
+                a_ij = a.GetAt(row, col);
                 switch (true)
                 {
                     case var @case when @case == (a_ij is Lorrevex.NumVal):
@@ -433,7 +433,7 @@ internal partial class Module1
                                 case var case1 when case1 == (b_ij is Lorrevex.NumVal):
                                     {
 
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, amz(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, amz(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -442,7 +442,7 @@ internal partial class Module1
 
                                         // Left-hand number: the matrix is passed first and amy is
                                         // chosen over rs.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, amy(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, amy(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -465,13 +465,13 @@ internal partial class Module1
                             {
                                 case var case4 when case4 == (b_ij is Lorrevex.NumVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, rs(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, rs(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
                                 case var case5 when case5 == (b_ij is Lorrevex.MatVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, amx(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
+                                        result.SetAt(row, col, amx(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
                                         break;
                                     }
 
@@ -513,7 +513,7 @@ internal partial class Module1
         {
             for (var row = 0; row <= a.Data.m_rows - 1; row += 1)
             {
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                a_ij = a.GetAt(row, col);
                 switch (true)
                 {
                     case var @case when @case == (a_ij is Lorrevex.NumVal):
@@ -525,14 +525,14 @@ internal partial class Module1
                                 case var case1 when case1 == (argm1 is Lorrevex.NumVal):
                                     {
                                         var argm2 = argm1 as Lorrevex.NumVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ayn(argm, argm2));
+                                        result.SetAt(row, col, ayn(argm, argm2));
                                         break;
                                     }
 
                                 case var case2 when case2 == (argm1 is Lorrevex.MatVal):
                                     {
                                         var argm3 = argm1 as Lorrevex.MatVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, rs(argm3, argm));
+                                        result.SetAt(row, col, rs(argm3, argm));
                                         break;
                                     }
 
@@ -555,13 +555,13 @@ internal partial class Module1
                                 case var case4 when case4 == (b is Lorrevex.NumVal):
                                     {
                                         // The matrix element goes first and the scalar second.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, amy(a_ij as Lorrevex.MatVal, b as Lorrevex.NumVal));
+                                        result.SetAt(row, col, amy(a_ij as Lorrevex.MatVal, b as Lorrevex.NumVal));
                                         break;
                                     }
 
                                 case var case5 when case5 == ((object)b is Lorrevex.MatVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, aym(a_ij as Lorrevex.MatVal, (object)b as Lorrevex.MatVal));
+                                        result.SetAt(row, col, aym(a_ij as Lorrevex.MatVal, (object)b as Lorrevex.MatVal));
                                         break;
                                     }
 
@@ -603,8 +603,8 @@ internal partial class Module1
         {
             for (var row = 0; row <= a.Data.m_rows - 1; row += 1)
             {
-                b_ij = b.get___nd4735e3a265e16eee03f5971(row, col);
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                b_ij = b.GetAt(row, col);
+                a_ij = a.GetAt(row, col);
                 switch (true)
                 {
                     case var @case when @case == (a_ij is Lorrevex.NumVal):
@@ -615,7 +615,7 @@ internal partial class Module1
                                 case var case1 when case1 == (b_ij is Lorrevex.NumVal):
                                     {
 
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, anc(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, anc(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -624,7 +624,7 @@ internal partial class Module1
 
                                         // The number is on the left, so the arguments are swapped
                                         // to put the matrix first; anb is used here, not rn.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, anb(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, anb(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -647,13 +647,13 @@ internal partial class Module1
                             {
                                 case var case4 when case4 == (b_ij is Lorrevex.NumVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, rn(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, rn(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
                                 case var case5 when case5 == (b_ij is Lorrevex.MatVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ana(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
+                                        result.SetAt(row, col, ana(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
                                         break;
                                     }
 
@@ -695,7 +695,7 @@ internal partial class Module1
         {
             for (var row = 0; row <= a.Data.m_rows - 1; row += 1)
             {
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                a_ij = a.GetAt(row, col);
                 switch (true)
                 {
                     case var @case when @case == (a_ij is Lorrevex.NumVal):
@@ -708,14 +708,14 @@ internal partial class Module1
                                 case var case1 when case1 == (argm1 is Lorrevex.NumVal):
                                     {
                                         var argm2 = argm1 as Lorrevex.NumVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ayl(argm, argm2));
+                                        result.SetAt(row, col, ayl(argm, argm2));
                                         break;
                                     }
 
                                 case var case2 when case2 == (argm1 is Lorrevex.MatVal):
                                     {
                                         var argm3 = argm1 as Lorrevex.MatVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, rn(argm3, argm));
+                                        result.SetAt(row, col, rn(argm3, argm));
                                         break;
                                     }
 
@@ -737,13 +737,13 @@ internal partial class Module1
                                 case var case4 when case4 == (b is Lorrevex.NumVal):
                                     {
                                         // The nested matrix comes first and the scalar second.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, anb(a_ij as Lorrevex.MatVal, b as Lorrevex.NumVal));
+                                        result.SetAt(row, col, anb(a_ij as Lorrevex.MatVal, b as Lorrevex.NumVal));
                                         break;
                                     }
 
                                 case var case5 when case5 == ((object)b is Lorrevex.MatVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ayk(a_ij as Lorrevex.MatVal, (object)b as Lorrevex.MatVal));
+                                        result.SetAt(row, col, ayk(a_ij as Lorrevex.MatVal, (object)b as Lorrevex.MatVal));
                                         break;
                                     }
 
@@ -786,8 +786,8 @@ internal partial class Module1
         {
             for (var row = 0; row <= a.Data.m_rows - 1; row += 1)
             {
-                b_ij = b.get___nd4735e3a265e16eee03f5971(row, col);
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                b_ij = b.GetAt(row, col);
+                a_ij = a.GetAt(row, col);
                 switch (true)
                 {
                     case var @case when @case == (a_ij is Lorrevex.NumVal):
@@ -798,7 +798,7 @@ internal partial class Module1
                                 case var case1 when case1 == (b_ij is Lorrevex.NumVal):
                                     {
 
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ang(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, ang(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -807,7 +807,7 @@ internal partial class Module1
 
                                         // Swapped arguments put the matrix first. This left-number
                                         // case uses anf rather than rj.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, anf(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, anf(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -831,13 +831,13 @@ internal partial class Module1
                             {
                                 case var case4 when case4 == (b_ij is Lorrevex.NumVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, rj(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, rj(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
                                 case var case5 when case5 == (b_ij is Lorrevex.MatVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ane(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
+                                        result.SetAt(row, col, ane(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
                                         break;
                                     }
 
@@ -878,7 +878,7 @@ internal partial class Module1
         {
             for (var row = 0; row <= a.Data.m_rows - 1; row += 1)
             {
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                a_ij = a.GetAt(row, col);
                 switch (true)
                 {
                     case var @case when @case == (a_ij is Lorrevex.NumVal):
@@ -892,14 +892,14 @@ internal partial class Module1
                                 case var case1 when case1 == (argm1 is Lorrevex.NumVal):
                                     {
                                         var argm2 = argm1 as Lorrevex.NumVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ayj(argm, argm2));
+                                        result.SetAt(row, col, ayj(argm, argm2));
                                         break;
                                     }
 
                                 case var case2 when case2 == (argm1 is Lorrevex.MatVal):
                                     {
                                         var argm3 = argm1 as Lorrevex.MatVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, rj(argm3, argm));
+                                        result.SetAt(row, col, rj(argm3, argm));
                                         break;
                                     }
 
@@ -921,13 +921,13 @@ internal partial class Module1
                                 case var case4 when case4 == (b is Lorrevex.NumVal):
                                     {
                                         // The matrix element is passed first, the scalar second.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, anf(a_ij as Lorrevex.MatVal, b as Lorrevex.NumVal));
+                                        result.SetAt(row, col, anf(a_ij as Lorrevex.MatVal, b as Lorrevex.NumVal));
                                         break;
                                     }
 
                                 case var case5 when case5 == ((object)b is Lorrevex.MatVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ayi(a_ij as Lorrevex.MatVal, (object)b as Lorrevex.MatVal));
+                                        result.SetAt(row, col, ayi(a_ij as Lorrevex.MatVal, (object)b as Lorrevex.MatVal));
                                         break;
                                     }
 
@@ -970,8 +970,8 @@ internal partial class Module1
         {
             for (var row = 0; row <= a.Data.m_rows - 1; row += 1)
             {
-                b_ij = b.get___nd4735e3a265e16eee03f5971(row, col);
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                b_ij = b.GetAt(row, col);
+                a_ij = a.GetAt(row, col);
                 switch (true)
                 {
                     case var @case when @case == (a_ij is Lorrevex.NumVal):
@@ -982,7 +982,7 @@ internal partial class Module1
                                 case var case1 when case1 == (b_ij is Lorrevex.NumVal):
                                     {
 
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, anj(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, anj(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -991,7 +991,7 @@ internal partial class Module1
 
                                         // Left-hand number: the matrix goes first and ani is
                                         // chosen rather than rf.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ani(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, ani(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -1014,13 +1014,13 @@ internal partial class Module1
                             {
                                 case var case4 when case4 == (b_ij is Lorrevex.NumVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, rf(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, rf(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
                                 case var case5 when case5 == (b_ij is Lorrevex.MatVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, anh(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
+                                        result.SetAt(row, col, anh(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
                                         break;
                                     }
 
@@ -1060,7 +1060,7 @@ internal partial class Module1
         {
             for (var row = 0; row <= a.Data.m_rows - 1; row += 1)
             {
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                a_ij = a.GetAt(row, col);
                 switch (true)
                 {
                     case var @case when @case == (a_ij is Lorrevex.NumVal):
@@ -1073,14 +1073,14 @@ internal partial class Module1
                                 case var case1 when case1 == (argm1 is Lorrevex.NumVal):
                                     {
                                         var argm2 = argm1 as Lorrevex.NumVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ayh(argm, argm2));
+                                        result.SetAt(row, col, ayh(argm, argm2));
                                         break;
                                     }
 
                                 case var case2 when case2 == (argm1 is Lorrevex.MatVal):
                                     {
                                         var argm3 = argm1 as Lorrevex.MatVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, rf(argm3, argm));
+                                        result.SetAt(row, col, rf(argm3, argm));
                                         break;
                                     }
 
@@ -1102,13 +1102,13 @@ internal partial class Module1
                                 case var case4 when case4 == (b is Lorrevex.NumVal):
                                     {
                                         // The matrix element goes first, the scalar second.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ani(a_ij as Lorrevex.MatVal, b as Lorrevex.NumVal));
+                                        result.SetAt(row, col, ani(a_ij as Lorrevex.MatVal, b as Lorrevex.NumVal));
                                         break;
                                     }
 
                                 case var case5 when case5 == ((object)b is Lorrevex.MatVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ayg(a_ij as Lorrevex.MatVal, (object)b as Lorrevex.MatVal));
+                                        result.SetAt(row, col, ayg(a_ij as Lorrevex.MatVal, (object)b as Lorrevex.MatVal));
                                         break;
                                     }
 
@@ -1150,8 +1150,8 @@ internal partial class Module1
         {
             for (var row = 0; row <= a.Data.m_rows - 1; row += 1)
             {
-                b_ij = b.get___nd4735e3a265e16eee03f5971(row, col);
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                b_ij = b.GetAt(row, col);
+                a_ij = a.GetAt(row, col);
                 switch (true)
                 {
                     case var @case when @case == (a_ij is Lorrevex.NumVal):
@@ -1162,7 +1162,7 @@ internal partial class Module1
                                 case var case1 when case1 == (b_ij is Lorrevex.NumVal):
                                     {
 
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, anm(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, anm(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -1171,7 +1171,7 @@ internal partial class Module1
 
                                         // Swapped arguments put the matrix first. This left-number
                                         // case uses anl, not rb.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, anl(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, anl(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -1194,13 +1194,13 @@ internal partial class Module1
                             {
                                 case var case4 when case4 == (b_ij is Lorrevex.NumVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, rb(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, rb(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
                                 case var case5 when case5 == (b_ij is Lorrevex.MatVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ank(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
+                                        result.SetAt(row, col, ank(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
                                         break;
                                     }
 
@@ -1241,7 +1241,7 @@ internal partial class Module1
         {
             for (var row = 0; row <= a.Data.m_rows - 1; row += 1)
             {
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                a_ij = a.GetAt(row, col);
                 switch (true)
                 {
                     case var @case when @case == (a_ij is Lorrevex.NumVal):
@@ -1254,14 +1254,14 @@ internal partial class Module1
                                 case var case1 when case1 == (argm1 is Lorrevex.NumVal):
                                     {
                                         var argm2 = argm1 as Lorrevex.NumVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ayf(argm, argm2));
+                                        result.SetAt(row, col, ayf(argm, argm2));
                                         break;
                                     }
 
                                 case var case2 when case2 == (argm1 is Lorrevex.MatVal):
                                     {
                                         var argm3 = argm1 as Lorrevex.MatVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, rb(argm3, argm));
+                                        result.SetAt(row, col, rb(argm3, argm));
                                         break;
                                     }
 
@@ -1283,13 +1283,13 @@ internal partial class Module1
                                 case var case4 when case4 == (b is Lorrevex.NumVal):
                                     {
                                         // Matrix element first, scalar second.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, anl(a_ij as Lorrevex.MatVal, b as Lorrevex.NumVal));
+                                        result.SetAt(row, col, anl(a_ij as Lorrevex.MatVal, b as Lorrevex.NumVal));
                                         break;
                                     }
 
                                 case var case5 when case5 == ((object)b is Lorrevex.MatVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, aye(a_ij as Lorrevex.MatVal, (object)b as Lorrevex.MatVal));
+                                        result.SetAt(row, col, aye(a_ij as Lorrevex.MatVal, (object)b as Lorrevex.MatVal));
                                         break;
                                     }
 
@@ -1331,8 +1331,8 @@ internal partial class Module1
         {
             for (var row = 0; row <= a.Data.m_rows - 1; row += 1)
             {
-                b_ij = b.get___nd4735e3a265e16eee03f5971(row, col);
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                b_ij = b.GetAt(row, col);
+                a_ij = a.GetAt(row, col);
                 switch (true)
                 {
                     case var @case when @case == (a_ij is Lorrevex.NumVal):
@@ -1343,7 +1343,7 @@ internal partial class Module1
                                 case var case1 when case1 == (b_ij is Lorrevex.NumVal):
                                     {
 
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, anp(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, anp(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -1352,7 +1352,7 @@ internal partial class Module1
 
                                         // Left-hand number: the matrix goes first and ano is used
                                         // rather than qx.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ano(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, ano(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -1375,13 +1375,13 @@ internal partial class Module1
                             {
                                 case var case4 when case4 == (b_ij is Lorrevex.NumVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, qx(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, qx(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
                                 case var case5 when case5 == (b_ij is Lorrevex.MatVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ann(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
+                                        result.SetAt(row, col, ann(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
                                         break;
                                     }
 
@@ -1421,7 +1421,7 @@ internal partial class Module1
         {
             for (var row = 0; row <= a.Data.m_rows - 1; row += 1)
             {
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                a_ij = a.GetAt(row, col);
                 switch (true)
                 {
                     case var @case when @case == (a_ij is Lorrevex.NumVal):
@@ -1434,14 +1434,14 @@ internal partial class Module1
                                 case var case1 when case1 == (argm1 is Lorrevex.NumVal):
                                     {
                                         var argm2 = argm1 as Lorrevex.NumVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ayd(argm, argm2));
+                                        result.SetAt(row, col, ayd(argm, argm2));
                                         break;
                                     }
 
                                 case var case2 when case2 == (argm1 is Lorrevex.MatVal):
                                     {
                                         var argm3 = argm1 as Lorrevex.MatVal;
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, qx(argm3, argm));
+                                        result.SetAt(row, col, qx(argm3, argm));
                                         break;
                                     }
 
@@ -1463,13 +1463,13 @@ internal partial class Module1
                                 case var case4 when case4 == (b is Lorrevex.NumVal):
                                     {
                                         // Matrix element first, scalar second.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ano(a_ij as Lorrevex.MatVal, b as Lorrevex.NumVal));
+                                        result.SetAt(row, col, ano(a_ij as Lorrevex.MatVal, b as Lorrevex.NumVal));
                                         break;
                                     }
 
                                 case var case5 when case5 == ((object)b is Lorrevex.MatVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ayc(a_ij as Lorrevex.MatVal, (object)b as Lorrevex.MatVal));
+                                        result.SetAt(row, col, ayc(a_ij as Lorrevex.MatVal, (object)b as Lorrevex.MatVal));
                                         break;
                                     }
 
@@ -1512,8 +1512,8 @@ internal partial class Module1
         {
             for (var row = 0; row <= a.Data.m_rows - 1; row += 1)
             {
-                b_ij = b.get___nd4735e3a265e16eee03f5971(row, col);
-                a_ij = a.get___nd4735e3a265e16eee03f5971(row, col);
+                b_ij = b.GetAt(row, col);
+                a_ij = a.GetAt(row, col);
                 switch (true)
                 {
                     case var @case when @case == (a_ij is Lorrevex.NumVal):
@@ -1524,7 +1524,7 @@ internal partial class Module1
                                 case var case1 when case1 == (b_ij is Lorrevex.NumVal):
                                     {
 
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, ans(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, ans(a_ij as Lorrevex.NumVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -1533,7 +1533,7 @@ internal partial class Module1
 
                                         // Swapped arguments put the matrix first. This left-number
                                         // case uses anr, not qt.
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, anr(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, anr(b_ij as Lorrevex.MatVal, a_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
@@ -1556,13 +1556,13 @@ internal partial class Module1
                             {
                                 case var case4 when case4 == (b_ij is Lorrevex.NumVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, qt(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
+                                        result.SetAt(row, col, qt(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.NumVal));
                                         break;
                                     }
 
                                 case var case5 when case5 == (b_ij is Lorrevex.MatVal):
                                     {
-                                        result.set___nd4735e3a265e16eee03f5971(row, col, anq(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
+                                        result.SetAt(row, col, anq(a_ij as Lorrevex.MatVal, b_ij as Lorrevex.MatVal));
                                         break;
                                     }
 

@@ -360,7 +360,7 @@ namespace WeldeMex
               global::System.Object mat = ((global::SolteBex.SMat)first.Field1).Field1;
               // 186 reads one element, 188 reads a column and 189 reads a row, all with the same
               // zero-based index.
-              if (op == 186) return McdRun.values.get___n6b86b273ff34fce19d6b804e(mat, index.Field1);
+              if (op == 186) return McdRun.values.GetLinear(mat, index.Field1);
               if (op == 188) return new SolteBex.SMat(Lorrevex.MatVal.mcd_column(mat, ((global::Lorrevex.DimVal)index.Field1).asDimlessInt()));
               return new SolteBex.SMat(Lorrevex.MatVal.mcd_row(mat, ((global::Lorrevex.DimVal)index.Field1).asDimlessInt()));
             }
@@ -387,7 +387,7 @@ namespace WeldeMex
               if (rowIndex == null || rowIndex.Field2 == null) return v;
               global::Mpl.Run.Cons colIndex = (global::Mpl.Run.Cons)rowIndex.Field2;
               if (colIndex.Field2 != null) return v;
-              return McdRun.values.get___nd4735e3a265e16eee03f5971(((global::SolteBex.SMat)first.Field1).Field1, rowIndex.Field1, colIndex.Field1);
+              return McdRun.values.GetAt(((global::SolteBex.SMat)first.Field1).Field1, rowIndex.Field1, colIndex.Field1);
             }
             case 80:
             case 81:

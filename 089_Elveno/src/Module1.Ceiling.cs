@@ -89,7 +89,7 @@ internal partial class Module1
 				{
 					while (true)
 					{
-						object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+						object element = a.GetAt(row, col);
 						Lorrevex.NumVal scalar = element as Lorrevex.NumVal;
 						if ((object)scalar != null)
 						{
@@ -146,7 +146,7 @@ internal partial class Module1
 						}
 						// value keeps its previous element's result if a raise returns instead of
 						// throwing, because it is declared outside the loop.
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 						if (row >= rows)
 						{
@@ -186,8 +186,8 @@ internal partial class Module1
 					{
 						// b is read before a at each position; any access error from b therefore
 						// surfaces first.
-						object other = b.get___nd4735e3a265e16eee03f5971(row, col);
-						object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+						object other = b.GetAt(row, col);
+						object element = a.GetAt(row, col);
 						Lorrevex.NumVal scalar = element as Lorrevex.NumVal;
 						if ((object)scalar != null)
 						{
@@ -237,7 +237,7 @@ internal partial class Module1
 								Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 						if (row >= rows)
 						{
@@ -316,8 +316,8 @@ internal partial class Module1
 				{
 					while (true)
 					{
-						object other = b.get___nd4735e3a265e16eee03f5971(row, col);
-						object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+						object other = b.GetAt(row, col);
+						object element = a.GetAt(row, col);
 						Lorrevex.NumVal scalar = element as Lorrevex.NumVal;
 						if ((object)scalar != null)
 						{
@@ -375,7 +375,7 @@ internal partial class Module1
 								Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 						if (row >= rows)
 						{
@@ -433,7 +433,7 @@ internal partial class Module1
 				{
 					while (true)
 					{
-						object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+						object element = x.GetAt(row, col);
 						// Reset per element so a raise that returns leaves null rather than the
 						// previous element's result.
 						object value = null;
@@ -454,7 +454,7 @@ internal partial class Module1
 								Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 						if (row >= rows)
 						{
@@ -860,7 +860,7 @@ internal partial class Module1
 				{
 					while (true)
 					{
-						object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+						object element = x.GetAt(row, col);
 						object value = null;
 						Lorrevex.NumVal scalar = element as Lorrevex.NumVal;
 						if ((object)scalar != null)
@@ -879,7 +879,7 @@ internal partial class Module1
 								Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 						if (row >= rows)
 						{
@@ -916,7 +916,7 @@ internal partial class Module1
 				{
 					while (true)
 					{
-						object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+						object element = a.GetAt(row, col);
 						Lorrevex.NumVal scalar = element as Lorrevex.NumVal;
 						if ((object)scalar != null)
 						{
@@ -966,7 +966,7 @@ internal partial class Module1
 								Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 						if (row >= rows)
 						{
@@ -1003,7 +1003,7 @@ internal partial class Module1
 				{
 					while (true)
 					{
-						object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+						object element = a.GetAt(row, col);
 						Lorrevex.NumVal scalar = element as Lorrevex.NumVal;
 						if ((object)scalar != null)
 						{
@@ -1057,7 +1057,7 @@ internal partial class Module1
 								Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 						if (row >= rows)
 						{
@@ -1095,8 +1095,8 @@ internal partial class Module1
 				{
 					while (true)
 					{
-						object other = b.get___nd4735e3a265e16eee03f5971(row, col);
-						object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+						object other = b.GetAt(row, col);
+						object element = a.GetAt(row, col);
 						Lorrevex.NumVal scalar = element as Lorrevex.NumVal;
 						if ((object)scalar != null)
 						{
@@ -1154,7 +1154,7 @@ internal partial class Module1
 								Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 						if (row >= rows)
 						{
@@ -1190,7 +1190,7 @@ internal partial class Module1
 				{
 					while (true)
 					{
-						object element = x.get___nd4735e3a265e16eee03f5971(row, col);
+						object element = x.GetAt(row, col);
 						object value = null;
 						Lorrevex.NumVal scalar = element as Lorrevex.NumVal;
 						if ((object)scalar != null)
@@ -1209,7 +1209,7 @@ internal partial class Module1
 								Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 						if (row >= rows)
 						{
@@ -1246,7 +1246,7 @@ internal partial class Module1
 				{
 					while (true)
 					{
-						object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+						object element = a.GetAt(row, col);
 						Lorrevex.NumVal scalar = element as Lorrevex.NumVal;
 						if ((object)scalar != null)
 						{
@@ -1296,7 +1296,7 @@ internal partial class Module1
 								Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 						if (row >= rows)
 						{
@@ -1333,7 +1333,7 @@ internal partial class Module1
 				{
 					while (true)
 					{
-						object element = a.get___nd4735e3a265e16eee03f5971(row, col);
+						object element = a.GetAt(row, col);
 						Lorrevex.NumVal scalar = element as Lorrevex.NumVal;
 						if ((object)scalar != null)
 						{
@@ -1387,7 +1387,7 @@ internal partial class Module1
 								Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
 							}
 						}
-						result.set___nd4735e3a265e16eee03f5971(row, col, value);
+						result.SetAt(row, col, value);
 						row++;
 						if (row >= rows)
 						{

@@ -14,8 +14,8 @@ internal partial class Module1 {
             for (int row = 0; row < rows; row++) {
                 // Both cells at the same position are fetched before the type tests, so the checks
                 // below only decide which helper is called.
-                object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-                object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+                object rightElement = right.GetAt(row, col);
+                object leftElement = left.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal leftNumber = leftElement as Lorrevex.NumVal;
                 if (leftNumber != null) {
@@ -67,7 +67,7 @@ internal partial class Module1 {
                         value = nx(leftMatrix, rightMatrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -232,7 +232,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal elementNumber = element as Lorrevex.NumVal;
                 if (elementNumber != null) {
@@ -258,7 +258,7 @@ internal partial class Module1 {
                     // pn requires the inner array to be a single column.
                     value = pn(elementMatrix, scalar);
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -273,8 +273,8 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-                object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+                object rightElement = right.GetAt(row, col);
+                object leftElement = left.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal leftNumber = leftElement as Lorrevex.NumVal;
                 if (leftNumber != null) {
@@ -313,7 +313,7 @@ internal partial class Module1 {
                         value = po(leftMatrix, rightMatrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -327,7 +327,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal elementNumber = element as Lorrevex.NumVal;
                 if (elementNumber != null) {
@@ -348,7 +348,7 @@ internal partial class Module1 {
                     }
                     value = pq(elementMatrix, scalar);
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -363,8 +363,8 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-                object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+                object rightElement = right.GetAt(row, col);
+                object leftElement = left.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal leftNumber = leftElement as Lorrevex.NumVal;
                 if (leftNumber != null) {
@@ -397,7 +397,7 @@ internal partial class Module1 {
                         value = pr(leftMatrix, rightMatrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -498,8 +498,8 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-                object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+                object rightElement = right.GetAt(row, col);
+                object leftElement = left.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal leftNumber = leftElement as Lorrevex.NumVal;
                 if (leftNumber != null) {
@@ -544,7 +544,7 @@ internal partial class Module1 {
                         value = qn(leftMatrix, rightMatrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -558,8 +558,8 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object rightElement = right.get___nd4735e3a265e16eee03f5971(row, col);
-                object leftElement = left.get___nd4735e3a265e16eee03f5971(row, col);
+                object rightElement = right.GetAt(row, col);
+                object leftElement = left.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal leftNumber = leftElement as Lorrevex.NumVal;
                 if (leftNumber != null) {
@@ -600,7 +600,7 @@ internal partial class Module1 {
                         value = qp(leftMatrix, rightMatrix);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -639,7 +639,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal elementNumber = element as Lorrevex.NumVal;
                 if (elementNumber != null) {
@@ -652,7 +652,7 @@ internal partial class Module1 {
                     }
                     value = rb(elementMatrix);
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -694,7 +694,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal elementNumber = element as Lorrevex.NumVal;
                 if (elementNumber != null) {
@@ -719,7 +719,7 @@ internal partial class Module1 {
                     }
                     value = nestedResult;
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -755,7 +755,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal elementNumber = element as Lorrevex.NumVal;
                 if (elementNumber != null) {
@@ -768,7 +768,7 @@ internal partial class Module1 {
                     }
                     value = ro(elementMatrix);
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -803,7 +803,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal elementNumber = element as Lorrevex.NumVal;
                 if (elementNumber != null) {
@@ -816,7 +816,7 @@ internal partial class Module1 {
                     }
                     value = rv(elementMatrix);
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -851,7 +851,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal elementNumber = element as Lorrevex.NumVal;
                 if (elementNumber != null) {
@@ -864,7 +864,7 @@ internal partial class Module1 {
                     }
                     value = sa(elementMatrix);
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -899,7 +899,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal elementNumber = element as Lorrevex.NumVal;
                 if (elementNumber != null) {
@@ -912,7 +912,7 @@ internal partial class Module1 {
                     }
                     value = sf(elementMatrix);
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;
@@ -947,7 +947,7 @@ internal partial class Module1 {
         Lorrevex.MatVal result = new Lorrevex.MatVal(rows, cols);
         for (int col = 0; col < cols; col++) {
             for (int row = 0; row < rows; row++) {
-                object element = matrix.get___nd4735e3a265e16eee03f5971(row, col);
+                object element = matrix.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal elementNumber = element as Lorrevex.NumVal;
                 if (elementNumber != null) {
@@ -960,7 +960,7 @@ internal partial class Module1 {
                     }
                     value = sl(elementMatrix);
                 }
-                result.set___nd4735e3a265e16eee03f5971(row, col, value);
+                result.SetAt(row, col, value);
             }
         }
         return result;

@@ -53,7 +53,7 @@ partial class Module1
 					{
                         NumVal nv;
                         MatVal mv;
-                        object tempx = x.get___nd4735e3a265e16eee03f5971(j, i);
+                        object tempx = x.GetAt(j, i);
 						if ((object)(nv = tempx as NumVal) != null)
 						{
 							temp0 = sq(nv);
@@ -67,7 +67,7 @@ partial class Module1
 							}
 							temp0 = sr(mv);
 						}
-                        matVal.set___nd4735e3a265e16eee03f5971(j, i, temp0);
+                        matVal.SetAt(j, i, temp0);
 						j++;
 					}
                     while (j < r);
@@ -141,7 +141,7 @@ partial class Module1
 					{
                         NumVal nv;
                         MatVal mv;
-                        object tempx = x.get___nd4735e3a265e16eee03f5971(j, i);
+                        object tempx = x.GetAt(j, i);
 						if ((object)(nv = tempx as NumVal) != null)
 						{
 							temp0 = sv(nv);
@@ -155,7 +155,7 @@ partial class Module1
 							}
 							temp0 = sw(mv);
 						}
-                        matVal.set___nd4735e3a265e16eee03f5971(j, i, temp0);
+                        matVal.SetAt(j, i, temp0);
 						j++;
 					}
                     while (j < r);
@@ -301,7 +301,7 @@ partial class Module1
 					{
                         NumVal nv;
                         MatVal mv;
-                        object tempx = a.get___nd4735e3a265e16eee03f5971(j, i);
+                        object tempx = a.GetAt(j, i);
 						if ((object)(nv = tempx as NumVal) != null)
 						{
 							NumVal nv2;
@@ -343,7 +343,7 @@ partial class Module1
 							AppException.Raise("must be a scalar or a vector", 1);
 							return matVal;
 						}
-                        matVal.set___nd4735e3a265e16eee03f5971(j, i, temp0);
+                        matVal.SetAt(j, i, temp0);
 						j++;
 					}
                     while (j < r);
@@ -373,7 +373,7 @@ partial class Module1
 					{
                         NumVal nv;
                         MatVal mv;
-                        object tempx = a.get___nd4735e3a265e16eee03f5971(j, i);
+                        object tempx = a.GetAt(j, i);
 						if ((object)(nv = tempx as NumVal) != null)
 						{
 							NumVal nv2;
@@ -420,7 +420,7 @@ partial class Module1
 							AppException.Raise("must be a scalar or a vector", 2);
 							return matVal;
 						}
-                        matVal.set___nd4735e3a265e16eee03f5971(j, i, temp0);
+                        matVal.SetAt(j, i, temp0);
 						j++;
 					}
                     while (j < r);
@@ -454,10 +454,10 @@ partial class Module1
 					{
                         MatVal mv;
                         NumVal nv;
-                        object tempx = b.get___nd4735e3a265e16eee03f5971(j, i);
+                        object tempx = b.GetAt(j, i);
 						// Both elements are fetched before any type test so either operand's kind
 						// can drive the dispatch.
-						object temp2 = a.get___nd4735e3a265e16eee03f5971(j, i);
+						object temp2 = a.GetAt(j, i);
 						if ((object)(nv = temp2 as NumVal) != null)
 						{
 							NumVal nv2;
@@ -509,7 +509,7 @@ partial class Module1
 							AppException.Raise("must be a scalar or a vector", 1);
 							return matVal;
 						}
-                        matVal.set___nd4735e3a265e16eee03f5971(j, i, temp0);
+                        matVal.SetAt(j, i, temp0);
 						j++;
 					}
                     while (j < r);
@@ -597,7 +597,7 @@ partial class Module1
 					{
                         NumVal nv;
                         MatVal mv;
-                        object tempx = a.get___nd4735e3a265e16eee03f5971(j, i);
+                        object tempx = a.GetAt(j, i);
 						if ((object)(nv = tempx as NumVal) != null)
 						{
 							NumVal nv2;
@@ -639,7 +639,7 @@ partial class Module1
 							AppException.Raise("must be a scalar or a vector", 2);
 							return matVal;
 						}
-                        matVal.set___nd4735e3a265e16eee03f5971(j, i, temp0);
+                        matVal.SetAt(j, i, temp0);
 						j++;
 					}
                     while (j < r);
@@ -669,8 +669,8 @@ partial class Module1
 					{
                         NumVal nv;
                         MatVal mv;
-                        object tempx = b.get___nd4735e3a265e16eee03f5971(j, i);
-						object temp2 = a.get___nd4735e3a265e16eee03f5971(j, i);
+                        object tempx = b.GetAt(j, i);
+						object temp2 = a.GetAt(j, i);
 						if ((object)(nv = temp2 as NumVal) != null)
 						{
 							NumVal nv2;
@@ -712,7 +712,7 @@ partial class Module1
 							AppException.Raise("must be a scalar or a vector", 2);
 							return matVal;
 						}
-                        matVal.set___nd4735e3a265e16eee03f5971(j, i, temp0);
+                        matVal.SetAt(j, i, temp0);
 						j++;
 					}
                     while (j < r);
@@ -773,8 +773,8 @@ partial class Module1
 					{
                         MatVal mv;
                         NumVal nv;
-                        object tempx = b.get___nd4735e3a265e16eee03f5971(j, i);
-						object temp2 = a.get___nd4735e3a265e16eee03f5971(j, i);
+                        object tempx = b.GetAt(j, i);
+						object temp2 = a.GetAt(j, i);
 						if ((object)(nv = temp2 as NumVal) != null)
 						{
 							NumVal nv2;
@@ -826,7 +826,7 @@ partial class Module1
 							AppException.Raise("must be a scalar or a vector", 2);
 							return matVal;
 						}
-                        matVal.set___nd4735e3a265e16eee03f5971(j, i, temp0);
+                        matVal.SetAt(j, i, temp0);
 						j++;
 					}
                     while (j < r);

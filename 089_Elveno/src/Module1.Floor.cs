@@ -25,7 +25,7 @@ internal partial class Module1
         for (j = 0; j < nc; j++) {
             // iterate through rows
             for (i = 0; i < nr; i++) {
-                a = x.get___nd4735e3a265e16eee03f5971(i, j);
+                a = x.GetAt(i, j);
                 v = a as NumVal;
                 if (v != null) {
                     u = us(v);
@@ -38,7 +38,7 @@ internal partial class Module1
                     }
                     u = ut(r);
                 }
-                res.set___nd4735e3a265e16eee03f5971(i, j, u);
+                res.SetAt(i, j, u);
             }
         }
 
@@ -64,7 +64,7 @@ internal partial class Module1
         for (j = 0; j < nc; j++) {
             // iterate through rows
             for (i = 0; i < nr; i++) {
-                a = x.get___nd4735e3a265e16eee03f5971(i, j);
+                a = x.GetAt(i, j);
                 v = a as NumVal;
                 if (v != null) {
                     u = uu(v);
@@ -77,7 +77,7 @@ internal partial class Module1
                     }
                     u = uv(r);
                 }
-                res.set___nd4735e3a265e16eee03f5971(i, j, u);
+                res.SetAt(i, j, u);
             }
         }
 
@@ -118,7 +118,7 @@ internal partial class Module1
         for (j = 0; j < nc; j++) {
             // iterate through rows
             for (i = 0; i < nr; i++) {
-                a = x.get___nd4735e3a265e16eee03f5971(i, j);
+                a = x.GetAt(i, j);
                 v = a as NumVal;
                 if (v != null) {
                     u = vd(v);
@@ -131,7 +131,7 @@ internal partial class Module1
                     }
                     u = ve(r);
                 }
-                res.set___nd4735e3a265e16eee03f5971(i, j, u);
+                res.SetAt(i, j, u);
             }
         }
 
@@ -168,7 +168,7 @@ internal partial class Module1
         for (j = 0; j < nc; j++) {
             // iterate through rows
             for (i = 0; i < nr; i++) {
-                a = x.get___nd4735e3a265e16eee03f5971(i, j);
+                a = x.GetAt(i, j);
                 v = a as NumVal;
                 if (v != null) {
                     u = vj(v);
@@ -181,7 +181,7 @@ internal partial class Module1
                     }
                     u = vk(r);
                 }
-                res.set___nd4735e3a265e16eee03f5971(i, j, u);
+                res.SetAt(i, j, u);
             }
         }
 
@@ -553,7 +553,7 @@ internal partial class Module1
         for (j = 0; j < nc; j++) {
             // iterate through rows
             for (i = 0; i < nr; i++) {
-                a = x.get___nd4735e3a265e16eee03f5971(i, j);
+                a = x.GetAt(i, j);
                 v = a as NumVal;
                 if (v != null) {
                     u = vv(v);
@@ -566,7 +566,7 @@ internal partial class Module1
                     }
                     u = vw(r);
                 }
-                res.set___nd4735e3a265e16eee03f5971(i, j, u);
+                res.SetAt(i, j, u);
             }
         }
 
@@ -595,7 +595,7 @@ internal partial class Module1
         for (j = 0; j < nc; j++) {
             // iterate through rows
             for (i = 0; i < nr; i++) {
-                cr = a.get___nd4735e3a265e16eee03f5971(i, j);
+                cr = a.GetAt(i, j);
                 v = cr as NumVal;
                 if (v != null) {
                     // Since b is always a NumVal here, the MatVal branches below are not reached
@@ -632,7 +632,7 @@ internal partial class Module1
                         u = wa(r, m);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i, j, u);
+                res.SetAt(i, j, u);
             }
         }
 
@@ -661,7 +661,7 @@ internal partial class Module1
         for (j = 0; j < nc; j++) {
             // iterate through rows
             for (i = 0; i < nr; i++) {
-                cr = a.get___nd4735e3a265e16eee03f5971(i, j);
+                cr = a.GetAt(i, j);
                 v = cr as NumVal;
                 if (v != null) {
                     n = other as NumVal;
@@ -700,7 +700,7 @@ internal partial class Module1
                         u = xw(r, m);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i, j, u);
+                res.SetAt(i, j, u);
             }
         }
 
@@ -729,8 +729,8 @@ internal partial class Module1
         for (j = 0; j < nc; j++) {
             // iterate through rows
             for (i = 0; i < nr; i++) {
-                cv = b.get___nd4735e3a265e16eee03f5971(i, j);
-                cr = a.get___nd4735e3a265e16eee03f5971(i, j);
+                cv = b.GetAt(i, j);
+                cr = a.GetAt(i, j);
                 t = cr as NumVal;
                 if (t != null) {
                     n = cv as NumVal;
@@ -779,7 +779,7 @@ internal partial class Module1
                         u = wa(r, m);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i, j, u);
+                res.SetAt(i, j, u);
             }
         }
 
@@ -805,7 +805,7 @@ internal partial class Module1
         for (j = 0; j < nc; j++) {
             // iterate through rows
             for (i = 0; i < nr; i++) {
-                a = x.get___nd4735e3a265e16eee03f5971(i, j);
+                a = x.GetAt(i, j);
                 v = a as NumVal;
                 if (v != null) {
                     u = wb(v);
@@ -818,7 +818,7 @@ internal partial class Module1
                     }
                     u = wc(r);
                 }
-                res.set___nd4735e3a265e16eee03f5971(i, j, u);
+                res.SetAt(i, j, u);
             }
         }
 
@@ -847,7 +847,7 @@ internal partial class Module1
         for (j = 0; j < nc; j++) {
             // iterate through rows
             for (i = 0; i < nr; i++) {
-                cr = a.get___nd4735e3a265e16eee03f5971(i, j);
+                cr = a.GetAt(i, j);
                 v = cr as NumVal;
                 if (v != null) {
                     n = other as NumVal;
@@ -882,7 +882,7 @@ internal partial class Module1
                         u = wg(r, m);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i, j, u);
+                res.SetAt(i, j, u);
             }
         }
 
@@ -911,7 +911,7 @@ internal partial class Module1
         for (j = 0; j < nc; j++) {
             // iterate through rows
             for (i = 0; i < nr; i++) {
-                cr = a.get___nd4735e3a265e16eee03f5971(i, j);
+                cr = a.GetAt(i, j);
                 v = cr as NumVal;
                 if (v != null) {
                     n = other as NumVal;
@@ -952,7 +952,7 @@ internal partial class Module1
                         u = xz(r, m);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i, j, u);
+                res.SetAt(i, j, u);
             }
         }
 
@@ -983,8 +983,8 @@ internal partial class Module1
             for (i = 0; i < nr; i++) {
                 // Element (i, j) of b is read before the element of a, but both come from the same
                 // indices.
-                cv = b.get___nd4735e3a265e16eee03f5971(i, j);
-                cr = a.get___nd4735e3a265e16eee03f5971(i, j);
+                cv = b.GetAt(i, j);
+                cr = a.GetAt(i, j);
                 t = cr as NumVal;
                 if (t != null) {
                     n = cv as NumVal;
@@ -1027,7 +1027,7 @@ internal partial class Module1
                         u = wg(r, m);
                     }
                 }
-                res.set___nd4735e3a265e16eee03f5971(i, j, u);
+                res.SetAt(i, j, u);
             }
         }
 

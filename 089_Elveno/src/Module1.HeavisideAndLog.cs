@@ -179,7 +179,7 @@ internal partial class Module1 {
         {
             for (i = 0; (i <= (mx_rows - 1)); i = (i + 1))
             {
-                element = a.get___nd4735e3a265e16eee03f5971(i, j);
+                element = a.GetAt(i, j);
                 elementNum = (element as NumVal);
                 if ((elementNum != null))
                 {
@@ -227,7 +227,7 @@ internal partial class Module1 {
                 }
                 // A fault breaks out before this store, so cells from the faulting one onward are
                 // never set.
-                result.set___nd4735e3a265e16eee03f5971(i, j, r);
+                result.SetAt(i, j, r);
             }
         }
         if ((fault != 0))
@@ -273,8 +273,8 @@ internal partial class Module1 {
         {
             for (i = 0; (i <= (mx_rows - 1)); i = (i + 1))
             {
-                other = b.get___nd4735e3a265e16eee03f5971(i, j);
-                element = a.get___nd4735e3a265e16eee03f5971(i, j);
+                other = b.GetAt(i, j);
+                element = a.GetAt(i, j);
                 elementNum = (element as NumVal);
                 if ((elementNum != null))
                 {
@@ -320,7 +320,7 @@ internal partial class Module1 {
                         r = xw(elementMat, otherMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(i, j, r);
+                result.SetAt(i, j, r);
             }
         }
         // The codes are tested from the lowest bound up, so each code reaches the first Raise
@@ -363,7 +363,7 @@ internal partial class Module1 {
         {
             for (i = 0; (i <= (mx_rows - 1)); i = (i + 1))
             {
-                element = a.get___nd4735e3a265e16eee03f5971(i, j);
+                element = a.GetAt(i, j);
                 elementNum = (element as NumVal);
                 if ((elementNum != null))
                 {
@@ -407,7 +407,7 @@ internal partial class Module1 {
                         r = yx(elementMat, otherMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(i, j, r);
+                result.SetAt(i, j, r);
             }
         }
         if ((fault != 0))
@@ -450,8 +450,8 @@ internal partial class Module1 {
         {
             for (i = 0; (i <= (mx_rows - 1)); i = (i + 1))
             {
-                other = b.get___nd4735e3a265e16eee03f5971(i, j);
-                element = a.get___nd4735e3a265e16eee03f5971(i, j);
+                other = b.GetAt(i, j);
+                element = a.GetAt(i, j);
                 elementNum = (element as NumVal);
                 if ((elementNum != null))
                 {
@@ -495,7 +495,7 @@ internal partial class Module1 {
                         r = xz(elementMat, otherMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(i, j, r);
+                result.SetAt(i, j, r);
             }
         }
         if ((fault != 0))
@@ -661,8 +661,8 @@ internal partial class Module1 {
         {
             for (i = 0; (i <= (mx_rows - 1)); i = (i + 1))
             {
-                other = b.get___nd4735e3a265e16eee03f5971(i, j);
-                element = a.get___nd4735e3a265e16eee03f5971(i, j);
+                other = b.GetAt(i, j);
+                element = a.GetAt(i, j);
                 elementNum = (element as NumVal);
                 if ((elementNum != null))
                 {
@@ -718,7 +718,7 @@ internal partial class Module1 {
                         r = yv(elementMat, otherMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(i, j, r);
+                result.SetAt(i, j, r);
             }
         }
         // Codes 1 and 3 are shape faults and both report "must be vector" for argument 2. Codes 2
@@ -772,8 +772,8 @@ internal partial class Module1 {
         {
             for (i = 0; (i <= (mx_rows - 1)); i = (i + 1))
             {
-                other = b.get___nd4735e3a265e16eee03f5971(i, j);
-                element = a.get___nd4735e3a265e16eee03f5971(i, j);
+                other = b.GetAt(i, j);
+                element = a.GetAt(i, j);
                 elementNum = (element as NumVal);
                 if ((elementNum != null))
                 {
@@ -827,7 +827,7 @@ internal partial class Module1 {
                         r = yx(elementMat, otherMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(i, j, r);
+                result.SetAt(i, j, r);
             }
         }
         // Codes 1 and 3 are shape faults and report "must be vector" for argument 2. Codes 2 and 4
@@ -929,7 +929,7 @@ internal partial class Module1 {
         {
             for (i = 0; (i <= (nr - 1)); i = (i + 1))
             {
-                element = x.get___nd4735e3a265e16eee03f5971(i, j);
+                element = x.GetAt(i, j);
                 elementNum = (element as NumVal);
                 if ((elementNum != null))
                 {
@@ -945,7 +945,7 @@ internal partial class Module1 {
                     }
                     vRet = zk(elementMat);
                 }
-                result.set___nd4735e3a265e16eee03f5971(i, j, vRet);
+                result.SetAt(i, j, vRet);
             }
         }
         if ((fault != 0))
@@ -1222,7 +1222,7 @@ internal partial class Module1 {
         {
             for (i = 0; (i <= (nr - 1)); i = (i + 1))
             {
-                element = x.get___nd4735e3a265e16eee03f5971(i, j);
+                element = x.GetAt(i, j);
                 elementNum = (element as NumVal);
                 if ((elementNum != null))
                 {
@@ -1238,7 +1238,7 @@ internal partial class Module1 {
                     }
                     vRet = zs(elementMat);
                 }
-                result.set___nd4735e3a265e16eee03f5971(i, j, vRet);
+                result.SetAt(i, j, vRet);
             }
         }
         if ((fault != 0))
@@ -1270,7 +1270,7 @@ internal partial class Module1 {
         {
             for (i = 0; (i <= (nr - 1)); i = (i + 1))
             {
-                element = x.get___nd4735e3a265e16eee03f5971(i, j);
+                element = x.GetAt(i, j);
                 elementNum = (element as NumVal);
                 if ((elementNum != null))
                 {
@@ -1286,7 +1286,7 @@ internal partial class Module1 {
                     }
                     vRet = zu(elementMat);
                 }
-                result.set___nd4735e3a265e16eee03f5971(i, j, vRet);
+                result.SetAt(i, j, vRet);
             }
         }
         if ((fault != 0))
@@ -1320,7 +1320,7 @@ internal partial class Module1 {
         {
             for (i = 0; (i <= (mx_rows - 1)); i = (i + 1))
             {
-                element = a.get___nd4735e3a265e16eee03f5971(i, j);
+                element = a.GetAt(i, j);
                 elementNum = (element as NumVal);
                 if ((elementNum != null))
                 {
@@ -1364,7 +1364,7 @@ internal partial class Module1 {
                         r = zy(elementMat, otherMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(i, j, r);
+                result.SetAt(i, j, r);
             }
         }
         // Codes 1 and 2 report argument 2 and code 3 reports argument 1. This is the reverse of
@@ -1409,7 +1409,7 @@ internal partial class Module1 {
         {
             for (i = 0; (i <= (mx_rows - 1)); i = (i + 1))
             {
-                element = a.get___nd4735e3a265e16eee03f5971(i, j);
+                element = a.GetAt(i, j);
                 elementNum = (element as NumVal);
                 if ((elementNum != null))
                 {
@@ -1458,7 +1458,7 @@ internal partial class Module1 {
                         r = aax(elementMat, otherMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(i, j, r);
+                result.SetAt(i, j, r);
             }
         }
         // Code 1 is the shape fault for argument 2. Codes 2 and 3 report argument 1 and code 4
@@ -1507,8 +1507,8 @@ internal partial class Module1 {
         {
             for (i = 0; (i <= (mx_rows - 1)); i = (i + 1))
             {
-                other = b.get___nd4735e3a265e16eee03f5971(i, j);
-                element = a.get___nd4735e3a265e16eee03f5971(i, j);
+                other = b.GetAt(i, j);
+                element = a.GetAt(i, j);
                 elementNum = (element as NumVal);
                 if ((elementNum != null))
                 {
@@ -1562,7 +1562,7 @@ internal partial class Module1 {
                         r = zy(elementMat, otherMat);
                     }
                 }
-                result.set___nd4735e3a265e16eee03f5971(i, j, r);
+                result.SetAt(i, j, r);
             }
         }
         // The mapping differs from za: code 1 reports "must be vector" for argument 2 and code 3

@@ -26,8 +26,8 @@ object  _TL1;
            {
            object V1;
            object V2;
-           V2 = b.get___nd4735e3a265e16eee03f5971(Ti2, Ti1);
-           V1 = a.get___nd4735e3a265e16eee03f5971(Ti2, Ti1);
+           V2 = b.GetAt(Ti2, Ti1);
+           V1 = a.GetAt(Ti2, Ti1);
            if (V1 is NumVal)
              {
              if (V2 is NumVal)
@@ -62,7 +62,7 @@ object  _TL1;
                Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
                return  Res;
                }
-           Res.set___nd4735e3a265e16eee03f5971(Ti2, Ti1, _TL1);
+           Res.SetAt(Ti2, Ti1, _TL1);
            }
        }
   return  Res;
@@ -132,8 +132,8 @@ object  _TL1;
            {
            object V1;
            object V2;
-           V2 = b.get___nd4735e3a265e16eee03f5971(Ti2, Ti1);
-           V1 = a.get___nd4735e3a265e16eee03f5971(Ti2, Ti1);
+           V2 = b.GetAt(Ti2, Ti1);
+           V1 = a.GetAt(Ti2, Ti1);
            if (V1 is NumVal)
              {
              if (V2 is NumVal)
@@ -182,7 +182,7 @@ object  _TL1;
                Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
                return  Res;
                }
-           Res.set___nd4735e3a265e16eee03f5971(Ti2, Ti1, _TL1);
+           Res.SetAt(Ti2, Ti1, _TL1);
            }
        }
   return  Res;
@@ -257,7 +257,7 @@ object  _TL8;
        for (Ti2 = 0;Ti2 < Ti3 ;Ti2 = Ti2 + 1)
            {
            object V2;
-           V2 = Arg1.get___nd4735e3a265e16eee03f5971(Ti2, Ti1);
+           V2 = Arg1.GetAt(Ti2, Ti1);
            if (V2 is NumVal)
              _TL8 = doASin ((NumVal)V2);
            else
@@ -268,7 +268,7 @@ object  _TL8;
                Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
                return  Res;
                }
-           Res.set___nd4735e3a265e16eee03f5971(Ti2, Ti1, _TL8);
+           Res.SetAt(Ti2, Ti1, _TL8);
            }
        }
   return  Res;
@@ -459,7 +459,7 @@ object  _TL25;
        for (Ti2 = 0;Ti2 < Ti3 ;Ti2 = Ti2 + 1)
            {
            object V2;
-           V2 = Arg1.get___nd4735e3a265e16eee03f5971(Ti2, Ti1);
+           V2 = Arg1.GetAt(Ti2, Ti1);
            if (V2 is NumVal)
              _TL25 = doASinh ((NumVal)V2);
            else
@@ -470,7 +470,7 @@ object  _TL25;
                Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
                return  Res;
                }
-           Res.set___nd4735e3a265e16eee03f5971(Ti2, Ti1, _TL25);
+           Res.SetAt(Ti2, Ti1, _TL25);
            }
        }
   return  Res;
@@ -658,7 +658,7 @@ object  _TL38;
        for (Ti2 = 0;Ti2 < Ti3 ;Ti2 = Ti2 + 1)
            {
            object V2;
-           V2 = Arg1.get___nd4735e3a265e16eee03f5971(Ti2, Ti1);
+           V2 = Arg1.GetAt(Ti2, Ti1);
            if (V2 is NumVal)
              _TL38 = doACos ((NumVal)V2);
            else
@@ -669,7 +669,7 @@ object  _TL38;
                Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
                return  Res;
                }
-           Res.set___nd4735e3a265e16eee03f5971(Ti2, Ti1, _TL38);
+           Res.SetAt(Ti2, Ti1, _TL38);
            }
        }
   return  Res;
@@ -708,7 +708,7 @@ object  _TL57;
        for (Ti2 = 0;Ti2 < Ti3 ;Ti2 = Ti2 + 1)
            {
            object V2;
-           V2 = Arg1.get___nd4735e3a265e16eee03f5971(Ti2, Ti1);
+           V2 = Arg1.GetAt(Ti2, Ti1);
            if (V2 is NumVal)
              _TL57 = doACosh ((NumVal)V2);
            else
@@ -719,7 +719,7 @@ object  _TL57;
                Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
                return  Res;
                }
-           Res.set___nd4735e3a265e16eee03f5971(Ti2, Ti1, _TL57);
+           Res.SetAt(Ti2, Ti1, _TL57);
            }
        }
   return  Res;
@@ -758,7 +758,7 @@ object  _TL70;
        for (Ti2 = 0;Ti2 < Ti3 ;Ti2 = Ti2 + 1)
            {
            object V2;
-           V2 = Arg1.get___nd4735e3a265e16eee03f5971(Ti2, Ti1);
+           V2 = Arg1.GetAt(Ti2, Ti1);
            if (V2 is NumVal)
              _TL70 = doATan ((NumVal)V2);
            else
@@ -769,7 +769,7 @@ object  _TL70;
                Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
                return  Res;
                }
-           Res.set___nd4735e3a265e16eee03f5971(Ti2, Ti1, _TL70);
+           Res.SetAt(Ti2, Ti1, _TL70);
            }
        }
   return  Res;
@@ -808,7 +808,7 @@ object  _TL75;
        for (Ti2 = 0;Ti2 < Ti3 ;Ti2 = Ti2 + 1)
            {
            object V2;
-           V2 = Arg1.get___nd4735e3a265e16eee03f5971(Ti2, Ti1);
+           V2 = Arg1.GetAt(Ti2, Ti1);
            if (V2 is NumVal)
              _TL75 = doATanh ((NumVal)V2);
            else
@@ -819,7 +819,7 @@ object  _TL75;
                Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
                return  Res;
                }
-           Res.set___nd4735e3a265e16eee03f5971(Ti2, Ti1, _TL75);
+           Res.SetAt(Ti2, Ti1, _TL75);
            }
        }
   return  Res;
@@ -879,7 +879,7 @@ object  _TL84;
        for (Ti2 = 0;Ti2 < Ti3 ;Ti2 = Ti2 + 1)
            {
            object V2;
-           V2 = a.get___nd4735e3a265e16eee03f5971(Ti2, Ti1);
+           V2 = a.GetAt(Ti2, Ti1);
            if (V2 is NumVal)
              {
              NumVal V3 = (NumVal)V2;
@@ -917,7 +917,7 @@ object  _TL84;
                Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
                return  Res;
                }
-           Res.set___nd4735e3a265e16eee03f5971(Ti2, Ti1, _TL84);
+           Res.SetAt(Ti2, Ti1, _TL84);
            }
        }
   return  Res;
@@ -963,7 +963,7 @@ object  _TL125;
        for (Ti2 = 0;Ti2 < Ti3 ;Ti2 = Ti2 + 1)
            {
            object V2;
-           V2 = a.get___nd4735e3a265e16eee03f5971(Ti2, Ti1);
+           V2 = a.GetAt(Ti2, Ti1);
            if (V2 is NumVal)
              {
              NumVal V3 = (NumVal)V2;
@@ -1006,7 +1006,7 @@ object  _TL125;
                Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
                return  Res;
                }
-           Res.set___nd4735e3a265e16eee03f5971(Ti2, Ti1, _TL125);
+           Res.SetAt(Ti2, Ti1, _TL125);
            }
        }
   return  Res;
@@ -1090,8 +1090,8 @@ object  _TL100;
            {
            object V1;
            object V2;
-           V2 = b.get___nd4735e3a265e16eee03f5971(Ti2, Ti1);
-           V1 = a.get___nd4735e3a265e16eee03f5971(Ti2, Ti1);
+           V2 = b.GetAt(Ti2, Ti1);
+           V1 = a.GetAt(Ti2, Ti1);
            if (V1 is NumVal)
              {
              if (V2 is NumVal)
@@ -1140,7 +1140,7 @@ object  _TL100;
                Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
                return  Res;
                }
-           Res.set___nd4735e3a265e16eee03f5971(Ti2, Ti1, _TL100);
+           Res.SetAt(Ti2, Ti1, _TL100);
            }
        }
   return  Res;

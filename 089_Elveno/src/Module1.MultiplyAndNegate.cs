@@ -91,7 +91,7 @@ internal partial class Module1 {
     Lorrevex.MatVal c = new Lorrevex.MatVal(rows, cols);
     for (int j = 0; (j < cols); ++j) {
       for (int i = 0; (i < rows); ++i) {
-        object eltA = a.get___nd4735e3a265e16eee03f5971(i, j);
+        object eltA = a.GetAt(i, j);
         object eltC = null;
         if ((eltA is Lorrevex.NumVal)) {
           eltC = abi(((Lorrevex.NumVal)(eltA)), ((Lorrevex.NumVal)(b)));
@@ -103,7 +103,7 @@ internal partial class Module1 {
           }
         }
       
-        c.set___nd4735e3a265e16eee03f5971(i, j, eltC);
+        c.SetAt(i, j, eltC);
       }
     }
   
@@ -123,8 +123,8 @@ internal partial class Module1 {
     Lorrevex.MatVal c = new Lorrevex.MatVal(rows, cols);
     for (int j = 0; (j < cols); ++j) {
       for (int i = 0; (i < rows); ++i) {
-        object eltA = a.get___nd4735e3a265e16eee03f5971(i, j);
-        object eltB = b.get___nd4735e3a265e16eee03f5971(i, j);
+        object eltA = a.GetAt(i, j);
+        object eltB = b.GetAt(i, j);
         object eltC = null;
         if ((eltA is Lorrevex.NumVal)) {
           if ((eltB is Lorrevex.NumVal)) {
@@ -154,7 +154,7 @@ internal partial class Module1 {
           }
         }
       
-        c.set___nd4735e3a265e16eee03f5971(i, j, eltC);
+        c.SetAt(i, j, eltC);
       }
     }
   
@@ -213,8 +213,8 @@ internal partial class Module1 {
     Lorrevex.MatVal c = new Lorrevex.MatVal(rows, cols);
     for (int j = 0; (j < cols); ++j) {
       for (int i = 0; (i < rows); ++i) {
-        object eltA = a.get___nd4735e3a265e16eee03f5971(i, j);
-        object eltB = b.get___nd4735e3a265e16eee03f5971(i, j);
+        object eltA = a.GetAt(i, j);
+        object eltB = b.GetAt(i, j);
         object eltC = null;
         if ((eltA is Lorrevex.NumVal)) {
           if ((eltB is Lorrevex.NumVal)) {
@@ -250,7 +250,7 @@ internal partial class Module1 {
           }
         }
       
-        c.set___nd4735e3a265e16eee03f5971(i, j, eltC);
+        c.SetAt(i, j, eltC);
       }
     }
   
@@ -397,7 +397,7 @@ internal partial class Module1 {
     Lorrevex.MatVal c = new Lorrevex.MatVal(rows, cols);
     for (int j = 0; (j < cols); ++j) {
       for (int i = 0; (i < rows); ++i) {
-        object eltA = a.get___nd4735e3a265e16eee03f5971(i, j);
+        object eltA = a.GetAt(i, j);
         object eltC = null;
         if ((eltA is Lorrevex.NumVal)) {
           eltC = abr(((Lorrevex.NumVal)(eltA)), ((Lorrevex.NumVal)(b)));
@@ -409,7 +409,7 @@ internal partial class Module1 {
           }
         }
       
-        c.set___nd4735e3a265e16eee03f5971(i, j, eltC);
+        c.SetAt(i, j, eltC);
       }
     }
   
@@ -428,7 +428,7 @@ internal partial class Module1 {
     Lorrevex.MatVal c = new Lorrevex.MatVal(rows, cols);
     for (int j = 0; (j < cols); ++j) {
       for (int i = 0; (i < rows); ++i) {
-        object eltA = a.get___nd4735e3a265e16eee03f5971(i, j);
+        object eltA = a.GetAt(i, j);
         object eltC = null;
         if ((eltA is Lorrevex.NumVal)) {
           eltC = acm(((Lorrevex.NumVal)(eltA)), ((Lorrevex.NumVal)(b)));
@@ -440,7 +440,7 @@ internal partial class Module1 {
           }
         }
       
-        c.set___nd4735e3a265e16eee03f5971(i, j, eltC);
+        c.SetAt(i, j, eltC);
       }
     }
   
@@ -459,8 +459,8 @@ internal partial class Module1 {
     Lorrevex.MatVal c = new Lorrevex.MatVal(rows, cols);
     for (int j = 0; (j < cols); ++j) {
       for (int i = 0; (i < rows); ++i) {
-        object eltA = a.get___nd4735e3a265e16eee03f5971(i, j);
-        object eltB = b.get___nd4735e3a265e16eee03f5971(i, j);
+        object eltA = a.GetAt(i, j);
+        object eltB = b.GetAt(i, j);
         object eltC = null;
         if ((eltA is Lorrevex.NumVal)) {
           if ((eltB is Lorrevex.NumVal)) {
@@ -497,7 +497,7 @@ internal partial class Module1 {
           }
         }
       
-        c.set___nd4735e3a265e16eee03f5971(i, j, eltC);
+        c.SetAt(i, j, eltC);
       }
     }
   
@@ -583,7 +583,7 @@ internal partial class Module1 {
     Lorrevex.MatVal c = new Lorrevex.MatVal(rows, cols);
     for (int j = 0; (j < cols); ++j) {
       for (int i = 0; (i < rows); ++i) {
-        object eltA = a.get___nd4735e3a265e16eee03f5971(i, j);
+        object eltA = a.GetAt(i, j);
         object eltC = null;
         if ((eltA is Lorrevex.NumVal)) {
           eltC = acz(((Lorrevex.NumVal)(eltA)), ((Lorrevex.NumVal)(b)));
@@ -595,7 +595,7 @@ internal partial class Module1 {
           }
         }
       
-        c.set___nd4735e3a265e16eee03f5971(i, j, eltC);
+        c.SetAt(i, j, eltC);
       }
     }
   
@@ -613,8 +613,8 @@ internal partial class Module1 {
     Lorrevex.MatVal c = new Lorrevex.MatVal(rows, cols);
     for (int j = 0; (j < cols); ++j) {
       for (int i = 0; (i < rows); ++i) {
-        object eltA = a.get___nd4735e3a265e16eee03f5971(i, j);
-        object eltB = b.get___nd4735e3a265e16eee03f5971(i, j);
+        object eltA = a.GetAt(i, j);
+        object eltB = b.GetAt(i, j);
         object eltC = null;
         if ((eltA is Lorrevex.NumVal)) {
           if ((eltB is Lorrevex.NumVal)) {
@@ -642,7 +642,7 @@ internal partial class Module1 {
           }
         }
       
-        c.set___nd4735e3a265e16eee03f5971(i, j, eltC);
+        c.SetAt(i, j, eltC);
       }
     }
   
@@ -705,8 +705,8 @@ internal partial class Module1 {
     Lorrevex.MatVal c = new Lorrevex.MatVal(rows, cols);
     for (int j = 0; (j < cols); ++j) {
       for (int i = 0; (i < rows); ++i) {
-        object eltA = a.get___nd4735e3a265e16eee03f5971(i, j);
-        object eltB = b.get___nd4735e3a265e16eee03f5971(i, j);
+        object eltA = a.GetAt(i, j);
+        object eltB = b.GetAt(i, j);
         object eltC = null;
         if ((eltA is Lorrevex.NumVal)) {
           if ((eltB is Lorrevex.NumVal)) {
@@ -742,7 +742,7 @@ internal partial class Module1 {
           }
         }
       
-        c.set___nd4735e3a265e16eee03f5971(i, j, eltC);
+        c.SetAt(i, j, eltC);
       }
     }
   
@@ -818,7 +818,7 @@ internal partial class Module1 {
     Lorrevex.MatVal a = new Lorrevex.MatVal(nr, nc);
     for (int j = 0; (j < nc); ++j) {
       for (int i = 0; (i < nr); ++i) {
-        object eltX = x.get___nd4735e3a265e16eee03f5971(i, j);
+        object eltX = x.GetAt(i, j);
         object eltA = null;
         if ((eltX is Lorrevex.NumVal)) {
           eltA = adj(((Lorrevex.NumVal)(eltX)));
@@ -833,7 +833,7 @@ internal partial class Module1 {
           }
         }
       
-        a.set___nd4735e3a265e16eee03f5971(i, j, eltA);
+        a.SetAt(i, j, eltA);
       }
     }
   

@@ -31,8 +31,8 @@ if (0 < cols) {
     row = 0;
     if (0 < rows) { 
       do { 
-        rightCell = b.get___nd4735e3a265e16eee03f5971(row, col);
-        leftCell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        rightCell = b.GetAt(row, col);
+        leftCell = a.GetAt(row, col);
         leftNum = leftCell as NumVal;
         if (leftNum != null) {
           rightNum = rightCell as NumVal;
@@ -76,7 +76,7 @@ if (0 < cols) {
             return result;
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, item);
+        result.SetAt(row, col, item);
         row = row + 1;
       } while ( row < rows );
     }
@@ -109,8 +109,8 @@ if (0 < cols) {
     row = 0;
     if (0 < rows) { 
       do { 
-        rightCell = b.get___nd4735e3a265e16eee03f5971(row, col);
-        leftCell = a.get___nd4735e3a265e16eee03f5971(row, col);
+        rightCell = b.GetAt(row, col);
+        leftCell = a.GetAt(row, col);
         leftNum = leftCell as NumVal;
         if (leftNum != null) {
           rightNum = rightCell as NumVal;
@@ -151,7 +151,7 @@ if (0 < cols) {
             return result;
           }
         }
-        result.set___nd4735e3a265e16eee03f5971(row, col, item);
+        result.SetAt(row, col, item);
         row = row + 1;
       } while ( row < rows );
     }

@@ -96,7 +96,7 @@ partial class Module1
 						MatVal temp4;
 						NumVal temp5;
 						MatVal temp6;
-						temp1 = a.get___nd4735e3a265e16eee03f5971(i, j);
+						temp1 = a.GetAt(i, j);
 						temp3 = (temp1 as NumVal);
 						if (((object)temp3 != null))
 						{
@@ -143,7 +143,7 @@ partial class Module1
 								temp2 = ads(temp4, temp6);
 							}
 						}
-						retval.set___nd4735e3a265e16eee03f5971(i, j, temp2);
+						retval.SetAt(i, j, temp2);
 						i = (i + 1);
 					}
 					while ((i < r));
@@ -179,7 +179,7 @@ partial class Module1
 						MatVal temp4;
 						NumVal temp5;
 						MatVal temp7;
-						temp1 = a.get___nd4735e3a265e16eee03f5971(i, j);
+						temp1 = a.GetAt(i, j);
 						temp3 = (temp1 as NumVal);
 						if (((object)temp3 != null))
 						{
@@ -228,7 +228,7 @@ partial class Module1
 								temp2 = ael(temp4, temp7);
 							}
 						}
-						retval.set___nd4735e3a265e16eee03f5971(i, j, temp2);
+						retval.SetAt(i, j, temp2);
 						i = (i + 1);
 					}
 					while ((i < r));
@@ -266,8 +266,8 @@ partial class Module1
 						NumVal temp5;
 						MatVal temp6;
 						MatVal temp8;
-						temp2 = b.get___nd4735e3a265e16eee03f5971(i, j);
-						temp3 = a.get___nd4735e3a265e16eee03f5971(i, j);
+						temp2 = b.GetAt(i, j);
+						temp3 = a.GetAt(i, j);
 						temp4 = (temp3 as NumVal);
 						if (((object)temp4 != null))
 						{
@@ -322,7 +322,7 @@ partial class Module1
 								temp1 = ads(temp8, temp6);
 							}
 						}
-						retval.set___nd4735e3a265e16eee03f5971(i, j, temp1);
+						retval.SetAt(i, j, temp1);
 						i = (i + 1);
 					}
 					while ((i < r));
@@ -448,7 +448,7 @@ partial class Module1
 						MatVal temp4;
 						NumVal temp5;
 						MatVal temp6;
-						temp1 = a.get___nd4735e3a265e16eee03f5971(i, j);
+						temp1 = a.GetAt(i, j);
 						temp3 = (temp1 as NumVal);
 						if (((object)temp3 != null))
 						{
@@ -492,7 +492,7 @@ partial class Module1
 								temp2 = aex(temp4, temp6);
 							}
 						}
-						retval.set___nd4735e3a265e16eee03f5971(i, j, temp2);
+						retval.SetAt(i, j, temp2);
 						i = (i + 1);
 					}
 					while ((i < r));
@@ -526,8 +526,8 @@ partial class Module1
 						NumVal temp5;
 						MatVal temp6;
 						MatVal temp8;
-						temp2 = b.get___nd4735e3a265e16eee03f5971(i, j);
-						temp3 = a.get___nd4735e3a265e16eee03f5971(i, j);
+						temp2 = b.GetAt(i, j);
+						temp3 = a.GetAt(i, j);
 						temp4 = (temp3 as NumVal);
 						if (((object)temp4 != null))
 						{
@@ -571,7 +571,7 @@ partial class Module1
 								temp1 = ael(temp8, temp6);
 							}
 						}
-						retval.set___nd4735e3a265e16eee03f5971(i, j, temp1);
+						retval.SetAt(i, j, temp1);
 						i = (i + 1);
 					}
 					while ((i < r));
@@ -659,8 +659,8 @@ partial class Module1
 						NumVal temp5;
 						MatVal temp6;
 						MatVal temp8;
-						temp2 = b.get___nd4735e3a265e16eee03f5971(i, j);
-						temp3 = a.get___nd4735e3a265e16eee03f5971(i, j);
+						temp2 = b.GetAt(i, j);
+						temp3 = a.GetAt(i, j);
 						temp4 = (temp3 as NumVal);
 						if (((object)temp4 != null))
 						{
@@ -714,7 +714,7 @@ partial class Module1
 								temp1 = aex(temp8, temp6);
 							}
 						}
-						retval.set___nd4735e3a265e16eee03f5971(i, j, temp1);
+						retval.SetAt(i, j, temp1);
 						i = (i + 1);
 					}
 					while ((i < r));
@@ -1079,7 +1079,7 @@ partial class Module1
 						Object temp2;
 						NumVal temp3;
 						MatVal temp4;
-						temp1 = x.get___nd4735e3a265e16eee03f5971(i, j);
+						temp1 = x.GetAt(i, j);
 						temp3 = (temp1 as NumVal);
 						if (((object)temp3 != null))
 						{
@@ -1111,7 +1111,7 @@ partial class Module1
 								}
 							}
 						}
-						retval.set___nd4735e3a265e16eee03f5971(i, j, temp2);
+						retval.SetAt(i, j, temp2);
 						i = (i + 1);
 					}
 					while ((i < r));
@@ -1142,7 +1142,7 @@ partial class Module1
 						Object temp2;
 						NumVal temp3;
 						MatVal temp4;
-						temp1 = x.get___nd4735e3a265e16eee03f5971(i, j);
+						temp1 = x.GetAt(i, j);
 						temp3 = (temp1 as NumVal);
 						if (((object)temp3 != null))
 						{
@@ -1172,7 +1172,7 @@ partial class Module1
 								}
 							}
 						}
-						retval.set___nd4735e3a265e16eee03f5971(i, j, temp2);
+						retval.SetAt(i, j, temp2);
 						i = (i + 1);
 					}
 					while ((i < r));

@@ -135,7 +135,7 @@ internal partial class Module1
                 {
                     do
                     {
-                        rc = x.get___nd4735e3a265e16eee03f5971(i, j);
+                        rc = x.GetAt(i, j);
                         rn = (rc as Lorrevex.NumVal);
                         if ((rn != null))
                         {
@@ -153,7 +153,7 @@ internal partial class Module1
                             }
                             rc = amb(rm);
                         }
-                        r.set___nd4735e3a265e16eee03f5971(i, j, rc);
+                        r.SetAt(i, j, rc);
                         i = (i + 1);
                     }
                     while ((i < n));
@@ -277,7 +277,7 @@ internal partial class Module1
                 {
                     do
                     {
-                        ab = a.get___nd4735e3a265e16eee03f5971(i, j);
+                        ab = a.GetAt(i, j);
                         rn = (ab as Lorrevex.NumVal);
                         if ((rn != null))
                         {
@@ -327,7 +327,7 @@ internal partial class Module1
                                 rd = amj(rm, bd);
                             }
                         }
-                        r.set___nd4735e3a265e16eee03f5971(i, j, rd);
+                        r.SetAt(i, j, rd);
                         i = (i + 1);
                     }
                     while ((i < n));
@@ -371,7 +371,7 @@ internal partial class Module1
                 {
                     do
                     {
-                        ab = a.get___nd4735e3a265e16eee03f5971(i, j);
+                        ab = a.GetAt(i, j);
                         rn = (ab as Lorrevex.NumVal);
                         if ((rn != null))
                         {
@@ -415,7 +415,7 @@ internal partial class Module1
                                 rd = anb(rm, bd);
                             }
                         }
-                        r.set___nd4735e3a265e16eee03f5971(i, j, rd);
+                        r.SetAt(i, j, rd);
                         i = (i + 1);
                     }
                     while ((i < n));
@@ -507,8 +507,8 @@ internal partial class Module1
                 {
                     do
                     {
-                        fc = b.get___nd4735e3a265e16eee03f5971(i, j);
-                        ab = a.get___nd4735e3a265e16eee03f5971(i, j);
+                        fc = b.GetAt(i, j);
+                        ab = a.GetAt(i, j);
                         rn = (ab as Lorrevex.NumVal);
                         if ((rn != null))
                         {
@@ -552,7 +552,7 @@ internal partial class Module1
                                 rd = amj(rm, bd);
                             }
                         }
-                        r.set___nd4735e3a265e16eee03f5971(i, j, rd);
+                        r.SetAt(i, j, rd);
                         i = (i + 1);
                     }
                     while ((i < n));
@@ -640,7 +640,7 @@ internal partial class Module1
                 {
                     do
                     {
-                        ab = a.get___nd4735e3a265e16eee03f5971(i, j);
+                        ab = a.GetAt(i, j);
                         rn = (ab as Lorrevex.NumVal);
                         if ((rn != null))
                         {
@@ -684,7 +684,7 @@ internal partial class Module1
                                 rd = ann(rm, bd);
                             }
                         }
-                        r.set___nd4735e3a265e16eee03f5971(i, j, rd);
+                        r.SetAt(i, j, rd);
                         i = (i + 1);
                     }
                     while ((i < n));
@@ -766,8 +766,8 @@ internal partial class Module1
                 {
                     do
                     {
-                        fc = b.get___nd4735e3a265e16eee03f5971(i, j);
-                        ab = a.get___nd4735e3a265e16eee03f5971(i, j);
+                        fc = b.GetAt(i, j);
+                        ab = a.GetAt(i, j);
                         rn = (ab as Lorrevex.NumVal);
                         if ((rn != null))
                         {
@@ -811,7 +811,7 @@ internal partial class Module1
                                 rd = anb(rm, bd);
                             }
                         }
-                        r.set___nd4735e3a265e16eee03f5971(i, j, rd);
+                        r.SetAt(i, j, rd);
                         i = (i + 1);
                     }
                     while ((i < n));
@@ -907,8 +907,8 @@ internal partial class Module1
                 {
                     do
                     {
-                        fc = b.get___nd4735e3a265e16eee03f5971(i, j);
-                        ab = a.get___nd4735e3a265e16eee03f5971(i, j);
+                        fc = b.GetAt(i, j);
+                        ab = a.GetAt(i, j);
                         rn = (ab as Lorrevex.NumVal);
                         if ((rn != null))
                         {
@@ -952,7 +952,7 @@ internal partial class Module1
                                 rd = ann(rm, bd);
                             }
                         }
-                        r.set___nd4735e3a265e16eee03f5971(i, j, rd);
+                        r.SetAt(i, j, rd);
                         i = (i + 1);
                     }
                     while ((i < n));
@@ -1017,7 +1017,7 @@ internal partial class Module1
                 {
                     do
                     {
-                        rc = x.get___nd4735e3a265e16eee03f5971(i, j);
+                        rc = x.GetAt(i, j);
                         rn = (rc as Lorrevex.NumVal);
                         if ((rn != null))
                         {
@@ -1033,7 +1033,7 @@ internal partial class Module1
                             }
                             rc = anv(rm);
                         }
-                        r.set___nd4735e3a265e16eee03f5971(i, j, rc);
+                        r.SetAt(i, j, rc);
                         i = (i + 1);
                     }
                     while ((i < n));
@@ -1189,7 +1189,7 @@ internal partial class Module1
                 {
                     do
                     {
-                        rc = x.get___nd4735e3a265e16eee03f5971(i, j);
+                        rc = x.GetAt(i, j);
                         rn = (rc as Lorrevex.NumVal);
                         if ((rn != null))
                         {
@@ -1205,7 +1205,7 @@ internal partial class Module1
                             }
                             rc = aoa(rm);
                         }
-                        r.set___nd4735e3a265e16eee03f5971(i, j, rc);
+                        r.SetAt(i, j, rc);
                         i = (i + 1);
                     }
                     while ((i < n));

@@ -76,7 +76,7 @@ internal static MatVal apd(MatVal @x)
         {
         for ( int row = 0; row < rows; row++ )
             {
-            object item = @x.get___nd4735e3a265e16eee03f5971(row, col);
+            object item = @x.GetAt(row, col);
             object value;
             NumVal num = item as NumVal;
             if ((object)num != null)
@@ -95,7 +95,7 @@ internal static MatVal apd(MatVal @x)
                     }
                 value = aom(mat);
                 }
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             }
         }
     return result;
@@ -113,7 +113,7 @@ internal static MatVal apf(MatVal a, NumVal b)
         {
         for ( int row = 0; row < rows; row++ )
             {
-            object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+            object item = a.GetAt(row, col);
             object value;
             NumVal num = item as NumVal;
             if ((object)num != null)
@@ -158,7 +158,7 @@ internal static MatVal apf(MatVal a, NumVal b)
                     value = aoq(mat, rightMat);
                     }
                 }
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             }
         }
     return result;
@@ -172,7 +172,7 @@ internal static MatVal api(MatVal a, NumVal b)
         {
         for ( int row = 0; row < rows; row++ )
             {
-            object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+            object item = a.GetAt(row, col);
             object value;
             NumVal num = item as NumVal;
             if ((object)num != null)
@@ -224,7 +224,7 @@ internal static MatVal api(MatVal a, NumVal b)
                     value = aqm(mat, rightMat);
                     }
                 }
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             }
         }
     return result;
@@ -242,8 +242,8 @@ internal static MatVal apl(MatVal a, MatVal b)
         {
         for ( int row = 0; row < rows; row++ )
             {
-            object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-            object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+            object right = b.GetAt(row, col);
+            object left = a.GetAt(row, col);
             object value;
             NumVal leftNum = left as NumVal;
             if ((object)leftNum != null)
@@ -304,7 +304,7 @@ internal static MatVal apl(MatVal a, MatVal b)
                     value = aoq(leftMat, rightMat);
                     }
                 }
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             }
         }
     return result;
@@ -321,7 +321,7 @@ internal static MatVal app(MatVal @x)
         {
         for ( int row = 0; row < rows; row++ )
             {
-            object item = @x.get___nd4735e3a265e16eee03f5971(row, col);
+            object item = @x.GetAt(row, col);
             object value;
             NumVal num = item as NumVal;
             if ((object)num != null)
@@ -338,7 +338,7 @@ internal static MatVal app(MatVal @x)
                     }
                 value = aos(mat);
                 }
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             }
         }
     return result;
@@ -356,7 +356,7 @@ internal static MatVal apr(MatVal a, NumVal b)
         {
         for ( int row = 0; row < rows; row++ )
             {
-            object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+            object item = a.GetAt(row, col);
             object value;
             NumVal num = item as NumVal;
             if ((object)num != null)
@@ -401,7 +401,7 @@ internal static MatVal apr(MatVal a, NumVal b)
                     value = aow(mat, rightMat);
                     }
                 }
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             }
         }
     return result;
@@ -418,7 +418,7 @@ internal static MatVal apu(MatVal a, NumVal b)
         {
         for ( int row = 0; row < rows; row++ )
             {
-            object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+            object item = a.GetAt(row, col);
             object value;
             NumVal num = item as NumVal;
             if ((object)num != null)
@@ -468,7 +468,7 @@ internal static MatVal apu(MatVal a, NumVal b)
                     value = aqp(mat, rightMat);
                     }
                 }
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             }
         }
     return result;
@@ -486,8 +486,8 @@ internal static MatVal apx(MatVal a, MatVal b)
         {
         for ( int row = 0; row < rows; row++ )
             {
-            object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-            object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+            object right = b.GetAt(row, col);
+            object left = a.GetAt(row, col);
             object value;
             NumVal leftNum = left as NumVal;
             if ((object)leftNum != null)
@@ -546,7 +546,7 @@ internal static MatVal apx(MatVal a, MatVal b)
                     value = aow(leftMat, rightMat);
                     }
                 }
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             }
         }
     return result;
@@ -734,7 +734,7 @@ internal static MatVal aqu(MatVal a, NumVal b)
         {
         for ( int row = 0; row < rows; row++ )
             {
-            object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+            object item = a.GetAt(row, col);
             object value;
             NumVal num = item as NumVal;
             if ((object)num != null)
@@ -779,7 +779,7 @@ internal static MatVal aqu(MatVal a, NumVal b)
                     value = arm(mat, rightMat);
                     }
                 }
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             }
         }
     return result;
@@ -797,8 +797,8 @@ internal static MatVal aqx(MatVal a, MatVal b)
         {
         for ( int row = 0; row < rows; row++ )
             {
-            object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-            object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+            object right = b.GetAt(row, col);
+            object left = a.GetAt(row, col);
             object value;
             NumVal leftNum = left as NumVal;
             if ((object)leftNum != null)
@@ -843,7 +843,7 @@ internal static MatVal aqx(MatVal a, MatVal b)
                     value = aqm(leftMat, rightMat);
                     }
                 }
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             }
         }
     return result;
@@ -860,7 +860,7 @@ internal static MatVal arb(MatVal a, NumVal b)
         {
         for ( int row = 0; row < rows; row++ )
             {
-            object item = a.get___nd4735e3a265e16eee03f5971(row, col);
+            object item = a.GetAt(row, col);
             object value;
             NumVal num = item as NumVal;
             if ((object)num != null)
@@ -905,7 +905,7 @@ internal static MatVal arb(MatVal a, NumVal b)
                     value = aro(mat, rightMat);
                     }
                 }
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             }
         }
     return result;
@@ -922,8 +922,8 @@ internal static MatVal are(MatVal a, MatVal b)
         {
         for ( int row = 0; row < rows; row++ )
             {
-            object right = b.get___nd4735e3a265e16eee03f5971(row, col);
-            object left = a.get___nd4735e3a265e16eee03f5971(row, col);
+            object right = b.GetAt(row, col);
+            object left = a.GetAt(row, col);
             object value;
             NumVal leftNum = left as NumVal;
             if ((object)leftNum != null)
@@ -968,7 +968,7 @@ internal static MatVal are(MatVal a, MatVal b)
                     value = aqp(leftMat, rightMat);
                     }
                 }
-            result.set___nd4735e3a265e16eee03f5971(row, col, value);
+            result.SetAt(row, col, value);
             }
         }
     return result;

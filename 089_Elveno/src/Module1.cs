@@ -519,7 +519,7 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object cell = x.get___nd4735e3a265e16eee03f5971(row, col);
+				object cell = x.GetAt(row, col);
 				NumVal number = cell as NumVal;
 				object mapped;
 				if (number != null)
@@ -536,7 +536,7 @@ internal partial class Module1
 					}
 					mapped = MapVector1(nested);
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, mapped);
+				result.SetAt(row, col, mapped);
 			}
 		}
 		return result;
@@ -587,7 +587,7 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object cell = x.get___nd4735e3a265e16eee03f5971(row, col);
+				object cell = x.GetAt(row, col);
 				NumVal number = cell as NumVal;
 				object mapped;
 				if (number != null)
@@ -604,7 +604,7 @@ internal partial class Module1
 					}
 					mapped = MapVector2(nested);
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, mapped);
+				result.SetAt(row, col, mapped);
 			}
 		}
 		return result;
@@ -796,7 +796,7 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object cell = x.get___nd4735e3a265e16eee03f5971(row, col);
+				object cell = x.GetAt(row, col);
 				NumVal number = cell as NumVal;
 				object mapped;
 				if (number != null)
@@ -813,7 +813,7 @@ internal partial class Module1
 					}
 					mapped = MapVector3(nested);
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, mapped);
+				result.SetAt(row, col, mapped);
 			}
 		}
 		return result;
@@ -891,7 +891,7 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object cell = x.get___nd4735e3a265e16eee03f5971(row, col);
+				object cell = x.GetAt(row, col);
 				NumVal number = cell as NumVal;
 				object mapped;
 				if (number != null)
@@ -908,7 +908,7 @@ internal partial class Module1
 					}
 					mapped = MapVector4(nested);
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, mapped);
+				result.SetAt(row, col, mapped);
 			}
 		}
 		return result;
@@ -950,7 +950,7 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object cell = x.get___nd4735e3a265e16eee03f5971(row, col);
+				object cell = x.GetAt(row, col);
 				NumVal number = cell as NumVal;
 				object mapped;
 				if (number != null)
@@ -967,7 +967,7 @@ internal partial class Module1
 					}
 					mapped = MapVector5(nested);
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, mapped);
+				result.SetAt(row, col, mapped);
 			}
 		}
 		return result;
@@ -1009,7 +1009,7 @@ internal partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object cell = x.get___nd4735e3a265e16eee03f5971(row, col);
+				object cell = x.GetAt(row, col);
 				NumVal number = cell as NumVal;
 				object mapped;
 				if (number != null)
@@ -1026,7 +1026,7 @@ internal partial class Module1
 					}
 					mapped = MapVector6(nested);
 				}
-				result.set___nd4735e3a265e16eee03f5971(row, col, mapped);
+				result.SetAt(row, col, mapped);
 			}
 		}
 		return result;

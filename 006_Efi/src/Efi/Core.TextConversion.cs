@@ -108,7 +108,7 @@ namespace Efi
             char[] text = new char[vector.Data.m_rows];
             for (int i = 0; i < text.Length; i++)
             {
-                NumVal element = vector.get___nd4735e3a265e16eee03f5971(i, 0) as NumVal;
+                NumVal element = vector.GetAt(i, 0) as NumVal;
                 if (element == null)
                 {
                     Module1.bp("must be real", 1uL);

@@ -692,7 +692,7 @@ internal unsafe partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object element = x.get___nd4735e3a265e16eee03f5971(row, column);
+				object element = x.GetAt(row, column);
 				object value;
 				if (element is NumVal number)
 				{
@@ -707,7 +707,7 @@ internal unsafe partial class Module1
 					afb();
 					return matVal;
 				}
-				matVal.set___nd4735e3a265e16eee03f5971(row, column, value);
+				matVal.SetAt(row, column, value);
 			}
 		}
 		return matVal;
@@ -771,7 +771,7 @@ internal unsafe partial class Module1
 		{
 			for (int row = 0; row < rows; row++)
 			{
-				object element = x.get___nd4735e3a265e16eee03f5971(row, column);
+				object element = x.GetAt(row, column);
 				object value;
 				if (element is NumVal number)
 				{
@@ -786,7 +786,7 @@ internal unsafe partial class Module1
 					afc();
 					return matVal;
 				}
-				matVal.set___nd4735e3a265e16eee03f5971(row, column, value);
+				matVal.SetAt(row, column, value);
 			}
 		}
 		return matVal;

@@ -377,7 +377,7 @@ namespace Efi
                 }
                 else
                 {
-                    ret.set___nd4735e3a265e16eee03f5971(0, offset++, arg);
+                    ret.SetAt(0, offset++, arg);
                 }
             }
 
@@ -438,7 +438,7 @@ namespace Efi
                 }
                 else
                 {
-                    ret.set___n6b86b273ff34fce19d6b804e(offset++, arg);
+                    ret.SetLinear(offset++, arg);
                 }
             }
 
@@ -899,12 +899,12 @@ namespace Efi
             for (rowno = 0; rowno < tr1; rowno++)
                 for (colno = 0; colno < tc1; colno++)
                 {
-                    a11 = m1.get___nd4735e3a265e16eee03f5971(rowno, colno);
+                    a11 = m1.GetAt(rowno, colno);
                     for (nrow = 0; nrow < tr3; nrow++)
                         for (ncol = 0; ncol < tc3; ncol++)
                         {
-                            object a21 = m2.get___nd4735e3a265e16eee03f5971(nrow, ncol);
-                            ret.set___nd4735e3a265e16eee03f5971(
+                            object a21 = m2.GetAt(nrow, ncol);
+                            ret.SetAt(
                                 nrow + rowno * tr3,
                                 ncol + colno * tc3,
                                 mult(a11, a21)

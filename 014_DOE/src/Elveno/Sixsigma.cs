@@ -28,7 +28,7 @@ public struct Sixsigma
 			// unreadable for later steps.
 			for(i = 0; i < MatVal.Cols; i++)
 			{
-				StrVal = MatVal.get___nd4735e3a265e16eee03f5971(0, i) as StrVal;
+				StrVal = MatVal.GetAt(0, i) as StrVal;
 				if(StrVal == null)
 				{
 					AppException.Raise("matrix format error");
@@ -53,7 +53,7 @@ public struct Sixsigma
 					int z;
 					for(z = 1; z < MatVal.Rows; z++)
 					{
-						StrVal = MatVal.get___nd4735e3a265e16eee03f5971(z, j) as StrVal;
+						StrVal = MatVal.GetAt(z, j) as StrVal;
 						if(StrVal == null) AppException.Raise("levels must be all strings or numeric");
 					}
 				}
@@ -77,7 +77,7 @@ public struct Sixsigma
 			StrVal StrVal;
 			for(i = 0; i < MatVal.Cols; i++)
 			{
-				StrVal = MatVal.get___nd4735e3a265e16eee03f5971(0, i) as StrVal;
+				StrVal = MatVal.GetAt(0, i) as StrVal;
 				if(StrVal == null)
 				{
 					AppException.Raise("matrix format error");
@@ -243,10 +243,10 @@ public struct Sixsigma
 						{
 							if(k != 1) // nella colonna dei blocchi non si randomizza
 							{
-								object object1 = MatVal.get___nd4735e3a265e16eee03f5971(num4, k);
-								object object2 = MatVal.get___nd4735e3a265e16eee03f5971(num5, k);
-								MatVal.set___nd4735e3a265e16eee03f5971(num5, k, object1);
-								MatVal.set___nd4735e3a265e16eee03f5971(num4, k, object2);
+								object object1 = MatVal.GetAt(num4, k);
+								object object2 = MatVal.GetAt(num5, k);
+								MatVal.SetAt(num5, k, object1);
+								MatVal.SetAt(num4, k, object2);
 							}
 						}
 					}
@@ -387,7 +387,7 @@ public struct Sixsigma
 			int j;
 			for(j = 0; j < MatVal.Cols; j++)
 			{
-				MatVal2.set___nd4735e3a265e16eee03f5971(0, j, MatVal.get___nd4735e3a265e16eee03f5971(0, j));
+				MatVal2.SetAt(0, j, MatVal.GetAt(0, j));
 			}
 			// One sign per factor. The default -1 for every factor means a full foldover that
 			// flips all columns.
@@ -546,8 +546,8 @@ public struct Sixsigma
 				// Factor names are upper-cased for lookup, but the first output column shows each
 				// name as the user typed it.
 				string aliasing = fractFact.getAliasing(array[i].ToUpper(), num);
-				MatVal.set___nd4735e3a265e16eee03f5971(i, 0, new StrVal(array[i]));
-				MatVal.set___nd4735e3a265e16eee03f5971(i, 1, new StrVal(aliasing));
+				MatVal.SetAt(i, 0, new StrVal(array[i]));
+				MatVal.SetAt(i, 1, new StrVal(aliasing));
 			}
 			return MatVal;
 		}
@@ -648,10 +648,10 @@ public struct Sixsigma
 			MatVal MatVal3 = new MatVal(MatVal2.Rows);
 			Utils utils = new Utils();
 			SortedDictionary<int, string> icharMap = utils.icharMap;
-			for(int i = 0; i < MatVal2.Rows; i++) { MatVal3.set___n6b86b273ff34fce19d6b804e(i, new StrVal(icharMap[i])); }
+			for(int i = 0; i < MatVal2.Rows; i++) { MatVal3.SetLinear(i, new StrVal(icharMap[i])); }
 			MatVal MatVal4 = new MatVal(2);
-			MatVal4.set___n6b86b273ff34fce19d6b804e(0, MatVal3);
-			MatVal4.set___n6b86b273ff34fce19d6b804e(1, MatVal2);
+			MatVal4.SetLinear(0, MatVal3);
+			MatVal4.SetLinear(1, MatVal2);
 			return MatVal4;
 		}
 		public static MatVal effectsgraph(object arg1)
@@ -660,13 +660,13 @@ public struct Sixsigma
 			// Accepts only a four-column table whose header in column 3 reads "(+) - (-)". It
 			// returns the first column and columns 1-2 as separate parts.
 			if(MatVal.Cols!=4) AppException.Raise("invalid argument", new uint[] { 1 });
-			StrVal StrVal = (MatVal.get___nd4735e3a265e16eee03f5971((int)0, (int)3) as StrVal);
+			StrVal StrVal = (MatVal.GetAt((int)0, (int)3) as StrVal);
 			if(StrVal == null || !StrVal.asString().Equals("(+) - (-)")) AppException.Raise("invalid argument", new uint[] { 1 });
 			MatVal MatVal2 = MatVal.SubMatrix(1u, (uint)MatVal.Rows, 0u, 1u);
 			MatVal MatVal3 = MatVal.SubMatrix(1u, (uint)MatVal.Rows, 1u, 3u);
 			MatVal MatVal4 = new MatVal(2);
-			MatVal4.set___n6b86b273ff34fce19d6b804e(0 , MatVal2);
-			MatVal4.set___n6b86b273ff34fce19d6b804e(1 , MatVal3);
+			MatVal4.SetLinear(0 , MatVal2);
+			MatVal4.SetLinear(1 , MatVal3);
 			return MatVal4;
 		}
 		public static MatVal Taguchi(object arg1, object arg2)
@@ -859,7 +859,7 @@ public struct Sixsigma
 		{
 
 			MatVal MatVal = Utl.as_matrix(arg1);
-			StrVal StrVal = MatVal.get___nd4735e3a265e16eee03f5971((int)0, (int)0) as StrVal;
+			StrVal StrVal = MatVal.GetAt((int)0, (int)0) as StrVal;
 			if(StrVal!=null)
 				MatVal = Sixsigma.verifyNumericDMatrixFormat(arg1);
 			else {
@@ -895,7 +895,7 @@ public struct Sixsigma
 		public static MatVal Polyfitc(double tol, object arg1, object arg2, object arg3, object arg4)
 		{
 			MatVal MatVal = Utl.as_matrix(arg1);
-			StrVal StrVal = MatVal.get___nd4735e3a265e16eee03f5971((int)0, (int)0) as StrVal;
+			StrVal StrVal = MatVal.GetAt((int)0, (int)0) as StrVal;
 			if(StrVal != null) MatVal = Sixsigma.verifyNumericDMatrixFormat(arg1);
 			else {
 				if(!MatVal.IsRealMatrixMixed) AppException.Raise("must be real", 1);
@@ -934,7 +934,7 @@ public struct Sixsigma
 		public static MatVal PolyfitStat(double tol, object arg1, object arg2, object arg3, object arg4)
 		{
 			MatVal MatVal = Utl.as_matrix(arg1);
-			StrVal StrVal = MatVal.get___nd4735e3a265e16eee03f5971((int)0, (int)0) as StrVal;
+			StrVal StrVal = MatVal.GetAt((int)0, (int)0) as StrVal;
 			if(StrVal != null) MatVal = Sixsigma.verifyNumericDMatrixFormat(arg1);
 			else {
 				if(!MatVal.IsRealMatrixMixed) AppException.Raise("must be real", new uint[] { 1 });
@@ -1014,7 +1014,7 @@ public struct Sixsigma
 			// arg1: 6sigma.matrix
 
 			MatVal MatVal = Utl.as_matrix(arg1);
-			StrVal StrVal = MatVal.get___nd4735e3a265e16eee03f5971((int)0, (int)0) as StrVal;
+			StrVal StrVal = MatVal.GetAt((int)0, (int)0) as StrVal;
 			if(StrVal != null) MatVal = Sixsigma.verifyNumericDMatrixFormat(arg1);
 			else {
 				if(!MatVal.IsRealMatrixMixed) AppException.Raise("must be real", new uint[] { 1 });

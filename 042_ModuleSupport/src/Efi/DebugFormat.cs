@@ -50,18 +50,18 @@ namespace Efi
 			{
 				case 2:
 					return string.Format("[{0}, {1}]",
-						formatValue(mat.get___nd4735e3a265e16eee03f5971(row, 0), subtype, true),
-						formatValue(mat.get___nd4735e3a265e16eee03f5971(row, 1), subtype, true));
+						formatValue(mat.GetAt(row, 0), subtype, true),
+						formatValue(mat.GetAt(row, 1), subtype, true));
 				case 3:
 					return string.Format("[{0}, {1}, {2}]",
-						formatValue(mat.get___nd4735e3a265e16eee03f5971(row, 0), subtype, true),
-						formatValue(mat.get___nd4735e3a265e16eee03f5971(row, 1), subtype, true),
-						formatValue(mat.get___nd4735e3a265e16eee03f5971(row, 2), subtype, true));
+						formatValue(mat.GetAt(row, 0), subtype, true),
+						formatValue(mat.GetAt(row, 1), subtype, true),
+						formatValue(mat.GetAt(row, 2), subtype, true));
 			}
 			return string.Format("[{0}, {1}, ..., {2}]",
-				formatValue(mat.get___nd4735e3a265e16eee03f5971(row, 0), subtype, true),
-				formatValue(mat.get___nd4735e3a265e16eee03f5971(row, 1), subtype, true),
-				formatValue(mat.get___nd4735e3a265e16eee03f5971(row, mat.Cols - 1), subtype, true));
+				formatValue(mat.GetAt(row, 0), subtype, true),
+				formatValue(mat.GetAt(row, 1), subtype, true),
+				formatValue(mat.GetAt(row, mat.Cols - 1), subtype, true));
 		}
 
 		/// <summary>
@@ -93,21 +93,21 @@ namespace Efi
 			{
 				case 1:
 					return string.Format("[{0}]",
-						formatValue(mat.get___n6b86b273ff34fce19d6b804e(0), subtype, true));
+						formatValue(mat.GetLinear(0), subtype, true));
 				case 2:
 					return string.Format("[{0}, {1}]",
-						formatValue(mat.get___n6b86b273ff34fce19d6b804e(0), subtype, true),
-						formatValue(mat.get___n6b86b273ff34fce19d6b804e(1), subtype, true));
+						formatValue(mat.GetLinear(0), subtype, true),
+						formatValue(mat.GetLinear(1), subtype, true));
 				case 3:
 					return string.Format("[{0}, {1}, {2}]",
-						formatValue(mat.get___n6b86b273ff34fce19d6b804e(0), subtype, true),
-						formatValue(mat.get___n6b86b273ff34fce19d6b804e(1), subtype, true),
-						formatValue(mat.get___n6b86b273ff34fce19d6b804e(2), subtype, true));
+						formatValue(mat.GetLinear(0), subtype, true),
+						formatValue(mat.GetLinear(1), subtype, true),
+						formatValue(mat.GetLinear(2), subtype, true));
 			}
 			return string.Format("[{0}, {1}, ..., {2}]",
-				formatValue(mat.get___n6b86b273ff34fce19d6b804e(0), subtype, true),
-				formatValue(mat.get___n6b86b273ff34fce19d6b804e(1), subtype, true),
-				formatValue(mat.get___n6b86b273ff34fce19d6b804e(mat.Rows - 1), subtype, true));
+				formatValue(mat.GetLinear(0), subtype, true),
+				formatValue(mat.GetLinear(1), subtype, true),
+				formatValue(mat.GetLinear(mat.Rows - 1), subtype, true));
 		}
 
 		/// <summary>

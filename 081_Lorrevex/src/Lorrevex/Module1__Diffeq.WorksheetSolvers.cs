@@ -253,8 +253,8 @@ namespace Efi
             {
                 Module1.RaiseError("invalid bc_func matrix", 9);
             }
-            object left = xs.get___n6b86b273ff34fce19d6b804e(0), right = xs.get___n6b86b273ff34fce19d6b804e(1);
-            object start = ts.get___n6b86b273ff34fce19d6b804e(0), end = ts.get___n6b86b273ff34fce19d6b804e(1);
+            object left = xs.GetLinear(0), right = xs.GetLinear(1);
+            object start = ts.GetLinear(0), end = ts.GetLinear(1);
             PdeDims dims = new PdeDims(left, right, start, end, pinit, null, npde, bc_kinds);
             int[,] kinds = new int[npde, 2];
             for (int p = 0; p < npde; p++)

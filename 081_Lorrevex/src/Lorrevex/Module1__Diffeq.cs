@@ -532,7 +532,7 @@ namespace Efi
 
             for (int tmp0 = 0; tmp0 < MatVal1.Rows; tmp0 = tmp0 + 1)
             {
-                str = ((DimVal)MatVal1.get___nd4735e3a265e16eee03f5971(tmp0, 2)).IsString;
+                str = ((DimVal)MatVal1.GetAt(tmp0, 2)).IsString;
                 if (str == null)
                 {
                     Module1.RaiseError("invalid bc_func matrix", 9UL);
@@ -542,7 +542,7 @@ namespace Efi
                 bool valid = true;
                 for (int tmp3 = 0; tmp3 < 2; tmp3 = tmp3 + 1)
                 {
-                    if (Module1.is_num((object)MatVal1.get___nd4735e3a265e16eee03f5971(tmp0, tmp3)) != null)
+                    if (Module1.is_num((object)MatVal1.GetAt(tmp0, tmp3)) != null)
                     {
                         // tmp12 is used again here for the column offset; the fill loop above is
                         // finished with it.
@@ -608,14 +608,14 @@ namespace Efi
             tmp6 = 0;
             for (tmp1 = 0; tmp1 < MatVal.Rows; tmp1 = tmp1 + 1)
             {
-                str = ((DimVal)MatVal.get___nd4735e3a265e16eee03f5971(tmp1, 2)).IsString;
+                str = ((DimVal)MatVal.GetAt(tmp1, 2)).IsString;
                 if (str == null)
                 {
                     Module1.RaiseError("invalid bc_func matrix", 9UL);
                     return new MatVal();
                 }
 
-                tmp2 = Module1.is_num((object)MatVal.get___nd4735e3a265e16eee03f5971(tmp1, A_0));
+                tmp2 = Module1.is_num((object)MatVal.GetAt(tmp1, A_0));
                 if (str.Equals(A_1) && (tmp2 != null))
                 {
                     stuff[tmp6] = tmp2.Data.rp;

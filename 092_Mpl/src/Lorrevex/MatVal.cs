@@ -1320,9 +1320,6 @@ public sealed unsafe partial class MatVal : DimVal
 
 	public object GetLinear(int i) { return get_at(i + m_offset); }
 	public object GetAt(int i, int j) { return get_at(i + m_offset + j * Data.RefCount); }
-	// The names that compiled callers use for GetLinear and GetAt.
-	public object get___n6b86b273ff34fce19d6b804e(int i) { return GetLinear(i); }
-	public object get___nd4735e3a265e16eee03f5971(int i, int j) { return GetAt(i, j); }
 	public object aref_2(int i, int j) { return GetAt(i, j); }
 	public object this[int i, int j] { get { return GetAt(i, j); } set { SetAt(i, j, AsCell(value)); } }
 
@@ -1751,9 +1748,6 @@ public sealed unsafe partial class MatVal : DimVal
 	//
 	public void SetLinear(int i, object x) { set_at(i + m_offset, x); }
 	public void SetAt(int i, int j, object x) { set_at(Index(i, j), x); }
-	// The names that compiled callers use for SetLinear and SetAt.
-	public void set___n6b86b273ff34fce19d6b804e(int i, object x) { SetLinear(i, x); }
-	public void set___nd4735e3a265e16eee03f5971(int i, int j, object x) { SetAt(i, j, x); }
 
 	private void set_at(int idx, object x)
 	{

@@ -23,7 +23,7 @@ namespace Elveno
       for (int j = 0; j < A.Cols; j++)
       {
         //line 343
-        if (!(A.get___nd4735e3a265e16eee03f5971(0, j) is string))
+        if (!(A.GetAt(0, j) is string))
         {
           // Row 0 must be the header of column names, so every entry in it has to be a string.
           AppException.Raise("matrix format error", 1);
@@ -47,7 +47,7 @@ namespace Elveno
           for (int i = 1; i < A.Rows; i++)
           {
             //line 349
-            if (!(A.get___nd4735e3a265e16eee03f5971(i, j) is string))
+            if (!(A.GetAt(i, j) is string))
             {
               AppException.Raise("levels must be all strings or numeric", 1);
             }
@@ -73,7 +73,7 @@ namespace Elveno
       for (int j = 0; j < A.Cols; j++)
       {
         //line 362
-        if (!(A.get___nd4735e3a265e16eee03f5971(0, j) is string))
+        if (!(A.GetAt(0, j) is string))
         {
           AppException.Raise("matrix format error", 1);
         }
@@ -217,10 +217,10 @@ namespace Elveno
               //line 418
               if (v != 1)
               {
-                object tmp1 = A.get___nd4735e3a265e16eee03f5971(i1, v);
-                object tmp2 = A.get___nd4735e3a265e16eee03f5971(i2, v);
-                A.set___nd4735e3a265e16eee03f5971(i2, v, tmp1);
-                A.set___nd4735e3a265e16eee03f5971(i1, v, tmp2);
+                object tmp1 = A.GetAt(i1, v);
+                object tmp2 = A.GetAt(i2, v);
+                A.SetAt(i2, v, tmp1);
+                A.SetAt(i1, v, tmp2);
               }
             }
           }
@@ -360,7 +360,7 @@ namespace Elveno
       for (int j = 0; j < A.Cols; j++)
       {
         //line 482
-        D.set___nd4735e3a265e16eee03f5971(0, j, A.get___nd4735e3a265e16eee03f5971(0, j));
+        D.SetAt(0, j, A.GetAt(0, j));
       }
 
       // Each entry is the sign applied to one factor column in the mirrored half. It starts at -1
@@ -540,8 +540,8 @@ namespace Elveno
         //line 571
         string o = fractfact.getAliasing(tokens[k].ToUpper(), ord);
         //line 572
-        ret.set___nd4735e3a265e16eee03f5971(k, 0, string.Copy(tokens[k]));
-        ret.set___nd4735e3a265e16eee03f5971(k, 1, string.Copy(o));
+        ret.SetAt(k, 0, string.Copy(tokens[k]));
+        ret.SetAt(k, 1, string.Copy(o));
       }
       //line 574
       return ret;
@@ -660,7 +660,7 @@ namespace Elveno
       for (int j = 0; j < 4; j++)
       {
         //line 638
-        if (!(A.get___nd4735e3a265e16eee03f5971(0, j) is string))
+        if (!(A.GetAt(0, j) is string))
         {
           AppException.Raise("must be quicksreen output", 1);
         }
@@ -903,7 +903,7 @@ namespace Elveno
       //line 786
       MatVal descr_mat = Utl.as_matrix(arg1, 1);
       //line 788
-      if (descr_mat.get___nd4735e3a265e16eee03f5971(0, 0) is string)
+      if (descr_mat.GetAt(0, 0) is string)
       {
         // Descriptor matrices with a header row are validated as numeric designs. Bare matrices
         // only need to be real.
@@ -966,7 +966,7 @@ namespace Elveno
       //line 820
       MatVal descr_mat = Utl.as_matrix(arg1, 1);
       //line 822
-      if (descr_mat.get___nd4735e3a265e16eee03f5971(0, 0) is string)
+      if (descr_mat.GetAt(0, 0) is string)
       {
         //line 823
         descr_mat = verifyNumericDMatrixFormat(arg1);
@@ -1042,7 +1042,7 @@ namespace Elveno
       //line 858
       MatVal descr_mat = Utl.as_matrix(arg1, 1);
       //line 860
-      if (descr_mat.get___nd4735e3a265e16eee03f5971(0, 0) is string)
+      if (descr_mat.GetAt(0, 0) is string)
       {
         //line 861
         descr_mat = verifyNumericDMatrixFormat(arg1);
@@ -1119,7 +1119,7 @@ namespace Elveno
       //line 862
       MatVal descr_mat = Utl.as_matrix(arg1, 1);
       //line 864
-      if (descr_mat.get___nd4735e3a265e16eee03f5971(0, 0) is string)
+      if (descr_mat.GetAt(0, 0) is string)
       {
         //line 865
         descr_mat = verifyNumericDMatrixFormat(arg1);

@@ -527,7 +527,7 @@ namespace MathcadConverter.Components
 							string str = stm.ReadString(old);
 							if (str != null)
 							{
-								Matrix.set___nd4735e3a265e16eee03f5971(j, i, str);
+								Matrix.SetAt(j, i, str);
 							}
 							else
 							{
@@ -539,7 +539,7 @@ namespace MathcadConverter.Components
 						}
 						else
 						{
-							Matrix.set___nd4735e3a265e16eee03f5971(j, i, real);
+							Matrix.SetAt(j, i, real);
 						}
 					}
 				}
@@ -555,7 +555,7 @@ namespace MathcadConverter.Components
 						for (int j = 0; j < cols; j++)
 						{
 							double imag = stm.ReadDouble();
-							Matrix.set___nce238ef827ed91c0823e6167(j, i, imag);
+							Matrix.set_2i(j, i, imag);
 						}
 					}
 				}
@@ -644,7 +644,7 @@ namespace MathcadConverter.Components
 						if (MatVal.IsPtrNan(ref real))
 						{
 							// check string (old or new style)
-							object val = Matrix.get___nd4735e3a265e16eee03f5971(i, j);
+							object val = Matrix.GetAt(i, j);
 							if (val is string)
 							{
 								// write string
@@ -697,7 +697,7 @@ namespace MathcadConverter.Components
 					{
 						int i = Matrix.RowOf(ptr);
 						int j = Matrix.ColOf(ptr);
-						object val = Matrix.get___nd4735e3a265e16eee03f5971(i, j);
+						object val = Matrix.GetAt(i, j);
 						if (val is string)
 						{
 							MaximumSize += ((string)val).Length * 2; //conservative estimate
@@ -735,7 +735,7 @@ namespace MathcadConverter.Components
 				matrix = new MatVal(1, 1);
 				// Non-matrix cores are wrapped as 1x1, so strings and scalars share the matrix
 				// path.
-				matrix.set___nd4735e3a265e16eee03f5971(0, 0, val.Core as object);
+				matrix.SetAt(0, 0, val.Core as object);
 			}
 
 			return new VSDataValue(matrix, val.MplType, unitSystem);
