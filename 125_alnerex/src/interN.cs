@@ -913,7 +913,7 @@ namespace alnerex
                     // Macros are expanded at analysis time by calling the expander on the
                     // unevaluated argument forms; the expansion is then analyzed again, which also
                     // expands nested macro calls.
-                    TalmeNor me = s.get_value() as TalmeNor;
+                    MacroExpr me = s.get_value() as MacroExpr;
 
                     if (me != null)
                     {
@@ -930,7 +930,7 @@ namespace alnerex
                 if (car == SETF)
                     return new SetfExpr(this, env, cdr);
                 if (car == DEFMACRO)
-                    return new DeftalmeNor(this, env, cdr);
+                    return new DefmacroExpr(this, env, cdr);
                 if (car == LAMBDA)
                     return new LambdaExpr(this, env, cdr);
                 // (quote) with no argument would fail here with a null cdr.

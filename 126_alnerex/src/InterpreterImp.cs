@@ -497,9 +497,9 @@ public virtual Expression analyze (object o, Env env) {
    Symbol symbol1 = (obj as Symbol);
    // Macros are expanded at analysis time and the expansion is analysed again, so expansions may
    // themselves contain macros.
-   TalmeNor talmeNor = (symbol1.get_value() as TalmeNor);
-   if (talmeNor != null) {
-    LambdaExpr lambdaExpr = talmeNor;
+   MacroExpr macroExpr = (symbol1.get_value() as MacroExpr);
+   if (macroExpr != null) {
+    LambdaExpr lambdaExpr = macroExpr;
     // A macro call with no arguments has a null tail, so it is passed an empty argument array.
     return analyze(lambdaExpr.Invoke((tl == null) ? new object[0] : (tl.ToArray() as object[])), env);
    }
@@ -510,7 +510,7 @@ public virtual Expression analyze (object o, Env env) {
    return new SetfExpr(this, env, tl);
   }
   if (obj == DEFMACRO) {
-   return new DeftalmeNor(this, env, tl);
+   return new DefmacroExpr(this, env, tl);
   }
   if (obj == LAMBDA) {
    return new LambdaExpr((Analyzer)this, env, tl);

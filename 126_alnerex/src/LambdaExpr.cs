@@ -54,8 +54,8 @@ namespace alnerex {
     }
   }
   [Serializable]
-  class TalmeNor : LambdaExpr {
-    public TalmeNor(Analyzer i, Env e, PCons args) :
+  class MacroExpr : LambdaExpr {
+    public MacroExpr(Analyzer i, Env e, PCons args) :
       base(i, e, args) {
     }
     /// <summary>

@@ -4,17 +4,17 @@ using Engine;
 namespace alnerex {
     //  this is for macro definitions, also providing the closure over env
     [Serializable]
-    class DeftalmeNor : Expression {
+    class DefmacroExpr : Expression {
 	private Symbol    m_sym;
-	private TalmeNor m_expr;
+	private MacroExpr m_expr;
 	//
-	public DeftalmeNor(Analyzer i, Env e, PCons args) {
+	public DefmacroExpr(Analyzer i, Env e, PCons args) {
 	    if (args != null) {
 		Symbol s = args.hd as Symbol;
 		m_sym    = s;
 		if (s == null) Module1.aid("Illegal arguments to defmacro: ", args);
 		PCons   a = args.tl;
-		if (a != null) m_expr = new TalmeNor(i, e, a);
+		if (a != null) m_expr = new MacroExpr(i, e, a);
 	    } else {
 		Module1.aid("No arguments to defmacro");
 	    }
