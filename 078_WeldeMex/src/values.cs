@@ -65,7 +65,7 @@ namespace WeldeMex
       // run.
       emit_mupad = ((global::Mpl.Run.Function)emitExpression1).Call_1<global::System.Object,global::System.Object>(global::DorroNia.MuPad.singleton); 
       mupad_eval = mupad_eval_fn; 
-      default_matrix = global::McdRun.values.__n824e9f58c5d7bc64a620ac4c; 
+      default_matrix = global::McdRun.values.empty_matrix; 
       // The zero literal is the fill value for every cell added when a matrix grows.
       sym_zero_ = new SolteBex.Literal((new DorroNia.ITok(0))); 
       sym = to_symbolic13; 
@@ -153,7 +153,7 @@ namespace WeldeMex
       if ((int)dims[0] == 1 && (int)dims[1] == 1) return vsize(cell.Field2, vsize1(cell.Field1));
       global::System.Object[] size = (global::System.Object[])vsize1(cell.Field1);
       if ((int)size[0] == 1 && (int)size[1] == 1) return vsize(cell.Field2, new global::System.Object[] {dims[0], dims[1]});
-      if (global::MplPrelude.values.__nf16474a9900a44186e87098f(dims[0], size[0]) != null && global::MplPrelude.values.__nf16474a9900a44186e87098f(dims[1], size[1]) != null)
+      if (global::MplPrelude.values.IsEqual(dims[0], size[0]) != null && global::MplPrelude.values.IsEqual(dims[1], size[1]) != null)
         return vsize(cell.Field2, new global::System.Object[] {dims[0], dims[1]});
       return Mpl.Run.AppException.Raise("unequal vector dimensions");
     }
@@ -541,9 +541,9 @@ namespace WeldeMex
     }
     
     public static global::System.Object sym_is_vector(global::System.Object v){
-      // This yields the integer literal 1 when the matrix passes the prelude test against a column
-      // count of 1, and 0 for matrices that fail it and for non-matrices.
-      return (((Mpl.Run.Tag)v).m_tag == 3) ? new SolteBex.Literal(new DorroNia.ITok((MplPrelude.values.__nf16474a9900a44186e87098f(global::McdRun.values.cols(global::McdRun.values.as_matrix(((global::SolteBex.SMat)v).Field1)), 1) == null) ? (global::System.Object)(0) : (global::System.Object)(1))) : (((Mpl.Run.Tag)v).m_tag == 14) ? sym_is_vector(SolteBex.values.parseString(((global::SolteBex.SRaw)v).Field1)) : new SolteBex.Literal(new DorroNia.ITok(0));
+      // This yields the integer literal 1 when the matrix's column count equals 1, and 0 for other
+      // matrices and for non-matrices.
+      return (((Mpl.Run.Tag)v).m_tag == 3) ? new SolteBex.Literal(new DorroNia.ITok((MplPrelude.values.IsEqual(global::McdRun.values.cols(global::McdRun.values.as_matrix(((global::SolteBex.SMat)v).Field1)), 1) == null) ? (global::System.Object)(0) : (global::System.Object)(1))) : (((Mpl.Run.Tag)v).m_tag == 14) ? sym_is_vector(SolteBex.values.parseString(((global::SolteBex.SRaw)v).Field1)) : new SolteBex.Literal(new DorroNia.ITok(0));
     }
     
     public static global::System.Object sym_upd_matrow(global::System.Object v, global::System.Object w, global::System.Object x){
@@ -700,7 +700,7 @@ namespace WeldeMex
         {
           case 3:
             // An integer literal is true exactly when it is nonzero.
-            return MplPrelude.values.not(MplPrelude.values.__nf16474a9900a44186e87098f(((global::DorroNia.ITok)tok).Field1, 0));
+            return MplPrelude.values.not(MplPrelude.values.IsEqual(((global::DorroNia.ITok)tok).Field1, 0));
           case 4:
             return to_bool(((global::DorroNia.BigITok)tok).Field1);
           case 5:
