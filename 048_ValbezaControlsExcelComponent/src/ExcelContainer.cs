@@ -12,7 +12,6 @@ using Valbeza.Controls.ExcelComponent.ViewModel;
 using Valbeza.PersistentData;
 using Valbeza.Serialization;
 using Valbeza.Wpf;
-using void_type = System.Type;
 using AttachedBehavior = Valbeza.Controls.Core.AttachedBehavior;
 
 namespace Valbeza.Controls.ExcelComponent
@@ -23,7 +22,7 @@ namespace Valbeza.Controls.ExcelComponent
     /// </summary>
     public class ExcelContainer : OleContainerItem<ExcelContainerViewModel, ExcelContainerModel, IPublicExcelContainerModel, excelContainerType>, IExcelContainer, IPersistentDataProvider
     {
-        private static readonly void_type _typeOfThis;
+        private static readonly Type _typeOfThis;
 
         // Construct this class : Register with WPF as being able to handle this style.
         static ExcelContainer()

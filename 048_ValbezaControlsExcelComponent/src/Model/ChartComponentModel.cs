@@ -5,7 +5,6 @@ using Valbeza.Calculation.Core;
 using Valbeza.Controls.Core;
 using Valbeza.Controls.ExcelComponent.View;
 using Valbeza.Controls.Mathboard;
-using Rl = System.String;
 
 namespace Valbeza.Controls.ExcelComponent.Model
 {
@@ -28,7 +27,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
             };
             foreach (var v in defaultLimitRlStrings)
             {
-                Rl defaultLimitRl = ChartMinMaxCalculatable.ConstructDefaultLimitRl(v.limitType, v.rhsRl);
+                string defaultLimitRl = ChartMinMaxCalculatable.ConstructDefaultLimitRl(v.limitType, v.rhsRl);
                 var calc = new SimpleChartCalculatable(false) { Rl = defaultLimitRl, IsConnectedToTheEngine = true };
                 _defaultLimits.Add(v.limitType, calc);
             }

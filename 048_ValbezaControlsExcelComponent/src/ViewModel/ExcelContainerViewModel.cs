@@ -1,7 +1,5 @@
 using System;
 using System.Windows;
-using LegendSym = Valbeza.Controls.Core.AttachedBehavior.MessageCategory;
-using LegendType = Valbeza.Controls.Core.NodeMessageAdornerType;
 using Ole = Valbeza.Controls.Core.Ole;
 using Valbeza.Controls.Core.Ole;
 using Valbeza.Controls.ExcelComponent.Model;
@@ -150,7 +148,7 @@ namespace Valbeza.Controls.ExcelComponent.ViewModel
             if(this.Model.CheckServerAvailable(true, Ole.OleContainerMessageKeysDict.ResizeMessageKeys))
                 if(!this.Model.IsExcelCalculationManualModel().GetValueOrDefault()
                     && this.Model.HasAttachedInputsOrOutputs(true))
-                    this.Model.SetMessage(LegendSym.WarningNotification, LegendType.Information, "server_was_started_warning");    
+                    this.Model.SetMessage(Valbeza.Controls.Core.AttachedBehavior.MessageCategory.WarningNotification, Valbeza.Controls.Core.NodeMessageAdornerType.Information, "server_was_started_warning");    
         }
 
         #endregion

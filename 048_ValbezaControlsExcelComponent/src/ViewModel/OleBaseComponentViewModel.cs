@@ -19,7 +19,6 @@ using Valbeza.Controls.ExcelComponent.Model;
 using Valbeza.Undo;
 using Valbeza.Calculation;
 using Valbeza.Wpf;
-using Surface = Valbeza.Controls.Whiteboard.WhiteboardViewModel;
 
 namespace Valbeza.Controls.ExcelComponent.ViewModel
 {
@@ -1567,7 +1566,7 @@ namespace Valbeza.Controls.ExcelComponent.ViewModel
                   var numberOfRows = (int)((((_alignmentGrid as IRestrictedAreaAlignmentGrid).GetNextIntersectionIgnoringRestrictedAreas(new Point(0, oldBottom), Direction.Down)).Y - OleContainerItemTop) / Grid.GridCellSize.Height);
                   var pushItemsToPush = WhiteboardItems.Except(InputItems);
                   CommandBuffer.ExecuteAndAttach(
-                     new Surface.PushItemsDownCommand(this, numberOfRows, pushItemsToPush));
+                     new WhiteboardViewModel.PushItemsDownCommand(this, numberOfRows, pushItemsToPush));
 
                   originalSize.Height = OleContainerItemTop + OleContainerItemHeight + OutputSectionActualHeight;
                }

@@ -2,13 +2,10 @@ using System;
 
 using System.Windows;
 
-using Inf = System.Double;
-
 using FormattedText = System.Windows.Media.FormattedText;
 using Color = System.Drawing.Color;
 
 using System.Windows.Media;
-using MaxHeightDependencyPropDefaultValue=System.Windows.FrameworkPropertyMetadata;
 
 using Visibility=System.Windows.Visibility;
 
