@@ -29,7 +29,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
       private const string ZMinIdentifier = "Zmin";
       private const string ZMaxIdentifier = "Zmax";
 
-      // ReSharper disable once InconsistentNaming - Case 233391 - don't know why ReSharper creates new code duplication issue about
+      // ReSharper disable once InconsistentNaming - don't know why ReSharper creates new code duplication issue about
       internal static readonly Dictionary<ChartWrapperType, Pair<string, bool>> TypeToIdentifier =
          new Dictionary<ChartWrapperType, Pair<string, bool>>
          {
@@ -318,7 +318,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
 
       public void Commit()
       {
-         // Case 117195 initialize changes for rule id's 
+         // initialize changes for rule id's 
          //   Can no longer used IsTextEquationTooLong logic because
          //   need one that covers both max and min
          //   Would lead to difference in behavior of importing old files so not checking
@@ -422,7 +422,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
          IChartComponentCalculatableWrapper wrapper = GetWrapper(iLimitAxis, iLimitSide);
          string rlWithDebug = string.Format(":0x{0:x8}", _limitHandles[iLimitAxis, iLimitSide]);
          string rl = null;
-         if (wrapper != null) //Case 122858
+         if (wrapper != null)
          {
             rl = wrapper.RlIdWithLabel;
             if (!wrapper.ChartWrapperType.IsUnknownType())
@@ -492,7 +492,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
 
       public void Commit()
       {
-         // Case 117195 initialize changes for rule id's 
+         // initialize changes for rule id's 
          //   Can no longer used IsTextEquationTooLong logic because
          //   need one that covers both max and min
          //   Would lead to difference in behavior of importing old files so not checking

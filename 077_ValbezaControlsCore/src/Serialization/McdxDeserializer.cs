@@ -104,7 +104,6 @@ namespace Valbeza.Controls.Core.Serialization
 
       /// <summary>
       ///  Because of defect actual before Mathcad 12 serialization format (picture without defined subclass.)
-      ///  See TFS#307189
       /// </summary>
       void RepairPictureElements(XmlDocument xmlContentDocument)
       {

@@ -33,7 +33,7 @@ namespace Valbeza.Controls.Core.Serialization
             //Results and errorMaps found in this result.xml don't belong to
             //a matchcad document(we don't know the document we only get the result.xml in the package).
             //All those results will be transformed into activityBlock when reading the xml corresponding (see Mathcad document
-            //transform and bug 181052). 
+            //transform). 
         }
 
         private static void UpdateNameSpace(XDocument document)

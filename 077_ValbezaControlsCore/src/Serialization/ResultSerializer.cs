@@ -312,7 +312,7 @@ namespace Valbeza.Controls.Core.Serialization
     //XmlWriter adds duplicated/unnecesary namespaces - it might be that our own version of 
     //WriteStartElement might stop the cruft being written to the result file but for the moment 
     //just delete any offending namespaces
-    //I have to do this because as per bug 401460 we need to have the same namespaces written (as in
+    //I have to do this because we need to have the same namespaces written (as in
     //actual text prefixes) as we open and save so the XmlWriter won't do this for us - and we need proper comparison when we check in
     private static void RemoveNsFromChildren(XElement element)
     {

@@ -290,7 +290,6 @@ namespace Spirit.AutomationServiceEngNote
                     bool isPdfFile = string.Equals(fileExtension, ".pdf", StringComparison.OrdinalIgnoreCase);
                     bool hasBeenSavedInPtc = false;
 
-                    //For bug 887939, to generate pdf files correctly.
                     //To generate pdf files correctly, maxUpdateLayoutTimePassed must be big enough so that Prime never reaches the maximum and it will not render the regions appropriately
                     tempMaxUpdateLayoutTimeMsec = currentEngineeringDocument.MaxUpdateLayoutTimeMsec;
                     // 10 * 60 * 1000 = 600000 ms, which is ten minutes.
