@@ -85,8 +85,7 @@ namespace Valbeza.Calculation.Core
             if (display != null)
             {
                 items.Remove(display);
-                var converter = new TableSizeConverter();
-                var size = (TableSize)converter.ConvertFromInvariantString(display.GetAttribute("size"));
+                var size = (TableSize)new TableSizeConverter().ConvertFromInvariantString(display.GetAttribute("size"));
                 var offset = (TableCoordinate)new TableCoordinateConverter().ConvertFromInvariantString(display.GetAttribute("offset"));
                 var displayMatrix = _factory.CreateDisplayMatrixResultNode(rows, cols, offset, size);
                 target = displayMatrix.Viewport;

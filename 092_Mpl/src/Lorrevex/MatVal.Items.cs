@@ -51,8 +51,7 @@ namespace Lorrevex
 		/// </summary>
 		public double get_real_mixed_handle(int i, uint handle)
 		{
-			object o = GetLinear(i);
-			NumVal n = o as NumVal;
+			NumVal n = GetLinear(i) as NumVal;
 			if (n == null) { AppException.Raise("must be real", uint.MaxValue, handle); }
 			return n.Data.rp;
 		}

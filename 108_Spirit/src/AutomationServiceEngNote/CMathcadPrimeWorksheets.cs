@@ -70,8 +70,7 @@ namespace Spirit.AutomationServiceEngNote
                 // A null document list counts as no open worksheets.
                 if (MathcadPrimeComServerManager.Instance.PrimeWindow.OpenDocumentsList != null)
                 {
-                    int count = MathcadPrimeComServerManager.Instance.PrimeWindow.OpenDocumentsList.Count;
-                    return count;
+                    return MathcadPrimeComServerManager.Instance.PrimeWindow.OpenDocumentsList.Count;
                 }
             }
             catch

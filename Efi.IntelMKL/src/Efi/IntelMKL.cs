@@ -29,8 +29,7 @@ namespace Efi
 
         static MatVal Result(Vector<Complex> v)
         {
-            Complex[] c = v.ToArray();
-            return Args.Vector(c);
+            return Args.Vector(v.ToArray());
         }
 
         /// <summary>
@@ -97,8 +96,7 @@ namespace Efi
         {
             if (b != null) return Args.NotImplemented();
             var evd = Square(a, 1).Evd();
-            Matrix<double> v = evd.EigenVectors.NormalizeColumns(2d);
-            return Result(v);
+            return Result(evd.EigenVectors.NormalizeColumns(2d));
         }
 
         public static object genvals(object a, object b) => Args.NotImplemented();

@@ -136,8 +136,7 @@ namespace Mpl.Run
         public Cons walk(MplEnv env, out MplEnv e)
         {
             e = new LocalEnv(env);
-            Cons decls = walk_declaration_lhs(e);
-            return walk_definitions(e, decls);
+            return walk_definitions(e, walk_declaration_lhs(e));
         }
         private static Cons walk_definitions(MplEnv e, Cons decls)
         {
