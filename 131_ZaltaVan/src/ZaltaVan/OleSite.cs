@@ -5,7 +5,7 @@ using System.Windows.Threading;
 namespace ZaltaVan
 {
     /// <summary>
-    /// The members of the OLE site that the managed half in p1.Managed does not hold: creation state,
+    /// The members of the OLE site that OleSite.LifetimeAndEvents.cs does not hold: creation state,
     /// the native event callback, and the calls of Valbeza.OLE.IOleSiteManager.
     /// </summary>
     public unsafe partial class OleSite
