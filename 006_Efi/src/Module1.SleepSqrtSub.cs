@@ -510,7 +510,7 @@ internal partial class Module1
 	/// <summary>
 	/// On failure bp reports msg against argument position param, and null is returned.
 	/// </summary>
-	internal static string anc(object v, uint param, string msg, ref Efi.Error.l test)
+	internal static string anc(object v, uint param, string msg, ref Efi.Error.StringArgError test)
 	{
 		string ret = null;
 		if (!anb(v, ref ret))

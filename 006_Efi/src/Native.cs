@@ -19,9 +19,9 @@ namespace CrtImplementationDetails
 
 namespace Efi.Error
 {
-    /// <summary>Error slot handed by reference to the argument checks; they leave it as it is.</summary>
+    /// <summary>Error slot handed by reference to the string argument check; it leaves it as it is.</summary>
     [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-    internal struct l
+    internal struct StringArgError
     {
         private long _value;
     }

@@ -2149,7 +2149,7 @@ namespace Efi
             // The variable is reset again just before parsing, so a failed parse leaves it null
             // unless the parser assigns it.
             NumVal number = null;
-            Error.l error = default(Error.l);
+            Error.StringArgError error = default(Error.StringArgError);
             // Leading and trailing whitespace is trimmed before parsing, so " 3 " is accepted. A
             // non-string argument is reported through the error slot as "must be string" for
             // argument 1.
@@ -2173,7 +2173,7 @@ namespace Efi
         public static object str2vec(object value)
         {
             object result;
-            Error.l error = default(Error.l);
+            Error.StringArgError error = default(Error.StringArgError);
             string text = Module1.anc(value, 1u, "must be string", ref error);
             // The length counts UTF-16 code units, so a character outside the Basic Multilingual
             // Plane contributes two elements.
