@@ -1034,7 +1034,7 @@ internal partial class Module
 		int result;
 		// Initialization is needed when the process part or the domain part has not run yet and
 		// native startup is still uninitialized.
-		if ((km() && !el) || (ko() && !er && 0 == (int)__scrt_current_native_startup_state))
+		if ((CheckManagedStartup() && !ManagedStartupDone) || (CheckNativeStartup() && !NativeStartupDone && 0 == (int)__scrt_current_native_startup_state))
 		{
 			result = 1;
 		}
@@ -1048,7 +1048,7 @@ internal partial class Module
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsInitialized()
 	{
-		return ej;
+		return LoadComplete;
 	}
 
 	internal static void ResetDomainInitialized()
@@ -1089,15 +1089,15 @@ internal partial class Module
 	[SecuritySafeCritical]
 	internal unsafe static void InitializeDefaultDomain(LanguageSupport* a)
 	{
-		SetHandleString((bl*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		kr();
+		SetHandleString((StringRoot*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		RunDefaultAppDomainInit();
 	}
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
 	internal unsafe static void RegisterUnloadEvents(LanguageSupport* a)
 	{
-		SetHandleString((bl*)a, "The C++ module failed to load during registration for the unload events.\n");
+		SetHandleString((StringRoot*)a, "The C++ module failed to load during registration for the unload events.\n");
 		RegisterModuleUninitializer(OnDomainUnload);
 	}
 
@@ -1111,16 +1111,16 @@ internal partial class Module
 	internal unsafe static int ExitCallback(void* cookie)
 	{
 		_exit_callback();
-		el = false;
+		ManagedStartupDone = false;
 		// The C runtime exit runs only if this module started it; the startup state is then reset
 		// so a later load can start again.
-		if (eo)
+		if (CrtInitialized)
 		{
 			_cexit();
 			__scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-			eo = false;
+			CrtInitialized = false;
 		}
-		er = false;
+		NativeStartupDone = false;
 		return 0;
 	}
 
@@ -1135,11 +1135,11 @@ internal partial class Module
 		{
 			// The decrement is taken before the exit callback, so the process-wide teardown runs
 			// only for the last domain still holding a count.
-			bool flag = Interlocked.Decrement(ref em) == 0;
+			bool flag = Interlocked.Decrement(ref ModuleInitCount) == 0;
 			RunAppExitCallback();
 			if (flag)
 			{
-				li();
+				ReleaseStartupLockIfHeld();
 			}
 		}
 	}
@@ -1151,11 +1151,11 @@ internal partial class Module
 	{
 		try
 		{
-			bool flag = Interlocked.Decrement(ref em) == 0;
+			bool flag = Interlocked.Decrement(ref ModuleInitCount) == 0;
 			RunAppExitCallback();
 			if (flag)
 			{
-				li();
+				ReleaseStartupLockIfHeld();
 			}
 		}
 		catch (System.Exception nestedException)
@@ -1171,14 +1171,14 @@ internal partial class Module
 	[SecurityCritical]
 	internal unsafe static LanguageSupport* CreateLanguageSupport(LanguageSupport* a)
 	{
-		AllocateHandle((bl*)a);
+		AllocateHandle((StringRoot*)a);
 		return a;
 	}
 
 	[SecurityCritical]
 	internal unsafe static void DestroyLanguageSupport(LanguageSupport* a)
 	{
-		FreeHandle((bl*)a);
+		FreeHandle((StringRoot*)a);
 	}
 
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
@@ -1192,7 +1192,7 @@ internal partial class Module
 		{
 			// The handle string is updated before each stage so a failure reports which stage was
 			// running.
-			SetHandleString((bl*)a, "The C++ module failed to load.\n");
+			SetHandleString((StringRoot*)a, "The C++ module failed to load.\n");
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
@@ -1202,10 +1202,10 @@ internal partial class Module
 				// The increment sits in a finally block of a constrained region so it cannot be
 				// cut off by an asynchronous exception; flag records that it happened so failure
 				// cleanup undoes exactly that count.
-				Interlocked.Increment(ref em);
+				Interlocked.Increment(ref ModuleInitCount);
 				flag = true;
 			}
-			lf(a);
+			InitializeModuleParts(a);
 		}
 		catch (System.Exception innerException)
 		{
@@ -1215,7 +1215,7 @@ internal partial class Module
 			}
 			// The stage message saved in the handle becomes the load exception message, with the
 			// original exception as inner exception.
-			ThrowModuleLoadException(GetHandleString((bl*)a), innerException);
+			ThrowModuleLoadException(GetHandleString((StringRoot*)a), innerException);
 		}
 		catch
 		{
@@ -1223,12 +1223,12 @@ internal partial class Module
 			{
 				CleanupAfterLoadFailure(a, null);
 			}
-			ThrowModuleLoadException(GetHandleString((bl*)a), null);
+			ThrowModuleLoadException(GetHandleString((StringRoot*)a), null);
 		}
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static string GetHandleString(bl* a)
+	internal unsafe static string GetHandleString(StringRoot* a)
 	{
 		// The first 8 bytes of the block hold a GCHandle as a 64-bit integer; AllocateHandle must
 		// have run first or the cast reads garbage.
@@ -1237,7 +1237,7 @@ internal partial class Module
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal unsafe static bl* SetHandleString(bl* a, string t)
+	internal unsafe static StringRoot* SetHandleString(StringRoot* a, string t)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(long*)a);
 		handle.Target = t;
@@ -1246,7 +1246,7 @@ internal partial class Module
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal unsafe static void FreeHandle(bl* a)
+	internal unsafe static void FreeHandle(StringRoot* a)
 	{
 		((GCHandle)new IntPtr(*(long*)a)).Free();
 		*(long*)a = 0L;
@@ -1254,7 +1254,7 @@ internal partial class Module
 
 	[DebuggerStepThrough]
 	[SecuritySafeCritical]
-	internal unsafe static bl* AllocateHandle(bl* a)
+	internal unsafe static StringRoot* AllocateHandle(StringRoot* a)
 	{
 		IntPtr handle = (IntPtr)GCHandle.Alloc(null);
 		*(long*)a = handle.ToInt64();
@@ -1281,7 +1281,7 @@ internal partial class Module
 		// The old handle pointer is cleared before the new object is stored, so GetLockHandle
 		// never sees a stale handle.
 		lockHandle = null;
-		lu(value);
+		StoreValue(value);
 	}
 
 	[DebuggerStepThrough]
@@ -1290,7 +1290,7 @@ internal partial class Module
 	internal static bool HasLock()
 	{
 		int result;
-		if (lv() == null)
+		if (LookupStoredValue() == null)
 		{
 			result = 0;
 		}
@@ -1324,7 +1324,7 @@ internal partial class Module
 		lockCount--;
 		if (lockCount == 0)
 		{
-			lw();
+			ClearStoredValue();
 		}
 	}
 
@@ -1355,10 +1355,10 @@ internal partial class Module
 			// 256 bytes hold 32 pointer-sized entries, matching the list size stored below; the
 			// pointer is stored encoded and must be decoded before use.
 			IntPtr intPtr = Marshal.AllocHGlobal(256);
-			fe = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
-			fi = fe;
+			__onexitbegin_m = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+			__onexitend_m = __onexitbegin_m;
 			// Begin and end start equal, so the exit list is empty with room for 32 entries.
-			ff = 32uL;
+			__exit_list_size_m = 32uL;
 			result = 1;
 		}
 		return result;
