@@ -320,9 +320,10 @@ internal unsafe partial class Module1
     internal static bool IsNativeStartupPending()
     {
         bool result = false;
-        // Startup is still pending if the first check holds and cc is not set, or if the second
-        // check holds, ci is not set, and native startup is still uninitialized.
-        if ((fc() && !cc) || (fd() && !ci && __scrt_current_native_startup_state == __scrt_native_startup_state.__scrt_native_startup_uninitialized))
+        // Startup is still pending if the first check holds and ManagedStartupDone is not set, or
+        // if the second check holds, NativeStartupDone is not set, and native startup is still
+        // uninitialized.
+        if ((CheckManagedStartup() && !ManagedStartupDone) || (CheckNativeStartup() && !NativeStartupDone && __scrt_current_native_startup_state == __scrt_native_startup_state.__scrt_native_startup_uninitialized))
         {
             result = true;
         }
@@ -331,7 +332,7 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsNativeReady()
     {
-        return bz;
+        return LoadComplete;
     }
     internal static void ResetInitState()
     {
@@ -362,14 +363,14 @@ internal unsafe partial class Module1
         CurrentProgress = default(CrtImplementationDetails.Progress);
     }
     /// <summary>
-    /// The error message is set before the step, so if fg throws, the load error reports this
-    /// stage.
+    /// The error message is set before the step, so if RunDefaultAppDomainInit throws, the load
+    /// error reports this stage.
     /// </summary>
     [SecuritySafeCriticalAttribute]
     internal static void InitializeDefaultAppDomain(CrtImplementationDetails.LanguageSupport* context)
     {
         SetErrorMessage((RuntimeHandle*)context, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        fg();
+        RunDefaultAppDomainInit();
     }
     [DebuggerStepThroughAttribute]
     [SecurityCriticalAttribute]
@@ -387,16 +388,16 @@ internal unsafe partial class Module1
     internal static int OnExitCallback(void* cookie)
     {
         _exit_callback();
-        cc = false;
-        if (cf)
+        ManagedStartupDone = false;
+        if (CrtInitialized)
         {
             _cexit();
             // Native startup goes back to uninitialized, so IsNativeStartupPending can report true
             // again.
             __scrt_current_native_startup_state = __scrt_native_startup_state.__scrt_native_startup_uninitialized;
-            cf = false;
+            CrtInitialized = false;
         }
-        ci = false;
+        NativeStartupDone = false;
         return 0;
     }
     [SecurityCriticalAttribute]
@@ -409,13 +410,13 @@ internal unsafe partial class Module1
         if (InitState != 0 && Interlocked.Exchange(ref ShutdownFlag, 1) == 0)
         {
             // The decrement pairs with the increment in LoadModule. Only the caller that brings
-            // the count to zero runs fx.
-            bool isLastLogicalAppDomain = Interlocked.Decrement(ref cd) == 0;
+            // the count to zero runs ReleaseStartupLockIfHeld.
+            bool isLastLogicalAppDomain = Interlocked.Decrement(ref ModuleInitCount) == 0;
             // The app exit callbacks run for every domain, before the final process-wide teardown.
             RunAppExitCallback();
             if (isLastLogicalAppDomain)
             {
-                fx();
+                ReleaseStartupLockIfHeld();
             }
         }
     }
@@ -426,11 +427,11 @@ internal unsafe partial class Module1
     {
         try
         {
-            bool isLastLogicalAppDomain = Interlocked.Decrement(ref cd) == 0;
+            bool isLastLogicalAppDomain = Interlocked.Decrement(ref ModuleInitCount) == 0;
             RunAppExitCallback();
             if (isLastLogicalAppDomain)
             {
-                fx();
+                ReleaseStartupLockIfHeld();
             }
         }
         catch (Exception nestedException)
@@ -475,15 +476,16 @@ internal unsafe partial class Module1
             }
             finally
             {
-                Interlocked.Increment(ref cd);
+                Interlocked.Increment(ref ModuleInitCount);
                 registered = true;
             }
             // Later stages may replace the error message before they run.
-            fu(context);
+            InitializeModuleParts(context);
         }
         catch (Exception innerException)
         {
-            // Cleanup is skipped when the increment never happened, which keeps cd balanced.
+            // Cleanup is skipped when the increment never happened, which keeps ModuleInitCount
+            // balanced.
             if (registered)
             {
                 CleanupOnFailure(context, innerException);
@@ -560,16 +562,16 @@ internal unsafe partial class Module1
     [SecurityCriticalAttribute]
     internal static void SetManagedHandle(object value)
     {
-        // The stored pointer is cleared before gj stores the new object.
+        // The stored pointer is cleared before StoreValue stores the new object.
         ManagedHandle = null;
-        gj(value);
+        StoreValue(value);
     }
     [DebuggerStepThroughAttribute]
     [SecurityCriticalAttribute]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HasManagedObject()
     {
-        if (gk() == null)
+        if (LookupStoredValue() == null)
         {
             return false;
         }
@@ -597,23 +599,24 @@ internal unsafe partial class Module1
         LockDepth = LockDepth - 1;
         if (LockDepth == 0)
         {
-            gl();
+            ClearStoredValue();
         }
     }
     /// <summary>
-    /// Both Enter and Exit lock on the object returned by gk, so they must see the same object.
+    /// Both Enter and Exit lock on the object returned by LookupStoredValue, so they must see the
+    /// same object.
     /// </summary>
     [SecurityCriticalAttribute]
     [DebuggerStepThroughAttribute]
     internal static void EnterMonitor()
     {
-        Monitor.Enter(gk());
+        Monitor.Enter(LookupStoredValue());
     }
     [SecurityCriticalAttribute]
     [DebuggerStepThroughAttribute]
     internal static void ExitMonitor()
     {
-        Monitor.Exit(gk());
+        Monitor.Exit(LookupStoredValue());
     }
     [DebuggerStepThroughAttribute]
     [SecurityCriticalAttribute]
@@ -666,12 +669,13 @@ internal unsafe partial class Module1
         int mode = 0;
         if (IncrementAndCheckLock() == bSuccess)
         {
-            // 256 bytes hold 32 eight-byte function pointers, which matches cv.
+            // 256 bytes hold 32 eight-byte function pointers, which matches __exit_list_size_m.
             nint ptr = Marshal.AllocHGlobal(256);
-            // The list start is stored encoded, and cy starts equal to cu, meaning no entries yet.
-            cu = (delegate*<void>*)EncodePointer(ptr.ToPointer());
-            cy = cu;
-            cv = 32ul;
+            // The list start is stored encoded, and __onexitend_m starts equal to __onexitbegin_m,
+            // meaning no entries yet.
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(ptr.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size_m = 32ul;
             mode = 1;
         }
         return mode;
