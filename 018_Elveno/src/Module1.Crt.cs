@@ -8,41 +8,42 @@ internal unsafe partial class Module1
     internal static uint __native_vcclrit_reason = uint.MaxValue;
     internal static __enative_startup_state __native_startup_state;
 
-    // Start-up flags: native part initialised (fu, fx), default domain initialised (fw), the native
-    // start-up ran in this module (gb), count of domains using the module (fy).
-    internal static bool fu, fw, fx, gb;
-    internal static int fy;
+    // Start-up flags: managed and native start-up done (ManagedStartupDone, NativeStartupDone),
+    // default domain initialised (LoadComplete), the native start-up ran in this module
+    // (CrtInitialized), count of domains using the module (ModuleInitCount).
+    internal static bool ManagedStartupDone, LoadComplete, NativeStartupDone, CrtInitialized;
+    internal static int ModuleInitCount;
 
     /// <summary>Whether this is the default domain (the native start-up belongs there).</summary>
-    internal static bool bbr()
+    internal static bool CheckManagedStartup()
     {
         return System.AppDomain.CurrentDomain.IsDefaultAppDomain();
     }
 
-    internal static bool bbs()
+    internal static bool CheckNativeStartup()
     {
         return System.AppDomain.CurrentDomain.IsDefaultAppDomain();
     }
 
     /// <summary>Initialises the default domain: nothing native to run here.</summary>
-    internal static void bbv()
+    internal static void RunDefaultAppDomainInit()
     {
-        fw = true;
+        LoadComplete = true;
     }
 
     /// <summary>Uninitialises the native part after the last domain left.</summary>
-    internal static void bcm()
+    internal static void ReleaseStartupLockIfHeld()
     {
-        fu = false;
+        ManagedStartupDone = false;
     }
 
     /// <summary>Keeps the message reported if the start-up step that follows fails.</summary>
-    internal static void bcu(ac* languageSupport, string message)
+    internal static void SetStringRoot(StringRoot* root, string message)
     {
     }
 
     /// <summary>Releases the GCHandle held at the given slot.</summary>
-    internal static void bdi(void* handle)
+    internal static void FreeGCHandle(void* handle)
     {
         if (handle != null)
         {

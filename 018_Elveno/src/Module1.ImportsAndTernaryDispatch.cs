@@ -14,15 +14,15 @@ internal partial class Module1
 	[FixedAddressValueType]
 	internal static CrtImplementationDetails.Progress.State ProgressState1;
 	[FixedAddressValueType]
-	internal static bool ProgressFlag;
+	internal static bool isDefaultDomain;
 	[FixedAddressValueType]
 	internal static CrtImplementationDetails.Progress.State ProgressState2;
 	[FixedAddressValueType]
 	internal static CrtImplementationDetails.Progress.State ProgressState3;
 	[FixedAddressValueType]
-	internal static int ProgressCount1;
+	internal static int uninitialized;
 	[FixedAddressValueType]
-	internal static int ProgressCount2;
+	internal static int initialized;
 	[FixedAddressValueType]
 	internal static CrtImplementationDetails.Progress.State ProgressState4;
 	/// <summary>

@@ -978,12 +978,12 @@ internal partial class Module1 {
     }
     
     /// <summary>
-    /// Reads the first 8 bytes at handle as a pointer and passes that pointer to bdi. The handle
-    /// must therefore point to at least a 64-bit value.
+    /// Reads the first 8 bytes at handle as a pointer and passes that pointer to FreeGCHandle. The
+    /// handle must therefore point to at least a 64-bit value.
     /// </summary>
-    internal static unsafe void bbi(global::aa* handle)
+    internal static unsafe void FreeGcRoot(global::GcRoot* handle)
     {
-        bdi((void*)*(long*)handle);
+        FreeGCHandle((void*)*(long*)handle);
     }
 
     /// <summary>
@@ -1077,7 +1077,7 @@ internal partial class Module1 {
     }
 
     [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static bool bbj()
+    internal static bool CheckDllMainReason()
     {
         // True when __native_dllmain_reason is still uint.MaxValue, when __native_vcclrit_reason
         // has been set away from uint.MaxValue, or when the dllmain reason is anything other than
@@ -1087,7 +1087,7 @@ internal partial class Module1 {
             || (__native_dllmain_reason != 1u && __native_dllmain_reason != 0u);
     }
 
-    internal static unsafe void bbk( global::System.Exception innerException
+    internal static unsafe void ThrowNestedModuleLoadException( global::System.Exception innerException
                                   , global::System.Exception nestedException
                                   )
     {
@@ -1096,26 +1096,27 @@ internal partial class Module1 {
         throw new global::CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
-    internal static unsafe void bbl(string errorMessage)
+    internal static unsafe void ThrowModuleLoadException(string errorMessage)
     {
         throw new global::CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
-    internal static unsafe void bbl( string errorMessage
+    internal static unsafe void ThrowModuleLoadException( string errorMessage
                                    , global::System.Exception innerException
                                    )
     {
         throw new global::CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
-    internal static unsafe void bbm(global::System.EventHandler handler)
+    internal static unsafe void RegisterModuleUninitializer(global::System.EventHandler handler)
     {
-        // bcn is registered through this method, so this is how the unload event reaches it.
+        // DomainUnload is registered through this method, so this is how the unload event reaches
+        // it.
         global::CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     [global::System.Security.SecuritySafeCritical]
-    internal static unsafe int bbq(void* cookie)
+    internal static unsafe int KeepAliveCallback(void* cookie)
     {
         // Nothing here depends on cookie, and the method always returns 0.
         global::System.GC.KeepAlive(int.MaxValue);
@@ -1124,120 +1125,123 @@ internal partial class Module1 {
 
     [global::System.Security.SecuritySafeCritical]
     [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static bool bbt()
+    internal static bool IsInitializationNeeded()
     {
-        // True if bbr holds and fu is clear. Otherwise it is true only if bbs holds, fx is clear
-        // and the native startup state is still 0.
-        return (bbr() && !fu) || (bbs() && !fx && ((int)__native_startup_state) == 0);
+        // True if CheckManagedStartup holds and ManagedStartupDone is clear. Otherwise it is true
+        // only if CheckNativeStartup holds, NativeStartupDone is clear and the native startup state
+        // is still 0.
+        return (CheckManagedStartup() && !ManagedStartupDone) || (CheckNativeStartup() && !NativeStartupDone && ((int)__native_startup_state) == 0);
     }
 
     [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool bbu()
+    internal static unsafe bool IsLoadComplete()
     {
-        return fw;
+        return LoadComplete;
     }
 
-    internal static unsafe void bbw()
+    internal static unsafe void ResetInitialized()
     {
-        // These reset methods each set one piece of module state back to 0 or false. bcn requires
-        // fs to be nonzero, so once fs is reset here, bcn does nothing.
-        ProgressCount2 = 0;
+        // These reset methods each set one piece of module state back to 0 or false. DomainUnload
+        // requires initialized to be nonzero, so once initialized is reset here, DomainUnload does
+        // nothing.
+        initialized = 0;
     }
 
-    internal static unsafe void bbx()
+    internal static unsafe void ResetUninitialized()
     {
-        // Resetting fq to 0 lets the single-run guard in bcn pass again.
-        ProgressCount1 = 0;
+        // Resetting uninitialized to 0 lets the single-run guard in DomainUnload pass again.
+        uninitialized = 0;
     }
 
-    internal static unsafe void bby()
+    internal static unsafe void ResetIsDefaultDomain()
     {
-        ProgressFlag = false;
+        isDefaultDomain = false;
     }
 
-    internal static unsafe void bbz()
+    internal static unsafe void ResetProgressState1()
     {
         ProgressState1 = (global::CrtImplementationDetails.Progress.State)0;
     }
 
-    internal static unsafe void bca()
+    internal static unsafe void ResetProgressState3()
     {
         ProgressState3 = (global::CrtImplementationDetails.Progress.State)0;
     }
 
-    internal static unsafe void bcb()
+    internal static unsafe void ResetProgressState4()
     {
         ProgressState4 = (global::CrtImplementationDetails.Progress.State)0;
     }
 
-    internal static unsafe void bcc()
+    internal static unsafe void ResetProgressState2()
     {
         ProgressState2 = (global::CrtImplementationDetails.Progress.State)0;
     }
 
     [global::System.Security.SecurityCritical]
-    internal static unsafe void bce(global::CrtImplementationDetails.LanguageSupport* languageSupport)
+    internal static unsafe void InitializeDefaultAppDomain(global::CrtImplementationDetails.LanguageSupport* languageSupport)
     {
-        // The failure message is registered before bbv runs, so an error raised during that step
-        // is reported with this text.
-        bcu((global::ac*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        bbv();
+        // The failure message is registered before RunDefaultAppDomainInit runs, so an error raised
+        // during that step is reported with this text.
+        SetStringRoot((global::StringRoot*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        RunDefaultAppDomainInit();
     }
 
     [global::System.Diagnostics.DebuggerStepThrough]
     [global::System.Security.SecurityCritical]
-    internal static unsafe void bci(global::CrtImplementationDetails.LanguageSupport* languageSupport)
+    internal static unsafe void RegisterUnloadEvents(global::CrtImplementationDetails.LanguageSupport* languageSupport)
     {
-        // The failure message is registered before bcn is added as an unload handler, so a failure
-        // while registering is reported with this text.
-        bcu((global::ac*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
-        bbm(new global::System.EventHandler(bcn));
+        // The failure message is registered before DomainUnload is added as an unload handler, so a
+        // failure while registering is reported with this text.
+        SetStringRoot((global::StringRoot*)languageSupport, "The C++ module failed to load during registration for the unload events.\n");
+        RegisterModuleUninitializer(new global::System.EventHandler(DomainUnload));
     }
 
     [global::System.Security.SecurityCritical]
-    internal static void bck()
+    internal static void CallAppExitCallback()
     {
         _app_exit_callback();
     }
 
     /// <summary>
-    /// Runs _exit_callback first. _cexit runs only when gb is set, and gb is then cleared so a
-    /// repeat call skips it. The startup state is reset to 0 in the same step.
+    /// Runs _exit_callback first. _cexit runs only when CrtInitialized is set, and CrtInitialized
+    /// is then cleared so a repeat call skips it. The startup state is reset to 0 in the same step.
     /// </summary>
     [global::System.Security.SecurityCritical]
-    internal static unsafe int bcl(void* cookie)
+    internal static unsafe int NativeExitCallback(void* cookie)
     {
         _exit_callback();
-        fu = false;
-        if (gb)
+        ManagedStartupDone = false;
+        if (CrtInitialized)
         {
             _cexit();
             __native_startup_state = (__enative_startup_state)0;
-            gb = false;
+            CrtInitialized = false;
         }
 
-        // fx is cleared last, after the exit work has been done.
-        fx = false;
+        // NativeStartupDone is cleared last, after the exit work has been done.
+        NativeStartupDone = false;
         return 0;
     }
 
     [global::System.Runtime.ConstrainedExecution.PrePrepareMethod]
     [global::System.Runtime.ConstrainedExecution.ReliabilityContract(global::System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, global::System.Runtime.ConstrainedExecution.Cer.Success)]
     [global::System.Security.SecurityCritical]
-    internal static void bcn( object source
+    internal static void DomainUnload( object source
                            , global::System.EventArgs arguments
                            )
     {
-        // Runs at most once. fs must be nonzero, and the exchange lets only the first caller that
-        // finds fq at 0 continue; later calls do nothing.
-        if (ProgressCount2 != 0 && global::System.Threading.Interlocked.Exchange(ref ProgressCount1, 1) == 0)
+        // Runs at most once. initialized must be nonzero, and the exchange lets only the first
+        // caller that finds uninitialized at 0 continue; later calls do nothing.
+        if (initialized != 0 && global::System.Threading.Interlocked.Exchange(ref uninitialized, 1) == 0)
         {
-            // Only the caller that brings fy down to 0 runs bcm, and it does so after bck.
-            bool d = global::System.Threading.Interlocked.Decrement(ref fy) == 0;
-            bck();
+            // Only the caller that brings ModuleInitCount down to 0 runs ReleaseStartupLockIfHeld,
+            // and it does so after CallAppExitCallback.
+            bool d = global::System.Threading.Interlocked.Decrement(ref ModuleInitCount) == 0;
+            CallAppExitCallback();
             if (d)
             {
-                bcm();
+                ReleaseStartupLockIfHeld();
             }
         }
     }

@@ -13,14 +13,16 @@ internal struct _EXCEPTION_POINTERS
     private long _value;
 }
 
+/// <summary>A GCHandle kept in native memory (FreeGcRoot frees it).</summary>
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct aa
+internal struct GcRoot
 {
     private long _value;
 }
 
+/// <summary>The GCHandle slot that holds the message reported if the module's start-up fails.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct ac
+internal struct StringRoot
 {
     private long _value;
 }
