@@ -448,7 +448,7 @@ internal partial class Module1
     /// argument number param when it fails, and otherwise return the extracted value. The ref test
     /// parameter is not read.
     /// </summary>
-    internal static string RequireString(object v, uint param, string msg, ref bg test)
+    internal static string RequireString(object v, uint param, string msg, ref StringArgError test)
     {
         string ret = null;
         if (!TryGetString(v, ref ret))
@@ -458,7 +458,7 @@ internal partial class Module1
         return ret;
     }
 
-    internal static MatVal RequireMatrix(object v, uint param, string msg, ref bh test)
+    internal static MatVal RequireMatrix(object v, uint param, string msg, ref MatrixArgError test)
     {
         MatVal ret = null;
         if (!iy(v, ref ret))
@@ -468,7 +468,7 @@ internal partial class Module1
         return ret;
     }
 
-    internal static MatVal RequireCheckedMatrix(object v, uint param, string msg, ref bh test)
+    internal static MatVal RequireCheckedMatrix(object v, uint param, string msg, ref MatrixArgError test)
     {
         MatVal ret = null;
         if (!iz(v, ref ret))
@@ -478,7 +478,7 @@ internal partial class Module1
         return ret;
     }
 
-    internal static MatVal RequireValidMatrix(object v, uint param, string msg, ref bh test)
+    internal static MatVal RequireValidMatrix(object v, uint param, string msg, ref MatrixArgError test)
     {
         MatVal ret = null;
         if (!ja(v, ref ret))
@@ -488,7 +488,7 @@ internal partial class Module1
         return ret;
     }
 
-    internal static MatVal RequireUniformScalar(object v, uint param, string msg, ref bh test)
+    internal static MatVal RequireUniformScalar(object v, uint param, string msg, ref MatrixArgError test)
     {
         MatVal ret = null;
         if (!TryGetUniformScalar(v, ref ret))
@@ -498,7 +498,7 @@ internal partial class Module1
         return ret;
     }
 
-    internal static MatVal RequireRealMatrix(object v, uint param, string msg, ref bh test)
+    internal static MatVal RequireRealMatrix(object v, uint param, string msg, ref MatrixArgError test)
     {
         MatVal ret = null;
         if (!TryGetRealMatrix(v, ref ret))
@@ -508,7 +508,7 @@ internal partial class Module1
         return ret;
     }
 
-    internal static MatVal RequireIntegerMatrix(object v, uint param, string msg, ref bh test)
+    internal static MatVal RequireIntegerMatrix(object v, uint param, string msg, ref MatrixArgError test)
     {
         MatVal ret = null;
         if (!TryGetIntegerMatrix(v, ref ret))
@@ -527,7 +527,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool TryGetNumVal(object v, ref ba test, ref NumVal ret)
+    internal static bool TryGetNumVal(object v, ref NumberArgError test, ref NumVal ret)
     {
         if (!(v is NumVal numVal))
         {
@@ -557,7 +557,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool TryGetMatVal(object v, ref bh test, ref MatVal ret)
+    internal static bool TryGetMatVal(object v, ref MatrixArgError test, ref MatVal ret)
     {
         if (!(v is MatVal matVal))
         {
@@ -787,17 +787,17 @@ internal partial class Module1
     internal static bool NeedsInitialization()
     {
         byte b;
-        if (nn() && !go)
+        if (CheckManagedStartup() && !ManagedStartupDone)
             b = 1;
         else
-            b = (no() && !gu && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized) ? (byte)1 : (byte)0;
+            b = (CheckNativeStartup() && !NativeStartupDone && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized) ? (byte)1 : (byte)0;
         return (byte)b != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool GetModuleFlag()
     {
-        return gm;
+        return LoadComplete;
     }
 
     internal static void ResetAppDomainInitialized()
@@ -838,15 +838,15 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal unsafe static void InitializeDefaultAppDomain(LanguageSupport* a)
     {
-        SetMessage((ce*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        nr();
+        SetMessage((StringRoot*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        RunDefaultAppDomainInit();
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
     internal unsafe static void InitializeUninitializer(LanguageSupport* a)
     {
-        SetMessage((ce*)a, "The C++ module failed to load during registration for the unload events.\n");
+        SetMessage((StringRoot*)a, "The C++ module failed to load during registration for the unload events.\n");
         RegisterModuleUninitializer(DomainUnload);
     }
 
@@ -860,16 +860,16 @@ internal partial class Module1
     internal unsafe static int DefaultDomainExitCallback(void* cookie)
     {
         _exit_callback();
-        go = false;
-        if (gr)
+        ManagedStartupDone = false;
+        if (CrtInitialized)
         {
             _cexit();
-            // The native runtime is only torn down when gr shows this module started it. The state
-            // is then reset so a later load can start it again.
+            // The native runtime is only torn down when CrtInitialized shows this module started
+            // it. The state is then reset so a later load can start it again.
             __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-            gr = false;
+            CrtInitialized = false;
         }
-        gu = false;
+        NativeStartupDone = false;
         return 0;
     }
 
@@ -879,17 +879,17 @@ internal partial class Module1
     internal static void DomainUnload(object sender, EventArgs args)
     {
         // The Exchange lets only the first unload notification run the shutdown, even if several
-        // arrive. The last holder of the gp count also runs oi.
+        // arrive. The last holder of ModuleInitCount also runs ReleaseStartupLockIfHeld.
         if (isAppDomainInitialized != 0 && Interlocked.Exchange(ref isUninitializing, 1) == 0)
         {
-            // The count is read before the exit callback runs, so the decision to call oi does not
-            // depend on what the callback changes.
-            int num = Interlocked.Decrement(ref gp);
+            // The count is read before the exit callback runs, so the decision to call
+            // ReleaseStartupLockIfHeld does not depend on what the callback changes.
+            int num = Interlocked.Decrement(ref ModuleInitCount);
             bool flag = num == 0;
             CallAppExitCallback();
             if (flag)
             {
-                oi();
+                ReleaseStartupLockIfHeld();
             }
         }
     }
@@ -899,16 +899,17 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static void Cleanup(LanguageSupport* a, Exception innerException)
     {
-        // Undoes the gp increment made by Initialize after a failed load. A failure during this
-        // cleanup is rethrown wrapped together with the original load failure, so neither is lost.
+        // Undoes the ModuleInitCount increment made by Initialize after a failed load. A failure
+        // during this cleanup is rethrown wrapped together with the original load failure, so
+        // neither is lost.
         try
         {
-            int num = Interlocked.Decrement(ref gp);
+            int num = Interlocked.Decrement(ref ModuleInitCount);
             bool flag = ((num == 0) ? 1 : 0) != 0;
             CallAppExitCallback();
             if (flag)
             {
-                oi();
+                ReleaseStartupLockIfHeld();
             }
             return;
         }
@@ -926,14 +927,14 @@ internal partial class Module1
     [SecurityCritical]
     internal unsafe static LanguageSupport* ConstructLanguageSupport(LanguageSupport* a)
     {
-        ConstructMessageHolder((ce*)a);
+        ConstructMessageHolder((StringRoot*)a);
         return a;
     }
 
     [SecurityCritical]
     internal unsafe static void DestroyLanguageSupport(LanguageSupport* a)
     {
-        DestroyMessageHolder((ce*)a);
+        DestroyMessageHolder((StringRoot*)a);
     }
 
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
@@ -950,17 +951,17 @@ internal partial class Module1
         {
             // The message is set before each step so that a failure reports the stage that was
             // running.
-            SetMessage((ce*)a, "The C++ module failed to load.\n");
+            SetMessage((StringRoot*)a, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
             }
             finally
             {
-                Interlocked.Increment(ref gp);
+                Interlocked.Increment(ref ModuleInitCount);
                 flag = true;
             }
-            of(a);
+            InitializeModuleParts(a);
         }
         catch (Exception innerException)
         {
@@ -970,7 +971,7 @@ internal partial class Module1
             }
             // The load failure is turned into a ModuleLoadException carrying the stage message
             // last set.
-            ThrowModuleLoadException(GetMessage((ce*)a), innerException);
+            ThrowModuleLoadException(GetMessage((StringRoot*)a), innerException);
         }
         catch
         {
@@ -978,12 +979,12 @@ internal partial class Module1
             {
                 Cleanup(a, null);
             }
-            ThrowModuleLoadException(GetMessage((ce*)a), null);
+            ThrowModuleLoadException(GetMessage((StringRoot*)a), null);
         }
     }
 
     [SecuritySafeCritical]
-    internal unsafe static string GetMessage(ce* a)
+    internal unsafe static string GetMessage(StringRoot* a)
     {
         // The holder's first word stores a GCHandle that owns the message string. It is created by
         // ConstructMessageHolder and must be freed with DestroyMessageHolder.
@@ -994,7 +995,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal unsafe static ce* SetMessage(ce* a, string t)
+    internal unsafe static StringRoot* SetMessage(StringRoot* a, string t)
     {
         IntPtr intPtr = new IntPtr(*(void**)a);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -1004,7 +1005,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal unsafe static void DestroyMessageHolder(ce* a)
+    internal unsafe static void DestroyMessageHolder(StringRoot* a)
     {
         IntPtr intPtr = new IntPtr(*(void**)a);
         GCHandle gCHandle = (GCHandle)intPtr;
@@ -1015,7 +1016,7 @@ internal partial class Module1
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal unsafe static ce* ConstructMessageHolder(ce* a)
+    internal unsafe static StringRoot* ConstructMessageHolder(StringRoot* a)
     {
         // The handle starts with a null target, so GetMessage returns null until SetMessage runs.
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
@@ -1040,7 +1041,7 @@ internal partial class Module1
     internal unsafe static void SetLockObject(object value)
     {
         lockHandle = null;
-        ow(value);
+        StoreValue(value);
     }
 
     [SecurityCritical]
@@ -1049,7 +1050,7 @@ internal partial class Module1
     internal static bool IsLockCreated()
     {
         byte b;
-        if (ox() == null)
+        if (LookupStoredValue() == null)
         {
             b = 0;
         }
@@ -1080,11 +1081,11 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static void ReleaseLockRef()
     {
-        // The lock object is released by oy only when the last reference goes.
+        // The lock object is released by ClearStoredValue only when the last reference goes.
         lockRefCount--;
         if (lockRefCount == 0)
         {
-            oy();
+            ClearStoredValue();
         }
     }
 
@@ -1092,14 +1093,14 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static void EnterLock()
     {
-        Monitor.Enter(ox());
+        Monitor.Enter(LookupStoredValue());
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
     internal static void ExitLock()
     {
-        Monitor.Exit(ox());
+        Monitor.Exit(LookupStoredValue());
     }
 
     [DebuggerStepThrough]
@@ -1160,9 +1161,9 @@ internal partial class Module1
             // 32. The begin pointer is stored encoded and must be decoded before use. The end
             // pointer starts equal to it, meaning the list is empty.
             IntPtr intPtr = Marshal.AllocHGlobal(256);
-            hg = (delegate*<void>*)EncodePointer(((nint)intPtr).ToPointer());
-            hk = hg;
-            hh = 32uL;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(((nint)intPtr).ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size_m = 32uL;
             result = 1;
         }
         // Returns 0 when the lock could not be created, and 1 once the list is set up.

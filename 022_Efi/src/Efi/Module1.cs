@@ -7,10 +7,11 @@ using Mpl.Run;
 
 namespace Efi.Error
 {
-    // Error details that the checks hand back; the callers only pass them on.
-    internal struct ba { }
-    internal struct bg { }
-    internal struct bh { }
+    // Error details that the checks hand back, one type per kind of argument checked (a number, a
+    // string, a matrix); the callers only pass them on.
+    internal struct NumberArgError { }
+    internal struct StringArgError { }
+    internal struct MatrixArgError { }
 }
 
 namespace Efi
@@ -81,7 +82,7 @@ namespace Efi
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static bool kf(object v, ref Error.ba err, ref NumVal ret)
+        internal static bool kf(object v, ref Error.NumberArgError err, ref NumVal ret)
         {
             if (!(v is NumVal n))
                 return false;
@@ -96,7 +97,7 @@ namespace Efi
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static bool ki(object v, ref Error.bh err, ref MatVal ret)
+        internal static bool ki(object v, ref Error.MatrixArgError err, ref MatVal ret)
         {
             if (!iq(v))
                 return false;
@@ -105,7 +106,7 @@ namespace Efi
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static bool kj(object v, ref Error.bh err, ref MatVal ret)
+        internal static bool kj(object v, ref Error.MatrixArgError err, ref MatVal ret)
         {
             if (!(v is MatVal m))
                 return false;
@@ -170,49 +171,49 @@ namespace Efi
             return true;
         }
 
-        internal static string jq(object v, uint param, string msg, ref Error.bg err)
+        internal static string jq(object v, uint param, string msg, ref Error.StringArgError err)
         {
             string ret = null;
             if (!ix(v, ref ret)) je(msg, param);
             return ret;
         }
 
-        internal static MatVal jr(object v, uint param, string msg, ref Error.bh err)
+        internal static MatVal jr(object v, uint param, string msg, ref Error.MatrixArgError err)
         {
             MatVal ret = null;
             if (!iy(v, ref ret)) je(msg, param);
             return ret;
         }
 
-        internal static MatVal js(object v, uint param, string msg, ref Error.bh err)
+        internal static MatVal js(object v, uint param, string msg, ref Error.MatrixArgError err)
         {
             MatVal ret = null;
             if (!iz(v, ref ret)) je(msg, param);
             return ret;
         }
 
-        internal static MatVal jt(object v, uint param, string msg, ref Error.bh err)
+        internal static MatVal jt(object v, uint param, string msg, ref Error.MatrixArgError err)
         {
             MatVal ret = null;
             if (!ja(v, ref ret)) je(msg, param);
             return ret;
         }
 
-        internal static MatVal ju(object v, uint param, string msg, ref Error.bh err)
+        internal static MatVal ju(object v, uint param, string msg, ref Error.MatrixArgError err)
         {
             MatVal ret = null;
             if (!jb(v, ref ret)) je(msg, param);
             return ret;
         }
 
-        internal static MatVal jv(object v, uint param, string msg, ref Error.bh err)
+        internal static MatVal jv(object v, uint param, string msg, ref Error.MatrixArgError err)
         {
             MatVal ret = null;
             if (!jc(v, ref ret)) je(msg, param);
             return ret;
         }
 
-        internal static MatVal jw(object v, uint param, string msg, ref Error.bh err)
+        internal static MatVal jw(object v, uint param, string msg, ref Error.MatrixArgError err)
         {
             MatVal ret = null;
             if (!jd(v, ref ret)) je(msg, param);

@@ -64,7 +64,7 @@ namespace Efi
         public static NumVal as_scalar(object v, uint param, string msg)
         {
             NumVal ret = null;
-            Error.ba err = default;
+            Error.NumberArgError err = default;
             if (!kf(v, ref err, ref ret)) { je(msg, param); }
             return ret;
         }
@@ -74,7 +74,7 @@ namespace Efi
             // The default message for the scalar check.
             string msg = "must be scalar";
             NumVal ret = null;
-            Error.ba err = default;
+            Error.NumberArgError err = default;
             if (!kf(v, ref err, ref ret)) { je(msg, param); }
             return ret;
         }
@@ -83,7 +83,7 @@ namespace Efi
         {
             string msg = "must be scalar";
             NumVal ret = null;
-            Error.ba err = default;
+            Error.NumberArgError err = default;
             // uint.MaxValue stands in when no parameter index is given, and the other no-index
             // overloads use it the same way.
             if (!kf(v, ref err, ref ret)) { je(msg, uint.MaxValue); }
@@ -304,21 +304,21 @@ namespace Efi
         public static string as_string(object v, uint param, string msg)
         {
             // jq reports the error itself and returns the string. Its err value is discarded here.
-            Error.bg err = default;
+            Error.StringArgError err = default;
             return jq(v, param, msg, ref err);
         }
 
         public static string as_string(object v, uint param)
         {
             string msg = "must be string";
-            Error.bg err = default;
+            Error.StringArgError err = default;
             return jq(v, param, msg, ref err);
         }
 
         public static string as_string(object v)
         {
             string msg = "must be string";
-            Error.bg err = default;
+            Error.StringArgError err = default;
             return jq(v, uint.MaxValue, msg, ref err);
         }
 
@@ -343,7 +343,7 @@ namespace Efi
         public static MatVal as_vector(object v, uint param, string msg)
         {
             MatVal ret = null;
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             if (!ki(v, ref err, ref ret)) { je(msg, param); }
             return ret;
         }
@@ -352,7 +352,7 @@ namespace Efi
         {
             string msg = "must be vector";
             MatVal ret = null;
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             if (!ki(v, ref err, ref ret)) { je(msg, param); }
             return ret;
         }
@@ -361,7 +361,7 @@ namespace Efi
         {
             string msg = "must be vector";
             MatVal ret = null;
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             if (!ki(v, ref err, ref ret)) { je(msg, uint.MaxValue); }
             return ret;
         }
@@ -415,19 +415,19 @@ namespace Efi
         /// </summary>
         public static MatVal as_svector(object v, uint param, string msg)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return jr(v, param, msg, ref err);
         }
 
         public static MatVal as_svector(object v, uint param)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return jr(v, param, "must be scalar vector", ref err);
         }
 
         public static MatVal as_svector(object v)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return jr(v, uint.MaxValue, "must be scalar vector", ref err);
         }
 
@@ -469,19 +469,19 @@ namespace Efi
 
         public static MatVal as_rvector(object v, uint param, string msg)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return js(v, param, msg, ref err);
         }
 
         public static MatVal as_rvector(object v, uint param)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return js(v, param, "must be real vector", ref err);
         }
 
         public static MatVal as_rvector(object v)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return js(v, uint.MaxValue, "must be real vector", ref err);
         }
 
@@ -523,19 +523,19 @@ namespace Efi
 
         public static MatVal as_ivector(object v, uint param, string msg)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return jt(v, param, msg, ref err);
         }
 
         public static MatVal as_ivector(object v, uint param)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return jt(v, param, "must be integer vector", ref err);
         }
 
         public static MatVal as_ivector(object v)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return jt(v, uint.MaxValue, "must be integer vector", ref err);
         }
 
@@ -594,7 +594,7 @@ namespace Efi
         public static MatVal as_matrix(object v, uint param, string msg)
         {
             MatVal ret = null;
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             if (!kj(v, ref err, ref ret)) { je(msg, param); }
             return ret;
         }
@@ -603,7 +603,7 @@ namespace Efi
         {
             string msg = "must be matrix";
             MatVal ret = null;
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             if (!kj(v, ref err, ref ret)) { je(msg, param); }
             return ret;
         }
@@ -612,7 +612,7 @@ namespace Efi
         {
             string msg = "must be matrix";
             MatVal ret = null;
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             if (!kj(v, ref err, ref ret)) { je(msg, uint.MaxValue); }
             return ret;
         }
@@ -661,19 +661,19 @@ namespace Efi
 
         public static MatVal as_smatrix(object v, uint param, string msg)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return ju(v, param, msg, ref err);
         }
 
         public static MatVal as_smatrix(object v, uint param)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return ju(v, param, "must be scalar matrix", ref err);
         }
 
         public static MatVal as_smatrix(object v)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return ju(v, uint.MaxValue, "must be scalar matrix", ref err);
         }
 
@@ -715,19 +715,19 @@ namespace Efi
 
         public static MatVal as_rmatrix(object v, uint param, string msg)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return jv(v, param, msg, ref err);
         }
 
         public static MatVal as_rmatrix(object v, uint param)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return jv(v, param, "must be real matrix", ref err);
         }
 
         public static MatVal as_rmatrix(object v)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return jv(v, uint.MaxValue, "must be real matrix", ref err);
         }
         // MARK: imatrix
@@ -768,19 +768,19 @@ namespace Efi
 
         public static MatVal as_imatrix(object v, uint param, string msg)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return jw(v, param, msg, ref err);
         }
 
         public static MatVal as_imatrix(object v, uint param)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return jw(v, param, "must be integer matrix", ref err);
         }
 
         public static MatVal as_imatrix(object v)
         {
-            Error.bh err = default;
+            Error.MatrixArgError err = default;
             return jw(v, uint.MaxValue, "must be integer matrix", ref err);
         }
 
