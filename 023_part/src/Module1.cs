@@ -15,10 +15,10 @@ internal partial class Module1
     internal static int UnloadHandled;
 
     [FixedAddressValueType]
-    internal static g.Progress LoadProgress;
+    internal static CrtImplementationDetails.Progress LoadProgress;
 
     [FixedAddressValueType]
-    internal static g.Progress SavedProgress;
+    internal static CrtImplementationDetails.Progress SavedProgress;
 
     [FixedAddressValueType]
     internal static int ExitArmed;
@@ -27,10 +27,10 @@ internal partial class Module1
     internal static bool Started;
 
     [FixedAddressValueType]
-    internal static g.Progress CurrentProgress;
+    internal static CrtImplementationDetails.Progress CurrentProgress;
 
     [FixedAddressValueType]
-    internal static g.Progress ExitProgress;
+    internal static CrtImplementationDetails.Progress ExitProgress;
 
     [FixedAddressValueType]
     internal static unsafe delegate*<void>* __onexitend_app_domain;
@@ -1104,22 +1104,22 @@ internal partial class Module1
 
     internal static void ThrowNestedLoadFailure(Exception innerException, Exception nestedException)
     {
-        throw new g.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
     internal static void ThrowModuleLoadError(string errorMessage)
     {
-        throw new g.ModuleLoadException(errorMessage);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
     internal static void ThrowModuleLoadErrorWithInner(string errorMessage, Exception innerException)
     {
-        throw new g.ModuleLoadException(errorMessage, innerException);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
     internal static void RegisterUninitializer(EventHandler handler)
     {
-        g.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -1149,10 +1149,10 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsManagedStartupPending()
     {
-        // Start-up is pending when the first check holds and hg is unset, or when the second check
-        // holds, hm is unset and native start-up has not begun; && binds tighter than ||, so the
-        // state test applies only to the second branch.
-        if (mh() && !hg || mi() && !hm && __scrt_current_native_startup_state == default(__scrt_native_startup_state))
+        // Start-up is pending when the first check holds and ManagedStartupDone is unset, or when
+        // the second check holds, NativeStartupDone is unset and native start-up has not begun; &&
+        // binds tighter than ||, so the state test applies only to the second branch.
+        if (CheckManagedStartup() && !ManagedStartupDone || CheckNativeStartup() && !NativeStartupDone && __scrt_current_native_startup_state == default(__scrt_native_startup_state))
         {
             return true;
         }
@@ -1163,7 +1163,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsNativeReady()
     {
-        return he;
+        return LoadComplete;
     }
 
     internal static void ResetExitArmed()
@@ -1202,19 +1202,19 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe void ThrowDefaultAppDomainFailure(g.LanguageSupport* a)
+    internal static unsafe void ThrowDefaultAppDomainFailure(CrtImplementationDetails.LanguageSupport* a)
     {
         // The message is stored before the call so a failure inside it is reported with this text.
-        SetStoredMessage((bx*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        ml();
+        SetStoredMessage((StringRoot*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        RunDefaultAppDomainInit();
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void RegisterUnloadEvents(g.LanguageSupport* a)
+    internal static unsafe void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* a)
     {
         // Stored before registering so a registration failure carries this text.
-        SetStoredMessage((bx*)a, "The C++ module failed to load during registration for the unload events.\n");
+        SetStoredMessage((StringRoot*)a, "The C++ module failed to load during registration for the unload events.\n");
         RegisterUninitializer(new EventHandler(OnUnloadEvent));
     }
 
@@ -1228,20 +1228,20 @@ internal partial class Module1
     internal static unsafe int RunExitCallbackCleanup(void* cookie)
     {
         _exit_callback();
-        // The flags are cleared after the exit callback, so a later start-up sees the module as
-        // not started; native exit runs only when hj was set, and hj is cleared so it cannot run
-        // twice.
-        hg = false;
-        if (hj)
+        // The flags are cleared after the exit callback, so a later start-up sees the module as not
+        // started; native exit runs only when CrtInitialized was set, and CrtInitialized is cleared
+        // so it cannot run twice.
+        ManagedStartupDone = false;
+        if (CrtInitialized)
         {
             // _cexit runs native termination without ending the process; the start-up state is
             // reset afterwards so native start-up can run again.
             _cexit();
             __scrt_current_native_startup_state = default(__scrt_native_startup_state);
-            hj = false;
+            CrtInitialized = false;
         }
 
-        hm = false;
+        NativeStartupDone = false;
         return 0;
     }
 
@@ -1258,11 +1258,11 @@ internal partial class Module1
             // The decrement is taken before the exit callback runs, so whether this was the last
             // reference is fixed even if the callback changes state; the final cleanup call
             // follows only when the count reaches zero.
-            bool lastReference = Interlocked.Decrement(ref hh) == 0;
+            bool lastReference = Interlocked.Decrement(ref ModuleInitCount) == 0;
             RunAppExitCallback();
             if (lastReference)
             {
-                nc();
+                ReleaseStartupLockIfHeld();
             }
         }
     }
@@ -1270,17 +1270,17 @@ internal partial class Module1
     [SecurityCritical]
     [DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static unsafe void ReleaseOnFailure(g.LanguageSupport* a, Exception innerException)
+    internal static unsafe void ReleaseOnFailure(CrtImplementationDetails.LanguageSupport* a, Exception innerException)
     {
         try
         {
             // Mirrors the unload path: decrement first, run the exit callback, then the final
             // cleanup only for the last reference.
-            bool lastReference = Interlocked.Decrement(ref hh) == 0;
+            bool lastReference = Interlocked.Decrement(ref ModuleInitCount) == 0;
             RunAppExitCallback();
             if (lastReference)
             {
-                nc();
+                ReleaseStartupLockIfHeld();
             }
         }
         catch (Exception nestedException)
@@ -1296,28 +1296,28 @@ internal partial class Module1
     }
 
     [SecurityCritical]
-    internal static unsafe g.LanguageSupport* InitHandleStorage(g.LanguageSupport* a)
+    internal static unsafe CrtImplementationDetails.LanguageSupport* InitHandleStorage(CrtImplementationDetails.LanguageSupport* a)
     {
-        AllocHandle((bx*)a);
+        AllocHandle((StringRoot*)a);
         return a;
     }
 
     [SecurityCritical]
-    internal static unsafe void FreeHandleStorage(g.LanguageSupport* a)
+    internal static unsafe void FreeHandleStorage(CrtImplementationDetails.LanguageSupport* a)
     {
-        FreeHandle((bx*)a);
+        FreeHandle((StringRoot*)a);
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static unsafe void InitializeModule(g.LanguageSupport* a)
+    internal static unsafe void InitializeModule(CrtImplementationDetails.LanguageSupport* a)
     {
         bool registered = false;
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            SetStoredMessage((bx*)a, "The C++ module failed to load.\n");
+            SetStoredMessage((StringRoot*)a, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
@@ -1327,13 +1327,13 @@ internal partial class Module1
                 // The increment sits in an empty try's finally block so it cannot be cut off by a
                 // thread abort between the increment and setting registered; the catch blocks rely
                 // on registered to decide whether the count must be given back.
-                Interlocked.Increment(ref hh);
+                Interlocked.Increment(ref ModuleInitCount);
                 registered = true;
             }
 
             // Any failure after the increment reaches the catch blocks with registered true, so
             // ReleaseOnFailure undoes the increment before the load error is raised.
-            mz(a);
+            InitializeModuleParts(a);
         }
         catch (Exception e)
         {
@@ -1344,7 +1344,7 @@ internal partial class Module1
 
             // The message raised is whatever was last stored in the handle, so each stage stores
             // its own text before doing work; a failure reports the most recent stage reached.
-            ThrowModuleLoadErrorWithInner(GetStoredMessage((bx*)a), e);
+            ThrowModuleLoadErrorWithInner(GetStoredMessage((StringRoot*)a), e);
         }
         catch
         {
@@ -1353,12 +1353,12 @@ internal partial class Module1
                 ReleaseOnFailure(a, null);
             }
 
-            ThrowModuleLoadErrorWithInner(GetStoredMessage((bx*)a), null);
+            ThrowModuleLoadErrorWithInner(GetStoredMessage((StringRoot*)a), null);
         }
     }
 
     [SecuritySafeCritical]
-    internal static unsafe string GetStoredMessage(bx* t)
+    internal static unsafe string GetStoredMessage(StringRoot* t)
     {
         // The first eight bytes of the block hold a GCHandle as a raw pointer; AllocHandle must
         // have run first or the cast fails.
@@ -1369,7 +1369,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe bx* SetStoredMessage(bx* a, string t)
+    internal static unsafe StringRoot* SetStoredMessage(StringRoot* a, string t)
     {
         // Changes the target of the existing handle in place, so the block's pointer stays valid
         // and no new handle is allocated.
@@ -1381,7 +1381,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void FreeHandle(bx* a)
+    internal static unsafe void FreeHandle(StringRoot* a)
     {
         IntPtr pointer = new IntPtr(*(long*)a);
         GCHandle handle = (GCHandle)pointer;
@@ -1393,7 +1393,7 @@ internal partial class Module1
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal static unsafe bx* AllocHandle(bx* a)
+    internal static unsafe StringRoot* AllocHandle(StringRoot* a)
     {
         // The handle starts with a null target; SetStoredMessage fills it in later.
         IntPtr pointer = (IntPtr)GCHandle.Alloc(null);
@@ -1421,7 +1421,7 @@ internal partial class Module1
         // The raw handle is cleared before the new value is stored, so GetStoredValue returns null
         // until StoredHandle is set again.
         StoredHandle = null;
-        no(value);
+        StoreValue(value);
     }
 
     [DebuggerStepThrough]
@@ -1429,7 +1429,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HasStoredValue()
     {
-        return np() != null;
+        return LookupStoredValue() != null;
     }
 
     [SecurityCritical]
@@ -1456,7 +1456,7 @@ internal partial class Module1
         StartupDepth = StartupDepth - 1;
         if (StartupDepth == 0)
         {
-            nq();
+            ClearStoredValue();
         }
     }
 
@@ -1488,9 +1488,9 @@ internal partial class Module1
             IntPtr buffer = Marshal.AllocHGlobal(256);
             // The list start is kept in encoded form, so reads must decode it; begin and end start
             // equal, meaning the list is empty.
-            hy = (delegate*<void>*)EncodePointer(buffer.ToPointer());
-            ic = hy;
-            hz = 32ul;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(buffer.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size_m = 32ul;
             // Returns 1 only when start-up began; otherwise 0 and no list is allocated.
             result = 1;
         }
@@ -1519,7 +1519,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static ModuleHandle GetThisModuleHandle()
     {
-        return typeof(g.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     [SecurityCritical]
@@ -1528,7 +1528,7 @@ internal partial class Module1
     {
         ModuleHandle module = GetThisModuleHandle();
         // The function pointer is taken as a metadata token in this module and resolved to
-        // callable code; the token must belong to the module that holds g.ThisModule.
+        // callable code; the token must belong to the module that holds CrtImplementationDetails.ThisModule.
         RuntimeMethodHandle method = module.ResolveMethodHandle((int)(nint)methodToken);
         IntPtr pointer = method.GetFunctionPointer();
         return (delegate*<void*>)pointer.ToPointer();
