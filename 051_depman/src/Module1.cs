@@ -1695,16 +1695,17 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool ShouldRunExitCallbacks()
     {
-        // Exit callbacks run when aks holds and mu is clear. They also run when akt holds, na is
-        // clear and native startup is still uninitialized.
-        var b = (aks() && !mu) || ((akt() && !na) && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized);
+        // Exit callbacks run when CheckManagedStartup holds and ManagedStartupDone is clear. They
+        // also run when CheckNativeStartup holds, NativeStartupDone is clear and native startup is
+        // still uninitialized.
+        var b = (CheckManagedStartup() && !ManagedStartupDone) || ((CheckNativeStartup() && !NativeStartupDone) && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized);
         return (byte)(b ? 1 : 0) != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsShutdownComplete()
     {
-        return ms;
+        return LoadComplete;
     }
 
     internal static void ResetModuleLoaded()
@@ -1745,10 +1746,10 @@ internal unsafe partial class Module1
     [SecuritySafeCritical]
     internal static unsafe void FailDefaultAppDomainInit(CrtImplementationDetails.LanguageSupport *a)
     {
-        // The message is set before akw runs, so if akw fails the error that surfaces carries this
-        // text.
-        SetLoadErrorMessage((ie *)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        akw();
+        // The message is set before RunDefaultAppDomainInit runs, so if RunDefaultAppDomainInit
+        // fails the error that surfaces carries this text.
+        SetLoadErrorMessage((StringRoot *)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        RunDefaultAppDomainInit();
     }
 
     [DebuggerStepThrough]
@@ -1757,7 +1758,7 @@ internal unsafe partial class Module1
     {
         // The message is set before the handler is registered, so a failure during registration
         // reports this text.
-        SetLoadErrorMessage((ie *)a, "The C++ module failed to load during registration for the unload events.\n");
+        SetLoadErrorMessage((StringRoot *)a, "The C++ module failed to load during registration for the unload events.\n");
         AddUnloadHandler(OnAppDomainUnload);
     }
 
@@ -1768,23 +1769,23 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// The per-module exit callbacks run first. _cexit runs only when mx is set, and native startup
-    /// is then marked uninitialized so it is not torn down a second time.
+    /// The per-module exit callbacks run first. _cexit runs only when CrtInitialized is set, and
+    /// native startup is then marked uninitialized so it is not torn down a second time.
     /// </summary>
     [SecurityCritical]
     internal static unsafe int RunExitCallbacks(void *cookie)
     {
         _exit_callback();
-        mu = false;
-        if (mx)
+        ManagedStartupDone = false;
+        if (CrtInitialized)
         {
             _cexit();
             __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-            mx = false;
+            CrtInitialized = false;
         }
 
-        // na is cleared whether or not _cexit ran.
-        na = false;
+        // NativeStartupDone is cleared whether or not _cexit ran.
+        NativeStartupDone = false;
         return 0;
     }
 
@@ -1797,13 +1798,13 @@ internal unsafe partial class Module1
         // after a load gets past this check. Calls made while the module is not loaded do nothing.
         if (moduleLoaded != 0 && Interlocked.Exchange(ref shutdownStarted, 1) == 0)
         {
-            // The decrement comes before the app exit callback. aln runs only for the call that
-            // brings mv down to zero.
-            var num = Interlocked.Decrement(ref mv) == 0;
+            // The decrement comes before the app exit callback. ReleaseStartupLockIfHeld runs only
+            // for the call that brings ModuleInitCount down to zero.
+            var num = Interlocked.Decrement(ref ModuleInitCount) == 0;
             RunAppExitCallback();
             if (num)
             {
-                aln();
+                ReleaseStartupLockIfHeld();
             }
         }
     }
@@ -1817,11 +1818,11 @@ internal unsafe partial class Module1
         // wrapped together with the original load failure.
         try
         {
-            var num = (Interlocked.Decrement(ref mv) == 0) ? 1 : 0;
+            var num = (Interlocked.Decrement(ref ModuleInitCount) == 0) ? 1 : 0;
             RunAppExitCallback();
             if ((byte)num != 0)
             {
-                aln();
+                ReleaseStartupLockIfHeld();
             }
         }
         catch (Exception e)
@@ -1837,14 +1838,14 @@ internal unsafe partial class Module1
     [SecurityCritical]
     internal static unsafe CrtImplementationDetails.LanguageSupport *AllocateLoadHandle(CrtImplementationDetails.LanguageSupport *a)
     {
-        AllocateErrorHandle((ie *)a);
+        AllocateErrorHandle((StringRoot *)a);
         return a;
     }
 
     [SecurityCritical]
     internal static unsafe void FreeLoadHandle(CrtImplementationDetails.LanguageSupport *a)
     {
-        FreeErrorHandle((ie *)a);
+        FreeErrorHandle((StringRoot *)a);
     }
 
     [DebuggerStepThrough]
@@ -1856,12 +1857,13 @@ internal unsafe partial class Module1
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            // The generic message is set before loading starts, so a failure anywhere in alk
-            // reports at least this text. Steps that set their own message replace it.
-            SetLoadErrorMessage((ie *)a, "The C++ module failed to load.\n");
+            // The generic message is set before loading starts, so a failure anywhere in
+            // InitializeModuleParts reports at least this text. Steps that set their own message
+            // replace it.
+            SetLoadErrorMessage((StringRoot *)a, "The C++ module failed to load.\n");
             // Putting the increment in the finally block of a constrained region means it and the
             // flag update cannot be split by an asynchronous abort. Because of that, flag tells
-            // the truth about whether mv needs to be decremented again.
+            // the truth about whether ModuleInitCount needs to be decremented again.
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
@@ -1869,16 +1871,16 @@ internal unsafe partial class Module1
             }
             finally
             {
-                Interlocked.Increment(ref mv);
+                Interlocked.Increment(ref ModuleInitCount);
                 flag = true;
             }
 
-            alk(a);
+            InitializeModuleParts(a);
         }
         catch (Exception innerException)
         {
             // The decrement happens only if the increment took place. Skipping this check would
-            // push mv below its real count.
+            // push ModuleInitCount below its real count.
             if (flag)
             {
                 ReleaseLoadLock(a, innerException);
@@ -1886,7 +1888,7 @@ internal unsafe partial class Module1
 
             // Whatever message is current at the point of failure is passed on, together with the
             // caught exception.
-            ThrowModuleLoadFailureWithInner(GetLoadErrorMessage((ie *)a), innerException);
+            ThrowModuleLoadFailureWithInner(GetLoadErrorMessage((StringRoot *)a), innerException);
         }
         catch
         {
@@ -1895,12 +1897,12 @@ internal unsafe partial class Module1
                 ReleaseLoadLock(a, (Exception)null);
             }
 
-            ThrowModuleLoadFailureWithInner(GetLoadErrorMessage((ie *)a), (Exception)null);
+            ThrowModuleLoadFailureWithInner(GetLoadErrorMessage((StringRoot *)a), (Exception)null);
         }
     }
 
     [SecuritySafeCritical]
-    internal static unsafe string GetLoadErrorMessage(ie *a)
+    internal static unsafe string GetLoadErrorMessage(StringRoot *a)
     {
         var ptr = new IntPtr((*(long*)a));
         var portal = (GCHandle)ptr;
@@ -1910,7 +1912,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe ie *SetLoadErrorMessage(ie *a, string t)
+    internal static unsafe StringRoot *SetLoadErrorMessage(StringRoot *a, string t)
     {
         var ptr = new IntPtr((*(long*)a));
         var portal = (GCHandle)ptr;
@@ -1921,7 +1923,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void FreeErrorHandle(ie *a)
+    internal static unsafe void FreeErrorHandle(StringRoot *a)
     {
         var ptr = new IntPtr((*(long*)a));
         var portal = (GCHandle)ptr;
@@ -1931,7 +1933,7 @@ internal unsafe partial class Module1
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal static unsafe ie *AllocateErrorHandle(ie *a)
+    internal static unsafe StringRoot *AllocateErrorHandle(StringRoot *a)
     {
         var b = GCHandle.Alloc(null);
         *(void**)a = ((IntPtr)b).ToPointer();
@@ -1958,9 +1960,9 @@ internal unsafe partial class Module1
     [DebuggerStepThrough]
     internal static unsafe void SetManagedValue(object value)
     {
-        // The stored handle is cleared before ama receives the new value.
+        // The stored handle is cleared before StoreValue receives the new value.
         managedHandle = null;
-        ama(value);
+        StoreValue(value);
     }
 
     [SecurityCritical]
@@ -1969,7 +1971,7 @@ internal unsafe partial class Module1
     internal static bool HasManagedValue()
     {
         int result;
-        if (amb() == null)
+        if (LookupStoredValue() == null)
         {
             result = 0;
         }
@@ -2000,12 +2002,13 @@ internal unsafe partial class Module1
     [DebuggerStepThrough]
     internal static void DecrementRefCount()
     {
-        // When the count reaches zero amc is called. Calling this method more times than
-        // IncrementRefCount drives the count negative, and amc is not called in that case.
+        // When the count reaches zero ClearStoredValue is called. Calling this method more times
+        // than IncrementRefCount drives the count negative, and ClearStoredValue is not called in
+        // that case.
         refCount--;
         if (refCount == 0)
         {
-            amc();
+            ClearStoredValue();
         }
     }
 
@@ -2039,9 +2042,9 @@ internal unsafe partial class Module1
             // 32. The begin pointer is stored encoded, and end starts out equal to it, meaning the
             // list is empty.
             var intPtr = Marshal.AllocHGlobal(256);
-            nn =(delegate*<void>*) EncodePointer(intPtr.ToPointer());
-            nr = nn;
-            no = 32uL;
+            __onexitbegin_m =(delegate*<void>*) EncodePointer(intPtr.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size_m = 32uL;
             result = 1;
         }
 
