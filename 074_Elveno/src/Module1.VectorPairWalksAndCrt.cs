@@ -1225,7 +1225,7 @@ internal unsafe partial class Module1
     [SecurityCritical]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityPermission(SecurityAction.Assert, UnmanagedCode = true)]
-    internal static int bdt(_EXCEPTION_POINTERS* pExPtrs)
+    internal static int CxxExceptionFilter(_EXCEPTION_POINTERS* pExPtrs)
     {
         EHExceptionRecord* pExcRec = pExPtrs->ExceptionRecord;
         // Every other exception code passes through untouched.
@@ -1244,7 +1244,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Always throws, carrying both the primary load failure and the later nested one.
     /// </summary>
-    internal static void bdu(Exception innerException, Exception nestedException)
+    internal static void ThrowNestedModuleLoadException(Exception innerException, Exception nestedException)
     {
         throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
@@ -1252,20 +1252,21 @@ internal unsafe partial class Module1
     /// <summary>
     /// Always throws a ModuleLoadException with the given message.
     /// </summary>
-    internal static void bdv(string errorMessage)
+    internal static void ThrowModuleLoadException(string errorMessage)
     {
         throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
-    internal static void bdv(string errorMessage, Exception innerException)
+    internal static void ThrowModuleLoadException(string errorMessage, Exception innerException)
     {
         throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
     /// <summary>
-    /// Adds handler to the module uninitializer's handler list; bes uses it for bex.
+    /// Adds handler to the module uninitializer's handler list; RegisterUnloadEvents uses it for
+    /// DomainUnload.
     /// </summary>
-    internal static void bdw(EventHandler handler)
+    internal static void RegisterModuleUninitializer(EventHandler handler)
     {
         CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
@@ -1276,7 +1277,7 @@ internal unsafe partial class Module1
     /// reordering 16 raw bytes.
     /// </summary>
     [SecuritySafeCritical]
-    internal static Guid bdx(_GUID* guid)
+    internal static Guid GuidFromNative(_GUID* guid)
     {
         byte* bytes = (byte*)guid;
         Guid ret = new Guid(*(uint*)bytes, *(ushort*)(bytes + 4), *(ushort*)(bytes + 6), bytes[8], bytes[9], bytes[10], bytes[11], bytes[12], bytes[13], bytes[14], bytes[15]);
@@ -1311,19 +1312,19 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static int bea(void* cookie)
+    internal static int KeepAliveCallback(void* cookie)
     {
         GC.KeepAlive(0x7FFFFFFF);
         return 0;
     }
 
     [SecuritySafeCritical]
-    internal static bool bed()
+    internal static bool IsInitializationNeeded()
     {
         int ret;
-        // && binds tighter than ||. The test is (beb() and not em) or (bec() and not et and
-        // startup state 0).
-        if (Module1.beb() && !Module1.em || Module1.bec() && !Module1.et && Module1.__scrt_current_native_startup_state is 0)
+        // && binds tighter than ||. The test is (CheckManagedStartup() and not ManagedStartupDone)
+        // or (CheckNativeStartup() and not NativeStartupDone and startup state 0).
+        if (Module1.CheckManagedStartup() && !Module1.ManagedStartupDone || Module1.CheckNativeStartup() && !Module1.NativeStartupDone && Module1.__scrt_current_native_startup_state is 0)
         {
             ret = 1;
         }
@@ -1335,154 +1336,159 @@ internal unsafe partial class Module1
         return ret is not 0;
     }
 
-    internal static bool bee()
+    internal static bool IsLoadComplete()
     {
-        return Module1.ek;
+        return Module1.LoadComplete;
     }
 
-    internal static void beg()
+    internal static void ResetInitialized()
     {
-        Module1.eo = 0;
+        Module1.initialized = 0;
     }
 
-    internal static void beh()
+    internal static void ResetUninitialized()
     {
-        Module1.ei = 0;
+        Module1.uninitialized = 0;
     }
 
-    internal static void bei()
+    internal static void ResetIsDefaultDomain()
     {
-        Module1.er = false;
+        Module1.isDefaultDomain = false;
     }
 
-    internal static void bej()
+    internal static void ResetShutdownProgress()
     {
-        Module1.es = 0;
+        Module1.ShutdownProgress = 0;
     }
 
-    internal static void bek()
+    internal static void ResetUnloadProgress()
     {
-        Module1.ep = 0;
+        Module1.UnloadProgress = 0;
     }
 
-    internal static void bel()
+    internal static void ResetInitProgress()
     {
-        Module1.eg = 0;
+        Module1.InitProgress = 0;
     }
 
-    internal static void bem()
+    internal static void ResetExitProgress()
     {
-        Module1.ej = 0;
+        Module1.ExitProgress = 0;
     }
 
     [SecuritySafeCritical]
-    internal static void beo(CrtImplementationDetails.LanguageSupport* support)
+    internal static void InitializeDefaultAppDomain(CrtImplementationDetails.LanguageSupport* support)
     {
-        // bfd receives this stage's message before bef runs.
-        Module1.bfd((ah*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        Module1.bef();
+        // SetStringRoot receives this stage's message before RunDefaultAppDomainInit runs.
+        Module1.SetStringRoot((StringRoot*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        Module1.RunDefaultAppDomainInit();
     }
 
     [SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static void bes(CrtImplementationDetails.LanguageSupport* support)
+    internal static void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* support)
     {
-        // Same pattern as beo, then bex is registered to run on module unload.
-        Module1.bfd((ah*)support, "The C++ module failed to load during registration for the unload events.\n");
-        Module1.bdw(new EventHandler(Module1.bex));
+        // Same pattern as InitializeDefaultAppDomain, then DomainUnload is registered to run on
+        // module unload.
+        Module1.SetStringRoot((StringRoot*)support, "The C++ module failed to load during registration for the unload events.\n");
+        Module1.RegisterModuleUninitializer(new EventHandler(Module1.DomainUnload));
     }
 
     [SecurityCritical]
-    internal static void beu()
+    internal static void CallAppExitCallback()
     {
         Module1._app_exit_callback();
     }
 
     /// <summary>
-    /// _exit_callback runs first and em is cleared for every caller. _cexit and the reset of the
-    /// startup state happen only while eq is set, and eq is cleared with them, so this part runs at
-    /// most once until eq is set again.
+    /// _exit_callback runs first and ManagedStartupDone is cleared for every caller. _cexit and the
+    /// reset of the startup state happen only while CrtInitialized is set, and CrtInitialized is
+    /// cleared with them, so this part runs at most once until CrtInitialized is set again.
     /// </summary>
     [SecurityCritical]
-    internal static int bev(void* cookie)
+    internal static int NativeExitCallback(void* cookie)
     {
         Module1._exit_callback();
-        Module1.em = false;
-        if (Module1.eq)
+        Module1.ManagedStartupDone = false;
+        if (Module1.CrtInitialized)
         {
             Module1._cexit();
             Module1.__scrt_current_native_startup_state = 0;
-            Module1.eq = false;
+            Module1.CrtInitialized = false;
         }
 
-        // et is cleared whether or not the _cexit branch ran.
-        Module1.et = false;
+        // NativeStartupDone is cleared whether or not the _cexit branch ran.
+        Module1.NativeStartupDone = false;
         return 0;
     }
 
     [PrePrepareMethod]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityCritical]
-    internal static void bex(object sender, EventArgs e)
+    internal static void DomainUnload(object sender, EventArgs e)
     {
-        // Runs only while eo is nonzero, and the exchange lets only the first caller that sees ei
-        // at 0 through. A repeated unload event therefore skips the decrement and cleanup below.
-        // beg and beh zero eo and ei again.
-        if (Module1.eo != 0 && Interlocked.Exchange(ref Module1.ei, 1) == 0)
+        // Runs only while initialized is nonzero, and the exchange lets only the first caller that
+        // sees uninitialized at 0 through. A repeated unload event therefore skips the decrement
+        // and cleanup below. ResetInitialized and ResetUninitialized zero initialized and
+        // uninitialized again.
+        if (Module1.initialized != 0 && Interlocked.Exchange(ref Module1.uninitialized, 1) == 0)
         {
-            // The result of the decrement is taken before beu runs, so the bew decision rests on
-            // this call's own decrement. For example, en at 2 drops to 1 and only beu runs, while
-            // en at 1 drops to 0 and both run.
-            bool atZero = Interlocked.Decrement(ref Module1.en) == 0;
-            // beu always runs before bew, even when the count does not reach zero.
-            Module1.beu();
+            // The result of the decrement is taken before CallAppExitCallback runs, so the
+            // ReleaseStartupLockIfHeld decision rests on this call's own decrement. For example,
+            // ModuleInitCount at 2 drops to 1 and only CallAppExitCallback runs, while
+            // ModuleInitCount at 1 drops to 0 and both run.
+            bool atZero = Interlocked.Decrement(ref Module1.ModuleInitCount) == 0;
+            // CallAppExitCallback always runs before ReleaseStartupLockIfHeld, even when the count
+            // does not reach zero.
+            Module1.CallAppExitCallback();
             if (atZero)
             {
-                Module1.bew();
+                Module1.ReleaseStartupLockIfHeld();
             }
         }
     }
 
     /// <summary>
-    /// Same decrement-then-cleanup sequence as bex, but with no eo/ei guard. It runs after a load
-    /// has already failed with innerException.
+    /// Same decrement-then-cleanup sequence as DomainUnload, but with no initialized/uninitialized
+    /// guard. It runs after a load has already failed with innerException.
     /// </summary>
     [System.Diagnostics.DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityCritical]
-    internal static void bey(CrtImplementationDetails.LanguageSupport* support, Exception innerException)
+    internal static void Cleanup(CrtImplementationDetails.LanguageSupport* support, Exception innerException)
     {
         try
         {
-            // Zero after the decrement means bew also runs, after beu, exactly as in bex.
-            bool atZero = Interlocked.Decrement(ref Module1.en) == 0;
-            Module1.beu();
+            // Zero after the decrement means ReleaseStartupLockIfHeld also runs, after
+            // CallAppExitCallback, exactly as in DomainUnload.
+            bool atZero = Interlocked.Decrement(ref Module1.ModuleInitCount) == 0;
+            Module1.CallAppExitCallback();
             if (atZero)
             {
-                Module1.bew();
+                Module1.ReleaseStartupLockIfHeld();
             }
         }
         catch (Exception ex)
         {
             // A failure during cleanup is rethrown with both exceptions, so the original load
             // failure in innerException is not lost.
-            Module1.bdu(innerException, ex);
+            Module1.ThrowNestedModuleLoadException(innerException, ex);
         }
         catch
         {
-            // This catches throws that are not Exception objects; bdu then gets null for the
-            // nested exception.
-            Module1.bdu(innerException, null);
+            // This catches throws that are not Exception objects; ThrowNestedModuleLoadException
+            // then gets null for the nested exception.
+            Module1.ThrowNestedModuleLoadException(innerException, null);
         }
     }
 
     /// <summary>
-    /// Hands support to bff and returns the same pointer unchanged.
+    /// Hands support to AllocStringRoot and returns the same pointer unchanged.
     /// </summary>
     [SecurityCritical]
-    internal static CrtImplementationDetails.LanguageSupport* bez(CrtImplementationDetails.LanguageSupport* support)
+    internal static CrtImplementationDetails.LanguageSupport* CreateLanguageSupport(CrtImplementationDetails.LanguageSupport* support)
     {
-        Module1.bff((ah*)support);
+        Module1.AllocStringRoot((StringRoot*)support);
         return support;
     }
 }

@@ -10,34 +10,34 @@ using Mpl.Run;
 internal partial class Module1
 {
     [FixedAddressValueType]
-    internal static CrtImplementationDetails.Progress eg;
+    internal static CrtImplementationDetails.Progress InitProgress;
 
     [FixedAddressValueType]
-    internal static int ei;
+    internal static int uninitialized;
 
     [FixedAddressValueType]
-    internal static CrtImplementationDetails.Progress ej;
+    internal static CrtImplementationDetails.Progress ExitProgress;
 
     [FixedAddressValueType]
-    internal static int eo;
+    internal static int initialized;
 
     [FixedAddressValueType]
-    internal static CrtImplementationDetails.Progress ep;
+    internal static CrtImplementationDetails.Progress UnloadProgress;
 
     [FixedAddressValueType]
-    internal static bool er;
+    internal static bool isDefaultDomain;
 
     [FixedAddressValueType]
-    internal static CrtImplementationDetails.Progress es;
+    internal static CrtImplementationDetails.Progress ShutdownProgress;
 
     [FixedAddressValueType]
     internal unsafe static delegate*<void>* __onexitend_app_domain;
 
     [FixedAddressValueType]
-    internal unsafe static void* ff;
+    internal unsafe static void* lockHandle;
 
     [FixedAddressValueType]
-    internal static int fg;
+    internal static int lockRefCount;
 
     [FixedAddressValueType]
     internal static uint __exit_list_size_app_domain;
