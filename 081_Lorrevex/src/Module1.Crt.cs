@@ -21,49 +21,50 @@ namespace CrtImplementationDetails
 
 internal unsafe partial class Module1
 {
-    // Start-up flags: native part initialised (ig, im), default domain initialised (id), the
-    // native start-up ran in this module (ij), count of domains using the module (ih).
-    internal static bool ig;
-    internal static bool im;
-    internal static bool id;
-    internal static bool ij;
-    internal static int ih;
+    // Start-up flags: managed and native start-up done (ManagedStartupDone, NativeStartupDone),
+    // default domain initialised (LoadComplete), the native start-up ran in this module
+    // (CrtInitialized), count of domains using the module (ModuleInitCount).
+    internal static bool ManagedStartupDone;
+    internal static bool NativeStartupDone;
+    internal static bool LoadComplete;
+    internal static bool CrtInitialized;
+    internal static int ModuleInitCount;
     internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
     internal static __scrt_native_startup_state __scrt_current_native_startup_state;
 
     // The process-wide on-exit list (begin, end, capacity).
-    internal static delegate*<void>* jc;
-    internal static delegate*<void>* jg;
-    internal static ulong jd;
+    internal static delegate*<void>* __onexitbegin_m;
+    internal static delegate*<void>* __onexitend_m;
+    internal static ulong __exit_list_size_m;
 
     /// <summary>Whether this is the default domain (the native start-up belongs there).</summary>
-    internal static bool nw()
+    internal static bool CheckManagedStartup()
     {
         return AppDomain.CurrentDomain.IsDefaultAppDomain();
     }
 
-    internal static bool nx()
+    internal static bool CheckNativeStartup()
     {
         return AppDomain.CurrentDomain.IsDefaultAppDomain();
     }
 
     /// <summary>Initialises the default domain: nothing native to run here.</summary>
-    internal static void oa()
+    internal static void RunDefaultAppDomainInit()
     {
-        id = true;
+        LoadComplete = true;
     }
 
     /// <summary>Runs the module's initialisers and registers the unload events.</summary>
-    internal static void op(CrtImplementationDetails.LanguageSupport* support)
+    internal static void InitializeModuleParts(CrtImplementationDetails.LanguageSupport* support)
     {
         RegisterUnloadEvents(support);
         initialized = 1;
     }
 
     /// <summary>Uninitialises the native part after the last domain left.</summary>
-    internal static void ot()
+    internal static void ReleaseStartupLockIfHeld()
     {
-        ig = false;
+        ManagedStartupDone = false;
     }
 
     internal static void _app_exit_callback()
@@ -75,17 +76,17 @@ internal unsafe partial class Module1
     }
 
     /// <summary>The module lock object, held through a GCHandle in lockHandle.</summary>
-    internal static void pg(object value)
+    internal static void StoreValue(object value)
     {
         lockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
     }
 
-    internal static object ph()
+    internal static object LookupStoredValue()
     {
         return lockHandle == null ? null : GCHandle.FromIntPtr(new IntPtr(lockHandle)).Target;
     }
 
-    internal static void pi()
+    internal static void ClearStoredValue()
     {
         if (lockHandle != null)
         {
@@ -95,13 +96,13 @@ internal unsafe partial class Module1
     }
 
     /// <summary>std::vector's length error.</summary>
-    internal static void jp()
+    internal static void ThrowVectorTooLong()
     {
         throw new OutOfMemoryException("vector too long");
     }
 
     /// <summary>A large block (4096 bytes or more) from the process heap.</summary>
-    internal static void* ju(ulong size)
+    internal static void* AllocateAligned(ulong size)
     {
         return Marshal.AllocHGlobal(new IntPtr((long)size)).ToPointer();
     }

@@ -654,7 +654,7 @@ internal unsafe partial class Module1
     {
         if (_Count > 2305843009213693951ul)
         {
-            jp();
+            ThrowVectorTooLong();
         }
 
         ulong byteCount = _Count * 8ul;
@@ -667,7 +667,7 @@ internal unsafe partial class Module1
         }
         else if (byteCount >= 4096ul)
         {
-            block = ju(byteCount);
+            block = AllocateAligned(byteCount);
         }
         else
         {
@@ -694,7 +694,7 @@ internal unsafe partial class Module1
     {
         if (_Count > 2305843009213693951ul)
         {
-            jp();
+            ThrowVectorTooLong();
         }
 
         ulong byteCount = _Count * 8ul;
@@ -705,7 +705,7 @@ internal unsafe partial class Module1
         }
         else if (byteCount >= 4096ul)
         {
-            block = ju(byteCount);
+            block = AllocateAligned(byteCount);
         }
         else
         {
@@ -1015,7 +1015,7 @@ internal unsafe partial class Module1
     {
         if (_Count > 2305843009213693951ul)
         {
-            jp();
+            ThrowVectorTooLong();
         }
 
         ulong byteCount = _Count * 8ul;
@@ -1026,7 +1026,7 @@ internal unsafe partial class Module1
         }
         else if (byteCount >= 4096ul)
         {
-            block = ju(byteCount);
+            block = AllocateAligned(byteCount);
         }
         else
         {
@@ -1089,14 +1089,14 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool NeedsNativeInitialization()
     {
-        return nw() && !ig
-            || nx() && !im && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized;
+        return CheckManagedStartup() && !ManagedStartupDone
+            || CheckNativeStartup() && !NativeStartupDone && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsDomainInitialized()
     {
-        return id;
+        return LoadComplete;
     }
 
     internal static void ResetInitialized()
@@ -1137,15 +1137,15 @@ internal unsafe partial class Module1
     [SecuritySafeCritical]
     internal static unsafe void InitializeDefaultDomain(CrtImplementationDetails.LanguageSupport* support)
     {
-        SetMessage((bq*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        oa();
+        SetMessage((StringRoot*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        RunDefaultAppDomainInit();
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
     internal static unsafe void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* support)
     {
-        SetMessage((bq*)support, "The C++ module failed to load during registration for the unload events.\n");
+        SetMessage((StringRoot*)support, "The C++ module failed to load during registration for the unload events.\n");
         RegisterUnloadHandler(new EventHandler(DomainUnload));
     }
 
@@ -1156,22 +1156,22 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Resets the native startup state to uninitialized only if ij was set. This lets a later load
-    /// initialize again.
+    /// Resets the native startup state to uninitialized only if CrtInitialized was set. This lets a
+    /// later load initialize again.
     /// </summary>
     [SecurityCritical]
     internal static unsafe int DomainExitCallback(void* cookie)
     {
         _exit_callback();
-        ig = false;
-        if (ij)
+        ManagedStartupDone = false;
+        if (CrtInitialized)
         {
             _cexit();
             __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-            ij = false;
+            CrtInitialized = false;
         }
 
-        im = false;
+        NativeStartupDone = false;
         return 0;
     }
 
@@ -1185,12 +1185,12 @@ internal unsafe partial class Module1
         if (initialized != 0 && Interlocked.Exchange(ref unloading, 1) == 0)
         {
             // The count is decremented before the exit callbacks run. Only the caller that brings
-            // it to zero goes on to call ot.
-            bool lastReference = Interlocked.Decrement(ref ih) == 0;
+            // it to zero goes on to call ReleaseStartupLockIfHeld.
+            bool lastReference = Interlocked.Decrement(ref ModuleInitCount) == 0;
             RunAppExitCallbacks();
             if (lastReference)
             {
-                ot();
+                ReleaseStartupLockIfHeld();
             }
         }
     }
@@ -1204,11 +1204,11 @@ internal unsafe partial class Module1
         // neither one is lost.
         try
         {
-            bool lastReference = Interlocked.Decrement(ref ih) == 0;
+            bool lastReference = Interlocked.Decrement(ref ModuleInitCount) == 0;
             RunAppExitCallbacks();
             if (lastReference)
             {
-                ot();
+                ReleaseStartupLockIfHeld();
             }
         }
         catch (Exception ex)
@@ -1220,14 +1220,14 @@ internal unsafe partial class Module1
     [SecurityCritical]
     internal static unsafe CrtImplementationDetails.LanguageSupport* ConstructLanguageSupport(CrtImplementationDetails.LanguageSupport* support)
     {
-        AllocateMessage((bq*)support);
+        AllocateMessage((StringRoot*)support);
         return support;
     }
 
     [SecurityCritical]
     internal static unsafe void DestroyLanguageSupport(CrtImplementationDetails.LanguageSupport* support)
     {
-        FreeMessage((bq*)support);
+        FreeMessage((StringRoot*)support);
     }
 
     /// <summary>
@@ -1244,18 +1244,18 @@ internal unsafe partial class Module1
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            SetMessage((bq*)support, "The C++ module failed to load.\n");
+            SetMessage((StringRoot*)support, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
             }
             finally
             {
-                Interlocked.Increment(ref ih);
+                Interlocked.Increment(ref ModuleInitCount);
                 counted = true;
             }
 
-            op(support);
+            InitializeModuleParts(support);
         }
         catch (Exception ex)
         {
@@ -1268,12 +1268,12 @@ internal unsafe partial class Module1
 
             // The error text is whatever SetMessage last recorded, so it names the load stage that
             // failed.
-            ThrowLoadException(GetMessage((bq*)support), ex);
+            ThrowLoadException(GetMessage((StringRoot*)support), ex);
         }
     }
 
     [SecuritySafeCritical]
-    internal static unsafe string GetMessage(bq* slot)
+    internal static unsafe string GetMessage(StringRoot* slot)
     {
         IntPtr pointer = new IntPtr(*(long*)slot);
         GCHandle handle = (GCHandle)pointer;
@@ -1282,7 +1282,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe bq* SetMessage(bq* slot, string t)
+    internal static unsafe StringRoot* SetMessage(StringRoot* slot, string t)
     {
         IntPtr pointer = new IntPtr(*(long*)slot);
         GCHandle handle = (GCHandle)pointer;
@@ -1292,7 +1292,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void FreeMessage(bq* slot)
+    internal static unsafe void FreeMessage(StringRoot* slot)
     {
         IntPtr pointer = new IntPtr(*(long*)slot);
         GCHandle handle = (GCHandle)pointer;
@@ -1306,7 +1306,7 @@ internal unsafe partial class Module1
     /// </summary>
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal static unsafe bq* AllocateMessage(bq* slot)
+    internal static unsafe StringRoot* AllocateMessage(StringRoot* slot)
     {
         IntPtr pointer = (nint)GCHandle.Alloc(null!);
         *(void**)slot = pointer.ToPointer();
@@ -1331,7 +1331,7 @@ internal unsafe partial class Module1
     internal static unsafe void SetLockObject(object value)
     {
         lockHandle = null;
-        pg(value);
+        StoreValue(value);
     }
 
     [DebuggerStepThrough]
@@ -1339,7 +1339,7 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsLockInitialized()
     {
-        return ph() != null;
+        return LookupStoredValue() != null;
     }
 
     /// <summary>
@@ -1363,12 +1363,12 @@ internal unsafe partial class Module1
     [SecurityCritical]
     internal static void ReleaseLockRef()
     {
-        // When the count reaches zero, pi is called. Releasing more times than references were
-        // added drives the count negative.
+        // When the count reaches zero, ClearStoredValue is called. Releasing more times than
+        // references were added drives the count negative.
         lockRefCount = lockRefCount + -1;
         if (lockRefCount == 0)
         {
-            pi();
+            ClearStoredValue();
         }
     }
 
@@ -1376,14 +1376,14 @@ internal unsafe partial class Module1
     [DebuggerStepThrough]
     internal static void EnterLock()
     {
-        Monitor.Enter(ph());
+        Monitor.Enter(LookupStoredValue());
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
     internal static void ExitLock()
     {
-        Monitor.Exit(ph());
+        Monitor.Exit(LookupStoredValue());
     }
 
     /// <summary>
@@ -1449,9 +1449,9 @@ internal unsafe partial class Module1
         if (InitializeLock() == expected)
         {
             IntPtr heap = Marshal.AllocHGlobal(256);
-            jc = (delegate*<void>*)EncodePointer(heap.ToPointer());
-            jg = jc;
-            jd = 32;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(heap.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size_m = 32;
             result = 1;
         }
 

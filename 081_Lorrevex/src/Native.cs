@@ -41,8 +41,9 @@ internal struct aw { private long _value; }
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
 internal struct bl { private long _value; }
 
+/// <summary>The GCHandle slot that holds the message reported if the module's start-up fails.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct bq { private long _value; }
+internal struct StringRoot { private long _value; }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
 internal struct bj { private long _value; }
