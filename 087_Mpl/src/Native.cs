@@ -97,20 +97,20 @@ internal partial class Module1
     internal static uint __native_dllmain_reason = uint.MaxValue;
     internal static uint __native_vcclrit_reason = uint.MaxValue;
     internal static __enative_startup_state __native_startup_state;
-    internal static bool ar, au, ay;
-    internal static int av;
-    internal static unsafe delegate*<void>* bg;
-    internal static unsafe delegate*<void>* bf;
-    internal static uint be;
+    internal static bool ManagedStartupDone, NativeStartupDone, CrtInitialized;
+    internal static int ModuleInitCount;
+    internal static unsafe delegate*<void>* __onexitbegin_m;
+    internal static unsafe delegate*<void>* __onexitend_m;
+    internal static uint __exit_list_size_m;
 
-    internal static bool da() => false;
-    internal static bool db() => false;
+    internal static bool CheckManagedStartup() => false;
+    internal static bool CheckNativeStartup() => false;
     internal static bool eg() => true;
     internal static void ef() { }
-    internal static void dd() { }
-    internal static unsafe void ds(CrtImplementationDetails.LanguageSupport* _this) { }
-    internal static void dv() { }
-    internal static void ei() { }
+    internal static void RunDefaultAppDomainInit() { }
+    internal static unsafe void InitializeModuleParts(CrtImplementationDetails.LanguageSupport* _this) { }
+    internal static void ReleaseStartupLockIfHeld() { }
+    internal static void AppDomainExitHandler() { }
     internal static void _app_exit_callback() { }
     internal static void _exit_callback() { }
     internal static unsafe void _atexit_m_appdomain(delegate*<void> f) { }

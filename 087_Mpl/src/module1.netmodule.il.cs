@@ -243,7 +243,7 @@ internal partial class Module1
     internal static bool IsInitializationNeeded()
     {
         int result;
-        if (da() && !ar || db() && !au && __native_startup_state == __enative_startup_state.__uninitialized)
+        if (CheckManagedStartup() && !ManagedStartupDone || CheckNativeStartup() && !NativeStartupDone && __native_startup_state == __enative_startup_state.__uninitialized)
         {
             result = 1;
         }
@@ -292,7 +292,7 @@ internal partial class Module1
     internal unsafe static void InitializeDefaultAppDomain(CrtImplementationDetails.LanguageSupport* _this)
     {
         SetStringRoot((StringRoot*)_this, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        dd();
+        RunDefaultAppDomainInit();
         return;
     }
 
@@ -311,20 +311,20 @@ internal partial class Module1
 
     /// <summary>
     /// Runs registered exit handlers, then clears the flags. _cexit runs, and native startup is
-    /// reset to uninitialized, only when ay is set, so a second call does not repeat the native
-    /// teardown.
+    /// reset to uninitialized, only when CrtInitialized is set, so a second call does not repeat
+    /// the native teardown.
     /// </summary>
     internal unsafe static int NativeExitCallback(void* cookie)
     {
         _exit_callback();
-        ar = false;
-        if (ay)
+        ManagedStartupDone = false;
+        if (CrtInitialized)
         {
             _cexit();
             __native_startup_state = __enative_startup_state.__uninitialized;
-            ay = false;
+            CrtInitialized = false;
         }
-        au = false;
+        NativeStartupDone = false;
         return 0;
     }
 
@@ -334,13 +334,13 @@ internal partial class Module1
     {
         if (initialized != 0 && Interlocked.Exchange(ref uninitialized, 1) == 0)
         {
-            // av counts live domains; the one that drops it to zero also runs the process-wide
-            // teardown in dv.
-            bool lastDomain = Interlocked.Decrement(ref av) == 0;
+            // ModuleInitCount counts live domains; the one that drops it to zero also runs the
+            // process-wide teardown in ReleaseStartupLockIfHeld.
+            bool lastDomain = Interlocked.Decrement(ref ModuleInitCount) == 0;
             _app_exit_callback();
             if ((byte)(lastDomain ? 1 : 0) != 0)
             {
-                dv();
+                ReleaseStartupLockIfHeld();
             }
         }
         return;
@@ -352,11 +352,11 @@ internal partial class Module1
     {
         try
         {
-            bool lastDomain = Interlocked.Decrement(ref av) == 0;
+            bool lastDomain = Interlocked.Decrement(ref ModuleInitCount) == 0;
             CallAppExitCallback();
             if ((byte)(lastDomain ? 1 : 0) != 0)
             {
-                dv();
+                ReleaseStartupLockIfHeld();
             }
         }
         catch (Exception ex)
@@ -387,10 +387,10 @@ internal partial class Module1
             }
             finally
             {
-                Interlocked.Increment(ref av);
+                Interlocked.Increment(ref ModuleInitCount);
                 incremented = true;
             }
-            ds(_this);
+            InitializeModuleParts(_this);
         }
         catch (Exception ex)
         {
@@ -467,7 +467,7 @@ internal partial class Module1
 
     internal unsafe static void RegisterAppDomainExit()
     {
-        _atexit_m_appdomain(&ei);
+        _atexit_m_appdomain(&AppDomainExitHandler);
         return;
     }
 
@@ -493,9 +493,9 @@ internal partial class Module1
             // 128 bytes holds 32 function pointers at 4 bytes each, which matches the capacity of
             // 32. Begin and end start equal, meaning the list is empty.
             IntPtr buffer = Marshal.AllocHGlobal(128);
-            bg = (delegate*<void>*)buffer.ToPointer();
-            bf = bg;
-            be = 32u;
+            __onexitbegin_m = (delegate*<void>*)buffer.ToPointer();
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size_m = 32u;
             result = 1;
         }
         return result;
