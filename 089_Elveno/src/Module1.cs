@@ -18,31 +18,31 @@ internal partial class Module1
 {
 #if CORE_DISPATCHERS // out of the build (README): only the CoreExports routines below compile
 	[FixedAddressValueType]
-	internal static int uninitializedFlag;
+	internal static int uninitialized;
 
 	[FixedAddressValueType]
-	internal static CrtImplementationDetails.Progress.State firstInitState;
+	internal static CrtImplementationDetails.Progress.State vtablesState;
 
 	[FixedAddressValueType]
-	internal static bool initializationStarted;
+	internal static bool isDefaultDomain;
 
 	[FixedAddressValueType]
-	internal static CrtImplementationDetails.Progress.State secondInitState;
+	internal static CrtImplementationDetails.Progress.State nativeState;
 
 	[FixedAddressValueType]
-	internal static int initializedFlag;
+	internal static int initialized;
 
 	[FixedAddressValueType]
-	internal static CrtImplementationDetails.Progress.State thirdInitState;
+	internal static CrtImplementationDetails.Progress.State perProcessState;
 
 	[FixedAddressValueType]
-	internal static CrtImplementationDetails.Progress.State fourthInitState;
+	internal static CrtImplementationDetails.Progress.State perAppDomainState;
 
 	[FixedAddressValueType]
 	internal static uint __exit_list_size_app_domain;
 
 	[FixedAddressValueType]
-	internal static CrtImplementationDetails.j exitHandle;
+	internal static CrtImplementationDetails.HandleRoot moduleRoot;
 
 	[FixedAddressValueType]
 	internal unsafe static delegate*<void>* __onexitbegin_app_domain;
@@ -178,54 +178,54 @@ internal partial class Module1
 	{
 		// Init is needed when the first check has not completed. It is also needed when the second
 		// check has not completed and native startup is still at its default state.
-		return (dt() && !az) || (du() && !bb && __native_startup_state == default(__enative_startup_state));
+		return (CheckManagedStartup() && !ManagedStartupDone) || (CheckNativeStartup() && !NativeStartupDone && __native_startup_state == default(__enative_startup_state));
 	}
 
-	internal static void ResetInitializedFlag()
+	internal static void ResetInitialized()
 	{
-		initializedFlag = 0;
+		initialized = 0;
 	}
 
-	internal static void ResetUninitializedFlag()
+	internal static void ResetUninitialized()
 	{
-		uninitializedFlag = 0;
+		uninitialized = 0;
 	}
 
-	internal static void ResetInitializationStarted()
+	internal static void ResetIsDefaultDomain()
 	{
-		initializationStarted = false;
+		isDefaultDomain = false;
 	}
 
-	internal static void ResetThirdInitState()
+	internal static void ResetPerProcessState()
 	{
-		thirdInitState = CrtImplementationDetails.Progress.State.Uninitialized;
+		perProcessState = CrtImplementationDetails.Progress.State.Uninitialized;
 	}
 
-	internal static void ResetSecondInitState()
+	internal static void ResetNativeState()
 	{
-		secondInitState = CrtImplementationDetails.Progress.State.Uninitialized;
+		nativeState = CrtImplementationDetails.Progress.State.Uninitialized;
 	}
 
-	internal static void ResetFourthInitState()
+	internal static void ResetPerAppDomainState()
 	{
-		fourthInitState = CrtImplementationDetails.Progress.State.Uninitialized;
+		perAppDomainState = CrtImplementationDetails.Progress.State.Uninitialized;
 	}
 
-	internal static void ResetFirstInitState()
+	internal static void ResetVtablesState()
 	{
-		firstInitState = CrtImplementationDetails.Progress.State.Uninitialized;
+		vtablesState = CrtImplementationDetails.Progress.State.Uninitialized;
 	}
 
 	internal unsafe static void InitializeDefaultDomain(CrtImplementationDetails.LanguageSupport* support)
 	{
-		SetMessage((f*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		dw();
+		SetMessage((StringRoot*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		RunDefaultAppDomainInit();
 	}
 
 	[DebuggerStepThrough]
 	internal unsafe static void InitializeUnloadHandler(CrtImplementationDetails.LanguageSupport* support)
 	{
-		SetMessage((f*)support, "The C++ module failed to load during registration for the unload events.\n");
+		SetMessage((StringRoot*)support, "The C++ module failed to load during registration for the unload events.\n");
 		AddUnloadHandler(OnDomainUnload);
 	}
 
@@ -238,15 +238,15 @@ internal partial class Module1
 	{
 		_exit_callback();
 		// Clears the state flags after the exit callbacks. _cexit and the startup-state reset only
-		// run when bf shows native startup happened.
-		az = false;
-		if (bf)
+		// run when CrtInitialized shows native startup happened.
+		ManagedStartupDone = false;
+		if (CrtInitialized)
 		{
 			_cexit();
 			__native_startup_state = default(__enative_startup_state);
-			bf = false;
+			CrtInitialized = false;
 		}
-		bb = false;
+		NativeStartupDone = false;
 		return 0;
 	}
 
@@ -255,15 +255,16 @@ internal partial class Module1
 	internal static void OnDomainUnload(object source, EventArgs arguments)
 	{
 		// Runs only after initialization finished, and only once per domain; the Exchange on
-		// uninitializedFlag guards the second call. The exit callback always runs. en runs only
-		// when the reference count bc drops to zero.
-		if (initializedFlag != 0 && Interlocked.Exchange(ref uninitializedFlag, 1) == 0)
+		// uninitialized guards the second call. The exit callback always runs.
+		// ReleaseStartupLockIfHeld runs only when the reference count ModuleInitCount drops to
+		// zero.
+		if (initialized != 0 && Interlocked.Exchange(ref uninitialized, 1) == 0)
 		{
-			bool lastReference = Interlocked.Decrement(ref bc) == 0;
+			bool lastReference = Interlocked.Decrement(ref ModuleInitCount) == 0;
 			_app_exit_callback();
 			if (lastReference)
 			{
-				en();
+				ReleaseStartupLockIfHeld();
 			}
 		}
 	}
@@ -276,11 +277,11 @@ internal partial class Module1
 		{
 			// Undoes the increment done in Initialize. A failure during cleanup is reported
 			// together with the original exception so neither one is lost.
-			bool lastReference = Interlocked.Decrement(ref bc) == 0;
+			bool lastReference = Interlocked.Decrement(ref ModuleInitCount) == 0;
 			RunAppExitCallback();
 			if (lastReference)
 			{
-				en();
+				ReleaseStartupLockIfHeld();
 			}
 		}
 		catch (Exception exception)
@@ -297,7 +298,7 @@ internal partial class Module1
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
-			SetMessage((f*)support, "The C++ module failed to load.\n");
+			SetMessage((StringRoot*)support, "The C++ module failed to load.\n");
 			// The increment sits in a finally block so it cannot be interrupted by an asynchronous
 			// exception. counted then exactly tells whether Cleanup has to decrement.
 			RuntimeHelpers.PrepareConstrainedRegions();
@@ -306,10 +307,10 @@ internal partial class Module1
 			}
 			finally
 			{
-				Interlocked.Increment(ref bc);
+				Interlocked.Increment(ref ModuleInitCount);
 				counted = true;
 			}
-			ek(support);
+			InitializeModuleParts(support);
 		}
 		catch (Exception innerException)
 		{
@@ -319,23 +320,23 @@ internal partial class Module1
 			}
 			// Reports whatever SetMessage stored last, so each startup stage names itself before
 			// it runs.
-			ReportLoadFailure(GetMessage((f*)support), innerException);
+			ReportLoadFailure(GetMessage((StringRoot*)support), innerException);
 		}
 	}
 
 	internal unsafe static CrtImplementationDetails.LanguageSupport* Construct(CrtImplementationDetails.LanguageSupport* support)
 	{
-		AllocHandle((f*)support);
+		AllocHandle((StringRoot*)support);
 		return support;
 	}
 
 	internal unsafe static void Destruct(CrtImplementationDetails.LanguageSupport* support)
 	{
-		FreeHandle((f*)support);
+		FreeHandle((StringRoot*)support);
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static f* AllocHandle(f* slot)
+	internal unsafe static StringRoot* AllocHandle(StringRoot* slot)
 	{
 		// Stores a GCHandle in the first 4 bytes of the slot, cast to int. SetMessage, GetMessage
 		// and FreeHandle all read it back from there. FreeHandle zeroes the slot after freeing.
@@ -345,7 +346,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void FreeHandle(f* slot)
+	internal unsafe static void FreeHandle(StringRoot* slot)
 	{
 		IntPtr pointer = new IntPtr(*(int*)slot);
 		GCHandle handle = (GCHandle)pointer;
@@ -354,7 +355,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static f* SetMessage(f* slot, string t)
+	internal unsafe static StringRoot* SetMessage(StringRoot* slot, string t)
 	{
 		IntPtr pointer = new IntPtr(*(int*)slot);
 		GCHandle handle = (GCHandle)pointer;
@@ -362,7 +363,7 @@ internal partial class Module1
 		return slot;
 	}
 
-	internal unsafe static string GetMessage(f* slot)
+	internal unsafe static string GetMessage(StringRoot* slot)
 	{
 		IntPtr pointer = new IntPtr(*(int*)slot);
 		GCHandle handle = (GCHandle)pointer;
@@ -371,7 +372,7 @@ internal partial class Module1
 
 	internal unsafe static void RegisterDomainExit()
 	{
-		_atexit_m_appdomain(&fa);
+		_atexit_m_appdomain(&AppDomainExitHandler);
 	}
 
 	[DebuggerStepThrough]
@@ -396,9 +397,9 @@ internal partial class Module1
 			// so the begin and end pointers start equal, meaning the list is empty. It returns 0
 			// when the runtime is not ready.
 			IntPtr block = Marshal.AllocHGlobal(128);
-			bo = (delegate*<void>*)block.ToPointer();
-			bm = bo;
-			bl = 32u;
+			__onexitbegin_m = (delegate*<void>*)block.ToPointer();
+			__onexitend_m = __onexitbegin_m;
+			__exit_list_size_m = 32u;
 			result = 1;
 		}
 		return result;
@@ -420,7 +421,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static ValueType GetHandleValue(CrtImplementationDetails.j* slot)
+	internal unsafe static ValueType GetHandleValue(CrtImplementationDetails.HandleRoot* slot)
 	{
 		// A zero slot means no handle, so it returns null instead of a GCHandle.
 		uint value = (uint)(*(int*)slot);
