@@ -1083,14 +1083,14 @@ internal unsafe static partial class Module1
     [SecuritySafeCritical]
     internal static bool NeedsInitialization()
     {
-        // Initialization is needed when one check holds and te is unset, or when the other holds,
-        // th is unset and native startup has not begun.
-        return (aan() && !te) || (aao() && !th && __native_startup_state == __enative_startup_state.__uninitialized);
+        // Initialization is needed when one check holds and ManagedStartupDone is unset, or when
+        // the other holds, NativeStartupDone is unset and native startup has not begun.
+        return (CheckManagedStartup() && !ManagedStartupDone) || (CheckNativeStartup() && !NativeStartupDone && __native_startup_state == __enative_startup_state.__uninitialized);
     }
 
     internal static bool GetStartupFlag()
     {
-        return tg;
+        return LoadComplete;
     }
 
     internal static void ResetInitialized()
@@ -1131,15 +1131,15 @@ internal unsafe static partial class Module1
     [SecurityCritical]
     internal static void InitializeDefaultAppDomain(CrtImplementationDetails.LanguageSupport* m)
     {
-        SetErrorMessage((ek*)m, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        aar();
+        SetErrorMessage((StringRoot*)m, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        RunDefaultAppDomainInit();
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
     internal static void RegisterProcessExitCleanup(CrtImplementationDetails.LanguageSupport* m)
     {
-        SetErrorMessage((ek*)m, "The C++ module failed to load during registration for the unload events.\n");
+        SetErrorMessage((StringRoot*)m, "The C++ module failed to load during registration for the unload events.\n");
         AddProcessExitCleanup(new EventHandler(ProcessExitUnloadCallback));
     }
 
@@ -1153,18 +1153,18 @@ internal unsafe static partial class Module1
     internal static int UninitializeDefaultDomain(void* cookie)
     {
         // App domain exit callbacks run first. _cexit and the reset of the native startup state
-        // happen only when tl says this domain owns native startup.
+        // happen only when CrtInitialized says this domain owns native startup.
         _exit_callback();
 
-        te = false;
-        if (tl)
+        ManagedStartupDone = false;
+        if (CrtInitialized)
         {
             _cexit();
             __native_startup_state = __enative_startup_state.__uninitialized;
-            tl = false;
+            CrtInitialized = false;
         }
 
-        th = false;
+        NativeStartupDone = false;
         return 0;
     }
 
@@ -1180,12 +1180,12 @@ internal unsafe static partial class Module1
         if (initialized != 0 && Interlocked.Exchange(ref uninitialized, 1) == 0)
         {
             // The decrement result is taken before the app exit callbacks run; only when the
-            // counter reaches zero is abi called afterwards.
-            bool terminatingThreadDecremented = ( Interlocked.Decrement(ref ti) == 0 );
+            // counter reaches zero is ReleaseStartupLockIfHeld called afterwards.
+            bool terminatingThreadDecremented = ( Interlocked.Decrement(ref ModuleInitCount) == 0 );
             RunAppExitCallback();
             if (terminatingThreadDecremented)
             {
-                abi();
+                ReleaseStartupLockIfHeld();
             }
         }
     }
@@ -1198,12 +1198,12 @@ internal unsafe static partial class Module1
         try
         {
             // Mirrors ProcessExitUnloadCallback. It is called only when InitializeLanguageSupport
-            // has already incremented ti, so the decrement balances that increment.
-            bool terminatingThreadDecremented = ( Interlocked.Decrement(ref ti) == 0 );
+            // has already incremented ModuleInitCount, so the decrement balances that increment.
+            bool terminatingThreadDecremented = ( Interlocked.Decrement(ref ModuleInitCount) == 0 );
             RunAppExitCallback();
             if (terminatingThreadDecremented)
             {
-                abi();
+                ReleaseStartupLockIfHeld();
             }
         }
         catch (Exception e)
@@ -1221,14 +1221,14 @@ internal unsafe static partial class Module1
     [SecurityCritical]
     internal static CrtImplementationDetails.LanguageSupport* LoadNativeModuleImpl_ctor(CrtImplementationDetails.LanguageSupport* m)
     {
-        AllocateErrorHandle((ek*)m);
+        AllocateErrorHandle((StringRoot*)m);
         return m;
     }
 
     [SecurityCritical]
     internal static void LoadNativeModuleImpl_dtor(CrtImplementationDetails.LanguageSupport* m)
     {
-        FreeErrorHandle((ek*)m);
+        FreeErrorHandle((StringRoot*)m);
     }
 
     [SecurityCritical]
@@ -1243,7 +1243,7 @@ internal unsafe static partial class Module1
             // The error handle's message is replaced as loading proceeds, for example by
             // InitializeDefaultAppDomain and RegisterProcessExitCleanup, so the exception thrown
             // below reports the last stage reached.
-            SetErrorMessage((ek*)m, "The C++ module failed to load.\n");
+            SetErrorMessage((StringRoot*)m, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
             // The increment sits in an empty try's finally block, so a thread abort cannot fall
             // between the increment and setting incrementedThreadCount. The failure path then
@@ -1253,10 +1253,10 @@ internal unsafe static partial class Module1
             }
             finally
             {
-                Interlocked.Increment(ref ti);
+                Interlocked.Increment(ref ModuleInitCount);
                 incrementedThreadCount = true;
             }
-            abf(m);
+            InitializeModuleParts(m);
         }
         catch (Exception e)
         {
@@ -1266,7 +1266,7 @@ internal unsafe static partial class Module1
             {
                 ResetModuleLoaderOnFailure( m, e );
             }
-            ThrowModuleLoadException( GetErrorMessage((ek*)m), e );
+            ThrowModuleLoadException( GetErrorMessage((StringRoot*)m), e );
         }
         catch
         {
@@ -1274,13 +1274,13 @@ internal unsafe static partial class Module1
             {
                 ResetModuleLoaderOnFailure( m, null );
             }
-            ThrowModuleLoadException( GetErrorMessage((ek*)m), (Exception)null );
+            ThrowModuleLoadException( GetErrorMessage((StringRoot*)m), (Exception)null );
         }
     }
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal static ek* AllocateErrorHandle(ek* m)
+    internal static StringRoot* AllocateErrorHandle(StringRoot* m)
     {
         // The handle starts with a null target and is filled by SetErrorMessage. Each handle must
         // be released once by FreeErrorHandle, which zeroes the slot.
@@ -1291,7 +1291,7 @@ internal unsafe static partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void FreeErrorHandle(ek* m)
+    internal static void FreeErrorHandle(StringRoot* m)
     {
         GCHandle h = (GCHandle)new IntPtr(*(long*)m);
         h.Free();
@@ -1300,7 +1300,7 @@ internal unsafe static partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static ek* SetErrorMessage(ek* m, string t)
+    internal static StringRoot* SetErrorMessage(StringRoot* m, string t)
     {
         // The first 8 bytes at m hold a GCHandle from AllocateErrorHandle; retargeting it keeps
         // the same handle.
@@ -1310,7 +1310,7 @@ internal unsafe static partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static string GetErrorMessage(ek* m)
+    internal static string GetErrorMessage(StringRoot* m)
     {
         GCHandle h = (GCHandle)new IntPtr(*(long*)m);
         return (string)h.Target;
@@ -1329,16 +1329,16 @@ internal unsafe static partial class Module1
     [SecurityCritical]
     internal static void InitializeTls(object value)
     {
-        // tlsHandle is cleared before abv stores the new value.
+        // tlsHandle is cleared before StoreValue stores the new value.
         tlsHandle = null;
-        abv(value);
+        StoreValue(value);
     }
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
     internal static bool IsTlsInitialized()
     {
-        return abw() != null;
+        return LookupStoredValue() != null;
     }
 
     [SecurityCritical]
@@ -1359,11 +1359,11 @@ internal unsafe static partial class Module1
     [DebuggerStepThrough]
     internal static void RemoveTlsReference()
     {
-        // When the count drops to zero, abx runs. Calls must balance AddTlsReference, or abx runs
-        // early or never.
+        // When the count drops to zero, ClearStoredValue runs. Calls must balance AddTlsReference,
+        // or ClearStoredValue runs early or never.
         tlsReferenceCount--;
         if (tlsReferenceCount == 0)
-            abx();
+            ClearStoredValue();
     }
 
     [DebuggerStepThrough]
@@ -1394,9 +1394,9 @@ internal unsafe static partial class Module1
             IntPtr temp = Marshal.AllocHGlobal(256);
             // The list pointer is stored encoded with EncodePointer, so readers must decode it
             // before use.
-            tt = (delegate*<void>*)EncodePointer(temp.ToPointer());
-            tu = tt;
-            ts = 32ul;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(temp.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size_m = 32ul;
             netfx_retval = 1;
         }
         // Returns 0 when TLS could not be obtained, unlike _initatexit_app_domain, which always
