@@ -1546,10 +1546,10 @@ internal partial class Module1 {
     internal static bool ShouldRunShutdown()
     {
         byte returnValue;
-        // Shutdown is needed when one of two startup paths began and its completion flag (ol or
-        // ou) is still clear. The second path also needs the native startup state to be
-        // uninitialized.
-        if (Module1.uy() && !ol || Module1.uz() && !ou && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized)
+        // Shutdown is needed when one of two startup paths began and its completion flag
+        // (ManagedStartupDone or NativeStartupDone) is still clear. The second path also needs the
+        // native startup state to be uninitialized.
+        if (Module1.CheckManagedStartup() && !ManagedStartupDone || Module1.CheckNativeStartup() && !NativeStartupDone && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized)
         {
             returnValue = 1;
         }
@@ -1563,7 +1563,7 @@ internal partial class Module1 {
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsDomainUnloadPending()
     {
-        return oj;
+        return LoadComplete;
     }
 
 
@@ -1611,8 +1611,8 @@ internal partial class Module1 {
     [SecuritySafeCritical]
     internal static unsafe void ThrowDefaultDomainLoadFailure(CrtImplementationDetails.LanguageSupport* support)
     {
-        SetLoadErrorMessage((dd*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        vc();
+        SetLoadErrorMessage((StringRoot*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        RunDefaultAppDomainInit();
         return;
     }
 
@@ -1620,7 +1620,7 @@ internal partial class Module1 {
     [SecurityCritical]
     internal static unsafe void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* support)
     {
-        SetLoadErrorMessage((dd*)support, "The C++ module failed to load during registration for the unload events.\n");
+        SetLoadErrorMessage((StringRoot*)support, "The C++ module failed to load during registration for the unload events.\n");
         RegisterUnloadHandler(new EventHandler(OnAppDomainUnload));
         return;
     }
@@ -1634,21 +1634,22 @@ internal partial class Module1 {
 
 
     /// <summary>
-    /// Runs the exit callbacks and then clears the started flags. _cexit runs only when oq is set,
-    /// and it resets the native startup state so a later startup can begin again.
+    /// Runs the exit callbacks and then clears the started flags. _cexit runs only when
+    /// CrtInitialized is set, and it resets the native startup state so a later startup can begin
+    /// again.
     /// </summary>
     [SecurityCritical]
     internal static unsafe int RunShutdownCallback(void *cookie)
     {
         _exit_callback();
-        ol = false;
-        if (oq)
+        ManagedStartupDone = false;
+        if (CrtInitialized)
         {
             _cexit();
             __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-            oq = false;
+            CrtInitialized = false;
         }
-        ou = false;
+        NativeStartupDone = false;
         return 0;
     }
 
@@ -1661,13 +1662,13 @@ internal partial class Module1 {
         // UnloadGuard makes later or concurrent calls no-ops.
         if (UnloadRequested != 0 && Interlocked.Exchange(ref UnloadGuard, 1) == 0)
         {
-            // om counts the users. The one that takes it to zero also calls vt after the exit
-            // callbacks run.
-            bool lastUser = 0 == Interlocked.Decrement(ref om);
+            // ModuleInitCount counts the users. The one that takes it to zero also calls
+            // ReleaseStartupLockIfHeld after the exit callbacks run.
+            bool lastUser = 0 == Interlocked.Decrement(ref ModuleInitCount);
             RunAppExitCallback();
             if (lastUser)
             {
-                vt();
+                ReleaseStartupLockIfHeld();
             }
         }
     }
@@ -1679,11 +1680,11 @@ internal partial class Module1 {
     {
         try
         {
-            bool lastUser = 0 == Interlocked.Decrement(ref om);
+            bool lastUser = 0 == Interlocked.Decrement(ref ModuleInitCount);
             RunAppExitCallback();
             if (lastUser)
             {
-                vt();
+                ReleaseStartupLockIfHeld();
             }
         }
         catch (Exception nestedException)
@@ -1699,7 +1700,7 @@ internal partial class Module1 {
     [SecurityCritical]
     internal static unsafe CrtImplementationDetails.LanguageSupport* CreateLanguageSupportHandle(CrtImplementationDetails.LanguageSupport* support)
     {
-        CreateErrorHandle((dd*)support);
+        CreateErrorHandle((StringRoot*)support);
         return support;
     }
 
@@ -1707,7 +1708,7 @@ internal partial class Module1 {
     [SecurityCritical]
     internal static unsafe void FreeLanguageSupportHandle(CrtImplementationDetails.LanguageSupport* support)
     {
-        FreeErrorHandle((dd*)support);
+        FreeErrorHandle((StringRoot*)support);
         return;
     }
 
@@ -1716,23 +1717,23 @@ internal partial class Module1 {
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     internal static unsafe void LoadModuleWithGuard(CrtImplementationDetails.LanguageSupport* support)
     {
-        // counted is set inside a finally block of a constrained region, so the increment of om
-        // and the flag cannot be torn apart by an asynchronous exception.
+        // counted is set inside a finally block of a constrained region, so the increment of
+        // ModuleInitCount and the flag cannot be torn apart by an asynchronous exception.
         bool counted = false;
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            SetLoadErrorMessage((dd*)support, "The C++ module failed to load.\n");
+            SetLoadErrorMessage((StringRoot*)support, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
             }
             finally
             {
-                Interlocked.Increment(ref om);
+                Interlocked.Increment(ref ModuleInitCount);
                 counted = true;
             }
-            vq(support);
+            InitializeModuleParts(support);
         }
         catch (Exception exception)
         {
@@ -1745,7 +1746,7 @@ internal partial class Module1 {
             }
             // The message reported is the one set last by SetLoadErrorMessage, which names the
             // load stage that failed.
-            ThrowModuleLoadExceptionWithInner(GetLoadErrorMessage((dd*)support), exception);
+            ThrowModuleLoadExceptionWithInner(GetLoadErrorMessage((StringRoot*)support), exception);
         }
         catch
         {
@@ -1753,12 +1754,12 @@ internal partial class Module1 {
             {
                 ReleaseUnloadLockAndRethrow(support, null);
             }
-            ThrowModuleLoadExceptionWithInner(GetLoadErrorMessage((dd*)support), null);
+            ThrowModuleLoadExceptionWithInner(GetLoadErrorMessage((StringRoot*)support), null);
         }
     }
 
     [SecuritySafeCritical]
-    internal static unsafe string GetLoadErrorMessage(dd *holder)
+    internal static unsafe string GetLoadErrorMessage(StringRoot *holder)
     {
         IntPtr pointer = (IntPtr)(*(void**)holder);
         GCHandle handle = (GCHandle)pointer;
@@ -1767,7 +1768,7 @@ internal partial class Module1 {
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe dd* SetLoadErrorMessage(dd *holder, string t)
+    internal static unsafe StringRoot* SetLoadErrorMessage(StringRoot *holder, string t)
     {
         IntPtr pointer = (IntPtr)(*(void**)holder);
         GCHandle handle = (GCHandle)pointer;
@@ -1777,7 +1778,7 @@ internal partial class Module1 {
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void FreeErrorHandle(dd* holder)
+    internal static unsafe void FreeErrorHandle(StringRoot* holder)
     {
         IntPtr pointer = (IntPtr)(*(void**)holder);
         GCHandle handle = (GCHandle)pointer;
@@ -1788,7 +1789,7 @@ internal partial class Module1 {
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal static unsafe dd* CreateErrorHandle(dd *holder)
+    internal static unsafe StringRoot* CreateErrorHandle(StringRoot *holder)
     {
         // Allocates an empty normal handle. SetLoadErrorMessage later replaces its target, and
         // FreeErrorHandle releases it.
@@ -1818,10 +1819,10 @@ internal partial class Module1 {
     [SecurityCritical]
     internal static unsafe void SetPendingValue(object value)
     {
-        // The previous handle is dropped before wf stores the new value. Nothing here frees the
-        // old handle.
+        // The previous handle is dropped before StoreValue stores the new value. Nothing here frees
+        // the old handle.
         PendingHandle = null;
-        wf(value);
+        StoreValue(value);
     }
 
     [DebuggerStepThrough]
@@ -1830,7 +1831,7 @@ internal partial class Module1 {
     internal static bool HasLockObject()
     {
         byte returnValue;
-        if (wg() == null)
+        if (LookupStoredValue() == null)
         {
             returnValue = 0;
         }
@@ -1860,13 +1861,13 @@ internal partial class Module1 {
     [DebuggerStepThrough]
     internal static void ExitLockDepth()
     {
-        // When the depth returns to 0, wh is called. An unmatched call makes the depth negative
-        // and skips wh.
+        // When the depth returns to 0, ClearStoredValue is called. An unmatched call makes the
+        // depth negative and skips ClearStoredValue.
         int depth = LockDepth - (1);
         LockDepth = depth;
         if (depth == 0)
         {
-            wh();
+            ClearStoredValue();
         }
         return;
     }
@@ -1875,7 +1876,7 @@ internal partial class Module1 {
     [DebuggerStepThrough]
     internal static void EnterLock()
     {
-        System.Threading.Monitor.Enter(wg());
+        System.Threading.Monitor.Enter(LookupStoredValue());
         return;
     }
 
@@ -1883,7 +1884,7 @@ internal partial class Module1 {
     [SecurityCritical]
     internal static void ExitLock()
     {
-        System.Threading.Monitor.Exit(wg());
+        System.Threading.Monitor.Exit(LookupStoredValue());
         return;
     }
 
@@ -2047,9 +2048,9 @@ internal partial class Module1 {
             IntPtr memory = Marshal.AllocHGlobal(128);
             // Creates a 128-byte list of 32 four-byte slots that starts empty, with begin equal to
             // end. The pointers are kept encoded so _atexit_helper can decode them.
-            pf = (delegate*<void>*)EncodePointer(memory.ToPointer());
-            pj = pf;
-            pg = 32;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(memory.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size_m = 32;
             result = 1;
         }
         return result;
