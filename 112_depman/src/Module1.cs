@@ -14,31 +14,31 @@ using System.Threading;
 internal partial class Module1
 {
 	[FixedAddressValueType]
-	internal static int unloadHandled;
+	internal static int uninitialized;
 
 	[FixedAddressValueType]
-	internal static CrtImplementationDetails.Progress.State initStateA;
+	internal static CrtImplementationDetails.Progress.State vtablesState;
 
 	[FixedAddressValueType]
-	internal static bool moduleEntered;
+	internal static bool isDefaultDomain;
 
 	[FixedAddressValueType]
-	internal static CrtImplementationDetails.Progress.State initStateB;
+	internal static CrtImplementationDetails.Progress.State nativeState;
 
 	[FixedAddressValueType]
-	internal static int domainInitialized;
+	internal static int initialized;
 
 	[FixedAddressValueType]
-	internal static CrtImplementationDetails.Progress.State initStateC;
+	internal static CrtImplementationDetails.Progress.State perProcessState;
 
 	[FixedAddressValueType]
-	internal static CrtImplementationDetails.Progress.State initStateD;
+	internal static CrtImplementationDetails.Progress.State perAppDomainState;
 
 	[FixedAddressValueType]
 	internal static uint __exit_list_size_app_domain;
 
 	[FixedAddressValueType]
-	internal static i.w exitHandle;
+	internal static CrtImplementationDetails.HandleRoot moduleRoot;
 
 	[FixedAddressValueType]
 	internal unsafe static delegate*<void>* __onexitbegin_app_domain;
@@ -276,58 +276,58 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool ShouldRunCleanup()
 	{
-		if (iu() && !el || iv() && !en && __native_startup_state == __enative_startup_state.uninitialized)
+		if (CheckManagedStartup() && !ManagedStartupDone || CheckNativeStartup() && !NativeStartupDone && __native_startup_state == __enative_startup_state.uninitialized)
 		{
 			return true;
 		}
 		return false;
 	}
 
-	internal static void ResetDomainInitialized()
+	internal static void ResetInitialized()
 	{
-		domainInitialized = 0;
+		initialized = 0;
 	}
 
-	internal static void ResetUnloadHandled()
+	internal static void ResetUninitialized()
 	{
-		unloadHandled = 0;
+		uninitialized = 0;
 	}
 
-	internal static void ResetModuleEntered()
+	internal static void ResetIsDefaultDomain()
 	{
-		moduleEntered = false;
+		isDefaultDomain = false;
 	}
 
-	internal static void ResetInitStateC()
+	internal static void ResetPerProcessState()
 	{
-		initStateC = default(CrtImplementationDetails.Progress.State);
+		perProcessState = default(CrtImplementationDetails.Progress.State);
 	}
 
-	internal static void ResetInitStateB()
+	internal static void ResetNativeState()
 	{
-		initStateB = default(CrtImplementationDetails.Progress.State);
+		nativeState = default(CrtImplementationDetails.Progress.State);
 	}
 
-	internal static void ResetInitStateD()
+	internal static void ResetPerAppDomainState()
 	{
-		initStateD = default(CrtImplementationDetails.Progress.State);
+		perAppDomainState = default(CrtImplementationDetails.Progress.State);
 	}
 
-	internal static void ResetInitStateA()
+	internal static void ResetVtablesState()
 	{
-		initStateA = default(CrtImplementationDetails.Progress.State);
+		vtablesState = default(CrtImplementationDetails.Progress.State);
 	}
 
 	internal unsafe static void InitializeDefaultDomain(CrtImplementationDetails.LanguageSupport* a)
 	{
-		SetMessage((j*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		ix();
+		SetMessage((StringRoot*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		RunDefaultAppDomainInit();
 	}
 
 	[DebuggerStepThrough]
 	internal unsafe static void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* a)
 	{
-		SetMessage((j*)a, "The C++ module failed to load during registration for the unload events.\n");
+		SetMessage((StringRoot*)a, "The C++ module failed to load during registration for the unload events.\n");
 		AddDomainUnload(OnDomainUnload);
 	}
 
@@ -338,20 +338,20 @@ internal partial class Module1
 
 	/// <summary>
 	/// The exit callbacks run before the flags are cleared. The runtime exit and the reset of the
-	/// startup state to uninitialized happen only when er was set, and that flag is then cleared so
-	/// they run once.
+	/// startup state to uninitialized happen only when CrtInitialized was set, and that flag is then
+	/// cleared so they run once.
 	/// </summary>
 	internal unsafe static int ExitCallback(void* cookie)
 	{
 		_exit_callback();
-		el = false;
-		if (er)
+		ManagedStartupDone = false;
+		if (CrtInitialized)
 		{
 			_cexit();
 			__native_startup_state = __enative_startup_state.uninitialized;
-			er = false;
+			CrtInitialized = false;
 		}
-		en = false;
+		NativeStartupDone = false;
 		return 0;
 	}
 
@@ -362,15 +362,15 @@ internal partial class Module1
 		// The exchange makes this handler run its body at most once per domain, even if unload is
 		// raised again. The last module to leave, where the count reaches zero, also runs the
 		// final teardown.
-		if (domainInitialized != 0 && Interlocked.Exchange(ref unloadHandled, 1) == 0)
+		if (initialized != 0 && Interlocked.Exchange(ref uninitialized, 1) == 0)
 		{
 			// The counter is decremented before the exit callbacks run, so the teardown decision
 			// does not depend on anything those callbacks do.
-			bool b = Interlocked.Decrement(ref eo) == 0;
+			bool b = Interlocked.Decrement(ref ModuleInitCount) == 0;
 			_app_exit_callback();
 			if (b)
 			{
-				jo();
+				ReleaseStartupLockIfHeld();
 			}
 		}
 	}
@@ -383,11 +383,11 @@ internal partial class Module1
 		// replacing it.
 		try
 		{
-			bool flag = Interlocked.Decrement(ref eo) == 0;
+			bool flag = Interlocked.Decrement(ref ModuleInitCount) == 0;
 			RunAppExitCallback();
 			if (flag)
 			{
-				jo();
+				ReleaseStartupLockIfHeld();
 			}
 		}
 		catch (Exception ex)
@@ -411,17 +411,17 @@ internal partial class Module1
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
-			SetMessage((j*)a, "The C++ module failed to load.\n");
+			SetMessage((StringRoot*)a, "The C++ module failed to load.\n");
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
 			}
 			finally
 			{
-				Interlocked.Increment(ref eo);
+				Interlocked.Increment(ref ModuleInitCount);
 				flag = true;
 			}
-			jl(a);
+			InitializeModuleParts(a);
 		}
 		catch (Exception ex)
 		{
@@ -431,7 +431,7 @@ internal partial class Module1
 			}
 			// Each phase stores its own message in the handle first, so this report names the step
 			// that failed.
-			ReportModuleLoadFailure(GetMessage((j*)a), ex);
+			ReportModuleLoadFailure(GetMessage((StringRoot*)a), ex);
 		}
 		catch
 		{
@@ -439,23 +439,23 @@ internal partial class Module1
 			{
 				CleanupAfterFailure(a, null);
 			}
-			ReportModuleLoadFailure(GetMessage((j*)a), (Exception)null);
+			ReportModuleLoadFailure(GetMessage((StringRoot*)a), (Exception)null);
 		}
 	}
 
 	internal unsafe static CrtImplementationDetails.LanguageSupport* ConstructLanguageSupport(CrtImplementationDetails.LanguageSupport* a)
 	{
-		AllocMessageHandle((j*)a);
+		AllocMessageHandle((StringRoot*)a);
 		return a;
 	}
 
 	internal unsafe static void DestroyLanguageSupport(CrtImplementationDetails.LanguageSupport* a)
 	{
-		FreeMessageHandle((j*)a);
+		FreeMessageHandle((StringRoot*)a);
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static j* AllocMessageHandle(j* a)
+	internal unsafe static StringRoot* AllocMessageHandle(StringRoot* a)
 	{
 		// The handle starts with a null target and is stored in the first four bytes of the block.
 		// SetMessage and GetMessage only retarget and read it, and it has to be freed exactly
@@ -466,7 +466,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void FreeMessageHandle(j* a)
+	internal unsafe static void FreeMessageHandle(StringRoot* a)
 	{
 		IntPtr value = new IntPtr(*(int*)a);
 		GCHandle gCHandle = (GCHandle)value;
@@ -475,7 +475,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static j* SetMessage(j* a, string t)
+	internal unsafe static StringRoot* SetMessage(StringRoot* a, string t)
 	{
 		IntPtr value = new IntPtr(*(int*)a);
 		GCHandle gCHandle = (GCHandle)value;
@@ -483,7 +483,7 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static string GetMessage(j* a)
+	internal unsafe static string GetMessage(StringRoot* a)
 	{
 		IntPtr value = new IntPtr(*(int*)a);
 		GCHandle gCHandle = (GCHandle)value;
@@ -492,7 +492,7 @@ internal partial class Module1
 
 	internal unsafe static void RegisterAtExit()
 	{
-		_atexit_m_appdomain((delegate*<void>)(&kc));
+		_atexit_m_appdomain((delegate*<void>)(&AppDomainExitHandler));
 	}
 
 	[DebuggerStepThrough]
@@ -516,9 +516,9 @@ internal partial class Module1
 			// 128 bytes hold 32 four-byte function pointer slots on this 32-bit layout. The begin
 			// and end pointers start equal, which marks the list as empty.
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
-			ez = (delegate*<void>*)intPtr.ToPointer();
-			ey = ez;
-			ex = 32u;
+			__onexitbegin_m = (delegate*<void>*)intPtr.ToPointer();
+			__onexitend_m = __onexitbegin_m;
+			__exit_list_size_m = 32u;
 			result = 1;
 		}
 		return result;
@@ -541,7 +541,7 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static ValueType GetHandleValue(CrtImplementationDetails.w* a)
+	internal unsafe static ValueType GetHandleValue(CrtImplementationDetails.HandleRoot* a)
 	{
 		// A stored value of zero means no handle, so null is returned instead of converting a zero
 		// pointer.
