@@ -1160,22 +1160,22 @@ internal partial class Module1 {
 
     internal static unsafe void ResetProgressState1()
     {
-        ProgressState1 = (global::CrtImplementationDetails.Progress.State)0;
+        ProgressState1 = global::CrtImplementationDetails.Progress.State.NotStarted;
     }
 
     internal static unsafe void ResetProgressState3()
     {
-        ProgressState3 = (global::CrtImplementationDetails.Progress.State)0;
+        ProgressState3 = global::CrtImplementationDetails.Progress.State.NotStarted;
     }
 
     internal static unsafe void ResetProgressState4()
     {
-        ProgressState4 = (global::CrtImplementationDetails.Progress.State)0;
+        ProgressState4 = global::CrtImplementationDetails.Progress.State.NotStarted;
     }
 
     internal static unsafe void ResetProgressState2()
     {
-        ProgressState2 = (global::CrtImplementationDetails.Progress.State)0;
+        ProgressState2 = global::CrtImplementationDetails.Progress.State.NotStarted;
     }
 
     [global::System.Security.SecurityCritical]
