@@ -184,7 +184,7 @@ namespace Mathcad.Automation
         public virtual void SetElement(int row, int col, object obj)
         {
             // A matrix cannot be stored inside itself.
-            if (obj == (object)this)
+            if (obj == this)
             {
                 throw new ArgumentException();
             }

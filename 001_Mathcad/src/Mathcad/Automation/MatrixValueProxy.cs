@@ -93,7 +93,7 @@ namespace Mathcad.Automation
         {
             // Dimensionless is asked of the matrix viewed as a dimensioned value, not of its
             // elements.
-            get { return ((Mcd.DimVal)Mat).IsDimless; }
+            get { return Mat.IsDimless; }
         }
 
         public bool IsVector
@@ -309,7 +309,7 @@ namespace Mathcad.Automation
                 var count = (endIndex == -1)
                     ? ((a == Mcd.MatAxis.MatAxisRow)
                     ? this.m_parent.Rows : this.m_parent.Cols) - (uint)startIndex
-                    : (uint)((int)endIndex - (int)startIndex + 1);
+                    : (uint)(endIndex - startIndex + 1);
                 var i = Enumerable.Range(startIndex, (int)count);
                 return new List<System.Collections.IList>(
                     i.Select(n => plain_data(a, n))

@@ -11,7 +11,7 @@ namespace Mathcad.Automation
         /// </summary>
         internal static Mcd.MatVal RangeToVector(Mcd.RngVal range)
         {
-            Mcd.MatVal m = ((Mcd.DimVal)range).asRealVector();
+            Mcd.MatVal m = range.asRealVector();
             m.IsRange = true;
             m.Immutable = true;
             return m;

@@ -380,14 +380,14 @@ namespace Mathcad.Automation {
 
     public virtual void Save(MathcadAutomationPrivate.IStream stream) {
       BinaryFormatter b = new BinaryFormatter();
-      SerializerCOMStreamAdaptor sa = new SerializerCOMStreamAdaptor((IStream)stream);
+      SerializerCOMStreamAdaptor sa = new SerializerCOMStreamAdaptor(stream);
       b.Serialize(sa, Core);
     }
 
     public virtual void Load(MathcadAutomationPrivate.IStream stream) {
       BinaryFormatter b = new BinaryFormatter();
       b.Binder = new MPLRunSerializationBinder();
-      SerializerCOMStreamAdaptor sa = new SerializerCOMStreamAdaptor((IStream)stream);
+      SerializerCOMStreamAdaptor sa = new SerializerCOMStreamAdaptor(stream);
       Core = (Lorrevex.DimVal)b.Deserialize(sa);
     }
     internal static NumberFormatInfo NumFmt {
@@ -466,7 +466,7 @@ namespace Mathcad.Automation {
     
     // Accessor for integer representation of number.
     public int Integer {
-      get { return ((Lorrevex.DimVal)Number).asInt(); }
+      get { return Number.asInt(); }
       set { Number.Data.rp = value; Number.Data.ip = 0; }
     }
 
