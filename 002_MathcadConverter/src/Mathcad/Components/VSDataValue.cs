@@ -140,7 +140,7 @@ namespace Mathcad.Components
                     core = new MatVal(old);
                 }
                 else if ((value.Rows > Rows || value.Cols > Cols))
-                    core = (MatVal)Matrix.mcd_set_2((int)value.Rows - 1, (int)value.Cols - 1, new NumVal(0));
+                    core = Matrix.mcd_set_2(value.Rows - 1, value.Cols - 1, new NumVal(0));
             }
         }
 
@@ -225,7 +225,7 @@ namespace Mathcad.Components
 
         public void SetStringValue(uint row, uint col, string str)
         {
-            core = (MatVal)Matrix.mcd_set_2((int)row, (int)col, new StrVal(str));
+            core = Matrix.mcd_set_2((int)row, (int)col, new StrVal(str));
         }
 
         public IVSDataType GetElement(uint row, uint col)
@@ -419,7 +419,7 @@ namespace Mathcad.Components
                                 // same stream at the current position.
                                 IVSDataType val = new VSDataValue();
                                 (val as IPersistStream).Load(AddRef(pStm));
-                                SetElement(i, j, (object)val);
+                                SetElement(i, j, val);
                             }
                         }
                         else
