@@ -85,13 +85,13 @@ internal partial class Module1 {
                 // The helper is chosen from the pair of operand kinds: gl for scalar with scalar,
                 // gn for scalar with matrix, gm for matrix with scalar, and go for matrix with
                 // matrix.
-                if ((object)number != null) {
+                if (number != null) {
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         value = gl(number, scalar);
                     } else {
                         Lorrevex.MatVal vector = (object)b as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             // The number passed to Raise identifies the failing operand: 1 for the
                             // entry of a and 2 for b.
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
@@ -105,16 +105,16 @@ internal partial class Module1 {
                     }
                 } else {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object)matrix == null) {
+                    if (matrix == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                         return result;
                     }
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         value = gm(matrix, scalar);
                     } else {
                         Lorrevex.MatVal vector = (object)b as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                             return result;
                         }
@@ -140,13 +140,13 @@ internal partial class Module1 {
                 object value;
                 object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object)number != null) {
+                if (number != null) {
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         value = wb(number, scalar);
                     } else {
                         Lorrevex.MatVal vector = (object)b as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                             return result;
                         }
@@ -160,16 +160,16 @@ internal partial class Module1 {
                     }
                 } else {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object)matrix == null) {
+                    if (matrix == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                         return result;
                     }
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         value = gn(matrix, scalar);
                     } else {
                         Lorrevex.MatVal vector = (object)b as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                             return result;
                         }
@@ -198,13 +198,13 @@ internal partial class Module1 {
                 object other = b.GetAt(row, col);
                 object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object)number != null) {
+                if (number != null) {
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         value = gl(number, scalar);
                     } else {
                         Lorrevex.MatVal vector = other as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                             return result;
                         }
@@ -218,12 +218,12 @@ internal partial class Module1 {
                     }
                 } else {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object)matrix == null) {
+                    if (matrix == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                         return result;
                     }
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         // When the b entry is a scalar, the nested entry of a must be a single
                         // column. In the matrix-with-matrix case below no column check is made.
                         if (matrix.Data.m_cols != 1) {
@@ -233,7 +233,7 @@ internal partial class Module1 {
                         value = jl(matrix, scalar);
                     } else {
                         Lorrevex.MatVal vector = other as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                             return result;
                         }
@@ -258,13 +258,13 @@ internal partial class Module1 {
                 object value;
                 object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object)number != null) {
+                if (number != null) {
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         value = gp(number, scalar);
                     } else {
                         Lorrevex.MatVal vector = (object)b as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                             return result;
                         }
@@ -272,16 +272,16 @@ internal partial class Module1 {
                     }
                 } else {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object)matrix == null) {
+                    if (matrix == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                         return result;
                     }
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         value = gq(matrix, scalar);
                     } else {
                         Lorrevex.MatVal vector = (object)b as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                             return result;
                         }
@@ -306,13 +306,13 @@ internal partial class Module1 {
                 object value;
                 object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object)number != null) {
+                if (number != null) {
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         value = we(number, scalar);
                     } else {
                         Lorrevex.MatVal vector = (object)b as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                             return result;
                         }
@@ -324,16 +324,16 @@ internal partial class Module1 {
                     }
                 } else {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object)matrix == null) {
+                    if (matrix == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                         return result;
                     }
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         value = gr(matrix, scalar);
                     } else {
                         Lorrevex.MatVal vector = (object)b as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                             return result;
                         }
@@ -359,13 +359,13 @@ internal partial class Module1 {
                 object other = b.GetAt(row, col);
                 object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object)number != null) {
+                if (number != null) {
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         value = gp(number, scalar);
                     } else {
                         Lorrevex.MatVal vector = other as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                             return result;
                         }
@@ -377,12 +377,12 @@ internal partial class Module1 {
                     }
                 } else {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object)matrix == null) {
+                    if (matrix == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                         return result;
                     }
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         // A nested entry of a must be a single column only when its partner in b
                         // is a scalar.
                         if (matrix.Data.m_cols != 1) {
@@ -392,7 +392,7 @@ internal partial class Module1 {
                         value = jo(matrix, scalar);
                     } else {
                         Lorrevex.MatVal vector = other as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                             return result;
                         }
@@ -417,11 +417,11 @@ internal partial class Module1 {
                 object value;
                 object element = x.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object)number != null) {
+                if (number != null) {
                     value = gt(number);
                 } else {
                     Lorrevex.MatVal vector = element as Lorrevex.MatVal;
-                    if ((object)vector == null) {
+                    if (vector == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                         return result;
                     }
@@ -494,11 +494,11 @@ internal partial class Module1 {
                 object value;
                 object element = x.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object)number != null) {
+                if (number != null) {
                     value = gu(number);
                 } else {
                     Lorrevex.MatVal vector = element as Lorrevex.MatVal;
-                    if ((object)vector == null) {
+                    if (vector == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                         return result;
                     }
@@ -568,11 +568,11 @@ internal partial class Module1 {
                 object value;
                 object element = x.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object)number != null) {
+                if (number != null) {
                     value = gv(number);
                 } else {
                     Lorrevex.MatVal vector = element as Lorrevex.MatVal;
-                    if ((object)vector == null) {
+                    if (vector == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                         return result;
                     }
@@ -642,11 +642,11 @@ internal partial class Module1 {
                 object value;
                 object element = x.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object)number != null) {
+                if (number != null) {
                     value = gw(number);
                 } else {
                     Lorrevex.MatVal vector = element as Lorrevex.MatVal;
-                    if ((object)vector == null) {
+                    if (vector == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                         return result;
                     }
@@ -717,13 +717,13 @@ internal partial class Module1 {
                 object value;
                 object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object)number != null) {
+                if (number != null) {
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         value = gx(number, scalar);
                     } else {
                         Lorrevex.MatVal vector = (object)b as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                             return result;
                         }
@@ -731,16 +731,16 @@ internal partial class Module1 {
                     }
                 } else {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object)matrix == null) {
+                    if (matrix == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                         return result;
                     }
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         value = gy(matrix, scalar);
                     } else {
                         Lorrevex.MatVal vector = (object)b as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                             return result;
                         }
@@ -765,13 +765,13 @@ internal partial class Module1 {
                 object value;
                 object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object)number != null) {
+                if (number != null) {
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         value = wh(number, scalar);
                     } else {
                         Lorrevex.MatVal vector = (object)b as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                             return result;
                         }
@@ -783,16 +783,16 @@ internal partial class Module1 {
                     }
                 } else {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object)matrix == null) {
+                    if (matrix == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                         return result;
                     }
                     Lorrevex.NumVal scalar = (object)b as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         value = gz(matrix, scalar);
                     } else {
                         Lorrevex.MatVal vector = (object)b as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                             return result;
                         }
@@ -818,13 +818,13 @@ internal partial class Module1 {
                 object other = b.GetAt(row, col);
                 object element = a.GetAt(row, col);
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object)number != null) {
+                if (number != null) {
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         value = gx(number, scalar);
                     } else {
                         Lorrevex.MatVal vector = other as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                             return result;
                         }
@@ -836,12 +836,12 @@ internal partial class Module1 {
                     }
                 } else {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object)matrix == null) {
+                    if (matrix == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                         return result;
                     }
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
-                    if ((object)scalar != null) {
+                    if (scalar != null) {
                         // The single-column rule applies only when the b entry is a scalar. The
                         // matrix-with-matrix case passes to ha unchecked.
                         if (matrix.Data.m_cols != 1) {
@@ -851,7 +851,7 @@ internal partial class Module1 {
                         value = jv(matrix, scalar);
                     } else {
                         Lorrevex.MatVal vector = other as Lorrevex.MatVal;
-                        if ((object)vector == null) {
+                        if (vector == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                             return result;
                         }

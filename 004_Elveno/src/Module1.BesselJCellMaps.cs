@@ -163,7 +163,7 @@ internal partial class Module1 {
                         nb = x.GetAt(m,r);
                         nn = nb as Lorrevex.NumVal;
                         if (nn != null) {
-                            rm = y as Lorrevex.NumVal;
+                            rm = y;
                             if (rm != null) {
                                 cc = ff(nn, rm);
                             } else {
@@ -185,7 +185,7 @@ internal partial class Module1 {
                                 Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                                 return z;
                             }
-                            cm = y as Lorrevex.NumVal;
+                            cm = y;
                             if (cm != null) {
                                 cc = fg(ll, cm);
                             } else {
@@ -233,7 +233,7 @@ internal partial class Module1 {
                         nb = x.GetAt(nr,r);
                         pr = nb as Lorrevex.NumVal;
                         if (pr != null) {
-                            rm = y as Lorrevex.NumVal;
+                            rm = y;
                             if (rm != null) {
                                 cc = vj(pr, rm);
                             } else {
@@ -256,7 +256,7 @@ internal partial class Module1 {
                                 Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                                 return z;
                             }
-                            cm = y as Lorrevex.NumVal;
+                            cm = y;
                             if (cm != null) {
                                 cc = fh(ll, cm);
                             } else {
@@ -385,7 +385,7 @@ internal partial class Module1 {
                         nb = x.GetAt(m,r);
                         nn = nb as Lorrevex.NumVal;
                         if (nn != null) {
-                            rm = y as Lorrevex.NumVal;
+                            rm = y;
                             if (rm != null) {
                                 cc = fj(nn, rm);
                             } else {
@@ -402,7 +402,7 @@ internal partial class Module1 {
                                 Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                                 return z;
                             }
-                            cm = y as Lorrevex.NumVal;
+                            cm = y;
                             if (cm != null) {
                                 cc = fk(ll, cm);
                             } else {
@@ -448,7 +448,7 @@ internal partial class Module1 {
                         nb = x.GetAt(nr,r);
                         pr = nb as Lorrevex.NumVal;
                         if (pr != null) {
-                            rm = y as Lorrevex.NumVal;
+                            rm = y;
                             if (rm != null) {
                                 cc = vm(pr, rm);
                             } else {
@@ -469,7 +469,7 @@ internal partial class Module1 {
                                 Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                                 return z;
                             }
-                            cm = y as Lorrevex.NumVal;
+                            cm = y;
                             if (cm != null) {
                                 cc = fl(ll, cm);
                             } else {
@@ -984,7 +984,7 @@ internal partial class Module1 {
                         nb = x.GetAt(m,r);
                         nn = nb as Lorrevex.NumVal;
                         if (nn != null) {
-                            rm = y as Lorrevex.NumVal;
+                            rm = y;
                             if (rm != null) {
                                 cc = fr(nn, rm);
                             } else {
@@ -1003,7 +1003,7 @@ internal partial class Module1 {
                                 Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                                 return z;
                             }
-                            cm = y as Lorrevex.NumVal;
+                            cm = y;
                             if (cm != null) {
                                 cc = fs(ll, cm);
                             } else {
@@ -1049,7 +1049,7 @@ internal partial class Module1 {
                         nb = x.GetAt(nr,r);
                         pr = nb as Lorrevex.NumVal;
                         if (pr != null) {
-                            rm = y as Lorrevex.NumVal;
+                            rm = y;
                             if (rm != null) {
                                 cc = vp(pr, rm);
                             } else {
@@ -1072,7 +1072,7 @@ internal partial class Module1 {
                                 Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u);
                                 return z;
                             }
-                            cm = y as Lorrevex.NumVal;
+                            cm = y;
                             if (cm != null) {
                                 cc = ft(ll, cm);
                             } else {

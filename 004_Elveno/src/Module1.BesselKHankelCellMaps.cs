@@ -30,11 +30,11 @@ internal partial class Module1 {
                     break;
                 }
                 element = matrix.GetAt(row, col);
-                if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
-                    if ((object)(numberOperand = (operand as Lorrevex.NumVal)) != null) {
+                if ((elementNumber = (element as Lorrevex.NumVal)) != null) {
+                    if ((numberOperand = operand) != null) {
                         result = hb(elementNumber, numberOperand);
                     }
-                    else if ((object)(matrixOperand = ((object)operand as Lorrevex.MatVal)) != null) {
+                    else if ((matrixOperand = ((object)operand as Lorrevex.MatVal)) != null) {
                         // The matrix operand goes first and the cell's number second, so hd sees
                         // the arguments in the reverse order of the cell and the operand.
                         result = hd(matrixOperand, elementNumber);
@@ -46,11 +46,11 @@ internal partial class Module1 {
                         return output;
                     }
                 }
-                else if ((object)(elementMatrix = (element as Lorrevex.MatVal)) != null) {
-                    if ((object)(numberOperandOfMatrix = (operand as Lorrevex.NumVal)) != null) {
+                else if ((elementMatrix = (element as Lorrevex.MatVal)) != null) {
+                    if ((numberOperandOfMatrix = operand) != null) {
                         result = hc(elementMatrix, numberOperandOfMatrix);
                     }
-                    else if ((object)(matrixOperandOfMatrix = ((object)operand as Lorrevex.MatVal)) != null) {
+                    else if ((matrixOperandOfMatrix = ((object)operand as Lorrevex.MatVal)) != null) {
                         result = he(elementMatrix, matrixOperandOfMatrix);
                     }
                     else {
@@ -98,11 +98,11 @@ internal partial class Module1 {
                     break;
                 }
                 element = matrix.GetAt(row, col);
-                if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
-                    if ((object)(numberOperand = (operand as Lorrevex.NumVal)) != null) {
+                if ((elementNumber = (element as Lorrevex.NumVal)) != null) {
+                    if ((numberOperand = operand) != null) {
                         result = wk(elementNumber, numberOperand);
                     }
-                    else if ((object)(matrixOperand = ((object)operand as Lorrevex.MatVal)) != null) {
+                    else if ((matrixOperand = ((object)operand as Lorrevex.MatVal)) != null) {
                         // Only a one-column operand is accepted here; a wider one raises code 2
                         // before xr is called.
                         if (matrixOperand.Data.m_cols != 1) {
@@ -118,13 +118,13 @@ internal partial class Module1 {
                         return output;
                     }
                 }
-                else if ((object)(elementMatrix = (element as Lorrevex.MatVal)) != null) {
-                    if ((object)(numberOperandOfMatrix = (operand as Lorrevex.NumVal)) != null) {
+                else if ((elementMatrix = (element as Lorrevex.MatVal)) != null) {
+                    if ((numberOperandOfMatrix = operand) != null) {
                         // A matrix cell with a number operand goes to hd with the matrix first,
                         // the same order used in qc.
                         result = hd(elementMatrix, numberOperandOfMatrix);
                     }
-                    else if ((object)(matrixOperandOfMatrix = ((object)operand as Lorrevex.MatVal)) != null) {
+                    else if ((matrixOperandOfMatrix = ((object)operand as Lorrevex.MatVal)) != null) {
                         result = wm(elementMatrix, matrixOperandOfMatrix);
                     }
                     else {
@@ -173,11 +173,11 @@ internal partial class Module1 {
                 // The right cell is fetched before the left one; both reads use left's indices.
                 rightElement = right.GetAt(row, col);
                 leftElement = left.GetAt(row, col);
-                if ((object)(leftNumber = (leftElement as Lorrevex.NumVal)) != null) {
-                    if ((object)(rightNumber = (rightElement as Lorrevex.NumVal)) != null) {
+                if ((leftNumber = (leftElement as Lorrevex.NumVal)) != null) {
+                    if ((rightNumber = (rightElement as Lorrevex.NumVal)) != null) {
                         result = hb(leftNumber, rightNumber);
                     }
-                    else if ((object)(rightMatrix = (rightElement as Lorrevex.MatVal)) != null) {
+                    else if ((rightMatrix = (rightElement as Lorrevex.MatVal)) != null) {
                         // A matrix cell paired with a number must be a single column; any other
                         // shape raises code 2, which this method uses for the right operand.
                         if (rightMatrix.Data.m_cols != 1) {
@@ -193,8 +193,8 @@ internal partial class Module1 {
                         return output;
                     }
                 }
-                else if ((object)(leftMatrix = (leftElement as Lorrevex.MatVal)) != null) {
-                    if ((object)(rightNumberOfMatrix = (rightElement as Lorrevex.NumVal)) != null) {
+                else if ((leftMatrix = (leftElement as Lorrevex.MatVal)) != null) {
+                    if ((rightNumberOfMatrix = (rightElement as Lorrevex.NumVal)) != null) {
                         // When the left cell is a matrix and the right a number, the left cell
                         // must be a single column and failures raise code 1.
                         if (leftMatrix.Data.m_cols != 1) {
@@ -203,7 +203,7 @@ internal partial class Module1 {
                         }
                         result = jy(leftMatrix, rightNumberOfMatrix);
                     }
-                    else if ((object)(rightMatrixOfMatrix = (rightElement as Lorrevex.MatVal)) != null) {
+                    else if ((rightMatrixOfMatrix = (rightElement as Lorrevex.MatVal)) != null) {
                         // Two matrix cells go to he with no shape check here; any rule on their
                         // sizes lies in he.
                         result = he(leftMatrix, rightMatrixOfMatrix);
@@ -249,10 +249,10 @@ internal partial class Module1 {
                     break;
                 }
                 element = matrix.GetAt(row, col);
-                if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
+                if ((elementNumber = (element as Lorrevex.NumVal)) != null) {
                     result = hf(elementNumber);
                 }
-                else if ((object)(elementMatrix = (element as Lorrevex.MatVal)) != null) {
+                else if ((elementMatrix = (element as Lorrevex.MatVal)) != null) {
                     // A matrix cell wider than one column raises code 1 before kb is called.
                     if (elementMatrix.Data.m_cols != 1) {
                         AppException.Raise("must be vector", 1u);
@@ -308,12 +308,12 @@ internal partial class Module1 {
                 index = index + 1;
                 dm(ref value, ref input);
                 imaginaryPart = value.ip;
-                imaginaryInfinite = (!(double.IsInfinity(imaginaryPart))) ? (uint)0 : (uint)1;
+                imaginaryInfinite = (!(double.IsInfinity(imaginaryPart))) ? 0 : (uint)1;
                 realPart = value.rp;
                 // Only infinities in either part raise the error; a NaN result does not match
                 // IsInfinity and is stored as it is. The check comes before the store, so if Raise
                 // returns, the infinite value is still written.
-                if ((imaginaryInfinite | ((!(double.IsInfinity(realPart))) ? (uint)0 : (uint)1)) != 0) {
+                if ((imaginaryInfinite | ((!(double.IsInfinity(realPart))) ? 0 : (uint)1)) != 0) {
                     AppException.Raise("floating point error");
                 }
                 real[position] = realPart;
@@ -369,10 +369,10 @@ internal partial class Module1 {
                     break;
                 }
                 element = matrix.GetAt(row, col);
-                if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
+                if ((elementNumber = (element as Lorrevex.NumVal)) != null) {
                     result = hg(elementNumber);
                 }
-                else if ((object)(elementMatrix = (element as Lorrevex.MatVal)) != null) {
+                else if ((elementMatrix = (element as Lorrevex.MatVal)) != null) {
                     // Only single-column matrix cells reach kc.
                     if (elementMatrix.Data.m_cols != 1) {
                         AppException.Raise("must be vector", 1u);
@@ -424,10 +424,10 @@ internal partial class Module1 {
                 index = index + 1;
                 dn(ref value, ref input);
                 imaginaryPart = value.ip;
-                imaginaryInfinite = (!(double.IsInfinity(imaginaryPart))) ? (uint)0 : (uint)1;
+                imaginaryInfinite = (!(double.IsInfinity(imaginaryPart))) ? 0 : (uint)1;
                 realPart = value.rp;
                 // Infinity in either part raises the error; NaN is not caught here.
-                if ((imaginaryInfinite | ((!(double.IsInfinity(realPart))) ? (uint)0 : (uint)1)) != 0) {
+                if ((imaginaryInfinite | ((!(double.IsInfinity(realPart))) ? 0 : (uint)1)) != 0) {
                     AppException.Raise("floating point error");
                 }
                 real[position] = realPart;
@@ -481,11 +481,11 @@ internal partial class Module1 {
                     break;
                 }
                 element = matrix.GetAt(row, col);
-                if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
-                    if ((object)(numberOperand = (operand as Lorrevex.NumVal)) != null) {
+                if ((elementNumber = (element as Lorrevex.NumVal)) != null) {
+                    if ((numberOperand = operand) != null) {
                         result = hh(elementNumber, numberOperand);
                     }
-                    else if ((object)(matrixOperand = ((object)operand as Lorrevex.MatVal)) != null) {
+                    else if ((matrixOperand = ((object)operand as Lorrevex.MatVal)) != null) {
                         // The matrix operand is passed first and the cell's number second.
                         result = hj(matrixOperand, elementNumber);
                     }
@@ -494,11 +494,11 @@ internal partial class Module1 {
                         return output;
                     }
                 }
-                else if ((object)(elementMatrix = (element as Lorrevex.MatVal)) != null) {
-                    if ((object)(numberOperandOfMatrix = (operand as Lorrevex.NumVal)) != null) {
+                else if ((elementMatrix = (element as Lorrevex.MatVal)) != null) {
+                    if ((numberOperandOfMatrix = operand) != null) {
                         result = hi(elementMatrix, numberOperandOfMatrix);
                     }
-                    else if ((object)(matrixOperandOfMatrix = ((object)operand as Lorrevex.MatVal)) != null) {
+                    else if ((matrixOperandOfMatrix = ((object)operand as Lorrevex.MatVal)) != null) {
                         result = hk(elementMatrix, matrixOperandOfMatrix);
                     }
                     else {
@@ -543,11 +543,11 @@ internal partial class Module1 {
                     break;
                 }
                 element = matrix.GetAt(row, col);
-                if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
-                    if ((object)(numberOperand = (operand as Lorrevex.NumVal)) != null) {
+                if ((elementNumber = (element as Lorrevex.NumVal)) != null) {
+                    if ((numberOperand = operand) != null) {
                         result = wn(elementNumber, numberOperand);
                     }
-                    else if ((object)(matrixOperand = ((object)operand as Lorrevex.MatVal)) != null) {
+                    else if ((matrixOperand = ((object)operand as Lorrevex.MatVal)) != null) {
                         // A wider operand raises code 2 before xt is called.
                         if (matrixOperand.Data.m_cols != 1) {
                             AppException.Raise("must be vector", 2u);
@@ -560,12 +560,12 @@ internal partial class Module1 {
                         return output;
                     }
                 }
-                else if ((object)(elementMatrix = (element as Lorrevex.MatVal)) != null) {
-                    if ((object)(numberOperandOfMatrix = (operand as Lorrevex.NumVal)) != null) {
+                else if ((elementMatrix = (element as Lorrevex.MatVal)) != null) {
+                    if ((numberOperandOfMatrix = operand) != null) {
                         // hj receives the cell's matrix first and the number operand second.
                         result = hj(elementMatrix, numberOperandOfMatrix);
                     }
-                    else if ((object)(matrixOperandOfMatrix = ((object)operand as Lorrevex.MatVal)) != null) {
+                    else if ((matrixOperandOfMatrix = ((object)operand as Lorrevex.MatVal)) != null) {
                         result = wp(elementMatrix, matrixOperandOfMatrix);
                     }
                     else {
@@ -612,11 +612,11 @@ internal partial class Module1 {
                 }
                 rightElement = right.GetAt(row, col);
                 leftElement = left.GetAt(row, col);
-                if ((object)(leftNumber = (leftElement as Lorrevex.NumVal)) != null) {
-                    if ((object)(rightNumber = (rightElement as Lorrevex.NumVal)) != null) {
+                if ((leftNumber = (leftElement as Lorrevex.NumVal)) != null) {
+                    if ((rightNumber = (rightElement as Lorrevex.NumVal)) != null) {
                         result = hh(leftNumber, rightNumber);
                     }
-                    else if ((object)(rightMatrix = (rightElement as Lorrevex.MatVal)) != null) {
+                    else if ((rightMatrix = (rightElement as Lorrevex.MatVal)) != null) {
                         // A right matrix cell paired with a left number must be one column, else
                         // code 2.
                         if (rightMatrix.Data.m_cols != 1) {
@@ -631,8 +631,8 @@ internal partial class Module1 {
                         return output;
                     }
                 }
-                else if ((object)(leftMatrix = (leftElement as Lorrevex.MatVal)) != null) {
-                    if ((object)(rightNumberOfMatrix = (rightElement as Lorrevex.NumVal)) != null) {
+                else if ((leftMatrix = (leftElement as Lorrevex.MatVal)) != null) {
+                    if ((rightNumberOfMatrix = (rightElement as Lorrevex.NumVal)) != null) {
                         // A left matrix cell paired with a right number must be one column, else
                         // code 1.
                         if (leftMatrix.Data.m_cols != 1) {
@@ -641,7 +641,7 @@ internal partial class Module1 {
                         }
                         result = kd(leftMatrix, rightNumberOfMatrix);
                     }
-                    else if ((object)(rightMatrixOfMatrix = (rightElement as Lorrevex.MatVal)) != null) {
+                    else if ((rightMatrixOfMatrix = (rightElement as Lorrevex.MatVal)) != null) {
                         result = hk(leftMatrix, rightMatrixOfMatrix);
                     }
                     else {
@@ -687,11 +687,11 @@ internal partial class Module1 {
                     break;
                 }
                 element = matrix.GetAt(row, col);
-                if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
-                    if ((object)(numberOperand = (operand as Lorrevex.NumVal)) != null) {
+                if ((elementNumber = (element as Lorrevex.NumVal)) != null) {
+                    if ((numberOperand = operand) != null) {
                         result = hl(elementNumber, numberOperand);
                     }
-                    else if ((object)(matrixOperand = ((object)operand as Lorrevex.MatVal)) != null) {
+                    else if ((matrixOperand = ((object)operand as Lorrevex.MatVal)) != null) {
                         // The matrix operand goes first, then the cell's number.
                         result = hn(matrixOperand, elementNumber);
                     }
@@ -700,11 +700,11 @@ internal partial class Module1 {
                         return output;
                     }
                 }
-                else if ((object)(elementMatrix = (element as Lorrevex.MatVal)) != null) {
-                    if ((object)(numberOperandOfMatrix = (operand as Lorrevex.NumVal)) != null) {
+                else if ((elementMatrix = (element as Lorrevex.MatVal)) != null) {
+                    if ((numberOperandOfMatrix = operand) != null) {
                         result = hm(elementMatrix, numberOperandOfMatrix);
                     }
-                    else if ((object)(matrixOperandOfMatrix = ((object)operand as Lorrevex.MatVal)) != null) {
+                    else if ((matrixOperandOfMatrix = ((object)operand as Lorrevex.MatVal)) != null) {
                         result = ho(elementMatrix, matrixOperandOfMatrix);
                     }
                     else {
@@ -748,11 +748,11 @@ internal partial class Module1 {
                     break;
                 }
                 element = matrix.GetAt(row, col);
-                if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
-                    if ((object)(numberOperand = (operand as Lorrevex.NumVal)) != null) {
+                if ((elementNumber = (element as Lorrevex.NumVal)) != null) {
+                    if ((numberOperand = operand) != null) {
                         result = wq(elementNumber, numberOperand);
                     }
-                    else if ((object)(matrixOperand = ((object)operand as Lorrevex.MatVal)) != null) {
+                    else if ((matrixOperand = ((object)operand as Lorrevex.MatVal)) != null) {
                         // A wider operand raises code 2 before xv is called.
                         if (matrixOperand.Data.m_cols != 1) {
                             AppException.Raise("must be vector", 2u);
@@ -765,11 +765,11 @@ internal partial class Module1 {
                         return output;
                     }
                 }
-                else if ((object)(elementMatrix = (element as Lorrevex.MatVal)) != null) {
-                    if ((object)(numberOperandOfMatrix = (operand as Lorrevex.NumVal)) != null) {
+                else if ((elementMatrix = (element as Lorrevex.MatVal)) != null) {
+                    if ((numberOperandOfMatrix = operand) != null) {
                         result = hn(elementMatrix, numberOperandOfMatrix);
                     }
-                    else if ((object)(matrixOperandOfMatrix = ((object)operand as Lorrevex.MatVal)) != null) {
+                    else if ((matrixOperandOfMatrix = ((object)operand as Lorrevex.MatVal)) != null) {
                         result = ws(elementMatrix, matrixOperandOfMatrix);
                     }
                     else {
@@ -816,11 +816,11 @@ internal partial class Module1 {
                 }
                 rightElement = right.GetAt(row, col);
                 leftElement = left.GetAt(row, col);
-                if ((object)(leftNumber = (leftElement as Lorrevex.NumVal)) != null) {
-                    if ((object)(rightNumber = (rightElement as Lorrevex.NumVal)) != null) {
+                if ((leftNumber = (leftElement as Lorrevex.NumVal)) != null) {
+                    if ((rightNumber = (rightElement as Lorrevex.NumVal)) != null) {
                         result = hl(leftNumber, rightNumber);
                     }
-                    else if ((object)(rightMatrix = (rightElement as Lorrevex.MatVal)) != null) {
+                    else if ((rightMatrix = (rightElement as Lorrevex.MatVal)) != null) {
                         // A right matrix cell paired with a number must be a single column.
                         if (rightMatrix.Data.m_cols != 1) {
                             AppException.Raise("must be vector", 2u);
@@ -833,15 +833,15 @@ internal partial class Module1 {
                         return output;
                     }
                 }
-                else if ((object)(leftMatrix = (leftElement as Lorrevex.MatVal)) != null) {
-                    if ((object)(rightNumberOfMatrix = (rightElement as Lorrevex.NumVal)) != null) {
+                else if ((leftMatrix = (leftElement as Lorrevex.MatVal)) != null) {
+                    if ((rightNumberOfMatrix = (rightElement as Lorrevex.NumVal)) != null) {
                         if (leftMatrix.Data.m_cols != 1) {
                             AppException.Raise("must be vector", 1u);
                             return output;
                         }
                         result = kg(leftMatrix, rightNumberOfMatrix);
                     }
-                    else if ((object)(rightMatrixOfMatrix = (rightElement as Lorrevex.MatVal)) != null) {
+                    else if ((rightMatrixOfMatrix = (rightElement as Lorrevex.MatVal)) != null) {
                         result = ho(leftMatrix, rightMatrixOfMatrix);
                     }
                     else {
@@ -887,11 +887,11 @@ internal partial class Module1 {
                     break;
                 }
                 element = matrix.GetAt(row, col);
-                if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
-                    if ((object)(numberOperand = (operand as Lorrevex.NumVal)) != null) {
+                if ((elementNumber = (element as Lorrevex.NumVal)) != null) {
+                    if ((numberOperand = operand) != null) {
                         result = hp(elementNumber, numberOperand);
                     }
-                    else if ((object)(matrixOperand = ((object)operand as Lorrevex.MatVal)) != null) {
+                    else if ((matrixOperand = ((object)operand as Lorrevex.MatVal)) != null) {
                         // The matrix operand goes first, then the cell's number.
                         result = hr(matrixOperand, elementNumber);
                     }
@@ -900,11 +900,11 @@ internal partial class Module1 {
                         return output;
                     }
                 }
-                else if ((object)(elementMatrix = (element as Lorrevex.MatVal)) != null) {
-                    if ((object)(numberOperandOfMatrix = (operand as Lorrevex.NumVal)) != null) {
+                else if ((elementMatrix = (element as Lorrevex.MatVal)) != null) {
+                    if ((numberOperandOfMatrix = operand) != null) {
                         result = hq(elementMatrix, numberOperandOfMatrix);
                     }
-                    else if ((object)(matrixOperandOfMatrix = ((object)operand as Lorrevex.MatVal)) != null) {
+                    else if ((matrixOperandOfMatrix = ((object)operand as Lorrevex.MatVal)) != null) {
                         result = hs(elementMatrix, matrixOperandOfMatrix);
                     }
                     else {
@@ -948,11 +948,11 @@ internal partial class Module1 {
                     break;
                 }
                 element = matrix.GetAt(row, col);
-                if ((object)(elementNumber = (element as Lorrevex.NumVal)) != null) {
-                    if ((object)(numberOperand = (operand as Lorrevex.NumVal)) != null) {
+                if ((elementNumber = (element as Lorrevex.NumVal)) != null) {
+                    if ((numberOperand = operand) != null) {
                         result = wt(elementNumber, numberOperand);
                     }
-                    else if ((object)(matrixOperand = ((object)operand as Lorrevex.MatVal)) != null) {
+                    else if ((matrixOperand = ((object)operand as Lorrevex.MatVal)) != null) {
                         // A wider operand raises code 2 before xx is called.
                         if (matrixOperand.Data.m_cols != 1) {
                             AppException.Raise("must be vector", 2u);
@@ -965,11 +965,11 @@ internal partial class Module1 {
                         return output;
                     }
                 }
-                else if ((object)(elementMatrix = (element as Lorrevex.MatVal)) != null) {
-                    if ((object)(numberOperandOfMatrix = (operand as Lorrevex.NumVal)) != null) {
+                else if ((elementMatrix = (element as Lorrevex.MatVal)) != null) {
+                    if ((numberOperandOfMatrix = operand) != null) {
                         result = hr(elementMatrix, numberOperandOfMatrix);
                     }
-                    else if ((object)(matrixOperandOfMatrix = ((object)operand as Lorrevex.MatVal)) != null) {
+                    else if ((matrixOperandOfMatrix = ((object)operand as Lorrevex.MatVal)) != null) {
                         result = wv(elementMatrix, matrixOperandOfMatrix);
                     }
                     else {
@@ -1016,11 +1016,11 @@ internal partial class Module1 {
                 }
                 rightElement = right.GetAt(row, col);
                 leftElement = left.GetAt(row, col);
-                if ((object)(leftNumber = (leftElement as Lorrevex.NumVal)) != null) {
-                    if ((object)(rightNumber = (rightElement as Lorrevex.NumVal)) != null) {
+                if ((leftNumber = (leftElement as Lorrevex.NumVal)) != null) {
+                    if ((rightNumber = (rightElement as Lorrevex.NumVal)) != null) {
                         result = hp(leftNumber, rightNumber);
                     }
-                    else if ((object)(rightMatrix = (rightElement as Lorrevex.MatVal)) != null) {
+                    else if ((rightMatrix = (rightElement as Lorrevex.MatVal)) != null) {
                         // A right matrix cell next to a left number must be a single column, else
                         // code 2.
                         if (rightMatrix.Data.m_cols != 1) {
@@ -1034,8 +1034,8 @@ internal partial class Module1 {
                         return output;
                     }
                 }
-                else if ((object)(leftMatrix = (leftElement as Lorrevex.MatVal)) != null) {
-                    if ((object)(rightNumberOfMatrix = (rightElement as Lorrevex.NumVal)) != null) {
+                else if ((leftMatrix = (leftElement as Lorrevex.MatVal)) != null) {
+                    if ((rightNumberOfMatrix = (rightElement as Lorrevex.NumVal)) != null) {
                         // A left matrix cell next to a right number must be a single column, else
                         // code 1.
                         if (leftMatrix.Data.m_cols != 1) {
@@ -1044,7 +1044,7 @@ internal partial class Module1 {
                         }
                         result = kj(leftMatrix, rightNumberOfMatrix);
                     }
-                    else if ((object)(rightMatrixOfMatrix = (rightElement as Lorrevex.MatVal)) != null) {
+                    else if ((rightMatrixOfMatrix = (rightElement as Lorrevex.MatVal)) != null) {
                         result = hs(leftMatrix, rightMatrixOfMatrix);
                     }
                     else {

@@ -19,16 +19,16 @@ internal partial class Module1 {
                 object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
-                if ((object)firstNum != null) {
+                if (firstNum != null) {
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         value = fr(firstNum, secondNum);
                     } else {
                         Lorrevex.MatVal secondVec = second as Lorrevex.MatVal;
                         // A cell that is neither a scalar nor a matrix stops the whole evaluation.
                         // The result returned here is only partly filled; cells after this one are
                         // never set.
-                        if ((object)secondVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                        if (secondVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                         // A vector operand must be a single column. A multi-column matrix in that
                         // cell is rejected rather than broadcast.
                         if (secondVec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 2u); return result; }
@@ -36,9 +36,9 @@ internal partial class Module1 {
                     }
                 } else {
                     Lorrevex.MatVal firstVec = first as Lorrevex.MatVal;
-                    if ((object)firstVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                    if (firstVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         // The single-column rule is applied to the first operand only when the
                         // second is a scalar. When both cells are matrices, fu receives them
                         // without a column check.
@@ -46,7 +46,7 @@ internal partial class Module1 {
                         value = iv(firstVec, secondNum);
                     } else {
                         Lorrevex.MatVal secondMat = second as Lorrevex.MatVal;
-                        if ((object)secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                        if (secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                         // The vector-with-vector case goes to fu, and any length agreement between
                         // the two is left to that helper.
                         value = fu(firstVec, secondMat);
@@ -77,24 +77,24 @@ internal partial class Module1 {
                 object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
-                if ((object)firstNum != null) {
+                if (firstNum != null) {
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         value = fv(firstNum, secondNum);
                     } else {
                         Lorrevex.MatVal secondMat = second as Lorrevex.MatVal;
-                        if ((object)secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                        if (secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                         value = fx(secondMat, firstNum);
                     }
                 } else {
                     Lorrevex.MatVal firstMat = first as Lorrevex.MatVal;
-                    if ((object)firstMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                    if (firstMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         value = fw(firstMat, secondNum);
                     } else {
                         Lorrevex.MatVal secondMat = second as Lorrevex.MatVal;
-                        if ((object)secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                        if (secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                         value = fy(firstMat, secondMat);
                     }
                 }
@@ -118,25 +118,25 @@ internal partial class Module1 {
                 object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
-                if ((object)firstNum != null) {
+                if (firstNum != null) {
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         value = vs(firstNum, secondNum);
                     } else {
                         Lorrevex.MatVal secondVec = second as Lorrevex.MatVal;
-                        if ((object)secondVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                        if (secondVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                         if (secondVec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 2u); return result; }
                         value = xf(secondVec, firstNum);
                     }
                 } else {
                     Lorrevex.MatVal firstMat = first as Lorrevex.MatVal;
-                    if ((object)firstMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                    if (firstMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         value = fx(firstMat, secondNum);
                     } else {
                         Lorrevex.MatVal secondMat = second as Lorrevex.MatVal;
-                        if ((object)secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                        if (secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                         value = vu(firstMat, secondMat);
                     }
                 }
@@ -160,28 +160,28 @@ internal partial class Module1 {
                 object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
-                if ((object)firstNum != null) {
+                if (firstNum != null) {
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         value = fv(firstNum, secondNum);
                     } else {
                         Lorrevex.MatVal secondVec = second as Lorrevex.MatVal;
-                        if ((object)secondVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                        if (secondVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                         if (secondVec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 2u); return result; }
                         value = iz(secondVec, firstNum);
                     }
                 } else {
                     Lorrevex.MatVal firstVec = first as Lorrevex.MatVal;
-                    if ((object)firstVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                    if (firstVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         // The single-column rule is checked for the first operand only when the
                         // second is a scalar; the matrix-with-matrix case goes straight to fy.
                         if (firstVec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 1u); return result; }
                         value = iy(firstVec, secondNum);
                     } else {
                         Lorrevex.MatVal secondMat = second as Lorrevex.MatVal;
-                        if ((object)secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                        if (secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                         value = fy(firstVec, secondMat);
                     }
                 }
@@ -204,11 +204,11 @@ internal partial class Module1 {
                 object element = x.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal num = element as Lorrevex.NumVal;
-                if ((object)num != null) {
+                if (num != null) {
                     value = fz(num);
                 } else {
                     Lorrevex.MatVal vec = element as Lorrevex.MatVal;
-                    if ((object)vec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                    if (vec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                     // A matrix cell with more than one column is rejected; only column vectors are
                     // mapped.
                     if (vec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 1u); return result; }
@@ -300,11 +300,11 @@ internal partial class Module1 {
                 object element = x.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal num = element as Lorrevex.NumVal;
-                if ((object)num != null) {
+                if (num != null) {
                     value = ga(num);
                 } else {
                     Lorrevex.MatVal vec = element as Lorrevex.MatVal;
-                    if ((object)vec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                    if (vec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                     if (vec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 1u); return result; }
                     value = jc(vec);
                 }
@@ -379,24 +379,24 @@ internal partial class Module1 {
                 object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
-                if ((object)firstNum != null) {
+                if (firstNum != null) {
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         value = gb(firstNum, secondNum);
                     } else {
                         Lorrevex.MatVal secondMat = second as Lorrevex.MatVal;
-                        if ((object)secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                        if (secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                         value = gd(secondMat, firstNum);
                     }
                 } else {
                     Lorrevex.MatVal firstMat = first as Lorrevex.MatVal;
-                    if ((object)firstMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                    if (firstMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         value = gc(firstMat, secondNum);
                     } else {
                         Lorrevex.MatVal secondMat = second as Lorrevex.MatVal;
-                        if ((object)secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                        if (secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                         value = ge(firstMat, secondMat);
                     }
                 }
@@ -420,25 +420,25 @@ internal partial class Module1 {
                 object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
-                if ((object)firstNum != null) {
+                if (firstNum != null) {
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         value = vv(firstNum, secondNum);
                     } else {
                         Lorrevex.MatVal secondVec = second as Lorrevex.MatVal;
-                        if ((object)secondVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                        if (secondVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                         if (secondVec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 2u); return result; }
                         value = xh(secondVec, firstNum);
                     }
                 } else {
                     Lorrevex.MatVal firstMat = first as Lorrevex.MatVal;
-                    if ((object)firstMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                    if (firstMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         value = gd(firstMat, secondNum);
                     } else {
                         Lorrevex.MatVal secondMat = second as Lorrevex.MatVal;
-                        if ((object)secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                        if (secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                         value = vx(firstMat, secondMat);
                     }
                 }
@@ -462,28 +462,28 @@ internal partial class Module1 {
                 object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
-                if ((object)firstNum != null) {
+                if (firstNum != null) {
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         value = gb(firstNum, secondNum);
                     } else {
                         Lorrevex.MatVal secondVec = second as Lorrevex.MatVal;
-                        if ((object)secondVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                        if (secondVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                         if (secondVec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 2u); return result; }
                         value = je(secondVec, firstNum);
                     }
                 } else {
                     Lorrevex.MatVal firstVec = first as Lorrevex.MatVal;
-                    if ((object)firstVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                    if (firstVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         // A single column is required only when the first cell is a vector and the
                         // second is a scalar; vector-with-vector goes to ge unchecked.
                         if (firstVec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 1u); return result; }
                         value = jd(firstVec, secondNum);
                     } else {
                         Lorrevex.MatVal secondMat = second as Lorrevex.MatVal;
-                        if ((object)secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                        if (secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                         value = ge(firstVec, secondMat);
                     }
                 }
@@ -507,24 +507,24 @@ internal partial class Module1 {
                 object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
-                if ((object)firstNum != null) {
+                if (firstNum != null) {
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         value = gf(firstNum, secondNum);
                     } else {
                         Lorrevex.MatVal secondMat = second as Lorrevex.MatVal;
-                        if ((object)secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                        if (secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                         value = gh(secondMat, firstNum);
                     }
                 } else {
                     Lorrevex.MatVal firstMat = first as Lorrevex.MatVal;
-                    if ((object)firstMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                    if (firstMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         value = gg(firstMat, secondNum);
                     } else {
                         Lorrevex.MatVal secondMat = second as Lorrevex.MatVal;
-                        if ((object)secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                        if (secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                         value = gi(firstMat, secondMat);
                     }
                 }
@@ -548,25 +548,25 @@ internal partial class Module1 {
                 object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
-                if ((object)firstNum != null) {
+                if (firstNum != null) {
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         value = vy(firstNum, secondNum);
                     } else {
                         Lorrevex.MatVal secondVec = second as Lorrevex.MatVal;
-                        if ((object)secondVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                        if (secondVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                         if (secondVec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 2u); return result; }
                         value = xj(secondVec, firstNum);
                     }
                 } else {
                     Lorrevex.MatVal firstMat = first as Lorrevex.MatVal;
-                    if ((object)firstMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                    if (firstMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         value = gh(firstMat, secondNum);
                     } else {
                         Lorrevex.MatVal secondMat = second as Lorrevex.MatVal;
-                        if ((object)secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                        if (secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                         value = wa(firstMat, secondMat);
                     }
                 }
@@ -589,28 +589,28 @@ internal partial class Module1 {
                 object first = a.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal firstNum = first as Lorrevex.NumVal;
-                if ((object)firstNum != null) {
+                if (firstNum != null) {
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         value = gf(firstNum, secondNum);
                     } else {
                         Lorrevex.MatVal secondVec = second as Lorrevex.MatVal;
-                        if ((object)secondVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                        if (secondVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                         if (secondVec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 2u); return result; }
                         value = jh(secondVec, firstNum);
                     }
                 } else {
                     Lorrevex.MatVal firstVec = first as Lorrevex.MatVal;
-                    if ((object)firstVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                    if (firstVec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                     Lorrevex.NumVal secondNum = second as Lorrevex.NumVal;
-                    if ((object)secondNum != null) {
+                    if (secondNum != null) {
                         // A single column is required only when the second cell is a scalar; the
                         // vector-with-vector case goes to gi unchecked.
                         if (firstVec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 1u); return result; }
                         value = jg(firstVec, secondNum);
                     } else {
                         Lorrevex.MatVal secondMat = second as Lorrevex.MatVal;
-                        if ((object)secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
+                        if (secondMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2u); return result; }
                         value = gi(firstVec, secondMat);
                     }
                 }
@@ -633,11 +633,11 @@ internal partial class Module1 {
                 object element = x.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal num = element as Lorrevex.NumVal;
-                if ((object)num != null) {
+                if (num != null) {
                     value = gj(num);
                 } else {
                     Lorrevex.MatVal vec = element as Lorrevex.MatVal;
-                    if ((object)vec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                    if (vec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                     if (vec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 1u); return result; }
                     value = jj(vec);
                 }
@@ -711,11 +711,11 @@ internal partial class Module1 {
                 object element = x.GetAt(row, col);
                 object value;
                 Lorrevex.NumVal num = element as Lorrevex.NumVal;
-                if ((object)num != null) {
+                if (num != null) {
                     value = gk(num);
                 } else {
                     Lorrevex.MatVal vec = element as Lorrevex.MatVal;
-                    if ((object)vec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
+                    if (vec == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u); return result; }
                     if (vec.Data.m_cols != 1) { Mpl.Run.AppException.Raise("must be vector", 1u); return result; }
                     value = jk(vec);
                 }

@@ -184,8 +184,8 @@ internal partial class Module1
 
     static MatVal Unitless(MatVal mx, MatVal result)
     {
-        Dim z = ((DimVal)mx).m_dim;
-        ((DimVal)result).m_dim = object.ReferenceEquals(z, Dim.identity) ? z : Dim.Id(z, 1u);
+        Dim z = mx.m_dim;
+        result.m_dim = object.ReferenceEquals(z, Dim.identity) ? z : Dim.Id(z, 1u);
         return result;
     }
 

@@ -17,8 +17,8 @@ internal partial class Module1
             Lorrevex.Dim rightDim;
             Lorrevex.Dim leftDim;
             Lorrevex.Dim resultDim;
-            rightDim = ((Lorrevex.DimVal)right).m_dim;
-            leftDim = ((Lorrevex.DimVal)left).m_dim;
+            rightDim = right.m_dim;
+            leftDim = left.m_dim;
             if (!object.ReferenceEquals(leftDim, Lorrevex.Dim.identity))
             {
                 Lorrevex.Dim.Id(leftDim, 1u);
@@ -58,7 +58,7 @@ internal partial class Module1
                     mat = Module1.aff(left, right);
                 }
             }
-            ((Lorrevex.DimVal)mat).m_dim = resultDim;
+            mat.m_dim = resultDim;
             return mat;
         }
         return Module1.afc(left, right);
@@ -76,8 +76,8 @@ internal partial class Module1
             Lorrevex.Dim rightDim;
             Lorrevex.Dim leftDim;
             Lorrevex.Dim resultDim;
-            rightDim = ((Lorrevex.DimVal)right).m_dim;
-            leftDim = ((Lorrevex.DimVal)left).m_dim;
+            rightDim = right.m_dim;
+            leftDim = left.m_dim;
             if (!object.ReferenceEquals(leftDim, Lorrevex.Dim.identity))
             {
                 Lorrevex.Dim.Id(leftDim, 1u);
@@ -116,7 +116,7 @@ internal partial class Module1
                     mat = Module1.afj(left, right);
                 }
             }
-            ((Lorrevex.DimVal)mat).m_dim = resultDim;
+            mat.m_dim = resultDim;
             return mat;
         }
         return Module1.afg(left, right);
@@ -134,8 +134,8 @@ internal partial class Module1
             Lorrevex.Dim rightDim;
             Lorrevex.Dim leftDim;
             Lorrevex.Dim resultDim;
-            rightDim = ((Lorrevex.DimVal)right).m_dim;
-            leftDim = ((Lorrevex.DimVal)left).m_dim;
+            rightDim = right.m_dim;
+            leftDim = left.m_dim;
             if (!object.ReferenceEquals(leftDim, Lorrevex.Dim.identity))
             {
                 Lorrevex.Dim.Id(leftDim, 1u);
@@ -171,7 +171,7 @@ internal partial class Module1
                     mat = Module1.afn(left, right);
                 }
             }
-            ((Lorrevex.DimVal)mat).m_dim = resultDim;
+            mat.m_dim = resultDim;
             return mat;
         }
         return Module1.afk(left, right);
@@ -188,8 +188,8 @@ internal partial class Module1
             Lorrevex.Dim rightDim;
             Lorrevex.Dim leftDim;
             Lorrevex.Dim resultDim;
-            rightDim = ((Lorrevex.DimVal)right).m_dim;
-            leftDim = ((Lorrevex.DimVal)left).m_dim;
+            rightDim = right.m_dim;
+            leftDim = left.m_dim;
             if (!object.ReferenceEquals(leftDim, Lorrevex.Dim.identity))
             {
                 Lorrevex.Dim.Id(leftDim, 1u);
@@ -225,7 +225,7 @@ internal partial class Module1
                     mat = Module1.afr(left, right);
                 }
             }
-            ((Lorrevex.DimVal)mat).m_dim = resultDim;
+            mat.m_dim = resultDim;
             return mat;
         }
         return Module1.afo(left, right);
@@ -242,8 +242,8 @@ internal partial class Module1
             Lorrevex.Dim rightDim;
             Lorrevex.Dim leftDim;
             Lorrevex.Dim resultDim;
-            rightDim = ((Lorrevex.DimVal)right).m_dim;
-            leftDim = ((Lorrevex.DimVal)left).m_dim;
+            rightDim = right.m_dim;
+            leftDim = left.m_dim;
             if (!object.ReferenceEquals(leftDim, Lorrevex.Dim.identity))
             {
                 Lorrevex.Dim.Id(leftDim, 1u);
@@ -279,7 +279,7 @@ internal partial class Module1
                     mat = Module1.afv(left, right);
                 }
             }
-            ((Lorrevex.DimVal)mat).m_dim = resultDim;
+            mat.m_dim = resultDim;
             return mat;
         }
         return Module1.afs(left, right);
@@ -296,8 +296,8 @@ internal partial class Module1
             Lorrevex.Dim rightDim;
             Lorrevex.Dim leftDim;
             Lorrevex.Dim resultDim;
-            rightDim = ((Lorrevex.DimVal)right).m_dim;
-            leftDim = ((Lorrevex.DimVal)left).m_dim;
+            rightDim = right.m_dim;
+            leftDim = left.m_dim;
             if (!object.ReferenceEquals(leftDim, Lorrevex.Dim.identity))
             {
                 Lorrevex.Dim.Id(leftDim, 1u);
@@ -333,7 +333,7 @@ internal partial class Module1
                     mat = Module1.afz(left, right);
                 }
             }
-            ((Lorrevex.DimVal)mat).m_dim = resultDim;
+            mat.m_dim = resultDim;
             return mat;
         }
         return Module1.afw(left, right);
@@ -350,8 +350,8 @@ internal partial class Module1
             Lorrevex.Dim rightDim;
             Lorrevex.Dim leftDim;
             Lorrevex.Dim resultDim;
-            rightDim = ((Lorrevex.DimVal)right).m_dim;
-            leftDim = ((Lorrevex.DimVal)left).m_dim;
+            rightDim = right.m_dim;
+            leftDim = left.m_dim;
             if (!object.ReferenceEquals(leftDim, Lorrevex.Dim.identity))
             {
                 Lorrevex.Dim.Id(leftDim, 1u);
@@ -387,7 +387,7 @@ internal partial class Module1
                     mat = Module1.agd(left, right);
                 }
             }
-            ((Lorrevex.DimVal)mat).m_dim = resultDim;
+            mat.m_dim = resultDim;
             return mat;
         }
         return Module1.aga(left, right);

@@ -34,7 +34,7 @@ internal partial class Module1 {
 						// cell receives null.
 						object value = null;
 						if (leftNum != null) {
-							NumVal rightNum = right as NumVal;
+							NumVal rightNum = right;
 							if (rightNum != null) {
 								value = Module1.acv(leftNum, rightNum);
 							}
@@ -62,7 +62,7 @@ internal partial class Module1 {
 								AppException.Raise("must be a scalar or a vector", 2u);
 							}
 							else {
-								NumVal rightNum = right as NumVal;
+								NumVal rightNum = right;
 								if (rightNum != null) {
 									value = Module1.wc(leftMat, rightNum);
 								}
@@ -194,7 +194,7 @@ internal partial class Module1 {
 						NumVal leftNum = element as NumVal;
 						object value = null;
 						if (leftNum != null) {
-							NumVal rightNum = right as NumVal;
+							NumVal rightNum = right;
 							if (rightNum != null) {
 								value = Module1.acx(leftNum, rightNum);
 							}
@@ -214,7 +214,7 @@ internal partial class Module1 {
 								AppException.Raise("must be a scalar or a vector", 2u);
 							}
 							else {
-								NumVal rightNum = right as NumVal;
+								NumVal rightNum = right;
 								if (rightNum != null) {
 									value = Module1.wf(leftMat, rightNum);
 								}
@@ -331,7 +331,7 @@ internal partial class Module1 {
 						NumVal leftNum = element as NumVal;
 						object value = null;
 						if (leftNum != null) {
-							NumVal rightNum = right as NumVal;
+							NumVal rightNum = right;
 							if (rightNum != null) {
 								value = Module1.acz(leftNum, rightNum);
 							}
@@ -351,7 +351,7 @@ internal partial class Module1 {
 								AppException.Raise("must be a scalar or a vector", 2u);
 							}
 							else {
-								NumVal rightNum = right as NumVal;
+								NumVal rightNum = right;
 								if (rightNum != null) {
 									value = Module1.wi(leftMat, rightNum);
 								}
@@ -466,7 +466,7 @@ internal partial class Module1 {
 						NumVal leftNum = element as NumVal;
 						object value = null;
 						if (leftNum != null) {
-							NumVal rightNum = right as NumVal;
+							NumVal rightNum = right;
 							if (rightNum != null) {
 								value = Module1.adb(leftNum, rightNum);
 							}
@@ -486,7 +486,7 @@ internal partial class Module1 {
 								AppException.Raise("must be a scalar or a vector", 2u);
 							}
 							else {
-								NumVal rightNum = right as NumVal;
+								NumVal rightNum = right;
 								if (rightNum != null) {
 									value = Module1.wl(leftMat, rightNum);
 								}
@@ -601,7 +601,7 @@ internal partial class Module1 {
 						NumVal leftNum = element as NumVal;
 						object value = null;
 						if (leftNum != null) {
-							NumVal rightNum = right as NumVal;
+							NumVal rightNum = right;
 							if (rightNum != null) {
 								value = Module1.ade(leftNum, rightNum);
 							}
@@ -621,7 +621,7 @@ internal partial class Module1 {
 								AppException.Raise("must be a scalar or a vector", 2u);
 							}
 							else {
-								NumVal rightNum = right as NumVal;
+								NumVal rightNum = right;
 								if (rightNum != null) {
 									value = Module1.wo(leftMat, rightNum);
 								}
@@ -736,7 +736,7 @@ internal partial class Module1 {
 						NumVal leftNum = element as NumVal;
 						object value = null;
 						if (leftNum != null) {
-							NumVal rightNum = right as NumVal;
+							NumVal rightNum = right;
 							if (rightNum != null) {
 								value = Module1.adg(leftNum, rightNum);
 							}
@@ -756,7 +756,7 @@ internal partial class Module1 {
 								AppException.Raise("must be a scalar or a vector", 2u);
 							}
 							else {
-								NumVal rightNum = right as NumVal;
+								NumVal rightNum = right;
 								if (rightNum != null) {
 									value = Module1.wr(leftMat, rightNum);
 								}
@@ -871,7 +871,7 @@ internal partial class Module1 {
 						NumVal leftNum = element as NumVal;
 						object value = null;
 						if (leftNum != null) {
-							NumVal rightNum = right as NumVal;
+							NumVal rightNum = right;
 							if (rightNum != null) {
 								value = Module1.adi(leftNum, rightNum);
 							}
@@ -891,7 +891,7 @@ internal partial class Module1 {
 								AppException.Raise("must be a scalar or a vector", 2u);
 							}
 							else {
-								NumVal rightNum = right as NumVal;
+								NumVal rightNum = right;
 								if (rightNum != null) {
 									value = Module1.wu(leftMat, rightNum);
 								}
@@ -1007,7 +1007,7 @@ internal partial class Module1 {
 						NumVal leftNum = element as NumVal;
 						object value = null;
 						if (leftNum != null) {
-							NumVal rightNum = right as NumVal;
+							NumVal rightNum = right;
 							if (rightNum != null) {
 								value = Module1.adk(leftNum, rightNum);
 							}
@@ -1027,7 +1027,7 @@ internal partial class Module1 {
 								AppException.Raise("must be a scalar or a vector", 2u);
 							}
 							else {
-								NumVal rightNum = right as NumVal;
+								NumVal rightNum = right;
 								if (rightNum != null) {
 									value = Module1.wx(leftMat, rightNum);
 								}

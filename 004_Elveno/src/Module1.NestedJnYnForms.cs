@@ -22,8 +22,8 @@ internal partial class Module1
 			global::Lorrevex.Dim dmax;
 			// Both dimensions are read before the kernel runs, so the unit check in lh happens
 			// before any arithmetic.
-			d0 = ((global::Lorrevex.DimVal)(a)).m_dim;
-			dmax = ((global::Lorrevex.DimVal)(b)).m_dim;
+			d0 = a.m_dim;
+			dmax = b.m_dim;
 			// lh sees a's dimension first and b's second. Keep that order, because the result's
 			// unit is taken from what it returns.
 			dmax = lh(d0, dmax);
@@ -55,7 +55,7 @@ internal partial class Module1
 			// This stores the combined dimension on the result. The kernels are not relied on to
 			// set units, so this must stay after the dispatch. The reassignment of dmax that comes
 			// with it has no further effect.
-			dmax = ((object)(((global::Lorrevex.DimVal)(_functionResult_)).m_dim = dmax)) as global::Lorrevex.Dim;
+			dmax = ((object)(_functionResult_.m_dim = dmax)) as global::Lorrevex.Dim;
 			return _functionResult_;
 		}	/*if5*/
 		else
@@ -76,17 +76,17 @@ internal partial class Module1
 			global::Lorrevex.Dim t0;
 			global::Lorrevex.Dim t1;
 			global::Lorrevex.Dim dmax0;
-			t0 = ((global::Lorrevex.DimVal)(b)).m_dim;
-			t1 = ((global::Lorrevex.DimVal)(a)).m_dim;
+			t0 = b.m_dim;
+			t1 = a.m_dim;
 			// The return value of this call on a's dimension is discarded. The result's unit comes
 			// from b's dimension alone, through dmax0.
-			if ((((object)((t1))!=((object)(global::Lorrevex.Dim.identity)))))
+			if ((((t1)!=Lorrevex.Dim.identity)))
 			{	/*if8*/
 				global::Lorrevex.Dim.Id(t1, 1);
 			}	/*if8*/
 			// A dimensionless scalar keeps the shared identity dimension object unchanged. Any
 			// other unit is passed through Dim.Id with mode 2 to give the result's unit.
-			if ((((object)((t0))==((object)(global::Lorrevex.Dim.identity)))))
+			if ((((t0)==Lorrevex.Dim.identity)))
 			{	/*if10*/
 				dmax0 = t0;
 			}	/*if10*/
@@ -111,7 +111,7 @@ internal partial class Module1
 				}	/*if11*/
 			}
 			// The unit is set on the result only after the kernel returns, the same way as in xu.
-			dmax0 = ((object)(((global::Lorrevex.DimVal)(_functionResult_0)).m_dim = dmax0)) as global::Lorrevex.Dim;
+			dmax0 = ((object)(_functionResult_0.m_dim = dmax0)) as global::Lorrevex.Dim;
 			return _functionResult_0;
 		}	/*if7*/
 		else
@@ -130,8 +130,8 @@ internal partial class Module1
 			global::Lorrevex.MatVal _functionResult_1 = default(global::Lorrevex.MatVal);
 			global::Lorrevex.Dim v0;
 			global::Lorrevex.Dim dmax1;
-			v0 = ((global::Lorrevex.DimVal)(a)).m_dim;
-			dmax1 = ((global::Lorrevex.DimVal)(b)).m_dim;
+			v0 = a.m_dim;
+			dmax1 = b.m_dim;
 			// The argument order matters here too: a's dimension first, then b's.
 			dmax1 = li(v0, dmax1);
 			if (a.m_iarr == null)
@@ -157,7 +157,7 @@ internal partial class Module1
 				}
 			}	/*if13*/
 			// The derived unit overwrites whatever dimension the kernel left on the result.
-			dmax1 = ((object)(((global::Lorrevex.DimVal)(_functionResult_1)).m_dim = dmax1)) as global::Lorrevex.Dim;
+			dmax1 = ((object)(_functionResult_1.m_dim = dmax1)) as global::Lorrevex.Dim;
 			return _functionResult_1;
 		}	/*if12*/
 		else
@@ -176,15 +176,15 @@ internal partial class Module1
 			global::Lorrevex.Dim t2;
 			global::Lorrevex.Dim t3;
 			global::Lorrevex.Dim dmax2;
-			t2 = ((global::Lorrevex.DimVal)(b)).m_dim;
-			t3 = ((global::Lorrevex.DimVal)(a)).m_dim;
+			t2 = b.m_dim;
+			t3 = a.m_dim;
 			// The result of Dim.Id on a's dimension is discarded here as well. Only b's unit
 			// reaches the result.
-			if ((((object)((t3))!=((object)(global::Lorrevex.Dim.identity)))))
+			if ((((t3)!=Lorrevex.Dim.identity)))
 			{	/*if15*/
 				global::Lorrevex.Dim.Id(t3, 1);
 			}	/*if15*/
-			if ((((object)((t2))==((object)(global::Lorrevex.Dim.identity)))))
+			if ((((t2)==Lorrevex.Dim.identity)))
 			{	/*if17*/
 				dmax2 = t2;
 			}	/*if17*/
@@ -207,7 +207,7 @@ internal partial class Module1
 				}	/*if18*/
 			}
 			// The unit is assigned after the kernel, with identity kept when b is dimensionless.
-			dmax2 = ((object)(((global::Lorrevex.DimVal)(_functionResult_2)).m_dim = dmax2)) as global::Lorrevex.Dim;
+			dmax2 = ((object)(_functionResult_2.m_dim = dmax2)) as global::Lorrevex.Dim;
 			return _functionResult_2;
 		}	/*if14*/
 		else
@@ -226,8 +226,8 @@ internal partial class Module1
 			global::Lorrevex.MatVal _functionResult_3 = default(global::Lorrevex.MatVal);
 			global::Lorrevex.Dim v1;
 			global::Lorrevex.Dim dmax3;
-			v1 = ((global::Lorrevex.DimVal)(a)).m_dim;
-			dmax3 = ((global::Lorrevex.DimVal)(b)).m_dim;
+			v1 = a.m_dim;
+			dmax3 = b.m_dim;
 			// lj gets a's unit first and b's second.
 			dmax3 = lj(v1, dmax3);
 			if (a.m_iarr == null)
@@ -253,7 +253,7 @@ internal partial class Module1
 				}
 			}	/*if20*/
 			// This must run after the kernel so the derived unit is the one the result keeps.
-			dmax3 = ((object)(((global::Lorrevex.DimVal)(_functionResult_3)).m_dim = dmax3)) as global::Lorrevex.Dim;
+			dmax3 = ((object)(_functionResult_3.m_dim = dmax3)) as global::Lorrevex.Dim;
 			return _functionResult_3;
 		}	/*if19*/
 		else
@@ -272,14 +272,14 @@ internal partial class Module1
 			global::Lorrevex.Dim t4;
 			global::Lorrevex.Dim t5;
 			global::Lorrevex.Dim dmax4;
-			t4 = ((global::Lorrevex.DimVal)(b)).m_dim;
-			t5 = ((global::Lorrevex.DimVal)(a)).m_dim;
+			t4 = b.m_dim;
+			t5 = a.m_dim;
 			// The value from this call is not kept. The result's unit depends only on b.
-			if ((((object)((t5))!=((object)(global::Lorrevex.Dim.identity)))))
+			if ((((t5)!=Lorrevex.Dim.identity)))
 			{	/*if22*/
 				global::Lorrevex.Dim.Id(t5, 1);
 			}	/*if22*/
-			if ((((object)((t4))==((object)(global::Lorrevex.Dim.identity)))))
+			if ((((t4)==Lorrevex.Dim.identity)))
 			{	/*if24*/
 				dmax4 = t4;
 			}	/*if24*/
@@ -302,7 +302,7 @@ internal partial class Module1
 				}	/*if25*/
 			}
 			// The unit derived from b is written onto the result here.
-			dmax4 = ((object)(((global::Lorrevex.DimVal)(_functionResult_4)).m_dim = dmax4)) as global::Lorrevex.Dim;
+			dmax4 = ((object)(_functionResult_4.m_dim = dmax4)) as global::Lorrevex.Dim;
 			return _functionResult_4;
 		}	/*if21*/
 		else
@@ -321,8 +321,8 @@ internal partial class Module1
 			global::Lorrevex.MatVal _functionResult_5 = default(global::Lorrevex.MatVal);
 			global::Lorrevex.Dim v2;
 			global::Lorrevex.Dim dmax5;
-			v2 = ((global::Lorrevex.DimVal)(a)).m_dim;
-			dmax5 = ((global::Lorrevex.DimVal)(b)).m_dim;
+			v2 = a.m_dim;
+			dmax5 = b.m_dim;
 			// lk gets a's unit first and b's second.
 			dmax5 = lk(v2, dmax5);
 			if (a.m_iarr == null)
@@ -348,7 +348,7 @@ internal partial class Module1
 				}
 			}	/*if27*/
 			// The combined unit replaces the kernel result's dimension.
-			dmax5 = ((object)(((global::Lorrevex.DimVal)(_functionResult_5)).m_dim = dmax5)) as global::Lorrevex.Dim;
+			dmax5 = ((object)(_functionResult_5.m_dim = dmax5)) as global::Lorrevex.Dim;
 			return _functionResult_5;
 		}	/*if26*/
 		else
@@ -391,12 +391,12 @@ internal partial class Module1
 						// Each element is first tried as a scalar, then as a matrix. Any other
 						// kind raises error code 2.
 						global::Lorrevex.NumVal _v6 = _vo0 as global::Lorrevex.NumVal;
-						if ((((object)((_v6))!=((object)default(global::Lorrevex.NumVal)))))
+						if ((((_v6)!=default(global::Lorrevex.NumVal))))
 						{
 							// Although b is declared as a scalar, it is still cast. A null b fails
 							// the scalar test and then the matrix test, which raises code 1.
 							global::Lorrevex.NumVal _v7 = ((object)(b)) as global::Lorrevex.NumVal;
-							if ((((object)((_v7))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v7)!=default(global::Lorrevex.NumVal))))
 							{
 								// Scalar element with scalar b: acj.
 								_vo1 = acj(_v6, _v7);
@@ -404,11 +404,11 @@ internal partial class Module1
 							else
 							{
 								global::Lorrevex.MatVal _v10 = ((object)(b)) as global::Lorrevex.MatVal;
-								if ((((object)((_v10))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v10)==default(global::Lorrevex.MatVal))))
 								{
 									// Code 1 marks a bad right-hand operand, and code 2 marks a
 									// bad element of a.
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if36*/
 								// The matrix argument is passed first to fh and the scalar second.
 								_vo1 = fh(_v10, _v6);
@@ -417,14 +417,14 @@ internal partial class Module1
 						else
 						{
 							global::Lorrevex.MatVal _v16 = _vo0 as global::Lorrevex.MatVal;
-							if ((((object)((_v16))==((object)default(global::Lorrevex.MatVal)))))
+							if ((((_v16)==default(global::Lorrevex.MatVal))))
 							{
 								// This check runs before b is examined. A bad element of a is
 								// reported as code 2 even when b is also bad.
-								global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 2);
+								global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
 							}	/*if40*/
 							global::Lorrevex.NumVal _v17 = ((object)(b)) as global::Lorrevex.NumVal;
-							if ((((object)((_v17))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v17)!=default(global::Lorrevex.NumVal))))
 							{
 								// Matrix element with scalar b: vk, with the matrix passed first.
 								_vo1 = vk(_v16, _v17);
@@ -432,9 +432,9 @@ internal partial class Module1
 							else
 							{
 								global::Lorrevex.MatVal _v18 = ((object)(b)) as global::Lorrevex.MatVal;
-								if ((((object)((_v18))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v18)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if47*/
 								// Matrix element with matrix b: ack.
 								_vo1 = ack(_v16, _v18);
@@ -482,10 +482,10 @@ internal partial class Module1
 						object _vo10 = b.GetAt(b0, b1);
 						object _vo12 = a.GetAt(b0, b1);
 						global::Lorrevex.NumVal _v19 = _vo12 as global::Lorrevex.NumVal;
-						if ((((object)((_v19))!=((object)default(global::Lorrevex.NumVal)))))
+						if ((((_v19)!=default(global::Lorrevex.NumVal))))
 						{
 							global::Lorrevex.NumVal _v20 = _vo10 as global::Lorrevex.NumVal;
-							if ((((object)((_v20))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v20)!=default(global::Lorrevex.NumVal))))
 							{
 								// Both elements are scalars: vj.
 								_eo6 = vj(_v19, _v20);
@@ -493,11 +493,11 @@ internal partial class Module1
 							else
 							{
 								global::Lorrevex.MatVal _v23 = _vo10 as global::Lorrevex.MatVal;
-								if ((((object)((_v23))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v23)==default(global::Lorrevex.MatVal))))
 								{
 									// a's element is a scalar, but b's is neither scalar nor
 									// matrix, so the code is 1.
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if55*/
 								// The matrix element from b goes first. This is the same vk
 								// argument order yb uses for a matrix element with a scalar.
@@ -507,14 +507,14 @@ internal partial class Module1
 						else
 						{
 							global::Lorrevex.MatVal _v29 = _vo12 as global::Lorrevex.MatVal;
-							if ((((object)((_v29))==((object)default(global::Lorrevex.MatVal)))))
+							if ((((_v29)==default(global::Lorrevex.MatVal))))
 							{
 								// a's element is neither scalar nor matrix. This is raised before
 								// b's element is checked.
-								global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 2);
+								global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
 							}	/*if59*/
 							global::Lorrevex.NumVal _v30 = _vo10 as global::Lorrevex.NumVal;
-							if ((((object)((_v30))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v30)!=default(global::Lorrevex.NumVal))))
 							{
 								// fh again takes the matrix first and the scalar second.
 								_vo11 = fh(_v29, _v30);
@@ -522,9 +522,9 @@ internal partial class Module1
 							else
 							{
 								global::Lorrevex.MatVal _v33 = _vo10 as global::Lorrevex.MatVal;
-								if ((((object)((_v33))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v33)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if66*/
 								// Both elements are matrices: vl.
 								_vo11 = vl(_v29, _v33);
@@ -567,20 +567,20 @@ internal partial class Module1
 						object _vo13;
 						object _vo14 = a.GetAt(v7, v8);
 						global::Lorrevex.NumVal _v34 = _vo14 as global::Lorrevex.NumVal;
-						if ((((object)((_v34))!=((object)default(global::Lorrevex.NumVal)))))
+						if ((((_v34)!=default(global::Lorrevex.NumVal))))
 						{
 							// A null b falls through to the matrix test and raises code 1.
 							global::Lorrevex.NumVal _v35 = ((object)(b)) as global::Lorrevex.NumVal;
-							if ((((object)((_v35))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v35)!=default(global::Lorrevex.NumVal))))
 							{
 								_vo13 = acl(_v34, _v35);
 							}	 /*if71*/
 							else
 							{
 								global::Lorrevex.MatVal _v38 = ((object)(b)) as global::Lorrevex.MatVal;
-								if ((((object)((_v38))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v38)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if74*/
 								// fl receives the matrix first and the scalar element second.
 								_vo13 = fl(_v38, _v34);
@@ -589,22 +589,22 @@ internal partial class Module1
 						else
 						{
 							global::Lorrevex.MatVal _v44 = _vo14 as global::Lorrevex.MatVal;
-							if ((((object)((_v44))==((object)default(global::Lorrevex.MatVal)))))
+							if ((((_v44)==default(global::Lorrevex.MatVal))))
 							{
 								// A bad element of a is reported as code 2 before b is looked at.
-								global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 2);
+								global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
 							}	/*if78*/
 							global::Lorrevex.NumVal _v45 = ((object)(b)) as global::Lorrevex.NumVal;
-							if ((((object)((_v45))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v45)!=default(global::Lorrevex.NumVal))))
 							{
 								_vo13 = vn(_v44, _v45);
 							}	 /*if84*/
 							else
 							{
 								global::Lorrevex.MatVal _v46 = ((object)(b)) as global::Lorrevex.MatVal;
-								if ((((object)((_v46))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v46)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if85*/
 								_vo13 = acm(_v44, _v46);
 							}	/*if83*/
@@ -647,19 +647,19 @@ internal partial class Module1
 						object _vo18 = b.GetAt(b2, b3);
 						object _vo20 = a.GetAt(b2, b3);
 						global::Lorrevex.NumVal _v47 = _vo20 as global::Lorrevex.NumVal;
-						if ((((object)((_v47))!=((object)default(global::Lorrevex.NumVal)))))
+						if ((((_v47)!=default(global::Lorrevex.NumVal))))
 						{
 							global::Lorrevex.NumVal _v48 = _vo18 as global::Lorrevex.NumVal;
-							if ((((object)((_v48))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v48)!=default(global::Lorrevex.NumVal))))
 							{
 								_eo7 = vm(_v47, _v48);
 							}	 /*if90*/
 							else
 							{
 								global::Lorrevex.MatVal _v51 = _vo18 as global::Lorrevex.MatVal;
-								if ((((object)((_v51))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v51)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if93*/
 								// The matrix from b goes first to vn, the same order yi uses.
 								_eo7 = vn(_v51, _v47);
@@ -668,13 +668,13 @@ internal partial class Module1
 						else
 						{
 							global::Lorrevex.MatVal _v57 = _vo20 as global::Lorrevex.MatVal;
-							if ((((object)((_v57))==((object)default(global::Lorrevex.MatVal)))))
+							if ((((_v57)==default(global::Lorrevex.MatVal))))
 							{
 								// Code 2 means a's element is neither scalar nor matrix.
-								global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 2);
+								global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
 							}	/*if97*/
 							global::Lorrevex.NumVal _v58 = _vo18 as global::Lorrevex.NumVal;
-							if ((((object)((_v58))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v58)!=default(global::Lorrevex.NumVal))))
 							{
 								// fl gets a's matrix element first and b's scalar second.
 								_vo19 = fl(_v57, _v58);
@@ -682,9 +682,9 @@ internal partial class Module1
 							else
 							{
 								global::Lorrevex.MatVal _v61 = _vo18 as global::Lorrevex.MatVal;
-								if ((((object)((_v61))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v61)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if104*/
 								_vo19 = vo(_v57, _v61);
 							}	/*if103*/
@@ -725,20 +725,20 @@ internal partial class Module1
 						object _vo21;
 						object _vo22 = a.GetAt(v11, v12);
 						global::Lorrevex.NumVal _v62 = _vo22 as global::Lorrevex.NumVal;
-						if ((((object)((_v62))!=((object)default(global::Lorrevex.NumVal)))))
+						if ((((_v62)!=default(global::Lorrevex.NumVal))))
 						{
 							// A null b fails both casts and raises code 1.
 							global::Lorrevex.NumVal _v63 = ((object)(b)) as global::Lorrevex.NumVal;
-							if ((((object)((_v63))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v63)!=default(global::Lorrevex.NumVal))))
 							{
 								_vo21 = acn(_v62, _v63);
 							}	 /*if109*/
 							else
 							{
 								global::Lorrevex.MatVal _v66 = ((object)(b)) as global::Lorrevex.MatVal;
-								if ((((object)((_v66))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v66)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if112*/
 								// ft takes the matrix first.
 								_vo21 = ft(_v66, _v62);
@@ -747,22 +747,22 @@ internal partial class Module1
 						else
 						{
 							global::Lorrevex.MatVal _v72 = _vo22 as global::Lorrevex.MatVal;
-							if ((((object)((_v72))==((object)default(global::Lorrevex.MatVal)))))
+							if ((((_v72)==default(global::Lorrevex.MatVal))))
 							{
 								// A bad element of a raises code 2 ahead of any check on b.
-								global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 2);
+								global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
 							}	/*if116*/
 							global::Lorrevex.NumVal _v73 = ((object)(b)) as global::Lorrevex.NumVal;
-							if ((((object)((_v73))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v73)!=default(global::Lorrevex.NumVal))))
 							{
 								_vo21 = vq(_v72, _v73);
 							}	 /*if122*/
 							else
 							{
 								global::Lorrevex.MatVal _v74 = ((object)(b)) as global::Lorrevex.MatVal;
-								if ((((object)((_v74))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v74)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if123*/
 								_vo21 = aco(_v72, _v74);
 							}	/*if121*/
@@ -806,19 +806,19 @@ internal partial class Module1
 						object _vo26 = b.GetAt(b4, b5);
 						object _vo28 = a.GetAt(b4, b5);
 						global::Lorrevex.NumVal _v75 = _vo28 as global::Lorrevex.NumVal;
-						if ((((object)((_v75))!=((object)default(global::Lorrevex.NumVal)))))
+						if ((((_v75)!=default(global::Lorrevex.NumVal))))
 						{
 							global::Lorrevex.NumVal _v76 = _vo26 as global::Lorrevex.NumVal;
-							if ((((object)((_v76))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v76)!=default(global::Lorrevex.NumVal))))
 							{
 								_eo8 = vp(_v75, _v76);
 							}	 /*if128*/
 							else
 							{
 								global::Lorrevex.MatVal _v79 = _vo26 as global::Lorrevex.MatVal;
-								if ((((object)((_v79))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v79)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if131*/
 								// The matrix from b is passed first to vq, matching how yp calls
 								// it.
@@ -828,22 +828,22 @@ internal partial class Module1
 						else
 						{
 							global::Lorrevex.MatVal _v85 = _vo28 as global::Lorrevex.MatVal;
-							if ((((object)((_v85))==((object)default(global::Lorrevex.MatVal)))))
+							if ((((_v85)==default(global::Lorrevex.MatVal))))
 							{
 								// Code 2 is raised before b's element is examined.
-								global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 2);
+								global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
 							}	/*if135*/
 							global::Lorrevex.NumVal _v86 = _vo26 as global::Lorrevex.NumVal;
-							if ((((object)((_v86))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v86)!=default(global::Lorrevex.NumVal))))
 							{
 								_vo27 = ft(_v85, _v86);
 							}	 /*if140*/
 							else
 							{
 								global::Lorrevex.MatVal _v89 = _vo26 as global::Lorrevex.MatVal;
-								if ((((object)((_v89))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v89)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if142*/
 								_vo27 = vr(_v85, _v89);
 							}	/*if141*/
@@ -884,20 +884,20 @@ internal partial class Module1
 						object _vo29;
 						object _vo30 = a.GetAt(v15, v16);
 						global::Lorrevex.NumVal _v90 = _vo30 as global::Lorrevex.NumVal;
-						if ((((object)((_v90))!=((object)default(global::Lorrevex.NumVal)))))
+						if ((((_v90)!=default(global::Lorrevex.NumVal))))
 						{
 							// A null b raises code 1 after both casts fail.
 							global::Lorrevex.NumVal _v91 = ((object)(b)) as global::Lorrevex.NumVal;
-							if ((((object)((_v91))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v91)!=default(global::Lorrevex.NumVal))))
 							{
 								_vo29 = acp(_v90, _v91);
 							}	 /*if147*/
 							else
 							{
 								global::Lorrevex.MatVal _v94 = ((object)(b)) as global::Lorrevex.MatVal;
-								if ((((object)((_v94))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v94)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if150*/
 								// fx gets the matrix first and the scalar element second.
 								_vo29 = fx(_v94, _v90);
@@ -906,22 +906,22 @@ internal partial class Module1
 						else
 						{
 							global::Lorrevex.MatVal _v100 = _vo30 as global::Lorrevex.MatVal;
-							if ((((object)((_v100))==((object)default(global::Lorrevex.MatVal)))))
+							if ((((_v100)==default(global::Lorrevex.MatVal))))
 							{
 								// A bad element of a gives code 2.
-								global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 2);
+								global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
 							}	/*if154*/
 							global::Lorrevex.NumVal _v101 = ((object)(b)) as global::Lorrevex.NumVal;
-							if ((((object)((_v101))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v101)!=default(global::Lorrevex.NumVal))))
 							{
 								_vo29 = vt(_v100, _v101);
 							}	 /*if160*/
 							else
 							{
 								global::Lorrevex.MatVal _v102 = ((object)(b)) as global::Lorrevex.MatVal;
-								if ((((object)((_v102))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v102)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if161*/
 								_vo29 = acq(_v100, _v102);
 							}	/*if159*/
@@ -964,19 +964,19 @@ internal partial class Module1
 						object _vo34 = b.GetAt(b6, b7);
 						object _vo36 = a.GetAt(b6, b7);
 						global::Lorrevex.NumVal _v103 = _vo36 as global::Lorrevex.NumVal;
-						if ((((object)((_v103))!=((object)default(global::Lorrevex.NumVal)))))
+						if ((((_v103)!=default(global::Lorrevex.NumVal))))
 						{
 							global::Lorrevex.NumVal _v104 = _vo34 as global::Lorrevex.NumVal;
-							if ((((object)((_v104))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v104)!=default(global::Lorrevex.NumVal))))
 							{
 								_eo9 = vs(_v103, _v104);
 							}	 /*if166*/
 							else
 							{
 								global::Lorrevex.MatVal _v107 = _vo34 as global::Lorrevex.MatVal;
-								if ((((object)((_v107))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v107)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if169*/
 								// The matrix from b goes first to vt, in the same order yw uses.
 								_eo9 = vt(_v107, _v103);
@@ -985,23 +985,23 @@ internal partial class Module1
 						else
 						{
 							global::Lorrevex.MatVal _v113 = _vo36 as global::Lorrevex.MatVal;
-							if ((((object)((_v113))==((object)default(global::Lorrevex.MatVal)))))
+							if ((((_v113)==default(global::Lorrevex.MatVal))))
 							{
 								// Code 2 marks a bad element of a and is raised before b is
 								// examined.
-								global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 2);
+								global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
 							}	/*if173*/
 							global::Lorrevex.NumVal _v114 = _vo34 as global::Lorrevex.NumVal;
-							if ((((object)((_v114))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v114)!=default(global::Lorrevex.NumVal))))
 							{
 								_vo35 = fx(_v113, _v114);
 							}	 /*if178*/
 							else
 							{
 								global::Lorrevex.MatVal _v117 = _vo34 as global::Lorrevex.MatVal;
-								if ((((object)((_v117))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v117)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if180*/
 								_vo35 = vu(_v113, _v117);
 							}	/*if179*/
@@ -1042,20 +1042,20 @@ internal partial class Module1
 						object _vo37;
 						object _vo38 = a.GetAt(v19, v20);
 						global::Lorrevex.NumVal _v118 = _vo38 as global::Lorrevex.NumVal;
-						if ((((object)((_v118))!=((object)default(global::Lorrevex.NumVal)))))
+						if ((((_v118)!=default(global::Lorrevex.NumVal))))
 						{
 							// A null b fails both casts and raises code 1.
 							global::Lorrevex.NumVal _v119 = ((object)(b)) as global::Lorrevex.NumVal;
-							if ((((object)((_v119))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v119)!=default(global::Lorrevex.NumVal))))
 							{
 								_vo37 = acr(_v118, _v119);
 							}	 /*if185*/
 							else
 							{
 								global::Lorrevex.MatVal _v122 = ((object)(b)) as global::Lorrevex.MatVal;
-								if ((((object)((_v122))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v122)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if188*/
 								// gd receives the matrix first.
 								_vo37 = gd(_v122, _v118);
@@ -1064,22 +1064,22 @@ internal partial class Module1
 						else
 						{
 							global::Lorrevex.MatVal _v128 = _vo38 as global::Lorrevex.MatVal;
-							if ((((object)((_v128))==((object)default(global::Lorrevex.MatVal)))))
+							if ((((_v128)==default(global::Lorrevex.MatVal))))
 							{
 								// A bad element of a is reported as code 2.
-								global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 2);
+								global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
 							}	/*if192*/
 							global::Lorrevex.NumVal _v129 = ((object)(b)) as global::Lorrevex.NumVal;
-							if ((((object)((_v129))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v129)!=default(global::Lorrevex.NumVal))))
 							{
 								_vo37 = vw(_v128, _v129);
 							}	 /*if198*/
 							else
 							{
 								global::Lorrevex.MatVal _v130 = ((object)(b)) as global::Lorrevex.MatVal;
-								if ((((object)((_v130))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v130)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if199*/
 								_vo37 = acs(_v128, _v130);
 							}	/*if197*/
@@ -1122,19 +1122,19 @@ internal partial class Module1
 						object _vo42 = b.GetAt(b8, b9);
 						object _vo44 = a.GetAt(b8, b9);
 						global::Lorrevex.NumVal _v131 = _vo44 as global::Lorrevex.NumVal;
-						if ((((object)((_v131))!=((object)default(global::Lorrevex.NumVal)))))
+						if ((((_v131)!=default(global::Lorrevex.NumVal))))
 						{
 							global::Lorrevex.NumVal _v132 = _vo42 as global::Lorrevex.NumVal;
-							if ((((object)((_v132))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v132)!=default(global::Lorrevex.NumVal))))
 							{
 								_eo10 = vv(_v131, _v132);
 							}	 /*if204*/
 							else
 							{
 								global::Lorrevex.MatVal _v135 = _vo42 as global::Lorrevex.MatVal;
-								if ((((object)((_v135))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v135)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if207*/
 								// The matrix from b is passed first to vw, as zd does.
 								_eo10 = vw(_v135, _v131);
@@ -1143,22 +1143,22 @@ internal partial class Module1
 						else
 						{
 							global::Lorrevex.MatVal _v141 = _vo44 as global::Lorrevex.MatVal;
-							if ((((object)((_v141))==((object)default(global::Lorrevex.MatVal)))))
+							if ((((_v141)==default(global::Lorrevex.MatVal))))
 							{
 								// Code 2 is raised before b's element is checked.
-								global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 2);
+								global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
 							}	/*if211*/
 							global::Lorrevex.NumVal _v142 = _vo42 as global::Lorrevex.NumVal;
-							if ((((object)((_v142))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v142)!=default(global::Lorrevex.NumVal))))
 							{
 								_vo43 = gd(_v141, _v142);
 							}	 /*if216*/
 							else
 							{
 								global::Lorrevex.MatVal _v145 = _vo42 as global::Lorrevex.MatVal;
-								if ((((object)((_v145))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v145)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if218*/
 								_vo43 = vx(_v141, _v145);
 							}	/*if217*/
@@ -1199,20 +1199,20 @@ internal partial class Module1
 						object _vo45;
 						object _vo46 = a.GetAt(v23, v24);
 						global::Lorrevex.NumVal _v146 = _vo46 as global::Lorrevex.NumVal;
-						if ((((object)((_v146))!=((object)default(global::Lorrevex.NumVal)))))
+						if ((((_v146)!=default(global::Lorrevex.NumVal))))
 						{
 							// A null b falls through to the matrix test and raises code 1.
 							global::Lorrevex.NumVal _v147 = ((object)(b)) as global::Lorrevex.NumVal;
-							if ((((object)((_v147))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v147)!=default(global::Lorrevex.NumVal))))
 							{
 								_vo45 = act(_v146, _v147);
 							}	 /*if223*/
 							else
 							{
 								global::Lorrevex.MatVal _v150 = ((object)(b)) as global::Lorrevex.MatVal;
-								if ((((object)((_v150))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v150)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if226*/
 								// gh takes the matrix first and the scalar element second.
 								_vo45 = gh(_v150, _v146);
@@ -1221,22 +1221,22 @@ internal partial class Module1
 						else
 						{
 							global::Lorrevex.MatVal _v156 = _vo46 as global::Lorrevex.MatVal;
-							if ((((object)((_v156))==((object)default(global::Lorrevex.MatVal)))))
+							if ((((_v156)==default(global::Lorrevex.MatVal))))
 							{
 								// A bad element of a raises code 2 before b is checked.
-								global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 2);
+								global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
 							}	/*if230*/
 							global::Lorrevex.NumVal _v157 = ((object)(b)) as global::Lorrevex.NumVal;
-							if ((((object)((_v157))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v157)!=default(global::Lorrevex.NumVal))))
 							{
 								_vo45 = vz(_v156, _v157);
 							}	 /*if236*/
 							else
 							{
 								global::Lorrevex.MatVal _v158 = ((object)(b)) as global::Lorrevex.MatVal;
-								if ((((object)((_v158))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v158)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if237*/
 								_vo45 = acu(_v156, _v158);
 							}	/*if235*/
@@ -1279,19 +1279,19 @@ internal partial class Module1
 						object _vo50 = b.GetAt(b10, b11);
 						object _vo52 = a.GetAt(b10, b11);
 						global::Lorrevex.NumVal _v159 = _vo52 as global::Lorrevex.NumVal;
-						if ((((object)((_v159))!=((object)default(global::Lorrevex.NumVal)))))
+						if ((((_v159)!=default(global::Lorrevex.NumVal))))
 						{
 							global::Lorrevex.NumVal _v160 = _vo50 as global::Lorrevex.NumVal;
-							if ((((object)((_v160))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v160)!=default(global::Lorrevex.NumVal))))
 							{
 								_eo11 = vy(_v159, _v160);
 							}	 /*if242*/
 							else
 							{
 								global::Lorrevex.MatVal _v163 = _vo50 as global::Lorrevex.MatVal;
-								if ((((object)((_v163))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v163)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if245*/
 								// The matrix from b goes first to vz, matching zk.
 								_eo11 = vz(_v163, _v159);
@@ -1300,23 +1300,23 @@ internal partial class Module1
 						else
 						{
 							global::Lorrevex.MatVal _v169 = _vo52 as global::Lorrevex.MatVal;
-							if ((((object)((_v169))==((object)default(global::Lorrevex.MatVal)))))
+							if ((((_v169)==default(global::Lorrevex.MatVal))))
 							{
 								// Code 2 marks a bad element of a and is raised ahead of any check
 								// on b.
-								global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 2);
+								global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 2);
 							}	/*if249*/
 							global::Lorrevex.NumVal _v170 = _vo50 as global::Lorrevex.NumVal;
-							if ((((object)((_v170))!=((object)default(global::Lorrevex.NumVal)))))
+							if ((((_v170)!=default(global::Lorrevex.NumVal))))
 							{
 								_vo51 = gh(_v169, _v170);
 							}	 /*if254*/
 							else
 							{
 								global::Lorrevex.MatVal _v173 = _vo50 as global::Lorrevex.MatVal;
-								if ((((object)((_v173))==((object)default(global::Lorrevex.MatVal)))))
+								if ((((_v173)==default(global::Lorrevex.MatVal))))
 								{
-									global::Mpl.Run.AppException.Raise(((string)(((string)("must be a scalar or a vector")))), 1);
+									global::Mpl.Run.AppException.Raise("must be a scalar or a vector", 1);
 								}	/*if256*/
 								_vo51 = wa(_v169, _v173);
 							}	/*if255*/

@@ -66,7 +66,7 @@ internal partial class Module1
 		}
 		// The column count is taken from x. The null second array makes the result
 		// real-only.
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same strided walk and checks as td, applying cv to each element.
@@ -110,7 +110,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying cy.
@@ -154,7 +154,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying cz.
@@ -198,7 +198,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dc.
@@ -242,7 +242,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dd.
@@ -286,7 +286,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dg.
@@ -330,7 +330,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dh.
@@ -374,7 +374,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying di.
@@ -418,7 +418,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dj.
@@ -462,7 +462,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dm.
@@ -506,7 +506,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dn.
@@ -550,7 +550,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dt.
@@ -594,7 +594,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying du.
@@ -638,7 +638,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dv.
@@ -682,7 +682,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dw.
@@ -726,7 +726,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dx.
@@ -770,7 +770,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dy.
@@ -814,7 +814,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying dz.
@@ -858,7 +858,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Same as td, applying ea.
@@ -902,7 +902,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new MatVal(result, (double[])null, rows, x.Data.m_cols);
+		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
 	/// Combines two scalars with cq. The result takes its unit from a, and b's unit goes through
@@ -911,8 +911,8 @@ internal partial class Module1
 	internal static NumVal vj(NumVal a, NumVal b)
 	{
 		NumVal result = new NumVal();
-		Dim rightDim = ((DimVal)b).m_dim;
-		Dim leftDim = ((DimVal)a).m_dim;
+		Dim rightDim = b.m_dim;
+		Dim leftDim = a.m_dim;
 		// The return value of this call is discarded, so only the call itself matters. Identity
 		// units skip it entirely.
 		if (!object.ReferenceEquals(rightDim, Dim.identity))
@@ -920,7 +920,7 @@ internal partial class Module1
 			Dim.Id(rightDim, 1u);
 		}
 
-		((DimVal)result).m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
+        result.m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
 		// b is passed before a, so cq receives the operands in reverse order of this method's
 		// parameters.
 		cq(ref result.Data, ref b.Data, ref a.Data);
@@ -971,13 +971,13 @@ internal partial class Module1
 	internal static NumVal vm(NumVal a, NumVal b)
 	{
 		NumVal result = new NumVal();
-		Dim rightDim = ((DimVal)b).m_dim;
-		Dim leftDim = ((DimVal)a).m_dim;
+		Dim rightDim = b.m_dim;
+		Dim leftDim = a.m_dim;
 		if (!object.ReferenceEquals(rightDim, Dim.identity))
 		{
 			Dim.Id(rightDim, 1u);
 		}
-		((DimVal)result).m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
+        result.m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
 		cr(ref result.Data, ref b.Data, ref a.Data);
 		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
 		{
@@ -1021,14 +1021,14 @@ internal partial class Module1
 	internal static NumVal vp(NumVal a, NumVal b)
 	{
 		NumVal result = new NumVal();
-		Dim rightDim = ((DimVal)b).m_dim;
-		Dim leftDim = ((DimVal)a).m_dim;
+		Dim rightDim = b.m_dim;
+		Dim leftDim = a.m_dim;
 		if (!object.ReferenceEquals(rightDim, Dim.identity))
 		{
 			Dim.Id(rightDim, 1u);
 		}
 
-		((DimVal)result).m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
+        result.m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
 		cw(ref result.Data, ref b.Data, ref a.Data);
 		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
 		{
@@ -1072,14 +1072,14 @@ internal partial class Module1
 	internal static NumVal vs(NumVal a, NumVal b)
 	{
 		NumVal result = new NumVal();
-		Dim rightDim = ((DimVal)b).m_dim;
-		Dim leftDim = ((DimVal)a).m_dim;
+		Dim rightDim = b.m_dim;
+		Dim leftDim = a.m_dim;
 		if (!object.ReferenceEquals(rightDim, Dim.identity))
 		{
 			Dim.Id(rightDim, 1u);
 		}
 
-		((DimVal)result).m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
+        result.m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
 		cx(ref result.Data, ref b.Data, ref a.Data);
 		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
 		{
@@ -1123,14 +1123,14 @@ internal partial class Module1
 	internal static NumVal vv(NumVal a, NumVal b)
 	{
 		NumVal result = new NumVal();
-		Dim rightDim = ((DimVal)b).m_dim;
-		Dim leftDim = ((DimVal)a).m_dim;
+		Dim rightDim = b.m_dim;
+		Dim leftDim = a.m_dim;
 		if (!object.ReferenceEquals(rightDim, Dim.identity))
 		{
 			Dim.Id(rightDim, 1u);
 		}
 
-		((DimVal)result).m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
+        result.m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
 		da(ref result.Data, ref b.Data, ref a.Data);
 		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
 		{
@@ -1174,14 +1174,14 @@ internal partial class Module1
 	internal static NumVal vy(NumVal a, NumVal b)
 	{
 		NumVal result = new NumVal();
-		Dim rightDim = ((DimVal)b).m_dim;
-		Dim leftDim = ((DimVal)a).m_dim;
+		Dim rightDim = b.m_dim;
+		Dim leftDim = a.m_dim;
 		if (!object.ReferenceEquals(rightDim, Dim.identity))
 		{
 			Dim.Id(rightDim, 1u);
 		}
 
-		((DimVal)result).m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
+        result.m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
 		db(ref result.Data, ref b.Data, ref a.Data);
 		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
 		{
@@ -1225,14 +1225,14 @@ internal partial class Module1
 	internal static NumVal wb(NumVal a, NumVal b)
 	{
 		NumVal result = new NumVal();
-		Dim rightDim = ((DimVal)b).m_dim;
-		Dim leftDim = ((DimVal)a).m_dim;
+		Dim rightDim = b.m_dim;
+		Dim leftDim = a.m_dim;
 		if (!object.ReferenceEquals(rightDim, Dim.identity))
 		{
 			Dim.Id(rightDim, 1u);
 		}
 
-		((DimVal)result).m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
+        result.m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
 		de(ref result.Data, ref b.Data, ref a.Data);
 		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
 		{

@@ -75,15 +75,15 @@ internal partial class Module1 {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
         // The second argument's unit is read before the first, but the first argument's unit is
         // checked first, so a unit error on argument 1 is reported before one on argument 2.
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         // The unit check compares references, not values, so a unitless value has to carry the
         // shared identity instance to pass. When the unit is not the identity, Dim.Id is called
         // with the argument position, and the return value is ignored here.
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
-        ((Lorrevex.DimVal)result).m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
+        result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
         // The kernel writes into result.Data in place; a and b are also passed by ref.
         cq(ref result.Data, ref a.Data, ref b.Data);
         // An infinite real or imaginary part counts as overflow. NaN is not checked and is
@@ -123,12 +123,12 @@ internal partial class Module1 {
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar2(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
-        ((Lorrevex.DimVal)result).m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
+        result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
         // The unit checks above must stay before the kernel call, so that a unit error is raised
         // before any numeric work is done.
         cr(ref result.Data, ref a.Data, ref b.Data);
@@ -159,12 +159,12 @@ internal partial class Module1 {
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar3(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
-        ((Lorrevex.DimVal)result).m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
+        result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
         cw(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
@@ -190,12 +190,12 @@ internal partial class Module1 {
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar4(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
-        ((Lorrevex.DimVal)result).m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
+        result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
         cx(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
@@ -221,12 +221,12 @@ internal partial class Module1 {
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar5(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
-        ((Lorrevex.DimVal)result).m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
+        result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
         da(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
@@ -252,12 +252,12 @@ internal partial class Module1 {
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar6(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
-        ((Lorrevex.DimVal)result).m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
+        result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
         db(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
@@ -283,12 +283,12 @@ internal partial class Module1 {
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar7(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
-        ((Lorrevex.DimVal)result).m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
+        result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
         de(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
@@ -314,12 +314,12 @@ internal partial class Module1 {
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar8(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
-        ((Lorrevex.DimVal)result).m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
+        result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
         df(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
@@ -349,12 +349,12 @@ internal partial class Module1 {
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar9(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
-        ((Lorrevex.DimVal)result).m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
+        result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
         dk(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
@@ -380,12 +380,12 @@ internal partial class Module1 {
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar10(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
-        ((Lorrevex.DimVal)result).m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
+        result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
         dl(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
@@ -411,12 +411,12 @@ internal partial class Module1 {
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar11(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
-        ((Lorrevex.DimVal)result).m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
+        result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
         dp(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
@@ -442,12 +442,12 @@ internal partial class Module1 {
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar12(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
-        ((Lorrevex.DimVal)result).m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
+        result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
         dq(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
@@ -473,12 +473,12 @@ internal partial class Module1 {
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar13(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
-        ((Lorrevex.DimVal)result).m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
+        result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
         dr(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
@@ -504,12 +504,12 @@ internal partial class Module1 {
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar14(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
-        ((Lorrevex.DimVal)result).m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
+        result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
         ds(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
@@ -540,8 +540,8 @@ internal partial class Module1 {
         if (a.HasPtrs || b.HasPtrs) {
             return aea(a, b);
         }
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         // The unit rules match the scalar form: argument 1 is checked first and the result takes
         // argument 2's unit.
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
@@ -556,7 +556,7 @@ internal partial class Module1 {
         } else {
             result = b.m_iarr == null ? aec(a, b) : aed(a, b);
         }
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         return result;
     }
 
@@ -568,8 +568,8 @@ internal partial class Module1 {
         if (a.HasPtrs || b.HasPtrs) {
             return aee(a, b);
         }
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
@@ -580,7 +580,7 @@ internal partial class Module1 {
         } else {
             result = b.m_iarr == null ? aeg(a, b) : aeh(a, b);
         }
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         return result;
     }
 
@@ -591,8 +591,8 @@ internal partial class Module1 {
         if (a.HasPtrs || b.HasPtrs) {
             return aei(a, b);
         }
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
@@ -603,7 +603,7 @@ internal partial class Module1 {
         } else {
             result = b.m_iarr == null ? aek(a, b) : ael(a, b);
         }
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         return result;
     }
 
@@ -614,8 +614,8 @@ internal partial class Module1 {
         if (a.HasPtrs || b.HasPtrs) {
             return aem(a, b);
         }
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
@@ -626,7 +626,7 @@ internal partial class Module1 {
         } else {
             result = b.m_iarr == null ? aeo(a, b) : aep(a, b);
         }
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         return result;
     }
 
@@ -637,8 +637,8 @@ internal partial class Module1 {
         if (a.HasPtrs || b.HasPtrs) {
             return aeq(a, b);
         }
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
@@ -649,7 +649,7 @@ internal partial class Module1 {
         } else {
             result = b.m_iarr == null ? aes(a, b) : aet(a, b);
         }
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         return result;
     }
 
@@ -660,8 +660,8 @@ internal partial class Module1 {
         if (a.HasPtrs || b.HasPtrs) {
             return aeu(a, b);
         }
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
@@ -672,7 +672,7 @@ internal partial class Module1 {
         } else {
             result = b.m_iarr == null ? aew(a, b) : aex(a, b);
         }
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         return result;
     }
 
@@ -683,8 +683,8 @@ internal partial class Module1 {
         if (a.HasPtrs || b.HasPtrs) {
             return aey(a, b);
         }
-        Lorrevex.Dim secondDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim firstDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim secondDim = b.m_dim;
+        Lorrevex.Dim firstDim = a.m_dim;
         if (!object.ReferenceEquals(firstDim, Lorrevex.Dim.identity)) {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
@@ -695,7 +695,7 @@ internal partial class Module1 {
         } else {
             result = b.m_iarr == null ? afa(a, b) : afb(a, b);
         }
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         return result;
     }
 }

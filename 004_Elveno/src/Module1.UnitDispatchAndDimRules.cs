@@ -19,19 +19,19 @@ partial class Module1
       if ((a.HasPtrs || b.HasPtrs) == false)
                         {
                         MatVal vr_block;
-Dim vp_rowsz = ((DimVal)b).m_dim;
+Dim vp_rowsz = b.m_dim;
 Dim vp_comsz;
-Dim vp_commaxsz = ((DimVal)a).m_dim;
+Dim vp_commaxsz = a.m_dim;
 // The unit of a is compared by reference, so only the shared Dim.identity instance skips the
 // check. An equal unit held in another instance still goes through Dim.Id.
-if (((object)vp_commaxsz) != ((object)Dim.identity))
+if (vp_commaxsz != Dim.identity)
                         {
 // The return value is discarded, so this call is made only for what Dim.Id does with a's unit
 // under argument index 1.
 Dim.Id (vp_commaxsz, 1u);
                         }
 // The unit of b decides the unit of the result. A unitless b passes through unchanged.
-if (((object)vp_rowsz) == ((object)Dim.identity))
+if (vp_rowsz == Dim.identity)
                         {
 vp_comsz = vp_rowsz;
                         }
@@ -69,7 +69,7 @@ vr_al2 = qb(a, b);
                         }
 vr_block = vr_al2;
                         }
-((DimVal)vr_block).m_dim = vp_comsz;
+            vr_block.m_dim = vp_comsz;
 return vr_block;
                         }
 return py(a, b);
@@ -89,13 +89,13 @@ return qc(a, b);
 Dim vp_rowsz;
 Dim vp_comsz;
 Dim vp_commaxsz;
-vp_rowsz = ((DimVal)b).m_dim;
-vp_commaxsz = ((DimVal)a).m_dim;
-if (((object)vp_commaxsz) != ((object)Dim.identity))
+vp_rowsz = b.m_dim;
+vp_commaxsz = a.m_dim;
+if (vp_commaxsz != Dim.identity)
                         {
 Dim.Id (vp_commaxsz, 1u);
                         }
-if (((object)vp_rowsz) == ((object)Dim.identity))
+if (vp_rowsz == Dim.identity)
                         {
 vp_comsz = vp_rowsz;
                         }
@@ -124,7 +124,7 @@ else
 // A complex a always uses qe, whatever the imaginary part of b.
 vr_block = qe(a, ref b.Data);
                         }
-((DimVal)vr_block).m_dim = vp_comsz;
+        vr_block.m_dim = vp_comsz;
 return vr_block;
    }
    /// <summary>
@@ -142,13 +142,13 @@ Dim vp_rowsz;
 Dim vp_comsz;
 Dim vp_commaxsz;
 // The swapped assignment order is what makes a, not b, decide the unit of the result.
-vp_commaxsz = ((DimVal)b).m_dim;
-vp_rowsz = ((DimVal)a).m_dim;
-if (((object)vp_commaxsz) != ((object)Dim.identity))
+vp_commaxsz = b.m_dim;
+vp_rowsz = a.m_dim;
+if (vp_commaxsz != Dim.identity)
                         {
 Dim.Id (vp_commaxsz, 1u);
                         }
-if (((object)vp_rowsz) == ((object)Dim.identity))
+if (vp_rowsz == Dim.identity)
                         {
 vp_comsz = vp_rowsz;
                         }
@@ -173,7 +173,7 @@ else
                         {
 vr_block = qh(a, ref b.Data);
                         }
-((DimVal)vr_block).m_dim = vp_comsz;
+        vr_block.m_dim = vp_comsz;
 return vr_block;
    }
    /// <summary>
@@ -185,14 +185,14 @@ return vr_block;
       if ((a.HasPtrs || b.HasPtrs) == false)
                         {
                         MatVal vr_block;
-Dim vp_rowsz = ((DimVal)b).m_dim;
+Dim vp_rowsz = b.m_dim;
 Dim vp_comsz;
-Dim vp_commaxsz = ((DimVal)a).m_dim;
-if (((object)vp_commaxsz) != ((object)Dim.identity))
+Dim vp_commaxsz = a.m_dim;
+if (vp_commaxsz != Dim.identity)
                         {
 Dim.Id (vp_commaxsz, 1u);
                         }
-if (((object)vp_rowsz) == ((object)Dim.identity))
+if (vp_rowsz == Dim.identity)
                         {
 vp_comsz = vp_rowsz;
                         }
@@ -226,7 +226,7 @@ vr_al2 = ql(a, b);
                         }
 vr_block = vr_al2;
                         }
-((DimVal)vr_block).m_dim = vp_comsz;
+            vr_block.m_dim = vp_comsz;
 return vr_block;
                         }
 return qi(a, b);
@@ -241,9 +241,9 @@ return qi(a, b);
 return qm(mx);
                         }
                         MatVal vr_block;
-Dim vp_dim = ((DimVal)mx).m_dim;
+Dim vp_dim = mx.m_dim;
 Dim vp_comdim;
-if (((object)vp_dim) == ((object)Dim.identity))
+if (vp_dim == Dim.identity)
                         {
 vp_comdim = vp_dim;
                         }
@@ -262,7 +262,7 @@ else
                         {
 vr_block = qn(mx);
                         }
-((DimVal)vr_block).m_dim = vp_comdim;
+        vr_block.m_dim = vp_comdim;
 return vr_block;
    }
    /// <summary>
@@ -275,9 +275,9 @@ return vr_block;
 return qo(mx);
                         }
                         MatVal vr_block;
-Dim vp_dim = ((DimVal)mx).m_dim;
+Dim vp_dim = mx.m_dim;
 Dim vp_comdim;
-if (((object)vp_dim) == ((object)Dim.identity))
+if (vp_dim == Dim.identity)
                         {
 vp_comdim = vp_dim;
                         }
@@ -293,7 +293,7 @@ else
                         {
 vr_block = qp(mx);
                         }
-((DimVal)vr_block).m_dim = vp_comdim;
+        vr_block.m_dim = vp_comdim;
 return vr_block;
    }
    /// <summary>
@@ -309,13 +309,13 @@ return qq(a, b);
 Dim vp_rowsz;
 Dim vp_comsz;
 Dim vp_commaxsz;
-vp_rowsz = ((DimVal)b).m_dim;
-vp_commaxsz = ((DimVal)a).m_dim;
-if (((object)vp_commaxsz) != ((object)Dim.identity))
+vp_rowsz = b.m_dim;
+vp_commaxsz = a.m_dim;
+if (vp_commaxsz != Dim.identity)
                         {
 Dim.Id (vp_commaxsz, 1u);
                         }
-if (((object)vp_rowsz) == ((object)Dim.identity))
+if (vp_rowsz == Dim.identity)
                         {
 vp_comsz = vp_rowsz;
                         }
@@ -340,7 +340,7 @@ else
                         {
 vr_block = qs(a, ref b.Data);
                         }
-((DimVal)vr_block).m_dim = vp_comsz;
+        vr_block.m_dim = vp_comsz;
 return vr_block;
    }
    /// <summary>
@@ -356,13 +356,13 @@ return qt(a, b);
 Dim vp_rowsz;
 Dim vp_comsz;
 Dim vp_commaxsz;
-vp_commaxsz = ((DimVal)b).m_dim;
-vp_rowsz = ((DimVal)a).m_dim;
-if (((object)vp_commaxsz) != ((object)Dim.identity))
+vp_commaxsz = b.m_dim;
+vp_rowsz = a.m_dim;
+if (vp_commaxsz != Dim.identity)
                         {
 Dim.Id (vp_commaxsz, 1u);
                         }
-if (((object)vp_rowsz) == ((object)Dim.identity))
+if (vp_rowsz == Dim.identity)
                         {
 vp_comsz = vp_rowsz;
                         }
@@ -387,7 +387,7 @@ else
                         {
 vr_block = qv(a, ref b.Data);
                         }
-((DimVal)vr_block).m_dim = vp_comsz;
+        vr_block.m_dim = vp_comsz;
 return vr_block;
    }
    /// <summary>
@@ -398,14 +398,14 @@ return vr_block;
       if ((a.HasPtrs || b.HasPtrs) == false)
                         {
                         MatVal vr_block;
-Dim vp_rowsz = ((DimVal)b).m_dim;
+Dim vp_rowsz = b.m_dim;
 Dim vp_comsz;
-Dim vp_commaxsz = ((DimVal)a).m_dim;
-if (((object)vp_commaxsz) != ((object)Dim.identity))
+Dim vp_commaxsz = a.m_dim;
+if (vp_commaxsz != Dim.identity)
                         {
 Dim.Id (vp_commaxsz, 1u);
                         }
-if (((object)vp_rowsz) == ((object)Dim.identity))
+if (vp_rowsz == Dim.identity)
                         {
 vp_comsz = vp_rowsz;
                         }
@@ -439,7 +439,7 @@ vr_al2 = qz(a, b);
                         }
 vr_block = vr_al2;
                         }
-((DimVal)vr_block).m_dim = vp_comsz;
+            vr_block.m_dim = vp_comsz;
 return vr_block;
                         }
 return qw(a, b);
@@ -457,13 +457,13 @@ return ra(a, b);
 Dim vp_rowsz;
 Dim vp_comsz;
 Dim vp_commaxsz;
-vp_rowsz = ((DimVal)b).m_dim;
-vp_commaxsz = ((DimVal)a).m_dim;
-if (((object)vp_commaxsz) != ((object)Dim.identity))
+vp_rowsz = b.m_dim;
+vp_commaxsz = a.m_dim;
+if (vp_commaxsz != Dim.identity)
                         {
 Dim.Id (vp_commaxsz, 1u);
                         }
-if (((object)vp_rowsz) == ((object)Dim.identity))
+if (vp_rowsz == Dim.identity)
                         {
 vp_comsz = vp_rowsz;
                         }
@@ -488,7 +488,7 @@ else
                         {
 vr_block = rc(a, ref b.Data);
                         }
-((DimVal)vr_block).m_dim = vp_comsz;
+        vr_block.m_dim = vp_comsz;
 return vr_block;
    }
    /// <summary>
@@ -504,13 +504,13 @@ return rd(a, b);
 Dim vp_rowsz;
 Dim vp_comsz;
 Dim vp_commaxsz;
-vp_commaxsz = ((DimVal)b).m_dim;
-vp_rowsz = ((DimVal)a).m_dim;
-if (((object)vp_commaxsz) != ((object)Dim.identity))
+vp_commaxsz = b.m_dim;
+vp_rowsz = a.m_dim;
+if (vp_commaxsz != Dim.identity)
                         {
 Dim.Id (vp_commaxsz, 1u);
                         }
-if (((object)vp_rowsz) == ((object)Dim.identity))
+if (vp_rowsz == Dim.identity)
                         {
 vp_comsz = vp_rowsz;
                         }
@@ -535,7 +535,7 @@ else
                         {
 vr_block = rf(a, ref b.Data);
                         }
-((DimVal)vr_block).m_dim = vp_comsz;
+        vr_block.m_dim = vp_comsz;
 return vr_block;
    }
    /// <summary>
@@ -546,14 +546,14 @@ return vr_block;
       if ((a.HasPtrs || b.HasPtrs) == false)
                         {
                         MatVal vr_block;
-Dim vp_rowsz = ((DimVal)b).m_dim;
+Dim vp_rowsz = b.m_dim;
 Dim vp_comsz;
-Dim vp_commaxsz = ((DimVal)a).m_dim;
-if (((object)vp_commaxsz) != ((object)Dim.identity))
+Dim vp_commaxsz = a.m_dim;
+if (vp_commaxsz != Dim.identity)
                         {
 Dim.Id (vp_commaxsz, 1u);
                         }
-if (((object)vp_rowsz) == ((object)Dim.identity))
+if (vp_rowsz == Dim.identity)
                         {
 vp_comsz = vp_rowsz;
                         }
@@ -587,7 +587,7 @@ vr_al2 = rj(a, b);
                         }
 vr_block = vr_al2;
                         }
-((DimVal)vr_block).m_dim = vp_comsz;
+            vr_block.m_dim = vp_comsz;
 return vr_block;
                         }
 return rg(a, b);
@@ -602,14 +602,14 @@ return rg(a, b);
 return rk(a, b);
                         }
                         MatVal vr_block;
-Dim vp_rowsz = ((DimVal)b).m_dim;
+Dim vp_rowsz = b.m_dim;
 Dim vp_comsz;
-Dim vp_commaxsz = ((DimVal)a).m_dim;
-if (((object)vp_commaxsz) != ((object)Dim.identity))
+Dim vp_commaxsz = a.m_dim;
+if (vp_commaxsz != Dim.identity)
                         {
 Dim.Id (vp_commaxsz, 1u);
                         }
-if (((object)vp_rowsz) == ((object)Dim.identity))
+if (vp_rowsz == Dim.identity)
                         {
 vp_comsz = vp_rowsz;
                         }
@@ -634,7 +634,7 @@ else
                         {
 vr_block = rm(a, ref b.Data);
                         }
-((DimVal)vr_block).m_dim = vp_comsz;
+        vr_block.m_dim = vp_comsz;
 return vr_block;
    }
    /// <summary>
@@ -650,13 +650,13 @@ return rn(a, b);
 Dim vp_rowsz;
 Dim vp_comsz;
 Dim vp_commaxsz;
-vp_commaxsz = ((DimVal)b).m_dim;
-vp_rowsz = ((DimVal)a).m_dim;
-if (((object)vp_commaxsz) != ((object)Dim.identity))
+vp_commaxsz = b.m_dim;
+vp_rowsz = a.m_dim;
+if (vp_commaxsz != Dim.identity)
                         {
 Dim.Id (vp_commaxsz, 1u);
                         }
-if (((object)vp_rowsz) == ((object)Dim.identity))
+if (vp_rowsz == Dim.identity)
                         {
 vp_comsz = vp_rowsz;
                         }
@@ -681,7 +681,7 @@ else
                         {
 vr_block = rq(a, ref b.Data);
                         }
-((DimVal)vr_block).m_dim = vp_comsz;
+        vr_block.m_dim = vp_comsz;
 return vr_block;
    }
    /// <summary>
@@ -692,14 +692,14 @@ return vr_block;
       if ((a.HasPtrs || b.HasPtrs) == false)
                         {
                         MatVal vr_block;
-Dim vp_rowsz = ((DimVal)b).m_dim;
+Dim vp_rowsz = b.m_dim;
 Dim vp_comsz;
-Dim vp_commaxsz = ((DimVal)a).m_dim;
-if (((object)vp_commaxsz) != ((object)Dim.identity))
+Dim vp_commaxsz = a.m_dim;
+if (vp_commaxsz != Dim.identity)
                         {
 Dim.Id (vp_commaxsz, 1u);
                         }
-if (((object)vp_rowsz) == ((object)Dim.identity))
+if (vp_rowsz == Dim.identity)
                         {
 vp_comsz = vp_rowsz;
                         }
@@ -733,7 +733,7 @@ vr_al2 = ru(a, b);
                         }
 vr_block = vr_al2;
                         }
-((DimVal)vr_block).m_dim = vp_comsz;
+            vr_block.m_dim = vp_comsz;
 return vr_block;
                         }
 return rr(a, b);
@@ -748,14 +748,14 @@ return rr(a, b);
 return rv(a, b);
                         }
                         MatVal vr_block;
-Dim vp_rowsz = ((DimVal)b).m_dim;
+Dim vp_rowsz = b.m_dim;
 Dim vp_comsz;
-Dim vp_commaxsz = ((DimVal)a).m_dim;
-if (((object)vp_commaxsz) != ((object)Dim.identity))
+Dim vp_commaxsz = a.m_dim;
+if (vp_commaxsz != Dim.identity)
                         {
 Dim.Id (vp_commaxsz, 1u);
                         }
-if (((object)vp_rowsz) == ((object)Dim.identity))
+if (vp_rowsz == Dim.identity)
                         {
 vp_comsz = vp_rowsz;
                         }
@@ -780,7 +780,7 @@ else
                         {
 vr_block = rx(a, ref b.Data);
                         }
-((DimVal)vr_block).m_dim = vp_comsz;
+        vr_block.m_dim = vp_comsz;
 return vr_block;
    }
    /// <summary>
@@ -796,13 +796,13 @@ return ry(a, b);
 Dim vp_rowsz;
 Dim vp_comsz;
 Dim vp_commaxsz;
-vp_commaxsz = ((DimVal)b).m_dim;
-vp_rowsz = ((DimVal)a).m_dim;
-if (((object)vp_commaxsz) != ((object)Dim.identity))
+vp_commaxsz = b.m_dim;
+vp_rowsz = a.m_dim;
+if (vp_commaxsz != Dim.identity)
                         {
 Dim.Id (vp_commaxsz, 1u);
                         }
-if (((object)vp_rowsz) == ((object)Dim.identity))
+if (vp_rowsz == Dim.identity)
                         {
 vp_comsz = vp_rowsz;
                         }
@@ -827,7 +827,7 @@ else
                         {
 vr_block = sa(a, ref b.Data);
                         }
-((DimVal)vr_block).m_dim = vp_comsz;
+        vr_block.m_dim = vp_comsz;
 return vr_block;
    }
    /// <summary>
@@ -838,14 +838,14 @@ return vr_block;
       if ((a.HasPtrs || b.HasPtrs) == false)
                         {
                         MatVal vr_block;
-Dim vp_rowsz = ((DimVal)b).m_dim;
+Dim vp_rowsz = b.m_dim;
 Dim vp_comsz;
-Dim vp_commaxsz = ((DimVal)a).m_dim;
-if (((object)vp_commaxsz) != ((object)Dim.identity))
+Dim vp_commaxsz = a.m_dim;
+if (vp_commaxsz != Dim.identity)
                         {
 Dim.Id (vp_commaxsz, 1u);
                         }
-if (((object)vp_rowsz) == ((object)Dim.identity))
+if (vp_rowsz == Dim.identity)
                         {
 vp_comsz = vp_rowsz;
                         }
@@ -879,7 +879,7 @@ vr_al2 = se(a, b);
                         }
 vr_block = vr_al2;
                         }
-((DimVal)vr_block).m_dim = vp_comsz;
+            vr_block.m_dim = vp_comsz;
 return vr_block;
                         }
 return sb(a, b);
@@ -894,9 +894,9 @@ return sb(a, b);
 return sf(mx);
                         }
                         MatVal vr_block;
-Dim vp_dim = ((DimVal)mx).m_dim;
+Dim vp_dim = mx.m_dim;
 Dim vp_comdim;
-if (((object)vp_dim) == ((object)Dim.identity))
+if (vp_dim == Dim.identity)
                         {
 vp_comdim = vp_dim;
                         }
@@ -912,7 +912,7 @@ else
                         {
 vr_block = sg(mx);
                         }
-((DimVal)vr_block).m_dim = vp_comdim;
+        vr_block.m_dim = vp_comdim;
 return vr_block;
    }
    /// <summary>
@@ -925,9 +925,9 @@ return vr_block;
 return sh(mx);
                         }
                         MatVal vr_block;
-Dim vp_dim = ((DimVal)mx).m_dim;
+Dim vp_dim = mx.m_dim;
 Dim vp_comdim;
-if (((object)vp_dim) == ((object)Dim.identity))
+if (vp_dim == Dim.identity)
                         {
 vp_comdim = vp_dim;
                         }
@@ -943,7 +943,7 @@ else
                         {
 vr_block = si(mx);
                         }
-((DimVal)vr_block).m_dim = vp_comdim;
+        vr_block.m_dim = vp_comdim;
 return vr_block;
    }
    /// <summary>
@@ -956,9 +956,9 @@ return vr_block;
 return sj(mx);
                         }
                         MatVal vr_block;
-Dim vp_dim = ((DimVal)mx).m_dim;
+Dim vp_dim = mx.m_dim;
 Dim vp_comdim;
-if (((object)vp_dim) == ((object)Dim.identity))
+if (vp_dim == Dim.identity)
                         {
 vp_comdim = vp_dim;
                         }
@@ -974,7 +974,7 @@ else
                         {
 vr_block = sk(mx);
                         }
-((DimVal)vr_block).m_dim = vp_comdim;
+        vr_block.m_dim = vp_comdim;
 return vr_block;
    }
    /// <summary>
@@ -987,9 +987,9 @@ return vr_block;
 return sl(mx);
                         }
                         MatVal vr_block;
-Dim vp_dim = ((DimVal)mx).m_dim;
+Dim vp_dim = mx.m_dim;
 Dim vp_comdim;
-if (((object)vp_dim) == ((object)Dim.identity))
+if (vp_dim == Dim.identity)
                         {
 vp_comdim = vp_dim;
                         }
@@ -1005,7 +1005,7 @@ else
                         {
 vr_block = sm(mx);
                         }
-((DimVal)vr_block).m_dim = vp_comdim;
+        vr_block.m_dim = vp_comdim;
 return vr_block;
    }
    /// <summary>
@@ -1018,9 +1018,9 @@ return vr_block;
 return sn(mx);
                         }
                         MatVal vr_block;
-Dim vp_dim = ((DimVal)mx).m_dim;
+Dim vp_dim = mx.m_dim;
 Dim vp_comdim;
-if (((object)vp_dim) == ((object)Dim.identity))
+if (vp_dim == Dim.identity)
                         {
 vp_comdim = vp_dim;
                         }
@@ -1036,7 +1036,7 @@ else
                         {
 vr_block = so(mx);
                         }
-((DimVal)vr_block).m_dim = vp_comdim;
+        vr_block.m_dim = vp_comdim;
 return vr_block;
    }
    /// <summary>
@@ -1049,9 +1049,9 @@ return vr_block;
 return sp(mx);
                         }
                         MatVal vr_block;
-Dim vp_dim = ((DimVal)mx).m_dim;
+Dim vp_dim = mx.m_dim;
 Dim vp_comdim;
-if (((object)vp_dim) == ((object)Dim.identity))
+if (vp_dim == Dim.identity)
                         {
 vp_comdim = vp_dim;
                         }
@@ -1067,7 +1067,7 @@ else
                         {
 vr_block = sq(mx);
                         }
-((DimVal)vr_block).m_dim = vp_comdim;
+        vr_block.m_dim = vp_comdim;
 return vr_block;
    }
    /// <summary>
@@ -1080,9 +1080,9 @@ return vr_block;
 return sr(mx);
                         }
                         MatVal vr_block;
-Dim vp_dim = ((DimVal)mx).m_dim;
+Dim vp_dim = mx.m_dim;
 Dim vp_comdim;
-if (((object)vp_dim) == ((object)Dim.identity))
+if (vp_dim == Dim.identity)
                         {
 vp_comdim = vp_dim;
                         }
@@ -1098,7 +1098,7 @@ else
                         {
 vr_block = ss(mx);
                         }
-((DimVal)vr_block).m_dim = vp_comdim;
+        vr_block.m_dim = vp_comdim;
 return vr_block;
    }
    /// <summary>
@@ -1111,9 +1111,9 @@ return vr_block;
 return st(mx);
                         }
                         MatVal vr_block;
-Dim vp_dim = ((DimVal)mx).m_dim;
+Dim vp_dim = mx.m_dim;
 Dim vp_comdim;
-if (((object)vp_dim) == ((object)Dim.identity))
+if (vp_dim == Dim.identity)
                         {
 vp_comdim = vp_dim;
                         }
@@ -1129,7 +1129,7 @@ else
                         {
 vr_block = su(mx);
                         }
-((DimVal)vr_block).m_dim = vp_comdim;
+        vr_block.m_dim = vp_comdim;
 return vr_block;
    }
    /// <summary>
@@ -1140,13 +1140,13 @@ return vr_block;
    internal static Dim kx (Dim a, Dim b)
    {
       // This is a reference comparison, so only the shared identity instance skips the call.
-      if (((object)b) != ((object)Dim.identity))
+      if (b != Dim.identity)
                         {
 Dim.Id (b, 1u);
                         }
                         Dim vr_block;
 // A unitless a is returned as the same instance, with no new Dim allocated.
-if (((object)a) == ((object)Dim.identity))
+if (a == Dim.identity)
                         {
 vr_block = a;
                         }
@@ -1161,12 +1161,12 @@ return vr_block;
    /// </summary>
    internal static Dim ky (Dim a, Dim b)
    {
-      if (((object)b) != ((object)Dim.identity))
+      if (b != Dim.identity)
                         {
 Dim.Id (b, 1u);
                         }
                         Dim vr_block;
-if (((object)a) == ((object)Dim.identity))
+if (a == Dim.identity)
                         {
 vr_block = a;
                         }
@@ -1181,12 +1181,12 @@ return vr_block;
    /// </summary>
    internal static Dim kz (Dim a, Dim b)
    {
-      if (((object)b) != ((object)Dim.identity))
+      if (b != Dim.identity)
                         {
 Dim.Id (b, 1u);
                         }
                         Dim vr_block;
-if (((object)a) == ((object)Dim.identity))
+if (a == Dim.identity)
                         {
 vr_block = a;
                         }
@@ -1201,12 +1201,12 @@ return vr_block;
    /// </summary>
    internal static Dim la (Dim a, Dim b)
    {
-      if (((object)b) != ((object)Dim.identity))
+      if (b != Dim.identity)
                         {
 Dim.Id (b, 1u);
                         }
                         Dim vr_block;
-if (((object)a) == ((object)Dim.identity))
+if (a == Dim.identity)
                         {
 vr_block = a;
                         }
@@ -1221,12 +1221,12 @@ return vr_block;
    /// </summary>
    internal static Dim lb (Dim a, Dim b)
    {
-      if (((object)b) != ((object)Dim.identity))
+      if (b != Dim.identity)
                         {
 Dim.Id (b, 1u);
                         }
                         Dim vr_block;
-if (((object)a) == ((object)Dim.identity))
+if (a == Dim.identity)
                         {
 vr_block = a;
                         }
@@ -1241,12 +1241,12 @@ return vr_block;
    /// </summary>
    internal static Dim lc (Dim a, Dim b)
    {
-      if (((object)b) != ((object)Dim.identity))
+      if (b != Dim.identity)
                         {
 Dim.Id (b, 1u);
                         }
                         Dim vr_block;
-if (((object)a) == ((object)Dim.identity))
+if (a == Dim.identity)
                         {
 vr_block = a;
                         }
@@ -1261,12 +1261,12 @@ return vr_block;
    /// </summary>
    internal static Dim ld (Dim a, Dim b)
    {
-      if (((object)b) != ((object)Dim.identity))
+      if (b != Dim.identity)
                         {
 Dim.Id (b, 1u);
                         }
                         Dim vr_block;
-if (((object)a) == ((object)Dim.identity))
+if (a == Dim.identity)
                         {
 vr_block = a;
                         }
@@ -1281,12 +1281,12 @@ return vr_block;
    /// </summary>
    internal static Dim le (Dim a, Dim b)
    {
-      if (((object)b) != ((object)Dim.identity))
+      if (b != Dim.identity)
                         {
 Dim.Id (b, 1u);
                         }
                         Dim vr_block;
-if (((object)a) == ((object)Dim.identity))
+if (a == Dim.identity)
                         {
 vr_block = a;
                         }
@@ -1301,12 +1301,12 @@ return vr_block;
    /// </summary>
    internal static Dim lf (Dim a, Dim b)
    {
-      if (((object)b) != ((object)Dim.identity))
+      if (b != Dim.identity)
                         {
 Dim.Id (b, 1u);
                         }
                         Dim vr_block;
-if (((object)a) == ((object)Dim.identity))
+if (a == Dim.identity)
                         {
 vr_block = a;
                         }
@@ -1321,12 +1321,12 @@ return vr_block;
    /// </summary>
    internal static Dim lg (Dim a, Dim b)
    {
-      if (((object)b) != ((object)Dim.identity))
+      if (b != Dim.identity)
                         {
 Dim.Id (b, 1u);
                         }
                         Dim vr_block;
-if (((object)a) == ((object)Dim.identity))
+if (a == Dim.identity)
                         {
 vr_block = a;
                         }
@@ -1341,12 +1341,12 @@ return vr_block;
    /// </summary>
    internal static Dim lh (Dim a, Dim b)
    {
-      if (((object)b) != ((object)Dim.identity))
+      if (b != Dim.identity)
                         {
 Dim.Id (b, 1u);
                         }
                         Dim vr_block;
-if (((object)a) == ((object)Dim.identity))
+if (a == Dim.identity)
                         {
 vr_block = a;
                         }
@@ -1361,12 +1361,12 @@ return vr_block;
    /// </summary>
    internal static Dim li (Dim a, Dim b)
    {
-      if (((object)b) != ((object)Dim.identity))
+      if (b != Dim.identity)
                         {
 Dim.Id (b, 1u);
                         }
                         Dim vr_block;
-if (((object)a) == ((object)Dim.identity))
+if (a == Dim.identity)
                         {
 vr_block = a;
                         }
@@ -1381,12 +1381,12 @@ return vr_block;
    /// </summary>
    internal static Dim lj (Dim a, Dim b)
    {
-      if (((object)b) != ((object)Dim.identity))
+      if (b != Dim.identity)
                         {
 Dim.Id (b, 1u);
                         }
                         Dim vr_block;
-if (((object)a) == ((object)Dim.identity))
+if (a == Dim.identity)
                         {
 vr_block = a;
                         }
@@ -1401,12 +1401,12 @@ return vr_block;
    /// </summary>
    internal static Dim lk (Dim a, Dim b)
    {
-      if (((object)b) != ((object)Dim.identity))
+      if (b != Dim.identity)
                         {
 Dim.Id (b, 1u);
                         }
                         Dim vr_block;
-if (((object)a) == ((object)Dim.identity))
+if (a == Dim.identity)
                         {
 vr_block = a;
                         }
@@ -1441,7 +1441,7 @@ vr_mdef = new MatVal (vp_nr, vp_nc);
 // Cells are read as objects, because a cell may hold either a scalar or a nested matrix.
 vp_item = x.GetAt (vp_rr, vp_cc);
 vr_ssm = vp_item as NumVal;
-                        if (((object)vr_ssm) != (null))
+                        if (vr_ssm != (null))
                         {
 vr_block = fd(vr_ssm);
                         }
@@ -1450,7 +1450,7 @@ else
 vr_ms = vp_item as MatVal;
                         // Any cell that is neither a NumVal nor a MatVal raises an error against
                         // argument 1.
-                        if (((object)vr_ms) == (null))
+                        if (vr_ms == (null))
                         {
 AppException.Raise ("must be a scalar or a vector", 1u);
                         }

@@ -13,8 +13,8 @@ internal partial class Module1
         // Matrices with HasPtrs go to a separate routine before any units are read, so their units
         // are whatever that routine sets.
         if (a.HasPtrs) return lz(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         // The matrix's own units are passed to Dim.Id with 1 and the return value is not kept, so
         // they never reach the result.
         if (!ReferenceEquals(t, Dim.identity)) Dim.Id(t, 1);
@@ -36,7 +36,7 @@ internal partial class Module1
         }
         else
             r = mb(a, ref b.Data);
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -50,8 +50,8 @@ internal partial class Module1
         MatVal r;
         // The HasPtrs path returns early, so the units assignment at the end never applies to it.
         if (a.HasPtrs) return mc(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         // The Dim.Id result is discarded here as well. Only the matrix's units shape the result.
         if (!ReferenceEquals(z, Dim.identity)) Dim.Id(z, 1);
         if (ReferenceEquals(t, Dim.identity))
@@ -66,7 +66,7 @@ internal partial class Module1
         }
         else
             r = me(a, ref b.Data);
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -81,8 +81,8 @@ internal partial class Module1
         // If either operand has HasPtrs, both are handed to one routine and no units are assigned
         // here.
         if (a.HasPtrs || b.HasPtrs) return mf(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(t, Dim.identity)) Dim.Id(t, 1);
         if (ReferenceEquals(z, Dim.identity))
             x = z;
@@ -102,7 +102,7 @@ internal partial class Module1
             else
                 r = mi(a, b);
         }
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -115,7 +115,7 @@ internal partial class Module1
         Dim z, r;
         MatVal cs;
         if (mx.HasPtrs) return mj(mx);
-        z = ((DimVal)mx).m_dim;
+        z = mx.m_dim;
         if (ReferenceEquals(z, Dim.identity))
             r = z;
         else
@@ -126,7 +126,7 @@ internal partial class Module1
             cs = tb(mx);
         else
             cs = mk(mx);
-        ((DimVal)cs).m_dim = r;
+        cs.m_dim = r;
         return cs;
     }
 
@@ -139,7 +139,7 @@ internal partial class Module1
         Dim z, r;
         MatVal cs;
         if (mx.HasPtrs) return ml(mx);
-        z = ((DimVal)mx).m_dim;
+        z = mx.m_dim;
         if (ReferenceEquals(z, Dim.identity))
             r = z;
         else
@@ -148,7 +148,7 @@ internal partial class Module1
             cs = tc(mx);
         else
             cs = mm(mx);
-        ((DimVal)cs).m_dim = r;
+        cs.m_dim = r;
         return cs;
     }
 
@@ -160,7 +160,7 @@ internal partial class Module1
         Dim z, r;
         MatVal cs;
         if (mx.HasPtrs) return mn(mx);
-        z = ((DimVal)mx).m_dim;
+        z = mx.m_dim;
         if (ReferenceEquals(z, Dim.identity))
             r = z;
         else
@@ -169,7 +169,7 @@ internal partial class Module1
             cs = td(mx);
         else
             cs = mo(mx);
-        ((DimVal)cs).m_dim = r;
+        cs.m_dim = r;
         return cs;
     }
 
@@ -181,7 +181,7 @@ internal partial class Module1
         Dim z, r;
         MatVal cs;
         if (mx.HasPtrs) return mp(mx);
-        z = ((DimVal)mx).m_dim;
+        z = mx.m_dim;
         if (ReferenceEquals(z, Dim.identity))
             r = z;
         else
@@ -190,7 +190,7 @@ internal partial class Module1
             cs = te(mx);
         else
             cs = mq(mx);
-        ((DimVal)cs).m_dim = r;
+        cs.m_dim = r;
         return cs;
     }
 
@@ -203,8 +203,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs) return mr(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(t, Dim.identity)) Dim.Id(t, 1);
         if (ReferenceEquals(z, Dim.identity))
             x = z;
@@ -218,7 +218,7 @@ internal partial class Module1
         }
         else
             r = mt(a, ref b.Data);
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -231,8 +231,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs) return mu(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(z, Dim.identity)) Dim.Id(z, 1);
         if (ReferenceEquals(t, Dim.identity))
             x = t;
@@ -246,7 +246,7 @@ internal partial class Module1
         }
         else
             r = mw(a, ref b.Data);
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -259,8 +259,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs || b.HasPtrs) return my(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(t, Dim.identity)) Dim.Id(t, 1);
         if (ReferenceEquals(z, Dim.identity))
             x = z;
@@ -278,7 +278,7 @@ internal partial class Module1
             else
                 r = nb(a, b);
         }
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -291,8 +291,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs) return nc(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(t, Dim.identity)) Dim.Id(t, 1);
         if (ReferenceEquals(z, Dim.identity))
             x = z;
@@ -306,7 +306,7 @@ internal partial class Module1
         }
         else
             r = ne(a, ref b.Data);
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -318,8 +318,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs) return nf(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(z, Dim.identity)) Dim.Id(z, 1);
         if (ReferenceEquals(t, Dim.identity))
             x = t;
@@ -333,7 +333,7 @@ internal partial class Module1
         }
         else
             r = nh(a, ref b.Data);
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -345,8 +345,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs || b.HasPtrs) return ni(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(t, Dim.identity)) Dim.Id(t, 1);
         if (ReferenceEquals(z, Dim.identity))
             x = z;
@@ -364,7 +364,7 @@ internal partial class Module1
             else
                 r = nl(a, b);
         }
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -376,7 +376,7 @@ internal partial class Module1
         Dim z, r;
         MatVal cs;
         if (mx.HasPtrs) return nm(mx);
-        z = ((DimVal)mx).m_dim;
+        z = mx.m_dim;
         if (ReferenceEquals(z, Dim.identity))
             r = z;
         else
@@ -385,7 +385,7 @@ internal partial class Module1
             cs = tj(mx);
         else
             cs = nn(mx);
-        ((DimVal)cs).m_dim = r;
+        cs.m_dim = r;
         return cs;
     }
 
@@ -397,7 +397,7 @@ internal partial class Module1
         Dim z, r;
         MatVal cs;
         if (mx.HasPtrs) return no(mx);
-        z = ((DimVal)mx).m_dim;
+        z = mx.m_dim;
         if (ReferenceEquals(z, Dim.identity))
             r = z;
         else
@@ -406,7 +406,7 @@ internal partial class Module1
             cs = tk(mx);
         else
             cs = np(mx);
-        ((DimVal)cs).m_dim = r;
+        cs.m_dim = r;
         return cs;
     }
 
@@ -418,8 +418,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs) return nq(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(t, Dim.identity)) Dim.Id(t, 1);
         if (ReferenceEquals(z, Dim.identity))
             x = z;
@@ -433,7 +433,7 @@ internal partial class Module1
         }
         else
             r = ns(a, ref b.Data);
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -445,8 +445,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs) return nt(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(z, Dim.identity)) Dim.Id(z, 1);
         if (ReferenceEquals(t, Dim.identity))
             x = t;
@@ -460,7 +460,7 @@ internal partial class Module1
         }
         else
             r = nv(a, ref b.Data);
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -472,8 +472,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs || b.HasPtrs) return nw(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(t, Dim.identity)) Dim.Id(t, 1);
         if (ReferenceEquals(z, Dim.identity))
             x = z;
@@ -491,7 +491,7 @@ internal partial class Module1
             else
                 r = nz(a, b);
         }
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -503,8 +503,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs) return oa(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(t, Dim.identity)) Dim.Id(t, 1);
         if (ReferenceEquals(z, Dim.identity))
             x = z;
@@ -518,7 +518,7 @@ internal partial class Module1
         }
         else
             r = oc(a, ref b.Data);
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -530,8 +530,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs) return od(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(z, Dim.identity)) Dim.Id(z, 1);
         if (ReferenceEquals(t, Dim.identity))
             x = t;
@@ -545,7 +545,7 @@ internal partial class Module1
         }
         else
             r = of(a, ref b.Data);
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -557,8 +557,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs || b.HasPtrs) return og(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(t, Dim.identity)) Dim.Id(t, 1);
         if (ReferenceEquals(z, Dim.identity))
             x = z;
@@ -576,7 +576,7 @@ internal partial class Module1
             else
                 r = oj(a, b);
         }
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -588,7 +588,7 @@ internal partial class Module1
         Dim z, r;
         MatVal cs;
         if (mx.HasPtrs) return ok(mx);
-        z = ((DimVal)mx).m_dim;
+        z = mx.m_dim;
         if (ReferenceEquals(z, Dim.identity))
             r = z;
         else
@@ -597,7 +597,7 @@ internal partial class Module1
             cs = tp(mx);
         else
             cs = ol(mx);
-        ((DimVal)cs).m_dim = r;
+        cs.m_dim = r;
         return cs;
     }
 
@@ -609,7 +609,7 @@ internal partial class Module1
         Dim z, r;
         MatVal cs;
         if (mx.HasPtrs) return om(mx);
-        z = ((DimVal)mx).m_dim;
+        z = mx.m_dim;
         if (ReferenceEquals(z, Dim.identity))
             r = z;
         else
@@ -618,7 +618,7 @@ internal partial class Module1
             cs = tq(mx);
         else
             cs = oo(mx);
-        ((DimVal)cs).m_dim = r;
+        cs.m_dim = r;
         return cs;
     }
 
@@ -630,8 +630,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs) return op(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(t, Dim.identity)) Dim.Id(t, 1);
         if (ReferenceEquals(z, Dim.identity))
             x = z;
@@ -645,7 +645,7 @@ internal partial class Module1
         }
         else
             r = os(a, ref b.Data);
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -657,8 +657,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs) return ot(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(z, Dim.identity)) Dim.Id(z, 1);
         if (ReferenceEquals(t, Dim.identity))
             x = t;
@@ -672,7 +672,7 @@ internal partial class Module1
         }
         else
             r = ov(a, ref b.Data);
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -684,8 +684,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs || b.HasPtrs) return ow(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(t, Dim.identity)) Dim.Id(t, 1);
         if (ReferenceEquals(z, Dim.identity))
             x = z;
@@ -703,7 +703,7 @@ internal partial class Module1
             else
                 r = oz(a, b);
         }
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -715,8 +715,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs) return pa(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(t, Dim.identity)) Dim.Id(t, 1);
         if (ReferenceEquals(z, Dim.identity))
             x = z;
@@ -730,7 +730,7 @@ internal partial class Module1
         }
         else
             r = pc(a, ref b.Data);
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -742,8 +742,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs) return pd(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(z, Dim.identity)) Dim.Id(z, 1);
         if (ReferenceEquals(t, Dim.identity))
             x = t;
@@ -757,7 +757,7 @@ internal partial class Module1
         }
         else
             r = pf(a, ref b.Data);
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -769,8 +769,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs || b.HasPtrs) return pg(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(t, Dim.identity)) Dim.Id(t, 1);
         if (ReferenceEquals(z, Dim.identity))
             x = z;
@@ -788,7 +788,7 @@ internal partial class Module1
             else
                 r = pj(a, b);
         }
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -800,7 +800,7 @@ internal partial class Module1
         Dim z, r;
         MatVal cs;
         if (mx.HasPtrs) return pk(mx);
-        z = ((DimVal)mx).m_dim;
+        z = mx.m_dim;
         if (ReferenceEquals(z, Dim.identity))
             r = z;
         else
@@ -809,7 +809,7 @@ internal partial class Module1
             cs = tv(mx);
         else
             cs = pl(mx);
-        ((DimVal)cs).m_dim = r;
+        cs.m_dim = r;
         return cs;
     }
 
@@ -821,7 +821,7 @@ internal partial class Module1
         Dim z, r;
         MatVal cs;
         if (mx.HasPtrs) return pm(mx);
-        z = ((DimVal)mx).m_dim;
+        z = mx.m_dim;
         if (ReferenceEquals(z, Dim.identity))
             r = z;
         else
@@ -830,7 +830,7 @@ internal partial class Module1
             cs = tw(mx);
         else
             cs = pn(mx);
-        ((DimVal)cs).m_dim = r;
+        cs.m_dim = r;
         return cs;
     }
 
@@ -842,7 +842,7 @@ internal partial class Module1
         Dim z, r;
         MatVal cs;
         if (mx.HasPtrs) return po(mx);
-        z = ((DimVal)mx).m_dim;
+        z = mx.m_dim;
         if (ReferenceEquals(z, Dim.identity))
             r = z;
         else
@@ -851,7 +851,7 @@ internal partial class Module1
             cs = tx(mx);
         else
             cs = pp(mx);
-        ((DimVal)cs).m_dim = r;
+        cs.m_dim = r;
         return cs;
     }
 
@@ -863,7 +863,7 @@ internal partial class Module1
         Dim z, r;
         MatVal cs;
         if (mx.HasPtrs) return pq(mx);
-        z = ((DimVal)mx).m_dim;
+        z = mx.m_dim;
         if (ReferenceEquals(z, Dim.identity))
             r = z;
         else
@@ -872,7 +872,7 @@ internal partial class Module1
             cs = ty(mx);
         else
             cs = pr(mx);
-        ((DimVal)cs).m_dim = r;
+        cs.m_dim = r;
         return cs;
     }
 
@@ -884,8 +884,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs) return ps(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(t, Dim.identity)) Dim.Id(t, 1);
         if (ReferenceEquals(z, Dim.identity))
             x = z;
@@ -899,7 +899,7 @@ internal partial class Module1
         }
         else
             r = pu(a, ref b.Data);
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 
@@ -911,8 +911,8 @@ internal partial class Module1
         Dim z, t, x;
         MatVal r;
         if (a.HasPtrs) return pv(a, b);
-        z = ((DimVal)b).m_dim;
-        t = ((DimVal)a).m_dim;
+        z = b.m_dim;
+        t = a.m_dim;
         if (!ReferenceEquals(z, Dim.identity)) Dim.Id(z, 1);
         if (ReferenceEquals(t, Dim.identity))
             x = t;
@@ -926,7 +926,7 @@ internal partial class Module1
         }
         else
             r = px(a, ref b.Data);
-        ((DimVal)r).m_dim = x;
+        r.m_dim = x;
         return r;
     }
 }
