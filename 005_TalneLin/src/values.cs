@@ -48,16 +48,16 @@ using Lorrevex;
 	public static object mc_e = eValue;
 
     /// <summary>&lt;domain of the symbolic values of integer dimension&gt;</summary>
-	public static object mc_ℤ = (object)new StrVal("the integers");
+	public static object mc_ℤ = new StrVal("the integers");
 
     /// <summary>&lt;domain of the symbolic values of real dimension&gt;</summary>
-	public static object mc_ℝ = (object)new StrVal("the real numbers");
+	public static object mc_ℝ = new StrVal("the real numbers");
 
     /// <summary>&lt;domain of the symbolic values of fractional dimension&gt;</summary>
-	public static object mc_ℚ = (object)new StrVal("the rational numbers");
+	public static object mc_ℚ = new StrVal("the rational numbers");
 
     /// <summary>&lt;domain of the symbolic values of complex dimension&gt;</summary>
-	public static object mc_ℂ = (object)new StrVal("the complex numbers");
+	public static object mc_ℂ = new StrVal("the complex numbers");
 
     /// <summary>ℤ</summary>
 	public static object set_Z = "the integers";
@@ -111,7 +111,7 @@ using Lorrevex;
 	/// fields and the table start out the same as after a later call.
 	/// </summary>
 	public static void Update() {
-		mc_IEEE754Infinity = (object)NumVal.RealDv(NumVal.Inf);
+		mc_IEEE754Infinity = NumVal.RealDv(NumVal.Inf);
 		mc_NaN = NumVal.mcNaN;
 		mc_undefined = mc_NaN;
 		mc_γ = gammaValue;
@@ -119,10 +119,10 @@ using Lorrevex;
 		d = largeValue;
 		mc_π = piValue;
 		mc_e = eValue;
-		mc_ℤ = (object)new StrVal("the integers");
-		mc_ℝ = (object)new StrVal("the real numbers");
-		mc_ℚ = (object)new StrVal("the rational numbers");
-		mc_ℂ = (object)new StrVal("the complex numbers");
+		mc_ℤ = new StrVal("the integers");
+		mc_ℝ = new StrVal("the real numbers");
+		mc_ℚ = new StrVal("the rational numbers");
+		mc_ℂ = new StrVal("the complex numbers");
 		set_Z = "the integers";
 		set_R = "the real numbers";
 		set_Q = "the rational numbers";
@@ -130,11 +130,11 @@ using Lorrevex;
 		// The table's keys must match the exact strings stored in mc_ℤ, mc_ℝ, mc_ℚ and mc_ℂ, since
 		// op_element_of looks up the set operand's string value; renaming one without the other
 		// sends membership to never8.
-		op_element_table = Hashtable.values.make_hash_map((object)(new Cons((object)new object[2] { "the complex numbers", op_element_of_C4 }, new Cons((object)new object[2] { "the rational numbers", op_element_of_Q5 }, new Cons((object)new object[2] { "the real numbers", op_element_of_R6 }, new Cons((object)new object[2] { "the integers", op_element_of_Z7 }, (object)null))))));
+		op_element_table = Hashtable.values.make_hash_map(new Cons(new object[2] { "the complex numbers", op_element_of_C4 }, new Cons(new object[2] { "the rational numbers", op_element_of_Q5 }, new Cons(new object[2] { "the real numbers", op_element_of_R6 }, new Cons(new object[2] { "the integers", op_element_of_Z7 }, null)))));
 	}
 
 	public static object mc_num2str(object i) {
-		return (object)new StrVal(McdRun.values.as_number_a(1, i).ToString());
+		return new StrVal(McdRun.values.as_number_a(1, i).ToString());
 	}
 
 	/// <summary>
@@ -152,14 +152,14 @@ using Lorrevex;
 				// The length is clamped to what remains after start, so a count running past the
 				// end returns the tail instead of failing; a start outside the string still throws
 				// and becomes "index out of bounds".
-				result = (object)new StrVal(((string)obj).Substring(start, System.Math.Min(((string)obj).Length - start, value)));
+				result = new StrVal(((string)obj).Substring(start, System.Math.Min(((string)obj).Length - start, value)));
 			}
 			catch (System.Exception) {
 				result = AppException.Raise("index out of bounds", 2u);
 			}
 		}
 		else {
-			result = (object)AppException.Raise("must be non-negative", 3u);
+			result = AppException.Raise("must be non-negative", 3u);
 		}
 		return result;
 	}
@@ -173,7 +173,7 @@ using Lorrevex;
 			int num = ((string)obj).IndexOf((string)value, start);
 			// IndexOf returns -1 when nothing is found; with origin-based indexing that becomes i
 			// - 1, e.g. origin 1 gives 0 for "not found" and 1 for a match at the first character.
-			result = (object)NumVal.IntDv(RuntimeOptions.strings_indexed_from_origin ? (num + i) : num);
+			result = NumVal.IntDv(RuntimeOptions.strings_indexed_from_origin ? (num + i) : num);
 		}
 		catch (System.Exception) {
 			result = AppException.Raise("index out of bounds", 3u);
@@ -184,11 +184,11 @@ using Lorrevex;
 	public static object mc_concat(object i) {
 		object result;
 		try {
-			result = (object)new StrVal(string.Concat((object[])MplPrelude.values.vector((object)MplPrelude.values.map(as_string3, (object)MplPrelude.values.VectorFromList(i)))));
+			result = new StrVal(string.Concat((object[])MplPrelude.values.vector(MplPrelude.values.map(as_string3, MplPrelude.values.VectorFromList(i)))));
 		}
 		catch (System.Exception) {
 			// The error code passed here is that position, e.g. for ("a", "b", 3) it is 3.
-			result = AppException.Raise("must be string", (uint)count_strings(1, (object)MplPrelude.values.VectorFromList(i)));
+			result = AppException.Raise("must be string", (uint)count_strings(1, MplPrelude.values.VectorFromList(i)));
 		}
 		return result;
 	}
@@ -203,33 +203,33 @@ using Lorrevex;
 		// Stops at the first element that is not a string, so the result is one plus the number of
 		// leading strings; with the starting count of 1 this is the position of the first
 		// non-string element.
-		return ((McdRun.values.is_string((object)cons.Field1) == null) ? true : false) ? value : count_strings(value + 1, (object)cons.Field2);
+		return ((McdRun.values.is_string(cons.Field1) == null) ? true : false) ? value : count_strings(value + 1, cons.Field2);
 	}
 
 	public static object mc_strlen(object i) {
-		return (object)NumVal.IntDv(((string)(object)McdRun.values.as_string_a(1, i)).Length);
+		return NumVal.IntDv(((string)McdRun.values.as_string_a(1, i)).Length);
 	}
 
 	public static object mc_round(object i, object j) {
 		object val = j;
 		// A missing digits argument means rounding to 0 places.
-		object obj = (object)((val == null) ? ((object)NumVal.Zero) : ((object)val));
+		object obj = (val == null) ? NumVal.Zero : val;
 		return Efi.Core.round(i, obj);
 	}
 
 	public static object mc_log(object i, object j) {
 		object val = j;
 		// A missing base means base 10, e.g. log(1000) gives 3.
-		object obj = (object)((val == null) ? tenValue : ((object)val));
+		object obj = (val == null) ? tenValue : val;
 		return Efi.Core.logb(i, obj);
 	}
 
 	public static object mc_error(object i) {
-		return (object)AppException.Raise(System.String.Format("user_error\t{0}", (object)McdRun.values.as_string_a(1, i)));
+		return AppException.Raise(System.String.Format("user_error\t{0}", McdRun.values.as_string_a(1, i)));
 	}
 
 	public static object mc_IsString(object i) {
-		return (object)NumVal.McdBool((object)((DimVal)i).IsString);
+		return NumVal.McdBool(((DimVal)i).IsString);
 	}
 
 	public static object mc_IsNaN(object i) {
@@ -238,23 +238,23 @@ using Lorrevex;
 			NumVal numVal = (NumVal)val;
 			// The sum of the two flags is passed to OneIfNonZero, so a NaN in either the real or the
 			// imaginary part marks the value as NaN; non-numeric values are reported as not NaN.
-			return (object)NumVal.OneIfNonZero(Efi.Core.isnan(numVal.Real) + Efi.Core.isnan(numVal.Imag));
+			return NumVal.OneIfNonZero(Efi.Core.isnan(numVal.Real) + Efi.Core.isnan(numVal.Imag));
 		}
-		return (object)NumVal.Zero;
+		return NumVal.Zero;
 	}
 
 	public static object never(object i) {
-		return (object)AppException.Raise("invalid argument");
+		return AppException.Raise("invalid argument");
 	}
 
 	public static object op_element_of_Z(object i) {
 		object result;
 		// Values that carry a unit dimension are never members of a number set.
 		if ((McdRun.values.dimless(i) == null) ? true : false) {
-			result = (object)NumVal.Zero;
+			result = NumVal.Zero;
 		}
 		else {
-			result = (object)NumVal.OneIfNonZero(McdRun.values.is_i4(i));
+			result = NumVal.OneIfNonZero(McdRun.values.is_i4(i));
 		}
 		return result;
 	}
@@ -262,36 +262,36 @@ using Lorrevex;
 	public static object op_element_of_R(object i) {
 		object result;
 		if ((McdRun.values.dimless(i) == null) ? true : false) {
-			result = (object)NumVal.Zero;
+			result = NumVal.Zero;
 		}
 		else {
-			result = (object)NumVal.OneIfNonZero(McdRun.values.is_f8(i));
+			result = NumVal.OneIfNonZero(McdRun.values.is_f8(i));
 		}
 		return result;
 	}
 
 	public static object op_element_of_Q(object i) {
-		return (object)AppException.Raise("symbolic operator only");
+		return AppException.Raise("symbolic operator only");
 	}
 
 	public static object mc_IsScalar(object i) {
 		// Any NumVal counts as a scalar; other values give false.
-		return (object)NumVal.McdBool((object)(i as NumVal));
+		return NumVal.McdBool(i as NumVal);
 	}
 
 	public static object mc_IsArray(object i) {
 		// Any MatVal counts as an array; other values give false.
-		return (object)NumVal.McdBool((object)(i as MatVal));
+		return NumVal.McdBool(i as MatVal);
 	}
 
 	public static object mc_IsRange(object i) {
-		return (object)NumVal.McdBool(McdRun.values.is_range(i));
+		return NumVal.McdBool(McdRun.values.is_range(i));
 	}
 
 	public static object op_element_of_C(object i) {
 		object result;
 		if ((McdRun.values.dimless(i) == null) ? true : false) {
-			result = (object)NumVal.Zero;
+			result = NumVal.Zero;
 		}
 		else {
 			object obj = mc_IsScalar(i);
@@ -308,8 +308,8 @@ using Lorrevex;
 	public static object op_element_of(object i, object j) {
 		object result;
 		if (((DimVal)j).IsString != null) {
-			object obj = Hashtable.values.hlookup(op_element_table, (object)McdRun.values.as_string(j));
-			result = (obj != null) ? ((object)((Just)obj).Field1) : never8;
+			object obj = Hashtable.values.hlookup(op_element_table, McdRun.values.as_string(j));
+			result = (obj != null) ? ((Just)obj).Field1 : never8;
 		}
 		else {
 			result = never8;
@@ -321,12 +321,12 @@ using Lorrevex;
 	public static object mc_signum(object i, object j) {
 		object val = j;
 		// A missing second argument defaults to 1.
-		object obj = (object)((val == null) ? ((object)NumVal.One) : ((object)val));
+		object obj = (val == null) ? NumVal.One : val;
 		return Efi.Core.signum(i, obj);
 	}
 
 	public static object op_xor(object i, object j) {
-		return (object)NumVal.McdBool((object)MplPrelude.values.xor((object)Primitive.with_bool(i), (object)Primitive.with_bool(j)));
+		return NumVal.McdBool(MplPrelude.values.xor(Primitive.with_bool(i), Primitive.with_bool(j)));
 	}
 
 	public static object op_geq(object i, object j) {
@@ -348,17 +348,17 @@ using Lorrevex;
 	public static object op_and(object i, object j) {
 		// Both operands are converted to booleans before either is tested, so there is no
 		// short-circuit on the value, and the result is always 0 or 1.
-		int value = ((object)Primitive.with_bool(i) == null) ? 0 : (((object)Primitive.with_bool(j) == null) ? 0 : 1);
-		return (object)NumVal.OneIfNonZero(value);
+		int value = (Primitive.with_bool(i) == null) ? 0 : ((Primitive.with_bool(j) == null) ? 0 : 1);
+		return NumVal.OneIfNonZero(value);
 	}
 
 	public static object op_or(object i, object j) {
 		// Yields 1 when either operand converts to true, otherwise 0.
-		int value = ((object)Primitive.with_bool(i) == null) ? (((object)Primitive.with_bool(j) == null) ? 0 : 1) : 1;
-		return (object)NumVal.OneIfNonZero(value);
+		int value = (Primitive.with_bool(i) == null) ? ((Primitive.with_bool(j) == null) ? 0 : 1) : 1;
+		return NumVal.OneIfNonZero(value);
 	}
 
 	public static object op_not(object i) {
-		return (object)NumVal.McdBool((object)MplPrelude.values.@not((object)Primitive.with_bool(i)));
+		return NumVal.McdBool(MplPrelude.values.@not(Primitive.with_bool(i)));
 	}
 }
