@@ -138,7 +138,7 @@ internal partial class Module1
         }
       }
     }
-    return new Lorrevex.MatVal(real, (double[])null, rows, x.Data.m_cols);
+    return new Lorrevex.MatVal(real, null, rows, x.Data.m_cols);
   }
 
   internal static void mcacoth(ref Lorrevex.num_val res, ref Lorrevex.num_val a)

@@ -29,11 +29,11 @@ partial class Module1
     }
     MatVal rv;
     Dim dim;
-    Dim bDim = ((DimVal)(b)).m_dim;
-    Dim aDim = ((DimVal)(a)).m_dim;
+    Dim bDim = b.m_dim;
+    Dim aDim = a.m_dim;
     // The units are the same instance, so Dim.Eq is not called. Otherwise Dim.Eq combines the two
     // units, and the result takes that value.
-    if((object)aDim == (object)bDim)
+    if(aDim == bDim)
     {
       dim = aDim;
     }
@@ -60,7 +60,7 @@ partial class Module1
     {
       rv = el(a, ref b.Data);
     }
-    ((DimVal)(rv)).m_dim = dim;
+        rv.m_dim = dim;
     return rv;
   }
 
@@ -70,10 +70,10 @@ partial class Module1
   internal static NumVal eh(NumVal a, NumVal b)
   {
     NumVal rv = new NumVal();
-    Dim bDim = ((DimVal)(b)).m_dim;
+    Dim bDim = b.m_dim;
     Dim dim;
-    Dim aDim = ((DimVal)(a)).m_dim;
-    if((object)bDim == (object)aDim)
+    Dim aDim = a.m_dim;
+    if(bDim == aDim)
     {
       dim = bDim;
     }
@@ -81,7 +81,7 @@ partial class Module1
     {
       dim = Dim.Eq(bDim, aDim);
     }
-    ((DimVal)(rv)).m_dim = dim;
+        rv.m_dim = dim;
     mcadd(ref rv.Data, ref b.Data, ref a.Data);
     // An infinite real or imaginary part is raised as a floating point error rather than returned.
     if(System.Double.IsInfinity(rv.Data.rp) | System.Double.IsInfinity(rv.Data.ip))
@@ -102,10 +102,10 @@ partial class Module1
       return em(a, b);
     }
     MatVal rv;
-    Dim bDim = ((DimVal)(b)).m_dim;
+    Dim bDim = b.m_dim;
     Dim dim;
-    Dim aDim = ((DimVal)(a)).m_dim;
-    if((object)bDim == (object)aDim)
+    Dim aDim = a.m_dim;
+    if(bDim == aDim)
     {
       dim = bDim;
     }
@@ -139,7 +139,7 @@ partial class Module1
       }
       rv = qu;
     }
-    ((DimVal)(rv)).m_dim = dim;
+        rv.m_dim = dim;
     return rv;
   }
 
@@ -158,17 +158,17 @@ partial class Module1
         object item;
         object element = a.GetAt(row, col);
         NumVal num = element as NumVal;
-        if((object)num != null)
+        if(num != null)
         {
           NumVal scalar = (object)b as NumVal;
-          if((object)scalar != null)
+          if(scalar != null)
           {
             item = eu(num, scalar);
           }
           else
           {
             MatVal matrix = (object)b as MatVal;
-            if((object)matrix == null)
+            if(matrix == null)
             {
               // Code 3 means the element is a number but b is neither a number nor a matrix. Code
               // 1 means the element is neither. Code 2 means the element is a matrix but b is
@@ -182,20 +182,20 @@ partial class Module1
         else
         {
           MatVal mat = element as MatVal;
-          if((object)mat == null)
+          if(mat == null)
           {
             failure = 1;
             break;
           }
           NumVal scalar = (object)b as NumVal;
-          if((object)scalar != null)
+          if(scalar != null)
           {
             item = eg(mat, scalar);
           }
           else
           {
             MatVal matrix = (object)b as MatVal;
-            if((object)matrix == null)
+            if(matrix == null)
             {
               failure = 2;
               break;
@@ -239,17 +239,17 @@ partial class Module1
         object right = b.GetAt(row, col);
         object left = a.GetAt(row, col);
         NumVal leftNum = left as NumVal;
-        if((object)leftNum != null)
+        if(leftNum != null)
         {
           NumVal rightNum = right as NumVal;
-          if((object)rightNum != null)
+          if(rightNum != null)
           {
             item = eh(leftNum, rightNum);
           }
           else
           {
             MatVal rightMat = right as MatVal;
-            if((object)rightMat == null)
+            if(rightMat == null)
             {
               failure = 3;
               break;
@@ -262,20 +262,20 @@ partial class Module1
         else
         {
           MatVal leftMat = left as MatVal;
-          if((object)leftMat == null)
+          if(leftMat == null)
           {
             failure = 1;
             break;
           }
           NumVal rightNum = right as NumVal;
-          if((object)rightNum != null)
+          if(rightNum != null)
           {
             item = AddScalarToMatrix(leftMat, rightNum);
           }
           else
           {
             MatVal rightMat = right as MatVal;
-            if((object)rightMat == null)
+            if(rightMat == null)
             {
               failure = 2;
               break;
@@ -334,9 +334,9 @@ partial class Module1
   {
     NumVal rv = new NumVal();
     Dim dim;
-    Dim bDim = ((DimVal)(b)).m_dim;
-    Dim aDim = ((DimVal)(a)).m_dim;
-    if((object)aDim == (object)bDim)
+    Dim bDim = b.m_dim;
+    Dim aDim = a.m_dim;
+    if(aDim == bDim)
     {
       dim = aDim;
     }
@@ -344,7 +344,7 @@ partial class Module1
     {
       dim = Dim.Eq(aDim, bDim);
     }
-    ((DimVal)(rv)).m_dim = dim;
+        rv.m_dim = dim;
     mcadd(ref rv.Data, ref a.Data, ref b.Data);
     if(System.Double.IsInfinity(rv.Data.rp) | System.Double.IsInfinity(rv.Data.ip))
     {
@@ -364,9 +364,9 @@ partial class Module1
     }
     MatVal rv;
     Dim dim;
-    Dim bDim = ((DimVal)(b)).m_dim;
-    Dim aDim = ((DimVal)(a)).m_dim;
-    if((object)aDim == (object)bDim)
+    Dim bDim = b.m_dim;
+    Dim aDim = a.m_dim;
+    if(aDim == bDim)
     {
       dim = aDim;
     }
@@ -400,7 +400,7 @@ partial class Module1
       }
       rv = oo;
     }
-    ((DimVal)(rv)).m_dim = dim;
+        rv.m_dim = dim;
     return rv;
   }
 
@@ -421,17 +421,17 @@ partial class Module1
         object right = b.GetAt(row, col);
         object left = a.GetAt(row, col);
         NumVal leftNum = left as NumVal;
-        if((object)leftNum != null)
+        if(leftNum != null)
         {
           NumVal rightNum = right as NumVal;
-          if((object)rightNum != null)
+          if(rightNum != null)
           {
             item = eu(leftNum, rightNum);
           }
           else
           {
             MatVal rightMat = right as MatVal;
-            if((object)rightMat == null)
+            if(rightMat == null)
             {
               failure = 3;
               break;
@@ -442,20 +442,20 @@ partial class Module1
         else
         {
           MatVal leftMat = left as MatVal;
-          if((object)leftMat == null)
+          if(leftMat == null)
           {
             failure = 1;
             break;
           }
           NumVal rightNum = right as NumVal;
-          if((object)rightNum != null)
+          if(rightNum != null)
           {
             item = eg(leftMat, rightNum);
           }
           else
           {
             MatVal rightMat = right as MatVal;
-            if((object)rightMat == null)
+            if(rightMat == null)
             {
               failure = 2;
               break;
@@ -588,13 +588,13 @@ partial class Module1
   internal static NumVal ff(NumVal a, NumVal b)
   {
     NumVal rv = new NumVal();
-    Dim bDim = ((DimVal)(b)).m_dim;
-    Dim aDim = ((DimVal)(a)).m_dim;
-    if((object)aDim != (object)bDim)
+    Dim bDim = b.m_dim;
+    Dim aDim = a.m_dim;
+    if(aDim != bDim)
     {
       Dim.Eq(aDim, bDim);
     }
-    ((DimVal)(rv)).m_dim = Dim.identity;
+        rv.m_dim = Dim.identity;
     // The order here is a then b. ga passes b then a, which swaps x and y and gives a different
     // angle.
     mcangle(ref rv.Data, ref a.Data, ref b.Data);
@@ -621,9 +621,9 @@ partial class Module1
       return fk(a, b);
     }
     MatVal rv;
-    Dim bDim = ((DimVal)(b)).m_dim;
-    Dim aDim = ((DimVal)(a)).m_dim;
-    if((object)aDim != (object)bDim)
+    Dim bDim = b.m_dim;
+    Dim aDim = a.m_dim;
+    if(aDim != bDim)
     {
       Dim.Eq(aDim, bDim);
     }
@@ -655,7 +655,7 @@ partial class Module1
       }
       rv = sq;
     }
-    ((DimVal)(rv)).m_dim = oq;
+        rv.m_dim = oq;
     return rv;
   }
 
@@ -666,9 +666,9 @@ partial class Module1
       return fo(a, b);
     }
     MatVal rv;
-    Dim bDim = ((DimVal)(b)).m_dim;
-    Dim aDim = ((DimVal)(a)).m_dim;
-    if((object)bDim != (object)aDim)
+    Dim bDim = b.m_dim;
+    Dim aDim = a.m_dim;
+    if(bDim != aDim)
     {
       Dim.Eq(bDim, aDim);
     }
@@ -692,7 +692,7 @@ partial class Module1
     {
       rv = fq(a, ref b.Data);
     }
-    ((DimVal)(rv)).m_dim = dq;
+        rv.m_dim = dq;
     return rv;
   }
 
@@ -703,9 +703,9 @@ partial class Module1
       return fr(a, b);
     }
     MatVal rv;
-    Dim bDim = ((DimVal)(b)).m_dim;
-    Dim aDim = ((DimVal)(a)).m_dim;
-    if((object)aDim != (object)bDim)
+    Dim bDim = b.m_dim;
+    Dim aDim = a.m_dim;
+    if(aDim != bDim)
     {
       Dim.Eq(aDim, bDim);
     }
@@ -727,7 +727,7 @@ partial class Module1
     {
       rv = ft(a, ref b.Data);
     }
-    ((DimVal)(rv)).m_dim = dq;
+        rv.m_dim = dq;
     return rv;
   }
 
@@ -749,17 +749,17 @@ partial class Module1
         object right = b.GetAt(row, col);
         object left = a.GetAt(row, col);
         NumVal leftNum = left as NumVal;
-        if((object)leftNum != null)
+        if(leftNum != null)
         {
           NumVal rightNum = right as NumVal;
-          if((object)rightNum != null)
+          if(rightNum != null)
           {
             item = ff(leftNum, rightNum);
           }
           else
           {
             MatVal rightMat = right as MatVal;
-            if((object)rightMat == null)
+            if(rightMat == null)
             {
               failure = 3;
               break;
@@ -770,20 +770,20 @@ partial class Module1
         else
         {
           MatVal leftMat = left as MatVal;
-          if((object)leftMat == null)
+          if(leftMat == null)
           {
             failure = 1;
             break;
           }
           NumVal rightNum = right as NumVal;
-          if((object)rightNum != null)
+          if(rightNum != null)
           {
             item = fe(leftMat, rightNum);
           }
           else
           {
             MatVal rightMat = right as MatVal;
-            if((object)rightMat == null)
+            if(rightMat == null)
             {
               failure = 2;
               break;
@@ -826,17 +826,17 @@ partial class Module1
         object item;
         object element = a.GetAt(row, col);
         NumVal num = element as NumVal;
-        if((object)num != null)
+        if(num != null)
         {
           NumVal scalar = (object)b as NumVal;
-          if((object)scalar != null)
+          if(scalar != null)
           {
             item = ga(num, scalar);
           }
           else
           {
             MatVal matrix = (object)b as MatVal;
-            if((object)matrix == null)
+            if(matrix == null)
             {
               failure = 3;
               break;
@@ -847,20 +847,20 @@ partial class Module1
         else
         {
           MatVal mat = element as MatVal;
-          if((object)mat == null)
+          if(mat == null)
           {
             failure = 1;
             break;
           }
           NumVal scalar = (object)b as NumVal;
-          if((object)scalar != null)
+          if(scalar != null)
           {
             item = fd(mat, scalar);
           }
           else
           {
             MatVal matrix = (object)b as MatVal;
-            if((object)matrix == null)
+            if(matrix == null)
             {
               failure = 2;
               break;
@@ -900,17 +900,17 @@ partial class Module1
         object item;
         object element = a.GetAt(row, col);
         NumVal num = element as NumVal;
-        if((object)num != null)
+        if(num != null)
         {
           NumVal scalar = (object)b as NumVal;
-          if((object)scalar != null)
+          if(scalar != null)
           {
             item = ff(num, scalar);
           }
           else
           {
             MatVal matrix = (object)b as MatVal;
-            if((object)matrix == null)
+            if(matrix == null)
             {
               failure = 3;
               break;
@@ -921,20 +921,20 @@ partial class Module1
         else
         {
           MatVal mat = element as MatVal;
-          if((object)mat == null)
+          if(mat == null)
           {
             failure = 1;
             break;
           }
           NumVal scalar = (object)b as NumVal;
-          if((object)scalar != null)
+          if(scalar != null)
           {
             item = fe(mat, scalar);
           }
           else
           {
             MatVal matrix = (object)b as MatVal;
-            if((object)matrix == null)
+            if(matrix == null)
             {
               failure = 2;
               break;
@@ -1004,13 +1004,13 @@ partial class Module1
   internal static NumVal ga(NumVal a, NumVal b)
   {
     NumVal rv = new NumVal();
-    Dim bDim = ((DimVal)(b)).m_dim;
-    Dim aDim = ((DimVal)(a)).m_dim;
-    if((object)bDim != (object)aDim)
+    Dim bDim = b.m_dim;
+    Dim aDim = a.m_dim;
+    if(bDim != aDim)
     {
       Dim.Eq(bDim, aDim);
     }
-    ((DimVal)(rv)).m_dim = Dim.identity;
+        rv.m_dim = Dim.identity;
     // The swapped order matters here, unlike the swapped order in eh, because the angle is not
     // symmetric in its inputs.
     mcangle(ref rv.Data, ref b.Data, ref a.Data);
@@ -1036,9 +1036,9 @@ partial class Module1
       return ge(a, b);
     }
     MatVal rv;
-    Dim bDim = ((DimVal)(b)).m_dim;
-    Dim aDim = ((DimVal)(a)).m_dim;
-    if((object)bDim != (object)aDim)
+    Dim bDim = b.m_dim;
+    Dim aDim = a.m_dim;
+    if(bDim != aDim)
     {
       Dim.Eq(bDim, aDim);
     }
@@ -1069,7 +1069,7 @@ partial class Module1
       }
       rv = jr;
     }
-    ((DimVal)(rv)).m_dim = hr;
+        rv.m_dim = hr;
     return rv;
   }
 
@@ -1083,9 +1083,9 @@ partial class Module1
       return gi(a, b);
     }
     MatVal rv;
-    Dim bDim = ((DimVal)(b)).m_dim;
-    Dim aDim = ((DimVal)(a)).m_dim;
-    if((object)aDim != (object)bDim)
+    Dim bDim = b.m_dim;
+    Dim aDim = a.m_dim;
+    if(aDim != bDim)
     {
       Dim.Eq(aDim, bDim);
     }
@@ -1107,7 +1107,7 @@ partial class Module1
     {
       rv = gk(a, ref b.Data);
     }
-    ((DimVal)(rv)).m_dim = kr;
+        rv.m_dim = kr;
     return rv;
   }
 
@@ -1128,17 +1128,17 @@ partial class Module1
         object right = b.GetAt(row, col);
         object left = a.GetAt(row, col);
         NumVal leftNum = left as NumVal;
-        if((object)leftNum != null)
+        if(leftNum != null)
         {
           NumVal rightNum = right as NumVal;
-          if((object)rightNum != null)
+          if(rightNum != null)
           {
             item = ga(leftNum, rightNum);
           }
           else
           {
             MatVal rightMat = right as MatVal;
-            if((object)rightMat == null)
+            if(rightMat == null)
             {
               failure = 3;
               break;
@@ -1149,20 +1149,20 @@ partial class Module1
         else
         {
           MatVal leftMat = left as MatVal;
-          if((object)leftMat == null)
+          if(leftMat == null)
           {
             failure = 1;
             break;
           }
           NumVal rightNum = right as NumVal;
-          if((object)rightNum != null)
+          if(rightNum != null)
           {
             item = fd(leftMat, rightNum);
           }
           else
           {
             MatVal rightMat = right as MatVal;
-            if((object)rightMat == null)
+            if(rightMat == null)
             {
               failure = 2;
               break;
@@ -1204,17 +1204,17 @@ partial class Module1
         object item;
         object element = a.GetAt(row, col);
         NumVal num = element as NumVal;
-        if((object)num != null)
+        if(num != null)
         {
           NumVal scalar = (object)b as NumVal;
-          if((object)scalar != null)
+          if(scalar != null)
           {
             item = go(num, scalar);
           }
           else
           {
             MatVal matrix = (object)b as MatVal;
-            if((object)matrix == null)
+            if(matrix == null)
             {
               failure = 3;
               break;
@@ -1225,20 +1225,20 @@ partial class Module1
         else
         {
           MatVal mat = element as MatVal;
-          if((object)mat == null)
+          if(mat == null)
           {
             failure = 1;
             break;
           }
           NumVal scalar = (object)b as NumVal;
-          if((object)scalar != null)
+          if(scalar != null)
           {
             item = fz(mat, scalar);
           }
           else
           {
             MatVal matrix = (object)b as MatVal;
-            if((object)matrix == null)
+            if(matrix == null)
             {
               failure = 2;
               break;
@@ -1295,13 +1295,13 @@ partial class Module1
   internal static NumVal go(NumVal a, NumVal b)
   {
     NumVal rv = new NumVal();
-    Dim bDim = ((DimVal)(b)).m_dim;
-    Dim aDim = ((DimVal)(a)).m_dim;
-    if((object)aDim != (object)bDim)
+    Dim bDim = b.m_dim;
+    Dim aDim = a.m_dim;
+    if(aDim != bDim)
     {
       Dim.Eq(aDim, bDim);
     }
-    ((DimVal)(rv)).m_dim = Dim.identity;
+        rv.m_dim = Dim.identity;
     mcangle(ref rv.Data, ref a.Data, ref b.Data);
     if(System.Double.IsInfinity(rv.Data.rp) | System.Double.IsInfinity(rv.Data.ip))
     {
@@ -1320,9 +1320,9 @@ partial class Module1
       return gq(a, b);
     }
     MatVal rv;
-    Dim bDim = ((DimVal)(b)).m_dim;
-    Dim aDim = ((DimVal)(a)).m_dim;
-    if((object)aDim != (object)bDim)
+    Dim bDim = b.m_dim;
+    Dim aDim = a.m_dim;
+    if(aDim != bDim)
     {
       Dim.Eq(aDim, bDim);
     }
@@ -1353,7 +1353,7 @@ partial class Module1
       }
       rv = ki;
     }
-    ((DimVal)(rv)).m_dim = ii;
+        rv.m_dim = ii;
     return rv;
   }
 }

@@ -272,7 +272,7 @@ internal unsafe partial class Module1
 			}
 			while (true);
 		}
-		return new Lorrevex.MatVal(real, (double[])null, rows, x.Data.m_cols);
+		return new Lorrevex.MatVal(real, null, rows, x.Data.m_cols);
 	}
 
 	/// <summary>
@@ -800,7 +800,7 @@ internal unsafe partial class Module1
 				int sign = ((-im == 0.0) ? ((!(re >= 0.0)) ? (-1) : 1) : ((!(-im >= 0.0)) ? (-1) : 1));
 				// This is acosh(alpha/2) written as ln(sqrt(alpha^2-4)+alpha) - ln 2. For example,
 				// alpha = 2 gives ln 2 - ln 2 = 0.
-				imaginary = (Math.Log(Math.Sqrt((alpha - 2.0) * (alpha + 2.0)) + alpha) - 0.6931471805599453) * (double)(-sign);
+				imaginary = (Math.Log(Math.Sqrt((alpha - 2.0) * (alpha + 2.0)) + alpha) - 0.6931471805599453) * -sign;
 			}
 			else
 			{
@@ -829,7 +829,7 @@ internal unsafe partial class Module1
 				sum = lower + upper;
 				// For large inputs, sum/2 + sqrt((sum/2)^2-1) is close to sum, so ln(sum) is used
 				// alone.
-				imaginary = Math.Log(sum) * (double)(-sign);
+				imaginary = Math.Log(sum) * -sign;
 			}
 			// An exact cancellation of upper and lower is replaced by 2*re/sum, its algebraically
 			// equal form.
@@ -1145,7 +1145,7 @@ internal unsafe partial class Module1
 					alpha = 1.0;
 				}
 				int sign = ((!(re >= 0.0)) ? (-1) : 1);
-				real = Math.Log(Math.Sqrt(alpha * alpha - 1.0) + alpha) * (double)sign;
+				real = Math.Log(Math.Sqrt(alpha * alpha - 1.0) + alpha) * sign;
 			}
 			else
 			{
@@ -1174,7 +1174,7 @@ internal unsafe partial class Module1
 				// The extra ln 2 offsets the halving in the line above, because the real part
 				// equals ln(upper + lower) here. For example, both halves near 1e200 give
 				// ln(2e200).
-				real = (Math.Log(upperHalf + lowerHalf) + 0.6931471805599453) * (double)sign;
+				real = (Math.Log(upperHalf + lowerHalf) + 0.6931471805599453) * sign;
 			}
 			double sinValue = upperHalf - lowerHalf;
 			// When the two distances cancel exactly, the difference is rebuilt as

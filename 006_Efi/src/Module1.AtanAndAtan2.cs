@@ -326,7 +326,7 @@ internal partial class Module1 {
                 }
             }
         }
-        return new Lorrevex.MatVal(real, (double[])null, rows, cols);
+        return new Lorrevex.MatVal(real, null, rows, cols);
     }
 
     /// <summary>

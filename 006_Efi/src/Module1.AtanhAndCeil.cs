@@ -25,11 +25,11 @@ internal partial class Module1 {
             Lorrevex.MatVal result;
             Lorrevex.Dim leftDim;
             Lorrevex.Dim rightDim;
-            rightDim = ((Lorrevex.DimVal) b).m_dim;
-            leftDim = ((Lorrevex.DimVal) a).m_dim;
+            rightDim = b.m_dim;
+            leftDim = a.m_dim;
             // The reference check skips the unit comparison when both operands share the same Dim
             // object. Dim.Eq is called only for its check, and its return value is ignored.
-            if ((((object) leftDim) != ((object) rightDim))) {
+            if ((leftDim != rightDim)) {
                 Lorrevex.Dim.Eq(leftDim, rightDim);
             }
 
@@ -58,7 +58,7 @@ internal partial class Module1 {
 
             }
 
-            ((Lorrevex.DimVal) result).m_dim = dim;
+            result.m_dim = dim;
             return result;
         }
 
@@ -281,9 +281,9 @@ internal partial class Module1 {
     /// </summary>
     internal static Lorrevex.NumVal AtanhScalar(Lorrevex.NumVal a) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim sourceDim = ((Lorrevex.DimVal) a).m_dim;
+        Lorrevex.Dim sourceDim = a.m_dim;
         Lorrevex.Dim dim;
-        if ((((object) sourceDim) == ((object) Lorrevex.Dim.identity))) {
+        if ((sourceDim == Dim.identity)) {
             dim = sourceDim;
         }
 
@@ -291,7 +291,7 @@ internal partial class Module1 {
             dim = Lorrevex.Dim.Id(sourceDim, 1u);
         }
 
-        ((Lorrevex.DimVal) result).m_dim = dim;
+        result.m_dim = dim;
         mcatanh(ref result.Data, ref a.Data);
         ref readonly Lorrevex.num_val value = ref result.Data;
         // An infinite result in either component is reported as a floating-point error rather than
@@ -313,9 +313,9 @@ internal partial class Module1 {
         }
 
         Lorrevex.MatVal result;
-        Lorrevex.Dim sourceDim = ((Lorrevex.DimVal) mx).m_dim;
+        Lorrevex.Dim sourceDim = mx.m_dim;
         Lorrevex.Dim dim;
-        if ((((object) sourceDim) == ((object) Lorrevex.Dim.identity))) {
+        if ((sourceDim == Dim.identity)) {
             dim = sourceDim;
         }
 
@@ -331,7 +331,7 @@ internal partial class Module1 {
             result = AtanhComplexArray(mx);
         }
 
-        ((Lorrevex.DimVal) result).m_dim = dim;
+        result.m_dim = dim;
         return result;
     }
 
@@ -645,9 +645,9 @@ internal partial class Module1 {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
         Lorrevex.Dim leftDim;
         Lorrevex.Dim dim;
-        Lorrevex.Dim rightDim = ((Lorrevex.DimVal) b).m_dim;
-        leftDim = ((Lorrevex.DimVal) a).m_dim;
-        if ((((object) leftDim) == ((object) rightDim))) {
+        Lorrevex.Dim rightDim = b.m_dim;
+        leftDim = a.m_dim;
+        if ((leftDim == rightDim)) {
             dim = leftDim;
         }
 
@@ -655,7 +655,7 @@ internal partial class Module1 {
             dim = Lorrevex.Dim.Eq(leftDim, rightDim);
         }
 
-        ((Lorrevex.DimVal) result).m_dim = dim;
+        result.m_dim = dim;
         mcCeilFuzzy(ref result.Data, ref a.Data, ref b.Data);
         ref readonly Lorrevex.num_val value = ref result.Data;
         if ((global::System.Double.IsInfinity(value.rp) || global::System.Double.IsInfinity(value.ip))) {
@@ -675,9 +675,9 @@ internal partial class Module1 {
 
     internal static Lorrevex.NumVal CeilFuzzyUnaryScalar(Lorrevex.NumVal a) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim sourceDim = ((Lorrevex.DimVal) a).m_dim;
+        Lorrevex.Dim sourceDim = a.m_dim;
         Lorrevex.Dim dim;
-        if ((((object) sourceDim) == ((object) Lorrevex.Dim.identity))) {
+        if ((sourceDim == Dim.identity)) {
             dim = sourceDim;
         }
 
@@ -685,7 +685,7 @@ internal partial class Module1 {
             dim = Lorrevex.Dim.Id(sourceDim, 1u);
         }
 
-        ((Lorrevex.DimVal) result).m_dim = dim;
+        result.m_dim = dim;
         mcceilFuzzy(ref result.Data, ref a.Data);
         ref readonly Lorrevex.num_val value = ref result.Data;
         if ((global::System.Double.IsInfinity(value.ip) || global::System.Double.IsInfinity(value.rp))) {
@@ -737,9 +737,9 @@ internal partial class Module1 {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
         Lorrevex.Dim leftDim;
         Lorrevex.Dim dim;
-        Lorrevex.Dim rightDim = ((Lorrevex.DimVal) b).m_dim;
-        leftDim = ((Lorrevex.DimVal) a).m_dim;
-        if ((((object) leftDim) == ((object) rightDim))) {
+        Lorrevex.Dim rightDim = b.m_dim;
+        leftDim = a.m_dim;
+        if ((leftDim == rightDim)) {
             dim = leftDim;
         }
 
@@ -747,7 +747,7 @@ internal partial class Module1 {
             dim = Lorrevex.Dim.Eq(leftDim, rightDim);
         }
 
-        ((Lorrevex.DimVal) result).m_dim = dim;
+        result.m_dim = dim;
         // This setting is read on every call, so it can change between calls.
         if ((global::Lorrevex.RuntimeOptions.strict_comparisons)) {
             mcCeilStrict(ref result.Data, ref a.Data, ref b.Data);
@@ -778,9 +778,9 @@ internal partial class Module1 {
     /// </summary>
     internal static Lorrevex.NumVal CeilUnaryScalar(Lorrevex.NumVal a) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim sourceDim = ((Lorrevex.DimVal) a).m_dim;
+        Lorrevex.Dim sourceDim = a.m_dim;
         Lorrevex.Dim dim;
-        if ((((object) sourceDim) == ((object) Lorrevex.Dim.identity))) {
+        if ((sourceDim == Dim.identity)) {
             dim = sourceDim;
         }
 
@@ -788,7 +788,7 @@ internal partial class Module1 {
             dim = Lorrevex.Dim.Id(sourceDim, 1u);
         }
 
-        ((Lorrevex.DimVal) result).m_dim = dim;
+        result.m_dim = dim;
         if ((global::Lorrevex.RuntimeOptions.strict_comparisons)) {
             mcceilStrict(ref result.Data, ref a.Data);
         }
@@ -822,9 +822,9 @@ internal partial class Module1 {
             Lorrevex.MatVal result;
             Lorrevex.Dim leftDim;
             Lorrevex.Dim dim;
-            Lorrevex.Dim rightDim = ((Lorrevex.DimVal) b).m_dim;
-            leftDim = ((Lorrevex.DimVal) a).m_dim;
-            if ((((object) leftDim) == ((object) rightDim))) {
+            Lorrevex.Dim rightDim = b.m_dim;
+            leftDim = a.m_dim;
+            if ((leftDim == rightDim)) {
                 dim = leftDim;
             }
 
@@ -854,7 +854,7 @@ internal partial class Module1 {
 
             }
 
-            ((Lorrevex.DimVal) result).m_dim = dim;
+            result.m_dim = dim;
             return result;
         }
 
@@ -867,10 +867,10 @@ internal partial class Module1 {
         }
 
         Lorrevex.MatVal result;
-        Lorrevex.Dim scalarDim = ((Lorrevex.DimVal) b).m_dim;
+        Lorrevex.Dim scalarDim = b.m_dim;
         Lorrevex.Dim dim;
-        Lorrevex.Dim matrixDim = ((Lorrevex.DimVal) a).m_dim;
-        if ((((object) scalarDim) == ((object) matrixDim))) {
+        Lorrevex.Dim matrixDim = a.m_dim;
+        if ((scalarDim == matrixDim)) {
             dim = scalarDim;
         }
 
@@ -895,7 +895,7 @@ internal partial class Module1 {
             result = lz(a, ref b.Data);
         }
 
-        ((Lorrevex.DimVal) result).m_dim = dim;
+        result.m_dim = dim;
         return result;
     }
 
@@ -907,9 +907,9 @@ internal partial class Module1 {
         Lorrevex.MatVal result;
         Lorrevex.Dim matrixDim;
         Lorrevex.Dim dim;
-        Lorrevex.Dim scalarDim = ((Lorrevex.DimVal) b).m_dim;
-        matrixDim = ((Lorrevex.DimVal) a).m_dim;
-        if ((((object) matrixDim) == ((object) scalarDim))) {
+        Lorrevex.Dim scalarDim = b.m_dim;
+        matrixDim = a.m_dim;
+        if ((matrixDim == scalarDim)) {
             dim = matrixDim;
         }
 
@@ -932,7 +932,7 @@ internal partial class Module1 {
             result = mc(a, ref b.Data);
         }
 
-        ((Lorrevex.DimVal) result).m_dim = dim;
+        result.m_dim = dim;
         return result;
     }
 
@@ -942,9 +942,9 @@ internal partial class Module1 {
         }
 
         Lorrevex.MatVal result;
-        Lorrevex.Dim sourceDim = ((Lorrevex.DimVal) mx).m_dim;
+        Lorrevex.Dim sourceDim = mx.m_dim;
         Lorrevex.Dim dim;
-        if ((((object) sourceDim) == ((object) Lorrevex.Dim.identity))) {
+        if ((sourceDim == Dim.identity)) {
             dim = sourceDim;
         }
 
@@ -960,7 +960,7 @@ internal partial class Module1 {
             result = me(mx);
         }
 
-        ((Lorrevex.DimVal) result).m_dim = dim;
+        result.m_dim = dim;
         return result;
     }
 
@@ -969,9 +969,9 @@ internal partial class Module1 {
             Lorrevex.MatVal result;
             Lorrevex.Dim leftDim;
             Lorrevex.Dim dim;
-            Lorrevex.Dim rightDim = ((Lorrevex.DimVal) b).m_dim;
-            leftDim = ((Lorrevex.DimVal) a).m_dim;
-            if ((((object) leftDim) == ((object) rightDim))) {
+            Lorrevex.Dim rightDim = b.m_dim;
+            leftDim = a.m_dim;
+            if ((leftDim == rightDim)) {
                 dim = leftDim;
             }
 
@@ -1001,7 +1001,7 @@ internal partial class Module1 {
 
             }
 
-            ((Lorrevex.DimVal) result).m_dim = dim;
+            result.m_dim = dim;
             return result;
         }
 
@@ -1014,10 +1014,10 @@ internal partial class Module1 {
         }
 
         Lorrevex.MatVal result;
-        Lorrevex.Dim scalarDim = ((Lorrevex.DimVal) b).m_dim;
+        Lorrevex.Dim scalarDim = b.m_dim;
         Lorrevex.Dim dim;
-        Lorrevex.Dim matrixDim = ((Lorrevex.DimVal) a).m_dim;
-        if ((((object) scalarDim) == ((object) matrixDim))) {
+        Lorrevex.Dim matrixDim = a.m_dim;
+        if ((scalarDim == matrixDim)) {
             dim = scalarDim;
         }
 
@@ -1040,7 +1040,7 @@ internal partial class Module1 {
             result = ml(a, ref b.Data);
         }
 
-        ((Lorrevex.DimVal) result).m_dim = dim;
+        result.m_dim = dim;
         return result;
     }
 
@@ -1052,9 +1052,9 @@ internal partial class Module1 {
         Lorrevex.MatVal result;
         Lorrevex.Dim matrixDim;
         Lorrevex.Dim dim;
-        Lorrevex.Dim scalarDim = ((Lorrevex.DimVal) b).m_dim;
-        matrixDim = ((Lorrevex.DimVal) a).m_dim;
-        if ((((object) matrixDim) == ((object) scalarDim))) {
+        Lorrevex.Dim scalarDim = b.m_dim;
+        matrixDim = a.m_dim;
+        if ((matrixDim == scalarDim)) {
             dim = matrixDim;
         }
 
@@ -1077,7 +1077,7 @@ internal partial class Module1 {
             result = mo(a, ref b.Data);
         }
 
-        ((Lorrevex.DimVal) result).m_dim = dim;
+        result.m_dim = dim;
         return result;
     }
 
@@ -1087,9 +1087,9 @@ internal partial class Module1 {
         }
 
         Lorrevex.MatVal result;
-        Lorrevex.Dim sourceDim = ((Lorrevex.DimVal) mx).m_dim;
+        Lorrevex.Dim sourceDim = mx.m_dim;
         Lorrevex.Dim dim;
-        if ((((object) sourceDim) == ((object) Lorrevex.Dim.identity))) {
+        if ((sourceDim == Dim.identity)) {
             dim = sourceDim;
         }
 
@@ -1105,7 +1105,7 @@ internal partial class Module1 {
             result = mq(mx);
         }
 
-        ((Lorrevex.DimVal) result).m_dim = dim;
+        result.m_dim = dim;
         return result;
     }
 

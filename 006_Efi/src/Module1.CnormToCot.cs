@@ -402,7 +402,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[]) null, rows, x.Data.m_cols);
+        return new Lorrevex.MatVal(values, null, rows, x.Data.m_cols);
     }
     /// <summary>
     /// Flips the sign of the imaginary part. Real input comes back unchanged.
@@ -583,7 +583,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[]) null, rows, x.Data.m_cols);
+        return new Lorrevex.MatVal(values, null, rows, x.Data.m_cols);
     }
     internal static void mccos(ref Lorrevex.num_val res, ref Lorrevex.num_val a)
     {
@@ -813,7 +813,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[]) null, rows, x.Data.m_cols);
+        return new Lorrevex.MatVal(values, null, rows, x.Data.m_cols);
     }
     internal static void mccosh(ref Lorrevex.num_val res, ref Lorrevex.num_val a)
     {
@@ -1053,7 +1053,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[]) null, rows, x.Data.m_cols);
+        return new Lorrevex.MatVal(values, null, rows, x.Data.m_cols);
     }
     internal static void mccot(ref Lorrevex.num_val res, ref Lorrevex.num_val a)
     {
@@ -1338,6 +1338,6 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[]) null, rows, x.Data.m_cols);
+        return new Lorrevex.MatVal(values, null, rows, x.Data.m_cols);
     }
 }

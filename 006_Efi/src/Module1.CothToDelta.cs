@@ -85,7 +85,7 @@ internal partial class Module1
 	internal static NumVal qg(NumVal a)
 	{
 		NumVal res = new NumVal();
-		Lorrevex.Dim dim1 = ((DimVal)a).m_dim;
+		Lorrevex.Dim dim1 = a.m_dim;
 		Lorrevex.Dim dim2;
 		if (object.ReferenceEquals(dim1, Lorrevex.Dim.identity))
 		{
@@ -95,7 +95,7 @@ internal partial class Module1
 		{
 			dim2 = Lorrevex.Dim.Id(dim1, 1u);
 		}
-		((DimVal)res).m_dim = dim2;
+        res.m_dim = dim2;
 		mccoth(ref res.Data, ref a.Data);
 		num_val dat = res.Data;
 		if (double.IsInfinity(dat.rp) || double.IsInfinity(dat.ip))
@@ -117,7 +117,7 @@ internal partial class Module1
 			return qi(mx);
 		}
 		MatVal res2;
-		Lorrevex.Dim dim1 = ((DimVal)mx).m_dim;
+		Lorrevex.Dim dim1 = mx.m_dim;
 		Lorrevex.Dim dim2;
 		if (object.ReferenceEquals(dim1, Lorrevex.Dim.identity))
 		{
@@ -135,7 +135,7 @@ internal partial class Module1
 		{
 			res2 = qj(mx);
 		}
-		((DimVal)res2).m_dim = dim2;
+        res2.m_dim = dim2;
 		return res2;
 	}
 
@@ -354,7 +354,7 @@ internal partial class Module1
 	internal static NumVal qn(NumVal a)
 	{
 		NumVal res = new NumVal();
-		Lorrevex.Dim dim1 = ((DimVal)a).m_dim;
+		Lorrevex.Dim dim1 = a.m_dim;
 		Lorrevex.Dim dim2;
 		if (object.ReferenceEquals(dim1, Lorrevex.Dim.identity))
 		{
@@ -364,7 +364,7 @@ internal partial class Module1
 		{
 			dim2 = Lorrevex.Dim.Id(dim1, 1u);
 		}
-		((DimVal)res).m_dim = dim2;
+        res.m_dim = dim2;
 		mccsc(ref res.Data, ref a.Data);
 		num_val dat = res.Data;
 		if (double.IsInfinity(dat.rp) || double.IsInfinity(dat.ip))
@@ -381,7 +381,7 @@ internal partial class Module1
 			return qp(mx);
 		}
 		MatVal res2;
-		Lorrevex.Dim dim1 = ((DimVal)mx).m_dim;
+		Lorrevex.Dim dim1 = mx.m_dim;
 		Lorrevex.Dim dim2;
 		if (object.ReferenceEquals(dim1, Lorrevex.Dim.identity))
 		{
@@ -399,7 +399,7 @@ internal partial class Module1
 		{
 			res2 = qq(mx);
 		}
-		((DimVal)res2).m_dim = dim2;
+        res2.m_dim = dim2;
 		return res2;
 	}
 
@@ -597,7 +597,7 @@ internal partial class Module1
 	internal static NumVal qv(NumVal a)
 	{
 		NumVal res = new NumVal();
-		Lorrevex.Dim dim1 = ((DimVal)a).m_dim;
+		Lorrevex.Dim dim1 = a.m_dim;
 		Lorrevex.Dim dim2;
 		if (object.ReferenceEquals(dim1, Lorrevex.Dim.identity))
 		{
@@ -607,7 +607,7 @@ internal partial class Module1
 		{
 			dim2 = Lorrevex.Dim.Id(dim1, 1u);
 		}
-		((DimVal)res).m_dim = dim2;
+        res.m_dim = dim2;
 		mccsch(ref res.Data, ref a.Data);
 		num_val dat = res.Data;
 		if (double.IsInfinity(dat.rp) || double.IsInfinity(dat.ip))
@@ -624,7 +624,7 @@ internal partial class Module1
 			return qx(mx);
 		}
 		MatVal res2;
-		Lorrevex.Dim dim1 = ((DimVal)mx).m_dim;
+		Lorrevex.Dim dim1 = mx.m_dim;
 		Lorrevex.Dim dim2;
 		if (object.ReferenceEquals(dim1, Lorrevex.Dim.identity))
 		{
@@ -642,7 +642,7 @@ internal partial class Module1
 		{
 			res2 = qy(mx);
 		}
-		((DimVal)res2).m_dim = dim2;
+        res2.m_dim = dim2;
 		return res2;
 	}
 
@@ -808,7 +808,7 @@ internal partial class Module1
 	{
 		NumVal res = new NumVal();
 		Lorrevex.Dim dim = Lorrevex.Dim.identity;
-		((DimVal)res).m_dim = dim;
+        res.m_dim = dim;
 		mccsign(ref res.Data, ref a.Data);
 		num_val dat = res.Data;
 		if (double.IsInfinity(dat.rp) || double.IsInfinity(dat.ip))
@@ -834,7 +834,7 @@ internal partial class Module1
 		{
 			res2 = rg(mx);
 		}
-		((DimVal)res2).m_dim = dim;
+        res2.m_dim = dim;
 		return res2;
 	}
 
@@ -1038,9 +1038,9 @@ internal partial class Module1
 	internal static NumVal rn(NumVal a, NumVal b)
 	{
 		NumVal res = new NumVal();
-		Lorrevex.Dim dim2 = ((DimVal)b).m_dim;
+		Lorrevex.Dim dim2 = b.m_dim;
 		Lorrevex.Dim dim3;
-		Lorrevex.Dim dim1 = ((DimVal)a).m_dim;
+		Lorrevex.Dim dim1 = a.m_dim;
 		if (!object.ReferenceEquals(dim1, Lorrevex.Dim.identity))
 		{
 			Lorrevex.Dim.Id(dim1, 1u);
@@ -1053,7 +1053,7 @@ internal partial class Module1
 		{
 			dim3 = Lorrevex.Dim.Id(dim2, 2u);
 		}
-		((DimVal)res).m_dim = dim3;
+        res.m_dim = dim3;
 		mcdelta(ref res.Data, ref a.Data, ref b.Data);
 		num_val dat = res.Data;
 		if (double.IsInfinity(dat.rp) || double.IsInfinity(dat.ip))
@@ -1076,9 +1076,9 @@ internal partial class Module1
 		if (!a.HasPtrs && !b.HasPtrs)
 		{
 			MatVal res2;
-			Lorrevex.Dim dim3 = ((DimVal)b).m_dim;
+			Lorrevex.Dim dim3 = b.m_dim;
 			Lorrevex.Dim dim2;
-			Lorrevex.Dim dim1 = ((DimVal)a).m_dim;
+			Lorrevex.Dim dim1 = a.m_dim;
 			if (!object.ReferenceEquals(dim1, Lorrevex.Dim.identity))
 			{
 				Lorrevex.Dim.Id(dim1, 1u);
@@ -1110,7 +1110,7 @@ internal partial class Module1
 			{
 				res2 = rx(a, b);
 			}
-			((DimVal)res2).m_dim = dim2;
+            res2.m_dim = dim2;
 			return res2;
 		}
 		return ru(a, b);
@@ -1123,7 +1123,7 @@ internal partial class Module1
 			return ry(a, b);
 		}
 		MatVal res2;
-		Lorrevex.Dim dim = rt(((DimVal)a).m_dim, ((DimVal)b).m_dim);
+		Lorrevex.Dim dim = rt(a.m_dim, b.m_dim);
 		if (a.m_iarr == null)
 		{
 			if (b.Data.ip == 0d)
@@ -1139,7 +1139,7 @@ internal partial class Module1
 		{
 			res2 = sa(a, ref b.Data);
 		}
-		((DimVal)res2).m_dim = dim;
+        res2.m_dim = dim;
 		return res2;
 	}
 
@@ -1150,9 +1150,9 @@ internal partial class Module1
 			return sb(a, b);
 		}
 		MatVal res2;
-		Lorrevex.Dim dim3 = ((DimVal)b).m_dim;
+		Lorrevex.Dim dim3 = b.m_dim;
 		Lorrevex.Dim dim2;
-		Lorrevex.Dim dim1 = ((DimVal)a).m_dim;
+		Lorrevex.Dim dim1 = a.m_dim;
 		if (!object.ReferenceEquals(dim1, Lorrevex.Dim.identity))
 		{
 			Lorrevex.Dim.Id(dim1, 1u);
@@ -1180,7 +1180,7 @@ internal partial class Module1
 		{
 			res2 = sd(a, ref b.Data);
 		}
-		((DimVal)res2).m_dim = dim2;
+        res2.m_dim = dim2;
 		return res2;
 	}
 

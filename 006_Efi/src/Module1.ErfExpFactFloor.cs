@@ -42,7 +42,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[])null, rows, x.Data.m_cols);
+        return new Lorrevex.MatVal(values, null, rows, x.Data.m_cols);
     }
 
     /// <summary>
@@ -81,7 +81,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[])null, rows, x.Data.m_cols);
+        return new Lorrevex.MatVal(values, null, rows, x.Data.m_cols);
     }
 
     internal static void mcexp(ref Lorrevex.num_val res, ref Lorrevex.num_val a)
@@ -150,14 +150,14 @@ internal partial class Module1
     internal static Lorrevex.NumVal tx(Lorrevex.NumVal a)
     {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim sourceDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim sourceDim = a.m_dim;
         Lorrevex.Dim resultDim = sourceDim;
         if (!System.Object.ReferenceEquals(sourceDim, Lorrevex.Dim.identity))
         {
             resultDim = Lorrevex.Dim.Id(sourceDim, 1u);
         }
 
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         mcexp(ref result.Data, ref a.Data);
         if (System.Double.IsInfinity(result.Data.ip) || System.Double.IsInfinity(result.Data.rp))
         {
@@ -177,7 +177,7 @@ internal partial class Module1
         }
 
         Lorrevex.MatVal result;
-        Lorrevex.Dim sourceDim = ((Lorrevex.DimVal)mx).m_dim;
+        Lorrevex.Dim sourceDim = mx.m_dim;
         Lorrevex.Dim resultDim = sourceDim;
         // The identity unit is kept as is; any other unit goes through Mcd.Dim.Id with 1, the same
         // as the scalar path in tx.
@@ -195,7 +195,7 @@ internal partial class Module1
             result = ua(mx);
         }
 
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         return result;
     }
 
@@ -319,7 +319,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[])null, rows, x.Data.m_cols);
+        return new Lorrevex.MatVal(values, null, rows, x.Data.m_cols);
     }
 
     /// <summary>
@@ -388,14 +388,14 @@ internal partial class Module1
     internal static Lorrevex.NumVal ue(Lorrevex.NumVal a)
     {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim sourceDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim sourceDim = a.m_dim;
         Lorrevex.Dim resultDim = sourceDim;
         if (!System.Object.ReferenceEquals(sourceDim, Lorrevex.Dim.identity))
         {
             resultDim = Lorrevex.Dim.Id(sourceDim, 1u);
         }
 
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         mcfact(ref result.Data, ref a.Data);
         if (System.Double.IsInfinity(result.Data.ip) || System.Double.IsInfinity(result.Data.rp))
         {
@@ -413,7 +413,7 @@ internal partial class Module1
         }
 
         Lorrevex.MatVal result;
-        Lorrevex.Dim sourceDim = ((Lorrevex.DimVal)mx).m_dim;
+        Lorrevex.Dim sourceDim = mx.m_dim;
         Lorrevex.Dim resultDim = sourceDim;
         if (!System.Object.ReferenceEquals(sourceDim, Lorrevex.Dim.identity))
         {
@@ -429,7 +429,7 @@ internal partial class Module1
             result = uh(mx);
         }
 
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         return result;
     }
 
@@ -548,7 +548,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(values, (double[])null, rows, x.Data.m_cols);
+        return new Lorrevex.MatVal(values, null, rows, x.Data.m_cols);
     }
 
     internal static int uj(double A_0)
@@ -800,15 +800,15 @@ internal partial class Module1
     internal static Lorrevex.NumVal ut(Lorrevex.NumVal a, Lorrevex.NumVal b)
     {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim rightDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim leftDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim rightDim = b.m_dim;
+        Lorrevex.Dim leftDim = a.m_dim;
         Lorrevex.Dim resultDim = leftDim;
         if (!System.Object.ReferenceEquals(leftDim, rightDim))
         {
             resultDim = Lorrevex.Dim.Eq(leftDim, rightDim);
         }
 
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         mcFloorFuzzy(ref result.Data, ref a.Data, ref b.Data);
         if (System.Double.IsInfinity(result.Data.ip) || System.Double.IsInfinity(result.Data.rp))
         {
@@ -831,14 +831,14 @@ internal partial class Module1
     internal static Lorrevex.NumVal uv(Lorrevex.NumVal a)
     {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim sourceDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim sourceDim = a.m_dim;
         Lorrevex.Dim resultDim = sourceDim;
         if (!System.Object.ReferenceEquals(sourceDim, Lorrevex.Dim.identity))
         {
             resultDim = Lorrevex.Dim.Id(sourceDim, 1u);
         }
 
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         mcfloorFuzzy(ref result.Data, ref a.Data);
         if (System.Double.IsInfinity(result.Data.ip) || System.Double.IsInfinity(result.Data.rp))
         {
@@ -893,15 +893,15 @@ internal partial class Module1
     internal static Lorrevex.NumVal uz(Lorrevex.NumVal a, Lorrevex.NumVal b)
     {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim rightDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim leftDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim rightDim = b.m_dim;
+        Lorrevex.Dim leftDim = a.m_dim;
         Lorrevex.Dim resultDim = leftDim;
         if (!System.Object.ReferenceEquals(leftDim, rightDim))
         {
             resultDim = Lorrevex.Dim.Eq(leftDim, rightDim);
         }
 
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         // Strict mode floors exactly. Otherwise a value a rounding error below a multiple of the
         // step floors to that multiple.
         if (Lorrevex.RuntimeOptions.strict_comparisons)
@@ -934,14 +934,14 @@ internal partial class Module1
     internal static Lorrevex.NumVal vb(Lorrevex.NumVal a)
     {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim sourceDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim sourceDim = a.m_dim;
         Lorrevex.Dim resultDim = sourceDim;
         if (!System.Object.ReferenceEquals(sourceDim, Lorrevex.Dim.identity))
         {
             resultDim = Lorrevex.Dim.Id(sourceDim, 1u);
         }
 
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         if (Lorrevex.RuntimeOptions.strict_comparisons)
         {
             mcfloorStrict(ref result.Data, ref a.Data);
@@ -984,8 +984,8 @@ internal partial class Module1
         if (!a.HasPtrs && !b.HasPtrs)
         {
             Lorrevex.MatVal result;
-            Lorrevex.Dim rightDim = ((Lorrevex.DimVal)b).m_dim;
-            Lorrevex.Dim leftDim = ((Lorrevex.DimVal)a).m_dim;
+            Lorrevex.Dim rightDim = b.m_dim;
+            Lorrevex.Dim leftDim = a.m_dim;
             Lorrevex.Dim resultDim = leftDim;
             if (!System.Object.ReferenceEquals(leftDim, rightDim))
             {
@@ -1002,7 +1002,7 @@ internal partial class Module1
                 result = b.m_iarr == null ? vo(a, b) : vp(a, b);
             }
 
-            ((Lorrevex.DimVal)result).m_dim = resultDim;
+            result.m_dim = resultDim;
             return result;
         }
 
@@ -1017,8 +1017,8 @@ internal partial class Module1
         }
 
         Lorrevex.MatVal result;
-        Lorrevex.Dim scalarDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim matrixDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim scalarDim = b.m_dim;
+        Lorrevex.Dim matrixDim = a.m_dim;
         // The scalar's unit comes first because on this path the scalar was the left operand of
         // the original pair.
         Lorrevex.Dim resultDim = scalarDim;
@@ -1036,7 +1036,7 @@ internal partial class Module1
             result = vs(a, ref b.Data);
         }
 
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         return result;
     }
 
@@ -1048,8 +1048,8 @@ internal partial class Module1
         }
 
         Lorrevex.MatVal result;
-        Lorrevex.Dim scalarDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim matrixDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim scalarDim = b.m_dim;
+        Lorrevex.Dim matrixDim = a.m_dim;
         // The matrix's unit comes first because on this path the matrix was the left operand.
         Lorrevex.Dim resultDim = matrixDim;
         if (!System.Object.ReferenceEquals(matrixDim, scalarDim))
@@ -1066,7 +1066,7 @@ internal partial class Module1
             result = vv(a, ref b.Data);
         }
 
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         return result;
     }
 
@@ -1078,7 +1078,7 @@ internal partial class Module1
         }
 
         Lorrevex.MatVal result;
-        Lorrevex.Dim sourceDim = ((Lorrevex.DimVal)mx).m_dim;
+        Lorrevex.Dim sourceDim = mx.m_dim;
         Lorrevex.Dim resultDim = sourceDim;
         if (!System.Object.ReferenceEquals(sourceDim, Lorrevex.Dim.identity))
         {
@@ -1094,7 +1094,7 @@ internal partial class Module1
             result = vx(mx);
         }
 
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         return result;
     }
 
@@ -1106,8 +1106,8 @@ internal partial class Module1
         if (!a.HasPtrs && !b.HasPtrs)
         {
             Lorrevex.MatVal result;
-            Lorrevex.Dim rightDim = ((Lorrevex.DimVal)b).m_dim;
-            Lorrevex.Dim leftDim = ((Lorrevex.DimVal)a).m_dim;
+            Lorrevex.Dim rightDim = b.m_dim;
+            Lorrevex.Dim leftDim = a.m_dim;
             Lorrevex.Dim resultDim = leftDim;
             if (!System.Object.ReferenceEquals(leftDim, rightDim))
             {
@@ -1123,7 +1123,7 @@ internal partial class Module1
                 result = b.m_iarr == null ? wa(a, b) : wb(a, b);
             }
 
-            ((Lorrevex.DimVal)result).m_dim = resultDim;
+            result.m_dim = resultDim;
             return result;
         }
 
@@ -1138,8 +1138,8 @@ internal partial class Module1
         }
 
         Lorrevex.MatVal result;
-        Lorrevex.Dim scalarDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim matrixDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim scalarDim = b.m_dim;
+        Lorrevex.Dim matrixDim = a.m_dim;
         Lorrevex.Dim resultDim = scalarDim;
         if (!System.Object.ReferenceEquals(scalarDim, matrixDim))
         {
@@ -1155,7 +1155,7 @@ internal partial class Module1
             result = we(a, ref b.Data);
         }
 
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         return result;
     }
 
@@ -1167,8 +1167,8 @@ internal partial class Module1
         }
 
         Lorrevex.MatVal result;
-        Lorrevex.Dim scalarDim = ((Lorrevex.DimVal)b).m_dim;
-        Lorrevex.Dim matrixDim = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim scalarDim = b.m_dim;
+        Lorrevex.Dim matrixDim = a.m_dim;
         Lorrevex.Dim resultDim = matrixDim;
         if (!System.Object.ReferenceEquals(matrixDim, scalarDim))
         {
@@ -1184,7 +1184,7 @@ internal partial class Module1
             result = wh(a, ref b.Data);
         }
 
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         return result;
     }
 
@@ -1196,7 +1196,7 @@ internal partial class Module1
         }
 
         Lorrevex.MatVal result;
-        Lorrevex.Dim sourceDim = ((Lorrevex.DimVal)mx).m_dim;
+        Lorrevex.Dim sourceDim = mx.m_dim;
         Lorrevex.Dim resultDim = sourceDim;
         if (!System.Object.ReferenceEquals(sourceDim, Lorrevex.Dim.identity))
         {
@@ -1212,7 +1212,7 @@ internal partial class Module1
             result = wj(mx);
         }
 
-        ((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
         return result;
     }
 

@@ -530,11 +530,11 @@ internal partial class Module1
 /// <summary>nthroot as a two-argument function that MatVal.vectorize applies cell by cell.</summary>
 internal static class NthManaged
 {
-    internal static readonly Function NthFunction = (Function)DelegateFunction.make(new F<object, object, object>(Efi.Core.nthroot), 2);
+    internal static readonly Function NthFunction = DelegateFunction.make(new F<object, object, object>(Efi.Core.nthroot), 2);
 }
 
 /// <summary>rootn as a two-argument function that MatVal.vectorize applies cell by cell.</summary>
 internal static class RootNManaged
 {
-    internal static readonly Function RootNFunction = (Function)DelegateFunction.make(new F<object, object, object>(Efi.Core.rootn), 2);
+    internal static readonly Function RootNFunction = DelegateFunction.make(new F<object, object, object>(Efi.Core.rootn), 2);
 }

@@ -161,12 +161,12 @@ internal partial class Module1
 	internal static NumVal ModScalars(NumVal left, NumVal right)
 	{
 		NumVal result = new NumVal();
-		Dim rightDim = ((DimVal)right).m_dim;
-		Dim leftDim = ((DimVal)left).m_dim;
+		Dim rightDim = right.m_dim;
+		Dim leftDim = left.m_dim;
 		// The unit check runs before the arithmetic. ReferenceEquals skips Dim.Eq when both
 		// operands share one Dim object, and the result takes the Dim chosen here.
 		Dim dim = ReferenceEquals(leftDim, rightDim) ? leftDim : Dim.Eq(leftDim, rightDim);
-		((DimVal)result).m_dim = dim;
+        result.m_dim = dim;
 		mcmod(ref result.Data, ref left.Data, ref right.Data);
 		num_val data = result.Data;
 		// Overflow to infinity in either part raises an error. A NaN result is not checked here.
@@ -185,8 +185,8 @@ internal partial class Module1
 		if (!left.HasPtrs && !right.HasPtrs)
 		{
 			MatVal result;
-			Dim rightDim = ((DimVal)right).m_dim;
-			Dim leftDim = ((DimVal)left).m_dim;
+			Dim rightDim = right.m_dim;
+			Dim leftDim = left.m_dim;
 			Dim dim = ReferenceEquals(leftDim, rightDim) ? leftDim : Dim.Eq(leftDim, rightDim);
 			if (left.m_iarr == null)
 			{
@@ -210,7 +210,7 @@ internal partial class Module1
 					result = acw(left, right);
 				}
 			}
-			((DimVal)result).m_dim = dim;
+            result.m_dim = dim;
 			return result;
 		}
 		return ModNested(left, right);
@@ -361,8 +361,8 @@ internal partial class Module1
 			return MultiplyScalarByNested(array, scalar);
 		}
 		MatVal result;
-		Dim scalarDim = ((DimVal)scalar).m_dim;
-		Dim arrayDim = ((DimVal)array).m_dim;
+		Dim scalarDim = scalar.m_dim;
+		Dim arrayDim = array.m_dim;
 		Dim dim = ReferenceEquals(scalarDim, arrayDim) ? scalarDim : Dim.Eq(scalarDim, arrayDim);
 		if (array.m_iarr == null)
 		{
@@ -379,7 +379,7 @@ internal partial class Module1
 		{
 			result = adh(array, ref scalar.Data);
 		}
-		((DimVal)result).m_dim = dim;
+        result.m_dim = dim;
 		return result;
 	}
 
@@ -394,8 +394,8 @@ internal partial class Module1
 			return MultiplyNestedByScalar(array, scalar);
 		}
 		MatVal result;
-		Dim scalarDim = ((DimVal)scalar).m_dim;
-		Dim arrayDim = ((DimVal)array).m_dim;
+		Dim scalarDim = scalar.m_dim;
+		Dim arrayDim = array.m_dim;
 		Dim dim = ReferenceEquals(arrayDim, scalarDim) ? arrayDim : Dim.Eq(arrayDim, scalarDim);
 		if (array.m_iarr == null)
 		{
@@ -412,17 +412,17 @@ internal partial class Module1
 		{
 			result = adk(array, ref scalar.Data);
 		}
-		((DimVal)result).m_dim = dim;
+        result.m_dim = dim;
 		return result;
 	}
 
 	internal static NumVal MultiplyScalars(NumVal left, NumVal right)
 	{
 		NumVal result = new NumVal();
-		Dim rightDim = ((DimVal)right).m_dim;
-		Dim leftDim = ((DimVal)left).m_dim;
+		Dim rightDim = right.m_dim;
+		Dim leftDim = left.m_dim;
 		Dim dim = ReferenceEquals(leftDim, rightDim) ? leftDim : Dim.Eq(leftDim, rightDim);
-		((DimVal)result).m_dim = dim;
+        result.m_dim = dim;
 		mcmult(ref result.Data, ref left.Data, ref right.Data);
 		num_val data = result.Data;
 		if (double.IsInfinity(data.rp) | double.IsInfinity(data.ip))
@@ -441,8 +441,8 @@ internal partial class Module1
 		if (!left.HasPtrs && !right.HasPtrs)
 		{
 			MatVal result;
-			Dim rightDim = ((DimVal)right).m_dim;
-			Dim leftDim = ((DimVal)left).m_dim;
+			Dim rightDim = right.m_dim;
+			Dim leftDim = left.m_dim;
 			Dim dim = ReferenceEquals(leftDim, rightDim) ? leftDim : Dim.Eq(leftDim, rightDim);
 			if (left.m_iarr == null)
 			{
@@ -466,7 +466,7 @@ internal partial class Module1
 					result = adq(left, right);
 				}
 			}
-			((DimVal)result).m_dim = dim;
+            result.m_dim = dim;
 			return result;
 		}
 		return MultiplyNested(left, right);
@@ -651,8 +651,8 @@ internal partial class Module1
 			return MultiplyNestedByScalarSwapped(array, scalar);
 		}
 		MatVal result;
-		Dim scalarDim = ((DimVal)scalar).m_dim;
-		Dim arrayDim = ((DimVal)array).m_dim;
+		Dim scalarDim = scalar.m_dim;
+		Dim arrayDim = array.m_dim;
 		Dim dim = ReferenceEquals(arrayDim, scalarDim) ? arrayDim : Dim.Eq(arrayDim, scalarDim);
 		if (array.m_iarr == null)
 		{
@@ -669,7 +669,7 @@ internal partial class Module1
 		{
 			result = aea(array, ref scalar.Data);
 		}
-		((DimVal)result).m_dim = dim;
+        result.m_dim = dim;
 		return result;
 	}
 
@@ -680,10 +680,10 @@ internal partial class Module1
 	internal static NumVal MultiplyScalarsSwapped(NumVal left, NumVal right)
 	{
 		NumVal result = new NumVal();
-		Dim rightDim = ((DimVal)right).m_dim;
-		Dim leftDim = ((DimVal)left).m_dim;
+		Dim rightDim = right.m_dim;
+		Dim leftDim = left.m_dim;
 		Dim dim = ReferenceEquals(rightDim, leftDim) ? rightDim : Dim.Eq(rightDim, leftDim);
-		((DimVal)result).m_dim = dim;
+        result.m_dim = dim;
 		mcmult(ref result.Data, ref right.Data, ref left.Data);
 		num_val data = result.Data;
 		if (double.IsInfinity(data.rp) | double.IsInfinity(data.ip))
@@ -698,8 +698,8 @@ internal partial class Module1
 		if (!left.HasPtrs && !right.HasPtrs)
 		{
 			MatVal result;
-			Dim rightDim = ((DimVal)right).m_dim;
-			Dim leftDim = ((DimVal)left).m_dim;
+			Dim rightDim = right.m_dim;
+			Dim leftDim = left.m_dim;
 			Dim dim = ReferenceEquals(rightDim, leftDim) ? rightDim : Dim.Eq(rightDim, leftDim);
 			if (left.m_iarr == null)
 			{
@@ -723,7 +723,7 @@ internal partial class Module1
 					result = aee(left, right);
 				}
 			}
-			((DimVal)result).m_dim = dim;
+            result.m_dim = dim;
 			return result;
 		}
 		return MultiplyNestedSwapped(left, right);
@@ -864,10 +864,10 @@ internal partial class Module1
 	internal static NumVal MultiplyScalarsSwappedInner(NumVal left, NumVal right)
 	{
 		NumVal result = new NumVal();
-		Dim rightDim = ((DimVal)right).m_dim;
-		Dim leftDim = ((DimVal)left).m_dim;
+		Dim rightDim = right.m_dim;
+		Dim leftDim = left.m_dim;
 		Dim dim = ReferenceEquals(leftDim, rightDim) ? leftDim : Dim.Eq(leftDim, rightDim);
-		((DimVal)result).m_dim = dim;
+        result.m_dim = dim;
 		mcmult(ref result.Data, ref left.Data, ref right.Data);
 		num_val data = result.Data;
 		if (double.IsInfinity(data.rp) | double.IsInfinity(data.ip))
@@ -882,8 +882,8 @@ internal partial class Module1
 		if (!left.HasPtrs && !right.HasPtrs)
 		{
 			MatVal result;
-			Dim rightDim = ((DimVal)right).m_dim;
-			Dim leftDim = ((DimVal)left).m_dim;
+			Dim rightDim = right.m_dim;
+			Dim leftDim = left.m_dim;
 			Dim dim = ReferenceEquals(leftDim, rightDim) ? leftDim : Dim.Eq(leftDim, rightDim);
 			if (left.m_iarr == null)
 			{
@@ -907,7 +907,7 @@ internal partial class Module1
 					result = aeo(left, right);
 				}
 			}
-			((DimVal)result).m_dim = dim;
+            result.m_dim = dim;
 			return result;
 		}
 		return MultiplyNestedSwappedInner(left, right);
@@ -1001,7 +1001,7 @@ internal partial class Module1
 			return NegateNested(array);
 		}
 		MatVal result;
-		Dim dim = ((DimVal)array).m_dim;
+		Dim dim = array.m_dim;
 		if (array.m_iarr == null)
 		{
 			result = aeu(array);
@@ -1010,7 +1010,7 @@ internal partial class Module1
 		{
 			result = aet(array);
 		}
-		((DimVal)result).m_dim = dim;
+        result.m_dim = dim;
 		return result;
 	}
 
@@ -1021,7 +1021,7 @@ internal partial class Module1
 	internal static NumVal NegateScalar(NumVal number)
 	{
 		NumVal result = new NumVal();
-		((DimVal)result).m_dim = ((DimVal)number).m_dim;
+        result.m_dim = number.m_dim;
 		mcneg(ref result.Data, ref number.Data);
 		num_val data = result.Data;
 		if (double.IsInfinity(data.rp) | double.IsInfinity(data.ip))

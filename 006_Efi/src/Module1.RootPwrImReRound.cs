@@ -76,11 +76,11 @@ internal unsafe partial class Module1
 						imag[target] = negated.ip;
 					}
 					target = checked(target + 1U);
-					if ((long)target < columnEnd)
+					if (target < columnEnd)
 					{
 						continue;
 					}
-					if ((long)target >= count)
+					if (target >= count)
 					{
 						break;
 					}
@@ -118,11 +118,11 @@ internal unsafe partial class Module1
 					}
 					array[target] = negated;
 					target = checked(target + 1U);
-					if ((long)target < columnEnd)
+					if (target < columnEnd)
 					{
 						continue;
 					}
-					if ((long)target >= count)
+					if (target >= count)
 					{
 						break;
 					}
@@ -182,7 +182,7 @@ internal unsafe partial class Module1
 				Dim.Id(degree.m_dim, 2u);
 				// A dimensionless value keeps the identity unit as the same reference, so Dim.Root
 				// is skipped.
-				result.m_dim = (object)dim == (object)Dim.identity ? dim : Dim.Root(dim, degree.Data.rp);
+				result.m_dim = dim == Dim.identity ? dim : Dim.Root(dim, degree.Data.rp);
 				return result;
 			}
 			MatVal degrees = b as MatVal;
@@ -268,7 +268,7 @@ internal unsafe partial class Module1
 				mcrootn(ref result.Data, ref degree.Data, ref number.Data);
 				Dim dim = number.m_dim;
 				Dim.Id(degree.m_dim, 1u);
-				result.m_dim = (object)dim == (object)Dim.identity ? dim : Dim.Root(dim, degree.Data.rp);
+				result.m_dim = dim == Dim.identity ? dim : Dim.Root(dim, degree.Data.rp);
 				return result;
 			}
 			MatVal numbers = b as MatVal;
@@ -524,7 +524,7 @@ internal unsafe partial class Module1
 		if (b.ip == 0.0)
 		{
 			double exponent = b.rp;
-			if (Math.Abs(exponent) < 2147483647.0 && (double)(int)exponent == exponent)
+			if (Math.Abs(exponent) < 2147483647.0 && (int)exponent == exponent)
 			{
 				int power = (int)exponent;
 				double imag = a.ip;
@@ -747,9 +747,9 @@ internal unsafe partial class Module1
 					}
 					array[target] = value;
 					target = checked(target + 1u);
-					if ((long)target >= columnEnd)
+					if (target >= columnEnd)
 					{
-						if ((long)target >= count)
+						if (target >= count)
 						{
 							break;
 						}
@@ -826,9 +826,9 @@ internal unsafe partial class Module1
 					}
 					array[target] = value;
 					target = checked(target + 1u);
-					if ((long)target >= columnEnd)
+					if (target >= columnEnd)
 					{
-						if ((long)target >= count)
+						if (target >= count)
 						{
 							break;
 						}
@@ -905,9 +905,9 @@ internal unsafe partial class Module1
 					}
 					array[target] = value;
 					target = checked(target + 1u);
-					if ((long)target >= columnEnd)
+					if (target >= columnEnd)
 					{
-						if ((long)target >= count)
+						if (target >= count)
 						{
 							break;
 						}
@@ -938,7 +938,7 @@ internal unsafe partial class Module1
 		}
 		x += 0.5;
 		double rounded = ((x < 1.0) ? 0.0 : ((x > 4.503599627370495E+15) ? x : Math.Floor(x)));
-		return (double)sign * rounded;
+		return sign * rounded;
 	}
 
 	internal static double mcround(double a, double b)
@@ -984,19 +984,19 @@ internal unsafe partial class Module1
 		}
 		if (place == 0)
 		{
-			return mcround(r) * (double)sign;
+			return mcround(r) * sign;
 		}
 		if (place > 0)
 		{
 			if (r > 4.503599627370495E+15)
 			{
-				return (double)sign * r;
+				return sign * r;
 			}
 			double d = Math.Pow(10.0, place);
-			return mcround(d * r) / d * (double)sign;
+			return mcround(d * r) / d * sign;
 		}
 		double d2 = Math.Pow(10.0, -place);
-		return mcround(r / d2) * d2 * (double)sign;
+		return mcround(r / d2) * d2 * sign;
 	}
 
 	internal static double mcRound(double r, double sig)
@@ -1025,7 +1025,7 @@ internal unsafe partial class Module1
 		{
 			rounded = mcround(r / sig) * sig;
 		}
-		return (double)sign * rounded;
+		return sign * rounded;
 	}
 
 	internal static void mcRound(ref num_val r, ref num_val a, ref num_val b)
@@ -1117,7 +1117,7 @@ internal unsafe partial class Module1
 		Dim bDim = b.m_dim;
 		Dim aDim = a.m_dim;
 		// Both units go through Dim.Eq unless they are the same reference.
-		numVal.m_dim = (((object)aDim == (object)bDim) ? aDim : Dim.Eq(aDim, bDim));
+		numVal.m_dim = ((aDim == bDim) ? aDim : Dim.Eq(aDim, bDim));
 		mcRound(ref numVal.Data, ref a.Data, ref b.Data);
 		ref num_val data = ref numVal.Data;
 		uint realInfinite = (double.IsInfinity(data.rp) ? 1u : 0u);
@@ -1177,11 +1177,11 @@ internal unsafe partial class Module1
 		NumVal numVal = new();
 		Dim bDim = b.m_dim;
 		Dim aDim = a.m_dim;
-		if ((object)aDim != (object)Dim.identity)
+		if (aDim != Dim.identity)
 		{
 			Dim.Id(aDim, 1u);
 		}
-		if ((object)bDim == (object)Dim.identity)
+		if (bDim == Dim.identity)
 		{
 			numVal.m_dim = bDim;
 		}
@@ -1219,7 +1219,7 @@ internal unsafe partial class Module1
 		{
 			Dim bDim = b.m_dim;
 			Dim aDim = a.m_dim;
-			Dim dim = (((object)aDim == (object)bDim) ? aDim : Dim.Eq(aDim, bDim));
+			Dim dim = ((aDim == bDim) ? aDim : Dim.Eq(aDim, bDim));
 			MatVal matVal = ((a.m_iarr != null) ? ((b.m_iarr != null) ? agl(a, b) : agk(a, b)) : ((b.m_iarr != null) ? agj(a, b) : ahf(a, b)));
 			matVal.m_dim = dim;
 			return matVal;
@@ -1235,7 +1235,7 @@ internal unsafe partial class Module1
 		}
 		Dim bDim = b.m_dim;
 		Dim aDim = a.m_dim;
-		Dim dim = (((object)bDim == (object)aDim) ? bDim : Dim.Eq(bDim, aDim));
+		Dim dim = ((bDim == aDim) ? bDim : Dim.Eq(bDim, aDim));
 		MatVal matVal = ((a.m_iarr != null) ? ago(a, ref b.Data) : ((!(b.Data.ip == 0.0)) ? agn(a, ref b.Data) : ahd(a, ref b.Data)));
 		matVal.m_dim = dim;
 		return matVal;
@@ -1249,7 +1249,7 @@ internal unsafe partial class Module1
 		}
 		Dim bDim = b.m_dim;
 		Dim aDim = a.m_dim;
-		Dim dim = (((object)aDim == (object)bDim) ? aDim : Dim.Eq(aDim, bDim));
+		Dim dim = ((aDim == bDim) ? aDim : Dim.Eq(aDim, bDim));
 		MatVal matVal = ((a.m_iarr != null) ? agr(a, ref b.Data) : ((!(b.Data.ip == 0.0)) ? agq(a, ref b.Data) : ahe(a, ref b.Data)));
 		matVal.m_dim = dim;
 		return matVal;

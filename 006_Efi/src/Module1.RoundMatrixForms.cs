@@ -10,9 +10,9 @@ internal partial class Module1
     // the whole pair to the element-by-element walker ags.
     if (!a.HasPtrs && !b.HasPtrs) {
       MatVal val;
-      Dim m_dim = ((DimVal) b).m_dim;
+      Dim m_dim = b.m_dim;
       Dim dim2;
-      Dim m_dim1 = ((DimVal) a).m_dim;
+      Dim m_dim1 = a.m_dim;
       // Dim.Id is called only for its check that the first operand's unit is acceptable, and its
       // result is discarded. The result always takes the unit derived from b, or stays unitless
       // when b has no unit.
@@ -37,7 +37,7 @@ internal partial class Module1
         else
           val = agv(a, b);
       }
-      ((DimVal) val).m_dim = dim2;
+            val.m_dim = dim2;
       return val;
     }
     else
@@ -55,7 +55,7 @@ internal partial class Module1
       return agw(a, b);
     MatVal val;
     // agh validates b's unit and passes a's unit through, so the order of the arguments matters.
-    Dim dim = agh(((DimVal) a).m_dim, ((DimVal) b).m_dim);
+    Dim dim = agh(a.m_dim, b.m_dim);
     if (a.m_iarr != null) {
       obj = agy(a, ref b.Data);
     }
@@ -73,7 +73,7 @@ internal partial class Module1
       }
     }
     val = (MatVal) obj;
-    ((DimVal) val).m_dim = dim;
+        val.m_dim = dim;
     return val;
   }
 
@@ -86,9 +86,9 @@ internal partial class Module1
     if (a.HasPtrs)
       return agz(a, b);
     MatVal val;
-    Dim m_dim = ((DimVal) b).m_dim;
+    Dim m_dim = b.m_dim;
     Dim dim;
-    Dim m_dim1 = ((DimVal) a).m_dim;
+    Dim m_dim1 = a.m_dim;
     if (m_dim1 != Dim.identity)
       Dim.Id(m_dim1, 1u);
     if (m_dim == Dim.identity)
@@ -110,7 +110,7 @@ internal partial class Module1
       }
     }
     val = (MatVal) obj;
-    ((DimVal) val).m_dim = dim;
+        val.m_dim = dim;
     return val;
   }
 
@@ -163,7 +163,7 @@ internal partial class Module1
                 {
                   // A cell that is neither a number nor a matrix raises an error naming the
                   // argument it came from; afo may remap the index before it is reported.
-                  afn(afo((ulong) 2));
+                  afn(afo(2));
                 }
                 else
                 {
@@ -177,7 +177,7 @@ internal partial class Module1
               MatVal matVal = aItem as MatVal;
               if (matVal == null)
               {
-                afn(afo((ulong) 1));
+                afn(afo(1));
               }
               else
               {
@@ -191,7 +191,7 @@ internal partial class Module1
                   MatVal matVal1 = bItem as MatVal;
                   if (matVal1 == null)
                   {
-                    afn(afo((ulong) 2));
+                    afn(afo(2));
                   }
                   else
                   {
@@ -233,7 +233,7 @@ internal partial class Module1
             object item = a.GetAt(num2, num1);
             NumVal numVal = item as NumVal;
             if (numVal != null) {
-              NumVal numVal1 = b as NumVal;
+              NumVal numVal1 = b;
               if (numVal1 != null) {
                 object obj = ahp(numVal, numVal1);
                 val.SetAt(num2, num1, obj);
@@ -243,7 +243,7 @@ internal partial class Module1
                 MatVal matVal = (object) b as MatVal;
                 if (matVal == null)
                 {
-                  ahj(aga((ulong) 2));
+                  ahj(aga(2));
                 }
                 else
                 {
@@ -257,11 +257,11 @@ internal partial class Module1
               MatVal matVal = item as MatVal;
               if (matVal == null)
               {
-                ahj(aga((ulong) 1));
+                ahj(aga(1));
               }
               else
               {
-                NumVal numVal1 = b as NumVal;
+                NumVal numVal1 = b;
                 if (numVal1 != null) {
                   object obj = afs(matVal, numVal1);
                   val.SetAt(num2, num1, obj);
@@ -271,7 +271,7 @@ internal partial class Module1
                   MatVal mat1 = (object) b as MatVal;
                   if (mat1 == null)
                   {
-                    ahj(aga((ulong) 2));
+                    ahj(aga(2));
                   }
                   else
                   {
@@ -310,7 +310,7 @@ internal partial class Module1
             object item = a.GetAt(num2, num1);
             NumVal numVal = item as NumVal;
             if (numVal != null) {
-              NumVal numVal1 = b as NumVal;
+              NumVal numVal1 = b;
               if (numVal1 != null) {
                 object obj = afu(numVal, numVal1);
                 val.SetAt(num2, num1, obj);
@@ -320,7 +320,7 @@ internal partial class Module1
                 MatVal matVal = (object) b as MatVal;
                 if (matVal == null)
                 {
-                  afn(afo((ulong) 2));
+                  afn(afo(2));
                 }
                 else
                 {
@@ -334,11 +334,11 @@ internal partial class Module1
               MatVal matVal = item as MatVal;
               if (matVal == null)
               {
-                afn(afo((ulong) 1));
+                afn(afo(1));
               }
               else
               {
-                NumVal numVal1 = b as NumVal;
+                NumVal numVal1 = b;
                 if (numVal1 != null) {
                   object obj = aft(matVal, numVal1);
                   val.SetAt(num2, num1, obj);
@@ -348,7 +348,7 @@ internal partial class Module1
                   MatVal matVal1 = (object) b as MatVal;
                   if (matVal1 == null)
                   {
-                    afn(afo((ulong) 2));
+                    afn(afo(2));
                   }
                   else
                   {
@@ -399,7 +399,7 @@ internal partial class Module1
                 MatVal matVal = bItem as MatVal;
                 if (matVal == null)
                 {
-                  afp(afq((ulong) 2));
+                  afp(afq(2));
                 }
                 else
                 {
@@ -413,7 +413,7 @@ internal partial class Module1
               MatVal matVal = aItem as MatVal;
               if (matVal == null)
               {
-                afp(afq((ulong) 1));
+                afp(afq(1));
               }
               else
               {
@@ -427,7 +427,7 @@ internal partial class Module1
                   MatVal mat1 = bItem as MatVal;
                   if (mat1 == null)
                   {
-                    afp(afq((ulong) 2));
+                    afp(afq(2));
                   }
                   else
                   {
@@ -466,7 +466,7 @@ internal partial class Module1
             object item = a.GetAt(num2, num1);
             NumVal numVal = item as NumVal;
             if (numVal != null) {
-              NumVal numVal1 = b as NumVal;
+              NumVal numVal1 = b;
               if (numVal1 != null) {
                 object obj = ahm(numVal, numVal1);
                 val.SetAt(num2, num1, obj);
@@ -476,7 +476,7 @@ internal partial class Module1
                 MatVal matVal = (object) b as MatVal;
                 if (matVal == null)
                 {
-                  ahi(afz((ulong) 2));
+                  ahi(afz(2));
                 }
                 else
                 {
@@ -490,11 +490,11 @@ internal partial class Module1
               MatVal matVal = item as MatVal;
               if (matVal == null)
               {
-                ahi(afz((ulong) 1));
+                ahi(afz(1));
               }
               else
               {
-                NumVal mat = b as NumVal;
+                NumVal mat = b;
                 if (mat != null) {
                   object obj = afw(matVal, mat);
                   val.SetAt(num2, num1, obj);
@@ -504,7 +504,7 @@ internal partial class Module1
                   MatVal mat1 = (object) b as MatVal;
                   if (mat1 == null)
                   {
-                    ahi(afz((ulong) 2));
+                    ahi(afz(2));
                   }
                   else
                   {
@@ -540,7 +540,7 @@ internal partial class Module1
             object item = a.GetAt(num2, num1);
             NumVal numVal = item as NumVal;
             if (numVal != null) {
-              NumVal numVal1 = b as NumVal;
+              NumVal numVal1 = b;
               if (numVal1 != null) {
                 object obj = afy(numVal, numVal1);
                 val.SetAt(num2, num1, obj);
@@ -550,7 +550,7 @@ internal partial class Module1
                 MatVal matVal = (object) b as MatVal;
                 if (matVal == null)
                 {
-                  afp(afq((ulong) 2));
+                  afp(afq(2));
                 }
                 else
                 {
@@ -564,11 +564,11 @@ internal partial class Module1
               MatVal matVal = item as MatVal;
               if (matVal == null)
               {
-                afp(afq((ulong) 1));
+                afp(afq(1));
               }
               else
               {
-                NumVal numVal1 = b as NumVal;
+                NumVal numVal1 = b;
                 if (numVal1 != null) {
                   object obj = afx(matVal, numVal1);
                   val.SetAt(num2, num1, obj);
@@ -578,7 +578,7 @@ internal partial class Module1
                   MatVal matVal1 = (object) b as MatVal;
                   if (matVal1 == null)
                   {
-                    afp(afq((ulong) 2));
+                    afp(afq(2));
                   }
                   else
                   {
@@ -634,7 +634,7 @@ internal partial class Module1
     {
       // The matrix arrived here as the second operand of the caller, so the "must be vector" error
       // for index 1 is reported against argument 2.
-      ulong i = ahr((ulong) 1);
+      ulong i = ahr(1);
       bp("must be vector", i);
     }
     return aht(a, b);
@@ -643,7 +643,7 @@ internal partial class Module1
   internal static NumVal ahm(NumVal a, NumVal b)
   {
     NumVal obj1 = new NumVal();
-    ((DimVal) obj1).m_dim = agh(((DimVal) a).m_dim, ((DimVal) b).m_dim);
+        obj1.m_dim = agh(a.m_dim, b.m_dim);
     // The scalar is passed to mcround as the second argument and the element as the third, which
     // is the reverse of air at 1141; swapping them changes which operand is rounded and which
     // gives the precision.
@@ -672,7 +672,7 @@ internal partial class Module1
     if (a.Data.m_cols != 1)
     {
       // As in ahl, index 1 is flipped to 2 because the matrix was the caller's second operand.
-      ulong i = ahq((ulong) 1);
+      ulong i = ahq(1);
       bp("must be vector", i);
     }
     return ahv(a, b);
@@ -685,14 +685,14 @@ internal partial class Module1
   internal static NumVal ahp(NumVal a, NumVal b)
   {
     NumVal obj1 = new NumVal();
-    Dim m_dim = ((DimVal) b).m_dim;
+    Dim m_dim = b.m_dim;
     Dim dim;
-    Dim m_dim1 = ((DimVal) a).m_dim;
+    Dim m_dim1 = a.m_dim;
     if (m_dim == m_dim1)
       dim = m_dim;
     else
       dim = Dim.Eq(m_dim, m_dim1);
-    ((DimVal) obj1).m_dim = dim;
+        obj1.m_dim = dim;
     mcRound(ref obj1.Data, ref b.Data, ref a.Data);
     ref num_val local = ref obj1.Data;
     if (double.IsInfinity(local.rp) || double.IsInfinity(local.ip))
@@ -721,7 +721,7 @@ internal partial class Module1
   {
     if (!a.HasPtrs && !b.HasPtrs) {
       MatVal val;
-      Dim dim = agh(((DimVal) a).m_dim, ((DimVal) b).m_dim);
+      Dim dim = agh(a.m_dim, b.m_dim);
       if (a.m_iarr == null)
       {
         if (b.m_iarr == null)
@@ -736,7 +736,7 @@ internal partial class Module1
         else
           val = ahz(a, b);
       }
-      ((DimVal) val).m_dim = dim;
+            val.m_dim = dim;
       return val;
     }
     else
@@ -749,9 +749,9 @@ internal partial class Module1
     if (a.HasPtrs)
       return aia(a, b);
     MatVal val;
-    Dim m_dim = ((DimVal) b).m_dim;
+    Dim m_dim = b.m_dim;
     Dim dim;
-    Dim m_dim1 = ((DimVal) a).m_dim;
+    Dim m_dim1 = a.m_dim;
     if (m_dim1 != Dim.identity)
       Dim.Id(m_dim1, 1u);
     if (m_dim == Dim.identity)
@@ -773,7 +773,7 @@ internal partial class Module1
       }
     }
     val = (MatVal) obj;
-    ((DimVal) val).m_dim = dim;
+        val.m_dim = dim;
     return val;
   }
 
@@ -785,9 +785,9 @@ internal partial class Module1
   {
     if (!a.HasPtrs && !b.HasPtrs) {
       MatVal val;
-      Dim m_dim = ((DimVal) b).m_dim;
+      Dim m_dim = b.m_dim;
       Dim dim;
-      Dim m_dim1 = ((DimVal) a).m_dim;
+      Dim m_dim1 = a.m_dim;
       if (m_dim == m_dim1)
         dim = m_dim;
       else
@@ -806,7 +806,7 @@ internal partial class Module1
         else
           val = aig(a, b);
       }
-      ((DimVal) val).m_dim = dim;
+            val.m_dim = dim;
       return val;
     }
     else
@@ -823,9 +823,9 @@ internal partial class Module1
     if (a.HasPtrs)
       return aih(a, b);
     MatVal val;
-    Dim m_dim = ((DimVal) b).m_dim;
+    Dim m_dim = b.m_dim;
     Dim dim;
-    Dim m_dim1 = ((DimVal) a).m_dim;
+    Dim m_dim1 = a.m_dim;
     if (m_dim1 == m_dim)
       dim = m_dim1;
     else
@@ -845,7 +845,7 @@ internal partial class Module1
       }
     }
     val = (MatVal) obj;
-    ((DimVal) val).m_dim = dim;
+        val.m_dim = dim;
     return val;
   }
 
@@ -877,7 +877,7 @@ internal partial class Module1
                 MatVal matVal = bItem as MatVal;
                 if (matVal == null)
                 {
-                  ahi(afz((ulong) 2));
+                  ahi(afz(2));
                 }
                 else
                 {
@@ -891,7 +891,7 @@ internal partial class Module1
               MatVal matVal = aItem as MatVal;
               if (matVal == null)
               {
-                ahi(afz((ulong) 1));
+                ahi(afz(1));
               }
               else
               {
@@ -905,7 +905,7 @@ internal partial class Module1
                   MatVal mat1 = bItem as MatVal;
                   if (mat1 == null)
                   {
-                    ahi(afz((ulong) 2));
+                    ahi(afz(2));
                   }
                   else
                   {
@@ -945,7 +945,7 @@ internal partial class Module1
             object item = a.GetAt(num2, num1);
             NumVal numVal = item as NumVal;
             if (numVal != null) {
-              NumVal numVal1 = b as NumVal;
+              NumVal numVal1 = b;
               if (numVal1 != null) {
                 object obj = air(numVal, numVal1);
                 val.SetAt(num2, num1, obj);
@@ -955,7 +955,7 @@ internal partial class Module1
                 MatVal matVal = (object) b as MatVal;
                 if (matVal == null)
                 {
-                  ain(ahr((ulong) 2));
+                  ain(ahr(2));
                 }
                 else
                 {
@@ -969,11 +969,11 @@ internal partial class Module1
               MatVal matVal = item as MatVal;
               if (matVal == null)
               {
-                ain(ahr((ulong) 1));
+                ain(ahr(1));
               }
               else
               {
-                NumVal numVal1 = b as NumVal;
+                NumVal numVal1 = b;
                 if (numVal1 != null) {
                   object obj = ahl(matVal, numVal1);
                   val.SetAt(num2, num1, obj);
@@ -983,7 +983,7 @@ internal partial class Module1
                   MatVal matVal1 = (object) b as MatVal;
                   if (matVal1 == null)
                   {
-                    ain(ahr((ulong) 2));
+                    ain(ahr(2));
                   }
                   else
                   {
@@ -1033,7 +1033,7 @@ internal partial class Module1
                 MatVal matVal = bItem as MatVal;
                 if (matVal == null)
                 {
-                  ahj(aga((ulong) 2));
+                  ahj(aga(2));
                 }
                 else
                 {
@@ -1047,7 +1047,7 @@ internal partial class Module1
               MatVal matVal = aItem as MatVal;
               if (matVal == null)
               {
-                ahj(aga((ulong) 1));
+                ahj(aga(1));
               }
               else
               {
@@ -1061,7 +1061,7 @@ internal partial class Module1
                   MatVal mat1 = bItem as MatVal;
                   if (mat1 == null)
                   {
-                    ahj(aga((ulong) 2));
+                    ahj(aga(2));
                   }
                   else
                   {
@@ -1100,7 +1100,7 @@ internal partial class Module1
             object item = a.GetAt(num2, num1);
             NumVal numVal = item as NumVal;
             if (numVal != null) {
-              NumVal numVal1 = b as NumVal;
+              NumVal numVal1 = b;
               if (numVal1 != null) {
                 object obj = aip(numVal, numVal1);
                 val.SetAt(num2, num1, obj);
@@ -1110,7 +1110,7 @@ internal partial class Module1
                 MatVal matVal = (object) b as MatVal;
                 if (matVal == null)
                 {
-                  aim(ahq((ulong) 2));
+                  aim(ahq(2));
                 }
                 else
                 {
@@ -1124,11 +1124,11 @@ internal partial class Module1
               MatVal matVal = item as MatVal;
               if (matVal == null)
               {
-                aim(ahq((ulong) 1));
+                aim(ahq(1));
               }
               else
               {
-                NumVal numVal1 = b as NumVal;
+                NumVal numVal1 = b;
                 if (numVal1 != null) {
                   object obj = aho(matVal, numVal1);
                   val.SetAt(num2, num1, obj);
@@ -1138,7 +1138,7 @@ internal partial class Module1
                   MatVal matVal1 = (object) b as MatVal;
                   if (matVal1 == null)
                   {
-                    aim(ahq((ulong) 2));
+                    aim(ahq(2));
                   }
                   else
                   {
@@ -1187,14 +1187,14 @@ internal partial class Module1
   internal static NumVal aip(NumVal a, NumVal b)
   {
     NumVal obj1 = new NumVal();
-    Dim m_dim = ((DimVal) b).m_dim;
+    Dim m_dim = b.m_dim;
     Dim dim1;
-    Dim m_dim1 = ((DimVal) a).m_dim;
+    Dim m_dim1 = a.m_dim;
     if (m_dim1 == m_dim)
       dim1 = m_dim1;
     else
       dim1 = Dim.Eq(m_dim1, m_dim);
-    ((DimVal) obj1).m_dim = dim1;
+        obj1.m_dim = dim1;
     // Operand order here is a then b, the reverse of ahp at 639; keep each call as it is, because
     // the two paths hand the element and the scalar to mcRound in opposite positions.
     mcRound(ref obj1.Data, ref a.Data, ref b.Data);
@@ -1224,16 +1224,16 @@ internal partial class Module1
   internal static NumVal air(NumVal a, NumVal b)
   {
     NumVal obj1 = new NumVal();
-    Dim m_dim = ((DimVal) b).m_dim;
+    Dim m_dim = b.m_dim;
     Dim dim1;
-    Dim m_dim1 = ((DimVal) a).m_dim;
+    Dim m_dim1 = a.m_dim;
     if (m_dim1 != Dim.identity)
       Dim.Id(m_dim1, 1u);
     if (m_dim == Dim.identity)
       dim1 = m_dim;
     else
       dim1 = Dim.Id(m_dim, 2u);
-    ((DimVal) obj1).m_dim = dim1;
+        obj1.m_dim = dim1;
     mcround(ref obj1.Data, ref a.Data, ref b.Data);
     ref num_val local = ref obj1.Data;
     if (double.IsInfinity(local.rp) || double.IsInfinity(local.ip))

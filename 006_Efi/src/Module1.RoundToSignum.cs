@@ -11,12 +11,12 @@ internal partial class Module1
     {
         if (!a.HasPtrs && !b.HasPtrs)
         {
-            Lorrevex.Dim dimB = ((Lorrevex.DimVal)b).m_dim;
-            Lorrevex.Dim dimA = ((Lorrevex.DimVal)a).m_dim;
+            Lorrevex.Dim dimB = b.m_dim;
+            Lorrevex.Dim dimA = a.m_dim;
             // Units of both operands must agree; a shared reference skips the check.
-            Lorrevex.Dim id = object.ReferenceEquals((object)dimA, (object)dimB) ? dimA : Lorrevex.Dim.Eq(dimA, dimB);
-            Lorrevex.MatVal matVal = object.ReferenceEquals((object)a.m_iarr, (object)null) ? (object.ReferenceEquals((object)b.m_iarr, (object)null) ? Module1.ahf(a, b) : Module1.aiv(a, b)) : (object.ReferenceEquals((object)b.m_iarr, (object)null) ? Module1.aiw(a, b) : Module1.aix(a, b));
-            ((Lorrevex.DimVal)matVal).m_dim = id;
+            Lorrevex.Dim id = object.ReferenceEquals(dimA, dimB) ? dimA : Lorrevex.Dim.Eq(dimA, dimB);
+            Lorrevex.MatVal matVal = object.ReferenceEquals(a.m_iarr, null) ? (object.ReferenceEquals(b.m_iarr, null) ? Module1.ahf(a, b) : Module1.aiv(a, b)) : (object.ReferenceEquals(b.m_iarr, null) ? Module1.aiw(a, b) : Module1.aix(a, b));
+            matVal.m_dim = id;
             return matVal;
         }
         return Module1.aiu(a, b);
@@ -26,16 +26,16 @@ internal partial class Module1
     {
         if (!a.HasPtrs && !b.HasPtrs)
         {
-            Lorrevex.Dim dimB = ((Lorrevex.DimVal)b).m_dim;
-            Lorrevex.Dim dimA = ((Lorrevex.DimVal)a).m_dim;
+            Lorrevex.Dim dimB = b.m_dim;
+            Lorrevex.Dim dimA = a.m_dim;
             // The first operand's units are checked to be dimensionless; the returned value is not
             // used.
-            if (!object.ReferenceEquals((object)dimA, (object)Lorrevex.Dim.identity))
+            if (!object.ReferenceEquals(dimA, Dim.identity))
                 Lorrevex.Dim.Id(dimA, 1U);
             // The result takes the second operand's units as returned by the check.
-            Lorrevex.Dim id = object.ReferenceEquals((object)dimB, (object)Lorrevex.Dim.identity) ? dimB : Lorrevex.Dim.Id(dimB, 2U);
-            Lorrevex.MatVal matVal = object.ReferenceEquals((object)a.m_iarr, (object)null) ? (object.ReferenceEquals((object)b.m_iarr, (object)null) ? Module1.ahh(a, b) : Module1.aiz(a, b)) : (object.ReferenceEquals((object)b.m_iarr, (object)null) ? Module1.aja(a, b) : Module1.ajb(a, b));
-            ((Lorrevex.DimVal)matVal).m_dim = id;
+            Lorrevex.Dim id = object.ReferenceEquals(dimB, Dim.identity) ? dimB : Lorrevex.Dim.Id(dimB, 2U);
+            Lorrevex.MatVal matVal = object.ReferenceEquals(a.m_iarr, null) ? (object.ReferenceEquals(b.m_iarr, null) ? Module1.ahh(a, b) : Module1.aiz(a, b)) : (object.ReferenceEquals(b.m_iarr, null) ? Module1.aja(a, b) : Module1.ajb(a, b));
+            matVal.m_dim = id;
             return matVal;
         }
         return Module1.aiy(a, b);
@@ -67,9 +67,9 @@ internal partial class Module1
                         if (input2 is Lorrevex.NumVal)
                         {
                             if (input1 is Lorrevex.NumVal)
-                                obj = (object)Module1.aip((Lorrevex.NumVal)input2, (Lorrevex.NumVal)input1);
+                                obj = Module1.aip((Lorrevex.NumVal)input2, (Lorrevex.NumVal)input1);
                             else if (input1 is Lorrevex.MatVal)
-                                obj = (object)Module1.afs((Lorrevex.MatVal)input1, (Lorrevex.NumVal)input2);
+                                obj = Module1.afs((Lorrevex.MatVal)input1, (Lorrevex.NumVal)input2);
                             else
                             {
                                 // Unsupported element types raise the error for the offending
@@ -84,9 +84,9 @@ internal partial class Module1
                         else if (input2 is Lorrevex.MatVal)
                         {
                             if (input1 is Lorrevex.NumVal)
-                                obj = (object)Module1.aho((Lorrevex.MatVal)input2, (Lorrevex.NumVal)input1);
+                                obj = Module1.aho((Lorrevex.MatVal)input2, (Lorrevex.NumVal)input1);
                             else if (input1 is Lorrevex.MatVal)
-                                obj = (object)Module1.aio((Lorrevex.MatVal)input2, (Lorrevex.MatVal)input1);
+                                obj = Module1.aio((Lorrevex.MatVal)input2, (Lorrevex.MatVal)input1);
                             else
                             {
                                 Module1.aim(Module1.ahq(2UL));
@@ -134,9 +134,9 @@ internal partial class Module1
                         if (input2 is Lorrevex.NumVal)
                         {
                             if (input1 is Lorrevex.NumVal)
-                                obj = (object)Module1.air((Lorrevex.NumVal)input2, (Lorrevex.NumVal)input1);
+                                obj = Module1.air((Lorrevex.NumVal)input2, (Lorrevex.NumVal)input1);
                             else if (input1 is Lorrevex.MatVal)
-                                obj = (object)Module1.afw((Lorrevex.MatVal)input1, (Lorrevex.NumVal)input2);
+                                obj = Module1.afw((Lorrevex.MatVal)input1, (Lorrevex.NumVal)input2);
                             else
                             {
                                 Module1.ain(Module1.ahr(2UL));
@@ -148,9 +148,9 @@ internal partial class Module1
                         else if (input2 is Lorrevex.MatVal)
                         {
                             if (input1 is Lorrevex.NumVal)
-                                obj = (object)Module1.ahl((Lorrevex.MatVal)input2, (Lorrevex.NumVal)input1);
+                                obj = Module1.ahl((Lorrevex.MatVal)input2, (Lorrevex.NumVal)input1);
                             else if (input1 is Lorrevex.MatVal)
-                                obj = (object)Module1.aiq((Lorrevex.MatVal)input2, (Lorrevex.MatVal)input1);
+                                obj = Module1.aiq((Lorrevex.MatVal)input2, (Lorrevex.MatVal)input1);
                             else
                             {
                                 Module1.ain(Module1.ahr(2UL));
@@ -195,10 +195,10 @@ internal partial class Module1
     internal static Lorrevex.NumVal aje(Lorrevex.NumVal a)
     {
         Lorrevex.NumVal numVal = new Lorrevex.NumVal();
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)a).m_dim;
-        Lorrevex.Dim id = !object.ReferenceEquals((object)dim, (object)Lorrevex.Dim.identity) ? Lorrevex.Dim.Id(dim, 1U) : dim;
-        ((Lorrevex.DimVal)numVal).m_dim = id;
-        Module1.mcsec(ref numVal.Data, ref ((Lorrevex.NumVal)a).Data);
+        Lorrevex.Dim dim = a.m_dim;
+        Lorrevex.Dim id = !object.ReferenceEquals(dim, Dim.identity) ? Lorrevex.Dim.Id(dim, 1U) : dim;
+        numVal.m_dim = id;
+        Module1.mcsec(ref numVal.Data, ref a.Data);
         if (double.IsInfinity(numVal.Data.rp) || double.IsInfinity(numVal.Data.ip))
             Mpl.Run.AppException.Raise("floating point error");
         return numVal;
@@ -212,10 +212,10 @@ internal partial class Module1
     {
         if (mx.HasPtrs)
             return Module1.ajg(mx);
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)mx).m_dim;
-        Lorrevex.Dim id = !object.ReferenceEquals((object)dim, (object)Lorrevex.Dim.identity) ? Lorrevex.Dim.Id(dim, 1U) : dim;
-        Lorrevex.MatVal matVal = !object.ReferenceEquals((object)mx.m_iarr, (object)null) ? Module1.ajh(mx) : Module1.aji(mx);
-        ((Lorrevex.DimVal)matVal).m_dim = id;
+        Lorrevex.Dim dim = mx.m_dim;
+        Lorrevex.Dim id = !object.ReferenceEquals(dim, Dim.identity) ? Lorrevex.Dim.Id(dim, 1U) : dim;
+        Lorrevex.MatVal matVal = !object.ReferenceEquals(mx.m_iarr, null) ? Module1.ajh(mx) : Module1.aji(mx);
+        matVal.m_dim = id;
         return matVal;
     }
 
@@ -241,9 +241,9 @@ internal partial class Module1
                         object input = x.GetAt(index2, index1);
                         object obj;
                         if (input is Lorrevex.NumVal)
-                            obj = (object)Module1.aje((Lorrevex.NumVal)input);
+                            obj = Module1.aje((Lorrevex.NumVal)input);
                         else if (input is Lorrevex.MatVal)
-                            obj = (object)Module1.ajd((Lorrevex.MatVal)input);
+                            obj = Module1.ajd((Lorrevex.MatVal)input);
                         else
                         {
                             Module1.ajc();
@@ -269,7 +269,7 @@ internal partial class Module1
         int num1 = x.Data.m_rows;
         int num2 = x.Data.m_cols * num1;
         double[] numArray1 = new double[num2];
-        double[] numArray2 = (double[])null;
+        double[] numArray2 = null;
         if (num2 != 0)
         {
             double[] numArray3 = x.m_rarr;
@@ -350,7 +350,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(numArray, (double[])null, num1, x.Data.m_cols);
+        return new Lorrevex.MatVal(numArray, null, num1, x.Data.m_cols);
     }
 
     internal static void mcsec(ref Lorrevex.num_val r, ref Lorrevex.num_val a)
@@ -423,10 +423,10 @@ internal partial class Module1
     internal static Lorrevex.NumVal ajl(Lorrevex.NumVal a)
     {
         Lorrevex.NumVal numVal = new Lorrevex.NumVal();
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)a).m_dim;
-        Lorrevex.Dim id = !object.ReferenceEquals((object)dim, (object)Lorrevex.Dim.identity) ? Lorrevex.Dim.Id(dim, 1U) : dim;
-        ((Lorrevex.DimVal)numVal).m_dim = id;
-        Module1.mcsech(ref numVal.Data, ref ((Lorrevex.NumVal)a).Data);
+        Lorrevex.Dim dim = a.m_dim;
+        Lorrevex.Dim id = !object.ReferenceEquals(dim, Dim.identity) ? Lorrevex.Dim.Id(dim, 1U) : dim;
+        numVal.m_dim = id;
+        Module1.mcsech(ref numVal.Data, ref a.Data);
         if (double.IsInfinity(numVal.Data.rp) || double.IsInfinity(numVal.Data.ip))
             Mpl.Run.AppException.Raise("floating point error");
         return numVal;
@@ -439,10 +439,10 @@ internal partial class Module1
     {
         if (mx.HasPtrs)
             return Module1.ajn(mx);
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)mx).m_dim;
-        Lorrevex.Dim id = !object.ReferenceEquals((object)dim, (object)Lorrevex.Dim.identity) ? Lorrevex.Dim.Id(dim, 1U) : dim;
-        Lorrevex.MatVal matVal = !object.ReferenceEquals((object)mx.m_iarr, (object)null) ? Module1.ajo(mx) : Module1.ajp(mx);
-        ((Lorrevex.DimVal)matVal).m_dim = id;
+        Lorrevex.Dim dim = mx.m_dim;
+        Lorrevex.Dim id = !object.ReferenceEquals(dim, Dim.identity) ? Lorrevex.Dim.Id(dim, 1U) : dim;
+        Lorrevex.MatVal matVal = !object.ReferenceEquals(mx.m_iarr, null) ? Module1.ajo(mx) : Module1.ajp(mx);
+        matVal.m_dim = id;
         return matVal;
     }
 
@@ -465,9 +465,9 @@ internal partial class Module1
                         object input = x.GetAt(index2, index1);
                         object obj;
                         if (input is Lorrevex.NumVal)
-                            obj = (object)Module1.ajl((Lorrevex.NumVal)input);
+                            obj = Module1.ajl((Lorrevex.NumVal)input);
                         else if (input is Lorrevex.MatVal)
-                            obj = (object)Module1.ajk((Lorrevex.MatVal)input);
+                            obj = Module1.ajk((Lorrevex.MatVal)input);
                         else
                         {
                             Module1.ajj();
@@ -492,7 +492,7 @@ internal partial class Module1
         int num1 = x.Data.m_rows;
         int num2 = x.Data.m_cols * num1;
         double[] numArray1 = new double[num2];
-        double[] numArray2 = (double[])null;
+        double[] numArray2 = null;
         if (num2 != 0)
         {
             double[] numArray3 = x.m_rarr;
@@ -568,7 +568,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(numArray, (double[])null, num1, x.Data.m_cols);
+        return new Lorrevex.MatVal(numArray, null, num1, x.Data.m_cols);
     }
 
     internal static void mcsech(ref Lorrevex.num_val res, ref Lorrevex.num_val a)
@@ -649,8 +649,8 @@ internal partial class Module1
     internal static Lorrevex.NumVal ajs(Lorrevex.NumVal a)
     {
         Lorrevex.NumVal numVal = new Lorrevex.NumVal();
-        ((Lorrevex.DimVal)numVal).m_dim = Lorrevex.Dim.identity;
-        Module1.mcsign(ref numVal.Data, ref ((Lorrevex.NumVal)a).Data);
+        numVal.m_dim = Lorrevex.Dim.identity;
+        Module1.mcsign(ref numVal.Data, ref a.Data);
         if (double.IsInfinity(numVal.Data.rp) || double.IsInfinity(numVal.Data.ip))
             Mpl.Run.AppException.Raise("floating point error");
         return numVal;
@@ -664,8 +664,8 @@ internal partial class Module1
         if (mx.HasPtrs)
             return Module1.aju(mx);
         Lorrevex.Dim identity = Lorrevex.Dim.identity;
-        Lorrevex.MatVal matVal = !object.ReferenceEquals((object)mx.m_iarr, (object)null) ? Module1.ajv(mx) : Module1.ajw(mx);
-        ((Lorrevex.DimVal)matVal).m_dim = identity;
+        Lorrevex.MatVal matVal = !object.ReferenceEquals(mx.m_iarr, null) ? Module1.ajv(mx) : Module1.ajw(mx);
+        matVal.m_dim = identity;
         return matVal;
     }
 
@@ -688,9 +688,9 @@ internal partial class Module1
                         object input = x.GetAt(index2, index1);
                         object obj;
                         if (input is Lorrevex.NumVal)
-                            obj = (object)Module1.ajs((Lorrevex.NumVal)input);
+                            obj = Module1.ajs((Lorrevex.NumVal)input);
                         else if (input is Lorrevex.MatVal)
-                            obj = (object)Module1.ajr((Lorrevex.MatVal)input);
+                            obj = Module1.ajr((Lorrevex.MatVal)input);
                         else
                         {
                             Module1.ajq();
@@ -715,7 +715,7 @@ internal partial class Module1
         int num1 = x.Data.m_rows;
         int num2 = x.Data.m_cols * num1;
         double[] numArray1 = new double[num2];
-        double[] numArray2 = (double[])null;
+        double[] numArray2 = null;
         if (num2 != 0)
         {
             double[] numArray3 = x.m_rarr;
@@ -786,7 +786,7 @@ internal partial class Module1
                 }
             }
         }
-        return new Lorrevex.MatVal(numArray, (double[])null, num1, x.Data.m_cols);
+        return new Lorrevex.MatVal(numArray, null, num1, x.Data.m_cols);
     }
 
     internal static void mcsignum(ref Lorrevex.num_val r, ref Lorrevex.num_val a, ref Lorrevex.num_val b)
@@ -874,10 +874,10 @@ internal partial class Module1
     internal static Lorrevex.NumVal akc(Lorrevex.NumVal a, Lorrevex.NumVal b)
     {
         Lorrevex.NumVal numVal = new Lorrevex.NumVal();
-        if (!object.ReferenceEquals((object)((Lorrevex.DimVal)b).m_dim, (object)Lorrevex.Dim.identity))
-            Lorrevex.Dim.Eq(((Lorrevex.DimVal)b).m_dim, Lorrevex.Dim.identity);
-        ((Lorrevex.DimVal)numVal).m_dim = Lorrevex.Dim.identity;
-        Module1.mcsignum(ref numVal.Data, ref ((Lorrevex.NumVal)a).Data, ref ((Lorrevex.NumVal)b).Data);
+        if (!object.ReferenceEquals(b.m_dim, Dim.identity))
+            Lorrevex.Dim.Eq(b.m_dim, Lorrevex.Dim.identity);
+        numVal.m_dim = Lorrevex.Dim.identity;
+        Module1.mcsignum(ref numVal.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(numVal.Data.rp) || double.IsInfinity(numVal.Data.ip))
             Mpl.Run.AppException.Raise("floating point error");
         return numVal;
@@ -898,11 +898,11 @@ internal partial class Module1
     {
         if (!a.HasPtrs && !b.HasPtrs)
         {
-            if (!object.ReferenceEquals((object)((Lorrevex.DimVal)b).m_dim, (object)Lorrevex.Dim.identity))
-                Lorrevex.Dim.Eq(((Lorrevex.DimVal)b).m_dim, Lorrevex.Dim.identity);
+            if (!object.ReferenceEquals(b.m_dim, Dim.identity))
+                Lorrevex.Dim.Eq(b.m_dim, Lorrevex.Dim.identity);
             Lorrevex.Dim identity = Lorrevex.Dim.identity;
-            Lorrevex.MatVal matVal = !object.ReferenceEquals((object)a.m_iarr, (object)null) ? (!object.ReferenceEquals((object)b.m_iarr, (object)null) ? Module1.akl(a, b) : Module1.akk(a, b)) : (!object.ReferenceEquals((object)b.m_iarr, (object)null) ? Module1.akj(a, b) : Module1.aku(a, b));
-            ((Lorrevex.DimVal)matVal).m_dim = identity;
+            Lorrevex.MatVal matVal = !object.ReferenceEquals(a.m_iarr, null) ? (!object.ReferenceEquals(b.m_iarr, null) ? Module1.akl(a, b) : Module1.akk(a, b)) : (!object.ReferenceEquals(b.m_iarr, null) ? Module1.akj(a, b) : Module1.aku(a, b));
+            matVal.m_dim = identity;
             return matVal;
         }
         return Module1.aki(a, b);
@@ -912,11 +912,11 @@ internal partial class Module1
     {
         if (a.HasPtrs)
             return Module1.akm(a, b);
-        Lorrevex.Dim dim = Module1.akh(((Lorrevex.DimVal)a).m_dim, ((Lorrevex.DimVal)b).m_dim);
+        Lorrevex.Dim dim = Module1.akh(a.m_dim, b.m_dim);
         // With real a and real b the result stays real; a complex b may make zeros of a map to
         // complex values.
-        Lorrevex.MatVal matVal = object.ReferenceEquals((object)a.m_iarr, (object)null) ? (((Lorrevex.NumVal)b).Data.ip == 0.0 ? Module1.aks(a, ref ((Lorrevex.NumVal)b).Data) : Module1.akn(a, ref ((Lorrevex.NumVal)b).Data)) : Module1.ako(a, ref ((Lorrevex.NumVal)b).Data);
-        ((Lorrevex.DimVal)matVal).m_dim = dim;
+        Lorrevex.MatVal matVal = object.ReferenceEquals(a.m_iarr, null) ? (b.Data.ip == 0.0 ? Module1.aks(a, ref b.Data) : Module1.akn(a, ref b.Data)) : Module1.ako(a, ref b.Data);
+        matVal.m_dim = dim;
         return matVal;
     }
 
@@ -924,11 +924,11 @@ internal partial class Module1
     {
         if (a.HasPtrs)
             return Module1.akp(a, b);
-        if (!object.ReferenceEquals((object)((Lorrevex.DimVal)b).m_dim, (object)Lorrevex.Dim.identity))
-            Lorrevex.Dim.Eq(((Lorrevex.DimVal)b).m_dim, Lorrevex.Dim.identity);
+        if (!object.ReferenceEquals(b.m_dim, Dim.identity))
+            Lorrevex.Dim.Eq(b.m_dim, Lorrevex.Dim.identity);
         Lorrevex.Dim identity = Lorrevex.Dim.identity;
-        Lorrevex.MatVal matVal = object.ReferenceEquals((object)a.m_iarr, (object)null) ? (((Lorrevex.NumVal)b).Data.ip == 0.0 ? Module1.akt(a, ref ((Lorrevex.NumVal)b).Data) : Module1.akq(a, ref ((Lorrevex.NumVal)b).Data)) : Module1.akr(a, ref ((Lorrevex.NumVal)b).Data);
-        ((Lorrevex.DimVal)matVal).m_dim = identity;
+        Lorrevex.MatVal matVal = object.ReferenceEquals(a.m_iarr, null) ? (b.Data.ip == 0.0 ? Module1.akt(a, ref b.Data) : Module1.akq(a, ref b.Data)) : Module1.akr(a, ref b.Data);
+        matVal.m_dim = identity;
         return matVal;
     }
 
@@ -938,7 +938,7 @@ internal partial class Module1
     /// </summary>
     internal static Lorrevex.Dim akh(Lorrevex.Dim a, Lorrevex.Dim b)
     {
-        if (!object.ReferenceEquals((object)a, (object)Lorrevex.Dim.identity))
+        if (!object.ReferenceEquals(a, Dim.identity))
             Lorrevex.Dim.Eq(a, Lorrevex.Dim.identity);
         return Lorrevex.Dim.identity;
     }
@@ -968,9 +968,9 @@ internal partial class Module1
                         if (input2 is Lorrevex.NumVal)
                         {
                             if (input1 is Lorrevex.NumVal)
-                                obj = (object)Module1.akc((Lorrevex.NumVal)input2, (Lorrevex.NumVal)input1);
+                                obj = Module1.akc((Lorrevex.NumVal)input2, (Lorrevex.NumVal)input1);
                             else if (input1 is Lorrevex.MatVal)
-                                obj = (object)Module1.aka((Lorrevex.MatVal)input1, (Lorrevex.NumVal)input2);
+                                obj = Module1.aka((Lorrevex.MatVal)input1, (Lorrevex.NumVal)input2);
                             else
                             {
                                 Module1.ajx(Module1.ajy(2UL));
@@ -982,9 +982,9 @@ internal partial class Module1
                         else if (input2 is Lorrevex.MatVal)
                         {
                             if (input1 is Lorrevex.NumVal)
-                                obj = (object)Module1.akb((Lorrevex.MatVal)input2, (Lorrevex.NumVal)input1);
+                                obj = Module1.akb((Lorrevex.MatVal)input2, (Lorrevex.NumVal)input1);
                             else if (input1 is Lorrevex.MatVal)
-                                obj = (object)Module1.ajz((Lorrevex.MatVal)input2, (Lorrevex.MatVal)input1);
+                                obj = Module1.ajz((Lorrevex.MatVal)input2, (Lorrevex.MatVal)input1);
                             else
                             {
                                 Module1.ajx(Module1.ajy(2UL));

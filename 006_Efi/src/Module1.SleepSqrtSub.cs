@@ -26,8 +26,8 @@ internal partial class Module1
 		NumVal res = new NumVal();
 		// The unit is passed through Dim.Id, except that the identity dimension is kept as the
 		// same object.
-		Dim d = ((Lorrevex.DimVal)a).m_dim;
-		((Lorrevex.DimVal)(object)res).m_dim = ((object)d == Dim.identity ? d : Dim.Id(d, 1u));
+		Dim d = a.m_dim;
+		((Lorrevex.DimVal)(object)res).m_dim = (d == Dim.identity ? d : Dim.Id(d, 1u));
 		// The argument is converted to whole milliseconds, so fractions below 1 ms are dropped.
 		System.Threading.Thread.Sleep((int)(1000.0 * a.Data.rp));
 		res.Data = a.Data;
@@ -51,8 +51,8 @@ internal partial class Module1
 			return amr(mx);
 		}
 		MatVal result;
-		Dim d = ((Lorrevex.DimVal)mx).m_dim;
-		Dim d2 = ((object)d == Dim.identity ? d : Dim.Id(d, 1u));
+		Dim d = mx.m_dim;
+		Dim d2 = (d == Dim.identity ? d : Dim.Id(d, 1u));
 		if (mx.m_iarr != null)
 		{
 			result = ams(mx);
@@ -61,7 +61,7 @@ internal partial class Module1
 		{
 			result = amt(mx);
 		}
-		((Lorrevex.DimVal)result).m_dim = d2;
+        result.m_dim = d2;
 		return result;
 	}
 
@@ -305,7 +305,7 @@ internal partial class Module1
 	internal static NumVal amw(NumVal a)
 	{
 		NumVal numVal = new NumVal();
-		Dim d = ((Lorrevex.DimVal)a).m_dim;
+		Dim d = a.m_dim;
 		((Lorrevex.DimVal)(object)numVal).m_dim = Dim.Pwr(d, 0.5);
 		mcsqrt(ref numVal.Data, ref a.Data);
 		uint num = (uint)(System.Double.IsInfinity(numVal.Data.ip) ? 1 : 0);
@@ -327,7 +327,7 @@ internal partial class Module1
 			return amy(mx);
 		}
 		MatVal result;
-		Dim d = Dim.Pwr(((Lorrevex.DimVal)mx).m_dim, 0.5);
+		Dim d = Dim.Pwr(mx.m_dim, 0.5);
 		if (mx.m_iarr != null)
 		{
 			result = amz(mx);
@@ -336,7 +336,7 @@ internal partial class Module1
 		{
 			result = ana(mx);
 		}
-		((Lorrevex.DimVal)result).m_dim = d;
+        result.m_dim = d;
 		return result;
 	}
 
@@ -494,11 +494,11 @@ internal partial class Module1
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	internal static bool anb(object v, ref string ret)
 	{
-		if ((object)v == null)
+		if (v == null)
 		{
 			return false;
 		}
-		string text = (object)v as string ?? ((Lorrevex.DimVal)v).IsString;
+		string text = v as string ?? ((Lorrevex.DimVal)v).IsString;
 		if ((object)text != null)
 		{
 			ret = text;
@@ -568,9 +568,9 @@ internal partial class Module1
 			return anl(a, b);
 		}
 		MatVal result;
-		Dim d = ((Lorrevex.DimVal)b).m_dim;
-		Dim d2 = ((Lorrevex.DimVal)a).m_dim;
-		Dim d3 = ((object)d == d2) ? d : Dim.Eq(d, d2);
+		Dim d = b.m_dim;
+		Dim d2 = a.m_dim;
+		Dim d3 = (d == d2) ? d : Dim.Eq(d, d2);
 		if (a.m_iarr == null)
 		{
 			result = ((b.Data.ip == 0.0) ? anr(a, ref b.Data) : anm(a, ref b.Data));
@@ -579,7 +579,7 @@ internal partial class Module1
 		{
 			result = ann(a, ref b.Data);
 		}
-		((Lorrevex.DimVal)result).m_dim = d3;
+        result.m_dim = d3;
 		return result;
 	}
 
@@ -590,9 +590,9 @@ internal partial class Module1
 			return ano(a, b);
 		}
 		MatVal result;
-		Dim d = ((Lorrevex.DimVal)b).m_dim;
-		Dim d3 = ((Lorrevex.DimVal)a).m_dim;
-		Dim d4 = ((object)d3 == d) ? d3 : Dim.Eq(d3, d);
+		Dim d = b.m_dim;
+		Dim d3 = a.m_dim;
+		Dim d4 = (d3 == d) ? d3 : Dim.Eq(d3, d);
 		if (a.m_iarr == null)
 		{
 			result = ((b.Data.ip == 0.0) ? ant(a, ref b.Data) : anp(a, ref b.Data));
@@ -601,7 +601,7 @@ internal partial class Module1
 		{
 			result = anq(a, ref b.Data);
 		}
-		((Lorrevex.DimVal)result).m_dim = d4;
+        result.m_dim = d4;
 		return result;
 	}
 
@@ -611,9 +611,9 @@ internal partial class Module1
 	internal static NumVal anj(NumVal a, NumVal b)
 	{
 		NumVal numVal = new NumVal();
-		Dim d = ((Lorrevex.DimVal)b).m_dim;
-		Dim d2 = ((Lorrevex.DimVal)a).m_dim;
-		((Lorrevex.DimVal)(object)numVal).m_dim = ((object)d2 == d) ? d2 : Dim.Eq(d2, d);
+		Dim d = b.m_dim;
+		Dim d2 = a.m_dim;
+		((Lorrevex.DimVal)(object)numVal).m_dim = (d2 == d) ? d2 : Dim.Eq(d2, d);
 		mcsub(ref numVal.Data, ref a.Data, ref b.Data);
 		uint num = (uint)(System.Double.IsInfinity(numVal.Data.ip) ? 1 : 0);
 		if ((System.Double.IsInfinity(numVal.Data.rp) ? 1 : 0) != 0 || num != 0)
@@ -634,9 +634,9 @@ internal partial class Module1
 			return anu(a, b);
 		}
 		MatVal result;
-		Dim d = ((Lorrevex.DimVal)b).m_dim;
-		Dim d2 = ((Lorrevex.DimVal)a).m_dim;
-		Dim d3 = ((object)d2 == d) ? d2 : Dim.Eq(d2, d);
+		Dim d = b.m_dim;
+		Dim d2 = a.m_dim;
+		Dim d3 = (d2 == d) ? d2 : Dim.Eq(d2, d);
 		if (a.m_iarr == null)
 		{
 			result = ((b.m_iarr == null) ? any(a, b) : anv(a, b));
@@ -645,7 +645,7 @@ internal partial class Module1
 		{
 			result = ((b.m_iarr == null) ? anw(a, b) : anx(a, b));
 		}
-		((Lorrevex.DimVal)result).m_dim = d3;
+        result.m_dim = d3;
 		return result;
 	}
 
@@ -901,9 +901,9 @@ internal partial class Module1
 			return aof(a, b);
 		}
 		MatVal result;
-		Dim d = ((Lorrevex.DimVal)b).m_dim;
-		Dim d2 = ((Lorrevex.DimVal)a).m_dim;
-		Dim d3 = ((object)d2 == d) ? d2 : Dim.Eq(d2, d);
+		Dim d = b.m_dim;
+		Dim d2 = a.m_dim;
+		Dim d3 = (d2 == d) ? d2 : Dim.Eq(d2, d);
 		if (a.m_iarr == null)
 		{
 			result = ((b.Data.ip == 0.0) ? ant(a, ref b.Data) : aog(a, ref b.Data));
@@ -912,7 +912,7 @@ internal partial class Module1
 		{
 			result = aoh(a, ref b.Data);
 		}
-		((Lorrevex.DimVal)result).m_dim = d3;
+        result.m_dim = d3;
 		return result;
 	}
 
@@ -922,9 +922,9 @@ internal partial class Module1
 	internal static NumVal aod(NumVal a, NumVal b)
 	{
 		NumVal numVal = new NumVal();
-		Dim d = ((Lorrevex.DimVal)b).m_dim;
-		Dim d2 = ((Lorrevex.DimVal)a).m_dim;
-		((Lorrevex.DimVal)(object)numVal).m_dim = ((object)d == d2) ? d : Dim.Eq(d, d2);
+		Dim d = b.m_dim;
+		Dim d2 = a.m_dim;
+		((Lorrevex.DimVal)(object)numVal).m_dim = (d == d2) ? d : Dim.Eq(d, d2);
 		mcsub(ref numVal.Data, ref b.Data, ref a.Data);
 		uint num = (uint)(System.Double.IsInfinity(numVal.Data.ip) ? 1 : 0);
 		if ((System.Double.IsInfinity(numVal.Data.rp) ? 1 : 0) != 0 || num != 0)
@@ -941,9 +941,9 @@ internal partial class Module1
 			return aoi(a, b);
 		}
 		MatVal result;
-		Dim d = ((Lorrevex.DimVal)b).m_dim;
-		Dim d2 = ((Lorrevex.DimVal)a).m_dim;
-		Dim d3 = ((object)d == d2) ? d : Dim.Eq(d, d2);
+		Dim d = b.m_dim;
+		Dim d2 = a.m_dim;
+		Dim d3 = (d == d2) ? d : Dim.Eq(d, d2);
 		if (a.m_iarr == null)
 		{
 			result = ((b.m_iarr == null) ? aom(a, b) : aoj(a, b));
@@ -952,7 +952,7 @@ internal partial class Module1
 		{
 			result = ((b.m_iarr == null) ? aok(a, b) : aol(a, b));
 		}
-		((Lorrevex.DimVal)result).m_dim = d3;
+        result.m_dim = d3;
 		return result;
 	}
 
@@ -1123,9 +1123,9 @@ internal partial class Module1
 	internal static NumVal aoq(NumVal a, NumVal b)
 	{
 		NumVal numVal = new NumVal();
-		Dim d = ((Lorrevex.DimVal)b).m_dim;
-		Dim d2 = ((Lorrevex.DimVal)a).m_dim;
-		((Lorrevex.DimVal)(object)numVal).m_dim = ((object)d2 == d) ? d2 : Dim.Eq(d2, d);
+		Dim d = b.m_dim;
+		Dim d2 = a.m_dim;
+		((Lorrevex.DimVal)(object)numVal).m_dim = (d2 == d) ? d2 : Dim.Eq(d2, d);
 		mcsub(ref numVal.Data, ref a.Data, ref b.Data);
 		uint num = (uint)(System.Double.IsInfinity(numVal.Data.ip) ? 1 : 0);
 		if ((System.Double.IsInfinity(numVal.Data.rp) ? 1 : 0) != 0 || num != 0)
@@ -1142,9 +1142,9 @@ internal partial class Module1
 			return aos(a, b);
 		}
 		MatVal result;
-		Dim d = ((Lorrevex.DimVal)b).m_dim;
-		Dim d2 = ((Lorrevex.DimVal)a).m_dim;
-		Dim d3 = ((object)d2 == d) ? d2 : Dim.Eq(d2, d);
+		Dim d = b.m_dim;
+		Dim d2 = a.m_dim;
+		Dim d3 = (d2 == d) ? d2 : Dim.Eq(d2, d);
 		if (a.m_iarr == null)
 		{
 			result = ((b.m_iarr == null) ? any(a, b) : aot(a, b));
@@ -1153,7 +1153,7 @@ internal partial class Module1
 		{
 			result = ((b.m_iarr == null) ? aou(a, b) : aov(a, b));
 		}
-		((Lorrevex.DimVal)result).m_dim = d3;
+        result.m_dim = d3;
 		return result;
 	}
 }

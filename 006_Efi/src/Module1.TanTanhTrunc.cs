@@ -111,8 +111,8 @@ internal partial class Module1 {
 
     internal static Lorrevex.NumVal aoy (Lorrevex.NumVal a) {
       Lorrevex.NumVal c = new Lorrevex.NumVal ();
-      Lorrevex.Dim dim = ((Lorrevex.DimVal)a).m_dim;
-      ((Lorrevex.DimVal)c).m_dim = object.ReferenceEquals (dim, Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id (dim, 1u);
+      Lorrevex.Dim dim = a.m_dim;
+        c.m_dim = object.ReferenceEquals (dim, Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id (dim, 1u);
       mctan (ref c.Data, ref a.Data);
       // Bitwise | evaluates both tests; any infinite part is reported as a floating point error.
       if (double.IsInfinity (c.Data.ip) | double.IsInfinity (c.Data.rp)) {
@@ -127,7 +127,7 @@ internal partial class Module1 {
       if (mx.HasPtrs) {
         return apa (mx);
       }
-      Lorrevex.Dim dim = ((Lorrevex.DimVal)mx).m_dim;
+      Lorrevex.Dim dim = mx.m_dim;
       Lorrevex.Dim resDim = object.ReferenceEquals (dim, Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id (dim, 1u);
       Lorrevex.MatVal res;
       if (mx.m_iarr == null) {
@@ -135,7 +135,7 @@ internal partial class Module1 {
       } else {
         res = apb (mx);
       }
-      ((Lorrevex.DimVal)res).m_dim = resDim;
+        res.m_dim = resDim;
       return res;
     }
 
@@ -243,7 +243,7 @@ internal partial class Module1 {
           }
         }
       }
-      return new Lorrevex.MatVal (res_r, (double[])null, rows, x.Data.m_cols);
+      return new Lorrevex.MatVal (res_r, null, rows, x.Data.m_cols);
     }
 
     internal static void mctanh (ref Lorrevex.num_val r, ref Lorrevex.num_val a) {
@@ -302,8 +302,8 @@ internal partial class Module1 {
 
     internal static Lorrevex.NumVal apf (Lorrevex.NumVal a) {
       Lorrevex.NumVal c = new Lorrevex.NumVal ();
-      Lorrevex.Dim dim = ((Lorrevex.DimVal)a).m_dim;
-      ((Lorrevex.DimVal)c).m_dim = object.ReferenceEquals (dim, Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id (dim, 1u);
+      Lorrevex.Dim dim = a.m_dim;
+        c.m_dim = object.ReferenceEquals (dim, Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id (dim, 1u);
       mctanh (ref c.Data, ref a.Data);
       if (double.IsInfinity (c.Data.ip) | double.IsInfinity (c.Data.rp)) {
         Mpl.Run.AppException.Raise ("floating point error");
@@ -315,7 +315,7 @@ internal partial class Module1 {
       if (mx.HasPtrs) {
         return aph (mx);
       }
-      Lorrevex.Dim dim = ((Lorrevex.DimVal)mx).m_dim;
+      Lorrevex.Dim dim = mx.m_dim;
       Lorrevex.Dim resDim = object.ReferenceEquals (dim, Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id (dim, 1u);
       Lorrevex.MatVal res;
       if (mx.m_iarr == null) {
@@ -323,7 +323,7 @@ internal partial class Module1 {
       } else {
         res = api (mx);
       }
-      ((Lorrevex.DimVal)res).m_dim = resDim;
+        res.m_dim = resDim;
       return res;
     }
 
@@ -422,7 +422,7 @@ internal partial class Module1 {
           }
         }
       }
-      return new Lorrevex.MatVal (res_r, (double[])null, rows, x.Data.m_cols);
+      return new Lorrevex.MatVal (res_r, null, rows, x.Data.m_cols);
     }
 
     internal static double mctruncFuzzy (double r) {
@@ -583,9 +583,9 @@ internal partial class Module1 {
 
     internal static Lorrevex.NumVal apt (Lorrevex.NumVal a, Lorrevex.NumVal b) {
       Lorrevex.NumVal res = new Lorrevex.NumVal ();
-      Lorrevex.Dim aDim = ((Lorrevex.DimVal)a).m_dim;
-      Lorrevex.Dim bDim = ((Lorrevex.DimVal)b).m_dim;
-      ((Lorrevex.DimVal)res).m_dim = object.ReferenceEquals (aDim, bDim) ? aDim : Lorrevex.Dim.Eq (aDim, bDim);
+      Lorrevex.Dim aDim = a.m_dim;
+      Lorrevex.Dim bDim = b.m_dim;
+        res.m_dim = object.ReferenceEquals (aDim, bDim) ? aDim : Lorrevex.Dim.Eq (aDim, bDim);
       mcTruncFuzzy (ref res.Data, ref a.Data, ref b.Data);
       if (double.IsInfinity (res.Data.ip) | double.IsInfinity (res.Data.rp)) {
         Mpl.Run.AppException.Raise ("floating point error");
@@ -602,8 +602,8 @@ internal partial class Module1 {
 
     internal static Lorrevex.NumVal apv (Lorrevex.NumVal a) {
       Lorrevex.NumVal c = new Lorrevex.NumVal ();
-      Lorrevex.Dim dim = ((Lorrevex.DimVal)a).m_dim;
-      ((Lorrevex.DimVal)c).m_dim = object.ReferenceEquals (dim, Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id (dim, 1u);
+      Lorrevex.Dim dim = a.m_dim;
+        c.m_dim = object.ReferenceEquals (dim, Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id (dim, 1u);
       mctruncFuzzy (ref c.Data, ref a.Data);
       if (double.IsInfinity (c.Data.ip) | double.IsInfinity (c.Data.rp)) {
         Mpl.Run.AppException.Raise ("floating point error");
@@ -640,9 +640,9 @@ internal partial class Module1 {
 
     internal static Lorrevex.NumVal apz (Lorrevex.NumVal a, Lorrevex.NumVal b) {
       Lorrevex.NumVal res = new Lorrevex.NumVal ();
-      Lorrevex.Dim aDim = ((Lorrevex.DimVal)a).m_dim;
-      Lorrevex.Dim bDim = ((Lorrevex.DimVal)b).m_dim;
-      ((Lorrevex.DimVal)res).m_dim = object.ReferenceEquals (aDim, bDim) ? aDim : Lorrevex.Dim.Eq (aDim, bDim);
+      Lorrevex.Dim aDim = a.m_dim;
+      Lorrevex.Dim bDim = b.m_dim;
+        res.m_dim = object.ReferenceEquals (aDim, bDim) ? aDim : Lorrevex.Dim.Eq (aDim, bDim);
       // Strict comparisons turn off the epsilon snapping, so values such as 2.9999999999999996
       // truncate to 2.
       if (Lorrevex.RuntimeOptions.strict_comparisons) {
@@ -665,8 +665,8 @@ internal partial class Module1 {
 
     internal static Lorrevex.NumVal aqb (Lorrevex.NumVal a) {
       Lorrevex.NumVal c = new Lorrevex.NumVal ();
-      Lorrevex.Dim dim = ((Lorrevex.DimVal)a).m_dim;
-      ((Lorrevex.DimVal)c).m_dim = object.ReferenceEquals (dim, Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id (dim, 1u);
+      Lorrevex.Dim dim = a.m_dim;
+        c.m_dim = object.ReferenceEquals (dim, Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id (dim, 1u);
       if (Lorrevex.RuntimeOptions.strict_comparisons) {
         mctruncStrict (ref c.Data, ref a.Data);
       } else {
@@ -693,8 +693,8 @@ internal partial class Module1 {
     internal static Lorrevex.MatVal aqe (Lorrevex.MatVal a, Lorrevex.MatVal b) {
       if (!a.HasPtrs && !b.HasPtrs) {
         Lorrevex.MatVal res;
-        Lorrevex.Dim aDim = ((Lorrevex.DimVal)a).m_dim;
-        Lorrevex.Dim bDim = ((Lorrevex.DimVal)b).m_dim;
+        Lorrevex.Dim aDim = a.m_dim;
+        Lorrevex.Dim bDim = b.m_dim;
         Lorrevex.Dim resDim = object.ReferenceEquals (aDim, bDim) ? aDim : Lorrevex.Dim.Eq (aDim, bDim);
         if (a.m_iarr == null) {
           if (b.m_iarr == null) {
@@ -709,7 +709,7 @@ internal partial class Module1 {
             res = aqp (a, b);
           }
         }
-        ((Lorrevex.DimVal)res).m_dim = resDim;
+            res.m_dim = resDim;
         return res;
       }
       return aqm (a, b);
@@ -720,8 +720,8 @@ internal partial class Module1 {
         return aqq (a, b);
       }
       Lorrevex.MatVal res;
-      Lorrevex.Dim bDim = ((Lorrevex.DimVal)b).m_dim;
-      Lorrevex.Dim aDim = ((Lorrevex.DimVal)a).m_dim;
+      Lorrevex.Dim bDim = b.m_dim;
+      Lorrevex.Dim aDim = a.m_dim;
       Lorrevex.Dim resDim = object.ReferenceEquals (bDim, aDim) ? bDim : Lorrevex.Dim.Eq (bDim, aDim);
       if (a.m_iarr == null) {
         // A real matrix with a complex multiple takes a separate routine, since the imaginary part
@@ -730,7 +730,7 @@ internal partial class Module1 {
       } else {
         res = aqs (a, ref b.Data);
       }
-      ((Lorrevex.DimVal)res).m_dim = resDim;
+        res.m_dim = resDim;
       return res;
     }
 
@@ -739,15 +739,15 @@ internal partial class Module1 {
         return aqt (a, b);
       }
       Lorrevex.MatVal res;
-      Lorrevex.Dim aDim = ((Lorrevex.DimVal)a).m_dim;
-      Lorrevex.Dim bDim = ((Lorrevex.DimVal)b).m_dim;
+      Lorrevex.Dim aDim = a.m_dim;
+      Lorrevex.Dim bDim = b.m_dim;
       Lorrevex.Dim resDim = object.ReferenceEquals (aDim, bDim) ? aDim : Lorrevex.Dim.Eq (aDim, bDim);
       if (a.m_iarr == null) {
         res = b.Data.ip == 0.0 ? arn (a, ref b.Data) : aqu (a, ref b.Data);
       } else {
         res = aqv (a, ref b.Data);
       }
-      ((Lorrevex.DimVal)res).m_dim = resDim;
+        res.m_dim = resDim;
       return res;
     }
 
@@ -755,7 +755,7 @@ internal partial class Module1 {
       if (mx.HasPtrs) {
         return aqw (mx);
       }
-      Lorrevex.Dim dim = ((Lorrevex.DimVal)mx).m_dim;
+      Lorrevex.Dim dim = mx.m_dim;
       Lorrevex.Dim resDim = object.ReferenceEquals (dim, Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id (dim, 1u);
       Lorrevex.MatVal res;
       if (mx.m_iarr == null) {
@@ -763,15 +763,15 @@ internal partial class Module1 {
       } else {
         res = aqx (mx);
       }
-      ((Lorrevex.DimVal)res).m_dim = resDim;
+        res.m_dim = resDim;
       return res;
     }
 
     internal static Lorrevex.MatVal aqi (Lorrevex.MatVal a, Lorrevex.MatVal b) {
       if (!a.HasPtrs && !b.HasPtrs) {
         Lorrevex.MatVal res;
-        Lorrevex.Dim aDim = ((Lorrevex.DimVal)a).m_dim;
-        Lorrevex.Dim bDim = ((Lorrevex.DimVal)b).m_dim;
+        Lorrevex.Dim aDim = a.m_dim;
+        Lorrevex.Dim bDim = b.m_dim;
         Lorrevex.Dim resDim = object.ReferenceEquals (aDim, bDim) ? aDim : Lorrevex.Dim.Eq (aDim, bDim);
         if (a.m_iarr == null) {
           if (b.m_iarr == null) {
@@ -786,7 +786,7 @@ internal partial class Module1 {
             res = arb (a, b);
           }
         }
-        ((Lorrevex.DimVal)res).m_dim = resDim;
+            res.m_dim = resDim;
         return res;
       }
       return aqy (a, b);
@@ -797,15 +797,15 @@ internal partial class Module1 {
         return arc (a, b);
       }
       Lorrevex.MatVal res;
-      Lorrevex.Dim bDim = ((Lorrevex.DimVal)b).m_dim;
-      Lorrevex.Dim aDim = ((Lorrevex.DimVal)a).m_dim;
+      Lorrevex.Dim bDim = b.m_dim;
+      Lorrevex.Dim aDim = a.m_dim;
       Lorrevex.Dim resDim = object.ReferenceEquals (bDim, aDim) ? bDim : Lorrevex.Dim.Eq (bDim, aDim);
       if (a.m_iarr == null) {
         res = b.Data.ip == 0.0 ? arl (a, ref b.Data) : ard (a, ref b.Data);
       } else {
         res = are (a, ref b.Data);
       }
-      ((Lorrevex.DimVal)res).m_dim = resDim;
+        res.m_dim = resDim;
       return res;
     }
 
@@ -814,15 +814,15 @@ internal partial class Module1 {
         return arf (a, b);
       }
       Lorrevex.MatVal res;
-      Lorrevex.Dim aDim = ((Lorrevex.DimVal)a).m_dim;
-      Lorrevex.Dim bDim = ((Lorrevex.DimVal)b).m_dim;
+      Lorrevex.Dim aDim = a.m_dim;
+      Lorrevex.Dim bDim = b.m_dim;
       Lorrevex.Dim resDim = object.ReferenceEquals (aDim, bDim) ? aDim : Lorrevex.Dim.Eq (aDim, bDim);
       if (a.m_iarr == null) {
         res = b.Data.ip == 0.0 ? arq (a, ref b.Data) : arh (a, ref b.Data);
       } else {
         res = ari (a, ref b.Data);
       }
-      ((Lorrevex.DimVal)res).m_dim = resDim;
+        res.m_dim = resDim;
       return res;
     }
 
@@ -830,7 +830,7 @@ internal partial class Module1 {
       if (mx.HasPtrs) {
         return arj (mx);
       }
-      Lorrevex.Dim dim = ((Lorrevex.DimVal)mx).m_dim;
+      Lorrevex.Dim dim = mx.m_dim;
       Lorrevex.Dim resDim = object.ReferenceEquals (dim, Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id (dim, 1u);
       Lorrevex.MatVal res;
       if (mx.m_iarr == null) {
@@ -838,7 +838,7 @@ internal partial class Module1 {
       } else {
         res = ark (mx);
       }
-      ((Lorrevex.DimVal)res).m_dim = resDim;
+        res.m_dim = resDim;
       return res;
     }
 

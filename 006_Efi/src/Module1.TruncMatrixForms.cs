@@ -418,7 +418,7 @@ internal partial class Module1
       }
 
       // The result is always real.
-      return new Lorrevex.MatVal(re, (double[])null, rows, x.Data.m_cols);
+      return new Lorrevex.MatVal(re, null, rows, x.Data.m_cols);
    }
 
    internal static Lorrevex.MatVal ars(Lorrevex.MatVal x)
@@ -458,7 +458,7 @@ internal partial class Module1
          }
       }
 
-      return new Lorrevex.MatVal(re, (double[])null, rows, x.Data.m_cols);
+      return new Lorrevex.MatVal(re, null, rows, x.Data.m_cols);
    }
 
    /// <summary>
@@ -540,18 +540,18 @@ internal partial class Module1
    internal static Lorrevex.NumVal arz(Lorrevex.NumVal a, Lorrevex.NumVal b)
    {
       Lorrevex.NumVal r = new Lorrevex.NumVal();
-      Lorrevex.Dim bDim = ((Lorrevex.DimVal)b).m_dim;
-      Lorrevex.Dim aDim = ((Lorrevex.DimVal)a).m_dim;
+      Lorrevex.Dim bDim = b.m_dim;
+      Lorrevex.Dim aDim = a.m_dim;
       Lorrevex.Dim dim;
       // Reference equality is a shortcut for the common case of sharing one Dim object. Otherwise
       // Dim.Eq merges the two units.
-      if ((object)bDim == (object)aDim) {
+      if (bDim == aDim) {
          dim = bDim;
       }
       else {
          dim = Lorrevex.Dim.Eq(bDim, aDim);
       }
-      ((Lorrevex.DimVal)r).m_dim = dim;
+        r.m_dim = dim;
       if (Lorrevex.RuntimeOptions.strict_comparisons) {
          // The operands go to the kernel as b then a. Keep this order, since the truncation takes
          // its arguments in that order.
@@ -596,16 +596,16 @@ internal partial class Module1
    internal static Lorrevex.NumVal asc(Lorrevex.NumVal a, Lorrevex.NumVal b)
    {
       Lorrevex.NumVal r = new Lorrevex.NumVal();
-      Lorrevex.Dim bDim = ((Lorrevex.DimVal)b).m_dim;
-      Lorrevex.Dim aDim = ((Lorrevex.DimVal)a).m_dim;
+      Lorrevex.Dim bDim = b.m_dim;
+      Lorrevex.Dim aDim = a.m_dim;
       Lorrevex.Dim dim;
-      if ((object)bDim == (object)aDim) {
+      if (bDim == aDim) {
          dim = bDim;
       }
       else {
          dim = Lorrevex.Dim.Eq(bDim, aDim);
       }
-      ((Lorrevex.DimVal)r).m_dim = dim;
+        r.m_dim = dim;
       // Always fuzzy, unlike arz, which honours strict_comparisons.
       mcTruncFuzzy(ref r.Data, ref b.Data, ref a.Data);
       if (double.IsInfinity(r.Data.ip) || double.IsInfinity(r.Data.rp)) {
@@ -620,14 +620,14 @@ internal partial class Module1
       // Maps argument number 1 to 2 and 2 to 1. Callers that pass the matrix operand first, after
       // swapping the operands, use this so the message still names the position the user wrote.
       // Example: asd(1) is 2.
-      return  ((ulong)3U - i);
+      return  (3U - i);
    }
 
    // arg[0] argno to error message
    internal static ulong ase(ulong i)
    {
       // Same 3 - i swap as asd, used on the ary and asn path.
-      return  ((ulong)3U - i);
+      return  (3U - i);
    }
 
    internal static Lorrevex.MatVal asf(Lorrevex.MatVal a, Lorrevex.MatVal b)
@@ -635,10 +635,10 @@ internal partial class Module1
       // Fast kernels are used only when neither matrix holds nested entries (HasPtrs). Otherwise
       // asj recurses element by element.
       if (!a.HasPtrs && !b.HasPtrs) {
-         Lorrevex.Dim bDim = ((Lorrevex.DimVal)b).m_dim;
-         Lorrevex.Dim aDim = ((Lorrevex.DimVal)a).m_dim;
+         Lorrevex.Dim bDim = b.m_dim;
+         Lorrevex.Dim aDim = a.m_dim;
          Lorrevex.Dim dim;
-         if ((object)bDim == (object)aDim) {
+         if (bDim == aDim) {
             dim = bDim;
          }
          else {
@@ -663,7 +663,7 @@ internal partial class Module1
                r = asm(a, b);
             }
          }
-         ((Lorrevex.DimVal)r).m_dim = dim;
+            r.m_dim = dim;
          return r;
       }
       return asj(a, b);
@@ -675,10 +675,10 @@ internal partial class Module1
       if (a.HasPtrs) {
          return asn(a, b);
       }
-      Lorrevex.Dim bDim = ((Lorrevex.DimVal)b).m_dim;
-      Lorrevex.Dim aDim = ((Lorrevex.DimVal)a).m_dim;
+      Lorrevex.Dim bDim = b.m_dim;
+      Lorrevex.Dim aDim = a.m_dim;
       Lorrevex.Dim dim;
-      if ((object)aDim == (object)bDim) {
+      if (aDim == bDim) {
          dim = aDim;
       }
       else {
@@ -698,17 +698,17 @@ internal partial class Module1
       else {
          r = asp(a, ref b.Data);
       }
-      ((Lorrevex.DimVal)r).m_dim = dim;
+        r.m_dim = dim;
       return r;
    }
 
    internal static Lorrevex.MatVal ash(Lorrevex.MatVal a, Lorrevex.MatVal b)
    {
       if (!a.HasPtrs && !b.HasPtrs) {
-         Lorrevex.Dim bDim = ((Lorrevex.DimVal)b).m_dim;
-         Lorrevex.Dim aDim = ((Lorrevex.DimVal)a).m_dim;
+         Lorrevex.Dim bDim = b.m_dim;
+         Lorrevex.Dim aDim = a.m_dim;
          Lorrevex.Dim dim;
-         if ((object)bDim == (object)aDim) {
+         if (bDim == aDim) {
             dim = bDim;
          }
          else {
@@ -731,7 +731,7 @@ internal partial class Module1
                r = ast(a, b);
             }
          }
-         ((Lorrevex.DimVal)r).m_dim = dim;
+            r.m_dim = dim;
          return r;
       }
       return asq(a, b);
@@ -742,10 +742,10 @@ internal partial class Module1
       if (a.HasPtrs) {
          return asu(a, b);
       }
-      Lorrevex.Dim bDim = ((Lorrevex.DimVal)b).m_dim;
-      Lorrevex.Dim aDim = ((Lorrevex.DimVal)a).m_dim;
+      Lorrevex.Dim bDim = b.m_dim;
+      Lorrevex.Dim aDim = a.m_dim;
       Lorrevex.Dim dim;
-      if ((object)aDim == (object)bDim) {
+      if (aDim == bDim) {
          dim = aDim;
       }
       else {
@@ -763,7 +763,7 @@ internal partial class Module1
       else {
          r = asw(a, ref b.Data);
       }
-      ((Lorrevex.DimVal)r).m_dim = dim;
+        r.m_dim = dim;
       return r;
    }
 

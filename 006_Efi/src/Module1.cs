@@ -165,7 +165,7 @@ internal partial class Module1
 	internal static Lorrevex.NumVal AbsScalar(Lorrevex.NumVal a)
 	{
 		Lorrevex.NumVal result = new Lorrevex.NumVal();
-		((Lorrevex.DimVal)result).m_dim = ((((Lorrevex.DimVal)a).m_dim == Lorrevex.Dim.identity) ? ((Lorrevex.DimVal)a).m_dim : Lorrevex.Dim.Id(((Lorrevex.DimVal)a).m_dim, 1u));
+        result.m_dim = ((a.m_dim == Lorrevex.Dim.identity) ? a.m_dim : Lorrevex.Dim.Id(a.m_dim, 1u));
 		mcabs(ref result.Data, ref a.Data);
 		ref readonly Lorrevex.num_val num_val = ref result.Data;
 		// A NaN result is not rejected here; only an infinite part raises the error.
@@ -185,10 +185,10 @@ internal partial class Module1
 		{
 			return AbsNested(mx);
 		}
-		Lorrevex.Dim dim = ((Lorrevex.DimVal)mx).m_dim;
+		Lorrevex.Dim dim = mx.m_dim;
 		Lorrevex.Dim resultDim = (dim == Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id(dim, 1u);
 		Lorrevex.MatVal matVal = (mx.m_iarr == null) ? AbsReal(mx) : AbsComplex(mx);
-		((Lorrevex.DimVal)matVal).m_dim = resultDim;
+        matVal.m_dim = resultDim;
 		return matVal;
 	}
 
@@ -344,7 +344,7 @@ internal partial class Module1
 				}
 			}
 		}
-		return new Lorrevex.MatVal(array, (double[])null, rows, x.Data.m_cols);
+		return new Lorrevex.MatVal(array, null, rows, x.Data.m_cols);
 	}
 
 	/// <summary>
@@ -381,7 +381,7 @@ internal partial class Module1
 	internal static Lorrevex.NumVal AcosScalar(Lorrevex.NumVal a)
 	{
 		Lorrevex.NumVal result = new Lorrevex.NumVal();
-		((Lorrevex.DimVal)result).m_dim = ((((Lorrevex.DimVal)a).m_dim == Lorrevex.Dim.identity) ? ((Lorrevex.DimVal)a).m_dim : Lorrevex.Dim.Id(((Lorrevex.DimVal)a).m_dim, 1u));
+        result.m_dim = ((a.m_dim == Lorrevex.Dim.identity) ? a.m_dim : Lorrevex.Dim.Id(a.m_dim, 1u));
 		mcacos(ref result.Data, ref a.Data);
 		ref readonly Lorrevex.num_val num_val = ref result.Data;
 		if (double.IsInfinity(num_val.ip) || double.IsInfinity(num_val.rp))
@@ -397,10 +397,10 @@ internal partial class Module1
 		{
 			return AcosNested(mx);
 		}
-		Lorrevex.Dim dim = ((Lorrevex.DimVal)mx).m_dim;
+		Lorrevex.Dim dim = mx.m_dim;
 		Lorrevex.Dim resultDim = (dim == Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id(dim, 1u);
 		Lorrevex.MatVal matVal = (mx.m_iarr == null) ? AcosReal(mx) : AcosComplex(mx);
-		((Lorrevex.DimVal)matVal).m_dim = resultDim;
+        matVal.m_dim = resultDim;
 		return matVal;
 	}
 
@@ -728,7 +728,7 @@ internal partial class Module1
 	internal static Lorrevex.NumVal AcoshScalar(Lorrevex.NumVal a)
 	{
 		Lorrevex.NumVal result = new Lorrevex.NumVal();
-		((Lorrevex.DimVal)result).m_dim = ((((Lorrevex.DimVal)a).m_dim == Lorrevex.Dim.identity) ? ((Lorrevex.DimVal)a).m_dim : Lorrevex.Dim.Id(((Lorrevex.DimVal)a).m_dim, 1u));
+        result.m_dim = ((a.m_dim == Lorrevex.Dim.identity) ? a.m_dim : Lorrevex.Dim.Id(a.m_dim, 1u));
 		mcacosh(ref result.Data, ref a.Data);
 		ref readonly Lorrevex.num_val num_val = ref result.Data;
 		if (double.IsInfinity(num_val.ip) || double.IsInfinity(num_val.rp))
@@ -744,10 +744,10 @@ internal partial class Module1
 		{
 			return AcoshNested(mx);
 		}
-		Lorrevex.Dim dim = ((Lorrevex.DimVal)mx).m_dim;
+		Lorrevex.Dim dim = mx.m_dim;
 		Lorrevex.Dim resultDim = (dim == Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id(dim, 1u);
 		Lorrevex.MatVal matVal = (mx.m_iarr == null) ? AcoshReal(mx) : AcoshComplex(mx);
-		((Lorrevex.DimVal)matVal).m_dim = resultDim;
+        matVal.m_dim = resultDim;
 		return matVal;
 	}
 
@@ -930,7 +930,7 @@ internal partial class Module1
 	internal static Lorrevex.NumVal AcotScalar(Lorrevex.NumVal a)
 	{
 		Lorrevex.NumVal result = new Lorrevex.NumVal();
-		((Lorrevex.DimVal)result).m_dim = ((((Lorrevex.DimVal)a).m_dim == Lorrevex.Dim.identity) ? ((Lorrevex.DimVal)a).m_dim : Lorrevex.Dim.Id(((Lorrevex.DimVal)a).m_dim, 1u));
+        result.m_dim = ((a.m_dim == Lorrevex.Dim.identity) ? a.m_dim : Lorrevex.Dim.Id(a.m_dim, 1u));
 		mcacot(ref result.Data, ref a.Data);
 		ref readonly Lorrevex.num_val num_val = ref result.Data;
 		if (double.IsInfinity(num_val.ip) || double.IsInfinity(num_val.rp))
@@ -946,10 +946,10 @@ internal partial class Module1
 		{
 			return AcotNested(mx);
 		}
-		Lorrevex.Dim dim = ((Lorrevex.DimVal)mx).m_dim;
+		Lorrevex.Dim dim = mx.m_dim;
 		Lorrevex.Dim resultDim = (dim == Lorrevex.Dim.identity) ? dim : Lorrevex.Dim.Id(dim, 1u);
 		Lorrevex.MatVal matVal = (mx.m_iarr == null) ? AcotRealArray(mx) : AcotComplexArray(mx);
-		((Lorrevex.DimVal)matVal).m_dim = resultDim;
+        matVal.m_dim = resultDim;
 		return matVal;
 	}
 }

@@ -1388,7 +1388,7 @@ namespace Efi
                     // with Dim.Id, using argument index 2 for the degree.
                     Dim dimension = valueNumber.m_dim;
                     Dim.Id(degreeNumber.m_dim, 2u);
-                    ((DimVal)root).m_dim = (object.ReferenceEquals(dimension, Dim.identity) ? dimension : Dim.Root(dimension, degreeNumber.Data.rp));
+                    root.m_dim = (object.ReferenceEquals(dimension, Dim.identity) ? dimension : Dim.Root(dimension, degreeNumber.Data.rp));
                     return root;
                 }
                 MatVal degreeMatrix = degree as MatVal;
@@ -1478,7 +1478,7 @@ namespace Efi
                     // The degree's dimension is checked as argument 1 here, because degree is the
                     // first parameter.
                     Dim.Id(degreeNumber.m_dim, 1u);
-                    ((DimVal)root).m_dim = (object.ReferenceEquals(dimension, Dim.identity) ? dimension : Dim.Root(dimension, degreeNumber.Data.rp));
+                    root.m_dim = (object.ReferenceEquals(dimension, Dim.identity) ? dimension : Dim.Root(dimension, degreeNumber.Data.rp));
                     return root;
                 }
                 MatVal valueMatrix = value as MatVal;
