@@ -217,8 +217,8 @@ namespace dralevik
             {
                 // Null is replaced by a NaN number so Fill is never null.
                 m_Fill = (value == null
-                ? (object)new Lorrevex.NumVal(Lorrevex.NumVal.NaN)
-                : (object)value);
+                ? new Lorrevex.NumVal(Lorrevex.NumVal.NaN)
+                : value);
             }
         }
         public int BlankRows

@@ -852,7 +852,7 @@ namespace dralevik {
 
                 // Now, we can actually insert the newly created cells
                 for (int j = 0; j < max_add_col; j++) {
-                    XmlNode node = (XmlNode)nodes[r1 - 1, j];
+                    XmlNode node = nodes[r1 - 1, j];
                     // Cells with empty text are left out of the row. This includes padding cells
                     // and cells set to NaN.
                     if (node.InnerText != "") {
