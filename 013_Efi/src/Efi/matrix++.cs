@@ -297,7 +297,7 @@ namespace Efi
         {
             // Anything that is not a matrix reports 0 rows instead of raising.
             int rows = ((a is MatVal) ? ((MatVal)a).Rows : 0);
-            return new NumVal((double)rows, 0.0, Dim.identity);
+            return new NumVal(rows, 0.0, Dim.identity);
         }
 
         //  cols
@@ -305,7 +305,7 @@ namespace Efi
         {
             // Anything that is not a matrix reports 0 columns instead of raising.
             int cols = ((a is MatVal) ? ((MatVal)a).Cols : 0);
-            return new NumVal((double)cols, 0.0, Dim.identity);
+            return new NumVal(cols, 0.0, Dim.identity);
         }
 
         //  transpose
@@ -547,8 +547,8 @@ namespace Efi
                     {
                         Dim d;
 
-                        d = Dim.Mult(((DimVal)m).m_dim, ((DimVal)mb).m_dim);
-                        mret = (MatVal)((DimVal)Module1.hd(m, mb)).dv(d);
+                        d = Dim.Mult(m.m_dim, mb.m_dim);
+                        mret = (MatVal)Module1.hd(m, mb).dv(d);
                     }
                     else
                     {
@@ -599,7 +599,7 @@ namespace Efi
                     retNum.Data.rp = rp * rp - ip * ip;
                     retNum.Data.ip = 2.0 * aNum.Data.rp * aNum.Data.ip;
                 }
-                retNum.m_dim = Dim.Pwr(((DimVal)aNum).m_dim, 2.0);
+                retNum.m_dim = Dim.Pwr(aNum.m_dim, 2.0);
 
                 // An overflow to infinity in either part is reported as an error, not returned.
                 if (Double.IsInfinity(retNum.Data.rp) || Double.IsInfinity(retNum.Data.ip))
@@ -723,7 +723,7 @@ namespace Efi
             // The (n-2) in the denominator needs at least 3 points.
             if (nsamp < 3)
                 AppException.Raise("not enough sample points", uint.MaxValue);
-            nnum = (double)nsamp;
+            nnum = nsamp;
             tot_re /= nnum;
             tot_im /= nnum;
 
@@ -1067,7 +1067,7 @@ namespace Efi
                     return false;
                 //  array is homogenous, but dims should match, adjust the dims
                 //  to make them do so
-                ((DimVal)n).m_dim = edim;
+                n.m_dim = edim;
                 return eval(n);
             }
 
@@ -1102,7 +1102,7 @@ namespace Efi
             const bool noemsg = true;
 
             //  Dims have to match
-            if (Dim.Eq_b(((DimVal)theNum).m_dim, m_tdim) != noemsg)
+            if (Dim.Eq_b(theNum.m_dim, m_tdim) != noemsg)
                 return false;
 
             vrp = theNum.Data.rp;
@@ -1150,7 +1150,7 @@ namespace Efi
             const bool noemsg = true;
 
             //  Dims have to match
-            if (Dim.Eq_b(((DimVal)theNum).m_dim, m_tdim) != noemsg)
+            if (Dim.Eq_b(theNum.m_dim, m_tdim) != noemsg)
                 return true;
 
             vrp = theNum.Data.rp;
@@ -1199,7 +1199,7 @@ namespace Efi
             const bool noemsg = true;
 
             //  Dims have to match
-            if (Dim.Eq_b(((DimVal)theNum).m_dim, m_tdim) != noemsg)
+            if (Dim.Eq_b(theNum.m_dim, m_tdim) != noemsg)
                 return false;
 
             vrp = theNum.Data.rp;
