@@ -189,7 +189,7 @@ namespace DOE
 
 		protected override void setupMainFactors(bool doYstats)
 		{
-			m_factorInfo = Array.CreateInstance (typeof(FactorAnova), (int)m_nfacts);
+			m_factorInfo = Array.CreateInstance (typeof(FactorAnova), m_nfacts);
 			double[] runlev = new double[m_nruns];
 
 			for (int main_fi = 0; main_fi < m_nfacts; main_fi++) {
@@ -247,7 +247,7 @@ namespace DOE
 
 		protected void anovaMain ()
 		{
-			m_nYdups = (int)m_Y.Cols;
+			m_nYdups = m_Y.Cols;
 
 			m_sst = 0.0;
 			// Total DF counts every observation (runs times replicate columns) less one for the
@@ -817,7 +817,7 @@ namespace DOE
 			for (int o = 2; o <= order; ++o) {
 				// Adds one row per factor subset of each order 2..order, e.g. 4 factors at order 3
 				// gives 6 + 4 = 10.
-				m_neffects += (int)Utils.combination (m_nfacts, o);
+				m_neffects += Utils.combination(m_nfacts, o);
 			}
 
 			anovaMain ();

@@ -94,11 +94,11 @@ namespace DOE
                         {
                             // Text levels are replaced by codes 0, 1, 2... in order of first
                             // appearance, e.g. "lo","hi","lo" gives 0, 1, 0.
-                            levels[r] = (double)effect.m_str2idx[str.m_string];
+                            levels[r] = effect.m_str2idx[str.m_string];
                         }
                         else
                         {
-                            levels[r] = (double)lvl;
+                            levels[r] = lvl;
                             effect.m_str2idx.Add(str.m_string, lvl++);
                         }
                     }
@@ -201,7 +201,7 @@ namespace DOE
         /// </summary>
         protected virtual bool analyzeObservations(out bool hasNaN)
         {
-            m_Ydim = ((DimVal)m_Y).m_dim;
+            m_Ydim = m_Y.m_dim;
             // Unit of a squared response, for sums of squares.
             m_Ydim2 = Dim.Pwr(m_Ydim, 2.0);
             m_gavg = 0.0;
@@ -358,7 +358,7 @@ namespace DOE
             // - 5 + 2 = 9.
             Int32 nrows = A.Rows - ndups + dups.Count;
             MatVal rA = new MatVal(nrows, A.Cols);
-            ((DimVal)rA).m_dim = ((DimVal)A).m_dim;
+            rA.m_dim = A.m_dim;
 
             int index = 0;
             for (r = 0; r < A.Rows; r++)
@@ -397,7 +397,7 @@ namespace DOE
             }
             r = Yij.Rows - ndups + dups.Count;
             MatVal rYij = new MatVal(r);
-            ((DimVal)rYij).m_dim = ((DimVal)Yij).m_dim;
+            rYij.m_dim = Yij.m_dim;
 
             // Output row index for each kept row; a group's result goes in the slot of its first
             // row, dvec[0].

@@ -19,8 +19,8 @@ namespace DOE
             m_Y = averageDuplicateRuns(Y, dupIdx, out m_nobsrv);
             // A carries two columns beyond the factors and one header row, so a design with 3
             // factors and 8 runs arrives as a 9 by 5 matrix.
-            m_nfacts = (int)A.Cols - 2;
-            m_nruns = (int)m_A.Rows - 1;
+            m_nfacts = A.Cols - 2;
+            m_nruns = m_A.Rows - 1;
 
             bool replicates = false;
             // A run with no observation would leave its average undefined, so construction stops
@@ -75,7 +75,7 @@ namespace DOE
             // One header row, one row per requested effect, and one more row when there are two
             // blocks.
             table = new MatVal(effs.Length + 1 + nBlocks, 4);
-            ((DimVal)table).m_dim = Dim.identity;
+            table.m_dim = Dim.identity;
             m_T = table;
             // Passing false writes only the header row, so the requested effects start at row 1.
             effectsTable(false);
@@ -116,7 +116,7 @@ namespace DOE
             // Rows are header, main effects, interactions, and an optional blocks row, matching
             // the count built above.
             table = new MatVal(m_nfacts + nevents + 1 + nBlocks, 4);
-            ((DimVal)table).m_dim = Dim.identity;
+            table.m_dim = Dim.identity;
             m_T = table;
 
             //main effect
@@ -304,7 +304,7 @@ namespace DOE
         {
             BlocksInfo();
             MatVal result = new MatVal(m_nblocks + 1, 2);
-            ((DimVal)result).m_dim = Dim.identity;
+            result.m_dim = Dim.identity;
             result[0, 0] = new StrVal("Block");
             result[0, 1] = new StrVal("Effect");
             for (int k = 0; k < m_nblocks; k++)
@@ -323,7 +323,7 @@ namespace DOE
             int idx = m_utils.charMap[factor];
             FactorInfo fi = (FactorInfo)m_factorInfo.GetValue(idx);
             MatVal result = new MatVal(fi.m_nlevels + 1, 2);
-            ((DimVal)result).m_dim = Dim.identity;
+            result.m_dim = Dim.identity;
             result[0, 0] = new StrVal("Level of " + fi.m_name);
             result[0, 1] = new StrVal("Effect of " + fi.m_name);
 
@@ -367,7 +367,7 @@ namespace DOE
             double[,] runs = permutations.getAllPermutations();
             int npruned = 0;
             MatVal result = new MatVal(runs.GetLength(0) + 1, f.Length + 1);
-            ((DimVal)result).m_dim = Dim.identity;
+            result.m_dim = Dim.identity;
             for (int i = 0; i < f.Length; i++)
             {
                 result[0, i] = new StrVal("Level of " + FactorLabel(f[i]));

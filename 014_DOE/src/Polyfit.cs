@@ -56,7 +56,7 @@ namespace DOE
 				MatVal slicedMat = m_polymat.Column(0);
 				// UnScale works on the raw number array, so units are stripped first and then
 				// re-attached row by row from the saved column.
-				m_polymat = (MatVal)MatVal.StripDimension(m_polymat);
+				m_polymat = MatVal.StripDimension(m_polymat);
 				UnScale();
 				m_IsScaleOn = false;
 				// put back the dimensions
@@ -556,9 +556,9 @@ namespace DOE
 				AppException.Raise("function eval not pure real", 4);
 			if (!Dim.Eq_b(m_Ydim, retval.m_dim))
 				AppException.Raise("unit mismatch with function return", 2);
-			MatVal P_ans = Fitting.multidfit(m_tol, (MatVal)MatVal.StripDimension(m_A),
-				(MatVal)MatVal.StripDimension(m_RHS),
-				(MatVal)MatVal.StripDimension(P), F);
+			MatVal P_ans = Fitting.multidfit(m_tol, MatVal.StripDimension(m_A),
+                MatVal.StripDimension(m_RHS),
+                MatVal.StripDimension(P), F);
 			// The fitted parameters take back the units of the starting values in P.
 			for (int i = 0; i < P.Rows; ++i) {
 				NumVal ne = P[i] as NumVal;
@@ -577,7 +577,7 @@ namespace DOE
 			for (int i = 0; i < nTerms; ++i) {
 				tname = ""; max_pwr = 0;
 				for (int j = 0; j < CompLen; ++j) {
-					int pwr = ((DimVal)(P[i, j + 1] as NumVal)).asInt();
+					int pwr = (P[i, j + 1] as NumVal).asInt();
 					max_pwr = Math.Max(max_pwr, pwr);
 					if (pwr > 0) {
 						// Labels repeat a factor's letter once for each power; for example, A
@@ -662,7 +662,7 @@ namespace DOE
                 else AppException.Raise("found singularity computing stats. try polyfitc to get coefficients");
             }
 			MatVal coeffMat = MatVal.mcd_column(m_polymat, 0) as MatVal;
-			MatVal coeff_v_ = MatVal.StripDimension(coeffMat.Transpose()) as MatVal;
+			MatVal coeff_v_ = MatVal.StripDimension(coeffMat.Transpose());
 			MatVal Y_rv_ = m_RHS.Transpose();
 			// An all-ones n by n matrix is used to form n * mean(y)^2 as y'Jy/n.
 			MatVal ones = new MatVal(m_nruns, m_nruns);
@@ -701,7 +701,7 @@ namespace DOE
 				Coeff[i + 1, 1] = m_polymat[i, 0];
 			double alpha = 1.0 - cip;
 			// The t quantile is two-sided; for example, cip=0.95 uses Qt(0.975, n-p).
-			double t_alph = ((DimVal)(Efi.Statistics.Qt(new NumVal(1.0 - alpha / 2.0), new NumVal(m_nruns - m_nterms)) as NumVal)).asReal();
+			double t_alph = (Efi.Statistics.Qt(new NumVal(1.0 - alpha / 2.0), new NumVal(m_nruns - m_nterms)) as NumVal).asReal();
 			for (int i = 0; i < m_nterms; ++i) {
 				double stdErr = Math.Sqrt(X_inv.get_real_mixed(i, i) * E_mse);
 				// A zero standard error reports the largest possible t value and p=0.
@@ -709,7 +709,7 @@ namespace DOE
 				double p_val = 0.0;
 				if (stdErr > 0.0) {
 					t_obs = (coeffMat.get_real_mixed(i) / stdErr);
-					p_val = 2.0 * (1.0 - ((DimVal)(Efi.Statistics.Pt(new NumVal(Math.Abs(t_obs)), new NumVal(E_dof)) as NumVal)).asReal());
+					p_val = 2.0 * (1.0 - (Efi.Statistics.Pt(new NumVal(Math.Abs(t_obs)), new NumVal(E_dof)) as NumVal).asReal());
 				}
 				double coef = coeffMat.get_real_mixed(i);
 				double ci_lb = coef - t_alph * stdErr;
@@ -790,8 +790,8 @@ namespace DOE
 			double f_model = Double.MaxValue, f_pval = 0.0;
 			if (E_mse > 0.0) {
 				f_model = R_mse / E_mse;
-				f_pval = 1.0 - ((DimVal)(Efi.Statistics.PF(new NumVal(f_model), 
-					new NumVal(R_dof), new NumVal(E_dof)) as NumVal)).asReal();
+				f_pval = 1.0 - (Efi.Statistics.PF(new NumVal(f_model),
+                    new NumVal(R_dof), new NumVal(E_dof)) as NumVal).asReal();
 			}
 			ANOVA[1, 4] = f_model;
 			ANOVA[1, 5] = f_pval;
@@ -814,7 +814,7 @@ namespace DOE
 				double MSx = Double.MaxValue, fx = 0.0;
 				if (E_mse > 0.0) {
 					MSx = SSx / E_mse;
-					fx = 1.0 - ((DimVal)(Efi.Statistics.PF(new NumVal(MSx), new NumVal(1), new NumVal(E_dof)) as NumVal)).asReal();
+					fx = 1.0 - (Efi.Statistics.PF(new NumVal(MSx), new NumVal(1), new NumVal(E_dof)) as NumVal).asReal();
 				}
 				int ix = (m_ConstTerm ? i - 1 : i);
 				ANOVA[ix + 2, 1] = new NumVal(SSx, 0.0, tss_dim);
@@ -943,7 +943,7 @@ namespace DOE
 			for (int i = 0; i < m_nruns; ++i) {
 				for (int j = 0; j < m_nfacts; ++j)
 					x[j] = m_A[i, j];
-				y_pred[i] = ((DimVal)evalPoly(x)).asReal();
+				y_pred[i] = evalPoly(x).asReal();
 				res[i] = m_RHS.get_real_mixed(i) - y_pred[i];
 			}
 		}

@@ -36,7 +36,7 @@ public struct Sixsigma
 			}
 			// Rows from 1 on, columns 0 and 1 only: the run and block columns, without the header
 			// row.
-			arg2 = MatVal.SubMatrix((uint)1, (uint)MatVal.Rows, (uint)0, (uint)2);
+			arg2 = MatVal.SubMatrix(1, (uint)MatVal.Rows, 0, 2);
 			if(((DimVal)arg2).IsDimless == false)
 			{
 				AppException.Raise("run and block columns must be dimless");
@@ -44,7 +44,7 @@ public struct Sixsigma
 			int j;
 			for(j = 2; j < MatVal.Cols; j++)
 			{
-				arg2 = MatVal.SubMatrix((uint)1, (uint)MatVal.Rows, (uint)j, (uint)(j + 1));
+				arg2 = MatVal.SubMatrix(1, (uint)MatVal.Rows, (uint)j, (uint)(j + 1));
 				// A column that is not uniformly scalar is accepted only if every data cell is a
 				// string. Numbers with mixed units, or numbers mixed with strings, are rejected.
 				if(((MatVal)arg2).IsUniformScalar == false)
@@ -83,7 +83,7 @@ public struct Sixsigma
 					AppException.Raise("matrix format error");
 				}
 			}
-			arg2 = MatVal.SubMatrix((uint)1, (uint)MatVal.Rows, (uint)0, (uint)2);
+			arg2 = MatVal.SubMatrix(1, (uint)MatVal.Rows, 0, 2);
 			if(((DimVal)arg2).IsDimless == false)
 			{
 				AppException.Raise("run and block columns must be dimless");
@@ -91,7 +91,7 @@ public struct Sixsigma
 			int j;
 			for(j = 2; j < MatVal.Cols; j++)
 			{
-				arg2 = MatVal.SubMatrix((uint)1, (uint)MatVal.Rows, (uint)j, (uint)(j + 1));
+				arg2 = MatVal.SubMatrix(1, (uint)MatVal.Rows, (uint)j, (uint)(j + 1));
 				if(((MatVal)arg2).IsUniformScalar == false)
 				{
 					AppException.Raise("matrix format error");
@@ -131,7 +131,7 @@ public struct Sixsigma
 		/// </summary>
 		private static int[] verifyBlocking(MatVal A)
 		{
-			MatVal MatVal = A.SubMatrix((uint)1, (uint)A.Rows, (uint)1, (uint)2);
+			MatVal MatVal = A.SubMatrix(1, (uint)A.Rows, 1, 2);
 			if(MatVal.IsDimless == false)
 			{
 				AppException.Raise("invalid blocking", 1u);
@@ -286,7 +286,7 @@ public struct Sixsigma
 				}
 				else if(arg2 is MatVal)
 				{
-					MatVal MatVal = Utl.as_ivector(arg2, (uint)2);
+					MatVal MatVal = Utl.as_ivector(arg2, 2);
 					if(DimVal.IsDimOf(arg2, Dim.identity) == false)
 					{
 						AppException.Raise("must be dimless", 2u);
@@ -368,7 +368,7 @@ public struct Sixsigma
 			// example, 5 factors in 8 runs give d = 4 and num2 = 2, so num3 = 2^(5-2) = 8 = num.
 			// The rounded version num4 covers floating-point logs that land just under a whole
 			// number.
-			double d = Math.Pow(2.0, (double)i) / (double)num;
+			double d = Math.Pow(2.0, i) / num;
 			double num2 = Math.Log(d) / Math.Log(2.0);
 			int num3 = 1 << i - (int)num2;
 			int num4 = 1 << i - (int)(num2 + 0.5);
@@ -446,8 +446,8 @@ public struct Sixsigma
 			// original half and 2 for the mirrored half.
 			for(int t = 1; t < MatVal.Rows; t++)
 			{
-				MatVal2.m_rarr[t] = (double)t;
-				MatVal2.m_rarr[t + num] = (double)(t + num);
+				MatVal2.m_rarr[t] = t;
+				MatVal2.m_rarr[t + num] = t + num;
 				MatVal2.m_rarr[t + MatVal2.Anr] = 1.0;
 				MatVal2.m_rarr[t + num + MatVal2.Anr] = 2.0;
 			}
@@ -457,7 +457,7 @@ public struct Sixsigma
 				{
 					MatVal2.m_rarr[s + k * MatVal2.Anr] = MatVal.get_real(s, k);
 					// Each mirrored cell is the original value times that factor's sign.
-					MatVal2.m_rarr[s + num + k * MatVal2.Anr] = (double)array2[k - 2] * MatVal2.m_rarr[s + k * MatVal2.Anr];
+					MatVal2.m_rarr[s + num + k * MatVal2.Anr] = array2[k - 2] * MatVal2.m_rarr[s + k * MatVal2.Anr];
 				}
 			}
 			return MatVal2;
@@ -660,7 +660,7 @@ public struct Sixsigma
 			// Accepts only a four-column table whose header in column 3 reads "(+) - (-)". It
 			// returns the first column and columns 1-2 as separate parts.
 			if(MatVal.Cols!=4) AppException.Raise("invalid argument", new uint[] { 1 });
-			StrVal StrVal = (MatVal.GetAt((int)0, (int)3) as StrVal);
+			StrVal StrVal = (MatVal.GetAt(0, 3) as StrVal);
 			if(StrVal == null || !StrVal.asString().Equals("(+) - (-)")) AppException.Raise("invalid argument", new uint[] { 1 });
 			MatVal MatVal2 = MatVal.SubMatrix(1u, (uint)MatVal.Rows, 0u, 1u);
 			MatVal MatVal3 = MatVal.SubMatrix(1u, (uint)MatVal.Rows, 1u, 3u);
@@ -671,12 +671,12 @@ public struct Sixsigma
 		}
 		public static MatVal Taguchi(object arg1, object arg2)
 		{
-			int num = (int)Utl.as_pint(arg1, (uint)1);
+			int num = (int)Utl.as_pint(arg1, 1);
 			if(DimVal.IsDimOf(arg1, Dim.identity) == false)
 			{
 				AppException.Raise("must be dimless", 1u);
 			}
-			int num2 = (int)Utl.as_pint(arg2, (uint)2);
+			int num2 = (int)Utl.as_pint(arg2, 2);
 			if(DimVal.IsDimOf(arg2, Dim.identity) == false)
 			{
 				AppException.Raise("must be dimless", 2u);
@@ -688,22 +688,22 @@ public struct Sixsigma
 		}
 		public static MatVal MixedTaguchi(object arg1, object arg2, object arg3, object arg4)
 		{
-			int num = (int)Utl.as_pint(arg1, (uint)1);
+			int num = (int)Utl.as_pint(arg1, 1);
 			if(DimVal.IsDimOf(arg1, Dim.identity) == false)
 			{
 				AppException.Raise("must be dimless", 1u);
 			}
-			int num2 = (int)Utl.as_pint(arg2, (uint)2);
+			int num2 = (int)Utl.as_pint(arg2, 2);
 			if(DimVal.IsDimOf(arg2, Dim.identity) == false)
 			{
 				AppException.Raise("must be dimless", 2u);
 			}
-			int num3 = (int)Utl.as_pint(arg3, (uint)3);
+			int num3 = (int)Utl.as_pint(arg3, 3);
 			if(DimVal.IsDimOf(arg3, Dim.identity) == false)
 			{
 				AppException.Raise("must be dimless", 3u);
 			}
-			int num4 = (int)Utl.as_pint(arg4, (uint)4);
+			int num4 = (int)Utl.as_pint(arg4, 4);
 			if(DimVal.IsDimOf(arg4, Dim.identity) == false)
 			{
 				AppException.Raise("must be dimless", 4u);
@@ -722,12 +722,12 @@ public struct Sixsigma
 		{
 			MatVal MatVal = Sixsigma.verifyNumericDMatrixFormat(arg1);
 			Sixsigma.verifyBlocking(MatVal);
-			MatVal MatVal2 = MatVal.SubMatrix((uint)1, (uint)MatVal.Rows, (uint)0, (uint)MatVal.Cols);
+			MatVal MatVal2 = MatVal.SubMatrix(1, (uint)MatVal.Rows, 0, (uint)MatVal.Cols);
 			if(MatVal2.IsDimless == false)
 			{
 				AppException.Raise("must be dimless", 1u);
 			}
-			MatVal MatVal3 = Utl.as_rmatrix((object)arg2, (uint)2);
+			MatVal MatVal3 = Utl.as_rmatrix(arg2, 2);
 			if(MatVal3.IsUniformScalar == false)
 			{
 				AppException.Raise("must be of uniform dimension", 2u);
@@ -859,7 +859,7 @@ public struct Sixsigma
 		{
 
 			MatVal MatVal = Utl.as_matrix(arg1);
-			StrVal StrVal = MatVal.GetAt((int)0, (int)0) as StrVal;
+			StrVal StrVal = MatVal.GetAt(0, 0) as StrVal;
 			if(StrVal!=null)
 				MatVal = Sixsigma.verifyNumericDMatrixFormat(arg1);
 			else {
@@ -867,7 +867,7 @@ public struct Sixsigma
 				for(int c=0;c<MatVal.Cols;c++)
 					if(!MatVal.Column(c).IsUniformScalar) AppException.Raise("mixed units in column", 1);
 			} 
-			MatVal MatVal2 = Utl.as_matrix(arg2, (uint)2);
+			MatVal MatVal2 = Utl.as_matrix(arg2, 2);
 			if(!MatVal2.IsRealMatrixMixed) AppException.Raise("must be real", 2);
 			if(Sixsigma.is_Y_UniformScalar(MatVal2) == false) {
 				AppException.Raise("must be of uniform dimension");
@@ -895,7 +895,7 @@ public struct Sixsigma
 		public static MatVal Polyfitc(double tol, object arg1, object arg2, object arg3, object arg4)
 		{
 			MatVal MatVal = Utl.as_matrix(arg1);
-			StrVal StrVal = MatVal.GetAt((int)0, (int)0) as StrVal;
+			StrVal StrVal = MatVal.GetAt(0, 0) as StrVal;
 			if(StrVal != null) MatVal = Sixsigma.verifyNumericDMatrixFormat(arg1);
 			else {
 				if(!MatVal.IsRealMatrixMixed) AppException.Raise("must be real", 1);
@@ -934,14 +934,14 @@ public struct Sixsigma
 		public static MatVal PolyfitStat(double tol, object arg1, object arg2, object arg3, object arg4)
 		{
 			MatVal MatVal = Utl.as_matrix(arg1);
-			StrVal StrVal = MatVal.GetAt((int)0, (int)0) as StrVal;
+			StrVal StrVal = MatVal.GetAt(0, 0) as StrVal;
 			if(StrVal != null) MatVal = Sixsigma.verifyNumericDMatrixFormat(arg1);
 			else {
 				if(!MatVal.IsRealMatrixMixed) AppException.Raise("must be real", new uint[] { 1 });
 				for(int c = 0; c < MatVal.Cols; c++)
 					if(!MatVal.Column(c).IsUniformScalar) AppException.Raise("mixed units in column", 1);
 			} 
-			MatVal MatVal2 = Utl.as_matrix(arg2, (uint)2);
+			MatVal MatVal2 = Utl.as_matrix(arg2, 2);
 			if(!MatVal2.IsRealMatrixMixed) AppException.Raise("must be real", 2);
 			if(Sixsigma.is_Y_UniformScalar(MatVal2) == false) {
 				AppException.Raise("must be of uniform dimension");
@@ -981,7 +981,7 @@ public struct Sixsigma
 			MatVal MatVal3 = Utl.as_matrix(arg3, 3);
 			if(Sixsigma.is_Y_UniformScalar(MatVal2) == false)
 			{
-				AppException.Raise("must be of uniform dimension", (uint)2);
+				AppException.Raise("must be of uniform dimension", 2);
 			}
 			DOE.Polyfit polyfit = new DOE.Polyfit(MatVal, MatVal2);
 			polyfit.scaling = false;
@@ -998,7 +998,7 @@ public struct Sixsigma
 			MatVal MatVal3 = Utl.as_matrix(arg3, 3);
 			if(Sixsigma.is_Y_UniformScalar(MatVal2) == false)
 			{
-				AppException.Raise("must be of uniform dimension", (uint)2);
+				AppException.Raise("must be of uniform dimension", 2);
 			}
 			DOE.Polyfit polyfit = new DOE.Polyfit(MatVal, MatVal2);
 			polyfit.scaling = false;
@@ -1014,7 +1014,7 @@ public struct Sixsigma
 			// arg1: 6sigma.matrix
 
 			MatVal MatVal = Utl.as_matrix(arg1);
-			StrVal StrVal = MatVal.GetAt((int)0, (int)0) as StrVal;
+			StrVal StrVal = MatVal.GetAt(0, 0) as StrVal;
 			if(StrVal != null) MatVal = Sixsigma.verifyNumericDMatrixFormat(arg1);
 			else {
 				if(!MatVal.IsRealMatrixMixed) AppException.Raise("must be real", new uint[] { 1 });
@@ -1024,7 +1024,7 @@ public struct Sixsigma
 			MatVal MatVal2 = Utl.as_matrix(arg2, 2);
 			if(!MatVal2.IsRealMatrixMixed) AppException.Raise("must be real", 2);
 			if(Sixsigma.is_Y_UniformScalar(MatVal2) == false) AppException.Raise("must be of uniform dimension");
-			MatVal MatVal3 = Utl.as_matrix(arg3, (uint)3);
+			MatVal MatVal3 = Utl.as_matrix(arg3, 3);
 			if(!MatVal3.IsRealMatrixMixed) AppException.Raise("must be real", 3);
 			Function function = arg4 as Function;
 			if(function == null) AppException.Raise("must be function", 4);
@@ -1055,8 +1055,8 @@ public struct Sixsigma
 			if(MatVal.Cols!=3) { AppException.Raise("array must have three columns", 3u); } 
 			DOE.MonteCarlo monteCarlo=null;
 			if(arg4 == null && arg5==null) monteCarlo = new DOE.MonteCarlo(function, num, MatVal);
-			else if(arg4 != null && arg5==null) monteCarlo = new DOE.MonteCarlo(function, num, MatVal, Utl.as_matrix(arg4, (uint)4));
-			else monteCarlo = new DOE.MonteCarlo(function, num, MatVal, Utl.as_matrix(arg4, (uint)4), Utl.as_matrix(arg5, (uint)5));
+			else if(arg4 != null && arg5==null) monteCarlo = new DOE.MonteCarlo(function, num, MatVal, Utl.as_matrix(arg4, 4));
+			else monteCarlo = new DOE.MonteCarlo(function, num, MatVal, Utl.as_matrix(arg4, 4), Utl.as_matrix(arg5, 5));
 			return monteCarlo.Sample_();
 		}
 		public static MatVal Block(object arg1, object arg2)
@@ -1140,7 +1140,7 @@ public struct Sixsigma
 			}
 			// The second column holds the Pareto values; they must be positive and of one uniform
 			// dimension.
-			MatVal MatVal2 = Utl.as_rmatrix((object)MatVal.Column(1), (uint)1, "values in 2nd column must be positive");
+			MatVal MatVal2 = Utl.as_rmatrix(MatVal.Column(1), 1, "values in 2nd column must be positive");
 			if(MatVal2.IsUniformScalar == false)
 			{
 				AppException.Raise("data must be dimless or uniform", 1u);
