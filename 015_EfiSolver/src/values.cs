@@ -14,11 +14,11 @@ namespace EfiSolver
     {
       matval_unit = Lorrevex.MatVal.reserve(0);
       no_sense =
-        MplPrelude.values.vector((object)new Mpl.Run.Cons((object)new Lorrevex.StrVal("E"),
-                                                          (object)null));
+        MplPrelude.values.vector(new Mpl.Run.Cons(new Lorrevex.StrVal("E"),
+                                                          null));
       no_constraints =
-        MplPrelude.values.vector((object)new Mpl.Run.Cons(trivial_constraint1,
-                                                          (object)null));
+        MplPrelude.values.vector(new Mpl.Run.Cons(trivial_constraint1,
+                                                          null));
     }
     /// <summary>
     /// id0 and trivial_constraint1 must be created before Update runs, since Update builds
@@ -53,9 +53,9 @@ namespace EfiSolver
                                           object j, object k, object l, int m,
                                           int n) =>
       Efi.Solver.Solve(e, McdRun.values.as_f8(c), McdRun.values.as_f8(d),
-                       IsNotNothingCb(i), k, Mpl.Run.Tuple.tuple_length((object)f),
-                       (object)f, ((Array)g).Length, (object)g, (object[])h,
-                       (string)null, (Function)id0, (Function)l,
+                       IsNotNothingCb(i), k, Mpl.Run.Tuple.tuple_length(f),
+                       f, ((Array)g).Length, g, (object[])h,
+                       null, (Function)id0, (Function)l,
                        IsNotNothingCb(j), null, m, n);
     /// <summary>
     /// Returns 1 for any non-null object, including a boxed false or zero, so only null counts as
@@ -78,7 +78,7 @@ namespace EfiSolver
       op_solveblock_cb(c, d, f, g, h, i, null, Mpl.Run.True.singleton, l, e, j, k);
     public static object tuple2matval(object c)
     {
-      int d = Mpl.Run.Tuple.tuple_length((object)c);
+      int d = Mpl.Run.Tuple.tuple_length(c);
       if (d == 0)
         return matval_unit;
       if (d == 1)
@@ -133,9 +133,9 @@ namespace EfiSolver
                                        object g, object h, object i, object j,
                                        object k, int l, int m) =>
       Efi.Solver.Solve(e, McdRun.values.as_f8(c), McdRun.values.as_f8(d),
-                       IsNotNothing(i), k, Mpl.Run.Tuple.tuple_length((object)f),
-                       (object)f, ((Array)g).Length, (object)g, (object[])h,
-                       (string)null, (Function)id0, (Function)id0,
+                       IsNotNothing(i), k, Mpl.Run.Tuple.tuple_length(f),
+                       f, ((Array)g).Length, g, (object[])h,
+                       null, (Function)id0, (Function)id0,
                        IsNotNothing(j), null, l, m);
     public static int IsNotNothing(object c)
     {

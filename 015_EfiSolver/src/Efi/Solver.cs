@@ -45,12 +45,12 @@ namespace Efi
             if (objective != null)
             {
                 object[] obj = ValidateObjValue(objective);
-                objf = (Function)((DimVal)obj[0]).asFunction("must be function", 0);
+                objf = ((DimVal)obj[0]).asFunction("must be function", 0);
             }
             Function[] cons = new Function[nconstraints];
             Array cs = (Array)constraints;
             for (int i = 0; i < nconstraints; i++)
-                cons[i] = (Function)((DimVal)cs.GetValue(i)).asFunction("must be function", 0);
+                cons[i] = ((DimVal)cs.GetValue(i)).asFunction("must be function", 0);
 
             Problem p = new Problem(guess, cons, senses);
             double[] x;
@@ -69,7 +69,7 @@ namespace Efi
                 merit = p.Objective(objf, x);
             }
             object[] values = p.Unpack(x);
-            object solution = values.Length == 1 ? values[0] : (object)values;
+            object solution = values.Length == 1 ? values[0] : values;
             return new object[] { solution, new NumVal(merit) };
         }
 
