@@ -511,10 +511,10 @@ internal partial class Module1 {
   /// </summary>
   internal static Lorrevex.NumVal mg(Lorrevex.NumVal a, Lorrevex.NumVal b) {
     var t = new Lorrevex.NumVal();
-    var db = ((Lorrevex.DimVal)b).m_dim;
-    var da = ((Lorrevex.DimVal)a).m_dim;
+    var db = b.m_dim;
+    var da = a.m_dim;
     if (!ReferenceEquals(db, Lorrevex.Dim.identity)) Lorrevex.Dim.Id(db, 1);
-    ((Lorrevex.DimVal)t).m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
+        t.m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
     // The identity check uses reference equality. A unit equal to identity but held in another
     // instance still goes through Dim.Id.
     bt(ref t.Data, ref b.Data, ref a.Data);
@@ -546,10 +546,10 @@ internal partial class Module1 {
   /// </summary>
   internal static Lorrevex.NumVal mj(Lorrevex.NumVal a, Lorrevex.NumVal b) {
     var t = new Lorrevex.NumVal();
-    var db = ((Lorrevex.DimVal)b).m_dim;
-    var da = ((Lorrevex.DimVal)a).m_dim;
+    var db = b.m_dim;
+    var da = a.m_dim;
     if (!ReferenceEquals(db, Lorrevex.Dim.identity)) Lorrevex.Dim.Id(db, 1);
-    ((Lorrevex.DimVal)t).m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
+        t.m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
     bu(ref t.Data, ref b.Data, ref a.Data);
     var ee = double.IsInfinity(t.Data.ip) ? 1u : 0;
     var index = ((uint)((double.IsInfinity(t.Data.rp) ? 1 : 0) | ee));
@@ -577,10 +577,10 @@ internal partial class Module1 {
   /// </summary>
   internal static Lorrevex.NumVal mm(Lorrevex.NumVal a, Lorrevex.NumVal b) {
     var t = new Lorrevex.NumVal();
-    var db = ((Lorrevex.DimVal)b).m_dim;
-    var da = ((Lorrevex.DimVal)a).m_dim;
+    var db = b.m_dim;
+    var da = a.m_dim;
     if (!ReferenceEquals(db, Lorrevex.Dim.identity)) Lorrevex.Dim.Id(db, 1);
-    ((Lorrevex.DimVal)t).m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
+        t.m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
     bx(ref t.Data, ref b.Data, ref a.Data);
     var ee = double.IsInfinity(t.Data.ip) ? 1u : 0;
     var index = ((uint)((double.IsInfinity(t.Data.rp) ? 1 : 0) | ee));
@@ -608,10 +608,10 @@ internal partial class Module1 {
   /// </summary>
   internal static Lorrevex.NumVal mp(Lorrevex.NumVal a, Lorrevex.NumVal b) {
     var t = new Lorrevex.NumVal();
-    var db = ((Lorrevex.DimVal)b).m_dim;
-    var da = ((Lorrevex.DimVal)a).m_dim;
+    var db = b.m_dim;
+    var da = a.m_dim;
     if (!ReferenceEquals(db, Lorrevex.Dim.identity)) Lorrevex.Dim.Id(db, 1);
-    ((Lorrevex.DimVal)t).m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
+        t.m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
     bz(ref t.Data, ref b.Data, ref a.Data);
     var ee = double.IsInfinity(t.Data.ip) ? 1u : 0;
     var index = ((uint)((double.IsInfinity(t.Data.rp) ? 1 : 0) | ee));
@@ -639,10 +639,10 @@ internal partial class Module1 {
   /// </summary>
   internal static Lorrevex.NumVal ms(Lorrevex.NumVal a, Lorrevex.NumVal b) {
     var t = new Lorrevex.NumVal();
-    var db = ((Lorrevex.DimVal)b).m_dim;
-    var da = ((Lorrevex.DimVal)a).m_dim;
+    var db = b.m_dim;
+    var da = a.m_dim;
     if (!ReferenceEquals(db, Lorrevex.Dim.identity)) Lorrevex.Dim.Id(db, 1);
-    ((Lorrevex.DimVal)t).m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
+        t.m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
     cb(ref t.Data, ref b.Data, ref a.Data);
     var ee = double.IsInfinity(t.Data.ip) ? 1u : 0;
     var index = ((uint)((double.IsInfinity(t.Data.rp) ? 1 : 0) | ee));
@@ -670,10 +670,10 @@ internal partial class Module1 {
   /// </summary>
   internal static Lorrevex.NumVal mv(Lorrevex.NumVal a, Lorrevex.NumVal b) {
     var t = new Lorrevex.NumVal();
-    var db = ((Lorrevex.DimVal)b).m_dim;
-    var da = ((Lorrevex.DimVal)a).m_dim;
+    var db = b.m_dim;
+    var da = a.m_dim;
     if (!ReferenceEquals(db, Lorrevex.Dim.identity)) Lorrevex.Dim.Id(db, 1);
-    ((Lorrevex.DimVal)t).m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
+        t.m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
     cd(ref t.Data, ref b.Data, ref a.Data);
     var ee = double.IsInfinity(t.Data.ip) ? 1u : 0;
     var index = ((uint)((double.IsInfinity(t.Data.rp) ? 1 : 0) | ee));

@@ -11,14 +11,14 @@ internal static Lorrevex.NumVal mz(Lorrevex.NumVal a, Lorrevex.NumVal b)
 {
 Lorrevex.NumVal c = new Lorrevex.NumVal();
 Lorrevex.Dim d, r;
-Lorrevex.Dim t = ((Lorrevex.DimVal) b).m_dim;
-d = ((Lorrevex.DimVal) a).m_dim;
+Lorrevex.Dim t = b.m_dim;
+d = a.m_dim;
 // b's units go through Mcd.Dim.Id with 1 only when they are not the shared identity instance. The
 // comparison is by reference, so a dimensionless Dim built elsewhere still takes this call.
-if ((object) t != (object) Lorrevex.Dim.identity) Lorrevex.Dim.Id(t, 1);
+if (t != Lorrevex.Dim.identity) Lorrevex.Dim.Id(t, 1);
 // Reference test again: the identity instance is reused as it is, and any other Dim is passed
 // through Mcd.Dim.Id with 2.
-if ((object) d == (object) Lorrevex.Dim.identity)
+if (d == Lorrevex.Dim.identity)
 {
 r = d;
 }
@@ -26,7 +26,7 @@ else
 {
 r = Lorrevex.Dim.Id(d,2);
 }
-((Lorrevex.DimVal) c).m_dim = r;
+            c.m_dim = r;
 
 // The kernel receives the output first, then b, then a. Swapping the operands changes the result
 // of any operation where order matters.
@@ -65,10 +65,10 @@ internal static Lorrevex.NumVal nc(Lorrevex.NumVal a, Lorrevex.NumVal b)
 {
 Lorrevex.NumVal c = new Lorrevex.NumVal();
 Lorrevex.Dim d, r;
-Lorrevex.Dim t = ((Lorrevex.DimVal) b).m_dim;
-d = ((Lorrevex.DimVal) a).m_dim;
-if ((object) t != (object) Lorrevex.Dim.identity) Lorrevex.Dim.Id(t, 1);
-if ((object) d == (object) Lorrevex.Dim.identity)
+Lorrevex.Dim t = b.m_dim;
+d = a.m_dim;
+if (t != Lorrevex.Dim.identity) Lorrevex.Dim.Id(t, 1);
+if (d == Lorrevex.Dim.identity)
 {
 r = d;
 }
@@ -76,7 +76,7 @@ else
 {
 r = Lorrevex.Dim.Id(d,2);
 }
-((Lorrevex.DimVal) c).m_dim = r;
+            c.m_dim = r;
 
 // Argument order is output, b, a, as in mz.
 ch(ref c.Data, ref b.Data, ref a.Data);
@@ -105,10 +105,10 @@ internal static Lorrevex.NumVal nf(Lorrevex.NumVal a, Lorrevex.NumVal b)
 {
 Lorrevex.NumVal c = new Lorrevex.NumVal();
 Lorrevex.Dim d, r;
-Lorrevex.Dim t = ((Lorrevex.DimVal) b).m_dim;
-d = ((Lorrevex.DimVal) a).m_dim;
-if ((object) t != (object) Lorrevex.Dim.identity) Lorrevex.Dim.Id(t, 1);
-if ((object) d == (object) Lorrevex.Dim.identity)
+Lorrevex.Dim t = b.m_dim;
+d = a.m_dim;
+if (t != Lorrevex.Dim.identity) Lorrevex.Dim.Id(t, 1);
+if (d == Lorrevex.Dim.identity)
 {
 r = d;
 }
@@ -116,7 +116,7 @@ else
 {
 r = Lorrevex.Dim.Id(d,2);
 }
-((Lorrevex.DimVal) c).m_dim = r;
+            c.m_dim = r;
 
 ci(ref c.Data, ref b.Data, ref a.Data);
 if ((System.Double.IsInfinity( c.Data.ip))||(System.Double.IsInfinity( c.Data.rp))) AppException.Raise("floating point error");
@@ -151,11 +151,11 @@ else
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim t = ((Lorrevex.DimVal) b).m_dim;
+Lorrevex.Dim t = b.m_dim;
 Lorrevex.Dim r;
-Lorrevex.Dim u = ((Lorrevex.DimVal) a).m_dim;
-if ((object) u != (object) Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
-if ((object) t == (object) Lorrevex.Dim.identity)
+Lorrevex.Dim u = a.m_dim;
+if (u != Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
+if (t == Lorrevex.Dim.identity)
 {
 r = t;
 }
@@ -165,7 +165,7 @@ r = Lorrevex.Dim.Id(t,2);
 }
 // Choice of kernel: a without m_iarr and a purely real b (ip == 0) take the real path. A complex b
 // takes the second path. Any a with m_iarr takes the third, whatever b is.
-if ((object) a.m_iarr == (object) null)
+if (a.m_iarr == null)
 {
 if (b.Data.ip == 0) 
 {
@@ -180,7 +180,7 @@ else
 {
 VeCt = oc( a, ref b.Data);
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -199,7 +199,7 @@ if ((!a.HasPtrs)&&(!b.HasPtrs))
 Lorrevex.MatVal VeCt;
 // Units are computed before the kernel call. Any error raised by gn therefore comes before any
 // arithmetic.
-Lorrevex.Dim r = gn(((Lorrevex.DimVal) a).m_dim, ((Lorrevex.DimVal) b).m_dim);
+Lorrevex.Dim r = gn(a.m_dim, b.m_dim);
 if (a.m_iarr == null)
 {
 if (b.m_iarr == null)
@@ -222,7 +222,7 @@ else
 VeCt = og( a,  b);
 }
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -245,11 +245,11 @@ else
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim t = ((Lorrevex.DimVal) b).m_dim;
+Lorrevex.Dim t = b.m_dim;
 Lorrevex.Dim r;
-Lorrevex.Dim u = ((Lorrevex.DimVal) a).m_dim;
-if ((object) u != (object) Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
-if ((object) t == (object) Lorrevex.Dim.identity)
+Lorrevex.Dim u = a.m_dim;
+if (u != Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
+if (t == Lorrevex.Dim.identity)
 {
 r = t;
 }
@@ -257,7 +257,7 @@ else
 {
 r = Lorrevex.Dim.Id(t,2);
 }
-if ((object) a.m_iarr == (object) null)
+if (a.m_iarr == null)
 {
 if (b.Data.ip == 0) 
 {
@@ -272,7 +272,7 @@ else
 {
 VeCt = oj( a, ref b.Data);
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -287,7 +287,7 @@ if ((!a.HasPtrs)&&(!b.HasPtrs))
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim r = go(((Lorrevex.DimVal) a).m_dim, ((Lorrevex.DimVal) b).m_dim);
+Lorrevex.Dim r = go(a.m_dim, b.m_dim);
 if (a.m_iarr == null)
 {
 if (b.m_iarr == null)
@@ -310,7 +310,7 @@ else
 VeCt = oo( a,  b);
 }
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -333,11 +333,11 @@ else
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim t = ((Lorrevex.DimVal) b).m_dim;
+Lorrevex.Dim t = b.m_dim;
 Lorrevex.Dim r;
-Lorrevex.Dim u = ((Lorrevex.DimVal) a).m_dim;
-if ((object) u != (object) Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
-if ((object) t == (object) Lorrevex.Dim.identity)
+Lorrevex.Dim u = a.m_dim;
+if (u != Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
+if (t == Lorrevex.Dim.identity)
 {
 r = t;
 }
@@ -345,7 +345,7 @@ else
 {
 r = Lorrevex.Dim.Id(t,2);
 }
-if ((object) a.m_iarr == (object) null)
+if (a.m_iarr == null)
 {
 if (b.Data.ip == 0) 
 {
@@ -360,7 +360,7 @@ else
 {
 VeCt = os( a, ref b.Data);
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -375,7 +375,7 @@ if ((!a.HasPtrs)&&(!b.HasPtrs))
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim r = gp(((Lorrevex.DimVal) a).m_dim, ((Lorrevex.DimVal) b).m_dim);
+Lorrevex.Dim r = gp(a.m_dim, b.m_dim);
 if (a.m_iarr == null)
 {
 if (b.m_iarr == null)
@@ -398,7 +398,7 @@ else
 VeCt = ow( a,  b);
 }
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -421,11 +421,11 @@ else
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim t = ((Lorrevex.DimVal) b).m_dim;
+Lorrevex.Dim t = b.m_dim;
 Lorrevex.Dim r;
-Lorrevex.Dim u = ((Lorrevex.DimVal) a).m_dim;
-if ((object) u != (object) Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
-if ((object) t == (object) Lorrevex.Dim.identity)
+Lorrevex.Dim u = a.m_dim;
+if (u != Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
+if (t == Lorrevex.Dim.identity)
 {
 r = t;
 }
@@ -433,7 +433,7 @@ else
 {
 r = Lorrevex.Dim.Id(t,2);
 }
-if ((object) a.m_iarr == (object) null)
+if (a.m_iarr == null)
 {
 if (b.Data.ip == 0) 
 {
@@ -448,7 +448,7 @@ else
 {
 VeCt = oz( a, ref b.Data);
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -463,7 +463,7 @@ if ((!a.HasPtrs)&&(!b.HasPtrs))
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim r = gq(((Lorrevex.DimVal) a).m_dim, ((Lorrevex.DimVal) b).m_dim);
+Lorrevex.Dim r = gq(a.m_dim, b.m_dim);
 if (a.m_iarr == null)
 {
 if (b.m_iarr == null)
@@ -486,7 +486,7 @@ else
 VeCt = pd( a,  b);
 }
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -509,11 +509,11 @@ else
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim t = ((Lorrevex.DimVal) b).m_dim;
+Lorrevex.Dim t = b.m_dim;
 Lorrevex.Dim r;
-Lorrevex.Dim u = ((Lorrevex.DimVal) a).m_dim;
-if ((object) u != (object) Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
-if ((object) t == (object) Lorrevex.Dim.identity)
+Lorrevex.Dim u = a.m_dim;
+if (u != Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
+if (t == Lorrevex.Dim.identity)
 {
 r = t;
 }
@@ -521,7 +521,7 @@ else
 {
 r = Lorrevex.Dim.Id(t,2);
 }
-if ((object) a.m_iarr == (object) null)
+if (a.m_iarr == null)
 {
 if (b.Data.ip == 0) 
 {
@@ -536,7 +536,7 @@ else
 {
 VeCt = pg( a, ref b.Data);
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -551,7 +551,7 @@ if ((!a.HasPtrs)&&(!b.HasPtrs))
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim r = gr(((Lorrevex.DimVal) a).m_dim, ((Lorrevex.DimVal) b).m_dim);
+Lorrevex.Dim r = gr(a.m_dim, b.m_dim);
 if (a.m_iarr == null)
 {
 if (b.m_iarr == null)
@@ -574,7 +574,7 @@ else
 VeCt = pk( a,  b);
 }
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -597,11 +597,11 @@ else
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim t = ((Lorrevex.DimVal) b).m_dim;
+Lorrevex.Dim t = b.m_dim;
 Lorrevex.Dim r;
-Lorrevex.Dim u = ((Lorrevex.DimVal) a).m_dim;
-if ((object) u != (object) Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
-if ((object) t == (object) Lorrevex.Dim.identity)
+Lorrevex.Dim u = a.m_dim;
+if (u != Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
+if (t == Lorrevex.Dim.identity)
 {
 r = t;
 }
@@ -609,7 +609,7 @@ else
 {
 r = Lorrevex.Dim.Id(t,2);
 }
-if ((object) a.m_iarr == (object) null)
+if (a.m_iarr == null)
 {
 if (b.Data.ip == 0) 
 {
@@ -624,7 +624,7 @@ else
 {
 VeCt = pn( a, ref b.Data);
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -639,7 +639,7 @@ if ((!a.HasPtrs)&&(!b.HasPtrs))
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim r = gs(((Lorrevex.DimVal) a).m_dim, ((Lorrevex.DimVal) b).m_dim);
+Lorrevex.Dim r = gs(a.m_dim, b.m_dim);
 if (a.m_iarr == null)
 {
 if (b.m_iarr == null)
@@ -662,7 +662,7 @@ else
 VeCt = pr( a,  b);
 }
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -686,11 +686,11 @@ else
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim t = ((Lorrevex.DimVal) b).m_dim;
+Lorrevex.Dim t = b.m_dim;
 Lorrevex.Dim r;
-Lorrevex.Dim u = ((Lorrevex.DimVal) a).m_dim;
-if ((object) u != (object) Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
-if ((object) t == (object) Lorrevex.Dim.identity)
+Lorrevex.Dim u = a.m_dim;
+if (u != Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
+if (t == Lorrevex.Dim.identity)
 {
 r = t;
 }
@@ -698,7 +698,7 @@ else
 {
 r = Lorrevex.Dim.Id(t,2);
 }
-if ((object) a.m_iarr == (object) null)
+if (a.m_iarr == null)
 {
 if (b.Data.ip == 0) 
 {
@@ -713,7 +713,7 @@ else
 {
 VeCt = pu( a, ref b.Data);
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -729,7 +729,7 @@ if ((!a.HasPtrs)&&(!b.HasPtrs))
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim r = gt(((Lorrevex.DimVal) a).m_dim, ((Lorrevex.DimVal) b).m_dim);
+Lorrevex.Dim r = gt(a.m_dim, b.m_dim);
 if (a.m_iarr == null)
 {
 if (b.m_iarr == null)
@@ -752,7 +752,7 @@ else
 VeCt = py( a,  b);
 }
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -772,11 +772,11 @@ else
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim t = ((Lorrevex.DimVal) b).m_dim;
+Lorrevex.Dim t = b.m_dim;
 Lorrevex.Dim r;
-Lorrevex.Dim u = ((Lorrevex.DimVal) a).m_dim;
-if ((object) u != (object) Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
-if ((object) t == (object) Lorrevex.Dim.identity)
+Lorrevex.Dim u = a.m_dim;
+if (u != Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
+if (t == Lorrevex.Dim.identity)
 {
 r = t;
 }
@@ -784,7 +784,7 @@ else
 {
 r = Lorrevex.Dim.Id(t,2);
 }
-if ((object) a.m_iarr == (object) null)
+if (a.m_iarr == null)
 {
 if (b.Data.ip == 0) 
 {
@@ -799,7 +799,7 @@ else
 {
 VeCt = qb( a, ref b.Data);
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -811,7 +811,7 @@ if ((!a.HasPtrs)&&(!b.HasPtrs))
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim r = gu(((Lorrevex.DimVal) a).m_dim, ((Lorrevex.DimVal) b).m_dim);
+Lorrevex.Dim r = gu(a.m_dim, b.m_dim);
 if (a.m_iarr == null)
 {
 if (b.m_iarr == null)
@@ -834,7 +834,7 @@ else
 VeCt = qf( a,  b);
 }
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -854,11 +854,11 @@ else
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim t = ((Lorrevex.DimVal) b).m_dim;
+Lorrevex.Dim t = b.m_dim;
 Lorrevex.Dim r;
-Lorrevex.Dim u = ((Lorrevex.DimVal) a).m_dim;
-if ((object) u != (object) Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
-if ((object) t == (object) Lorrevex.Dim.identity)
+Lorrevex.Dim u = a.m_dim;
+if (u != Lorrevex.Dim.identity) Lorrevex.Dim.Id(u, 1);
+if (t == Lorrevex.Dim.identity)
 {
 r = t;
 }
@@ -866,7 +866,7 @@ else
 {
 r = Lorrevex.Dim.Id(t,2);
 }
-if ((object) a.m_iarr == (object) null)
+if (a.m_iarr == null)
 {
 if (b.Data.ip == 0) 
 {
@@ -881,7 +881,7 @@ else
 {
 VeCt = qi( a, ref b.Data);
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -893,7 +893,7 @@ if ((!a.HasPtrs)&&(!b.HasPtrs))
 {
 {
 Lorrevex.MatVal VeCt;
-Lorrevex.Dim r = gv(((Lorrevex.DimVal) a).m_dim, ((Lorrevex.DimVal) b).m_dim);
+Lorrevex.Dim r = gv(a.m_dim, b.m_dim);
 if (a.m_iarr == null)
 {
 if (b.m_iarr == null)
@@ -916,7 +916,7 @@ else
 VeCt = qm( a,  b);
 }
 }
-((Lorrevex.DimVal) VeCt).m_dim = r;
+                VeCt.m_dim = r;
 return VeCt;
 }
 
@@ -944,17 +944,17 @@ for (int row = 0; row < rows; row++)
 object item = a.GetAt(row, col);
 object value;
 Lorrevex.NumVal itemNum = item as Lorrevex.NumVal;
-if ((object) itemNum != null)
+if (itemNum != null)
 {
 Lorrevex.NumVal bNum = (object) b as Lorrevex.NumVal;
-if ((object) bNum != null)
+if (bNum != null)
 {
 value = qw( itemNum, bNum);
 }
 else
 {
 Lorrevex.MatVal bMat = (object) b as Lorrevex.MatVal;
-if ((object) bMat == null)
+if (bMat == null)
 {
 // If Raise returns, the result is returned with only the elements before this one filled in.
 AppException.Raise("must be a scalar or a vector", 1);
@@ -967,21 +967,21 @@ value = dy( bMat, itemNum);
 else
 {
 Lorrevex.MatVal itemMat = item as Lorrevex.MatVal;
-if ((object) itemMat == null)
+if (itemMat == null)
 {
 // An element that is neither a scalar nor a matrix is reported as argument 2.
 AppException.Raise("must be a scalar or a vector", 2);
 return result;
 }
 Lorrevex.NumVal bNum = (object) b as Lorrevex.NumVal;
-if ((object) bNum != null)
+if (bNum != null)
 {
 value = mh( itemMat, bNum);
 }
 else
 {
 Lorrevex.MatVal bMat = (object) b as Lorrevex.MatVal;
-if ((object) bMat == null)
+if (bMat == null)
 {
 AppException.Raise("must be a scalar or a vector", 1);
 return result;
@@ -1013,17 +1013,17 @@ object itemB = b.GetAt(row, col);
 object itemA = a.GetAt(row, col);
 object value;
 Lorrevex.NumVal aNum = itemA as Lorrevex.NumVal;
-if ((object) aNum != null)
+if (aNum != null)
 {
 Lorrevex.NumVal bNum = itemB as Lorrevex.NumVal;
-if ((object) bNum != null)
+if (bNum != null)
 {
 value = mg( aNum, bNum);
 }
 else
 {
 Lorrevex.MatVal bMat = itemB as Lorrevex.MatVal;
-if ((object) bMat == null)
+if (bMat == null)
 {
 AppException.Raise("must be a scalar or a vector", 1);
 return result;
@@ -1035,21 +1035,21 @@ value = mh( bMat, aNum);
 else
 {
 Lorrevex.MatVal aMat = itemA as Lorrevex.MatVal;
-if ((object) aMat == null)
+if (aMat == null)
 {
 // Bad elements in a are reported as argument 2, and bad elements in b as argument 1.
 AppException.Raise("must be a scalar or a vector", 2);
 return result;
 }
 Lorrevex.NumVal bNum = itemB as Lorrevex.NumVal;
-if ((object) bNum != null)
+if (bNum != null)
 {
 value = dy( aMat, bNum);
 }
 else
 {
 Lorrevex.MatVal bMat = itemB as Lorrevex.MatVal;
-if ((object) bMat == null)
+if (bMat == null)
 {
 AppException.Raise("must be a scalar or a vector", 1);
 return result;
@@ -1077,17 +1077,17 @@ for (int row = 0; row < rows; row++)
 object item = a.GetAt(row, col);
 object value;
 Lorrevex.NumVal itemNum = item as Lorrevex.NumVal;
-if ((object) itemNum != null)
+if (itemNum != null)
 {
 Lorrevex.NumVal bNum = (object) b as Lorrevex.NumVal;
-if ((object) bNum != null)
+if (bNum != null)
 {
 value = qy( itemNum, bNum);
 }
 else
 {
 Lorrevex.MatVal bMat = (object) b as Lorrevex.MatVal;
-if ((object) bMat == null)
+if (bMat == null)
 {
 AppException.Raise("must be a scalar or a vector", 1);
 return result;
@@ -1098,20 +1098,20 @@ value = ec( bMat, itemNum);
 else
 {
 Lorrevex.MatVal itemMat = item as Lorrevex.MatVal;
-if ((object) itemMat == null)
+if (itemMat == null)
 {
 AppException.Raise("must be a scalar or a vector", 2);
 return result;
 }
 Lorrevex.NumVal bNum = (object) b as Lorrevex.NumVal;
-if ((object) bNum != null)
+if (bNum != null)
 {
 value = mk( itemMat, bNum);
 }
 else
 {
 Lorrevex.MatVal bMat = (object) b as Lorrevex.MatVal;
-if ((object) bMat == null)
+if (bMat == null)
 {
 AppException.Raise("must be a scalar or a vector", 1);
 return result;
@@ -1141,17 +1141,17 @@ object itemB = b.GetAt(row, col);
 object itemA = a.GetAt(row, col);
 object value;
 Lorrevex.NumVal aNum = itemA as Lorrevex.NumVal;
-if ((object) aNum != null)
+if (aNum != null)
 {
 Lorrevex.NumVal bNum = itemB as Lorrevex.NumVal;
-if ((object) bNum != null)
+if (bNum != null)
 {
 value = mj( aNum, bNum);
 }
 else
 {
 Lorrevex.MatVal bMat = itemB as Lorrevex.MatVal;
-if ((object) bMat == null)
+if (bMat == null)
 {
 AppException.Raise("must be a scalar or a vector", 1);
 return result;
@@ -1162,20 +1162,20 @@ value = mk( bMat, aNum);
 else
 {
 Lorrevex.MatVal aMat = itemA as Lorrevex.MatVal;
-if ((object) aMat == null)
+if (aMat == null)
 {
 AppException.Raise("must be a scalar or a vector", 2);
 return result;
 }
 Lorrevex.NumVal bNum = itemB as Lorrevex.NumVal;
-if ((object) bNum != null)
+if (bNum != null)
 {
 value = ec( aMat, bNum);
 }
 else
 {
 Lorrevex.MatVal bMat = itemB as Lorrevex.MatVal;
-if ((object) bMat == null)
+if (bMat == null)
 {
 AppException.Raise("must be a scalar or a vector", 1);
 return result;
@@ -1203,17 +1203,17 @@ for (int row = 0; row < rows; row++)
 object item = a.GetAt(row, col);
 object value;
 Lorrevex.NumVal itemNum = item as Lorrevex.NumVal;
-if ((object) itemNum != null)
+if (itemNum != null)
 {
 Lorrevex.NumVal bNum = (object) b as Lorrevex.NumVal;
-if ((object) bNum != null)
+if (bNum != null)
 {
 value = ra( itemNum, bNum);
 }
 else
 {
 Lorrevex.MatVal bMat = (object) b as Lorrevex.MatVal;
-if ((object) bMat == null)
+if (bMat == null)
 {
 AppException.Raise("must be a scalar or a vector", 1);
 return result;
@@ -1224,20 +1224,20 @@ value = eh( bMat, itemNum);
 else
 {
 Lorrevex.MatVal itemMat = item as Lorrevex.MatVal;
-if ((object) itemMat == null)
+if (itemMat == null)
 {
 AppException.Raise("must be a scalar or a vector", 2);
 return result;
 }
 Lorrevex.NumVal bNum = (object) b as Lorrevex.NumVal;
-if ((object) bNum != null)
+if (bNum != null)
 {
 value = mn( itemMat, bNum);
 }
 else
 {
 Lorrevex.MatVal bMat = (object) b as Lorrevex.MatVal;
-if ((object) bMat == null)
+if (bMat == null)
 {
 AppException.Raise("must be a scalar or a vector", 1);
 return result;

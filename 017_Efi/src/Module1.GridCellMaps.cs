@@ -24,15 +24,15 @@ internal partial class Module1 {
                 object value;
                 object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
-                if ((object)itemNum != null) {
+                if (itemNum != null) {
                     // b is declared NumVal, so this cast fails only when b is null. The MatVal
                     // test below then fails too, and code 2 is raised.
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.ef(itemNum, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             // If Raise comes back, the method stops here and returns the grid
                             // filled only up to the previous cell.
@@ -46,16 +46,16 @@ internal partial class Module1 {
                 } else {
                     // A null cell fails both casts and is reported with code 1.
                     MatVal itemMat = item as MatVal;
-                    if ((object)itemMat == null) {
+                    if (itemMat == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                         return result;
                     }
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.eg(itemMat, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -83,13 +83,13 @@ internal partial class Module1 {
                 object value;
                 object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
-                if ((object)itemNum != null) {
+                if (itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.mm(itemNum, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                             return result;
                         }
@@ -103,18 +103,18 @@ internal partial class Module1 {
                     }
                 } else {
                     MatVal itemMat = item as MatVal;
-                    if ((object)itemMat == null) {
+                    if (itemMat == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                         return result;
                     }
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         // The vector cell comes first and the scalar b second, the same order eh
                         // gets in ic.
                         value = Module1.eh(itemMat, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                             return result;
                         }
@@ -144,13 +144,13 @@ internal partial class Module1 {
                 object right = b.GetAt(row, col);
                 object left = a.GetAt(row, col);
                 NumVal leftNum = left as NumVal;
-                if ((object)leftNum != null) {
+                if (leftNum != null) {
                     NumVal rightNum = right as NumVal;
-                    if ((object)rightNum != null) {
+                    if (rightNum != null) {
                         value = Module1.ef(leftNum, rightNum);
                     } else {
                         MatVal rightMat = right as MatVal;
-                        if ((object)rightMat == null) {
+                        if (rightMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -167,12 +167,12 @@ internal partial class Module1 {
                     }
                 } else {
                     MatVal leftMat = left as MatVal;
-                    if ((object)leftMat == null) {
+                    if (leftMat == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                         return result;
                     }
                     NumVal rightNum = right as NumVal;
-                    if ((object)rightNum != null) {
+                    if (rightNum != null) {
                         // The vector came from a, so both its shape error and its type error carry
                         // code 1.
                         if (leftMat.Data.m_cols != 1) {
@@ -182,7 +182,7 @@ internal partial class Module1 {
                         value = Module1.fq(leftMat, rightNum);
                     } else {
                         MatVal rightMat = right as MatVal;
-                        if ((object)rightMat == null) {
+                        if (rightMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -208,13 +208,13 @@ internal partial class Module1 {
                 object value;
                 object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
-                if ((object)itemNum != null) {
+                if (itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.ej(itemNum, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -224,16 +224,16 @@ internal partial class Module1 {
                     }
                 } else {
                     MatVal itemMat = item as MatVal;
-                    if ((object)itemMat == null) {
+                    if (itemMat == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                         return result;
                     }
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.ek(itemMat, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -258,13 +258,13 @@ internal partial class Module1 {
                 object value;
                 object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
-                if ((object)itemNum != null) {
+                if (itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.mp(itemNum, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                             return result;
                         }
@@ -277,17 +277,17 @@ internal partial class Module1 {
                     }
                 } else {
                     MatVal itemMat = item as MatVal;
-                    if ((object)itemMat == null) {
+                    if (itemMat == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                         return result;
                     }
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         // The vector cell goes first, matching how io calls el.
                         value = Module1.el(itemMat, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                             return result;
                         }
@@ -313,13 +313,13 @@ internal partial class Module1 {
                 object right = b.GetAt(row, col);
                 object left = a.GetAt(row, col);
                 NumVal leftNum = left as NumVal;
-                if ((object)leftNum != null) {
+                if (leftNum != null) {
                     NumVal rightNum = right as NumVal;
-                    if ((object)rightNum != null) {
+                    if (rightNum != null) {
                         value = Module1.ej(leftNum, rightNum);
                     } else {
                         MatVal rightMat = right as MatVal;
-                        if ((object)rightMat == null) {
+                        if (rightMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -332,12 +332,12 @@ internal partial class Module1 {
                     }
                 } else {
                     MatVal leftMat = left as MatVal;
-                    if ((object)leftMat == null) {
+                    if (leftMat == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                         return result;
                     }
                     NumVal rightNum = right as NumVal;
-                    if ((object)rightNum != null) {
+                    if (rightNum != null) {
                         // Only the vector side is checked, and the code follows the side it came
                         // from.
                         if (leftMat.Data.m_cols != 1) {
@@ -347,7 +347,7 @@ internal partial class Module1 {
                         value = Module1.ft(leftMat, rightNum);
                     } else {
                         MatVal rightMat = right as MatVal;
-                        if ((object)rightMat == null) {
+                        if (rightMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -373,13 +373,13 @@ internal partial class Module1 {
                 object value;
                 object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
-                if ((object)itemNum != null) {
+                if (itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.en(itemNum, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -389,16 +389,16 @@ internal partial class Module1 {
                     }
                 } else {
                     MatVal itemMat = item as MatVal;
-                    if ((object)itemMat == null) {
+                    if (itemMat == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                         return result;
                     }
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.eo(itemMat, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -423,13 +423,13 @@ internal partial class Module1 {
                 object value;
                 object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
-                if ((object)itemNum != null) {
+                if (itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.ms(itemNum, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                             return result;
                         }
@@ -442,16 +442,16 @@ internal partial class Module1 {
                     }
                 } else {
                     MatVal itemMat = item as MatVal;
-                    if ((object)itemMat == null) {
+                    if (itemMat == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                         return result;
                     }
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.ep(itemMat, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                             return result;
                         }
@@ -477,13 +477,13 @@ internal partial class Module1 {
                 object right = b.GetAt(row, col);
                 object left = a.GetAt(row, col);
                 NumVal leftNum = left as NumVal;
-                if ((object)leftNum != null) {
+                if (leftNum != null) {
                     NumVal rightNum = right as NumVal;
-                    if ((object)rightNum != null) {
+                    if (rightNum != null) {
                         value = Module1.en(leftNum, rightNum);
                     } else {
                         MatVal rightMat = right as MatVal;
-                        if ((object)rightMat == null) {
+                        if (rightMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -497,12 +497,12 @@ internal partial class Module1 {
                     }
                 } else {
                     MatVal leftMat = left as MatVal;
-                    if ((object)leftMat == null) {
+                    if (leftMat == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                         return result;
                     }
                     NumVal rightNum = right as NumVal;
-                    if ((object)rightNum != null) {
+                    if (rightNum != null) {
                         // The one-column rule applies to the vector in a, and its error carries 1.
                         if (leftMat.Data.m_cols != 1) {
                             Mpl.Run.AppException.Raise("must be vector", 1U);
@@ -511,7 +511,7 @@ internal partial class Module1 {
                         value = Module1.fw(leftMat, rightNum);
                     } else {
                         MatVal rightMat = right as MatVal;
-                        if ((object)rightMat == null) {
+                        if (rightMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -536,13 +536,13 @@ internal partial class Module1 {
                 object value;
                 object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
-                if ((object)itemNum != null) {
+                if (itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.er(itemNum, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -552,16 +552,16 @@ internal partial class Module1 {
                     }
                 } else {
                     MatVal itemMat = item as MatVal;
-                    if ((object)itemMat == null) {
+                    if (itemMat == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                         return result;
                     }
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.es(itemMat, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -586,13 +586,13 @@ internal partial class Module1 {
                 object value;
                 object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
-                if ((object)itemNum != null) {
+                if (itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.mv(itemNum, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                             return result;
                         }
@@ -605,16 +605,16 @@ internal partial class Module1 {
                     }
                 } else {
                     MatVal itemMat = item as MatVal;
-                    if ((object)itemMat == null) {
+                    if (itemMat == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                         return result;
                     }
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.et(itemMat, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                             return result;
                         }
@@ -640,13 +640,13 @@ internal partial class Module1 {
                 object right = b.GetAt(row, col);
                 object left = a.GetAt(row, col);
                 NumVal leftNum = left as NumVal;
-                if ((object)leftNum != null) {
+                if (leftNum != null) {
                     NumVal rightNum = right as NumVal;
-                    if ((object)rightNum != null) {
+                    if (rightNum != null) {
                         value = Module1.er(leftNum, rightNum);
                     } else {
                         MatVal rightMat = right as MatVal;
-                        if ((object)rightMat == null) {
+                        if (rightMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -659,12 +659,12 @@ internal partial class Module1 {
                     }
                 } else {
                     MatVal leftMat = left as MatVal;
-                    if ((object)leftMat == null) {
+                    if (leftMat == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                         return result;
                     }
                     NumVal rightNum = right as NumVal;
-                    if ((object)rightNum != null) {
+                    if (rightNum != null) {
                         // The vector here came from a, so the shape error carries 1.
                         if (leftMat.Data.m_cols != 1) {
                             Mpl.Run.AppException.Raise("must be vector", 1U);
@@ -673,7 +673,7 @@ internal partial class Module1 {
                         value = Module1.fz(leftMat, rightNum);
                     } else {
                         MatVal rightMat = right as MatVal;
-                        if ((object)rightMat == null) {
+                        if (rightMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -699,13 +699,13 @@ internal partial class Module1 {
                 object value;
                 object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
-                if ((object)itemNum != null) {
+                if (itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.ev(itemNum, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -715,16 +715,16 @@ internal partial class Module1 {
                     }
                 } else {
                     MatVal itemMat = item as MatVal;
-                    if ((object)itemMat == null) {
+                    if (itemMat == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                         return result;
                     }
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.ew(itemMat, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -749,13 +749,13 @@ internal partial class Module1 {
                 object value;
                 object item = a.GetAt(row, col);
                 NumVal itemNum = item as NumVal;
-                if ((object)itemNum != null) {
+                if (itemNum != null) {
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.mz(itemNum, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                             return result;
                         }
@@ -768,16 +768,16 @@ internal partial class Module1 {
                     }
                 } else {
                     MatVal itemMat = item as MatVal;
-                    if ((object)itemMat == null) {
+                    if (itemMat == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                         return result;
                     }
                     NumVal bNum = (object)b as NumVal;
-                    if ((object)bNum != null) {
+                    if (bNum != null) {
                         value = Module1.ex(itemMat, bNum);
                     } else {
                         MatVal bMat = (object)b as MatVal;
-                        if ((object)bMat == null) {
+                        if (bMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                             return result;
                         }
@@ -803,13 +803,13 @@ internal partial class Module1 {
                 object right = b.GetAt(row, col);
                 object left = a.GetAt(row, col);
                 NumVal leftNum = left as NumVal;
-                if ((object)leftNum != null) {
+                if (leftNum != null) {
                     NumVal rightNum = right as NumVal;
-                    if ((object)rightNum != null) {
+                    if (rightNum != null) {
                         value = Module1.ev(leftNum, rightNum);
                     } else {
                         MatVal rightMat = right as MatVal;
-                        if ((object)rightMat == null) {
+                        if (rightMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }
@@ -823,12 +823,12 @@ internal partial class Module1 {
                     }
                 } else {
                     MatVal leftMat = left as MatVal;
-                    if ((object)leftMat == null) {
+                    if (leftMat == null) {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
                         return result;
                     }
                     NumVal rightNum = right as NumVal;
-                    if ((object)rightNum != null) {
+                    if (rightNum != null) {
                         // The vector came from a, so its shape error carries 1.
                         if (leftMat.Data.m_cols != 1) {
                             Mpl.Run.AppException.Raise("must be vector", 1U);
@@ -837,7 +837,7 @@ internal partial class Module1 {
                         value = Module1.gc(leftMat, rightNum);
                     } else {
                         MatVal rightMat = right as MatVal;
-                        if ((object)rightMat == null) {
+                        if (rightMat == null) {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
                             return result;
                         }

@@ -108,7 +108,7 @@ internal static Lorrevex.MatVal ox(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 			if (leftNum != null) {
 				// Right is typed as a scalar, so this branch is the one normally taken; the matrix
 				// cast below follows the same shape as the matrix-matrix variant.
-				rightNumA = right as Lorrevex.NumVal;
+				rightNumA = right;
 				if (rightNumA != null) {
 					element = rc(leftNum, rightNumA);
 				} else {
@@ -121,7 +121,7 @@ internal static Lorrevex.MatVal ox(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 			} else {
 				leftMat = leftItem as Lorrevex.MatVal;
 				if (leftMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2); return result; }
-				rightNumB = right as Lorrevex.NumVal;
+				rightNumB = right;
 				if (rightNumB != null) {
 					element = mq(leftMat, rightNumB);
 				} else {
@@ -227,7 +227,7 @@ internal static Lorrevex.MatVal pe(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
-				rightNumA = right as Lorrevex.NumVal;
+				rightNumA = right;
 				if (rightNumA != null) {
 					element = re(leftNum, rightNumA);
 				} else {
@@ -238,7 +238,7 @@ internal static Lorrevex.MatVal pe(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 			} else {
 				leftMat = leftItem as Lorrevex.MatVal;
 				if (leftMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2); return result; }
-				rightNumB = right as Lorrevex.NumVal;
+				rightNumB = right;
 				if (rightNumB != null) {
 					element = mt(leftMat, rightNumB);
 				} else {
@@ -341,7 +341,7 @@ internal static Lorrevex.MatVal pl(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
-				rightNumA = right as Lorrevex.NumVal;
+				rightNumA = right;
 				if (rightNumA != null) {
 					element = rg(leftNum, rightNumA);
 				} else {
@@ -352,7 +352,7 @@ internal static Lorrevex.MatVal pl(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 			} else {
 				leftMat = leftItem as Lorrevex.MatVal;
 				if (leftMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2); return result; }
-				rightNumB = right as Lorrevex.NumVal;
+				rightNumB = right;
 				if (rightNumB != null) {
 					element = mw(leftMat, rightNumB);
 				} else {
@@ -455,7 +455,7 @@ internal static Lorrevex.MatVal ps(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
-				rightNumA = right as Lorrevex.NumVal;
+				rightNumA = right;
 				if (rightNumA != null) {
 					element = ri(leftNum, rightNumA);
 				} else {
@@ -466,7 +466,7 @@ internal static Lorrevex.MatVal ps(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 			} else {
 				leftMat = leftItem as Lorrevex.MatVal;
 				if (leftMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2); return result; }
-				rightNumB = right as Lorrevex.NumVal;
+				rightNumB = right;
 				if (rightNumB != null) {
 					element = na(leftMat, rightNumB);
 				} else {
@@ -569,7 +569,7 @@ internal static Lorrevex.MatVal pz(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
-				rightNumA = right as Lorrevex.NumVal;
+				rightNumA = right;
 				if (rightNumA != null) {
 					element = rk(leftNum, rightNumA);
 				} else {
@@ -580,7 +580,7 @@ internal static Lorrevex.MatVal pz(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 			} else {
 				leftMat = leftItem as Lorrevex.MatVal;
 				if (leftMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2); return result; }
-				rightNumB = right as Lorrevex.NumVal;
+				rightNumB = right;
 				if (rightNumB != null) {
 					element = nd(leftMat, rightNumB);
 				} else {
@@ -683,7 +683,7 @@ internal static Lorrevex.MatVal qg(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 			leftItem = left.GetAt(i, j);
 			leftNum = leftItem as Lorrevex.NumVal;
 			if (leftNum != null) {
-				rightNumA = right as Lorrevex.NumVal;
+				rightNumA = right;
 				if (rightNumA != null) {
 					element = rm(leftNum, rightNumA);
 				} else {
@@ -694,7 +694,7 @@ internal static Lorrevex.MatVal qg(Lorrevex.MatVal left, Lorrevex.NumVal right) 
 			} else {
 				leftMat = leftItem as Lorrevex.MatVal;
 				if (leftMat == null) { Mpl.Run.AppException.Raise("must be a scalar or a vector", 2); return result; }
-				rightNumB = right as Lorrevex.NumVal;
+				rightNumB = right;
 				if (rightNumB != null) {
 					element = ng(leftMat, rightNumB);
 				} else {
@@ -776,16 +776,16 @@ internal static Lorrevex.MatVal qj(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 internal static Lorrevex.NumVal qw(Lorrevex.NumVal left, Lorrevex.NumVal right) {
 
 	Lorrevex.NumVal result = new Lorrevex.NumVal();
-	Lorrevex.Dim rightDim = ((Lorrevex.DimVal)right).m_dim;
+	Lorrevex.Dim rightDim = right.m_dim;
 	Lorrevex.Dim resultDim;
-	Lorrevex.Dim leftDim = ((Lorrevex.DimVal)left).m_dim;
+	Lorrevex.Dim leftDim = left.m_dim;
 	// The return value of Dim.Id is ignored here. The call is kept for its check on left (operand
 	// 1), which can raise for a unit that is not allowed.
 	if (leftDim != Lorrevex.Dim.identity) Lorrevex.Dim.Id(leftDim, 1);
 	// Only right's unit is checked and copied to the result. For example, a unitless left with a
 	// right in metres gives a result in metres.
 	if (rightDim != Lorrevex.Dim.identity) resultDim = Lorrevex.Dim.Id(rightDim, 2); else resultDim = rightDim;
-	((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
 	// The helper writes straight into result.Data from both operands' data through ref arguments.
 	bt(ref result.Data, ref left.Data, ref right.Data);
 	// An infinite real or imaginary part counts as overflow and is raised as an error. NaN does
@@ -819,12 +819,12 @@ internal static Lorrevex.MatVal qx(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 internal static Lorrevex.NumVal qy(Lorrevex.NumVal left, Lorrevex.NumVal right) {
 
 	Lorrevex.NumVal result = new Lorrevex.NumVal();
-	Lorrevex.Dim rightDim = ((Lorrevex.DimVal)right).m_dim;
+	Lorrevex.Dim rightDim = right.m_dim;
 	Lorrevex.Dim resultDim;
-	Lorrevex.Dim leftDim = ((Lorrevex.DimVal)left).m_dim;
+	Lorrevex.Dim leftDim = left.m_dim;
 	if (leftDim != Lorrevex.Dim.identity) Lorrevex.Dim.Id(leftDim, 1);
 	if (rightDim != Lorrevex.Dim.identity) resultDim = Lorrevex.Dim.Id(rightDim, 2); else resultDim = rightDim;
-	((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
 	bu(ref result.Data, ref left.Data, ref right.Data);
 	if (System.Double.IsInfinity(result.Data.ip)
 			|| System.Double.IsInfinity(result.Data.rp))
@@ -850,12 +850,12 @@ internal static Lorrevex.MatVal qz(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 internal static Lorrevex.NumVal ra(Lorrevex.NumVal left, Lorrevex.NumVal right) {
 
 	Lorrevex.NumVal result = new Lorrevex.NumVal();
-	Lorrevex.Dim rightDim = ((Lorrevex.DimVal)right).m_dim;
+	Lorrevex.Dim rightDim = right.m_dim;
 	Lorrevex.Dim resultDim;
-	Lorrevex.Dim leftDim = ((Lorrevex.DimVal)left).m_dim;
+	Lorrevex.Dim leftDim = left.m_dim;
 	if (leftDim != Lorrevex.Dim.identity) Lorrevex.Dim.Id(leftDim, 1);
 	if (rightDim != Lorrevex.Dim.identity) resultDim = Lorrevex.Dim.Id(rightDim, 2); else resultDim = rightDim;
-	((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
 	bx(ref result.Data, ref left.Data, ref right.Data);
 	if (System.Double.IsInfinity(result.Data.ip)
 			|| System.Double.IsInfinity(result.Data.rp))
@@ -882,12 +882,12 @@ internal static Lorrevex.MatVal rb(Lorrevex.MatVal left, Lorrevex.MatVal right) 
 internal static Lorrevex.NumVal rc(Lorrevex.NumVal left, Lorrevex.NumVal right) {
 
 	Lorrevex.NumVal result = new Lorrevex.NumVal();
-	Lorrevex.Dim rightDim = ((Lorrevex.DimVal)right).m_dim;
+	Lorrevex.Dim rightDim = right.m_dim;
 	Lorrevex.Dim resultDim;
-	Lorrevex.Dim leftDim = ((Lorrevex.DimVal)left).m_dim;
+	Lorrevex.Dim leftDim = left.m_dim;
 	if (leftDim != Lorrevex.Dim.identity) Lorrevex.Dim.Id(leftDim, 1);
 	if (rightDim != Lorrevex.Dim.identity) resultDim = Lorrevex.Dim.Id(rightDim, 2); else resultDim = rightDim;
-	((Lorrevex.DimVal)result).m_dim = resultDim;
+        result.m_dim = resultDim;
 	bz(ref result.Data, ref left.Data, ref right.Data);
 	if (System.Double.IsInfinity(result.Data.ip)
 			|| System.Double.IsInfinity(result.Data.rp))

@@ -34,9 +34,9 @@ partial class Module1
     internal static Lorrevex.NumVal re(Lorrevex.NumVal a, Lorrevex.NumVal b)
     {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)b).m_dim;
+        Lorrevex.Dim dim = b.m_dim;
         Lorrevex.Dim dim1 = dim;
-        Lorrevex.Dim dim2 = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim dim2 = a.m_dim;
         // The dimension of a goes through Id with argument 1, but only b's dimension reaches the
         // result.
         if (dim2 != Lorrevex.Dim.identity)
@@ -53,7 +53,7 @@ partial class Module1
         {
             dim1 = Lorrevex.Dim.Id(dim, 2);
         }
-        ((Lorrevex.DimVal)result).m_dim = dim1;
+        result.m_dim = dim1;
         cb(ref result.Data, ref a.Data, ref b.Data);
         // The non-short-circuit | evaluates both tests. A value that is infinite in either the
         // real or imaginary part is reported as an error instead of being returned.
@@ -89,9 +89,9 @@ partial class Module1
     internal static Lorrevex.NumVal rg(Lorrevex.NumVal a, Lorrevex.NumVal b)
     {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)b).m_dim;
+        Lorrevex.Dim dim = b.m_dim;
         Lorrevex.Dim dim1 = dim;
-        Lorrevex.Dim dim2 = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim dim2 = a.m_dim;
         if (dim2 != Lorrevex.Dim.identity)
         {
             Lorrevex.Dim.Id(dim2, 1);
@@ -104,7 +104,7 @@ partial class Module1
         {
             dim1 = Lorrevex.Dim.Id(dim, 2);
         }
-        ((Lorrevex.DimVal)result).m_dim = dim1;
+        result.m_dim = dim1;
         cd(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
         {
@@ -137,9 +137,9 @@ partial class Module1
     internal static Lorrevex.NumVal ri(Lorrevex.NumVal a, Lorrevex.NumVal b)
     {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)b).m_dim;
+        Lorrevex.Dim dim = b.m_dim;
         Lorrevex.Dim dim1 = dim;
-        Lorrevex.Dim dim2 = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim dim2 = a.m_dim;
         if (dim2 != Lorrevex.Dim.identity)
         {
             Lorrevex.Dim.Id(dim2, 1);
@@ -152,7 +152,7 @@ partial class Module1
         {
             dim1 = Lorrevex.Dim.Id(dim, 2);
         }
-        ((Lorrevex.DimVal)result).m_dim = dim1;
+        result.m_dim = dim1;
         ce(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
         {
@@ -185,9 +185,9 @@ partial class Module1
     internal static Lorrevex.NumVal rk(Lorrevex.NumVal a, Lorrevex.NumVal b)
     {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)b).m_dim;
+        Lorrevex.Dim dim = b.m_dim;
         Lorrevex.Dim dim1 = dim;
-        Lorrevex.Dim dim2 = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim dim2 = a.m_dim;
         if (dim2 != Lorrevex.Dim.identity)
         {
             Lorrevex.Dim.Id(dim2, 1);
@@ -200,7 +200,7 @@ partial class Module1
         {
             dim1 = Lorrevex.Dim.Id(dim, 2);
         }
-        ((Lorrevex.DimVal)result).m_dim = dim1;
+        result.m_dim = dim1;
         ch(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
         {
@@ -233,9 +233,9 @@ partial class Module1
     internal static Lorrevex.NumVal rm(Lorrevex.NumVal a, Lorrevex.NumVal b)
     {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)b).m_dim;
+        Lorrevex.Dim dim = b.m_dim;
         Lorrevex.Dim dim1 = dim;
-        Lorrevex.Dim dim2 = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim dim2 = a.m_dim;
         if (dim2 != Lorrevex.Dim.identity)
         {
             Lorrevex.Dim.Id(dim2, 1);
@@ -248,7 +248,7 @@ partial class Module1
         {
             dim1 = Lorrevex.Dim.Id(dim, 2);
         }
-        ((Lorrevex.DimVal)result).m_dim = dim1;
+        result.m_dim = dim1;
         ci(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
         {
@@ -289,9 +289,9 @@ partial class Module1
         {
             return ry(a, b);
         }
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)b).m_dim;
+        Lorrevex.Dim dim = b.m_dim;
         Lorrevex.Dim dim1 = dim;
-        Lorrevex.Dim dim2 = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim dim2 = a.m_dim;
         if (dim2 != Lorrevex.Dim.identity)
         {
             Lorrevex.Dim.Id(dim2, 1);
@@ -328,7 +328,7 @@ partial class Module1
                 matv = sb(a, b);
             }
         }
-        ((Lorrevex.DimVal)matv).m_dim = dim1;
+        matv.m_dim = dim1;
         return matv;
     }
     /// <summary>
@@ -341,9 +341,9 @@ partial class Module1
         {
             return sc(a, b);
         }
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)b).m_dim;
+        Lorrevex.Dim dim = b.m_dim;
         Lorrevex.Dim dim1 = dim;
-        Lorrevex.Dim dim2 = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim dim2 = a.m_dim;
         if (dim2 != Lorrevex.Dim.identity)
         {
             Lorrevex.Dim.Id(dim2, 1);
@@ -378,7 +378,7 @@ partial class Module1
                 matv = sf(a, b);
             }
         }
-        ((Lorrevex.DimVal)matv).m_dim = dim1;
+        matv.m_dim = dim1;
         return matv;
     }
     /// <summary>
@@ -391,9 +391,9 @@ partial class Module1
         {
             return sg(a, b);
         }
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)b).m_dim;
+        Lorrevex.Dim dim = b.m_dim;
         Lorrevex.Dim dim1 = dim;
-        Lorrevex.Dim dim2 = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim dim2 = a.m_dim;
         if (dim2 != Lorrevex.Dim.identity)
         {
             Lorrevex.Dim.Id(dim2, 1);
@@ -428,7 +428,7 @@ partial class Module1
                 matv = sj(a, b);
             }
         }
-        ((Lorrevex.DimVal)matv).m_dim = dim1;
+        matv.m_dim = dim1;
         return matv;
     }
     /// <summary>
@@ -441,9 +441,9 @@ partial class Module1
         {
             return sk(a, b);
         }
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)b).m_dim;
+        Lorrevex.Dim dim = b.m_dim;
         Lorrevex.Dim dim1 = dim;
-        Lorrevex.Dim dim2 = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim dim2 = a.m_dim;
         if (dim2 != Lorrevex.Dim.identity)
         {
             Lorrevex.Dim.Id(dim2, 1);
@@ -478,7 +478,7 @@ partial class Module1
                 matv = sn(a, b);
             }
         }
-        ((Lorrevex.DimVal)matv).m_dim = dim1;
+        matv.m_dim = dim1;
         return matv;
     }
     /// <summary>
@@ -491,9 +491,9 @@ partial class Module1
         {
             return so(a, b);
         }
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)b).m_dim;
+        Lorrevex.Dim dim = b.m_dim;
         Lorrevex.Dim dim1 = dim;
-        Lorrevex.Dim dim2 = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim dim2 = a.m_dim;
         if (dim2 != Lorrevex.Dim.identity)
         {
             Lorrevex.Dim.Id(dim2, 1);
@@ -528,7 +528,7 @@ partial class Module1
                 matv = sr(a, b);
             }
         }
-        ((Lorrevex.DimVal)matv).m_dim = dim1;
+        matv.m_dim = dim1;
         return matv;
     }
     /// <summary>
@@ -541,9 +541,9 @@ partial class Module1
         {
             return ss(a, b);
         }
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)b).m_dim;
+        Lorrevex.Dim dim = b.m_dim;
         Lorrevex.Dim dim1 = dim;
-        Lorrevex.Dim dim2 = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim dim2 = a.m_dim;
         if (dim2 != Lorrevex.Dim.identity)
         {
             Lorrevex.Dim.Id(dim2, 1);
@@ -578,7 +578,7 @@ partial class Module1
                 matv = sv(a, b);
             }
         }
-        ((Lorrevex.DimVal)matv).m_dim = dim1;
+        matv.m_dim = dim1;
         return matv;
     }
     /// <summary>
@@ -591,9 +591,9 @@ partial class Module1
         {
             return sw(a, b);
         }
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)b).m_dim;
+        Lorrevex.Dim dim = b.m_dim;
         Lorrevex.Dim dim1 = dim;
-        Lorrevex.Dim dim2 = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim dim2 = a.m_dim;
         if (dim2 != Lorrevex.Dim.identity)
         {
             Lorrevex.Dim.Id(dim2, 1);
@@ -628,7 +628,7 @@ partial class Module1
                 matv = sz(a, b);
             }
         }
-        ((Lorrevex.DimVal)matv).m_dim = dim1;
+        matv.m_dim = dim1;
         return matv;
     }
     /// <summary>
@@ -641,9 +641,9 @@ partial class Module1
         {
             return ta(a, b);
         }
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)b).m_dim;
+        Lorrevex.Dim dim = b.m_dim;
         Lorrevex.Dim dim1 = dim;
-        Lorrevex.Dim dim2 = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim dim2 = a.m_dim;
         if (dim2 != Lorrevex.Dim.identity)
         {
             Lorrevex.Dim.Id(dim2, 1);
@@ -678,7 +678,7 @@ partial class Module1
                 matv = td(a, b);
             }
         }
-        ((Lorrevex.DimVal)matv).m_dim = dim1;
+        matv.m_dim = dim1;
         return matv;
     }
     /// <summary>
@@ -691,9 +691,9 @@ partial class Module1
         {
             return te(a, b);
         }
-        Lorrevex.Dim dim = ((Lorrevex.DimVal)b).m_dim;
+        Lorrevex.Dim dim = b.m_dim;
         Lorrevex.Dim dim1 = dim;
-        Lorrevex.Dim dim2 = ((Lorrevex.DimVal)a).m_dim;
+        Lorrevex.Dim dim2 = a.m_dim;
         if (dim2 != Lorrevex.Dim.identity)
         {
             Lorrevex.Dim.Id(dim2, 1);
@@ -728,7 +728,7 @@ partial class Module1
                 matv = th(a, b);
             }
         }
-        ((Lorrevex.DimVal)matv).m_dim = dim1;
+        matv.m_dim = dim1;
         return matv;
     }
     /// <summary>

@@ -28,15 +28,15 @@ internal partial class Module1
   internal static NumVal ej(NumVal a, NumVal b)
   {
     NumVal numVal = new NumVal();
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
     // The test compares references with Dim.identity, so it relies on the shared identity instance
     // and does not compare by value. A dimensionless a skips the call.
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
     // A dimensionless b keeps the shared identity instance. Otherwise Dim.Id supplies the unit,
     // with 2 naming b as the second argument.
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -44,7 +44,7 @@ internal partial class Module1
     {
       dim = Dim.Id(m_dim1, 2U);
     }
-    ((DimVal)numVal).m_dim = dim;
+        numVal.m_dim = dim;
     // bz writes into numVal.Data in place, so the unit set just above is kept.
     Module1.bz(ref numVal.Data, ref a.Data, ref b.Data);
     // Overflow in either the real or the imaginary part is reported as a floating-point error. A
@@ -92,11 +92,11 @@ internal partial class Module1
   internal static NumVal en(NumVal a, NumVal b)
   {
     NumVal numVal = new NumVal();
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -104,7 +104,7 @@ internal partial class Module1
     {
       dim = Dim.Id(m_dim1, 2U);
     }
-    ((DimVal)numVal).m_dim = dim;
+        numVal.m_dim = dim;
     Module1.cb(ref numVal.Data, ref a.Data, ref b.Data);
     if (double.IsInfinity(numVal.Data.ip) || double.IsInfinity(numVal.Data.rp))
       AppException.Raise("floating point error");
@@ -145,11 +145,11 @@ internal partial class Module1
   internal static NumVal er(NumVal a, NumVal b)
   {
     NumVal numVal = new NumVal();
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -157,7 +157,7 @@ internal partial class Module1
     {
       dim = Dim.Id(m_dim1, 2U);
     }
-    ((DimVal)numVal).m_dim = dim;
+        numVal.m_dim = dim;
     Module1.cd(ref numVal.Data, ref a.Data, ref b.Data);
     if (double.IsInfinity(numVal.Data.ip) || double.IsInfinity(numVal.Data.rp))
       AppException.Raise("floating point error");
@@ -198,11 +198,11 @@ internal partial class Module1
   internal static NumVal ev(NumVal a, NumVal b)
   {
     NumVal numVal = new NumVal();
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -210,7 +210,7 @@ internal partial class Module1
     {
       dim = Dim.Id(m_dim1, 2U);
     }
-    ((DimVal)numVal).m_dim = dim;
+        numVal.m_dim = dim;
     Module1.ce(ref numVal.Data, ref a.Data, ref b.Data);
     if (double.IsInfinity(numVal.Data.ip) || double.IsInfinity(numVal.Data.rp))
       AppException.Raise("floating point error");
@@ -252,9 +252,9 @@ internal partial class Module1
   internal static NumVal ez(NumVal a)
   {
     NumVal numVal = new NumVal();
-    Dim m_dim = ((DimVal)a).m_dim;
+    Dim m_dim = a.m_dim;
     Dim dim;
-    if ((object)m_dim == (object)Dim.identity)
+    if (m_dim == Dim.identity)
     {
       dim = m_dim;
     }
@@ -262,7 +262,7 @@ internal partial class Module1
     {
       dim = Dim.Id(m_dim, 1U);
     }
-    ((DimVal)numVal).m_dim = dim;
+        numVal.m_dim = dim;
     Module1.cf(ref numVal.Data, ref a.Data);
     if (double.IsInfinity(numVal.Data.ip) || double.IsInfinity(numVal.Data.rp))
       AppException.Raise("floating point error");
@@ -275,9 +275,9 @@ internal partial class Module1
   internal static NumVal fa(NumVal a)
   {
     NumVal numVal = new NumVal();
-    Dim m_dim = ((DimVal)a).m_dim;
+    Dim m_dim = a.m_dim;
     Dim dim;
-    if ((object)m_dim == (object)Dim.identity)
+    if (m_dim == Dim.identity)
     {
       dim = m_dim;
     }
@@ -285,7 +285,7 @@ internal partial class Module1
     {
       dim = Dim.Id(m_dim, 1U);
     }
-    ((DimVal)numVal).m_dim = dim;
+        numVal.m_dim = dim;
     Module1.cj(ref numVal.Data, ref a.Data);
     if (double.IsInfinity(numVal.Data.ip) || double.IsInfinity(numVal.Data.rp))
       AppException.Raise("floating point error");
@@ -298,11 +298,11 @@ internal partial class Module1
   internal static NumVal fb(NumVal a, NumVal b)
   {
     NumVal numVal = new NumVal();
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -310,7 +310,7 @@ internal partial class Module1
     {
       dim = Dim.Id(m_dim1, 2U);
     }
-    ((DimVal)numVal).m_dim = dim;
+        numVal.m_dim = dim;
     Module1.ch(ref numVal.Data, ref a.Data, ref b.Data);
     if (double.IsInfinity(numVal.Data.ip) || double.IsInfinity(numVal.Data.rp))
       AppException.Raise("floating point error");
@@ -351,11 +351,11 @@ internal partial class Module1
   internal static NumVal ff(NumVal a, NumVal b)
   {
     NumVal numVal = new NumVal();
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -363,7 +363,7 @@ internal partial class Module1
     {
       dim = Dim.Id(m_dim1, 2U);
     }
-    ((DimVal)numVal).m_dim = dim;
+        numVal.m_dim = dim;
     Module1.ci(ref numVal.Data, ref a.Data, ref b.Data);
     if (double.IsInfinity(numVal.Data.ip) || double.IsInfinity(numVal.Data.rp))
       AppException.Raise("floating point error");
@@ -406,11 +406,11 @@ internal partial class Module1
   {
     if (a.HasPtrs)
       return Module1.hg(a, b);
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -425,7 +425,7 @@ internal partial class Module1
       matVal = b.Data.ip != 0.0 ? Module1.hh(a, ref b.Data) : Module1.ld(a, ref b.Data);
     else
       matVal = Module1.hi(a, ref b.Data);
-    ((DimVal)matVal).m_dim = dim;
+        matVal.m_dim = dim;
     return matVal;
   }
 
@@ -437,12 +437,12 @@ internal partial class Module1
   {
     if (a.HasPtrs)
       return Module1.hj(a, b);
-    Dim dim1 = ((DimVal)b).m_dim;
-    Dim m_dim1 = ((DimVal)a).m_dim;
-    if ((object)dim1 != (object)Dim.identity)
+    Dim dim1 = b.m_dim;
+    Dim m_dim1 = a.m_dim;
+    if (dim1 != Dim.identity)
       Dim.Id(dim1, 1U);
     Dim dim2;
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (m_dim1 == Dim.identity)
     {
       dim2 = m_dim1;
     }
@@ -455,7 +455,7 @@ internal partial class Module1
       matVal = b.Data.ip != 0.0 ? Module1.hk(a, ref b.Data) : Module1.lx(a, ref b.Data);
     else
       matVal = Module1.hl(a, ref b.Data);
-    ((DimVal)matVal).m_dim = dim2;
+        matVal.m_dim = dim2;
     return matVal;
   }
 
@@ -467,11 +467,11 @@ internal partial class Module1
   {
     if (a.HasPtrs || b.HasPtrs)
       return Module1.hm(a, b);
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -484,7 +484,7 @@ internal partial class Module1
       matVal = b.m_iarr != null ? Module1.hn(a, b) : Module1.lc(a, b);
     else
       matVal = b.m_iarr != null ? Module1.hp(a, b) : Module1.ho(a, b);
-    ((DimVal)matVal).m_dim = dim;
+        matVal.m_dim = dim;
     return matVal;
   }
 
@@ -496,11 +496,11 @@ internal partial class Module1
   {
     if (a.HasPtrs)
       return Module1.hq(a, b);
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -513,7 +513,7 @@ internal partial class Module1
       matVal = b.Data.ip != 0.0 ? Module1.hr(a, ref b.Data) : Module1.lf(a, ref b.Data);
     else
       matVal = Module1.hs(a, ref b.Data);
-    ((DimVal)matVal).m_dim = dim;
+        matVal.m_dim = dim;
     return matVal;
   }
 
@@ -524,12 +524,12 @@ internal partial class Module1
   {
     if (a.HasPtrs)
       return Module1.ht(a, b);
-    Dim dim1 = ((DimVal)b).m_dim;
-    Dim m_dim1 = ((DimVal)a).m_dim;
-    if ((object)dim1 != (object)Dim.identity)
+    Dim dim1 = b.m_dim;
+    Dim m_dim1 = a.m_dim;
+    if (dim1 != Dim.identity)
       Dim.Id(dim1, 1U);
     Dim dim2;
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (m_dim1 == Dim.identity)
     {
       dim2 = m_dim1;
     }
@@ -542,7 +542,7 @@ internal partial class Module1
       matVal = b.Data.ip != 0.0 ? Module1.hu(a, ref b.Data) : Module1.ly(a, ref b.Data);
     else
       matVal = Module1.hv(a, ref b.Data);
-    ((DimVal)matVal).m_dim = dim2;
+        matVal.m_dim = dim2;
     return matVal;
   }
 
@@ -553,11 +553,11 @@ internal partial class Module1
   {
     if (a.HasPtrs || b.HasPtrs)
       return Module1.hw(a, b);
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -570,7 +570,7 @@ internal partial class Module1
       matVal = b.m_iarr != null ? Module1.hx(a, b) : Module1.le(a, b);
     else
       matVal = b.m_iarr != null ? Module1.hz(a, b) : Module1.hy(a, b);
-    ((DimVal)matVal).m_dim = dim;
+        matVal.m_dim = dim;
     return matVal;
   }
 
@@ -582,9 +582,9 @@ internal partial class Module1
   {
     if (mx.HasPtrs)
       return Module1.ia(mx);
-    Dim m_dim = ((DimVal)mx).m_dim;
+    Dim m_dim = mx.m_dim;
     Dim dim;
-    if ((object)m_dim == (object)Dim.identity)
+    if (m_dim == Dim.identity)
     {
       dim = m_dim;
     }
@@ -597,7 +597,7 @@ internal partial class Module1
       matVal = Module1.lg(mx);
     else
       matVal = Module1.ib(mx);
-    ((DimVal)matVal).m_dim = dim;
+        matVal.m_dim = dim;
     return matVal;
   }
 
@@ -608,11 +608,11 @@ internal partial class Module1
   {
     if (a.HasPtrs)
       return Module1.ic(a, b);
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -625,7 +625,7 @@ internal partial class Module1
       matVal = b.Data.ip != 0.0 ? Module1.id(a, ref b.Data) : Module1.li(a, ref b.Data);
     else
       matVal = Module1.ie(a, ref b.Data);
-    ((DimVal)matVal).m_dim = dim;
+        matVal.m_dim = dim;
     return matVal;
   }
 
@@ -636,12 +636,12 @@ internal partial class Module1
   {
     if (a.HasPtrs)
       return Module1.ig(a, b);
-    Dim dim1 = ((DimVal)b).m_dim;
-    Dim m_dim1 = ((DimVal)a).m_dim;
-    if ((object)dim1 != (object)Dim.identity)
+    Dim dim1 = b.m_dim;
+    Dim m_dim1 = a.m_dim;
+    if (dim1 != Dim.identity)
       Dim.Id(dim1, 1U);
     Dim dim2;
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (m_dim1 == Dim.identity)
     {
       dim2 = m_dim1;
     }
@@ -654,7 +654,7 @@ internal partial class Module1
       matVal = b.Data.ip != 0.0 ? Module1.ih(a, ref b.Data) : Module1.lz(a, ref b.Data);
     else
       matVal = Module1.ii(a, ref b.Data);
-    ((DimVal)matVal).m_dim = dim2;
+        matVal.m_dim = dim2;
     return matVal;
   }
 
@@ -665,11 +665,11 @@ internal partial class Module1
   {
     if (a.HasPtrs || b.HasPtrs)
       return Module1.ij(a, b);
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -682,7 +682,7 @@ internal partial class Module1
       matVal = b.m_iarr != null ? Module1.ik(a, b) : Module1.lh(a, b);
     else
       matVal = b.m_iarr != null ? Module1.im(a, b) : Module1.il(a, b);
-    ((DimVal)matVal).m_dim = dim;
+        matVal.m_dim = dim;
     return matVal;
   }
 
@@ -693,11 +693,11 @@ internal partial class Module1
   {
     if (a.HasPtrs)
       return Module1.io(a, b);
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -710,7 +710,7 @@ internal partial class Module1
       matVal = b.Data.ip != 0.0 ? Module1.iq(a, ref b.Data) : Module1.lk(a, ref b.Data);
     else
       matVal = Module1.ir(a, ref b.Data);
-    ((DimVal)matVal).m_dim = dim;
+        matVal.m_dim = dim;
     return matVal;
   }
 
@@ -721,12 +721,12 @@ internal partial class Module1
   {
     if (a.HasPtrs)
       return Module1.it(a, b);
-    Dim dim1 = ((DimVal)b).m_dim;
-    Dim m_dim1 = ((DimVal)a).m_dim;
-    if ((object)dim1 != (object)Dim.identity)
+    Dim dim1 = b.m_dim;
+    Dim m_dim1 = a.m_dim;
+    if (dim1 != Dim.identity)
       Dim.Id(dim1, 1U);
     Dim dim2;
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (m_dim1 == Dim.identity)
     {
       dim2 = m_dim1;
     }
@@ -739,7 +739,7 @@ internal partial class Module1
       matVal = b.Data.ip != 0.0 ? Module1.iu(a, ref b.Data) : Module1.ma(a, ref b.Data);
     else
       matVal = Module1.iv(a, ref b.Data);
-    ((DimVal)matVal).m_dim = dim2;
+        matVal.m_dim = dim2;
     return matVal;
   }
 
@@ -750,11 +750,11 @@ internal partial class Module1
   {
     if (a.HasPtrs || b.HasPtrs)
       return Module1.iw(a, b);
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -767,7 +767,7 @@ internal partial class Module1
       matVal = b.m_iarr != null ? Module1.ix(a, b) : Module1.lj(a, b);
     else
       matVal = b.m_iarr != null ? Module1.iz(a, b) : Module1.iy(a, b);
-    ((DimVal)matVal).m_dim = dim;
+        matVal.m_dim = dim;
     return matVal;
   }
 
@@ -778,11 +778,11 @@ internal partial class Module1
   {
     if (a.HasPtrs)
       return Module1.ja(a, b);
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -795,7 +795,7 @@ internal partial class Module1
       matVal = b.Data.ip != 0.0 ? Module1.jb(a, ref b.Data) : Module1.lm(a, ref b.Data);
     else
       matVal = Module1.jc(a, ref b.Data);
-    ((DimVal)matVal).m_dim = dim;
+        matVal.m_dim = dim;
     return matVal;
   }
 
@@ -806,12 +806,12 @@ internal partial class Module1
   {
     if (a.HasPtrs)
       return Module1.jd(a, b);
-    Dim dim1 = ((DimVal)b).m_dim;
-    Dim m_dim1 = ((DimVal)a).m_dim;
-    if ((object)dim1 != (object)Dim.identity)
+    Dim dim1 = b.m_dim;
+    Dim m_dim1 = a.m_dim;
+    if (dim1 != Dim.identity)
       Dim.Id(dim1, 1U);
     Dim dim2;
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (m_dim1 == Dim.identity)
     {
       dim2 = m_dim1;
     }
@@ -824,7 +824,7 @@ internal partial class Module1
       matVal = b.Data.ip != 0.0 ? Module1.je(a, ref b.Data) : Module1.mb(a, ref b.Data);
     else
       matVal = Module1.jf(a, ref b.Data);
-    ((DimVal)matVal).m_dim = dim2;
+        matVal.m_dim = dim2;
     return matVal;
   }
 
@@ -835,11 +835,11 @@ internal partial class Module1
   {
     if (a.HasPtrs || b.HasPtrs)
       return Module1.jg(a, b);
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -852,7 +852,7 @@ internal partial class Module1
       matVal = b.m_iarr != null ? Module1.jh(a, b) : Module1.ll(a, b);
     else
       matVal = b.m_iarr != null ? Module1.jj(a, b) : Module1.ji(a, b);
-    ((DimVal)matVal).m_dim = dim;
+        matVal.m_dim = dim;
     return matVal;
   }
 
@@ -863,11 +863,11 @@ internal partial class Module1
   {
     if (a.HasPtrs)
       return Module1.jk(a, b);
-    Dim m_dim1 = ((DimVal)b).m_dim;
+    Dim m_dim1 = b.m_dim;
     Dim dim;
-    if ((object)((DimVal)a).m_dim != (object)Dim.identity)
-      Dim.Id(((DimVal)a).m_dim, 1U);
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (a.m_dim != Dim.identity)
+      Dim.Id(a.m_dim, 1U);
+    if (m_dim1 == Dim.identity)
     {
       dim = m_dim1;
     }
@@ -880,7 +880,7 @@ internal partial class Module1
       matVal = b.Data.ip != 0.0 ? Module1.jl(a, ref b.Data) : Module1.lo(a, ref b.Data);
     else
       matVal = Module1.jm(a, ref b.Data);
-    ((DimVal)matVal).m_dim = dim;
+        matVal.m_dim = dim;
     return matVal;
   }
 
@@ -891,12 +891,12 @@ internal partial class Module1
   {
     if (a.HasPtrs)
       return Module1.jn(a, b);
-    Dim dim1 = ((DimVal)b).m_dim;
-    Dim m_dim1 = ((DimVal)a).m_dim;
-    if ((object)dim1 != (object)Dim.identity)
+    Dim dim1 = b.m_dim;
+    Dim m_dim1 = a.m_dim;
+    if (dim1 != Dim.identity)
       Dim.Id(dim1, 1U);
     Dim dim2;
-    if ((object)m_dim1 == (object)Dim.identity)
+    if (m_dim1 == Dim.identity)
     {
       dim2 = m_dim1;
     }
@@ -909,7 +909,7 @@ internal partial class Module1
       matVal = b.Data.ip != 0.0 ? Module1.jo(a, ref b.Data) : Module1.mc(a, ref b.Data);
     else
       matVal = Module1.jp(a, ref b.Data);
-    ((DimVal)matVal).m_dim = dim2;
+        matVal.m_dim = dim2;
     return matVal;
   }
 }

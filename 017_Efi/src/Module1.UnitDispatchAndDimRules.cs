@@ -12,10 +12,10 @@ internal partial class Module1
     if (!(a.HasPtrs || b.HasPtrs)) {
       Lorrevex.MatVal result;
       Lorrevex.Dim rightDim;
-      rightDim = ((Lorrevex.DimVal)b).m_dim;
+      rightDim = b.m_dim;
       Lorrevex.Dim resultDim;
       Lorrevex.Dim leftDim;
-      leftDim = ((Lorrevex.DimVal)a).m_dim;
+      leftDim = a.m_dim;
       if (leftDim != Lorrevex.Dim.identity) {
         Lorrevex.Dim.Id(leftDim, 1U);
       }
@@ -39,7 +39,7 @@ internal partial class Module1
       else {
         result = jt(a, b);
       }
-      ((Lorrevex.DimVal)result).m_dim = resultDim;
+            result.m_dim = resultDim;
       return result;
     }
     return jq(a, b);
@@ -58,10 +58,10 @@ internal partial class Module1
     else {
       Lorrevex.MatVal result;
       Lorrevex.Dim rightDim;
-      rightDim = ((Lorrevex.DimVal)b).m_dim;
+      rightDim = b.m_dim;
       Lorrevex.Dim resultDim;
       Lorrevex.Dim leftDim;
-      leftDim = ((Lorrevex.DimVal)a).m_dim;
+      leftDim = a.m_dim;
       if (leftDim != Lorrevex.Dim.identity) {
         Lorrevex.Dim.Id(leftDim, 1U);
       }
@@ -82,7 +82,7 @@ internal partial class Module1
       else {
         result = jw(a, ref b.Data);
       }
-      ((Lorrevex.DimVal)result).m_dim = resultDim;
+            result.m_dim = resultDim;
       return result;
     }
   }
@@ -99,9 +99,9 @@ internal partial class Module1
     else {
       Lorrevex.MatVal result;
       Lorrevex.Dim rightDim;
-      rightDim = ((Lorrevex.DimVal)b).m_dim;
+      rightDim = b.m_dim;
       Lorrevex.Dim leftDim;
-      leftDim = ((Lorrevex.DimVal)a).m_dim;
+      leftDim = a.m_dim;
       Lorrevex.Dim resultDim;
       if (rightDim != Lorrevex.Dim.identity) {
         Lorrevex.Dim.Id(rightDim, 1U);
@@ -123,7 +123,7 @@ internal partial class Module1
       else {
         result = jz(a, ref b.Data);
       }
-      ((Lorrevex.DimVal)result).m_dim = resultDim;
+            result.m_dim = resultDim;
       return result;
     }
   }
@@ -136,10 +136,10 @@ internal partial class Module1
     if (!(a.HasPtrs || b.HasPtrs)) {
       Lorrevex.MatVal result;
       Lorrevex.Dim rightDim;
-      rightDim = ((Lorrevex.DimVal)b).m_dim;
+      rightDim = b.m_dim;
       Lorrevex.Dim resultDim;
       Lorrevex.Dim leftDim;
-      leftDim = ((Lorrevex.DimVal)a).m_dim;
+      leftDim = a.m_dim;
       if (leftDim != Lorrevex.Dim.identity) {
         Lorrevex.Dim.Id(leftDim, 1U);
       }
@@ -163,7 +163,7 @@ internal partial class Module1
       else {
         result = kd(a, b);
       }
-      ((Lorrevex.DimVal)result).m_dim = resultDim;
+            result.m_dim = resultDim;
       return result;
     }
     return ka(a, b);
@@ -181,7 +181,7 @@ internal partial class Module1
     else {
       Lorrevex.MatVal result;
       Lorrevex.Dim sourceDim;
-      sourceDim = ((Lorrevex.DimVal)mx).m_dim;
+      sourceDim = mx.m_dim;
       Lorrevex.Dim resultDim;
       if (sourceDim == Lorrevex.Dim.identity) {
         resultDim = sourceDim;
@@ -195,7 +195,7 @@ internal partial class Module1
       else {
         result = kf(mx);
       }
-      ((Lorrevex.DimVal)result).m_dim = resultDim;
+            result.m_dim = resultDim;
       return result;
     }
   }
@@ -211,7 +211,7 @@ internal partial class Module1
     else {
       Lorrevex.MatVal result;
       Lorrevex.Dim sourceDim;
-      sourceDim = ((Lorrevex.DimVal)mx).m_dim;
+      sourceDim = mx.m_dim;
       Lorrevex.Dim resultDim;
       if (sourceDim == Lorrevex.Dim.identity) {
         resultDim = sourceDim;
@@ -225,7 +225,7 @@ internal partial class Module1
       else {
         result = kh(mx);
       }
-      ((Lorrevex.DimVal)result).m_dim = resultDim;
+            result.m_dim = resultDim;
       return result;
     }
   }
@@ -241,10 +241,10 @@ internal partial class Module1
     else {
       Lorrevex.MatVal result;
       Lorrevex.Dim rightDim;
-      rightDim = ((Lorrevex.DimVal)b).m_dim;
+      rightDim = b.m_dim;
       Lorrevex.Dim resultDim;
       Lorrevex.Dim leftDim;
-      leftDim = ((Lorrevex.DimVal)a).m_dim;
+      leftDim = a.m_dim;
       if (leftDim != Lorrevex.Dim.identity) {
         Lorrevex.Dim.Id(leftDim, 1U);
       }
@@ -265,7 +265,7 @@ internal partial class Module1
       else {
         result = kk(a, ref b.Data);
       }
-      ((Lorrevex.DimVal)result).m_dim = resultDim;
+            result.m_dim = resultDim;
       return result;
     }
   }
@@ -281,9 +281,9 @@ internal partial class Module1
     else {
       Lorrevex.MatVal result;
       Lorrevex.Dim rightDim;
-      rightDim = ((Lorrevex.DimVal)b).m_dim;
+      rightDim = b.m_dim;
       Lorrevex.Dim leftDim;
-      leftDim = ((Lorrevex.DimVal)a).m_dim;
+      leftDim = a.m_dim;
       Lorrevex.Dim resultDim;
       if (rightDim != Lorrevex.Dim.identity) {
         Lorrevex.Dim.Id(rightDim, 1U);
@@ -305,7 +305,7 @@ internal partial class Module1
       else {
         result = kn(a, ref b.Data);
       }
-      ((Lorrevex.DimVal)result).m_dim = resultDim;
+            result.m_dim = resultDim;
       return result;
     }
   }
@@ -318,10 +318,10 @@ internal partial class Module1
     if (!(a.HasPtrs || b.HasPtrs)) {
       Lorrevex.MatVal result;
       Lorrevex.Dim rightDim;
-      rightDim = ((Lorrevex.DimVal)b).m_dim;
+      rightDim = b.m_dim;
       Lorrevex.Dim resultDim;
       Lorrevex.Dim leftDim;
-      leftDim = ((Lorrevex.DimVal)a).m_dim;
+      leftDim = a.m_dim;
       if (leftDim != Lorrevex.Dim.identity) {
         Lorrevex.Dim.Id(leftDim, 1U);
       }
@@ -345,7 +345,7 @@ internal partial class Module1
       else {
         result = kr(a, b);
       }
-      ((Lorrevex.DimVal)result).m_dim = resultDim;
+            result.m_dim = resultDim;
       return result;
     }
     return ko(a, b);
@@ -362,10 +362,10 @@ internal partial class Module1
     else {
       Lorrevex.MatVal result;
       Lorrevex.Dim rightDim;
-      rightDim = ((Lorrevex.DimVal)b).m_dim;
+      rightDim = b.m_dim;
       Lorrevex.Dim resultDim;
       Lorrevex.Dim leftDim;
-      leftDim = ((Lorrevex.DimVal)a).m_dim;
+      leftDim = a.m_dim;
       if (leftDim != Lorrevex.Dim.identity) {
         Lorrevex.Dim.Id(leftDim, 1U);
       }
@@ -386,7 +386,7 @@ internal partial class Module1
       else {
         result = ku(a, ref b.Data);
       }
-      ((Lorrevex.DimVal)result).m_dim = resultDim;
+            result.m_dim = resultDim;
       return result;
     }
   }
@@ -402,9 +402,9 @@ internal partial class Module1
     else {
       Lorrevex.MatVal result;
       Lorrevex.Dim rightDim;
-      rightDim = ((Lorrevex.DimVal)b).m_dim;
+      rightDim = b.m_dim;
       Lorrevex.Dim leftDim;
-      leftDim = ((Lorrevex.DimVal)a).m_dim;
+      leftDim = a.m_dim;
       Lorrevex.Dim resultDim;
       if (rightDim != Lorrevex.Dim.identity) {
         Lorrevex.Dim.Id(rightDim, 1U);
@@ -426,7 +426,7 @@ internal partial class Module1
       else {
         result = kx(a, ref b.Data);
       }
-      ((Lorrevex.DimVal)result).m_dim = resultDim;
+            result.m_dim = resultDim;
       return result;
     }
   }
@@ -439,10 +439,10 @@ internal partial class Module1
     if (!(a.HasPtrs || b.HasPtrs)) {
       Lorrevex.MatVal result;
       Lorrevex.Dim rightDim;
-      rightDim = ((Lorrevex.DimVal)b).m_dim;
+      rightDim = b.m_dim;
       Lorrevex.Dim resultDim;
       Lorrevex.Dim leftDim;
-      leftDim = ((Lorrevex.DimVal)a).m_dim;
+      leftDim = a.m_dim;
       if (leftDim != Lorrevex.Dim.identity) {
         Lorrevex.Dim.Id(leftDim, 1U);
       }
@@ -466,7 +466,7 @@ internal partial class Module1
       else {
         result = lb(a, b);
       }
-      ((Lorrevex.DimVal)result).m_dim = resultDim;
+            result.m_dim = resultDim;
       return result;
     }
     return ky(a, b);

@@ -809,13 +809,13 @@ internal partial class Module1
       Lorrevex.NumVal b)
     {
         var @new = new Lorrevex.NumVal();
-        var dim = ((Lorrevex.DimVal)b).m_dim;
-        var dim1 = ((Lorrevex.DimVal)a).m_dim;
+        var dim = b.m_dim;
+        var dim1 = a.m_dim;
         if (dim1 != Lorrevex.Dim.identity)
         {
             Lorrevex.Dim.Id(dim1, 1U);
         }
-        ((Lorrevex.DimVal)@new).m_dim = dim == Lorrevex.Dim.identity ? dim : Lorrevex.Dim.Id(dim, 2U);
+        @new.m_dim = dim == Lorrevex.Dim.identity ? dim : Lorrevex.Dim.Id(dim, 2U);
         bt(ref @new.Data, ref a.Data, ref b.Data);
         var flag = !double.IsInfinity(@new.Data.ip) ? 0 : 1;
         var flag2 = !double.IsInfinity(@new.Data.rp) ? 0 : 1;
@@ -884,13 +884,13 @@ internal partial class Module1
       Lorrevex.NumVal b)
     {
         var @new = new Lorrevex.NumVal();
-        var dim = ((Lorrevex.DimVal)b).m_dim;
-        var dim1 = ((Lorrevex.DimVal)a).m_dim;
+        var dim = b.m_dim;
+        var dim1 = a.m_dim;
         if (dim1 != Lorrevex.Dim.identity)
         {
             Lorrevex.Dim.Id(dim1, 1U);
         }
-        ((Lorrevex.DimVal)@new).m_dim = dim == Lorrevex.Dim.identity ? dim : Lorrevex.Dim.Id(dim, 2U);
+        @new.m_dim = dim == Lorrevex.Dim.identity ? dim : Lorrevex.Dim.Id(dim, 2U);
         bu(ref @new.Data, ref a.Data, ref b.Data);
         var flag = !double.IsInfinity(@new.Data.ip) ? 0 : 1;
         var flag2 = !double.IsInfinity(@new.Data.rp) ? 0 : 1;
@@ -954,8 +954,8 @@ internal partial class Module1
     internal static Lorrevex.NumVal ee(Lorrevex.NumVal a)
     {
         var @new = new Lorrevex.NumVal();
-        var dim = ((Lorrevex.DimVal)a).m_dim;
-        ((Lorrevex.DimVal)@new).m_dim = dim == Lorrevex.Dim.identity ? dim : Lorrevex.Dim.Id(dim, 1U);
+        var dim = a.m_dim;
+        @new.m_dim = dim == Lorrevex.Dim.identity ? dim : Lorrevex.Dim.Id(dim, 1U);
         bw(ref @new.Data, ref a.Data);
         var flag = !double.IsInfinity(@new.Data.ip) ? 0 : 1;
         var flag2 = !double.IsInfinity(@new.Data.rp) ? 0 : 1;
@@ -972,13 +972,13 @@ internal partial class Module1
       Lorrevex.NumVal b)
     {
         var @new = new Lorrevex.NumVal();
-        var dim = ((Lorrevex.DimVal)b).m_dim;
-        var dim1 = ((Lorrevex.DimVal)a).m_dim;
+        var dim = b.m_dim;
+        var dim1 = a.m_dim;
         if (dim1 != Lorrevex.Dim.identity)
         {
             Lorrevex.Dim.Id(dim1, 1U);
         }
-        ((Lorrevex.DimVal)@new).m_dim = dim == Lorrevex.Dim.identity ? dim : Lorrevex.Dim.Id(dim, 2U);
+        @new.m_dim = dim == Lorrevex.Dim.identity ? dim : Lorrevex.Dim.Id(dim, 2U);
         bx(ref @new.Data, ref a.Data, ref b.Data);
         var flag = !double.IsInfinity(@new.Data.ip) ? 0 : 1;
         var flag2 = !double.IsInfinity(@new.Data.rp) ? 0 : 1;
