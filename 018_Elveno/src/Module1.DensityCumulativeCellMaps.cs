@@ -26,12 +26,12 @@ internal partial class Module1
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
                 // The cast to object makes this a reference test, so no == operator defined on
                 // NumVal is called.
-                if ((object) number != null)
+                if (number != null)
                 {
                     // b is declared NumVal, so this cast fails only when b is null. A null b then
                     // reaches the raise below.
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         // In the scalar-with-scalar case the arguments keep operand order: a's
                         // cell first, then b.
@@ -40,7 +40,7 @@ internal partial class Module1
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             // This raise also covers a null b.
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
@@ -59,7 +59,7 @@ internal partial class Module1
                 else
                 {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object) matrix == null)
+                    if (matrix == null)
                     {
                         // A cell that is neither NumVal nor MatVal, including a null cell, stops
                         // the whole pass here.
@@ -67,14 +67,14 @@ internal partial class Module1
                         return res;
                     }
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = rb(matrix, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -105,17 +105,17 @@ internal partial class Module1
                 object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object) number != null)
+                if (number != null)
                 {
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = alm(number, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                             return res;
@@ -133,13 +133,13 @@ internal partial class Module1
                 else
                 {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object) matrix == null)
+                    if (matrix == null)
                     {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                         return res;
                     }
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         // Here rc gets a's cell first and b second, the reverse of its call in
                         // abx.
@@ -148,7 +148,7 @@ internal partial class Module1
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                             return res;
@@ -180,17 +180,17 @@ internal partial class Module1
                 object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object) number != null)
+                if (number != null)
                 {
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = ra(number, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = other as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -210,13 +210,13 @@ internal partial class Module1
                 else
                 {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object) matrix == null)
+                    if (matrix == null)
                     {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                         return res;
                     }
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         // a's cell must be a single column only when it is paired with a scalar. A
                         // matrix paired with a matrix goes to rd unchecked.
@@ -230,7 +230,7 @@ internal partial class Module1
                     else
                     {
                         Lorrevex.MatVal vector = other as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -259,17 +259,17 @@ internal partial class Module1
                 object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object) number != null)
+                if (number != null)
                 {
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = re(number, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -282,20 +282,20 @@ internal partial class Module1
                 else
                 {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object) matrix == null)
+                    if (matrix == null)
                     {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                         return res;
                     }
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = rf(matrix, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -324,17 +324,17 @@ internal partial class Module1
                 object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object) number != null)
+                if (number != null)
                 {
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = alp(number, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                             return res;
@@ -351,20 +351,20 @@ internal partial class Module1
                 else
                 {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object) matrix == null)
+                    if (matrix == null)
                     {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                         return res;
                     }
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = rg(matrix, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                             return res;
@@ -394,17 +394,17 @@ internal partial class Module1
                 object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object) number != null)
+                if (number != null)
                 {
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = re(number, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = other as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -421,13 +421,13 @@ internal partial class Module1
                 else
                 {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object) matrix == null)
+                    if (matrix == null)
                     {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                         return res;
                     }
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         // a's matrix cell is checked for a single column only when it meets a
                         // scalar, before ui.
@@ -441,7 +441,7 @@ internal partial class Module1
                     else
                     {
                         Lorrevex.MatVal vector = other as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -471,17 +471,17 @@ internal partial class Module1
                 object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object) number != null)
+                if (number != null)
                 {
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = ri(number, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -494,20 +494,20 @@ internal partial class Module1
                 else
                 {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object) matrix == null)
+                    if (matrix == null)
                     {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                         return res;
                     }
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = rj(matrix, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -535,17 +535,17 @@ internal partial class Module1
                 object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object) number != null)
+                if (number != null)
                 {
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = als(number, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                             return res;
@@ -562,20 +562,20 @@ internal partial class Module1
                 else
                 {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object) matrix == null)
+                    if (matrix == null)
                     {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                         return res;
                     }
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = rk(matrix, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                             return res;
@@ -605,17 +605,17 @@ internal partial class Module1
                 object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object) number != null)
+                if (number != null)
                 {
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = ri(number, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = other as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -632,13 +632,13 @@ internal partial class Module1
                 else
                 {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object) matrix == null)
+                    if (matrix == null)
                     {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                         return res;
                     }
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         // a's matrix cell must be a single column when it meets a scalar, before
                         // ul.
@@ -652,7 +652,7 @@ internal partial class Module1
                     else
                     {
                         Lorrevex.MatVal vector = other as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -681,17 +681,17 @@ internal partial class Module1
                 object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object) number != null)
+                if (number != null)
                 {
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = rm(number, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -704,20 +704,20 @@ internal partial class Module1
                 else
                 {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object) matrix == null)
+                    if (matrix == null)
                     {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                         return res;
                     }
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = rn(matrix, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -745,17 +745,17 @@ internal partial class Module1
                 object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object) number != null)
+                if (number != null)
                 {
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = alv(number, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                             return res;
@@ -772,20 +772,20 @@ internal partial class Module1
                 else
                 {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object) matrix == null)
+                    if (matrix == null)
                     {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                         return res;
                     }
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = ro(matrix, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                             return res;
@@ -815,17 +815,17 @@ internal partial class Module1
                 object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object) number != null)
+                if (number != null)
                 {
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = rm(number, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = other as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -842,13 +842,13 @@ internal partial class Module1
                 else
                 {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object) matrix == null)
+                    if (matrix == null)
                     {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                         return res;
                     }
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         // a's matrix cell must be a single column when it meets a scalar, before
                         // uo.
@@ -862,7 +862,7 @@ internal partial class Module1
                     else
                     {
                         Lorrevex.MatVal vector = other as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -891,17 +891,17 @@ internal partial class Module1
                 object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object) number != null)
+                if (number != null)
                 {
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = rr(number, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -914,20 +914,20 @@ internal partial class Module1
                 else
                 {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object) matrix == null)
+                    if (matrix == null)
                     {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                         return res;
                     }
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = rs(matrix, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -955,17 +955,17 @@ internal partial class Module1
                 object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object) number != null)
+                if (number != null)
                 {
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = aly(number, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                             return res;
@@ -982,20 +982,20 @@ internal partial class Module1
                 else
                 {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object) matrix == null)
+                    if (matrix == null)
                     {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                         return res;
                     }
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = ru(matrix, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = (object) b as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                             return res;
@@ -1025,17 +1025,17 @@ internal partial class Module1
                 object element = a.GetAt(i,j);
                 object value;
                 Lorrevex.NumVal number = element as Lorrevex.NumVal;
-                if ((object) number != null)
+                if (number != null)
                 {
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         value = rr(number, scalar);
                     }
                     else
                     {
                         Lorrevex.MatVal vector = other as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
@@ -1052,13 +1052,13 @@ internal partial class Module1
                 else
                 {
                     Lorrevex.MatVal matrix = element as Lorrevex.MatVal;
-                    if ((object) matrix == null)
+                    if (matrix == null)
                     {
                         Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                         return res;
                     }
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
-                    if ((object) scalar != null)
+                    if (scalar != null)
                     {
                         // a's matrix cell must be a single column when it meets a scalar, before
                         // ur.
@@ -1072,7 +1072,7 @@ internal partial class Module1
                     else
                     {
                         Lorrevex.MatVal vector = other as Lorrevex.MatVal;
-                        if ((object) vector == null)
+                        if (vector == null)
                         {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;

@@ -14,10 +14,10 @@ Dim result;
 
     // The return value is discarded, so this call runs only for its effect and other never changes
     // the result.
-    if ((Object)other != (Object)Dim.identity)
+    if (other != Dim.identity)
       Dim.Id(other, 1);
     // Identity is returned as is, without a call to Dim.Id.
-    if ((Object)(dim) == (Object)(Dim.identity))
+    if (dim == Dim.identity)
       result = (dim);
     else
       result = Dim.Id(dim, 2);
@@ -31,9 +31,9 @@ Dim result;
   {
 Dim result;
 
-    if ((Object)other != (Object)Dim.identity)
+    if (other != Dim.identity)
       Dim.Id(other, 1);
-    if ((Object)(dim) == (Object)(Dim.identity))
+    if (dim == Dim.identity)
       result = (dim);
     else
       result = Dim.Id(dim, 2);
@@ -47,9 +47,9 @@ Dim result;
   {
 Dim result;
 
-    if ((Object)other != (Object)Dim.identity)
+    if (other != Dim.identity)
       Dim.Id(other, 1);
-    if ((Object)(dim) == (Object)(Dim.identity))
+    if (dim == Dim.identity)
       result = (dim);
     else
       result = Dim.Id(dim, 2);
@@ -63,9 +63,9 @@ Dim result;
   {
 Dim result;
 
-    if ((Object)other != (Object)Dim.identity)
+    if (other != Dim.identity)
       Dim.Id(other, 1);
-    if ((Object)(dim) == (Object)(Dim.identity))
+    if (dim == Dim.identity)
       result = (dim);
     else
       result = Dim.Id(dim, 2);
@@ -79,9 +79,9 @@ Dim result;
   {
 Dim result;
 
-    if ((Object)other != (Object)Dim.identity)
+    if (other != Dim.identity)
       Dim.Id(other, 1);
-    if ((Object)(dim) == (Object)(Dim.identity))
+    if (dim == Dim.identity)
       result = (dim);
     else
       result = Dim.Id(dim, 2);
@@ -95,9 +95,9 @@ Dim result;
   {
 Dim result;
 
-    if ((Object)other != (Object)Dim.identity)
+    if (other != Dim.identity)
       Dim.Id(other, 1);
-    if ((Object)(dim) == (Object)(Dim.identity))
+    if (dim == Dim.identity)
       result = (dim);
     else
       result = Dim.Id(dim, 2);
@@ -111,9 +111,9 @@ Dim result;
   {
 Dim result;
 
-    if ((Object)other != (Object)Dim.identity)
+    if (other != Dim.identity)
       Dim.Id(other, 1);
-    if ((Object)(dim) == (Object)(Dim.identity))
+    if (dim == Dim.identity)
       result = (dim);
     else
       result = Dim.Id(dim, 2);
@@ -127,9 +127,9 @@ Dim result;
   {
 Dim result;
 
-    if ((Object)other != (Object)Dim.identity)
+    if (other != Dim.identity)
       Dim.Id(other, 1);
-    if ((Object)(dim) == (Object)(Dim.identity))
+    if (dim == Dim.identity)
       result = (dim);
     else
       result = Dim.Id(dim, 2);
@@ -143,9 +143,9 @@ Dim result;
   {
 Dim result;
 
-    if ((Object)other != (Object)Dim.identity)
+    if (other != Dim.identity)
       Dim.Id(other, 1);
-    if ((Object)(dim) == (Object)(Dim.identity))
+    if (dim == Dim.identity)
       result = (dim);
     else
       result = Dim.Id(dim, 2);
@@ -159,9 +159,9 @@ Dim result;
   {
 Dim result;
 
-    if ((Object)other != (Object)Dim.identity)
+    if (other != Dim.identity)
       Dim.Id(other, 1);
-    if ((Object)(dim) == (Object)(Dim.identity))
+    if (dim == Dim.identity)
       result = (dim);
     else
       result = Dim.Id(dim, 2);
@@ -175,9 +175,9 @@ Dim result;
   {
 Dim result;
 
-    if ((Object)other != (Object)Dim.identity)
+    if (other != Dim.identity)
       Dim.Id(other, 1);
-    if ((Object)(dim) == (Object)(Dim.identity))
+    if (dim == Dim.identity)
       result = (dim);
     else
       result = Dim.Id(dim, 2);
@@ -191,9 +191,9 @@ Dim result;
   {
 Dim result;
 
-    if ((Object)other != (Object)Dim.identity)
+    if (other != Dim.identity)
       Dim.Id(other, 1);
-    if ((Object)(dim) == (Object)(Dim.identity))
+    if (dim == Dim.identity)
       result = (dim);
     else
       result = Dim.Id(dim, 2);
@@ -207,9 +207,9 @@ Dim result;
   {
 Dim result;
 
-    if ((Object)other != (Object)Dim.identity)
+    if (other != Dim.identity)
       Dim.Id(other, 1);
-    if ((Object)(dim) == (Object)(Dim.identity))
+    if (dim == Dim.identity)
       result = (dim);
     else
       result = Dim.Id(dim, 2);
@@ -223,9 +223,9 @@ Dim result;
   {
 Dim result;
 
-    if ((Object)other != (Object)Dim.identity)
+    if (other != Dim.identity)
       Dim.Id(other, 1);
-    if ((Object)(dim) == (Object)(Dim.identity))
+    if (dim == Dim.identity)
       result = (dim);
     else
       result = Dim.Id(dim, 2);
@@ -239,9 +239,9 @@ Dim result;
   {
 Dim result;
 
-    if ((Object)other != (Object)Dim.identity)
+    if (other != Dim.identity)
       Dim.Id(other, 1);
-    if ((Object)(dim) == (Object)(Dim.identity))
+    if (dim == Dim.identity)
       result = (dim);
     else
       result = Dim.Id(dim, 2);
@@ -286,7 +286,7 @@ object value;
                   NumVal scalarElement = (NumVal)element;
                   if (operand is NumVal)
                   {
-                    NumVal scalarOperand = (NumVal)operand;
+                    NumVal scalarOperand = operand;
                     value = qk(scalarElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
@@ -302,7 +302,7 @@ object value;
                     AppException.Raise("must be a scalar or a vector", 2);
                     // The null only satisfies C# definite assignment of value. If Raise returns,
                     // this null is what gets stored in the cell.
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else if (element is MatVal)
@@ -310,7 +310,7 @@ object value;
                   MatVal vectorElement = (MatVal)element;
                   if (operand is NumVal)
                   {
-                    NumVal scalarOperand = (NumVal)operand;
+                    NumVal scalarOperand = operand;
                     value = ql(vectorElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
@@ -321,13 +321,13 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 2);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else
                 {
                   AppException.Raise("must be a scalar or a vector", 1);
-                  value = (Object)null;
+                  value = null;
                 }
                 // Each cell of the result is written exactly once, in the same position it was
                 // read from.
@@ -375,7 +375,7 @@ object value;
                   NumVal scalarElement = (NumVal)element;
                   if (operand is NumVal)
                   {
-                    NumVal scalarOperand = (NumVal)operand;
+                    NumVal scalarOperand = operand;
                     value = ala(scalarElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
@@ -392,7 +392,7 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 1);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else if (element is MatVal)
@@ -400,7 +400,7 @@ object value;
                   MatVal vectorElement = (MatVal)element;
                   if (operand is NumVal)
                   {
-                    NumVal scalarOperand = (NumVal)operand;
+                    NumVal scalarOperand = operand;
                     // This is the same qm that aaj uses, again with the vector first.
                     value = qm(vectorElement, scalarOperand);
                   }
@@ -413,13 +413,13 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 1);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else
                 {
                   AppException.Raise("must be a scalar or a vector", 2);
-                  value = (Object)null;
+                  value = null;
                 }
                 result.SetAt(row, col, value);
                 row = row + 1;
@@ -487,7 +487,7 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 2);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else if (leftElement is MatVal)
@@ -511,13 +511,13 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 2);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else
                 {
                   AppException.Raise("must be a scalar or a vector", 1);
-                  value = (Object)null;
+                  value = null;
                 }
                 // The result cell takes whatever the helper returned; left and right are only
                 // read.
@@ -564,7 +564,7 @@ object value;
                   NumVal scalarElement = (NumVal)element;
                   if (operand is NumVal)
                   {
-                    NumVal scalarOperand = (NumVal)operand;
+                    NumVal scalarOperand = operand;
                     value = qo(scalarElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
@@ -577,7 +577,7 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 2);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else if (element is MatVal)
@@ -585,7 +585,7 @@ object value;
                   MatVal vectorElement = (MatVal)element;
                   if (operand is NumVal)
                   {
-                    NumVal scalarOperand = (NumVal)operand;
+                    NumVal scalarOperand = operand;
                     value = qp(vectorElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
@@ -597,13 +597,13 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 2);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else
                 {
                   AppException.Raise("must be a scalar or a vector", 1);
-                  value = (Object)null;
+                  value = null;
                 }
                 result.SetAt(row, col, value);
                 row = row + 1;
@@ -648,7 +648,7 @@ object value;
                   NumVal scalarElement = (NumVal)element;
                   if (operand is NumVal)
                   {
-                    NumVal scalarOperand = (NumVal)operand;
+                    NumVal scalarOperand = operand;
                     value = ald(scalarElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
@@ -665,7 +665,7 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 1);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else if (element is MatVal)
@@ -673,7 +673,7 @@ object value;
                   MatVal vectorElement = (MatVal)element;
                   if (operand is NumVal)
                   {
-                    NumVal scalarOperand = (NumVal)operand;
+                    NumVal scalarOperand = operand;
                     // This is the same qq that aat uses, with the vector first.
                     value = qq(vectorElement, scalarOperand);
                   }
@@ -685,13 +685,13 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 1);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else
                 {
                   AppException.Raise("must be a scalar or a vector", 2);
-                  value = (Object)null;
+                  value = null;
                 }
                 result.SetAt(row, col, value);
                 row = row + 1;
@@ -755,7 +755,7 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 2);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else if (leftElement is MatVal)
@@ -778,13 +778,13 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 2);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else
                 {
                   AppException.Raise("must be a scalar or a vector", 1);
-                  value = (Object)null;
+                  value = null;
                 }
                 result.SetAt(row, col, value);
                 row = row + 1;
@@ -829,7 +829,7 @@ object value;
                   NumVal scalarElement = (NumVal)element;
                   if (operand is NumVal)
                   {
-                    NumVal scalarOperand = (NumVal)operand;
+                    NumVal scalarOperand = operand;
                     value = qs(scalarElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
@@ -841,7 +841,7 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 2);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else if (element is MatVal)
@@ -849,7 +849,7 @@ object value;
                   MatVal vectorElement = (MatVal)element;
                   if (operand is NumVal)
                   {
-                    NumVal scalarOperand = (NumVal)operand;
+                    NumVal scalarOperand = operand;
                     value = qt(vectorElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
@@ -860,13 +860,13 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 2);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else
                 {
                   AppException.Raise("must be a scalar or a vector", 1);
-                  value = (Object)null;
+                  value = null;
                 }
                 result.SetAt(row, col, value);
                 row = row + 1;
@@ -911,7 +911,7 @@ object value;
                   NumVal scalarElement = (NumVal)element;
                   if (operand is NumVal)
                   {
-                    NumVal scalarOperand = (NumVal)operand;
+                    NumVal scalarOperand = operand;
                     value = alg(scalarElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
@@ -928,7 +928,7 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 1);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else if (element is MatVal)
@@ -936,7 +936,7 @@ object value;
                   MatVal vectorElement = (MatVal)element;
                   if (operand is NumVal)
                   {
-                    NumVal scalarOperand = (NumVal)operand;
+                    NumVal scalarOperand = operand;
                     // This is the same qu that abd uses, with the vector first.
                     value = qu(vectorElement, scalarOperand);
                   }
@@ -948,13 +948,13 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 1);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else
                 {
                   AppException.Raise("must be a scalar or a vector", 2);
-                  value = (Object)null;
+                  value = null;
                 }
                 result.SetAt(row, col, value);
                 row = row + 1;
@@ -1018,7 +1018,7 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 2);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else if (leftElement is MatVal)
@@ -1041,13 +1041,13 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 2);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else
                 {
                   AppException.Raise("must be a scalar or a vector", 1);
-                  value = (Object)null;
+                  value = null;
                 }
                 result.SetAt(row, col, value);
                 row = row + 1;
@@ -1092,7 +1092,7 @@ object value;
                   NumVal scalarElement = (NumVal)element;
                   if (operand is NumVal)
                   {
-                    NumVal scalarOperand = (NumVal)operand;
+                    NumVal scalarOperand = operand;
                     value = qw(scalarElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
@@ -1104,7 +1104,7 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 2);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else if (element is MatVal)
@@ -1112,7 +1112,7 @@ object value;
                   MatVal vectorElement = (MatVal)element;
                   if (operand is NumVal)
                   {
-                    NumVal scalarOperand = (NumVal)operand;
+                    NumVal scalarOperand = operand;
                     value = qx(vectorElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
@@ -1123,13 +1123,13 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 2);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else
                 {
                   AppException.Raise("must be a scalar or a vector", 1);
-                  value = (Object)null;
+                  value = null;
                 }
                 result.SetAt(row, col, value);
                 row = row + 1;
@@ -1174,7 +1174,7 @@ object value;
                   NumVal scalarElement = (NumVal)element;
                   if (operand is NumVal)
                   {
-                    NumVal scalarOperand = (NumVal)operand;
+                    NumVal scalarOperand = operand;
                     value = alj(scalarElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
@@ -1191,7 +1191,7 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 1);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else if (element is MatVal)
@@ -1199,7 +1199,7 @@ object value;
                   MatVal vectorElement = (MatVal)element;
                   if (operand is NumVal)
                   {
-                    NumVal scalarOperand = (NumVal)operand;
+                    NumVal scalarOperand = operand;
                     // This is the same qy that abn uses, with the vector first.
                     value = qy(vectorElement, scalarOperand);
                   }
@@ -1211,13 +1211,13 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 1);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else
                 {
                   AppException.Raise("must be a scalar or a vector", 2);
-                  value = (Object)null;
+                  value = null;
                 }
                 result.SetAt(row, col, value);
                 row = row + 1;
@@ -1281,7 +1281,7 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 2);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else if (leftElement is MatVal)
@@ -1304,13 +1304,13 @@ object value;
                   else
                   {
                     AppException.Raise("must be a scalar or a vector", 2);
-                    value = (Object)null;
+                    value = null;
                   }
                 }
                 else
                 {
                   AppException.Raise("must be a scalar or a vector", 1);
-                  value = (Object)null;
+                  value = null;
                 }
                 result.SetAt(row, col, value);
                 row = row + 1;

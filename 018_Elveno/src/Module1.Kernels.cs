@@ -152,14 +152,14 @@ internal partial class Module1
     static NumVal Scalar2(Kernel2 k, NumVal a, NumVal b, bool swapped)
     {
         if (swapped) { NumVal t = a; a = b; b = t; }
-        wl(((DimVal)b).m_dim, ((DimVal)a).m_dim);
+        wl(b.m_dim, a.m_dim);
         return Num(k(Re(a, 1u), Re(b, 2u)));
     }
 
     /// <summary>k of each cell of the vector a with the number b: k(cell, b), or k(b, cell) when swapped.</summary>
     static MatVal Cells2(Kernel2 k, MatVal a, NumVal b, bool swapped)
     {
-        if (swapped) wl(((DimVal)a).m_dim, ((DimVal)b).m_dim); else wl(((DimVal)b).m_dim, ((DimVal)a).m_dim);
+        if (swapped) wl(a.m_dim, b.m_dim); else wl(b.m_dim, a.m_dim);
         if (a.HasPtrs) return Nested(a, (i, j) => Cell2(k, a.GetAt(i, j), b, swapped));
         double y = Re(b, swapped ? 1u : 2u);
         return Cells(a, (i, j) => swapped ? k(y, At(a, i, j, 2u)) : k(At(a, i, j, 1u), y));
@@ -174,7 +174,7 @@ internal partial class Module1
         if (a.Data.m_cols != 1) AppException.Raise("must be vector", 1u);
         if (b.Data.m_cols != 1) AppException.Raise("must be vector", 2u);
         if (a.Data.m_rows != b.Data.m_rows) AppException.Raise("array size mismatch", uint.MaxValue);
-        if (swapped) wl(((DimVal)a).m_dim, ((DimVal)b).m_dim); else wl(((DimVal)b).m_dim, ((DimVal)a).m_dim);
+        if (swapped) wl(a.m_dim, b.m_dim); else wl(b.m_dim, a.m_dim);
         if (a.HasPtrs || b.HasPtrs) return Nested(a, (i, j) => swapped ? Cell2(k, b.GetAt(i, j), a.GetAt(i, j), false) : Cell2(k, a.GetAt(i, j), b.GetAt(i, j), false));
         return Cells(a, (i, j) => swapped ? k(At(b, i, j, 1u), At(a, i, j, 2u)) : k(At(a, i, j, 1u), At(b, i, j, 2u)));
     }

@@ -1073,7 +1073,7 @@ internal partial class Module1 {
 
         // The result is always real. Its unit is the mean's unit squared; for example, metres give
         // square metres.
-        return new global::Lorrevex.NumVal(h / r, 0D, global::Lorrevex.Dim.Pwr(((global::Lorrevex.DimVal)q).m_dim, 2D));
+        return new global::Lorrevex.NumVal(h / r, 0D, global::Lorrevex.Dim.Pwr(q.m_dim, 2D));
     }
 
     [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -1130,7 +1130,7 @@ internal partial class Module1 {
         // True if CheckManagedStartup holds and ManagedStartupDone is clear. Otherwise it is true
         // only if CheckNativeStartup holds, NativeStartupDone is clear and the native startup state
         // is still 0.
-        return (CheckManagedStartup() && !ManagedStartupDone) || (CheckNativeStartup() && !NativeStartupDone && ((int)__native_startup_state) == 0);
+        return (CheckManagedStartup() && !ManagedStartupDone) || (CheckNativeStartup() && !NativeStartupDone && __native_startup_state == 0);
     }
 
     [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -1215,7 +1215,7 @@ internal partial class Module1 {
         if (CrtInitialized)
         {
             _cexit();
-            __native_startup_state = (__enative_startup_state)0;
+            __native_startup_state = 0;
             CrtInitialized = false;
         }
 

@@ -11,7 +11,7 @@ internal static Lorrevex.MatVal afu(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  int rows = matrix.Data.m_rows;
  int cols = matrix.Data.m_cols;
  Lorrevex.MatVal result = new Lorrevex.MatVal(rows,cols);
- Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
+ Lorrevex.NumVal operandNum = operand;
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  // Columns are the outer loop and rows the inner one, so the first failing entry in column-major
  // order decides which error is raised. With zero rows or columns the body never runs, so an
@@ -64,7 +64,7 @@ internal static Lorrevex.MatVal afx(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  int rows = matrix.Data.m_rows;
  int cols = matrix.Data.m_cols;
  Lorrevex.MatVal result = new Lorrevex.MatVal(rows,cols);
- Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
+ Lorrevex.NumVal operandNum = operand;
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
@@ -174,7 +174,7 @@ internal static Lorrevex.MatVal age(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  int rows = matrix.Data.m_rows;
  int cols = matrix.Data.m_cols;
  Lorrevex.MatVal result = new Lorrevex.MatVal(rows,cols);
- Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
+ Lorrevex.NumVal operandNum = operand;
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
@@ -217,7 +217,7 @@ internal static Lorrevex.MatVal agh(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  int rows = matrix.Data.m_rows;
  int cols = matrix.Data.m_cols;
  Lorrevex.MatVal result = new Lorrevex.MatVal(rows,cols);
- Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
+ Lorrevex.NumVal operandNum = operand;
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
@@ -315,7 +315,7 @@ internal static Lorrevex.MatVal ago(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  int rows = matrix.Data.m_rows;
  int cols = matrix.Data.m_cols;
  Lorrevex.MatVal result = new Lorrevex.MatVal(rows,cols);
- Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
+ Lorrevex.NumVal operandNum = operand;
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
@@ -358,7 +358,7 @@ internal static Lorrevex.MatVal agr(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  int rows = matrix.Data.m_rows;
  int cols = matrix.Data.m_cols;
  Lorrevex.MatVal result = new Lorrevex.MatVal(rows,cols);
- Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
+ Lorrevex.NumVal operandNum = operand;
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
@@ -456,7 +456,7 @@ internal static Lorrevex.MatVal agy(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  int rows = matrix.Data.m_rows;
  int cols = matrix.Data.m_cols;
  Lorrevex.MatVal result = new Lorrevex.MatVal(rows,cols);
- Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
+ Lorrevex.NumVal operandNum = operand;
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
@@ -499,7 +499,7 @@ internal static Lorrevex.MatVal ahb(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  int rows = matrix.Data.m_rows;
  int cols = matrix.Data.m_cols;
  Lorrevex.MatVal result = new Lorrevex.MatVal(rows,cols);
- Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
+ Lorrevex.NumVal operandNum = operand;
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
@@ -597,7 +597,7 @@ internal static Lorrevex.MatVal ahi(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  int rows = matrix.Data.m_rows;
  int cols = matrix.Data.m_cols;
  Lorrevex.MatVal result = new Lorrevex.MatVal(rows,cols);
- Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
+ Lorrevex.NumVal operandNum = operand;
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {
@@ -640,7 +640,7 @@ internal static Lorrevex.MatVal ahl(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  int rows = matrix.Data.m_rows;
  int cols = matrix.Data.m_cols;
  Lorrevex.MatVal result = new Lorrevex.MatVal(rows,cols);
- Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
+ Lorrevex.NumVal operandNum = operand;
  Lorrevex.MatVal operandMat = (object)operand as Lorrevex.MatVal;
  for (int col = 0; col < cols; col++) {
   for (int row = 0; row < rows; row++) {

@@ -203,7 +203,7 @@ namespace Efi {
                         Mpl.Run.AppException.Raise("may not be nested",(uint)(j+1));
                     }
                     mx.assertRealMatrix((uint)(j+1));
-                    d=Lorrevex.Dim.Eq(d,((Lorrevex.DimVal)mx).m_dim,(uint)(j+1));
+                    d=Lorrevex.Dim.Eq(d,mx.m_dim,(uint)(j+1));
                     for (int k=0;k<mx.Cols;k++) {
                         for (int i=0;i<mx.Rows;i++) {
                             x.Add(mx.get_real(i,k));
@@ -216,7 +216,7 @@ namespace Efi {
                     if (nx.Data.ip!=0.0) {
                         Mpl.Run.AppException.Raise("must be real",(uint)(j+1));
                     }
-                    d=Lorrevex.Dim.Eq(d,((Lorrevex.DimVal)nx).m_dim,(uint)(j+1));
+                    d=Lorrevex.Dim.Eq(d,nx.m_dim,(uint)(j+1));
                     x.Add(nx.Data.rp);
                     continue;
                 }
@@ -225,7 +225,7 @@ namespace Efi {
             return x.ToArray();
         }
         static object Root(Lorrevex.NumVal v) {
-            return new Lorrevex.NumVal(Math.Sqrt(v.Data.rp),0.0,Lorrevex.Dim.Pwr(((Lorrevex.DimVal)v).m_dim,0.5));
+            return new Lorrevex.NumVal(Math.Sqrt(v.Data.rp),0.0,Lorrevex.Dim.Pwr(v.m_dim,0.5));
         }
         static Lorrevex.MatVal Matrix(object a,uint arg) {
             var m=a as Lorrevex.MatVal;

@@ -763,7 +763,7 @@ namespace Efi {
         /// Var and var share var_imp and differ only in the flag value passed, 0 here and 1 in var.
         /// </summary>
         public static object Var(object[] a) {
-            return global::Module1.var_imp(a,(SP)0);
+            return global::Module1.var_imp(a,0);
         }
         public static object var(object[] a) {
             return global::Module1.var_imp(a,(SP)1);
@@ -789,7 +789,7 @@ namespace Efi {
                     }
                     // Units must agree across arguments. The shared dimension is carried onto the
                     // result.
-                    d=Lorrevex.Dim.Eq(d,((Lorrevex.DimVal)x).m_dim,(uint)(j+1));
+                    d=Lorrevex.Dim.Eq(d,x.m_dim,(uint)(j+1));
                     int rows=x.Rows;
                     int cols=x.Cols;
                     for (int i=0;i<rows;i++) {
@@ -814,7 +814,7 @@ namespace Efi {
                 var nx=_t1 as Lorrevex.NumVal;
                 if (nx!=null) {
                     var x=nx;
-                    d=Lorrevex.Dim.Eq(d,((Lorrevex.DimVal)x).m_dim,(uint)(j+1));
+                    d=Lorrevex.Dim.Eq(d,x.m_dim,(uint)(j+1));
                     rs = x.Data.rp + rs;
                     ntot = x.Data.ip + ntot;
                     n++;
@@ -824,7 +824,7 @@ namespace Efi {
                 Mpl.Run.AppException.Raise("must be a scalar or a matrix",(uint)(j+1));
             }
             // For example, the arguments 1 and a matrix [2;3] give (1+2+3)/3 = 2.
-            return (object)(new Lorrevex.NumVal(((rs)/((double)n)),((ntot)/((double)n)),d));
+            return new Lorrevex.NumVal(((rs)/n),((ntot)/n),d);
         }
         /// <summary>
         /// Harmonic mean: n divided by the sum of reciprocals. Only real, strictly positive values
@@ -842,7 +842,7 @@ namespace Efi {
                     var x=mx;
                     // Complex matrices are rejected before m_rarr is read directly.
                     x.assertRealMatrix((uint)(j+1));
-                    d=Lorrevex.Dim.Eq(d,((Lorrevex.DimVal)x).m_dim,(uint)(j+1));
+                    d=Lorrevex.Dim.Eq(d,x.m_dim,(uint)(j+1));
                     int rows=x.Rows;
                     int cols=x.Cols;
                     // The outer loop runs over columns to match the column-major layout, where the
@@ -862,7 +862,7 @@ namespace Efi {
                 var nx=m as Lorrevex.NumVal;
                 if (nx!=null) {
                     var x=nx;
-                    d=Lorrevex.Dim.Eq(d,((Lorrevex.DimVal)x).m_dim,(uint)(j+1));
+                    d=Lorrevex.Dim.Eq(d,x.m_dim,(uint)(j+1));
                     var sd=x.Data;
                     // A scalar with any imaginary part is rejected, the same rule assertRealMatrix
                     // applies to matrices.
@@ -872,7 +872,7 @@ namespace Efi {
                     if (sd.rp <= 0.0) {
                         Mpl.Run.AppException.Raise("must be positive",(uint)(j+1));
                     }
-                    ntot = 1.0/((double)(sd.rp)) + ntot;
+                    ntot = 1.0/sd.rp + ntot;
                     n++;
 
                     continue;
@@ -881,7 +881,7 @@ namespace Efi {
             }
             // The imaginary part is always zero, because complex inputs never get this far. With
             // no arguments the result is 0/0, which is NaN.
-            return (object)(new Lorrevex.NumVal(((double)n)/((double)(ntot)),0.0,d));
+            return new Lorrevex.NumVal(n/((double)(ntot)),0.0,d);
         }
         /// <summary>
         /// Geometric mean, computed as exp of the mean logarithm so that long products cannot
@@ -897,7 +897,7 @@ namespace Efi {
                 if (mx!=null) {
                     var x=mx;
                     x.assertRealMatrix((uint)(j+1));
-                    d=Lorrevex.Dim.Eq(d,((Lorrevex.DimVal)x).m_dim,(uint)(j+1));
+                    d=Lorrevex.Dim.Eq(d,x.m_dim,(uint)(j+1));
                     int rows=x.Rows;
                     int cols=x.Cols;
                     for (int i=0;i<cols;i++) {
@@ -917,7 +917,7 @@ namespace Efi {
                 var nx=m as Lorrevex.NumVal;
                 if (nx!=null) {
                     var x=nx;
-                    d=Lorrevex.Dim.Eq(d,((Lorrevex.DimVal)x).m_dim,(uint)(j+1));
+                    d=Lorrevex.Dim.Eq(d,x.m_dim,(uint)(j+1));
                     var sd=x.Data;
                     if (sd.ip!=0.0) {
                         Mpl.Run.AppException.Raise("must be real",(uint)(j+1));
@@ -933,7 +933,7 @@ namespace Efi {
                 Mpl.Run.AppException.Raise("must be a scalar or a matrix",(uint)(j+1));
             }
             // The result is real. With no arguments rs/n is 0/0 and Exp gives NaN.
-            return (object)(new Lorrevex.NumVal(System.Math.Exp(rs/(n)),0.0,d));
+            return new Lorrevex.NumVal(System.Math.Exp(rs/(n)),0.0,d);
         }
         /// <summary>
         /// Excess kurtosis with the small-sample correction. The result is complex: the real part
@@ -971,7 +971,7 @@ namespace Efi {
             // The correction terms below divide by n-1, n-2 and n-3. With three points n3 would be
             // zero, so at least four elements are required over all arguments together.
             if (n<4) {
-                Mpl.Run.AppException.Raise("not enough sample points",(uint)(1));
+                Mpl.Run.AppException.Raise("not enough sample points",1);
             }
             double ntot=0.0;
             double nn=0.0;
