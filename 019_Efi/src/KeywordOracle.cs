@@ -175,7 +175,7 @@ protected static double ScoreCandidate(string user_input, string model)
           bonus = 0.25D;            
         }
       }
-      substring_score = (((double)user_input.Length / (double)model.Length) + bonus);
+      substring_score = ((user_input.Length / (double)model.Length) + bonus);
     } else {
       // Covers input that contains the whole keyword, such as "solved" containing "solve".
       model_pos = user_input.IndexOf(model);
@@ -185,12 +185,12 @@ protected static double ScoreCandidate(string user_input, string model)
             bonus = 0.25D;
           }
         }
-        substring_score = (((double)model.Length / (double)user_input.Length) + bonus);
+        substring_score = ((model.Length / (double)user_input.Length) + bonus);
       }
     }
   }
 
-  return (Math.Max(substring_score, disjoint_score/(double)model.Length));
+  return (Math.Max(substring_score, disjoint_score/model.Length));
 }
 
 

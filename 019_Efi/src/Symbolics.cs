@@ -35,7 +35,7 @@ public static string unitMonomial(string expr, string signature) {
         if ((0  <   all_powers.Length)) do 
           {
             if (all_powers[power_index].Exponent.Numerator != 0)
-              powers.Add((Units.Power)all_powers[power_index]);
+              powers.Add(all_powers[power_index]);
             power_index = (power_index + 1);
             all_powers = units.Powers;
           } while ((power_index  <   all_powers.Length));
@@ -172,7 +172,7 @@ public static string _mupad_escape( string s)
     {
       int c = s[i];
       // Backslash and double quote get a backslash so the result can sit inside a quoted string.
-      if (c == (int)'\\' || c == (int)'\"')
+      if (c == '\\' || c == '\"')
         result.Append('\\');
       result.Append((char)c);
       i = (i + 1);
@@ -243,7 +243,7 @@ public static MatVal _sym_realloc( MatVal m, int r, int c, object _default)
 
   row = 0;
   if ((0  <  r)) {
-     long old_rows = (long)rows;
+     long old_rows = rows;
     row_long = 0L;
     do 
     {
@@ -254,9 +254,9 @@ public static MatVal _sym_realloc( MatVal m, int r, int c, object _default)
             // Only cells inside both the old row and old column ranges are copied; all others get
             // _default.
             if ((row_long  <  old_rows) && (col  <   cols))
-              temp = (object)m.GetAt(row, col);
+              temp = m.GetAt(row, col);
             else temp = _default;
-            result.SetAt(row,col,(object)temp);
+            result.SetAt(row,col,temp);
             col = (col + 1);
           } while ((col  <  c));
       }
