@@ -15,62 +15,62 @@ public class values
   public static object mangle_units_for_mupad(object arg)
   { 
     // Predicates in this file return null for false and True.singleton for true, never a boolean.
-    if (!((bool)(Efi.Symbolics.GetMangleUnitsForMupad(0))))
+    if (!Efi.Symbolics.GetMangleUnitsForMupad(0))
       {return null;}
     return True.singleton;
   }
   public static object constants_in_symbolics(object arg)
   {
     // Any nonzero setting counts as enabled, not only 1.
-    if ((int)Efi.LabelUtils.GetConstantsInSymbolics(0) == 0)
+    if (Efi.LabelUtils.GetConstantsInSymbolics(0) == 0)
       {return null;}
     return True.singleton;
   }
   public static object units_in_symbolics(object arg)
   {
-    if ((int)Efi.LabelUtils.GetUnitsInSymbolics(0) == 0) 
+    if (Efi.LabelUtils.GetUnitsInSymbolics(0) == 0) 
       {return null;}
     return True.singleton;
   }
   public static object labels_in_symbolics(object arg)
   {
-    if ((int)Efi.LabelUtils.GetLabelsInSymbolics(0) == 0)
+    if (Efi.LabelUtils.GetLabelsInSymbolics(0) == 0)
       {return null;}
     return True.singleton;
   }
   public static object is_unit_symbol(object symbol)
   {
-    if (!((bool)(Efi.LabelUtils.IsUnitSymbol((string)symbol))))
+    if (!Efi.LabelUtils.IsUnitSymbol((string)symbol))
       {return null;}
     return True.singleton;
   }
   public static object lset_wild(object labels)
   {
-    if (!((bool)(((utl_mgd.LabelSet)labels).Wild())))
+    if (!((utl_mgd.LabelSet)labels).Wild())
       {return null;}
     return True.singleton;
   }
   public static object lset_empty(object labels)
   {
-    if (!((bool)(((utl_mgd.LabelSet)labels).Empty())))
+    if (!((utl_mgd.LabelSet)labels).Empty())
       {return null;}
     return True.singleton;
   }
   public static object has_label(object label, object labels)
   {
-    if (!((bool)(Efi.LabelUtils.HasLabel((string)label, (utl_mgd.LabelSet)labels))))
+    if (!Efi.LabelUtils.HasLabel((string)label, (utl_mgd.LabelSet)labels))
       {return null;}
     return True.singleton;
   }
   public static object unify_labels(object left, object right)
   {
-    if (!((bool)(utl_mgd.LabelSet._unifies((utl_mgd.LabelSet)left, (utl_mgd.LabelSet)right))))
+    if (!utl_mgd.LabelSet._unifies((utl_mgd.LabelSet)left, (utl_mgd.LabelSet)right))
       {return null;}
     return True.singleton;
   }
   public static object b(object labels)
   {
-    return MplPrelude.values.VectorFromList((object)((utl_mgd.LabelSet)labels).ToVector());
+    return MplPrelude.values.VectorFromList(((utl_mgd.LabelSet)labels).ToVector());
   }
   public static object intern_labels(object names, object flag)
   {
@@ -103,7 +103,7 @@ public class values
   {
     // Each tag is mapped to its name string, collected into a vector and interned as one label
     // set.
-    return intern_labels((object)MplPrelude.values.vector((object)MplPrelude.values.map(ltostr1, labels)), flag);
+    return intern_labels(MplPrelude.values.vector(MplPrelude.values.map(ltostr1, labels)), flag);
   }
 
   /// <summary>
