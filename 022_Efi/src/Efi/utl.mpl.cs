@@ -238,7 +238,7 @@ namespace Efi
         public static unsafe bool is_wchar(object v, predicate_wchar p, char* ret)
         {
             // The cast to char has no effect, since *ret is already a char.
-            if (iw(v, ret) && p((char)*ret))
+            if (iw(v, ret) && p(*ret))
             {
                 return true;
             }
