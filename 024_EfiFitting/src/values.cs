@@ -18,8 +18,8 @@ public class values
     // Mode 0 routes to genfit2; every other value, including negatives, goes to genfit.
     return param switch
     {
-      0 => (object) Efi.Fitting.genfit2((double) temp, y, Uinfo, stab, d_efi),
-      _ => (object) Efi.Fitting.genfit((double) temp, y, Uinfo, stab, d_efi)
+      0 => Efi.Fitting.genfit2((double)temp, y, Uinfo, stab, d_efi),
+      _ => Efi.Fitting.genfit((double)temp, y, Uinfo, stab, d_efi)
     };
   }
 }
