@@ -21,7 +21,7 @@ namespace Hashtable
 
    public Map(Object f1, Object f2) { this.Field1 = f1; this.Field2 = f2; }
 
-   public override String ToString() { return (string) Mpl.Run.DynamicType.MplConcat3((Object) Mpl.Run.DynamicType.MplConcat3("(Map ", Field1, " "), Field2, ")"); }
+   public override String ToString() { return Mpl.Run.DynamicType.MplConcat3(Mpl.Run.DynamicType.MplConcat3("(Map ", Field1, " "), Field2, ")"); }
   }
 
 

@@ -26,7 +26,7 @@ namespace Hashtable
 
    Object result = args[key];
    // A stored null value reads the same as a missing key, so both yield null rather than Just.
-   return ((Object) ((result == null) ? null : (new MplPrelude.Just(result))));
+   return (result == null) ? null : (new MplPrelude.Just(result));
   }
 
 
@@ -143,7 +143,7 @@ namespace Hashtable
 
    HMap hset = (HMap) _hset;
 
-   return ((Object) ((hlookup(hset, key) == null) ? null : Mpl.Run.True.singleton));
+   return (hlookup(hset, key) == null) ? null : Mpl.Run.True.singleton;
   }
 
 
@@ -179,7 +179,7 @@ namespace Hashtable
     public static object set_entry(object d) { return new object[] { d, Mpl.Run.True.singleton };}
     static values()
     {
-        set_entry_fn = Mpl.Run.DelegateFunction.make((Delegate)new Mpl.Run.F<object, object>(values.set_entry), 1);
+        set_entry_fn = Mpl.Run.DelegateFunction.make(new Mpl.Run.F<object, object>(values.set_entry), 1);
         Update();
     }
 
