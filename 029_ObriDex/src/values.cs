@@ -149,7 +149,7 @@
              }
              Tok token=((Tok)(aa));
              Atom atom=token.Field1;
-             if ((((Tag)(atom)).m_tag != 0)) {
+             if ((atom.m_tag != 0)) {
                  return null;
              }
              Sym symbol=((Sym)(atom));
