@@ -8,7 +8,7 @@ public class App: Tag
 {
    public object Field1;
 public object Field2;
-public App( System.Object @as,  System.Object by): base ((int)4) {
+public App( System.Object @as,  System.Object by): base (4) {
 this.Field1 = @as;
 this.Field2 = by;
 }

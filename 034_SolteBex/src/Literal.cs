@@ -7,7 +7,7 @@ namespace SolteBex {
 public class Literal: Tag
 {
    public object Field1;
-public Literal( System.Object @as): base ((int)0) {
+public Literal( System.Object @as): base (0) {
 this.Field1 = @as;
 }
   public override string ToString() {

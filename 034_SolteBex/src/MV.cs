@@ -7,7 +7,7 @@ namespace SolteBex {
 public class MV: Tag
 {
    public object Field1;
-public MV( System.Object @as): base ((int)16) {
+public MV( System.Object @as): base (16) {
 this.Field1 = @as;
 }
   public override string ToString() {

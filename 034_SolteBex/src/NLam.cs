@@ -8,7 +8,7 @@ public class NLam: Tag
 {
    public object Field1;
 public object Field2;
-public NLam( System.Object @as,  System.Object by): base ((int)10) {
+public NLam( System.Object @as,  System.Object by): base (10) {
 this.Field1 = @as;
 this.Field2 = by;
 }

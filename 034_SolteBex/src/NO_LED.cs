@@ -8,7 +8,7 @@ public object Field2;
 /// <summary>
 /// Step with tag number 2, holding two values.
 /// </summary>
-public NO_LED( System.Object @as,  System.Object by): base ((int)2) {
+public NO_LED( System.Object @as,  System.Object by): base (2) {
 this.Field1 = @as;
 this.Field2 = by;
 }

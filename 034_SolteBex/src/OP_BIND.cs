@@ -7,7 +7,7 @@ namespace SolteBex {
 public class OP_BIND: Tag
 {
    public object Field1;
-public OP_BIND( System.Object @as): base ((int)3) {
+public OP_BIND( System.Object @as): base (3) {
 this.Field1 = @as;
 }
   public override string ToString() {

@@ -7,7 +7,7 @@ namespace SolteBex {
 public class OP_ERROR: Tag
 {
   public static OP_ERROR singleton;
-public OP_ERROR(): base ((int)8) {
+public OP_ERROR(): base (8) {
 }
   public override string ToString() {
     return "OP_ERROR";

@@ -7,7 +7,7 @@ namespace SolteBex {
 public class OP_GET_TOKEN: Tag
 {
   public static OP_GET_TOKEN singleton;
-public OP_GET_TOKEN(): base ((int)5) {
+public OP_GET_TOKEN(): base (5) {
 }
   public override string ToString() {
     return "OP_GET_TOKEN";

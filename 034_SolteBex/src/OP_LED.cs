@@ -8,7 +8,7 @@ namespace SolteBex {
 public class OP_LED: Tag
 {
    public object Field1;
-public OP_LED( System.Object @as): base ((int)1) {
+public OP_LED( System.Object @as): base (1) {
 this.Field1 = @as;
 }
   public override string ToString() {

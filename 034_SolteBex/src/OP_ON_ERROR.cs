@@ -7,7 +7,7 @@ namespace SolteBex {
 public class OP_ON_ERROR: Tag
 {
    public object Field1;
-public OP_ON_ERROR( System.Object @as): base ((int)7) {
+public OP_ON_ERROR( System.Object @as): base (7) {
 this.Field1 = @as;
 }
   public override string ToString() {

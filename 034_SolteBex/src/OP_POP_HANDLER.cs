@@ -7,7 +7,7 @@ namespace SolteBex {
 public class OP_POP_HANDLER: Tag
 {
   public static OP_POP_HANDLER singleton;
-public OP_POP_HANDLER(): base ((int)9) {
+public OP_POP_HANDLER(): base (9) {
 }
   public override string ToString() {
     return "OP_POP_HANDLER";

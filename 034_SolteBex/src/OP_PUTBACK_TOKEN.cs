@@ -7,7 +7,7 @@ namespace SolteBex {
 public class OP_PUTBACK_TOKEN: Tag
 {
    public object Field1;
-public OP_PUTBACK_TOKEN( System.Object @as): base ((int)6) {
+public OP_PUTBACK_TOKEN( System.Object @as): base (6) {
 this.Field1 = @as;
 }
   public override string ToString() {

@@ -7,7 +7,7 @@ namespace SolteBex {
 public class OP_RESULT: Tag
 {
    public object Field1;
-public OP_RESULT( System.Object @as): base ((int)4) {
+public OP_RESULT( System.Object @as): base (4) {
 this.Field1 = @as;
 }
   public override string ToString() {

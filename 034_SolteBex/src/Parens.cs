@@ -7,7 +7,7 @@ namespace SolteBex {
 public class Parens: Tag
 {
    public object Field1;
-public Parens( System.Object @as): base ((int)2) {
+public Parens( System.Object @as): base (2) {
 this.Field1 = @as;
 }
   public override string ToString() {

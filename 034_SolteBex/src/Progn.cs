@@ -7,7 +7,7 @@ namespace SolteBex {
 public class Progn: Tag
 {
    public object Field1;
-public Progn( System.Object @as): base ((int)9) {
+public Progn( System.Object @as): base (9) {
 this.Field1 = @as;
 }
   public override string ToString() {

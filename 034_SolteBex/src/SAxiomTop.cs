@@ -8,7 +8,7 @@ namespace SolteBex {
 public class SAxiomTop: Tag
 {
    public object Field1;
-public SAxiomTop( System.Object @as): base ((int)17) {
+public SAxiomTop( System.Object @as): base (17) {
 this.Field1 = @as;
 }
   public override string ToString() {

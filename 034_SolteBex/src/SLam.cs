@@ -8,7 +8,7 @@ public class SLam: Tag
 {
    public object Field1;
 public object Field2;
-public SLam( System.Object @as,  System.Object by): base ((int)5) {
+public SLam( System.Object @as,  System.Object by): base (5) {
 this.Field1 = @as;
 this.Field2 = by;
 }

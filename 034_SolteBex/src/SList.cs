@@ -7,7 +7,7 @@ namespace SolteBex {
 public class SList: Tag
 {
    public object Field1;
-public SList( System.Object @as): base ((int)7) {
+public SList( System.Object @as): base (7) {
 this.Field1 = @as;
 }
   public override string ToString() {

@@ -7,7 +7,7 @@ namespace SolteBex {
 public class SMat: Tag
 {
    public object Field1;
-public SMat( System.Object @as): base ((int)3) {
+public SMat( System.Object @as): base (3) {
 this.Field1 = @as;
 }
   public override string ToString() {

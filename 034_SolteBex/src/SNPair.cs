@@ -8,7 +8,7 @@ public class SNPair: Tag
 {
    public object Field1;
 public object Field2;
-public SNPair( System.Object @as,  System.Object by): base ((int)11) {
+public SNPair( System.Object @as,  System.Object by): base (11) {
 this.Field1 = @as;
 this.Field2 = by;
 }

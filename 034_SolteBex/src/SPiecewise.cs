@@ -7,7 +7,7 @@ namespace SolteBex {
 public class SPiecewise: Tag
 {
    public object Field1;
-public SPiecewise( System.Object @as): base ((int)8) {
+public SPiecewise( System.Object @as): base (8) {
 this.Field1 = @as;
 }
   public override string ToString() {

@@ -8,7 +8,7 @@ public class SRaw: Tag
 {
    public object Field1;
 public object Field2;
-public SRaw( System.Object @as,  System.Object by): base ((int)15) {
+public SRaw( System.Object @as,  System.Object by): base (15) {
 this.Field1 = @as;
 this.Field2 = by;
 }

@@ -7,7 +7,7 @@ namespace SolteBex {
 public class SThunk: Tag
 {
    public object Field1;
-public SThunk( System.Object @as): base ((int)6) {
+public SThunk( System.Object @as): base (6) {
 this.Field1 = @as;
 }
   public override string ToString() {

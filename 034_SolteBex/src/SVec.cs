@@ -8,7 +8,7 @@ public class SVec: Tag
 {
    public object Field1;
 public object Field2;
-public SVec( System.Object @as,  System.Object by): base ((int)12) {
+public SVec( System.Object @as,  System.Object by): base (12) {
 this.Field1 = @as;
 this.Field2 = by;
 }

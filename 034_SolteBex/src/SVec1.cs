@@ -8,7 +8,7 @@ public class SVec1: Tag
 {
    public object Field1;
 public object Field2;
-public SVec1( System.Object @as,  System.Object by): base ((int)13) {
+public SVec1( System.Object @as,  System.Object by): base (13) {
 this.Field1 = @as;
 this.Field2 = by;
 }

@@ -8,7 +8,7 @@ public class SVec2: Tag
 {
    public object Field1;
 public object Field2;
-public SVec2( System.Object @as,  System.Object by): base ((int)14) {
+public SVec2( System.Object @as,  System.Object by): base (14) {
 this.Field1 = @as;
 this.Field2 = by;
 }

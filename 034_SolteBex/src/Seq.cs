@@ -7,7 +7,7 @@ namespace SolteBex {
 public class Seq: Tag
 {
    public object Field1;
-public Seq( System.Object @as): base ((int)1) {
+public Seq( System.Object @as): base (1) {
 this.Field1 = @as;
 }
   public override string ToString() {

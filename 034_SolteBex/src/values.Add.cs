@@ -35,7 +35,7 @@ return @as;
 }
 Cons argList = (Cons)args;
 // Only a one-element argument list is folded.
-if((object)argList.Field2!=null)
+if(argList.Field2!=null)
 {
 return @as;
 }
@@ -51,7 +51,7 @@ if(((Mpl.Run.Tag)token).m_tag!=3)
 return @as;
 }
 ITok number = (ITok)token;
-return new Literal(new ITok((object)MplPrelude.values.SubtractInts(((object)0),number.Field1)));
+return new Literal(new ITok(MplPrelude.values.SubtractInts(0,number.Field1)));
 }
 public static Object add(Object @as,Object by)
 {
@@ -64,11 +64,11 @@ if(folded[0]!=null)
 {
 return folded[1];
 }
-return new App(new Literal(T_PLUS.singleton),new Cons(left,new Cons(right,(object)null)));
+return new App(new Literal(T_PLUS.singleton),new Cons(left,new Cons(right,null)));
 }
 public static Object predecessor(Object @as)
 {
-return add(@as,new Literal(new ITok((object)MplPrelude.values.SubtractInts(((object)0),((object)1)))));
+return add(@as,new Literal(new ITok(MplPrelude.values.SubtractInts(0,1))));
 }
 }
 }

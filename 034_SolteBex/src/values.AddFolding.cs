@@ -31,8 +31,8 @@ namespace SolteBex
             {
               DorroNia.ITok y = (DorroNia.ITok)byToken;
               // Two integer literals fold into one, e.g. 2 and 3 give the literal 5.
-              object sum = MplPrelude.values.AddInts((object)x.Field1, (object)y.Field1);
-              return new object[] { Mpl.Run.True.singleton, new Literal(new DorroNia.ITok((object)sum)) };
+              object sum = MplPrelude.values.AddInts(x.Field1, y.Field1);
+              return new object[] { Mpl.Run.True.singleton, new Literal(new DorroNia.ITok(sum)) };
             }
           }
           // Swaps the arguments so by gets its own chance to absorb the constant. This cannot
@@ -51,12 +51,12 @@ namespace SolteBex
           if (op == negateTokenTag && args != null)
           {
             Mpl.Run.Cons x = (Mpl.Run.Cons)args;
-            if ((object)x.Field2 == null)
+            if (x.Field2 == null)
             {
               // Only a single-argument negation is handled. -t plus t cancels to the literal 0.
-              if (expr_eq((object)x.Field1, by) != null)
+              if (expr_eq(x.Field1, by) != null)
               {
-                return new object[] { Mpl.Run.True.singleton, new Literal(new DorroNia.ITok((object)0)) };
+                return new object[] { Mpl.Run.True.singleton, new Literal(new DorroNia.ITok(0)) };
               }
               // A negation that does not cancel fails here, without reaching the general check at
               // the end.
@@ -70,11 +70,11 @@ namespace SolteBex
             if (rest != null)
             {
               Mpl.Run.Cons x0 = (Mpl.Run.Cons)rest;
-              if ((object)x0.Field2 == null)
+              if (x0.Field2 == null)
               {
                 object left = x.Field1;
                 object right = x0.Field1;
-                object opToken = op == plusTokenTag ? (object)DorroNia.T_PLUS.singleton : (object)DorroNia.T_MINUS.singleton;
+                object opToken = op == plusTokenTag ? DorroNia.T_PLUS.singleton : DorroNia.T_MINUS.singleton;
 
                 // Tries the left operand first. For example, (2+x) plus 3 becomes 5+x.
                 object[] leftResult = (object[])addp(left, by);
@@ -84,9 +84,9 @@ namespace SolteBex
                   object x2;
                   // If the left side merged to 0, the operator is dropped: 0+r becomes r, and 0-r
                   // becomes the negation of r.
-                  if (expr_eq(p, new Literal(new DorroNia.ITok((object)0))) == null)
+                  if (expr_eq(p, new Literal(new DorroNia.ITok(0))) == null)
                   {
-                    x2 = new App(new Literal(opToken), new Mpl.Run.Cons(p, (object)new Mpl.Run.Cons(right, (object)null)));
+                    x2 = new App(new Literal(opToken), new Mpl.Run.Cons(p, new Mpl.Run.Cons(right, null)));
                   }
                   else
                   {
@@ -102,9 +102,9 @@ namespace SolteBex
                 {
                   object p = rightResult[1];
                   object x2;
-                  if (expr_eq(p, new Literal(new DorroNia.ITok((object)0))) == null)
+                  if (expr_eq(p, new Literal(new DorroNia.ITok(0))) == null)
                   {
-                    x2 = new App(new Literal(opToken), new Mpl.Run.Cons(left, (object)new Mpl.Run.Cons(p, (object)null)));
+                    x2 = new App(new Literal(opToken), new Mpl.Run.Cons(left, new Mpl.Run.Cons(p, null)));
                   }
                   else
                   {
@@ -124,7 +124,7 @@ namespace SolteBex
       // General case: any term cancels against its own negation.
       if (expr_eq(@as, negative(by)) != null)
       {
-        return new object[] { Mpl.Run.True.singleton, new Literal(new DorroNia.ITok((object)0)) };
+        return new object[] { Mpl.Run.True.singleton, new Literal(new DorroNia.ITok(0)) };
       }
       return new object[] { null, @as };
     }

@@ -28,21 +28,21 @@ namespace SolteBex {
                         // An empty product stands for one, so its negation is a literal built from
                         // 0 and 1.
                         if (args == null)
-                            return new Literal(new ITok((object)MplPrelude.values.SubtractInts((object)0, (object)1)));
+                            return new Literal(new ITok(MplPrelude.values.SubtractInts(0, 1)));
                         // A single-factor product is just that factor, so it is negated on its
                         // own.
                         if (args.Field2 == null)
                             return negative(args.Field1);
                         // Only the first factor takes the sign; the remaining factors are rebuilt
                         // as a product with the same operator.
-                        return multiply(negative(args.Field1), (object)new App((object)new Literal(T_MULT.singleton), args.Field2));
+                        return multiply(negative(args.Field1), new App(new Literal(T_MULT.singleton), args.Field2));
                     }
                     // Double negation cancels, but only when the minus has exactly one argument.
                     if (op.Field1 is T_UMINUS && args != null && args.Field2 == null)
                         return args.Field1;
                 }
             }
-            return new App((object)new Literal(T_UMINUS.singleton), (object)new Mpl.Run.Cons((object)@as, (object)null));
+            return new App(new Literal(T_UMINUS.singleton), new Mpl.Run.Cons(@as, null));
         }
         /// <summary>
         /// Structural equality: returns True.singleton when equal and null otherwise, so callers
@@ -55,40 +55,40 @@ namespace SolteBex {
             {
                 object left = ((Seq)@as).Field1, right = ((Seq)by).Field1;
                 if (left == null)
-                    return right == null ? (object)Mpl.Run.True.singleton : (object)null;
+                    return right == null ? True.singleton : (object)null;
                 if (right == null)
-                    return (object)null;
+                    return null;
                 Mpl.Run.Cons leftCons = (Mpl.Run.Cons)left, rightCons = (Mpl.Run.Cons)right;
                 // Walks both cons lists in step; lists of different length fail when one reaches
                 // null first.
-                return expr_eq(leftCons.Field1, rightCons.Field1) == null ? (object)null : expr_eq((object)new Seq(leftCons.Field2), (object)new Seq(rightCons.Field2));
+                return expr_eq(leftCons.Field1, rightCons.Field1) == null ? null : expr_eq(new Seq(leftCons.Field2), new Seq(rightCons.Field2));
             }
             if (@as is SList && by is SList)
-                return expr_eq((object)new Seq(((SList)@as).Field1), (object)new Seq(((SList)by).Field1));
+                return expr_eq(new Seq(((SList)@as).Field1), new Seq(((SList)by).Field1));
             if (@as is Progn && by is Progn)
-                return expr_eq((object)new Seq(((Progn)@as).Field1), (object)new Seq(((Progn)by).Field1));
+                return expr_eq(new Seq(((Progn)@as).Field1), new Seq(((Progn)by).Field1));
             if (@as is Parens && by is Parens)
                 return expr_eq(((Parens)@as).Field1, ((Parens)by).Field1);
             // Compares the operators first, then the argument lists as sequences.
             if (@as is App && by is App)
-                return expr_eq(((App)@as).Field1, ((App)by).Field1) == null ? (object)null : expr_eq((object)new Seq(((App)@as).Field2), (object)new Seq(((App)by).Field2));
+                return expr_eq(((App)@as).Field1, ((App)by).Field1) == null ? null : expr_eq(new Seq(((App)@as).Field2), new Seq(((App)by).Field2));
             if (@as is SLam && by is SLam)
-                return expr_eq((object)new Seq(((SLam)@as).Field1), (object)new Seq(((SLam)by).Field1)) == null ? (object)null : expr_eq(((SLam)@as).Field2, ((SLam)by).Field2);
+                return expr_eq(new Seq(((SLam)@as).Field1), new Seq(((SLam)by).Field1)) == null ? null : expr_eq(((SLam)@as).Field2, ((SLam)by).Field2);
             if (!(@as is SPiecewise) || !(by is SPiecewise))
-                return (object)null;
+                return null;
             object leftCases = ((SPiecewise)@as).Field1, rightCases = ((SPiecewise)by).Field1;
             if (leftCases == null)
-                return rightCases == null ? (object)Mpl.Run.True.singleton : (object)null;
+                return rightCases == null ? True.singleton : (object)null;
             if (rightCases == null)
-                return (object)null;
+                return null;
             Mpl.Run.Cons leftCase = (Mpl.Run.Cons)leftCases, rightCase = (Mpl.Run.Cons)rightCases;
             // Each case is a two-element array, and both the element at index 0 and the one at
             // index 1 must match.
             object[] leftPair = (object[])leftCase.Field1;
             object[] rightPair = (object[])rightCase.Field1;
             if ((expr_eq(leftPair[0], rightPair[0]) == null ? null : expr_eq(leftPair[1], rightPair[1])) != null)
-                return expr_eq((object)new SPiecewise(leftCase.Field2), (object)new SPiecewise(rightCase.Field2));
-            return (object)null;
+                return expr_eq(new SPiecewise(leftCase.Field2), new SPiecewise(rightCase.Field2));
+            return null;
         }
     }
 }

@@ -119,7 +119,7 @@ public static object parse_parens(object @as, object by)
 {
 // The inner expression is parsed one level above the bracket's binding power, then the closing
 // token is matched and the kept result is wrapped in Parens.
-return pbuild(pKeep1(parse(@as, (object)MplPrelude.values.AddInts(lbp(@as, match(@as, by)), (object)1)), pMatchTok(match(@as, by))), anonymous5253);
+return pbuild(pKeep1(parse(@as, MplPrelude.values.AddInts(lbp(@as, match(@as, by)), 1)), pMatchTok(match(@as, by))), anonymous5253);
 }
 
 public static object anonymous52(object @as)
@@ -154,7 +154,7 @@ case 1: {
         // When the next token binds no tighter than the pending operator, its led code is pushed
         // and OP_LED is re-queued so the loop continues at the same precedence; otherwise the led
         // step is dropped.
-        next = (object)MplPrelude.values.IsNonPositive(lbp(@as, MplPrelude.values.head(state.Field1)), led.Field1) == null
+        next = MplPrelude.values.IsNonPositive(lbp(@as, MplPrelude.values.head(state.Field1)), led.Field1) == null
             ? pushCode(parse_led(@as, MplPrelude.values.head(state.Field3), MplPrelude.values.head(state.Field1)), new ParserState(MplPrelude.values.tail(state.Field1), new Cons(new OP_LED(led.Field1), codeCell.Field2), MplPrelude.values.tail(state.Field3), state.Field4))
             : new ParserState(state.Field1, codeCell.Field2, state.Field3, state.Field4);
     } else {

@@ -20,7 +20,7 @@ namespace SolteBex {
 				if(args != null) {
 					Mpl.Run.Cons cons = (Mpl.Run.Cons)args;
 					// Exactly one argument: unwrap it and simplify again.
-					if((object)cons.Field2 == null)
+					if(cons.Field2 == null)
 						return cp(cons.Field1);
 				}
 				return cq(as_1);

@@ -79,7 +79,7 @@ namespace SolteBex
         public static object parseAnyTokens(object context, object tokens)
         {
             return parseWith(context,
-                parse(context, MplPrelude.values.SubtractInts((object) 0, (object) 1)),
+                parse(context, MplPrelude.values.SubtractInts(0, 1)),
                 new ParserState(tokens, null, null, null));
         }
 

@@ -66,7 +66,7 @@ public static object remove_n_exprs(object count,object expr,object exprs){
                                                           }
                                                           Mpl.Run.Cons cell= ((Mpl.Run.Cons)(exprs));
                                                           if (expr_eq(expr,(cell.Field1)) != null) {
-                                                          return remove_n_exprs((MplPrelude.values.SubtractInts(count,(object)1)),expr,(cell.Field2));
+                                                          return remove_n_exprs((MplPrelude.values.SubtractInts(count,1)),expr,(cell.Field2));
                                                           }
                                                           return new Mpl.Run.Cons((cell.Field1),remove_n_exprs(count,expr,(cell.Field2)));
                                                           }
@@ -94,7 +94,7 @@ public static object timesI(object expr){
                                     if (expr_in(imaginaryUnit,(app.Field2)) != null) {
                                     // Only the first matching i is removed. A product holding i
                                     // twice keeps one i and is negated once.
-                                    return negative(multiplyx(remove_n_exprs((object)1,imaginaryUnit,(app.Field2))));
+                                    return negative(multiplyx(remove_n_exprs(1,imaginaryUnit,(app.Field2))));
                                     }
                                     return multiplyx(new Mpl.Run.Cons(imaginaryUnit,(app.Field2)));
                                     }
@@ -106,7 +106,7 @@ public static object timesI(object expr){
                                     return timesI(new App(new Literal(DorroNia.T_MULT.singleton),new Mpl.Run.Cons(expr,null)));
                                     }
 public static object successor(object expr){
-                                         return @add(expr,new Literal(new DorroNia.ITok((object)1)));
+                                         return @add(expr,new Literal(new DorroNia.ITok(1)));
                                          }
 public static object parse_nary(object mode,object delimiterOption,object op){
                                                       // Operands are parsed at op's right binding power
@@ -224,7 +224,7 @@ public static object df(object folder,object acc,object expr){
                                                   // The matrix elements are packed into a flat object
                                                   // array and turned into a sequence before folding,
                                                   // so their order follows PackObjects.
-                                                  return de(folder,acc,MplPrelude.values.VectorFromList((object[])((Lorrevex.MatVal)(((SMat)(expr)).Field1)).PackObjects()));
+                                                  return de(folder,acc,MplPrelude.values.VectorFromList(((Lorrevex.MatVal)(((SMat)(expr)).Field1)).PackObjects()));
                                                 case 4:
                                                   App app= ((App)(expr));
                                                   // The head of an application is folded before its

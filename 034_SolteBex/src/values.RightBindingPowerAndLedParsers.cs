@@ -20,22 +20,22 @@ namespace SolteBex
                         {
                             case 0:
                                 {
-                                    return (object)139;
+                                    return 139;
                                 }
                             case 1:
                             case 3:
                             case 4:
                                 {
-                                    return (object)141;
+                                    return 141;
                                 }
                         }
-                        return (object)140;
+                        return 140;
                     }
 
                 case 118:
                 case 117:
                     {
-                        return (object)111;
+                        return 111;
                     }
 
                 // Tag 132 keeps the context's default power in contexts 0, 1, 3 and 4, and uses
@@ -49,52 +49,52 @@ namespace SolteBex
                             case 3:
                             case 4:
                                 {
-                                    return (object)default_rbp(@as);
+                                    return default_rbp(@as);
                                 }
                         }
-                        return (object)109;
+                        return 109;
                     }
 
                 case 120:
                     {
-                        return (object)105;
+                        return 105;
                     }
 
                 case 115:
                 case 116:
                     {
-                        return (object)101;
+                        return 101;
                     }
 
                 case 283:
                 case 284:
                     {
-                        return (object)99;
+                        return 99;
                     }
 
                 case 288:
                     {
-                        return (object)97;
+                        return 97;
                     }
 
                 case 156:
                     {
-                        return (object)91;
+                        return 91;
                     }
 
                 case 158:
                     {
-                        return (object)93;
+                        return 93;
                     }
 
                 case 157:
                     {
-                        return (object)95;
+                        return 95;
                     }
 
                 case 27:
                     {
-                        return (object)86;
+                        return 86;
                     }
 
                 case 133:
@@ -111,17 +111,17 @@ namespace SolteBex
                 case 144:
                 case 155:
                     {
-                        return (object)81;
+                        return 81;
                     }
 
                 case 159:
                     {
-                        return (object)80;
+                        return 80;
                     }
 
                 case 285:
                     {
-                        return (object)69;
+                        return 69;
                     }
 
                 // Tag 148 depends on the context: 69 in contexts 0, 1, 3 and 4, otherwise 101, the
@@ -135,41 +135,41 @@ namespace SolteBex
                             case 3:
                             case 4:
                                 {
-                                    return (object)69;
+                                    return 69;
                                 }
                         }
-                        return (object)101;
+                        return 101;
                     }
 
                 case 145:
                     {
-                        return (object)65;
+                        return 65;
                     }
 
                 case 147:
                     {
-                        return (object)63;
+                        return 63;
                     }
 
                 case 146:
                 case 290:
                     {
-                        return (object)61;
+                        return 61;
                     }
 
                 case 292:
                     {
-                        return (object)51;
+                        return 51;
                     }
 
                 case 294:
                     {
-                        return (object)41;
+                        return 41;
                     }
 
                 case 214:
                     {
-                        return (object)31;
+                        return 31;
                     }
 
                 // Context 2 counts here, unlike the other context switches. In contexts 1 to 4 the
@@ -183,21 +183,21 @@ namespace SolteBex
                             case 3:
                             case 4:
                                 {
-                                    return (object)default_rbp(@as);
+                                    return default_rbp(@as);
                                 }
                         }
-                        return (object)201;
+                        return 201;
                     }
 
                 // Tag 296 gets 180, which is above every fixed arithmetic level in this table.
                 case 296:
                     {
-                        return (object)180;
+                        return 180;
                     }
 
                 default:
                     {
-                        return (object)default_rbp(@as);
+                        return default_rbp(@as);
                     }
             }
         }
@@ -216,7 +216,7 @@ namespace SolteBex
             if (by != null)
             {
                 Cons dl = (Cons)dn;
-                if ((object)dl.Field2 == null)
+                if (dl.Field2 == null)
                 {
                     object[] dm;
                     dm = new object[] { dl.Field1, dk };
@@ -232,7 +232,7 @@ namespace SolteBex
         public static object bt(object[] @as, object by)
         {
             return pempty
-              (new App(new Literal(@as[1]), new Cons(@as[0], ((object)new Cons(by, null)))));
+              (new App(new Literal(@as[1]), new Cons(@as[0], new Cons(by, null))));
         }
         /// <summary>
         /// Each item is parsed at lbp(dk) plus the value 1, and items are separated by dk. by seeds
@@ -242,7 +242,7 @@ namespace SolteBex
         {
             return pDelimited
             (parse
-             (@as, ((object)MplPrelude.values.AddInts(lbp(@as, dk), (object)1)))
+             (@as, MplPrelude.values.AddInts(lbp(@as, dk), 1))
              , by, pMatchTok(dk));
         }
         /// <summary>
@@ -271,12 +271,12 @@ namespace SolteBex
 
                 case 210:
                     {
-                        return parse_seq(@as, (object)new Cons(by, null), T_COMMA.singleton);
+                        return parse_seq(@as, new Cons(by, null), T_COMMA.singleton);
                     }
 
                 case 211:
                     {
-                        return parse_progn(@as, (object)new Cons(by, null), T_SEMI.singleton);
+                        return parse_progn(@as, new Cons(by, null), T_SEMI.singleton);
                     }
 
                 case 215:
@@ -301,17 +301,17 @@ namespace SolteBex
 
                 case 307:
                     {
-                        return parse_binary(@as, (object)new Cons(by, null), T_MC_DEFINE.singleton);
+                        return parse_binary(@as, new Cons(by, null), T_MC_DEFINE.singleton);
                     }
 
                 case 308:
                     {
-                        return parse_binary(@as, (object)new Cons(by, null), T_MC_GLOBAL.singleton);
+                        return parse_binary(@as, new Cons(by, null), T_MC_GLOBAL.singleton);
                     }
 
                 case 306:
                     {
-                        return parse_binary(@as, (object)new Cons(by, null), T_MC_ASSIGN.singleton);
+                        return parse_binary(@as, new Cons(by, null), T_MC_ASSIGN.singleton);
                     }
 
                 case 304:
@@ -330,9 +330,9 @@ namespace SolteBex
                 default:
                     {
                         {
-                            if (MplPrelude.values.IsGreater(rbp(@as, dk), (object)0) != null)
+                            if (MplPrelude.values.IsGreater(rbp(@as, dk), 0) != null)
                             {
-                                return parse_binary(@as, (object)new Cons(by, null), dk);
+                                return parse_binary(@as, new Cons(by, null), dk);
                             }
                             return pusher(new NO_LED(dk, by));
                         }
@@ -382,8 +382,8 @@ namespace SolteBex
                 pBind
                 (parse
                  (@as,
-                  ((object)MplPrelude.values.AddInts
-                   (lbp(@as, T_COMMA.singleton), (object)1))), Function.closure<object>(t, dk, 2)))
+                  MplPrelude.values.AddInts
+                   (lbp(@as, T_COMMA.singleton), 1)), Function.closure<object>(t, dk, 2)))
                , null, pMatchTok(T_COMMA.singleton))), anonymous2829);
         }
         public static object bv(object @as, object by)
@@ -398,8 +398,8 @@ namespace SolteBex
             pBind
             (parse
              (@as[1],
-              ((object)MplPrelude.values.AddInts
-               (lbp(@as[1], match(@as[1], T_LBRACKET.singleton)), (object)1))), Function.closure<object>(r, dk, 2));
+              MplPrelude.values.AddInts
+               (lbp(@as[1], match(@as[1], T_LBRACKET.singleton)), 1)), Function.closure<object>(r, dk, 2));
         }
         /// <summary>
         /// Each piecewise branch is kept as a pair {first, second}.
@@ -425,8 +425,8 @@ namespace SolteBex
                 dl = ((int)MplPrelude.values.length(@as));
                 return
                 (new SMat
-                 ((object)Matrix.transpose
-                  ((object)McdRun.values.init_array(dk, dl, MplPrelude.values.concat(@as)))));
+                 (Matrix.transpose
+                  (McdRun.values.init_array(dk, dl, MplPrelude.values.concat(@as)))));
             }
             else
             {
@@ -458,7 +458,7 @@ namespace SolteBex
             {
                 Cons dl;
                 dl = (Cons)@as;
-                if ((object)dl.Field2 == null)
+                if (dl.Field2 == null)
                 {
                     return dl.Field1;
                 }
@@ -477,8 +477,8 @@ namespace SolteBex
             return
             (new App
              (new Literal(T_PLUS.singleton),
-              new Cons(@as, (object)new Cons((object)new App(new Literal(T_MULT.singleton),
-                                                             new Cons(by, (object)new Cons((object)new Literal(TImagUnit.singleton), null))),
+              new Cons(@as, new Cons(new App(new Literal(T_MULT.singleton),
+                                                             new Cons(by, new Cons(new Literal(TImagUnit.singleton), null))),
                                              null))));
         }
         public static object str_eq(object @as, object by)

@@ -10,13 +10,13 @@ public partial class values {
 			case 0:
 			{
 				if (((Mpl.Run.Tag)by).m_tag == 0){
-					return DorroNia.values.stringEqual(((object)((DorroNia.STok)@as).Field1), ((object)((DorroNia.STok)by).Field1));}
+					return DorroNia.values.stringEqual(((DorroNia.STok)@as).Field1, ((DorroNia.STok)by).Field1);}
 				break;
 			}
 			case 1:
 			{
 				if (((Mpl.Run.Tag)by).m_tag == 1){
-					if (!((object)((DorroNia.Id)@as).Field1).Equals(((object)((DorroNia.Id)by).Field1))){
+					if (!((DorroNia.Id)@as).Field1.Equals(((DorroNia.Id)by).Field1)){
 						return null;}
 					return Mpl.Run.True.singleton;}
 				break;
@@ -26,29 +26,29 @@ public partial class values {
 				if (((Mpl.Run.Tag)by).m_tag == 2){
 					DorroNia.LabeledId left = ((DorroNia.LabeledId)@as);
 					DorroNia.LabeledId right = ((DorroNia.LabeledId)by);
-					if (!((object)left.Field1).Equals(((object)right.Field1))){
+					if (!left.Field1.Equals(right.Field1)){
 						return null;}
 					// The result of unify_labels is returned as is, so a failed unification
 					// surfaces as that call's result.
-					return VelriNix.values.unify_labels(((object)left.Field2), ((object)right.Field2));}
+					return VelriNix.values.unify_labels(left.Field2, right.Field2);}
 				break;
 			}
 			case 3:
 			{
 				if (((Mpl.Run.Tag)by).m_tag == 3){
-					return MplPrelude.values.IsEqual(((object)((DorroNia.ITok)@as).Field1), ((object)((DorroNia.ITok)by).Field1));}
+					return MplPrelude.values.IsEqual(((DorroNia.ITok)@as).Field1, ((DorroNia.ITok)by).Field1);}
 				break;
 			}
 			case 4:
 			{
 				if (((Mpl.Run.Tag)by).m_tag == 4){
-					return DorroNia.values.stringEqual(((object)((DorroNia.BigITok)@as).Field1), ((object)((DorroNia.BigITok)by).Field1));}
+					return DorroNia.values.stringEqual(((DorroNia.BigITok)@as).Field1, ((DorroNia.BigITok)by).Field1);}
 				break;
 			}
 			case 5:
 			{
 				if (((Mpl.Run.Tag)by).m_tag == 5){
-					return DorroNia.values.stringEqual(((object)((DorroNia.Float)@as).Field1), ((object)((DorroNia.Float)by).Field1));}
+					return DorroNia.values.stringEqual(((DorroNia.Float)@as).Field1, ((DorroNia.Float)by).Field1);}
 				break;
 			}
 			// Tags 6 to 315 carry no payload compared here and fall through to the object Equals
@@ -62,7 +62,7 @@ public partial class values {
 				// The default branch does not check that @as is tag 316 before casting it to Op,
 				// so it relies on tags above 315 being only Op.
 				if (((Mpl.Run.Tag)by).m_tag == 316){
-					return MplPrelude.values.IsEqual(((object)((DorroNia.Op)@as).Field1), ((object)((DorroNia.Op)by).Field1));}
+					return MplPrelude.values.IsEqual(((DorroNia.Op)@as).Field1, ((DorroNia.Op)by).Field1);}
 				break;
 			}
 		}

@@ -179,7 +179,7 @@ public partial class values {
   /// </summary>
   public static object pDelimited(object Xitem,object Xacc,object Xdelim) {
     object item=Xitem;object acc=Xacc;object delim=Xdelim;
-    return pAlt(pBind(item,Mpl.Run.Function.closure(i,new object[]{item,acc,delim},2)),pempty(((Mpl.Run.Function)(object)MplPrelude.values.reverse).Call_1<object,object>(acc)));
+    return pAlt(pBind(item,Mpl.Run.Function.closure(i,new object[]{item,acc,delim},2)),pempty(((Mpl.Run.Function)MplPrelude.values.reverse).Call_1<object,object>(acc)));
   }
   /// <summary>
   /// After an item, either a delimiter leads to another item or the list ends with the reversed
@@ -187,7 +187,7 @@ public partial class values {
   /// </summary>
   public static object bj(object Xitem,object Xacc,object Xdelim) {
     object item=Xitem;object acc=Xacc;object delim=Xdelim;
-    return pAlt(pBind(delim,Mpl.Run.Function.closure(h,new object[]{item,acc,delim},2)),pempty(((Mpl.Run.Function)(object)MplPrelude.values.reverse).Call_1<object,object>(acc)));
+    return pAlt(pBind(delim,Mpl.Run.Function.closure(h,new object[]{item,acc,delim},2)),pempty(((Mpl.Run.Function)MplPrelude.values.reverse).Call_1<object,object>(acc)));
   }
   public static object bk(object[] Xargs,object headx) {
     object[] args=Xargs;object head=headx;
