@@ -47,184 +47,184 @@ namespace McdTranslator
         /// </summary>
         public static void Update()
         {
-            one_ = (object)(Lorrevex.NumVal.One);
-            uninitialized_ = (object)(Lorrevex.NumVal.ZeroPoly);
+            one_ = Lorrevex.NumVal.One;
+            uninitialized_ = Lorrevex.NumVal.ZeroPoly;
             // default_ is an empty matrix of size 0, fixed before it is shared.
-            default_ = (object)(new Lorrevex.MatVal(0).Fix());
+            default_ = new Lorrevex.MatVal(0).Fix();
             // op_matrow and op_matcol hold the same objects as getrow6 and getcol7, not copies.
             op_matrow = getrow6;
             op_matcol = getcol7;
             // The tagged operator symbols are distinct from the plain ones below; App nodes built
             // from each set carry different heads.
-            symbol_applyT = (object)(WeldeMex.values.make_sym((object)"mcad_applyTagged"));
-            symbol_divT = (object)(WeldeMex.values.make_sym((object)"op_divTagged"));
-            symbol_multT = (object)(WeldeMex.values.make_sym((object)"op_multTagged"));
-            symbol_subT = (object)(WeldeMex.values.make_sym((object)"op_subTagged"));
-            symbol_addT = (object)(WeldeMex.values.make_sym((object)"op_addTagged"));
-            symbol_negateT = (object)(WeldeMex.values.make_sym((object)"op_negateTagged"));
+            symbol_applyT = WeldeMex.values.make_sym("mcad_applyTagged");
+            symbol_divT = WeldeMex.values.make_sym("op_divTagged");
+            symbol_multT = WeldeMex.values.make_sym("op_multTagged");
+            symbol_subT = WeldeMex.values.make_sym("op_subTagged");
+            symbol_addT = WeldeMex.values.make_sym("op_addTagged");
+            symbol_negateT = WeldeMex.values.make_sym("op_negateTagged");
 
-            symbol_div = (object)(WeldeMex.values.make_sym((object)"op_div"));
-            symbol_mult = (object)(WeldeMex.values.make_sym((object)"op_mult"));
-            symbol_sub = (object)(WeldeMex.values.make_sym((object)"op_sub"));
-            symbol_add = (object)(WeldeMex.values.make_sym((object)"op_add"));
-            symbol_negate = (object)(WeldeMex.values.make_sym((object)"op_negate"));
+            symbol_div = WeldeMex.values.make_sym("op_div");
+            symbol_mult = WeldeMex.values.make_sym("op_mult");
+            symbol_sub = WeldeMex.values.make_sym("op_sub");
+            symbol_add = WeldeMex.values.make_sym("op_add");
+            symbol_negate = WeldeMex.values.make_sym("op_negate");
             // The digit symbols 0 to 9 are built through make_sym_real from their decimal strings.
-            sym_9 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("9"));
-            sym_8 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("8"));
-            sym_7 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("7"));
-            sym_6 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("6"));
-            sym_5 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("5"));
-            sym_4 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("4"));
-            sym_3 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("3"));
-            sym_2 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("2"));
-            sym_1 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("1"));
-            sym_0 = ((Function)(object)WeldeMex.values.make_sym_real).Call_1<object, object>((object)("0"));
+            sym_9 = ((Function)WeldeMex.values.make_sym_real).Call_1<object, object>("9");
+            sym_8 = ((Function)WeldeMex.values.make_sym_real).Call_1<object, object>("8");
+            sym_7 = ((Function)WeldeMex.values.make_sym_real).Call_1<object, object>("7");
+            sym_6 = ((Function)WeldeMex.values.make_sym_real).Call_1<object, object>("6");
+            sym_5 = ((Function)WeldeMex.values.make_sym_real).Call_1<object, object>("5");
+            sym_4 = ((Function)WeldeMex.values.make_sym_real).Call_1<object, object>("4");
+            sym_3 = ((Function)WeldeMex.values.make_sym_real).Call_1<object, object>("3");
+            sym_2 = ((Function)WeldeMex.values.make_sym_real).Call_1<object, object>("2");
+            sym_1 = ((Function)WeldeMex.values.make_sym_real).Call_1<object, object>("1");
+            sym_0 = ((Function)WeldeMex.values.make_sym_real).Call_1<object, object>("0");
             return;
         }
         
         public static object tuple_to_matrix30(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix29(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix28(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix27(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix26(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix25(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix24(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix23(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix22(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix21(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix20(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix19(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix18(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix17(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix16(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix15(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix14(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix13(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix12(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix11(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix10(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix9(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix8(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix7(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix6(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix5(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix4(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix3(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         public static object tuple_to_matrix2(object k)
         {
-            return (object)(new Lorrevex.MatVal((object[])k));
+            return new Lorrevex.MatVal((object[])k);
         }          
         
         /// <summary>
@@ -233,7 +233,7 @@ namespace McdTranslator
         /// </summary>
         public static object tuple_to_matrix1(object k)
         {
-            return (object)(k);
+            return k;
         }          
         
         /// <summary>
@@ -242,8 +242,8 @@ namespace McdTranslator
         /// </summary>
         public static object set_IsRange(object k)
         {
-            ((Lorrevex.MatVal)k).IsRange = (bool)(!(McdRun.values.bi((object)(True.singleton)) == 0));
-            return (object)(k);
+            ((Lorrevex.MatVal)k).IsRange = !(McdRun.values.bi(True.singleton) == 0);
+            return k;
         }          
         
         /// <summary>
@@ -256,7 +256,7 @@ namespace McdTranslator
         
         public static object error0(object k)
         {
-            return (object)(error2(k, 0, 0));
+            return error2(k, 0, 0);
         }          
         
         /// <summary>
@@ -264,7 +264,7 @@ namespace McdTranslator
         /// </summary>
         public static object notify(int k, int l, int m, object n)
         {
-            return (object)(Mathcad.Components.Efi.SendMessage((int)k, (int)l, (object[])(object)(MplPrelude.values.vector((object)(new Cons((object)(m), (object)(n)))))));
+            return Mathcad.Components.Efi.SendMessage(k, l, (object[])MplPrelude.values.vector(new Cons(m, n)));
         }          
         
         /// <summary>
@@ -272,12 +272,12 @@ namespace McdTranslator
         /// </summary>
         public static object result(object k, object l)
         {
-            return (object)(Mathcad.Automation.ValueFactory.ToAutomation((object)(Lorrevex.NumVal.NotNoValue((object)(k))), (string)(l)));
+            return Mathcad.Automation.ValueFactory.ToAutomation(Lorrevex.NumVal.NotNoValue(k), (string)(l));
         }          
         
         public static object op_result(object k)
         {
-            return (object)(result((object)(k), (object)("V{}")));
+            return result(k, "V{}");
         }          
         
         /// <summary>
@@ -287,39 +287,39 @@ namespace McdTranslator
         /// </summary>
         public static object numericcb(int k, int l, object m)
         {
-            notify(k, (int)8, l, (object)(new Cons((object)(op_result((object)(m))), (object)(null))));
-            return (object)(m);
+            notify(k, 8, l, new Cons(op_result(m), null));
+            return m;
         }          
         
         public static object pausecb(int k, int l, object m)
         {
-            return (object)(notify(k, (int)7, l, (object)(new Cons((object)(m), (object)(null)))));
+            return notify(k, 7, l, new Cons(m, null));
         }          
         
         public static object tracecb(int k, int l, object m)
         {
-            return (object)(notify(k, (int)6, l, (object)(new Cons((object)(m), (object)(null)))));
+            return notify(k, 6, l, new Cons(m, null));
         }          
         
         public static object solvecb(int k, int l, int m)
         {
-            return (object)(notify(k, (int)4, l, (object)(new Cons((object)(m), (object)(null)))));
+            return notify(k, 4, l, new Cons(m, null));
         }          
         
         public static object integralcb(int k, int l, object m)
         {
-            return (object)(notify(k, (int)3, l, (object)(new Cons((object)(op_result((object)(m))), (object)(null)))));
+            return notify(k, 3, l, new Cons(op_result(m), null));
         }          
         
         public static object symboliccb(int k, int l, object m)
         {
-            notify(k, (int)2, l, (object)(new Cons((object)(m), (object)(null))));
-            return (object)(m);
+            notify(k, 2, l, new Cons(m, null));
+            return m;
         }          
         
         public static object mc_eval_3dplot_(object k, int l, int m, object n)
         {
-            return (object)(Mathcad.Components.Efi.EvalComponent((string)(k), (int)l, (int)m, (object[])((object[])(Efi.Graphics.ProcessInputs((int)m, (object[])((object[])(n)))))));
+            return Mathcad.Components.Efi.EvalComponent((string)(k), l, m, (object[])(Efi.Graphics.ProcessInputs(m, (object[])(n))));
         }          
         
         /// <summary>
@@ -328,13 +328,13 @@ namespace McdTranslator
         /// </summary>
         public static object dvprint(object k)
         {
-            var l = (object)(k);
-            return (object)(Lorrevex.MatVal.reserve(1, 2).PushRaw((object)(l)).PushRaw((object)(new Lorrevex.StrVal(Lorrevex.DimVal.DimOf((object)(l)).ToString()))).SetShape());
+            var l = k;
+            return Lorrevex.MatVal.reserve(1, 2).PushRaw(l).PushRaw(new Lorrevex.StrVal(Lorrevex.DimVal.DimOf(l).ToString())).SetShape();
         }          
         
         public static object vprint(object k)
         {
-            return (object)(dvprint((object)(k)));
+            return dvprint(k);
         }          
         
         /// <summary>
@@ -345,20 +345,20 @@ namespace McdTranslator
         /// </summary>
         public static object dvpr(object k)
         {
-            var _match_expr_34 = (object)(k);
+            var _match_expr_34 = k;
             switch (0)
             {
                 case 0:
                     if (_match_expr_34 is Lorrevex.MatVal)
                     {
                         var l = (Lorrevex.MatVal)(_match_expr_34);
-                        var _match_expr_36 = (object)(McdRun.values.is_uniform((object)(l)));
+                        var _match_expr_36 = McdRun.values.is_uniform(l);
                         switch (0)
                         {
                             case 0:
                                 if (_match_expr_36 is object)
                                 {
-                                    return (object)(vprint((object)(l)));
+                                    return vprint(l);
                                 }
                                 else
                                 {
@@ -366,13 +366,13 @@ namespace McdTranslator
                                     // matrix0 receives the row and column counts as dimensionless
                                     // values and a closure over the source matrix; closure arity 3
                                     // matches f, which takes the matrix plus two indices.
-                                    return (object)(((Lorrevex.DimVal)(matrix0)).DynCall((object)(Lorrevex.NumVal.IntDv(l.Rows)), (object)(Lorrevex.NumVal.IntDv(l.Cols)), (object)(Function.closure<object>((Delegate)(a), (object)(m), 3))));
+                                    return ((Lorrevex.DimVal)(matrix0)).DynCall(Lorrevex.NumVal.IntDv(l.Rows), Lorrevex.NumVal.IntDv(l.Cols), Function.closure<object>(a, m, 3));
                                 }
                         }
                     }
                     else
                     {
-                        return (object)(vprint((object)(k)));
+                        return vprint(k);
                     }
             }
         }          
@@ -383,17 +383,17 @@ namespace McdTranslator
         /// </summary>
         public static object f(object k, object l, object m)
         {
-            return (object)(dvpr((object)(((Lorrevex.MatVal)(k)).mcd_get_2((uint)(((Lorrevex.DimVal)(l)).asDimlessInt()), (uint)(((Lorrevex.DimVal)(m)).asDimlessInt())))));
+            return dvpr(((Lorrevex.MatVal)(k)).mcd_get_2((uint)(((Lorrevex.DimVal)(l)).asDimlessInt()), (uint)(((Lorrevex.DimVal)(m)).asDimlessInt())));
         }          
         
         public static object dpr(object k)
         {
-            return (object)(dvpr((object)(k)));
+            return dvpr(k);
         }          
         
         public static object cons(object k, object l)
         {
-            return (object)(new Cons((object)(k), (object)(l)));
+            return new Cons(k, l);
         }          
         
         /// <summary>
@@ -402,18 +402,18 @@ namespace McdTranslator
         /// </summary>
         public static object remove_duplicates(object k)
         {
-            var _match_expr_37 = (object)(k);
+            var _match_expr_37 = k;
             switch (0)
             {
                 case 0:
                     if (_match_expr_37 == null)
                     {
-                        return (object)(null);
+                        return null;
                     }
                     else
                     {
                         var l = (Cons)(_match_expr_37);
-                        return (object)(new Cons((object)(l.Field1), (object)(g((object)(l.Field1), (object)(l.Field2)))));
+                        return new Cons(l.Field1, g(l.Field1, l.Field2));
                     }
             }
         }          
@@ -424,30 +424,30 @@ namespace McdTranslator
         /// </summary>
         public static object g(object k, object l)
         {
-            var _match_expr_38 = (object)(l);
+            var _match_expr_38 = l;
             switch (0)
             {
                 case 0:
                     if (_match_expr_38 == null)
                     {
-                        return (object)(null);
+                        return null;
                     }
                     else
                     {
                         var m = (Cons)(_match_expr_38);
                         // with_bool yields a non-null object for true, so the is object test reads
                         // as "equal".
-                        var _match_expr_39 = (object)(Primitive.with_bool((object)(McdRun.values.op_eq((object)(k), (object)(m.Field1)))));
+                        var _match_expr_39 = Primitive.with_bool(McdRun.values.op_eq(k, m.Field1));
                         switch (0)
                         {
                             case 0:
                                 if (_match_expr_39 is object)
                                 {
-                                    return (object)(g((object)(k), (object)(m.Field2)));
+                                    return g(k, m.Field2);
                                 }
                                 else
                                 {
-                                    return (object)(new Cons((object)(m.Field1), (object)(g((object)(m.Field1), (object)(m.Field2)))));
+                                    return new Cons(m.Field1, g(m.Field1, m.Field2));
                                 }
                         }
                     }
@@ -457,25 +457,25 @@ namespace McdTranslator
         public static object ttrd(object k)
         {
             var l = (object[])(k);
-            return (object)(l[2]);
+            return l[2];
         }          
         
         public static object tsnd(object k)
         {
             var l = (object[])(k);
-            return (object)(l[1]);
+            return l[1];
         }          
         
         public static object tfst(object k)
         {
             var l = (object[])(k);
-            return (object)(l[0]);
+            return l[0];
         }          
         
         public static int unbox(object k)
         {
             var l = (int)(k);
-            return (int)(l);
+            return l;
         }          
         
         /// <summary>
@@ -484,13 +484,13 @@ namespace McdTranslator
         /// </summary>
         public static object nth(int k, object l)
         {
-            var _match_expr_40 = (int)(k);
+            var _match_expr_40 = k;
             switch (0)
             {
                 case 0:
                     if (_match_expr_40 == 0)
                     {
-                        var _match_expr_41 = (object)(l);
+                        var _match_expr_41 = l;
                         switch (0)
                         {
                             case 0:
@@ -501,13 +501,13 @@ namespace McdTranslator
                                 else
                                 {
                                     var m = (Cons)(_match_expr_41);
-                                    return (object)(m.Field1);
+                                    return m.Field1;
                                 }
                         }
                     }
                     else
                     {
-                        var _match_expr_42 = (object)(l);
+                        var _match_expr_42 = l;
                         switch (0)
                         {
                             case 0:
@@ -518,7 +518,7 @@ namespace McdTranslator
                                 else
                                 {
                                     var n = (Cons)(_match_expr_42);
-                                    return (object)(nth((int)(k) - 1, (object)(n.Field2)));
+                                    return nth(k - 1, n.Field2);
                                 }
                         }
                     }
@@ -527,8 +527,8 @@ namespace McdTranslator
         
         public static object list2vec(object k)
         {
-            var l = (int)(MplPrelude.values.length((object)(k)));
-            return (object)(McdRun.values.init_vector((int)(l), (object)(k)));
+            var l = (int)(MplPrelude.values.length(k));
+            return McdRun.values.init_vector(l, k);
         }          
         
         /// <summary>
@@ -538,7 +538,7 @@ namespace McdTranslator
         /// </summary>
         public static object sort_list(object k, object l)
         {
-            var _match_expr_43 = (object)(l);
+            var _match_expr_43 = l;
             switch (0)
             {
                 case 0:
@@ -549,7 +549,7 @@ namespace McdTranslator
                         // pivot; h and i read them as k[0] and k[1].
                         var _match_expr_44 = new object[] { k, m.Field1 };
                         var _match_expr_45 = new object[] { k, m.Field1 };
-                        return (object)(MplPrelude.values.Append((object)(sort_list((object)(k), (object)(MplPrelude.values.filter((object)(Function.closure<object[]>((Delegate)(b), (_match_expr_44), 2)), (object)(m.Field2))))), (object)(new Cons((object)(m.Field1), (object)(sort_list((object)(k), (object)(MplPrelude.values.filter((object)(Function.closure<object[]>((Delegate)(c), (_match_expr_45), 2)), (object)(m.Field2)))))))));
+                        return MplPrelude.values.Append(sort_list(k, MplPrelude.values.filter(Function.closure<object[]>(b, (_match_expr_44), 2), m.Field2)), new Cons(m.Field1, sort_list(k, MplPrelude.values.filter(Function.closure<object[]>(c, (_match_expr_45), 2), m.Field2))));
                     }
                     else
                     {
@@ -564,9 +564,9 @@ namespace McdTranslator
         /// </summary>
         public static object h(object[] k, object l)
         {
-            var _match_expr_46 = (object)(k[0]);
+            var _match_expr_46 = k[0];
             var m = (Function)(_match_expr_46);
-            return (object)(m.Call_2<object, object, object>((object)(l), (object)(k[1])));
+            return m.Call_2<object, object, object>(l, k[1]);
         }          
         
         /// <summary>
@@ -575,9 +575,9 @@ namespace McdTranslator
         /// </summary>
         public static object i(object[] k, object l)
         {
-            var _match_expr_47 = (object)(k[0]);
+            var _match_expr_47 = k[0];
             var m = (Function)(_match_expr_47);
-            return (object)(MplPrelude.values.@not((object)(m.Call_2<object, object, object>((object)(l), (object)(k[1])))));
+            return MplPrelude.values.@not(m.Call_2<object, object, object>(l, k[1]));
         }          
         
         /// <summary>
@@ -587,8 +587,8 @@ namespace McdTranslator
         /// </summary>
         public static object sort_by_indices(object k, object l, object m)
         {
-            var n = (object)(k);
-            return (object)(MplPrelude.values.map((object)(snd4), (object)(sort_list((object)(Function.closure<object>((Delegate)(d), (object)(n), 3)), (object)(((Function)(object)MplPrelude.values.zip).Call_2<object, object, object>((object)(l), (object)(m)))))));
+            var n = k;
+            return MplPrelude.values.map(snd4, sort_list(Function.closure<object>(d, n, 3), ((Function)MplPrelude.values.zip).Call_2<object, object, object>(l, m)));
         }          
         
         /// <summary>
@@ -599,25 +599,25 @@ namespace McdTranslator
         {
             var n = (object[])(l);
             var o = (object[])(m);
-            var _match_expr_50 = (object)(k);
+            var _match_expr_50 = k;
             var p = (Function)(_match_expr_50);
-            return (object)(p.Call_2<object, object, object>((object)(n[0]), (object)(o[0])));
+            return p.Call_2<object, object, object>(n[0], o[0]);
         }          
         
         public static object fix(object k)
         {
-            var _match_expr_51 = (object)(k);
+            var _match_expr_51 = k;
             switch (0)
             {
                 case 0:
                     if (_match_expr_51 is Lorrevex.MatVal)
                     {
                         var l = (Lorrevex.MatVal)(_match_expr_51);
-                        return (object)(((Lorrevex.MatVal)(l)).Fix());
+                        return l.Fix();
                     }
                     else
                     {
-                        return (object)(k);
+                        return k;
                     }
             }
         }          
@@ -627,7 +627,7 @@ namespace McdTranslator
         /// </summary>
         public static int inc(object k, int l)
         {
-            return (int)(((Lorrevex.DimVal)(k)).asDimlessInt() + l);
+            return ((Lorrevex.DimVal)(k)).asDimlessInt() + l;
         }          
         
         /// <summary>
@@ -637,20 +637,20 @@ namespace McdTranslator
         /// </summary>
         public static object init_matrix_2(object k, object l, object m, object n)
         {
-            var _match_expr_54 = (object)(k);
+            var _match_expr_54 = k;
             switch (0)
             {
                 case 0:
                     if (_match_expr_54 is Lorrevex.MatVal)
                     {
                         var o = (Lorrevex.MatVal)(_match_expr_54);
-                        var p = (object)(((Lorrevex.MatVal)(o)).Fix());
-                        return (object)(McdRun.values.set_2((object)(p), (object)(l), (object)(m), (object)(n)));
+                        var p = (object)(o.Fix());
+                        return McdRun.values.set_2(p, l, m, n);
                     }
                     else
                     {
-                        var q = (object)(new Lorrevex.MatVal(inc((object)(l), (int)(1)), inc((object)(m), (int)(1))));
-                        return (object)(McdRun.values.set_2((object)(q), (object)(l), (object)(m), (object)(n)));
+                        var q = (object)(new Lorrevex.MatVal(inc(l, 1), inc(m, 1)));
+                        return McdRun.values.set_2(q, l, m, n);
                     }
             }
         }          
@@ -661,20 +661,20 @@ namespace McdTranslator
         /// </summary>
         public static object init_matrix_1(object k, object l, object m)
         {
-            var _match_expr_55 = (object)(k);
+            var _match_expr_55 = k;
             switch (0)
             {
                 case 0:
                     if (_match_expr_55 is Lorrevex.MatVal)
                     {
                         var n = (Lorrevex.MatVal)(_match_expr_55);
-                        var o = (object)(((Lorrevex.MatVal)(n)).Fix());
-                        return (object)(McdRun.values.set_1((object)(o), (object)(l), (object)(m)));
+                        var o = (object)(n.Fix());
+                        return McdRun.values.set_1(o, l, m);
                     }
                     else
                     {
-                        var p = (object)(new Lorrevex.MatVal(inc((object)(l), (int)(1))));
-                        return (object)(McdRun.values.set_1((object)(p), (object)(l), (object)(m)));
+                        var p = (object)(new Lorrevex.MatVal(inc(l, 1)));
+                        return McdRun.values.set_1(p, l, m);
                     }
             }
         }          
@@ -683,12 +683,12 @@ namespace McdTranslator
         {
             // Same origin subtraction as op_upd_col, applied to the column being replaced in a
             // symbolic matrix.
-            return (object)(((Lorrevex.MatVal)(l)).setcolumn((int)(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt()), (object)(k)));
+            return ((Lorrevex.MatVal)(l)).setcolumn(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt(), k);
         }          
         
         public static object sym_op_set_col(object k, object l, object m, object n)
         {
-            return (object)(Lorrevex.MatVal.mcd_setcolumn((object)(l), (int)(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt()), (object)(k)));
+            return Lorrevex.MatVal.mcd_setcolumn(l, ((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt(), k);
         }          
         
         /// <summary>
@@ -696,7 +696,7 @@ namespace McdTranslator
         /// </summary>
         public static object sym_op_col(object k, object l, object m)
         {
-            return (object)(WeldeMex.values.symgetm_col((object)(k), (object)(m), (object)(l)));
+            return WeldeMex.values.symgetm_col(k, m, l);
         }          
         
         /// <summary>
@@ -705,7 +705,7 @@ namespace McdTranslator
         /// </summary>
         public static object sym_op_realloc(object k, object l, object m, object n)
         {
-            return (object)(WeldeMex.values.sym_realloc((object)(k), (int)(((Lorrevex.DimVal)(l)).asDimlessInt()), (int)(((Lorrevex.DimVal)(m)).asDimlessInt())));
+            return WeldeMex.values.sym_realloc(k, ((Lorrevex.DimVal)(l)).asDimlessInt(), ((Lorrevex.DimVal)(m)).asDimlessInt());
         }          
         
         /// <summary>
@@ -714,32 +714,32 @@ namespace McdTranslator
         /// </summary>
         public static object sym_op_set_elem_2(object k, object l, object m, object n, object o)
         {
-            return (object)(((Function)(e)).Call_4<object, object, object, object, object>((object)(l), (object)(n), (object)(o), (object)(k)));
+            return ((Function)(e)).Call_4<object, object, object, object, object>(l, n, o, k);
         }          
         
         public static object sym_op_set_elem_1(object k, object l, object m, object n)
         {
-            return (object)(WeldeMex.values.sym_upd_elem1((object)(l), (object)(n), (object)(k)));
+            return WeldeMex.values.sym_upd_elem1(l, n, k);
         }          
         
         public static object sym_op_upd_elem_2(object k, object l, object m, object n, object o)
         {
-            return (object)(((Function)(e)).Call_4<object, object, object, object, object>((object)(l), (object)(n), (object)(o), (object)(k)));
+            return ((Function)(e)).Call_4<object, object, object, object, object>(l, n, o, k);
         }          
         
         public static object sym_op_upd_elem_1(object k, object l, object m, object n)
         {
-            return (object)(WeldeMex.values.sym_upd_elem1((object)(l), (object)(n), (object)(k)));
+            return WeldeMex.values.sym_upd_elem1(l, n, k);
         }          
         
         public static object sym_op_elem_2(object k, object l, object m, object n)
         {
-            return (object)(WeldeMex.values.symsubscript2((object)(k), (object)(m), (object)(n), (object)(l)));
+            return WeldeMex.values.symsubscript2(k, m, n, l);
         }          
 
         public static object sym_op_elem_1(object k, object l, object m)
         {
-            return (object)(WeldeMex.values.symsubscript1((object)(k), (object)(m), (object)(l)));
+            return WeldeMex.values.symsubscript1(k, m, l);
         }          
         
         /// <summary>
@@ -748,17 +748,17 @@ namespace McdTranslator
         /// </summary>
         public static object op_upd_col(object k, object l, object m, object n)
         {
-            return (object)(((Lorrevex.MatVal)(l)).setcolumn((int)(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt()), (object)(k)));
+            return ((Lorrevex.MatVal)(l)).setcolumn(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt(), k);
         }          
         
         public static object op_set_col(object k, object l, object m, object n)
         {
-            return (object)(Lorrevex.MatVal.mcd_setcolumn((object)(l), (int)(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt()), (object)(k)));
+            return Lorrevex.MatVal.mcd_setcolumn(l, ((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt(), k);
         }          
         
         public static object op_col(object k, object l, object m)
         {
-            return (object)(Lorrevex.MatVal.mcd_column((object)(k), (int)(((Lorrevex.DimVal)(m)).asDimlessInt() - ((Lorrevex.DimVal)(l)).asDimlessInt())));
+            return Lorrevex.MatVal.mcd_column(k, ((Lorrevex.DimVal)(m)).asDimlessInt() - ((Lorrevex.DimVal)(l)).asDimlessInt());
         }          
         
         /// <summary>
@@ -767,41 +767,41 @@ namespace McdTranslator
         /// </summary>
         public static object op_realloc(object k, object l, object m, object n)
         {
-            var o = (int)(((Lorrevex.DimVal)(n)).asDimlessInt());
-            return (object)(Lorrevex.MatVal.realloc((object)(k), (int)(((Lorrevex.DimVal)(l)).asDimlessInt() - o), (int)(((Lorrevex.DimVal)(m)).asDimlessInt() - o)));
+            var o = ((Lorrevex.DimVal)(n)).asDimlessInt();
+            return Lorrevex.MatVal.realloc(k, ((Lorrevex.DimVal)(l)).asDimlessInt() - o, ((Lorrevex.DimVal)(m)).asDimlessInt() - o);
         }          
         
         public static object op_set_elem_2(object k, object l, object m, object n, object o)
         {
-            var p = (int)(((Lorrevex.DimVal)(m)).asDimlessInt());
-            return (object)(Lorrevex.MatVal.mcd_setm_2((object)(l), (int)(((Lorrevex.DimVal)(n)).asDimlessInt() - p), (int)(((Lorrevex.DimVal)(o)).asDimlessInt() - p), (object)(k)));
+            var p = ((Lorrevex.DimVal)(m)).asDimlessInt();
+            return Lorrevex.MatVal.mcd_setm_2(l, ((Lorrevex.DimVal)(n)).asDimlessInt() - p, ((Lorrevex.DimVal)(o)).asDimlessInt() - p, k);
         }          
         
         public static object op_set_elem_1(object k, object l, object m, object n)
         {
-            return (object)(Lorrevex.MatVal.mcd_setm_1((object)(l), (int)(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt()), (object)(k)));
+            return Lorrevex.MatVal.mcd_setm_1(l, ((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt(), k);
         }          
         
         public static object op_upd_elem_2(object k, object l, object m, object n, object o)
         {
-            var p = (int)(((Lorrevex.DimVal)(m)).asDimlessInt());
-            return (object)(((Lorrevex.MatVal)(l)).UpdateMatrixElement((int)(((Lorrevex.DimVal)(n)).asDimlessInt() - p), (int)(((Lorrevex.DimVal)(o)).asDimlessInt() - p), (object)(k)));
+            var p = ((Lorrevex.DimVal)(m)).asDimlessInt();
+            return ((Lorrevex.MatVal)(l)).UpdateMatrixElement(((Lorrevex.DimVal)(n)).asDimlessInt() - p, ((Lorrevex.DimVal)(o)).asDimlessInt() - p, k);
         }          
         
         public static object op_upd_elem_1(object k, object l, object m, object n)
         {
-            return (object)(((Lorrevex.MatVal)(l)).UpdateVectorElement((int)(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt()), (object)(k)));
+            return ((Lorrevex.MatVal)(l)).UpdateVectorElement(((Lorrevex.DimVal)(n)).asDimlessInt() - ((Lorrevex.DimVal)(m)).asDimlessInt(), k);
         }          
         
         public static object op_elem_2(object k, object l, object m, object n)
         {
-            var o = (int)(((Lorrevex.DimVal)(l)).asDimlessInt());
-            return (object)(((Lorrevex.DimVal)(k)).matrix_get_2((int)(((Lorrevex.DimVal)(m)).asDimlessInt() - o), (int)(((Lorrevex.DimVal)(n)).asDimlessInt() - o)));
+            var o = ((Lorrevex.DimVal)(l)).asDimlessInt();
+            return ((Lorrevex.DimVal)(k)).matrix_get_2(((Lorrevex.DimVal)(m)).asDimlessInt() - o, ((Lorrevex.DimVal)(n)).asDimlessInt() - o);
         }          
         
         public static object op_elem_1(object k, object l, object m)
         {
-            return (object)(((Lorrevex.DimVal)(k)).matrix_get_1((int)(((Lorrevex.DimVal)(m)).asDimlessInt() - ((Lorrevex.DimVal)(l)).asDimlessInt())));
+            return ((Lorrevex.DimVal)(k)).matrix_get_1(((Lorrevex.DimVal)(m)).asDimlessInt() - ((Lorrevex.DimVal)(l)).asDimlessInt());
         }          
         
         /// <summary>
@@ -810,90 +810,90 @@ namespace McdTranslator
         /// </summary>
         public static object op_mixednum(object k, object l, object m)
         {
-            var _match_expr_85 = (object)(McdRun.values.lt_b((object)(k), (object)(Lorrevex.NumVal.ZeroPoly)));
+            var _match_expr_85 = McdRun.values.lt_b(k, Lorrevex.NumVal.ZeroPoly);
             switch (0)
             {
                 case 0:
                     // lt_b returns a non-null object when the test holds.
                     if (_match_expr_85 is object)
                     {
-                        return (object)(Efi.Core.sub((object)(k), (object)(Efi.Matrix.div((object)(l), (object)(m)))));
+                        return Efi.Core.sub(k, Efi.Matrix.div(l, m));
                     }
                     else
                     {
-                        return (object)(Efi.Core.@add((object)(k), (object)(Efi.Matrix.div((object)(l), (object)(m)))));
+                        return Efi.Core.@add(k, Efi.Matrix.div(l, m));
                     }
             }
         }          
         
         public static object unify(object k, object l)
         {
-            return (object)(MplPrelude.values.as_type_of((object)(k), (object)(l)));
+            return MplPrelude.values.as_type_of(k, l);
         }          
         
         public static object to_symbolic_vector(object k)
         {
-            return (object)(new SolteBex.SMat((object)(k)));
+            return new SolteBex.SMat(k);
         }          
         
         public static object sym_op_range_eval(object k, object l)
         {
-            return (object)(new SolteBex.SMat((object)(Efi.Plot.range_eval((Function)(k), (object)(l)))));
+            return new SolteBex.SMat(Efi.Plot.range_eval((Function)(k), l));
         }          
         
         public static object sym_applyTagged(object k, object l)
         {
-            return (object)(new SolteBex.App((object)(symbol_applyT), (object)(new Cons((object)(k), (object)(l)))));
+            return new SolteBex.App(symbol_applyT, new Cons(k, l));
         }          
         
         public static object sym_op_divTagged(object k, object l, object m)
         {
-            return (object)(new SolteBex.App((object)(symbol_divT), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(new Cons((object)(m), (object)(null)))))))));
+            return new SolteBex.App(symbol_divT, new Cons(k, new Cons(l, new Cons(m, null))));
         }          
         
         public static object sym_op_multTagged(object k, object l, object m)
         {
-            return (object)(new SolteBex.App((object)(symbol_multT), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(new Cons((object)(m), (object)(null)))))))));
+            return new SolteBex.App(symbol_multT, new Cons(k, new Cons(l, new Cons(m, null))));
         }          
         
         public static object sym_op_subTagged(object k, object l, object m)
         {
-            return (object)(new SolteBex.App((object)(symbol_subT), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(new Cons((object)(m), (object)(null)))))))));
+            return new SolteBex.App(symbol_subT, new Cons(k, new Cons(l, new Cons(m, null))));
         }          
         
         public static object sym_op_addTagged(object k, object l, object m)
         {
-            return (object)(new SolteBex.App((object)(symbol_addT), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(new Cons((object)(m), (object)(null)))))))));
+            return new SolteBex.App(symbol_addT, new Cons(k, new Cons(l, new Cons(m, null))));
         }          
         
         public static object sym_op_negateTagged(object k, object l)
         {
-            return (object)(new SolteBex.App((object)(symbol_negateT), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(null)))))));
+            return new SolteBex.App(symbol_negateT, new Cons(k, new Cons(l, null)));
         }          
         
         public static object sym_op_div(object k, object l)
         {
-            return (object)(new SolteBex.App((object)(symbol_div), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(null)))))));
+            return new SolteBex.App(symbol_div, new Cons(k, new Cons(l, null)));
         }          
         
         public static object sym_op_mult(object k, object l)
         {
-            return (object)(new SolteBex.App((object)(symbol_mult), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(null)))))));
+            return new SolteBex.App(symbol_mult, new Cons(k, new Cons(l, null)));
         }          
         
         public static object sym_op_sub(object k, object l)
         {
-            return (object)(new SolteBex.App((object)(symbol_sub), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(null)))))));
+            return new SolteBex.App(symbol_sub, new Cons(k, new Cons(l, null)));
         }          
         
         public static object sym_op_add(object k, object l)
         {
-            return (object)(new SolteBex.App((object)(symbol_add), (object)(new Cons((object)(k), (object)(new Cons((object)(l), (object)(null)))))));
+            return new SolteBex.App(symbol_add, new Cons(k, new Cons(l, null)));
         }          
         
         public static object sym_op_negate(object k)
         {
-            return (object)(new SolteBex.App((object)(symbol_negate), (object)(new Cons((object)(k), (object)(null)))));
+            return new SolteBex.App(symbol_negate, new Cons(k, null));
         }          
         
         /// <summary>
@@ -901,7 +901,7 @@ namespace McdTranslator
         /// </summary>
         public static object sym_exp_op_apply(object k)
         {
-            var _match_expr_97 = (object)(k);
+            var _match_expr_97 = k;
             switch (0)
             {
                 case 0:
@@ -912,14 +912,14 @@ namespace McdTranslator
                     else
                     {
                         var l = (Cons)(_match_expr_97);
-                        return (object)(new SolteBex.App((object)(l.Field1), (object)(l.Field2)));
+                        return new SolteBex.App(l.Field1, l.Field2);
                     }
             }
         }          
         
         public static object sym_op_apply(object k)
         {
-            var _match_expr_99 = (object)(k);
+            var _match_expr_99 = k;
             switch (0)
             {
                 case 0:
@@ -930,7 +930,7 @@ namespace McdTranslator
                     else
                     {
                         var l = (Cons)(_match_expr_99);
-                        return (object)(new SolteBex.App((object)(l.Field1), (object)(l.Field2)));
+                        return new SolteBex.App(l.Field1, l.Field2);
                     }
             }
         }          
@@ -940,22 +940,22 @@ namespace McdTranslator
         /// </summary>
         public static object sym_op_apply4(object k, object l, object m, object n, object o)
         {
-            return (object)(new SolteBex.App((object)(k), (object)(new Cons((object)(l), (object)(new Cons((object)(m), (object)(new Cons((object)(n), (object)(new Cons((object)(o), (object)(null)))))))))));
+            return new SolteBex.App(k, new Cons(l, new Cons(m, new Cons(n, new Cons(o, null)))));
         }          
         
         public static object sym_op_apply3(object k, object l, object m, object n)
         {
-            return (object)(new SolteBex.App((object)(k), (object)(new Cons((object)(l), (object)(new Cons((object)(m), (object)(new Cons((object)(n), (object)(null)))))))));
+            return new SolteBex.App(k, new Cons(l, new Cons(m, new Cons(n, null))));
         }          
         
         public static object sym_op_apply2(object k, object l, object m)
         {
-            return (object)(new SolteBex.App((object)(k), (object)(new Cons((object)(l), (object)(new Cons((object)(m), (object)(null)))))));
+            return new SolteBex.App(k, new Cons(l, new Cons(m, null)));
         }          
         
         public static object sym_op_apply1(object k, object l)
         {
-            return (object)(new SolteBex.App((object)(k), (object)(new Cons((object)(l), (object)(null)))));
+            return new SolteBex.App(k, new Cons(l, null));
         }          
         
         /// <summary>
@@ -964,14 +964,14 @@ namespace McdTranslator
         /// </summary>
         public static object op_eval(object k)
         {
-            var l = (object)(k);
-            return (object)(Lorrevex.DimVal.as_result((object)(((Function)(l)).Call_1<object, object>((object)(null)))));
+            var l = k;
+            return Lorrevex.DimVal.as_result(((Function)(l)).Call_1<object, object>(null));
         }          
         
         public static object macro(object k, object l)
         {
-            var m = (object)(k);
-            return (object)(((Function)(m)).Call_1<object, object>((object)(l)));
+            var m = k;
+            return ((Function)(m)).Call_1<object, object>(l);
         }          
         
         /// <summary>
@@ -980,22 +980,22 @@ namespace McdTranslator
         /// </summary>
         public static object op_result_affine(object k, object l)
         {
-            return (object)(result((object)(McdRun.values.apply_affine_unit((object)(op_eval((object)(k))), (object)(l))), (object)("Value {}")));
+            return result(McdRun.values.apply_affine_unit(op_eval(k), l), "Value {}");
         }          
         
         public static object divide_by_unit(object k, object l)
         {
-            return (object)(Efi.Matrix.div((object)(k), (object)(l)));
+            return Efi.Matrix.div(k, l);
         }          
         
         public static object op_result_unit(object k, object l)
         {
-            return (object)(result((object)(divide_by_unit((object)(op_eval((object)(k))), (object)(l))), (object)("Value {a b-1}")));
+            return result(divide_by_unit(op_eval(k), l), "Value {a b-1}");
         }          
         
         public static object op_result_eval(object k)
         {
-            return (object)(result((object)(op_eval((object)(k))), (object)("a")));
+            return result(op_eval(k), "a");
         }          
         
         /// <summary>
@@ -1005,15 +1005,15 @@ namespace McdTranslator
         /// </summary>
         static values()
         {
-            matrix0 = DelegateFunction.make((Delegate)(new F<object, object, object, object>(Efi.Matrix.matrix)), 3);
-            a = (Delegate)(new F<object, object, object, object>(f));
-            b = (Delegate)(new F<object, object[], object>(h));
-            c = (Delegate)(new F<object, object[], object>(i));
-            snd4 = DelegateFunction.make((Delegate)(new F<object, object>(MplPrelude.values.snd)), 1);
-            d = (Delegate)(new F<object, object, object, object>(j));
-            getrow6 = DelegateFunction.make((Delegate)(new F<object, object, object>(McdRun.values.getrow)), 2);
-            getcol7 = DelegateFunction.make((Delegate)(new F<object, object, object>(McdRun.values.getcol)), 2);
-            e = DelegateFunction.make((Delegate)(new F<object, object, object, object, object>(WeldeMex.values.sym_upd_elem2)), 4);
+            matrix0 = DelegateFunction.make(new F<object, object, object, object>(Efi.Matrix.matrix), 3);
+            a = new F<object, object, object, object>(f);
+            b = new F<object, object[], object>(h);
+            c = new F<object, object[], object>(i);
+            snd4 = DelegateFunction.make(new F<object, object>(MplPrelude.values.snd), 1);
+            d = new F<object, object, object, object>(j);
+            getrow6 = DelegateFunction.make(new F<object, object, object>(McdRun.values.getrow), 2);
+            getcol7 = DelegateFunction.make(new F<object, object, object>(McdRun.values.getcol), 2);
+            e = DelegateFunction.make(new F<object, object, object, object, object>(WeldeMex.values.sym_upd_elem2), 4);
             // Update runs last so every field it reads is already assigned; it can also be called
             // again later to rebuild the constants and symbols.
             Update();
