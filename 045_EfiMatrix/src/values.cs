@@ -27,22 +27,22 @@ op_percent=vn0[0];
 }
 public static object op_polar(object x, object y)
 {
-object v=(object)global::McdRun.values.check_real_v(2, y);
+object v=global::McdRun.values.check_real_v(2, y);
 // A real angle passes through unchanged, and so does a vector of angles. Anything else raises
 // "must be vector".
-object vn0=(object)global::McdRun.values.is_real(v)==null? ((object)global::McdRun.values.is_vector(v)==null? (object)global::Mpl.Run.AppException.Raise("must be vector", 2): v): v;
+object vn0=global::McdRun.values.is_real(v)==null? (global::McdRun.values.is_vector(v)==null? global::Mpl.Run.AppException.Raise("must be vector", 2): v): v;
 // This computes magnitude times exp(a·angle). The magnitude must be non-negative, and a is
 // NumDv(0, 1).
-return global::Efi.Matrix.mult(global::McdRun.values.check_non_negative_v(1, x), global::Efi.Core.exp(global::Efi.Matrix.mult((object)a, vn0)));
+return global::Efi.Matrix.mult(global::McdRun.values.check_non_negative_v(1, x), global::Efi.Core.exp(global::Efi.Matrix.mult(a, vn0)));
 }
 public static object map_scalar(object x, object y)
 {
-if((object)global::McdRun.values.is_number(y)!=null)
+if(global::McdRun.values.is_number(y)!=null)
 {
 object t=x;
 return ((global::Mpl.Run.Function)t).Call_1<object,object>(y);
 }
-if((object)global::McdRun.values.is_matrix(y)!=null)
+if(global::McdRun.values.is_matrix(y)!=null)
 {
 // For a matrix, map_scalar0 is curried with x and applied to each element, so nested matrices are
 // mapped recursively. Values that are neither numbers nor matrices are returned unchanged.
@@ -57,7 +57,7 @@ if(y is global::Mpl.Run.Function)
 {
 object f=vn0;
 // When the scale is a function, its InverseFunction is applied to x instead of dividing.
-return ((global::Lorrevex.DimVal)((global::Mpl.Run.Function)f).InverseFunction).DynCall(x);
+return ((Function)f).InverseFunction.DynCall(x);
 }
 return global::Efi.Matrix.div(x, y);
 }
@@ -65,7 +65,7 @@ public static object map_scale_inverse(Object m, Object v)
 {
 object y=v;
 // The closure over b fixes v as the scale, so every element of m is inverse-scaled by v.
-return map_scalar((Function)Mpl.Run.Function.closure<object>(b,y,2), m);
+return map_scalar(Mpl.Run.Function.closure<object>(b,y,2), m);
 }
 public static object g(object x, object y)
 {
@@ -83,14 +83,14 @@ return op_scale_inverse(((global::Mpl.Run.Function)fn).Call_2<object,object,obje
 }
 public static object compose_function(object g, object f)
 {
-return Mpl.Run.Function.Compose((Function)((global::Lorrevex.DimVal)g).asFunction(), (Function)((global::Lorrevex.DimVal)f).asFunction());
+return Mpl.Run.Function.Compose(((global::Lorrevex.DimVal)g).asFunction(), ((global::Lorrevex.DimVal)f).asFunction());
 }
 public static object inverse_scale_function(object g, object f)
 {
 object y=f;
 // The closure over d applies the inverse of f, and it runs after g because it is composed on the
 // outside.
-return compose_function((Function)Mpl.Run.Function.closure<object>(d,y,2), g);
+return compose_function(Mpl.Run.Function.closure<object>(d,y,2), g);
 }
 public static object i(object x, object y)
 {
@@ -109,19 +109,19 @@ return global::Efi.Matrix.mult(x, y);
 }
 public static object j(object x)
 {
-return global::Efi.Matrix.mult(x, (object)global::TalneLin.values.mc__25_);
+return global::Efi.Matrix.mult(x, TalneLin.values.mc__25_);
 }
 public static object k(object x)
 {
-return global::Efi.Matrix.div(x, (object)global::TalneLin.values.mc__25_);
+return global::Efi.Matrix.div(x, TalneLin.values.mc__25_);
 }
 public static object mc_vec_2(object x, object y)
 {
-return global::Efi.Matrix.vec0((object)global::Lorrevex.RngVal.mkRange2((global::Lorrevex.DimVal)x, (global::Lorrevex.DimVal)y));
+return global::Efi.Matrix.vec0(global::Lorrevex.RngVal.mkRange2((global::Lorrevex.DimVal)x, (global::Lorrevex.DimVal)y));
 }
 public static object mc_vec_3(object x, object y, object z)
 {
-return global::Efi.Matrix.vec0((object)global::Lorrevex.RngVal.mkRange3((global::Lorrevex.DimVal)x, (global::Lorrevex.DimVal)y, (global::Lorrevex.DimVal)z));
+return global::Efi.Matrix.vec0(global::Lorrevex.RngVal.mkRange3((global::Lorrevex.DimVal)x, (global::Lorrevex.DimVal)y, (global::Lorrevex.DimVal)z));
 }
 
 
