@@ -94,7 +94,7 @@ namespace Valbeza.FeLines
                 {
                     // The cast depends on SpiritApplicationApi deriving from WorksheetControlApi.
                     // Otherwise it would throw at run time.
-                    frameworkElement = ((WorksheetControlApi)document).GetUnwrappedActiveRegion();
+                    frameworkElement = document.GetUnwrappedActiveRegion();
                 }
                 else if (worksheetControlApi != null)
                 {
@@ -621,7 +621,7 @@ namespace Valbeza.FeLines
             // to avoid it opening in a strange location
             var window = new Window();
             Spirit.SpiritMainWindow.SetupMainWindowDimensions(window);
-            var engineeringDocument = new EngineeringDocument((DocumentReadonlyOptions)null) { IsEnabled = true };
+            var engineeringDocument = new EngineeringDocument(null) { IsEnabled = true };
             window.Background = engineeringDocument.TryFindResource("WorksheetBackgroundBrush") as System.Windows.Media.LinearGradientBrush;
             var scrollViewerGrid = new Spirit.Controls.ScrollViewerGrid(engineeringDocument);
             window.Content = scrollViewerGrid;

@@ -335,7 +335,7 @@ namespace Valbeza.FeLines
 			};
 			// This cast requires the registered response handler to also implement
 			// IMessageBoxManager.
-			IMessageBoxManager messageBox = (IMessageBoxManager)ResponseHandler;
+			IMessageBoxManager messageBox = ResponseHandler;
 			messageBox.ShowExceptionMessage += msg=> showCriticalMessage(msg);
 			messageBox.ShowCriticalErrorMessage += (Window window, string message, string title) => showCriticalMessage(message);
 			messageBox.ShowCriticalWarningMessage += (Window window, string message, string title) => showCriticalMessage(message);
