@@ -14,7 +14,7 @@ public static object /* matrix_mapvector_zipvector */ mc_foldr(object /*lamprop*
 	// Elements are folded from index 0 upward, with the running value as the first argument and
 	// the element as the second. A zero-size vector returns the start value b unchanged.
 	for (int i = 0; i < n; i++) {
-		acc = ((Mpl.Run.Function)y).Call_2<object, object, object>(acc, ((DimVal)c).iterator_get(i));
+		acc = y.Call_2<object, object, object>(acc, ((DimVal)c).iterator_get(i));
 	}
 	return acc;
 }
