@@ -577,7 +577,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
 
                         var handles = NodeHandleMapper.GetNodesAndHandles(identifierWithHandle).Second;
                         // The first node handle of the identifier is used as the label tag.
-                        identifierHandle = DebugTools.DevAssert(handles.IsNotEmpty()).Passed ? handles[0] : (uint?)null;
+                        identifierHandle = DebugTools.DevAssert(handles.IsNotEmpty()).Passed ? handles[0] : null;
 
                         chartType = IdentifierToChartType(identifier, wrongTraceId);
                         if (!chartType.IsValidType())

@@ -152,7 +152,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
             {
                 foreach (SimpleChartCalculatable limit in ConnectedDefaultLimits)
                     yield return limit;
-                foreach (ICalculatable calc in WhiteboardItems.OfType<ICalculatable>().Where(item => ((IOleBaseComponentCalculatableChild)GetWrapper(item)).IsConnectedToTheEngine))
+                foreach (ICalculatable calc in WhiteboardItems.OfType<ICalculatable>().Where(item => GetWrapper(item).IsConnectedToTheEngine))
                     yield return calc;
                 // The pre-step is linked to _chartMinMaxCalc in the constructor and must run
                 // before the traces.

@@ -771,7 +771,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
                 return;
             }
 
-            bool? frozenOverride = !force ? (bool?)null : false;
+            bool? frozenOverride = !force ? null : false;
             ApplyImageFrozenState(frozenOverride);
         }
 

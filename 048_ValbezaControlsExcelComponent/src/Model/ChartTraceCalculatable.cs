@@ -425,7 +425,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
             }
             else if (Error.NodeHandle == 0 && childerror.NodeHandle == 0 && Error.ErrorCode == childerror.ErrorCode)
             {                
-                updatedError = childerror.Clone() as EngineError;
+                updatedError = childerror.Clone();
                 updatedError.ErrorSource = this; // Child calc isn't getting callback from SetError.
             }
             else

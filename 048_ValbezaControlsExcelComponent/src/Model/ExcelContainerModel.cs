@@ -208,7 +208,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
         private static Mathcad.IValue GetCellValue(Range range)
         {
             return ConvertToIValue(range.Value,
-                getDefaultText: () => (string)range.Text);
+                getDefaultText: () => range.Text);
         }
 
         public override void Commit()
@@ -382,7 +382,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
                 case "Numeric":
                     var d = (value as Mathcad.Automation.NumericValue).Real;
                     // A NaN result is written as null, which empties the cell.
-                    return Double.IsNaN(d) ? (Object)null : d; // escrever null
+                    return Double.IsNaN(d) ? null : d; // escrever null
                 case "Matrix":
                     var matrix = value as Mathcad.Automation.MatrixValue;
                     var vals = new object[matrix.Rows, matrix.Cols];

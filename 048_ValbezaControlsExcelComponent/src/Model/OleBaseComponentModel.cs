@@ -335,7 +335,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
                 };
 
                 // SetComponentError nulls the source, so this error counts as component-owned.
-                SetComponentError((EngineError)baseException);
+                SetComponentError(baseException);
             }
         }
 
@@ -545,7 +545,7 @@ namespace Valbeza.Controls.ExcelComponent.Model
                 .OfType<ICalculatable>()
                 .Where(
                     item =>
-                    ((IOleBaseComponentCalculatableChild) GetWrapper(item)).IsConnectedToTheEngine);
+                    GetWrapper(item).IsConnectedToTheEngine);
 
         protected override void FireCalculatableAdded(ICalculatable calculatable)
         {
