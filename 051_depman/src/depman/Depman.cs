@@ -166,7 +166,7 @@ namespace depman
 				}
 				catch
 				{
-					NativeMethods.delete ((void*)mem, 248ul) ;
+					NativeMethods.delete (mem, 248ul) ;
 					throw;
 				}
 				// The node is linked next to h before its handle and action are set. Update then
@@ -197,7 +197,7 @@ namespace depman
 				}
 				catch
 				{
-					NativeMethods.delete ((void*)mem, 248ul) ;
+					NativeMethods.delete (mem, 248ul) ;
 					throw ;
 				}
 				// Mirrors AddAfter, except the node is placed before h in the node order.
@@ -356,7 +356,7 @@ namespace depman
 				// a position wins, so an inner definition hides an outer one of the same name.
 				do
 				{
-					p = ((Position *)m_dm->find_pos_of_var (sc.Id,ds,q,mode));
+					p = m_dm->find_pos_of_var(sc.Id,ds,q,mode);
 					if (p != null)
 						break ;
 					else
@@ -367,7 +367,7 @@ namespace depman
 
 			// A position that was found but is not bound counts as undefined, the same as finding
 			// nothing.
-			if (p == null || !((bool)((PositionBase*)p)->is_bound()))
+			if (p == null || !((PositionBase*)p)->is_bound())
 				return null ;
 
 			// With bSync set, the caller must already hold the shared mutex. It is dropped while
@@ -481,14 +481,14 @@ namespace depman
 					// BEFORE excludes the node's own binding, so a node asking for a name it
 					// defines gets the earlier definition. The result is 0 when none is found or
 					// it is unbound.
-					defAt = ((Position*)m_dm->find_pos_of_var(sc.Id,ds,q,ResolveMode.BEFORE));
+					defAt = m_dm->find_pos_of_var(sc.Id,ds,q,ResolveMode.BEFORE);
 					if (defAt != null)
 						break ;
 
 					sc = sc.Parent ;
 				}
 
-				if (defAt == null || !((bool)((PositionBase*)defAt)->is_bound()))
+				if (defAt == null || !((PositionBase*)defAt)->is_bound())
 					res = 0 ;
 				else
 					res = defAt->handle ();
