@@ -72,7 +72,7 @@ namespace EvsaTo {
 
     }
     public static object RealAt(object @i, int @j) {
-      return (object)(((Lorrevex.MatVal)@i).get_real(@j));
+      return ((Lorrevex.MatVal)@i).get_real(@j);
     }
     /// <summary>
     /// Accepts either one 3-element real vector (j and k null) or three separate scalars; returns
@@ -135,7 +135,7 @@ namespace EvsaTo {
         (@l[0] ,MplPrelude.values.cos(@l[2])) ,null)))));
     }
     public static object mc_Polyhedron(object @i) {
-      return((object)(new Lorrevex.StrVal((string)(McdRun.values.as_string_a(1 ,@i)))));
+      return new Lorrevex.StrVal((string)(McdRun.values.as_string_a(1, @i)));
     }
     public static object Magnitude3(object @i, object @j, object @k) {
       return(MplPrelude.values.sqrt(MplPrelude.values.AddDouble
