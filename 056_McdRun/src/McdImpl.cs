@@ -48,7 +48,7 @@ static values () {
 public static int is_f8 (object value) {
  var number = value as Lorrevex.NumVal;
  if (value is Lorrevex.NumVal) {
-   return (int)(number.IsPureReal != null ? 1 : 0);
+   return number.IsPureReal != null ? 1 : 0;
  }
  else {
    return  0;
@@ -186,7 +186,7 @@ public static object forRange2 (object from, object to) {
 /// </summary>
 public static object apply_affine_unit (object value, object unit) {
  var affine = ((Lorrevex.DimVal)(unit));
- var result = (object)(affine.VecCall(value));
+ var result = affine.VecCall(value);
  return result;
 }
 
@@ -201,8 +201,8 @@ public static double as_f8_a (int argIndex, object value) {
 /// </summary>
 public static object multiply_by_unit (object value, object unit) {
  var factor = (double)(values.as_f8_a(2, unit));
- var result = (object)(
-   Lorrevex.Utilities.Multiply(value, factor));
+ var result =
+   Lorrevex.Utilities.Multiply(value, factor);
  return result;
 }
 
@@ -211,9 +211,9 @@ public static object multiply_by_unit (object value, object unit) {
 /// times a unit with factor 0.001 gives 0.003 carrying that unit's dimension.
 /// </summary>
 public static object times_unit (object value, object unit) {
- var result = (object)(
+ var result =
    Lorrevex.DimVal.DimCast(values.multiply_by_unit(value, unit),
-     Lorrevex.DimVal.DimOf(unit)));
+     Lorrevex.DimVal.DimOf(unit));
  return result;
 }
 
@@ -269,12 +269,12 @@ public static object unit_system (object fields) {
 /// </summary>
 public static object unit (object fields) {
  var items = ((object[])(fields));
- var dim = Lorrevex.DimVal.DimOf((object)(
-   Mpl.Run.Primitive.identity(items[3])));
+ var dim = Lorrevex.DimVal.DimOf(
+   Mpl.Run.Primitive.identity(items[3]));
  object dimText;
  // A null dimension falls back to the text supplied in items[4]. Otherwise the dimension is
  // written with a "V " prefix.
- if ((object)dim == null) {
+ if (dim == null) {
    dimText = items[4];
  }
  else {
@@ -323,8 +323,8 @@ public static object op_vector_arg (int capacity, object arg) {
 /// yields the empty reserved matrix.
 /// </summary>
 public static object fill_vector (int capacity, object items) {
- var result = (object)(MplPrelude.values.foldl(values.PushRaw2,
-   (object)(Lorrevex.MatVal.reserve(capacity)), items));
+ var result = MplPrelude.values.foldl(values.PushRaw2,
+   Lorrevex.MatVal.reserve(capacity), items);
  return result;
 }
 
@@ -344,8 +344,8 @@ public static object as_matrix_ma (object message, int argIndex, object value) {
 }
 
 public static object cols (object matrix) {
- var count = (int)((((Lorrevex.MatVal)(matrix)).Cols));
- return (object)(count);
+ var count = (((Lorrevex.MatVal)(matrix)).Cols);
+ return count;
 }
 
 /// <summary>
@@ -353,10 +353,10 @@ public static object cols (object matrix) {
 /// A null from that test raises the message against argIndex.
 /// </summary>
 public static object as_vector_ma (object message, int argIndex, object value) {
- var matrix = (object)(values.as_matrix_ma(message, argIndex, value));
- var colCount = (object)(values.cols(matrix));
- var single = (object)(MplPrelude.values.IsEqual(colCount,
-   (object)(1)));
+ var matrix = values.as_matrix_ma(message, argIndex, value);
+ var colCount = values.cols(matrix);
+ var single = MplPrelude.values.IsEqual(colCount,
+   1);
  if (single != null) {
    return matrix;
  }
@@ -364,7 +364,7 @@ public static object as_vector_ma (object message, int argIndex, object value) {
 }
 
 public static object as_vector (object value) {
- var vector = (object)(values.as_vector_ma("must be vector", 0, value));
+ var vector = values.as_vector_ma("must be vector", 0, value);
  return vector;
 }
 
@@ -463,8 +463,8 @@ public static object is_integral (double value) {
 /// Errors are reported against argument index 0.
 /// </summary>
 public static object as_matrix (object value) {
- var matrix = (object)(values.cast("must be matrix", 0, value as Lorrevex.MatVal
-   ));
+ var matrix = values.cast("must be matrix", 0, value as Lorrevex.MatVal
+   );
  return matrix;
 }
 
@@ -517,7 +517,7 @@ public static object sym_get_2 (object matrix, object row, object col) {
  var source = ((Lorrevex.DimVal)(matrix));
  var rowIndex = (((Lorrevex.DimVal)(row)).asDimlessInt());
  var colIndex = (((Lorrevex.DimVal)(col)).asDimlessInt());
- var result = (object)(source.matrix_get_2(rowIndex, colIndex));
+ var result = source.matrix_get_2(rowIndex, colIndex);
  return result;
 }
 
@@ -528,7 +528,7 @@ public static object get_2 (object matrix, object row, object col) {
  var source = ((Lorrevex.DimVal)(matrix));
  var rowIndex = (((Lorrevex.DimVal)(row)).asDimlessInt());
  var colIndex = (((Lorrevex.DimVal)(col)).asDimlessInt());
- var result = (object)(source.matrix_get_2(rowIndex, colIndex));
+ var result = source.matrix_get_2(rowIndex, colIndex);
  return result;
 }
 
@@ -542,14 +542,14 @@ public static object set_1 (object matrix, object index, object value) {
 public static object sym_get_1 (object matrix, object index) {
  var source = ((Lorrevex.DimVal)(matrix));
  var position = (((Lorrevex.DimVal)(index)).asDimlessInt());
- var result = (object)(source.matrix_get_1(position));
+ var result = source.matrix_get_1(position);
  return result;
 }
 
 public static object get_1 (object matrix, object index) {
  var source = ((Lorrevex.DimVal)(matrix));
  var position = (((Lorrevex.DimVal)(index)).asDimlessInt());
- var result = (object)(source.matrix_get_1(position));
+ var result = source.matrix_get_1(position);
  return result;
 }
 
@@ -582,18 +582,18 @@ public static object rv (object value) {
 /// items must be boxed doubles.
 /// </summary>
 public static object rmat (object rowCount, object items) {
- var length = (object)(MplPrelude.values.length(items));
- var colCount = (object)(MplPrelude.values.QuotientInts(length,
-   rowCount));
- var product = (object)(MplPrelude.values.MultiplyInts(rowCount,
-   colCount));
- var matches = (object)(MplPrelude.values.IsEqual(product,
-   length));
+ var length = MplPrelude.values.length(items);
+ var colCount = MplPrelude.values.QuotientInts(length,
+   rowCount);
+ var product = MplPrelude.values.MultiplyInts(rowCount,
+   colCount);
+ var matches = MplPrelude.values.IsEqual(product,
+   length);
  if (matches != null) {
    var rows = (int)((rowCount));
    var cols = (int)((colCount));
-   var result = (object)(values.init_array(rows, cols,
-     (object)(MplPrelude.values.map(values.rv4, items))));
+   var result = values.init_array(rows, cols,
+     MplPrelude.values.map(values.rv4, items));
    return result;
  }
  else return Mpl.Run.AppException.Raise("bad matrix list length");
@@ -603,19 +603,19 @@ public static object rmat (object rowCount, object items) {
 /// The whole list length is used as the row count.
 /// </summary>
 public static object rvec (object items) {
- var length = (object)(MplPrelude.values.length(items));
- var result = (object)(values.rmat(length, items));
+ var length = MplPrelude.values.length(items);
+ var result = values.rmat(length, items);
  return result;
 }
 
 public static int as_i4_ma (object message, int argIndex, object value) {
  var dimVal = ((Lorrevex.DimVal)(value));
- var result = (int)((dimVal.asDimlessInt((string)(message), (uint)(argIndex))));
+ var result = (dimVal.asDimlessInt((string)(message), (uint)(argIndex)));
  return result;
 }
 
 public static int as_i4_a (int argIndex, object value) {
- var result = (int)(values.as_i4_ma("must be integer", argIndex, value));
+ var result = values.as_i4_ma("must be integer", argIndex, value);
  return result;
 }
 
@@ -624,13 +624,13 @@ public static int as_i4_a (int argIndex, object value) {
 /// origin 1 becomes 0, and without the option the index is returned unchanged.
 /// </summary>
 public static int as_string_index_a (int argIndex, int origin, object value) {
- var index = (int)(values.as_i4_a(argIndex, value));
+ var index = values.as_i4_a(argIndex, value);
  var fromOrigin = Lorrevex.RuntimeOptions.strings_indexed_from_origin;
  if (!fromOrigin) {
-   return (int)(index);
+   return index;
  }
  else {
- var shifted = (int)(index - origin);
+ var shifted = index - origin;
  return shifted;};
 }
 
@@ -649,12 +649,12 @@ public static object as_range_ma (object message, int argIndex, object value) {
 }
 
 public static object as_range_m (object message, object value) {
- var range = (object)(values.as_range_ma(message, 0, value));
+ var range = values.as_range_ma(message, 0, value);
  return range;
 }
 
 public static object as_range_a (int argIndex, object value) {
- var range = (object)(values.as_range_ma("must be range", argIndex, value));
+ var range = values.as_range_ma("must be range", argIndex, value);
  return range;
 }
 
@@ -663,8 +663,8 @@ public static object as_range_a (int argIndex, object value) {
 /// index.
 /// </summary>
 public static object as_real_vector_ma (object message, int argIndex, object value) {
- var matrix = (object)(values.as_matrix_ma(message, argIndex, value));
- var isRealVector = (bool)(((((Lorrevex.MatVal)(matrix))).IsRealVector));
+ var matrix = values.as_matrix_ma(message, argIndex, value);
+ var isRealVector = ((((Lorrevex.MatVal)(matrix))).IsRealVector);
  if (isRealVector) {
    return matrix;
  }
@@ -672,30 +672,30 @@ public static object as_real_vector_ma (object message, int argIndex, object val
 }
 
 public static object as_real_vector_m (object message, object value) {
- var vector = (object)(values.as_real_vector_ma(message, 0, value));
+ var vector = values.as_real_vector_ma(message, 0, value);
  return vector;
 }
 
 public static object as_real_vector_a (int argIndex, object value) {
- var vector = (object)(values.as_real_vector_ma(
-   "must be real vector", argIndex, value));
+ var vector = values.as_real_vector_ma(
+   "must be real vector", argIndex, value);
  return vector;
 }
 
 public static object as_real_vector (object value) {
- var vector = (object)(values.as_real_vector_ma(
-   "must be real vector", 0, value));
+ var vector = values.as_real_vector_ma(
+   "must be real vector", 0, value);
  return vector;
 }
 
 public static object as_vector_m (object message, object value) {
- var vector = (object)(values.as_vector_ma(message, 0, value));
+ var vector = values.as_vector_ma(message, 0, value);
  return vector;
 }
 
 public static object as_vector_a (int argIndex, object value) {
- var vector = (object)(values.as_vector_ma("must be vector", argIndex,
-   value));
+ var vector = values.as_vector_ma("must be vector", argIndex,
+   value);
  return vector;
 }
 
@@ -705,7 +705,7 @@ public static object as_int_ma (object message, int argIndex, object value) {
 }
 
 public static int as_i4_m (object message, object value) {
- var result = (int)(values.as_i4_ma(message, 0, value));
+ var result = values.as_i4_ma(message, 0, value);
  return result;
 }
 
@@ -733,7 +733,7 @@ public static object as_int (object value) {
 public static int is_i4 (object value) {
  var number = value as Lorrevex.NumVal;
  if (value is Lorrevex.NumVal) {
-   var result = (int)((number.IsInt));
+   var result = (number.IsInt);
    return result;
  }
  else {
@@ -780,17 +780,17 @@ public static object as_string_ma (object message, int argIndex, object value) {
 }
 
 public static object as_string_m (object message, object value) {
- var result = (object)(values.as_string_ma(message, 0, value));
+ var result = values.as_string_ma(message, 0, value);
  return result;
 }
 
 public static object as_string_a (int argIndex, object value) {
- var result = (object)(values.as_string_ma("must be string", argIndex, value));
+ var result = values.as_string_ma("must be string", argIndex, value);
  return result;
 }
 
 public static object as_string (object value) {
- var result = (object)(values.as_string_ma("must be string", 0, value));
+ var result = values.as_string_ma("must be string", 0, value);
  return result;
 }
 
@@ -803,13 +803,13 @@ public static object is_string (object value) {
 }
 
 public static object as_matrix_m (object message, object value) {
- var matrix = (object)(values.cast(message, 0, value as Lorrevex.MatVal));
+ var matrix = values.cast(message, 0, value as Lorrevex.MatVal);
  return matrix;
 }
 
 public static object as_matrix_a (int argIndex, object value) {
- var matrix = (object)(values.cast("must be matrix", argIndex, value as
-   Lorrevex.MatVal));
+ var matrix = values.cast("must be matrix", argIndex, value as
+   Lorrevex.MatVal);
  return matrix;
 }
 
@@ -830,19 +830,19 @@ public static object is_vector (object value) {
 }
 
 public static object as_number_m (object message, object value) {
- var number = (object)(values.cast(message, 0, value as Lorrevex.NumVal));
+ var number = values.cast(message, 0, value as Lorrevex.NumVal);
  return number;
 }
 
 public static object as_number_a (int argIndex, object value) {
- var number = (object)(values.cast("must be scalar", argIndex, value as
-   Lorrevex.NumVal));
+ var number = values.cast("must be scalar", argIndex, value as
+   Lorrevex.NumVal);
  return number;
 }
 
 public static object as_number (object value) {
- var number = (object)(values.cast("must be scalar", 0, value as
-   Lorrevex.NumVal));
+ var number = values.cast("must be scalar", 0, value as
+   Lorrevex.NumVal);
  return number;
 }
 
@@ -860,18 +860,18 @@ public static object as_function_a (int argIndex, object value) {
 }
 
 public static object rows (object matrix) {
- var count = (int)((((Lorrevex.MatVal)(matrix)).Rows));
- return (object)(count);
+ var count = (((Lorrevex.MatVal)(matrix)).Rows);
+ return count;
 }
 
 public static object imag (object number) {
  var part = (double)((((Lorrevex.NumVal)(number)).Imag));
- return (object)(part);
+ return part;
 }
 
 public static object real (object number) {
  var part = (double)((((Lorrevex.NumVal)(number)).Real));
- return (object)(part);
+ return part;
 }
 
 /// <summary>
@@ -894,11 +894,11 @@ public static int geq_i4 (object left, object right) {
        ((Lorrevex.StrVal)right).Field1) < 0 ? 1 : 0) ^ 1;
    }
  }
- return (int)(object)(Mpl.Run.AppException.Raise("incomparable"));
+ return (int)Mpl.Run.AppException.Raise("incomparable");
 }
 
 public static object geq (object left, object right) {
- var flag = (int)(values.geq_i4(left, right));
+ var flag = values.geq_i4(left, right);
  var result = (object)(Lorrevex.NumVal.OneIfNonZero(flag));
  return result;
 }
@@ -929,11 +929,11 @@ public static int leq_i4 (object left, object right) {
        ((Lorrevex.StrVal)right).Field1) > 0 ? 1 : 0) ^ 1;
    }
  }
- return (int)(object)(Mpl.Run.AppException.Raise("incomparable"));
+ return (int)Mpl.Run.AppException.Raise("incomparable");
 }
 
 public static object leq (object left, object right) {
- var flag = (int)(values.leq_i4(left, right));
+ var flag = values.leq_i4(left, right);
  var result = (object)(Lorrevex.NumVal.OneIfNonZero(flag));
  return result;
 }
@@ -962,13 +962,13 @@ public static int neq_i4 (object left, object right) {
 /// Same result as neq.
 /// </summary>
 public static object op_neq (object left, object right) {
- var flag = (int)(values.neq_i4(left, right));
+ var flag = values.neq_i4(left, right);
  var result = (object)(Lorrevex.NumVal.OneIfNonZero(flag));
  return result;
 }
 
 public static object neq (object left, object right) {
- var flag = (int)(values.neq_i4(left, right));
+ var flag = values.neq_i4(left, right);
  var result = (object)(Lorrevex.NumVal.OneIfNonZero(flag));
  return result;
 }
@@ -997,11 +997,11 @@ public static int gt_i4 (object left, object right) {
        ((Lorrevex.StrVal)right).Field1) > 0 ? 1 : 0);
    }
  }
- return (int)(object)(Mpl.Run.AppException.Raise("incomparable"));
+ return (int)Mpl.Run.AppException.Raise("incomparable");
 }
 
 public static object gt (object left, object right) {
- var flag = (int)(values.gt_i4(left, right));
+ var flag = values.gt_i4(left, right);
  var result = (object)(Lorrevex.NumVal.OneIfNonZero(flag));
  return result;
 }
@@ -1019,11 +1019,11 @@ public static int lt_i4 (object left, object right) {
        ((Lorrevex.StrVal)right).Field1) < 0 ? 1 : 0);
    }
  }
- return (int)(object)(Mpl.Run.AppException.Raise("incomparable"));
+ return (int)Mpl.Run.AppException.Raise("incomparable");
 }
 
 public static object lt (object left, object right) {
- var flag = (int)(values.lt_i4(left, right));
+ var flag = values.lt_i4(left, right);
  var result = (object)(Lorrevex.NumVal.OneIfNonZero(flag));
  return result;
 }
@@ -1032,15 +1032,15 @@ public static object lt (object left, object right) {
 /// Same result as eq. A null left operand throws.
 /// </summary>
 public static object op_eq (object left, object right) {
- var equal = (bool)(left.Equals(right));
- var flag = (int)(equal ? 1 : 0);
+ var equal = left.Equals(right);
+ var flag = equal ? 1 : 0;
  var result = (object)(Lorrevex.NumVal.OneIfNonZero(flag));
  return result;
 }
 
 public static object eq (object left, object right) {
- var equal = (bool)(left.Equals(right));
- var flag = (int)(equal ? 1 : 0);
+ var equal = left.Equals(right);
+ var flag = equal ? 1 : 0;
  var result = (object)(Lorrevex.NumVal.OneIfNonZero(flag));
  return result;
 }
@@ -1062,7 +1062,7 @@ public static object lt_b (object left, object right) {
 }
 
 public static object eq_b (object left, object right) {
- var equal = (bool)(left.Equals(right));
+ var equal = left.Equals(right);
  if (!equal) {
    return null ;
  }
@@ -1107,12 +1107,12 @@ public static object is_dim_of (object value, object dim) {
 }
 
 public static object dimless (object value) {
- var result = (object)(values.is_dim_of(value, Lorrevex.Dim.identity));
+ var result = values.is_dim_of(value, Lorrevex.Dim.identity);
  return result;
 }
 
 public static object is_uniform (object matrix) {
- var uniform = (bool)((((Lorrevex.MatVal)(matrix)).IsUniform));
+ var uniform = (((Lorrevex.MatVal)(matrix)).IsUniform);
  if (!uniform) {
    return null ;
  }
@@ -1125,14 +1125,14 @@ public static object is_uniform (object matrix) {
 public static object duniform (object value) {
  var matrix = value as Lorrevex.MatVal;
  if (value is Lorrevex.MatVal) {
-   var result = (object)(values.is_uniform(matrix));
+   var result = values.is_uniform(matrix);
    return result;
  }
  else return Mpl.Run.True.singleton;
 }
 
 public static object dstrip (object value) {
- var result = (object)(Lorrevex.DimVal.DimCast(value, Lorrevex.Dim.identity));
+ var result = Lorrevex.DimVal.DimCast(value, Lorrevex.Dim.identity);
  return result;
 }
 
@@ -1141,7 +1141,7 @@ public static object dstrip (object value) {
 /// </summary>
 public static object dnum (object value, object dimText) {
  var dim = Lorrevex.Dim.Parse((string)dimText);
- var result = (object)(Lorrevex.DimVal.DimCast(value, dim));
+ var result = Lorrevex.DimVal.DimCast(value, dim);
  return result;
 }
 
@@ -1154,25 +1154,25 @@ public static object make_number (double re, double im) {
 }
 
 public static object make_number_i4 (int value) {
- var result = (object)(values.make_number(value, 0d));
+ var result = values.make_number(value, 0d);
  return result;
 }
 
 public static object make_number_f8 (double value) {
- var result = (object)(values.make_number(value, 0d));
+ var result = values.make_number(value, 0d);
  return result;
 }
 
 public static object srv (object value) {
  var real = (((double)(value)));
- var result = (object)(values.make_number_f8(real));
+ var result = values.make_number_f8(real);
  return result;
 }
 
 public static object srrv (object re, object im) {
  var realPart = (((double)(re)));
  var imagPart = (((double)(im)));
- var result = (object)(values.make_number(realPart, imagPart));
+ var result = values.make_number(realPart, imagPart);
  return result;
 }
 
@@ -1185,8 +1185,8 @@ public static object op_declare_inverse (object fn, object inverse) {
  var function = (object)(fn as Mpl.Run.Function);
  if (inverse is Mpl.Run.Function) {
    if (function != null) {
-     var result = (object)(new object[] {fn, (object)(((Mpl.Run.Function)fn).
-       DeclareInverse((Mpl.Run.Function)(inverse)))});
+     var result = (object)(new object[] {fn, ((Mpl.Run.Function)fn).
+       DeclareInverse((Mpl.Run.Function)(inverse))});
      return result;
    }
    return Mpl.Run.AppException.Raise("must be function", 1u);
@@ -1283,7 +1283,7 @@ public static object make_function (object spec, object impl) {
 /// </summary>
 public static object make_vfunction (object ignoreVectorization, object spec,
    object impl) {
- var created = (object)(values.make_function(spec, impl));
+ var created = values.make_function(spec, impl);
  if (ignoreVectorization == null) {
    return created;
  }
@@ -1306,7 +1306,7 @@ public static object userfunc (object isFree, object ignoreVectorization,
    return result;
  }
  else {
- var created = (object)(values.make_vfunction(ignoreVectorization, spec, impl));
+ var created = values.make_vfunction(ignoreVectorization, spec, impl);
  return created;};
 }
 
@@ -1315,7 +1315,7 @@ public static object userfunc (object isFree, object ignoreVectorization,
 /// </summary>
 public static object menufunc (object menu, object isFree, object ignoreVectorization,
    object spec, object impl) {
- var result = (object)(values.userfunc(isFree, ignoreVectorization, spec, impl));
+ var result = values.userfunc(isFree, ignoreVectorization, spec, impl);
  return result;
 }
 }
@@ -1332,14 +1332,14 @@ public class OptArgs {
  public object Field1;
  public object Field2;
 public OptArgs (object l, object m) {
- Field1 = (object)(l);
- Field2 = (object)(m); }
+ Field1 = l;
+ Field2 = m; }
 
 public override string ToString() {
- {var head = (object)(Mpl.Run.DynamicType.MplConcat3((
-   object)("(OptArgs "), Field1, (object)(" ")));
-  var text = (object)(Mpl.Run.DynamicType.MplConcat3(head, Field2, (
-    object)(")")));
+ {var head = (object)(Mpl.Run.DynamicType.MplConcat3(
+   "(OptArgs ", Field1, " "));
+  var text = (object)(Mpl.Run.DynamicType.MplConcat3(head, Field2,
+    ")"));
   return (string)(text);};
 } }
 
