@@ -83,7 +83,7 @@ namespace EfiCalculus
     {
       // The fourth argument order differs from the operator's: f, the function, goes second, and
       // the trailing 0 is passed as given.
-      return Efi.Calculus.Integrate((Object)e,(Mpl.Run.Function)f,(Object)g,(Object)h,0);
+      return Efi.Calculus.Integrate(e,(Mpl.Run.Function)f,g,h,0);
     }
     public static Object op_limitleft(Object e, Object f)
     {
