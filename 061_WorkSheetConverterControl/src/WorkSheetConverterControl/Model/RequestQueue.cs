@@ -18,7 +18,7 @@ namespace WorkSheetConverterControl.Model
 
         public RequestQueue()
         {
-            _service.Start((RequestQueue)this);
+            _service.Start(this);
         }
 
         public delegate void Request();

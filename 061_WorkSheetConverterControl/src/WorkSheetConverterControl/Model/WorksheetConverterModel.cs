@@ -174,7 +174,7 @@ namespace WorkSheetConverterControl.Model
         public void Dispose()
         {
             ConverterLoader().AbortConversionIfRunning();
-            _requestQueue.Close(() => ((IDisposable)ConverterLoader()).Dispose());
+            _requestQueue.Close(() => ConverterLoader().Dispose());
             WaitForWorkers(millisecondsTimeout: -1);
         }
 

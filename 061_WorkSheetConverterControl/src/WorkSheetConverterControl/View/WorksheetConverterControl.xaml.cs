@@ -91,7 +91,7 @@ namespace WorkSheetConverterControl.View
 
             if (converter != null)
             {
-                IWorksheetItemDataObject item = converter.SelectedItems.FirstOrDefault() as IWorksheetItemDataObject;
+                IWorksheetItemDataObject item = converter.SelectedItems.FirstOrDefault();
                 if (item != null)
                 {
                     if (e.Parameter is ConverterContextMenuItem)
@@ -131,7 +131,7 @@ namespace WorkSheetConverterControl.View
 
             if (converter != null)
             {
-                IWorksheetItemDataObject item = converter.SelectedItems.FirstOrDefault() as IWorksheetItemDataObject;
+                IWorksheetItemDataObject item = converter.SelectedItems.FirstOrDefault();
                 if (item != null)
                 {
                     if (e.Parameter is ConverterContextMenuItem)
