@@ -27,7 +27,7 @@ namespace MiviDor {
     }
     /// <summary>A matrix where each element is transformed by the scale function d.</summary>
     public static object map_scale(object c, object d) {
-      {var c1 = d; return EfiMatrix.values.map_scalar((object)Function.closure<object>(scale_element_fn, c1, 2), c);
+      {var c1 = d; return EfiMatrix.values.map_scalar(Function.closure<object>(scale_element_fn, c1, 2), c);
       }
     }
     public static object scale_element(object c, object d) {
@@ -54,7 +54,7 @@ namespace MiviDor {
     }
     static values() {
       // The static constructor must build maketrace0 before Update runs, since Update calls it.
-      maketrace0 = DelegateFunction.make((System.Delegate)new F<object, int, object, Function, Function, int, int>(Efi.Plot.maketrace), 6);
+      maketrace0 = DelegateFunction.make(new F<object, int, object, Function, Function, int, int>(Efi.Plot.maketrace), 6);
       // scale_element_fn must be set before map_scale is used; it is captured in a closure with
       // the scale bound.
       scale_element_fn = new F<object, object, object>(scale_element);
