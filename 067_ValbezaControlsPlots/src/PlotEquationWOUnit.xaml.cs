@@ -251,7 +251,7 @@ namespace Valbeza.Controls.Plots
 		{
 			var doc = new XmlDocument();
 			string nameSpace = Xml.XmlWorksheetData.McdxNameSpaceManager.LookupNamespace( string.Empty );
-			var rootElement = (XmlElement)doc.CreateElement( "plotEquation", nameSpace );
+			var rootElement = doc.CreateElement("plotEquation", nameSpace);
 
 			XmlNode expressionNode = Expression.GetRegionXmlNode();
 			// The expression node belongs to another XmlDocument and must be imported before

@@ -852,7 +852,7 @@ namespace Valbeza.Controls.Plots
 					return null;
 
 				// in case of polar plot - ClippingRect is the ellipse bounds.
-				return ViewModel.PlotType == PlotType.Polar ? (Geometry)new EllipseGeometry(ClippingRect) : new RectangleGeometry(ClippingRect);
+				return ViewModel.PlotType == PlotType.Polar ? new EllipseGeometry(ClippingRect) : new RectangleGeometry(ClippingRect);
 			}
 		}
 		#endregion

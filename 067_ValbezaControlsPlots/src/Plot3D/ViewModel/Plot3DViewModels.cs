@@ -42,7 +42,7 @@ namespace Valbeza.Controls.Plots.Plot3D.ViewModel
 
         public Color? SurfaceFill
         {
-            get => _model.SurfaceFill == null ? (Color?)null : (Color)ColorConverter.ConvertFromString(_model.SurfaceFill);
+            get => _model.SurfaceFill == null ? null : (Color)ColorConverter.ConvertFromString(_model.SurfaceFill);
             set => _model.SurfaceFill = value?.ToString();
         }
 
