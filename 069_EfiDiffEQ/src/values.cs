@@ -44,7 +44,7 @@ namespace EfiDiffEQ
    // The native result must be an object array, or the cast throws; augment joins its parts side
    // by side into the single matrix the worksheet gets. The first element of w is what the
    // boundary function is called with before its result goes to numol_help1.
-   return (Efi.Matrix.augment(((object[])(object)(Efi.DiffEq.numol_alt(ad, u, v, w, x, y, z, Function.closure(values.a, aa, 7), (Function)ab, Efi.DiffEq.numol_help1(((Function)(object)ae).Call_1<object, object>(((Lorrevex.MatVal)(object)McdRun.values.as_vector_a(3, w)).mcd_get_1(0))), Function.closure(values.b, ae, 3), Function.closure(values.c, ae, 3), Function.closure(values.d, ae, 3), Function.closure(values.e, ae, 3))))));
+   return (Efi.Matrix.augment(((object[])Efi.DiffEq.numol_alt(ad, u, v, w, x, y, z, Function.closure(values.a, aa, 7), (Function)ab, Efi.DiffEq.numol_help1(((Function)ae).Call_1<object, object>(((Lorrevex.MatVal)McdRun.values.as_vector_a(3, w)).mcd_get_1(0))), Function.closure(values.b, ae, 3), Function.closure(values.c, ae, 3), Function.closure(values.d, ae, 3), Function.closure(values.e, ae, 3)))));
   }
   /// <summary>
   /// The seventh argument is never read. Only the five after the bound function are passed on, so
@@ -53,7 +53,7 @@ namespace EfiDiffEQ
   public static object k (object u, object v, object w, object x, object y, object z, object aa) 
   { object ab;
    ab = u;
-   return ((Function)(object)ab).Call_5<object, object, object, object, object, object>(v, w, x, y, z);
+   return ((Function)ab).Call_5<object, object, object, object, object, object>(v, w, x, y, z);
   }
   /// <summary>
   /// Delegates l, m, n and o differ only in side index (0 or 1) and tag ("D" or "N"). The third
@@ -66,7 +66,7 @@ namespace EfiDiffEQ
    y = 0;
    z = "D";
    x = u;
-   return Efi.DiffEq.numol_help2(y, z, ((Function)(object)x).Call_1<object, object>(v));
+   return Efi.DiffEq.numol_help2(y, z, ((Function)x).Call_1<object, object>(v));
   }
   public static object m (object u, object v, object w) 
   { int y;
@@ -75,7 +75,7 @@ namespace EfiDiffEQ
    y = 1;
    z = "D";
    x = u;
-   return Efi.DiffEq.numol_help2(y, z, ((Function)(object)x).Call_1<object, object>(v));
+   return Efi.DiffEq.numol_help2(y, z, ((Function)x).Call_1<object, object>(v));
   }
   public static object n (object u, object v, object w) 
   { int y;
@@ -84,7 +84,7 @@ namespace EfiDiffEQ
    y = 0;
    z = "N";
    x = u;
-   return Efi.DiffEq.numol_help2(y, z, ((Function)(object)x).Call_1<object, object>(v));
+   return Efi.DiffEq.numol_help2(y, z, ((Function)x).Call_1<object, object>(v));
   }
   public static object o (object u, object v, object w) 
   { int y;
@@ -93,16 +93,16 @@ namespace EfiDiffEQ
    y = 1;
    z = "N";
    x = u;
-   return Efi.DiffEq.numol_help2(y, z, ((Function)(object)x).Call_1<object, object>(v));
+   return Efi.DiffEq.numol_help2(y, z, ((Function)x).Call_1<object, object>(v));
   }
   // function mc_numol
   public static object mc_numol (object u, int v, object w, object x, object y, object z, object aa, object ab, object ac, object ad, object ae) 
-  { return (Efi.Matrix.augment(((object[])(object)(Efi.DiffEq.numol_cpp((Function)u, v, w, x, y, z, aa, ab, Function.closure(values.f, ac, 7), (Function)ad, Efi.DiffEq.numol_help1(((Function)(object)ae).Call_1<object, object>(((Lorrevex.MatVal)(object)McdRun.values.as_vector(y)).mcd_get_1(0))), Function.closure(values.g, ae, 3), Function.closure(values.h, ae, 3), Function.closure(values.i, ae, 3), Function.closure(values.j, ae, 3))))));
+  { return (Efi.Matrix.augment(((object[])Efi.DiffEq.numol_cpp((Function)u, v, w, x, y, z, aa, ab, Function.closure(values.f, ac, 7), (Function)ad, Efi.DiffEq.numol_help1(((Function)ae).Call_1<object, object>(((Lorrevex.MatVal)McdRun.values.as_vector(y)).mcd_get_1(0))), Function.closure(values.g, ae, 3), Function.closure(values.h, ae, 3), Function.closure(values.i, ae, 3), Function.closure(values.j, ae, 3)))));
   }
   public static object p (object u, object v, object w, object x, object y, object z, object aa) 
   { object ab;
    ab = u;
-   return ((Function)(object)ab).Call_5<object, object, object, object, object, object>(v, w, x, y, z);
+   return ((Function)ab).Call_5<object, object, object, object, object, object>(v, w, x, y, z);
   }
   /// <summary>
   /// Same as l, but bound through g for mc_numol; keep the two sets matched.
@@ -114,7 +114,7 @@ namespace EfiDiffEQ
    y = 0;
    z = "D";
    x = u;
-   return Efi.DiffEq.numol_help2(y, z, ((Function)(object)x).Call_1<object, object>(v));
+   return Efi.DiffEq.numol_help2(y, z, ((Function)x).Call_1<object, object>(v));
   }
   public static object r (object u, object v, object w) 
   { int y;
@@ -123,7 +123,7 @@ namespace EfiDiffEQ
    y = 1;
    z = "D";
    x = u;
-   return Efi.DiffEq.numol_help2(y, z, ((Function)(object)x).Call_1<object, object>(v));
+   return Efi.DiffEq.numol_help2(y, z, ((Function)x).Call_1<object, object>(v));
   }
   public static object s (object u, object v, object w) 
   { int y;
@@ -132,7 +132,7 @@ namespace EfiDiffEQ
    y = 0;
    z = "N";
    x = u;
-   return Efi.DiffEq.numol_help2(y, z, ((Function)(object)x).Call_1<object, object>(v));
+   return Efi.DiffEq.numol_help2(y, z, ((Function)x).Call_1<object, object>(v));
   }
   public static object t (object u, object v, object w) 
   { int y;
@@ -141,7 +141,7 @@ namespace EfiDiffEQ
    y = 1;
    z = "N";
    x = u;
-   return Efi.DiffEq.numol_help2(y, z, ((Function)(object)x).Call_1<object, object>(v));
+   return Efi.DiffEq.numol_help2(y, z, ((Function)x).Call_1<object, object>(v));
   }
  }
 }
