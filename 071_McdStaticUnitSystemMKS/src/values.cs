@@ -25,7 +25,7 @@ namespace McdStaticUnitSystemMKS {
         McdRun.values.unit_system(
           new object[] {
             "MKS",
-            (1 as object),
+            1,
             "BE7700D7-7754-48B1-A9FA-DF373E1359E4",
             new Cons(
               McdRun.values.unit(
