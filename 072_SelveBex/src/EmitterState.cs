@@ -27,7 +27,7 @@ namespace SelveBex
 
     public override string ToString()
     {
-      return Mpl.Run.DynamicType.MplConcat3((object) Mpl.Run.DynamicType.MplConcat3((object) Mpl.Run.DynamicType.MplConcat3((object) Mpl.Run.DynamicType.MplConcat3((object) Mpl.Run.DynamicType.MplConcat3((object) Mpl.Run.DynamicType.MplConcat3((object) "(EmitterState ", (object) Field1, (object) " "), (object) Field2, (object) " "), (object) Field3, (object) " "), (object) Field4, (object) " "), (object) Field5, (object) " "), (object) Field6, (object) ")");
+      return Mpl.Run.DynamicType.MplConcat3(Mpl.Run.DynamicType.MplConcat3(Mpl.Run.DynamicType.MplConcat3(Mpl.Run.DynamicType.MplConcat3(Mpl.Run.DynamicType.MplConcat3(Mpl.Run.DynamicType.MplConcat3("(EmitterState ", Field1, " "), Field2, " "), Field3, " "), Field4, " "), Field5, " "), Field6, ")");
     }
 
   }

@@ -16,7 +16,7 @@ namespace SelveBex
 
     public override string ToString()
     {
-      return Mpl.Run.DynamicType.MplConcat3((object) "(OP_EM_DO_INDENT ", (object) Field1, (object) ")");
+      return Mpl.Run.DynamicType.MplConcat3("(OP_EM_DO_INDENT ", Field1, ")");
     }
 
   }

@@ -21,7 +21,7 @@ namespace SelveBex {
                     // if/then.
                     if (((Tag)t28[0]).m_tag == 0) {
                         Literal t29 = (Literal)t28[0];
-                        if (((Tag)(object)t29.Field1).m_tag == 14) {
+                        if (((Tag)t29.Field1).m_tag == 14) {
                             return emitWrapped("otherwise", emitExpr(DorroNia.RL.singleton, t28[1]));
                         }
                     }
@@ -31,7 +31,7 @@ namespace SelveBex {
                     object[] t24 = (object[])args;
                     if (((Tag)t24[0]).m_tag == 0) {
                         Literal t26 = (Literal)t24[0];
-                        if (((Tag)(object)t26.Field1).m_tag == 14) {
+                        if (((Tag)t26.Field1).m_tag == 14) {
                             // The result passes through separateProgramBar before XML emission, in
                             // both the otherwise and the if/then forms.
                             return emitTagged("ml:otherwise", null, emitExpr(DorroNia.XML.singleton, separateProgramBar(t24[1])));
@@ -56,10 +56,10 @@ namespace SelveBex {
                 return eempty(null);
             }
             Cons t37 = (Cons)conds;
-            object[] t38 = (object[])(object)t37.Field1;
+            object[] t38 = (object[])t37.Field1;
             // Each element is a condition/result pair; a condition equal to the otherwise literal
             // emits ml:else with no test, and the rest of the list is still emitted after it.
-            return emit_seq(new Cons(((object)SolteBex.values.expr_eq(t38[0], new Literal(DorroNia.T_OTHERWISE.singleton))) != null ? emitTaggedBreaking("ml:else", null, emitExpr(DorroNia.XML.singleton, t38[1])) : emitTaggedBreaking(more == null ? "ml:elseif" : "ml:also", null, eTwo(emitTagged("ml:test", null, emitExpr(DorroNia.XML.singleton, t38[0])), emitTaggedBreaking("ml:then", null, emitExpr(DorroNia.XML.singleton, t38[1])))), new Cons(emitPiecewiseXMLPrimeMore(more, (object)t37.Field2), null)));
+            return emit_seq(new Cons(SolteBex.values.expr_eq(t38[0], new Literal(DorroNia.T_OTHERWISE.singleton)) != null ? emitTaggedBreaking("ml:else", null, emitExpr(DorroNia.XML.singleton, t38[1])) : emitTaggedBreaking(more == null ? "ml:elseif" : "ml:also", null, eTwo(emitTagged("ml:test", null, emitExpr(DorroNia.XML.singleton, t38[0])), emitTaggedBreaking("ml:then", null, emitExpr(DorroNia.XML.singleton, t38[1])))), new Cons(emitPiecewiseXMLPrimeMore(more, t37.Field2), null)));
         }
         public static object gl(object n) {
             return MplPrelude.values.AddInts(n, 1);

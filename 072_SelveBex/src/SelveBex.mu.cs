@@ -97,7 +97,7 @@ public partial class values
 		{
 			var pair = new object[]{env[0],env[1]};
 			var labelSet = env[2];
-			return eBind(emit_seq_map(Function.closure<object[]>(setFn6,pair,2),((Function)(object)VelriNix.values.label_list).Call_1<object,object>(env[2])),Function.closure<object>(setFn7,labelSet,2));
+			return eBind(emit_seq_map(Function.closure<object[]>(setFn6,pair,2),((Function)VelriNix.values.label_list).Call_1<object,object>(env[2])),Function.closure<object>(setFn7,labelSet,2));
 		}
 		public static object ge(object [] env,object arg)
 		{
@@ -114,7 +114,7 @@ public partial class values
 			object suffix;
 			// A null wildcard result adds nothing; otherwise the wildcard suffix is emitted before
 			// cg continues.
-			if(null==(object)wild){
+			if(null==wild){
 				suffix=eempty(null);
 			}
 			else{
@@ -138,7 +138,7 @@ public partial class values
 		public static object eWhen(object target,object expected,object body)
 		{
 			Mpl.Run.True match;
-			if(!(target).Equals((object)expected)){
+			if(!(target).Equals(expected)){
 				match=null;
 			}
 			else{
@@ -229,7 +229,7 @@ public partial class values
 						case 2:
 							// XML writes the rows and cols attributes and then every element of
 							// the untransposed matrix as a flat sequence.
-							return emitTagged("ml:matrix",new Mpl.Run.Cons(new object[]{"rows",((object)McdRun.values.rows(McdRun.values.as_matrix(mat.Field1))).ToString()},new Mpl.Run.Cons(new object[]{"cols",((object)McdRun.values.cols(McdRun.values.as_matrix(mat.Field1))).ToString()},null)),emitExprSeq(DorroNia.XML.singleton,MplPrelude.values.VectorFromList(((Lorrevex.MatVal)(object)mat.Field1).PackObjects())));
+							return emitTagged("ml:matrix",new Mpl.Run.Cons(new object[]{"rows",McdRun.values.rows(McdRun.values.as_matrix(mat.Field1)).ToString()},new Mpl.Run.Cons(new object[]{"cols",McdRun.values.cols(McdRun.values.as_matrix(mat.Field1)).ToString()},null)),emitExprSeq(DorroNia.XML.singleton,MplPrelude.values.VectorFromList(((Lorrevex.MatVal)mat.Field1).PackObjects())));
 						default:
 							// The Lisp-like form rewrites the matrix as an op_matrix application
 							// taking rows, cols and a list of the packed elements, then emits that
@@ -237,7 +237,7 @@ public partial class values
 							return emitExpr(DorroNia.RL.singleton,new SolteBex.App(new SolteBex.Literal(new DorroNia.Id("op_matrix")),
 								new Mpl.Run.Cons(gm(new DorroNia.ITok(McdRun.values.rows(McdRun.values.as_matrix(mat.Field1)))),
 								new Mpl.Run.Cons(gm(new DorroNia.ITok(McdRun.values.cols(McdRun.values.as_matrix(mat.Field1)))),
-								new Mpl.Run.Cons(new SolteBex.App(new SolteBex.Literal(new DorroNia.Id("list")),MplPrelude.values.VectorFromList(((Lorrevex.MatVal)(object)mat.Field1).PackObjects())),null)))));
+								new Mpl.Run.Cons(new SolteBex.App(new SolteBex.Literal(new DorroNia.Id("list")),MplPrelude.values.VectorFromList(((Lorrevex.MatVal)mat.Field1).PackObjects())),null)))));
 					}}
 				case 4:
 					{SolteBex.App app = (SolteBex.App)node;
@@ -333,14 +333,14 @@ public partial class values
 				case 15:
 					{SolteBex.SRaw raw = (SolteBex.SRaw)node;
 					Mpl.Run.True match;
-					if(!(target).Equals((object)raw.Field1)){
+					if(!(target).Equals(raw.Field1)){
 						match=null;
 					}
 					else{
 						match=Mpl.Run.True.singleton;
 					}
 					if(null!=match){
-						return emitString((object)raw.Field2);
+						return emitString(raw.Field2);
 					}
 					// A raw snippet written for a different target is reparsed in its own syntax,
 					// preformatted for this target and emitted again; only a matching target gets

@@ -26,7 +26,7 @@ namespace SelveBex
           }
 
           SolteBex.Literal literal = ((SolteBex.Literal)(head));
-          if (((Mpl.Run.Tag)((System.Object)(literal.Field1))).m_tag != 135) {
+          if (((Mpl.Run.Tag)literal.Field1).m_tag != 135) {
             throw new Mpl.Run.AppException("pattern match exception");
           }
 
@@ -38,7 +38,7 @@ namespace SelveBex
             if (first.Field2 != null) {
 
               Mpl.Run.Cons second = ((Mpl.Run.Cons)(first.Field2));
-              if ((System.Object)(second.Field2) == null) {
+              if (second.Field2 == null) {
                 // The two arguments are returned as a fresh two-item list, not as the original
                 // argument list.
                 return (new Mpl.Run.Cons(
@@ -94,7 +94,7 @@ namespace SelveBex
 
             if (lam.Field1 != null) {
 
-                if ((System.Object)(((Mpl.Run.Cons)(lam.Field1)).Field2) == null) {
+                if (((Mpl.Run.Cons)(lam.Field1)).Field2 == null) {
                   return _as;
                 }
 
@@ -126,7 +126,7 @@ namespace SelveBex
                 if (slam.Field1 != null) {
 
                     Mpl.Run.Cons vars = ((Mpl.Run.Cons)(slam.Field1));
-                    if ((System.Object)(vars.Field2) == null) {
+                    if (vars.Field2 == null) {
                       // The parameter is renamed by substituting mk_x into the body with
                       // betaReduce.
                       return new SolteBex.SLam(
@@ -145,7 +145,7 @@ namespace SelveBex
                 SolteBex.NLam nlam = ((SolteBex.NLam)(_as));
                 if (nlam.Field2 != null) {
 
-                    if ((System.Object)(((Mpl.Run.Cons)(nlam.Field2)).Field2) == null) {
+                    if (((Mpl.Run.Cons)(nlam.Field2)).Field2 == null) {
                       // For NLam only the one-item list in Field2 is replaced with mk_x; Field1 is
                       // kept.
                       return new SolteBex.NLam(

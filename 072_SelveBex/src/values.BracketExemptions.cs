@@ -23,7 +23,7 @@ namespace SelveBex
 	   var headTag = ((Tag)head).m_tag;
 	   if (headTag >= 1 && headTag <= 17) return null;
 	   var literal = ((SolteBex.Literal)head);
-	   var literalTag = ((Tag)(object)literal.Field1).m_tag;
+	   var literalTag = ((Tag)literal.Field1).m_tag;
 	   // Tags outside 0..315 also pass every range check here and in gq and count as a match.
 	   if (literalTag >= 0 && literalTag <= 315 && literalTag != 118) return null;
 	   var operandTag = ((Tag)operand).m_tag;

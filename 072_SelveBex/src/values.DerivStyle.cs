@@ -13,7 +13,7 @@ public partial class values {
         return null;
       }
       SolteBex.Literal head = (SolteBex.Literal)app.Field1;
-      int opTag = ((Mpl.Run.Tag)(object)head.Field1).m_tag;
+      int opTag = ((Mpl.Run.Tag)head.Field1).m_tag;
       // Only head tags 179–183 or above 315 get past this; they recurse into the first argument.
       if ((opTag >= 0 && opTag <= 178) || (opTag >= 184 && opTag <= 315)) {
         return null;
@@ -22,7 +22,7 @@ public partial class values {
       // A null argument list is empty, so no style.
       if (args != null) {
         Mpl.Run.Cons first = (Mpl.Run.Cons)(args);
-        return fDerivStyle((object)first.Field1);
+        return fDerivStyle(first.Field1);
       }
       return null;
     }
@@ -43,7 +43,7 @@ public partial class values {
     if ((@as) == null) {
       return null;
     }
-    return fDerivStyle((object)term);
+    return fDerivStyle(term);
   }
 }
 

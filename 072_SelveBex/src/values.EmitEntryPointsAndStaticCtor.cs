@@ -20,7 +20,7 @@ namespace SelveBex
       }
       catch (Exception)
       {
-        emitted = _utl_mgd.AppException.Raise((string) (object) ObriDex.values.strcat_l((object) new _utl_mgd.Cons((object) "error emitting ", (object) new _utl_mgd.Cons((object) expr.ToString(), (object) new _utl_mgd.Cons((object) "; expected ", (object) new _utl_mgd.Cons(expected, (object) null))))));
+        emitted = _utl_mgd.AppException.Raise((string)ObriDex.values.strcat_l(new _utl_mgd.Cons("error emitting ", new _utl_mgd.Cons(expr.ToString(), new _utl_mgd.Cons("; expected ", new _utl_mgd.Cons(expected, null))))));
       }
       object result = emitted;
       _utl_mgd.True matches;
@@ -35,7 +35,7 @@ namespace SelveBex
       if (matches != null)
         return null;
       else
-        return _utl_mgd.AppException.Raise((string) (object) ObriDex.values.strcat_l((object) new _utl_mgd.Cons((object) "output error: expected ", (object) new _utl_mgd.Cons(expected, (object) new _utl_mgd.Cons((object) ", got ", (object) new _utl_mgd.Cons(result, (object) null))))));
+        return _utl_mgd.AppException.Raise((string)ObriDex.values.strcat_l(new _utl_mgd.Cons("output error: expected ", new _utl_mgd.Cons(expected, new _utl_mgd.Cons(", got ", new _utl_mgd.Cons(result, null))))));
     }
 
     /// <summary>
@@ -50,7 +50,7 @@ namespace SelveBex
       }
       catch (Exception)
       {
-        emitted = _utl_mgd.AppException.Raise((string) (object) ObriDex.values.strcat_l((object) new _utl_mgd.Cons((object) "error emitting ", (object) new _utl_mgd.Cons((object) expr.ToString(), (object) new _utl_mgd.Cons((object) "; expected ", (object) new _utl_mgd.Cons(expected, (object) null))))));
+        emitted = _utl_mgd.AppException.Raise((string)ObriDex.values.strcat_l(new _utl_mgd.Cons("error emitting ", new _utl_mgd.Cons(expr.ToString(), new _utl_mgd.Cons("; expected ", new _utl_mgd.Cons(expected, null))))));
       }
       object result = emitted;
       _utl_mgd.True matches;
@@ -61,7 +61,7 @@ namespace SelveBex
       if (matches != null)
         return null;
       else
-        return _utl_mgd.AppException.Raise((string) (object) ObriDex.values.strcat_l((object) new _utl_mgd.Cons((object) "output error: expected ", (object) new _utl_mgd.Cons(expected, (object) new _utl_mgd.Cons((object) ", got ", (object) new _utl_mgd.Cons(result, (object) null))))));
+        return _utl_mgd.AppException.Raise((string)ObriDex.values.strcat_l(new _utl_mgd.Cons("output error: expected ", new _utl_mgd.Cons(expected, new _utl_mgd.Cons(", got ", new _utl_mgd.Cons(result, null))))));
     }
 
     /// <summary>
@@ -87,7 +87,7 @@ namespace SelveBex
     /// </summary>
     public static object countForAny(object width, object emitted)
     {
-      EmitterState state = (EmitterState) emitAndGetState(width, (object) 0, emitted);
+      EmitterState state = (EmitterState) emitAndGetState(width, 0, emitted);
       return state.Field5;
     }
 
@@ -95,7 +95,7 @@ namespace SelveBex
     {
       // PrimeTwo counting runs at width 50. Classic counting uses 40, so the same expression can
       // count differently in the two modes.
-      return countForAny((object) 50, emitted);
+      return countForAny(50, emitted);
     }
 
     /// <summary>
@@ -108,7 +108,7 @@ namespace SelveBex
 
     public static object countForClassic(object emitted)
     {
-      return countForAny((object) 40, emitted);
+      return countForAny(40, emitted);
     }
 
     public static object exprSizeForClassic(object expr)
@@ -122,7 +122,7 @@ namespace SelveBex
     /// </summary>
     public static object exprSize(object expr)
     {
-      if ((object) ObriDex.values.using_labels_in_symbolics((object) 0) != null)
+      if (ObriDex.values.using_labels_in_symbolics(0) != null)
         return exprSizeForPrimeTwo(expr);
       else
         return exprSizeForClassic(expr);
@@ -143,7 +143,7 @@ namespace SelveBex
     /// </summary>
     public static object emitToXML(object expr)
     {
-      if ((object) ObriDex.values.using_labels_in_symbolics((object) 0) != null)
+      if (ObriDex.values.using_labels_in_symbolics(0) != null)
         return emitToXMLForPrimeTwo(expr);
       else
         return emitToXMLForClassic(expr);
@@ -172,13 +172,13 @@ namespace SelveBex
       if (tag >= 1 && tag <= 17)
         return expr;
       SolteBex.Literal literal = (SolteBex.Literal) expr;
-      return new SolteBex.Literal(omaptok(map, (object) literal.Field1));
+      return new SolteBex.Literal(omaptok(map, literal.Field1));
     }
 
     public static object hold(object expr)
     {
       // Wraps expr as a one-argument application of id_hold.
-      return new SolteBex.App(id_hold, (object) new _utl_mgd.Cons(expr, (object) null));
+      return new SolteBex.App(id_hold, new _utl_mgd.Cons(expr, null));
     }
 
     public static object pe_lift(object value)
@@ -208,7 +208,7 @@ namespace SelveBex
     public static object emitRangeAccumError(object lambda, object expr)
     {
       // Returns a two-element list: the emitted lambda, then expr emitted as XML.
-      return new _utl_mgd.Cons(emitXMLLam(lambda), (object) new _utl_mgd.Cons(emitExpr(DorroNia.XML.singleton, expr), (object) null));
+      return new _utl_mgd.Cons(emitXMLLam(lambda), new _utl_mgd.Cons(emitExpr(DorroNia.XML.singleton, expr), null));
     }
 
     /// <summary>
@@ -227,7 +227,7 @@ namespace SelveBex
       if (tag >= 1 && tag <= 17)
         throw new _utl_mgd.AppException("pattern match exception");
       SolteBex.Literal literal = (SolteBex.Literal) head;
-      tag = ((_utl_mgd.Tag) (object) literal.Field1).m_tag;
+      tag = ((_utl_mgd.Tag)literal.Field1).m_tag;
       if (tag >= 0 && tag <= 315 && tag != 27)
         throw new _utl_mgd.AppException("pattern match exception");
       return arg;
@@ -245,7 +245,7 @@ namespace SelveBex
     {
       // Wraps the name emitted as an XML identifier, a newline, and rest inside an ml:program
       // element with no attributes.
-      return emitTagged((object) "ml:program", (object) null, eThree(emitExpr(DorroNia.XML.singleton, new SolteBex.Literal((object) new DorroNia.Id(name))), emitNewline, rest));
+      return emitTagged("ml:program", null, eThree(emitExpr(DorroNia.XML.singleton, new SolteBex.Literal(new DorroNia.Id(name))), emitNewline, rest));
     }
 
     /// <summary>
@@ -253,7 +253,7 @@ namespace SelveBex
     /// </summary>
     public static object check(object name, object result)
     {
-      return ObriDex.values.strcat_l((object) new _utl_mgd.Cons(name, (object) new _utl_mgd.Cons((object) ": passed.", (object) null)));
+      return ObriDex.values.strcat_l(new _utl_mgd.Cons(name, new _utl_mgd.Cons(": passed.", null)));
     }
 
     public static object ePrefixed(object items, object prefix)

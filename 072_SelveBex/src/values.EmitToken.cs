@@ -12,11 +12,11 @@ namespace SelveBex
            switch (lang)
             { case 0:
                 switch (tag)
-                 { case 0:return emitQuoted(emitString((object)((DorroNia.STok)token).Field1));
-                   case 1:return emitAsId(DorroNia.Axiom.singleton,(object)BrideTro.values.hxraw((object)BrideTro.values.to_axiom((object)null,(object)BrideTro.values.mangle_hex((object)((DorroNia.Id)token).Field1))));
-                   case 3:return ((Mpl.Run.Function)emitInt).Call_1<object,object>((object)((DorroNia.ITok)token).Field1);
-                   case 4:return emitString((object)((DorroNia.BigITok)token).Field1);
-                   case 5:return emitString((object)((DorroNia.Float)token).Field1);
+                 { case 0:return emitQuoted(emitString(((DorroNia.STok)token).Field1));
+                   case 1:return emitAsId(DorroNia.Axiom.singleton,BrideTro.values.hxraw(BrideTro.values.to_axiom(null,BrideTro.values.mangle_hex(((DorroNia.Id)token).Field1))));
+                   case 3:return ((Mpl.Run.Function)emitInt).Call_1<object,object>(((DorroNia.ITok)token).Field1);
+                   case 4:return emitString(((DorroNia.BigITok)token).Field1);
+                   case 5:return emitString(((DorroNia.Float)token).Field1);
                    // Infinity tokens have a spelled-out form only for target 0; in target 1 they
                    // reach the default branch.
                    case 11:return emitString("plusInfinity()@MCInputInfinity()");
@@ -66,21 +66,21 @@ namespace SelveBex
                    // emitIdMangled.
                    default:
                      { if (!labeledId)
-                          return emitAsId(DorroNia.Axiom.singleton,(object)BrideTro.values.hxraw(to_format(DorroNia.Axiom.singleton,(object)DorroNia.values.from_token(token))));
+                          return emitAsId(DorroNia.Axiom.singleton,BrideTro.values.hxraw(to_format(DorroNia.Axiom.singleton,DorroNia.values.from_token(token))));
                        DorroNia.LabeledId id=(DorroNia.LabeledId)token;
-                       return emitIdMangled(DorroNia.Axiom.singleton,(object)id.Field1,(object)id.Field2);}
+                       return emitIdMangled(DorroNia.Axiom.singleton,id.Field1,id.Field2);}
                  }
               // Targets 0 and 1 never break, since every path in their switches returns. Only
               // targets 3 and XML can fall through to the generic code.
               case 1:
                 switch (tag)
-                 { case 0:return emitQuoted(emitString((object)((DorroNia.STok)token).Field1));
-                   case 1:return emitAsId(DorroNia.MuPad.singleton,(object)BrideTro.values.hxraw((object)BrideTro.values.to_mupad((object)null,(object)BrideTro.values.mangle_hex((object)((DorroNia.Id)token).Field1))));
-                   case 3:return ((Mpl.Run.Function)emitInt).Call_1<object,object>((object)((DorroNia.ITok)token).Field1);
-                   case 4:return emitString((object)((DorroNia.BigITok)token).Field1);
+                 { case 0:return emitQuoted(emitString(((DorroNia.STok)token).Field1));
+                   case 1:return emitAsId(DorroNia.MuPad.singleton,BrideTro.values.hxraw(BrideTro.values.to_mupad(null,BrideTro.values.mangle_hex(((DorroNia.Id)token).Field1))));
+                   case 3:return ((Mpl.Run.Function)emitInt).Call_1<object,object>(((DorroNia.ITok)token).Field1);
+                   case 4:return emitString(((DorroNia.BigITok)token).Field1);
                    // Target 1 wraps the float text in a floatFromString call, so the literal is
                    // parsed from its exact string and does not go through a native float.
-                   case 5:return eThree(emitString("floatFromString(\""),emitString((object)((DorroNia.Float)token).Field1),emitString("\")"));
+                   case 5:return eThree(emitString("floatFromString(\""),emitString(((DorroNia.Float)token).Field1),emitString("\")"));
                    case 27:return emitString("..");
                    case 115:return emitString("+");
                    case 116:return emitString("-");
@@ -117,19 +117,19 @@ namespace SelveBex
                    case 303:return emitString("mcad_error");
                    default:
                      { if (!labeledId)
-                          return emitAsId(DorroNia.MuPad.singleton,(object)BrideTro.values.hxraw(to_format(DorroNia.MuPad.singleton,(object)DorroNia.values.from_token(token))));
+                          return emitAsId(DorroNia.MuPad.singleton,BrideTro.values.hxraw(to_format(DorroNia.MuPad.singleton,DorroNia.values.from_token(token))));
                        DorroNia.LabeledId id=(DorroNia.LabeledId)token;
-                       return emitIdMangled(DorroNia.MuPad.singleton,(object)id.Field1,(object)id.Field2);}
+                       return emitIdMangled(DorroNia.MuPad.singleton,id.Field1,id.Field2);}
                  }
               case 3:
                 switch (tag)
-                 { case 0:return emitWrapped("string",emitQuoted(emitString((object)((DorroNia.STok)token).Field1)));
+                 { case 0:return emitWrapped("string",emitQuoted(emitString(((DorroNia.STok)token).Field1)));
                    // Targets 3 and XML unmangle identifiers with translator_unmangle, while
                    // targets 0 and 1 go through mangle_hex, map the name, and then take hxraw.
-                   case 1:return emitAsId(DorroNia.RL.singleton,Efi.Symbolics.translator_unmangle((string)(object)((DorroNia.Id)token).Field1));
-                   case 3:return emitWrapped("number",((Mpl.Run.Function)emitInt).Call_1<object,object>((object)((DorroNia.ITok)token).Field1));
-                   case 4:return emitWrapped("number",emitString((object)((DorroNia.BigITok)token).Field1));
-                   case 5:return emitWrapped("number",emitString((object)((DorroNia.Float)token).Field1));
+                   case 1:return emitAsId(DorroNia.RL.singleton,Efi.Symbolics.translator_unmangle((string)((DorroNia.Id)token).Field1));
+                   case 3:return emitWrapped("number",((Mpl.Run.Function)emitInt).Call_1<object,object>(((DorroNia.ITok)token).Field1));
+                   case 4:return emitWrapped("number",emitString(((DorroNia.BigITok)token).Field1));
+                   case 5:return emitWrapped("number",emitString(((DorroNia.Float)token).Field1));
                    // Only target 3 and XML handle tag 10, written as the imaginary unit 1; targets
                    // 0 and 1 send it to the generic fallback.
                    case 10:return emitWrapped("number",emitString("1i"));
@@ -142,21 +142,21 @@ namespace SelveBex
                    case 183:return emitAsId(DorroNia.RL.singleton,"op_deriv_5");
                    case 184:return emitAsId(DorroNia.RL.singleton,"op_deriv_n");
                    // In target 3, tags 201 and 202 become the wrapped numbers 1 and 0.
-                   case 201:return emitWrapped("number",((Mpl.Run.Function)emitInt).Call_1<object,object>((object)1));
-                   case 202:return emitWrapped("number",((Mpl.Run.Function)emitInt).Call_1<object,object>((object)0));
+                   case 201:return emitWrapped("number",((Mpl.Run.Function)emitInt).Call_1<object,object>(1));
+                   case 202:return emitWrapped("number",((Mpl.Run.Function)emitInt).Call_1<object,object>(0));
                    default:
                      { if (!labeledId) break;
                        DorroNia.LabeledId id=(DorroNia.LabeledId)token;
                        // The label set goes to cb through a closure, and eBind joins its output to
                        // the bare identifier.
-                       return eBind(emitAsId(DorroNia.RL.singleton,(object)id.Field1),Mpl.Run.Function.closure<object>(setFn4,(object)id.Field2,2));}
+                       return eBind(emitAsId(DorroNia.RL.singleton,id.Field1),Mpl.Run.Function.closure<object>(setFn4,id.Field2,2));}
                  }
                 break;
               // Every value other than 0, 1, 3 and 4 selects XML markup.
               default:
                 switch (tag)
-                 { case 0:return emitTaggedInl("ml:str",null,emitString((object)((DorroNia.STok)token).Field1));
-                   case 1:return emitAsId(DorroNia.XML.singleton,Efi.Symbolics.translator_unmangle((string)(object)((DorroNia.Id)token).Field1));
+                 { case 0:return emitTaggedInl("ml:str",null,emitString(((DorroNia.STok)token).Field1));
+                   case 1:return emitAsId(DorroNia.XML.singleton,Efi.Symbolics.translator_unmangle((string)((DorroNia.Id)token).Field1));
                    case 3:return emitXMLNumToken("ml:real",token);
                    case 4:return emitXMLNumToken("ml:real",token);
                    case 5:return emitXMLNumToken("ml:real",token);
@@ -214,12 +214,12 @@ namespace SelveBex
                    case 176:return emitEmptyTag("ml:nthRoot",null);
                    // Tags 201 and 202 are emitted as the integer tokens 1 and 0, so they pass
                    // through the ml:real path like any other integer.
-                   case 201:return emitToken(DorroNia.XML.singleton,new DorroNia.ITok((object)1));
-                   case 202:return emitToken(DorroNia.XML.singleton,new DorroNia.ITok((object)0));
+                   case 201:return emitToken(DorroNia.XML.singleton,new DorroNia.ITok(1));
+                   case 202:return emitToken(DorroNia.XML.singleton,new DorroNia.ITok(0));
                    case 215:return emitEmptyTag("ml:factorial",null);
                    // Tag 275 becomes a labeled identifier with a FUNCTION label; it recurses
                    // because the LabeledId tag falls into the labeled default case.
-                   case 275:return emitToken(DorroNia.XML.singleton,new DorroNia.LabeledId(str_dirac,(object)VelriNix.values.make_labels((object)new Mpl.Run.Cons((object)VelriNix.FUNCTION.singleton,(object)null),(object)Mpl.Run.True.singleton)));
+                   case 275:return emitToken(DorroNia.XML.singleton,new DorroNia.LabeledId(str_dirac,VelriNix.values.make_labels(new Mpl.Run.Cons(VelriNix.FUNCTION.singleton,null),Mpl.Run.True.singleton)));
                    case 303:return emitAsId(DorroNia.XML.singleton,"mc_error");
                    default:
                      { if (!labeledId) break;
@@ -227,9 +227,9 @@ namespace SelveBex
                        // Whether labels appear in symbolic output is decided globally, not by the
                        // token; when it is off the label set is dropped and only the bare name is
                        // written.
-                       if ((object)VelriNix.values.labels_in_symbolics((object)null) != null)
-                          {return emitTaggedInl("ml:id",new Mpl.Run.Cons((object)new object[]{"labels",Efi.LabelUtils.XmlLabelsAttributeValue((utl_mgd.LabelSet)(object)id.Field2)},(object)null),emitString((object)id.Field1));}
-                       else {return emitAsXMLIdUnlabeled((object)id.Field1);}}
+                       if (VelriNix.values.labels_in_symbolics(null) != null)
+                          {return emitTaggedInl("ml:id",new Mpl.Run.Cons(new object[]{"labels",Efi.LabelUtils.XmlLabelsAttributeValue((utl_mgd.LabelSet)id.Field2)},null),emitString(id.Field1));}
+                       else {return emitAsXMLIdUnlabeled(id.Field1);}}
                  }
                 break;
             }
@@ -244,8 +244,8 @@ namespace SelveBex
         // Field1 holds the labels.
         object labels=BrideTro.values.numeric_labels(name);
         if (labels == null)
-           {return emitAsId(language,(object)BrideTro.values.unmangle_hex(to_format(language,text)));}
+           {return emitAsId(language,BrideTro.values.unmangle_hex(to_format(language,text)));}
         // Recursing with a LabeledId built from the unmangled name sends it through labeledId for
         // every target except 4, since 4 bypasses the switch and would come back here.
-        return emitToken(language,new DorroNia.LabeledId(name,(object)((MplPrelude.Just)labels).Field1));}}
+        return emitToken(language,new DorroNia.LabeledId(name,((MplPrelude.Just)labels).Field1));}}
  }

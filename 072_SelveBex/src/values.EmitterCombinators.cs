@@ -14,7 +14,7 @@ namespace SelveBex {
         SolteBex.Literal literal = (SolteBex.Literal)app.Field1;
         // Only an application whose head is a literal with tag 214 gets parenthesised; every other
         // application prints as is.
-        if (((Mpl.Run.Tag)(object)literal.Field1).m_tag != 214)
+        if (((Mpl.Run.Tag)literal.Field1).m_tag != 214)
           return _star_;
         return new SolteBex.Parens(_star_);
       case 8:
@@ -102,7 +102,7 @@ namespace SelveBex {
       if (_t_ == null)
         return _t_;
       MplPrelude.Just just = (MplPrelude.Just)(_t_);
-      ((TextWriter)(object)just.Field1).Write((string)(_s_));
+      ((TextWriter)just.Field1).Write((string)(_s_));
       // The result wraps the same TextWriter in a new Just, so the writer threads through the
       // following steps.
       return new MplPrelude.Just(just.Field1);
@@ -314,11 +314,11 @@ namespace SelveBex {
     }
     public static object fq(object _a_)
     {
-      return MplPrelude.values.SubtractInts(_a_, (object)1);
+      return MplPrelude.values.SubtractInts(_a_, 1);
     }
     public static object fr(object _a_)
     {
-      return MplPrelude.values.AddInts(_a_, (object)1);
+      return MplPrelude.values.AddInts(_a_, 1);
     }
     public static object eIndented(object _e_)
     {

@@ -16,17 +16,17 @@ private static bool matchOperatorApp(object expr, int operatorTag, out object fi
   return false;
 }
   SolteBex.Literal literal = app.Field1 as SolteBex.Literal;
-  if(literal == null || ((Mpl.Run.Tag)(object)literal.Field1).m_tag != operatorTag) {
+  if(literal == null || ((Mpl.Run.Tag)literal.Field1).m_tag != operatorTag) {
   return false;
 }
-  Mpl.Run.Cons args = (Mpl.Run.Cons)(object)app.Field2;
+  Mpl.Run.Cons args = (Mpl.Run.Cons)app.Field2;
   if(args == null) {
   return false;
 }
   // Only exactly two arguments match; a lone argument or a third one fails, leaving both outputs
   // null.
-  Mpl.Run.Cons rest = (Mpl.Run.Cons)(object)args.Field2;
-  if(rest == null || (object)rest.Field2 != null) {
+  Mpl.Run.Cons rest = (Mpl.Run.Cons)args.Field2;
+  if(rest == null || rest.Field2 != null) {
   return false;
 }
   first = args.Field1;
@@ -57,7 +57,7 @@ public static object emitEvalAt(object language,object body,object bindings) {
   if(matchOperatorApp(condition,equationOperatorTag,out left,out right) || matchOperatorApp(condition,altEquationOperatorTag,out left,out right)) {
   // The new pair goes at the front of the list, so for nested forms the outermost condition comes
   // first.
-  return emitEvalAt(DorroNia.XML.singleton,operand,new Mpl.Run.Cons((object)new object[]{left,right},bindings));
+  return emitEvalAt(DorroNia.XML.singleton,operand,new Mpl.Run.Cons(new object[]{left,right},bindings));
 }
 }
   // If the body is not an evaluate-at with an equation condition, it is emitted unchanged after
@@ -80,7 +80,7 @@ public static object emitLam(object language,object parameters,object body) {
   object parameterText;
   Mpl.Run.Cons parameterList = (Mpl.Run.Cons)parameters;
   // A single parameter is written bare before "+->"; zero or several go through hi.
-  if(parameterList != null && (object)parameterList.Field2 == null) {
+  if(parameterList != null && parameterList.Field2 == null) {
   parameterText = emitExpr(DorroNia.Axiom.singleton,parameterList.Field1);
 } else {
   parameterText = hi(parameters);
@@ -104,14 +104,14 @@ public static object emitXMLLam(object expr) {
   if(expr is SolteBex.NLam) {
   SolteBex.NLam lambda = (SolteBex.NLam)expr;
   // For NLam the body is derived by calling Field1 on the parameters in Field2.
-  return emitLam(DorroNia.XML.singleton,lambda.Field2,((Mpl.Run.Function)(object)lambda.Field1).Call_1<object, object>((object)lambda.Field2));
+  return emitLam(DorroNia.XML.singleton,lambda.Field2,((Mpl.Run.Function)lambda.Field1).Call_1<object, object>(lambda.Field2));
 }
   return emitExpr(DorroNia.XML.singleton,expr);
 }
 
 public static object emitXMLBasicConstraint(object element,object set) {
   // The membership token depends only on whether useUnicodeIdentifiers is null.
-  object membership = useUnicodeIdentifiers==null?(object)DorroNia.T__IN.singleton:(object)DorroNia.T_XIN.singleton;
+  object membership = useUnicodeIdentifiers==null?DorroNia.T__IN.singleton:DorroNia.T_XIN.singleton;
   object[] captured = new object[]{membership,element,set};
   return eBind(eGetSchema,Mpl.Run.Function.closure<object[]>(formatFn2,captured,2));
 }

@@ -23,7 +23,7 @@ public partial class values
 		{
 			case TagParens:
 				SolteBex.Parens parens = (SolteBex.Parens)@as;
-				return isComplexLit((object)parens.Field1);
+				return isComplexLit(parens.Field1);
 			case TagApp:
 				SolteBex.App app = (SolteBex.App)@as;
 				object head = app.Field1;
@@ -32,7 +32,7 @@ public partial class values
 					return null;
 				}
 				SolteBex.Literal literal = (SolteBex.Literal)head;
-				int token = ((Mpl.Run.Tag)(object)literal.Field1).m_tag;
+				int token = ((Mpl.Run.Tag)literal.Field1).m_tag;
 				if (token != TokenComplexA && token != TokenComplexB)
 				{
 					return null;
@@ -49,21 +49,21 @@ public partial class values
 					return null;
 				}
 				Mpl.Run.Cons second = (Mpl.Run.Cons)rest;
-				if ((object)second.Field2 != null)
+				if (second.Field2 != null)
 				{
 					return null;
 				}
 				// Only an application with exactly two arguments reaches here; zero, one or three
 				// or more arguments yield null.
-				if (isRealLit((object)first.Field1) != null && isImagLit((object)second.Field1) != null)
+				if (isRealLit(first.Field1) != null && isImagLit(second.Field1) != null)
 				{
 					return Mpl.Run.True.singleton;
 				}
-				if (isImagLit((object)first.Field1) != null)
+				if (isImagLit(first.Field1) != null)
 				{
 					// Imaginary part first: the result is whatever isRealLit gives for the second
 					// argument, so a non-null value from it counts as a match, not only True.
-					return isRealLit((object)second.Field1);
+					return isRealLit(second.Field1);
 				}
 				return null;
 			default:
@@ -80,7 +80,7 @@ public partial class values
 	{
 		if (((Mpl.Run.Tag)@as).m_tag != TagApp)
 		{
-			return new Mpl.Run.Cons(@as, (object)new Mpl.Run.Cons(@as, (object)null));
+			return new Mpl.Run.Cons(@as, new Mpl.Run.Cons(@as, null));
 		}
 		SolteBex.App app = (SolteBex.App)@as;
 		object args = app.Field2;
@@ -91,7 +91,7 @@ public partial class values
 			if (rest != null)
 			{
 				Mpl.Run.Cons second = (Mpl.Run.Cons)rest;
-				if ((object)second.Field2 == null)
+				if (second.Field2 == null)
 				{
 					object rangeExpr = second.Field1;
 					if (((Mpl.Run.Tag)rangeExpr).m_tag == TagApp)
@@ -101,7 +101,7 @@ public partial class values
 						if (((Mpl.Run.Tag)rangeHead).m_tag == TagLiteral)
 						{
 							SolteBex.Literal rangeLiteral = (SolteBex.Literal)rangeHead;
-							int token = ((Mpl.Run.Tag)(object)rangeLiteral.Field1).m_tag;
+							int token = ((Mpl.Run.Tag)rangeLiteral.Field1).m_tag;
 							if (token == TokenRangeA || token == TokenRangeB)
 							{
 								object bounds = rangeApp.Field2;
@@ -112,12 +112,12 @@ public partial class values
 									if (upperCell != null)
 									{
 										Mpl.Run.Cons upper = (Mpl.Run.Cons)upperCell;
-										if ((object)upper.Field2 == null)
+										if (upper.Field2 == null)
 										{
 											// Rebuilds the range with the T_RANGE token regardless
 											// of which of the two range tokens was matched,
 											// keeping the lower and upper bounds in order.
-											return new Mpl.Run.Cons((object)first.Field1, (object)new Mpl.Run.Cons((object)new SolteBex.App((object)new SolteBex.Literal((object)DorroNia.T_RANGE.singleton), (object)new Mpl.Run.Cons((object)lower.Field1, (object)new Mpl.Run.Cons((object)upper.Field1, (object)null))), (object)null));
+											return new Mpl.Run.Cons(first.Field1, new Mpl.Run.Cons(new SolteBex.App(new SolteBex.Literal(DorroNia.T_RANGE.singleton), new Mpl.Run.Cons(lower.Field1, new Mpl.Run.Cons(upper.Field1, null))), null));
 										}
 									}
 								}
@@ -127,7 +127,7 @@ public partial class values
 				}
 			}
 		}
-		return new Mpl.Run.Cons(@as, (object)new Mpl.Run.Cons(@as, (object)null));
+		return new Mpl.Run.Cons(@as, new Mpl.Run.Cons(@as, null));
 	}
 }
 }

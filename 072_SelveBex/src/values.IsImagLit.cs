@@ -11,7 +11,7 @@ namespace SelveBex
       if (((Mpl.Run.Tag)head).m_tag != 0)
         return null;
       SolteBex.Literal headLiteral = (SolteBex.Literal)head;
-      if (((Mpl.Run.Tag)(object)headLiteral.Field1).m_tag != 117)
+      if (((Mpl.Run.Tag)headLiteral.Field1).m_tag != 117)
         return null;
       object args = app.Field2;
       if (args == null)
@@ -22,7 +22,7 @@ namespace SelveBex
         return null;
       Mpl.Run.Cons secondCell = (Mpl.Run.Cons)rest;
       // A third argument disqualifies the call, so exactly two pass.
-      if ((object)secondCell.Field2 != null)
+      if (secondCell.Field2 != null)
         return null;
 
       // The second argument is tried first. When it is a tag-10 literal, the first argument's
@@ -31,8 +31,8 @@ namespace SelveBex
       if (((Mpl.Run.Tag)secondItem).m_tag == 0)
       {
         SolteBex.Literal secondLiteral = (SolteBex.Literal)secondItem;
-        if (((Mpl.Run.Tag)(object)secondLiteral.Field1).m_tag == 10)
-          return isRealLit((object)firstCell.Field1);
+        if (((Mpl.Run.Tag)secondLiteral.Field1).m_tag == 10)
+          return isRealLit(firstCell.Field1);
       }
 
       // Reached only when the second argument is not a tag-10 literal, so the roles swap.
@@ -40,9 +40,9 @@ namespace SelveBex
       if (((Mpl.Run.Tag)firstItem).m_tag != 0)
         return null;
       SolteBex.Literal firstLiteral = (SolteBex.Literal)firstItem;
-      if (((Mpl.Run.Tag)(object)firstLiteral.Field1).m_tag != 10)
+      if (((Mpl.Run.Tag)firstLiteral.Field1).m_tag != 10)
         return null;
-      return isRealLit((object)secondCell.Field1);
+      return isRealLit(secondCell.Field1);
     }
   }
 }

@@ -25,7 +25,7 @@ public partial class values {
         SolteBex.Parens parens = (SolteBex.Parens)_c1;
         // Nesting of parentheses is unbounded; each layer recurses once until a non-parenthesized
         // node decides.
-        return isRealLit((object)parens.Field1);
+        return isRealLit(parens.Field1);
       }
     case 4:
       {
@@ -35,7 +35,7 @@ public partial class values {
           return null;
         // Tag 120 is the only operator accepted here; any other operator literal makes the whole
         // expression not a plain number.
-        if (((Tag)(object)((SolteBex.Literal)op).Field1).m_tag != 120)
+        if (((Tag)((Literal)op).Field1).m_tag != 120)
           return null;
         object args = app.Field2;
         if (args == null)
@@ -43,7 +43,7 @@ public partial class values {
         // The argument list is a cons chain with null as its end, so a null tail below means
         // exactly one argument.
         Mpl.Run.Cons cell = (Mpl.Run.Cons)args;
-        if ((object)cell.Field2 != null)
+        if (cell.Field2 != null)
           return null;
         object arg = cell.Field1;
         if (((Tag)arg).m_tag != 0)

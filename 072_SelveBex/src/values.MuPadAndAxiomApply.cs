@@ -20,7 +20,7 @@ namespace SelveBex
         return emitGenericFunctionCall(DorroNia.MuPad.singleton, new SolteBex.Literal(DorroNia.T_OP_APPLY.singleton), new Mpl.Run.Cons(f, xs));
       }
       SolteBex.Literal x0 = (SolteBex.Literal)f;
-      switch (((Mpl.Run.Tag)(object)x0.Field1).m_tag)
+      switch (((Mpl.Run.Tag)x0.Field1).m_tag)
       {
         // Tags 26 and 27 share the range emitter, which demands exactly two arguments.
         case 27:
@@ -40,7 +40,7 @@ namespace SelveBex
               if (t2 != null)
               {
                 Mpl.Run.Cons x12 = (Mpl.Run.Cons)t2;
-                if ((object)x12.Field2 == null)
+                if (x12.Field2 == null)
                 {
                   object t3 = x11.Field1;
                   object u = null;
@@ -55,7 +55,7 @@ namespace SelveBex
                     if (((Mpl.Run.Tag)t5).m_tag == 0)
                     {
                       SolteBex.Literal x14 = (SolteBex.Literal)t5;
-                      if (((Mpl.Run.Tag)(object)x14.Field1).m_tag == 141)
+                      if (((Mpl.Run.Tag)x14.Field1).m_tag == 141)
                       {
                         u = new SolteBex.App(new SolteBex.Literal(DorroNia.T_EQ.singleton), x13.Field2);
                         rewritten = true;
@@ -64,18 +64,18 @@ namespace SelveBex
                   }
                   if (!rewritten)
                   {
-                    u = hd((object)x11.Field1);
+                    u = hd(x11.Field1);
                   }
                   // Rebuilds the three-element list with the middle replaced, leaving the first
                   // and third untouched.
-                  return emitGenericFunctionCall(DorroNia.MuPad.singleton, f, new Mpl.Run.Cons((object)x10.Field1, new Mpl.Run.Cons(u, new Mpl.Run.Cons((object)x12.Field1, null))));
+                  return emitGenericFunctionCall(DorroNia.MuPad.singleton, f, new Mpl.Run.Cons(x10.Field1, new Mpl.Run.Cons(u, new Mpl.Run.Cons(x12.Field1, null))));
                 }
               }
             }
           }
-          return emitMuPadAxiomApply(DorroNia.MuPad.singleton, f, (object)x0.Field1, xs);
+          return emitMuPadAxiomApply(DorroNia.MuPad.singleton, f, x0.Field1, xs);
         default:
-          return emitMuPadAxiomApply(DorroNia.MuPad.singleton, f, (object)x0.Field1, xs);
+          return emitMuPadAxiomApply(DorroNia.MuPad.singleton, f, x0.Field1, xs);
       }
     }
 
@@ -84,7 +84,7 @@ namespace SelveBex
       if (((Mpl.Run.Tag)f).m_tag == 0)
       {
         SolteBex.Literal x = (SolteBex.Literal)f;
-        return emitMuPadAxiomApply(DorroNia.Axiom.singleton, f, (object)x.Field1, xs);
+        return emitMuPadAxiomApply(DorroNia.Axiom.singleton, f, x.Field1, xs);
       }
       return emitGenericFunctionCall(DorroNia.Axiom.singleton, f, xs);
     }
@@ -102,9 +102,9 @@ namespace SelveBex
         if (t0 != null)
         {
           Mpl.Run.Cons x1 = (Mpl.Run.Cons)t0;
-          if ((object)x1.Field2 == null)
+          if (x1.Field2 == null)
           {
-            return emitParenthesized(SelveBex.values.eThree(SelveBex.values.emitExpr(DorroNia.MuPad.singleton, (object)x0.Field1), SelveBex.values.emitString(".."), SelveBex.values.emitExpr(DorroNia.MuPad.singleton, (object)x1.Field1)));
+            return emitParenthesized(SelveBex.values.eThree(SelveBex.values.emitExpr(DorroNia.MuPad.singleton, x0.Field1), SelveBex.values.emitString(".."), SelveBex.values.emitExpr(DorroNia.MuPad.singleton, x1.Field1)));
           }
         }
       }

@@ -5,13 +5,13 @@ namespace SelveBex {
       object isAxiom;
       switch (((Tag)token).m_tag) {
       case 0:
-        isAxiom = he((object)((DorroNia.STok)token).Field1);
+        isAxiom = he(((DorroNia.STok)token).Field1);
         break;
       case 1:
-        isAxiom = he((object)((DorroNia.Id)token).Field1);
+        isAxiom = he(((DorroNia.Id)token).Field1);
         break;
       case 2:
-        isAxiom = he((object)((DorroNia.LabeledId)token).Field1);
+        isAxiom = he(((DorroNia.LabeledId)token).Field1);
         break;
       // Tags 3 to 5 always count as axioms without a name check.
       case 3:
@@ -43,8 +43,8 @@ namespace SelveBex {
             return emitTagged("ml:range", null, emitExprSeq(DorroNia.XML.singleton, bounds));
           }
           var third = (Cons)second.Field2;
-          if (((object)third.Field2 == null)) {
-            return emitTagged("ml:range", null, emitSequence(DorroNia.XML.singleton, new Cons(emitTagged("ml:sequence", null, emitExprSeq(DorroNia.XML.singleton, new Cons((object)first.Field1, (object)new Cons((object)second.Field1, (object)null)))), (object)new Cons(emitExpr(DorroNia.XML.singleton, (object)third.Field1), (object)null))));
+          if ((third.Field2 == null)) {
+            return emitTagged("ml:range", null, emitSequence(DorroNia.XML.singleton, new Cons(emitTagged("ml:sequence", null, emitExprSeq(DorroNia.XML.singleton, new Cons(first.Field1, new Cons(second.Field1, null)))), new Cons(emitExpr(DorroNia.XML.singleton, third.Field1), null))));
           }
         }
       }
@@ -58,15 +58,15 @@ namespace SelveBex {
       if ((equations == null)) {
         // Pairs are consed onto pending as they are found, so the list is reversed once here to
         // restore the order they had in equations.
-        return emitEvalAt(format, point, ((Function)(object)MplPrelude.values.reverse).Call_1<object, object>(pending));
+        return emitEvalAt(format, point, ((Function)MplPrelude.values.reverse).Call_1<object, object>(pending));
       }
       var cell = (Cons)equations;
       var equation = cell.Field1;
       if ((((Tag)equation).m_tag == 4)) {
         var app = (SolteBex.App)equation;
-        if ((((Tag)(object)app.Field1).m_tag == 0)) {
-          var literal = (SolteBex.Literal)(object)app.Field1;
-          var op = ((Tag)(object)literal.Field1).m_tag;
+        if ((((Tag)app.Field1).m_tag == 0)) {
+          var literal = (SolteBex.Literal)app.Field1;
+          var op = ((Tag)literal.Field1).m_tag;
           // Only an application of operator tag 135 or 141 to exactly two operands counts as an
           // equation here; anything else falls through to the "bad_syntax" raise.
           if ((op == 135 || op == 141)) {
@@ -75,14 +75,14 @@ namespace SelveBex {
               var left = (Cons)operands;
               if ((left.Field2 != null)) {
                 var right = (Cons)left.Field2;
-                if (((object)right.Field2 == null)) {
+                if ((right.Field2 == null)) {
                   var pair = new object[] { left.Field1, right.Field1 };
                   // A pair whose sides expr_eq reports as equal is dropped, so a trivial
                   // substitution such as x = x never reaches emitEvalAt.
-                  if (((object)SolteBex.values.expr_eq(pair[0], pair[1]) != null)) {
+                  if ((SolteBex.values.expr_eq(pair[0], pair[1]) != null)) {
                     return emitEvalAtSet(format, point, cell.Field2, pending);
                   }
-                  return emitEvalAtSet(format, point, cell.Field2, new Cons((object)new object[] { pair[0], pair[1] }, pending));
+                  return emitEvalAtSet(format, point, cell.Field2, new Cons(new object[] { pair[0], pair[1] }, pending));
                 }
               }
             }

@@ -44,7 +44,7 @@ namespace SelveBex
                         int headTag = ((Tag)@is).m_tag;
                         if (headTag == 0) {
                             SolteBex.Literal il = (SolteBex.Literal)@is;
-                            int ty = ((Tag)((object)(il.Field1))).m_tag;
+                            int ty = ((Tag)il.Field1).m_tag;
                             // A literal head outside the ordinary token range (tag 131, negative
                             // or above 315) is dropped only in mode tag 2, and only when there is
                             // at least one argument; the first argument becomes the new head in
@@ -74,7 +74,7 @@ namespace SelveBex
                             }
                             // The message is tab-separated: the tag, then the parameter count ih,
                             // then the argument count ig.
-                            return AppException.Raise(((string)(ObriDex.values.strcat_l((new Mpl.Run.Cons("too_many_arguments\t",new Mpl.Run.Cons(((Function)((Function)(ObriDex.values.int_to_str))).Call_1<object, object>(ih),new Mpl.Run.Cons("\t",new Mpl.Run.Cons(((Function)((Function)(ObriDex.values.int_to_str))).Call_1<object, object>(ig),null)))))))));
+                            return AppException.Raise(((string)(ObriDex.values.strcat_l((new Mpl.Run.Cons("too_many_arguments\t",new Mpl.Run.Cons(((Function)(ObriDex.values.int_to_str)).Call_1<object, object>(ih),new Mpl.Run.Cons("\t",new Mpl.Run.Cons(((Function)(ObriDex.values.int_to_str)).Call_1<object, object>(ig),null)))))))));
                         }
                         switch (((Tag)@as).m_tag) {
                             case 0:
@@ -124,7 +124,7 @@ namespace SelveBex
                         try {
                             Object ip = @as;
                             Object iq = ia.Field2;
-                            ic = ((object)(ia.Field1));
+                            ic = ia.Field1;
                             ib = _preemit(ip,new SolteBex.SLam(iq,((Function)ic).Call_1<object, object>(ia.Field2)));
                         }
                         catch (Exception) {
@@ -136,11 +136,11 @@ namespace SelveBex
                 default:
                     {
                         SolteBex.Literal hx = (SolteBex.Literal)@in;
-                        int tg = ((Tag)((object)(hx.Field1))).m_tag;
+                        int tg = ((Tag)hx.Field1).m_tag;
                         // Tag 12 and out-of-range tokens are not rewritten by omaptok; they are
                         // emitted as a unary-minus application to infinity instead.
                         if (tg != 12 && tg >= 0 && tg <= 315) {
-                            return pe_return(new SolteBex.Literal(omaptok((@as),((object)(hx.Field1)))));
+                            return pe_return(new SolteBex.Literal(omaptok((@as),hx.Field1)));
                         }
                         return preemitXApp(@as,new SolteBex.Literal(DorroNia.T_UMINUS.singleton),new Mpl.Run.Cons(new SolteBex.Literal(DorroNia.T_INFINITY.singleton),null));
                     }

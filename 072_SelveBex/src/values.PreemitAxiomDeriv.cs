@@ -12,17 +12,17 @@ namespace SelveBex
             if (by != null)
             {
                 Mpl.Run.Cons exprCell = (Mpl.Run.Cons)by;
-                if ((object)exprCell.Field2 != null)
+                if (exprCell.Field2 != null)
                 {
-                    Mpl.Run.Cons varCell = (Mpl.Run.Cons)(object)exprCell.Field2;
+                    Mpl.Run.Cons varCell = (Mpl.Run.Cons)exprCell.Field2;
                     // Only a single-variable request is folded. A second variable cell or a
                     // non-Literal variable skips folding entirely.
-                    if ((object)varCell.Field2 == null && varCell.Field1 is SolteBex.Literal)
+                    if (varCell.Field2 == null && varCell.Field1 is SolteBex.Literal)
                     {
                         SolteBex.Literal variable = (SolteBex.Literal)varCell.Field1;
                         // The outer request counts as order 1. Each folded layer adds to this
                         // running count.
-                        object count = (object)1;
+                        object count = 1;
                         object token = variable.Field1;
                         object body = exprCell.Field1;
 
@@ -34,37 +34,37 @@ namespace SelveBex
                             {
                                 break;
                             }
-                            object op = (object)((SolteBex.Literal)app.Field1).Field1;
+                            object op = ((SolteBex.Literal)app.Field1).Field1;
 
                             // A T_D layer is absorbed only when its argument list is exactly
                             // (expression, Literal) and the Literal names the same variable. Any
                             // other shape stops the walk, and the current body is kept as is.
                             if (op is DorroNia.T_D)
                             {
-                                if ((object)app.Field2 == null)
+                                if (app.Field2 == null)
                                 {
                                     break;
                                 }
-                                Mpl.Run.Cons args = (Mpl.Run.Cons)(object)app.Field2;
-                                if ((object)args.Field2 == null)
+                                Mpl.Run.Cons args = (Mpl.Run.Cons)app.Field2;
+                                if (args.Field2 == null)
                                 {
                                     break;
                                 }
-                                Mpl.Run.Cons rest = (Mpl.Run.Cons)(object)args.Field2;
+                                Mpl.Run.Cons rest = (Mpl.Run.Cons)args.Field2;
                                 SolteBex.Literal operand = rest.Field1 as SolteBex.Literal;
-                                if (operand == null || (object)rest.Field2 != null)
+                                if (operand == null || rest.Field2 != null)
                                 {
                                     break;
                                 }
                                 // A null from tok_eq means the variables differ. A derivative in
                                 // another variable is left inside the body rather than merged.
-                                if ((object)SolteBex.values.tok_eq(token, (object)operand.Field1) == null)
+                                if (SolteBex.values.tok_eq(token, operand.Field1) == null)
                                 {
                                     break;
                                 }
                                 // For example, d(d(f, x), x) gives a count of 2, with f as the new
                                 // body.
-                                count = MplPrelude.values.AddInts(count, (object)1);
+                                count = MplPrelude.values.AddInts(count, 1);
                                 body = args.Field1;
                                 continue;
                             }
@@ -74,30 +74,30 @@ namespace SelveBex
                             // this, folding is stable when its own output is fed back in.
                             if (op is DorroNia.T_DN)
                             {
-                                if ((object)app.Field2 == null)
+                                if (app.Field2 == null)
                                 {
                                     break;
                                 }
-                                Mpl.Run.Cons args = (Mpl.Run.Cons)(object)app.Field2;
-                                if ((object)args.Field2 == null)
+                                Mpl.Run.Cons args = (Mpl.Run.Cons)app.Field2;
+                                if (args.Field2 == null)
                                 {
                                     break;
                                 }
-                                Mpl.Run.Cons orderCell = (Mpl.Run.Cons)(object)args.Field2;
+                                Mpl.Run.Cons orderCell = (Mpl.Run.Cons)args.Field2;
                                 SolteBex.Literal orderLiteral = orderCell.Field1 as SolteBex.Literal;
                                 // The order must be an integer literal token so that it can be
                                 // added. A symbolic order stops folding.
-                                if (orderLiteral == null || !((object)orderLiteral.Field1 is DorroNia.ITok))
+                                if (orderLiteral == null || !(orderLiteral.Field1 is DorroNia.ITok))
                                 {
                                     break;
                                 }
-                                DorroNia.ITok order = (DorroNia.ITok)(object)orderLiteral.Field1;
-                                if ((object)orderCell.Field2 == null)
+                                DorroNia.ITok order = (DorroNia.ITok)orderLiteral.Field1;
+                                if (orderCell.Field2 == null)
                                 {
                                     break;
                                 }
-                                Mpl.Run.Cons outerVarCell = (Mpl.Run.Cons)(object)orderCell.Field2;
-                                if ((object)outerVarCell.Field2 != null)
+                                Mpl.Run.Cons outerVarCell = (Mpl.Run.Cons)orderCell.Field2;
+                                if (outerVarCell.Field2 != null)
                                 {
                                     break;
                                 }
@@ -107,12 +107,12 @@ namespace SelveBex
                                     break;
                                 }
                                 SolteBex.SLam lambda = args.Field1 as SolteBex.SLam;
-                                if (lambda == null || (object)lambda.Field1 == null)
+                                if (lambda == null || lambda.Field1 == null)
                                 {
                                     break;
                                 }
-                                Mpl.Run.Cons paramCell = (Mpl.Run.Cons)(object)lambda.Field1;
-                                if ((object)paramCell.Field2 != null)
+                                Mpl.Run.Cons paramCell = (Mpl.Run.Cons)lambda.Field1;
+                                if (paramCell.Field2 != null)
                                 {
                                     break;
                                 }
@@ -124,14 +124,14 @@ namespace SelveBex
                                 // Both the lambda parameter and the outer variable must match the
                                 // token. If either is another variable, the layers would mean a
                                 // different derivative, so the walk stops.
-                                if ((object)SolteBex.values.tok_eq(token, (object)param.Field1) == null
-                                    || (object)SolteBex.values.tok_eq(token, (object)outerVar.Field1) == null)
+                                if (SolteBex.values.tok_eq(token, param.Field1) == null
+                                    || SolteBex.values.tok_eq(token, outerVar.Field1) == null)
                                 {
                                     break;
                                 }
                                 // For example, a count of 1 over a T_DN of order 3 gives a count
                                 // of 4.
-                                count = MplPrelude.values.AddInts(count, (object)order.Field1);
+                                count = MplPrelude.values.AddInts(count, order.Field1);
                                 body = lambda.Field2;
                                 continue;
                             }
@@ -146,16 +146,16 @@ namespace SelveBex
                         // the T_DN branch above accepts.
                         object boundVar = new SolteBex.Literal(token);
                         return new SolteBex.App(
-                            (object)new SolteBex.Literal((object)DorroNia.T_DN.singleton),
-                            (object)new Mpl.Run.Cons(
-                                (object)new SolteBex.SLam((object)new Mpl.Run.Cons(boundVar, (object)null), body),
-                                (object)new Mpl.Run.Cons(
-                                    (object)new SolteBex.Literal((object)new DorroNia.ITok(count)),
-                                    (object)new Mpl.Run.Cons(boundVar, (object)null))));
+                            new SolteBex.Literal(DorroNia.T_DN.singleton),
+                            new Mpl.Run.Cons(
+                                new SolteBex.SLam(new Mpl.Run.Cons(boundVar, null), body),
+                                new Mpl.Run.Cons(
+                                    new SolteBex.Literal(new DorroNia.ITok(count)),
+                                    new Mpl.Run.Cons(boundVar, null))));
                     }
                 }
             }
-            return new SolteBex.App((object)new SolteBex.Literal((object)DorroNia.T_D.singleton), by);
+            return new SolteBex.App(new SolteBex.Literal(DorroNia.T_D.singleton), by);
         }
     }
 }

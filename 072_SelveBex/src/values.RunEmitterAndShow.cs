@@ -77,12 +77,12 @@ namespace SelveBex
         Cons cell = (Cons)rest;
         if (SolteBex.values.expr_eq(current, cell.Field1) != null)
         {
-          return gz(current, MplPrelude.values.AddInts(count, (object)1), groups, cell.Field2);
+          return gz(current, MplPrelude.values.AddInts(count, 1), groups, cell.Field2);
         }
-        return gz(cell.Field1, (object)1, new Cons(new object[] { current, count }, groups), cell.Field2);
+        return gz(cell.Field1, 1, new Cons(new object[] { current, count }, groups), cell.Field2);
       }
       // Groups are built by prepending, so they are reversed here to restore input order.
-      return ((Function)((object)MplPrelude.values.reverse)).Call_1<object, object>(new Cons(new object[] { current, count }, groups));
+      return ((Function)MplPrelude.values.reverse).Call_1<object, object>(new Cons(new object[] { current, count }, groups));
     }
 
     public static object ha(object[] lambda, object unused)
@@ -126,9 +126,9 @@ namespace SelveBex
     public static object hf(object text, object prefix)
     {
       object prefixLength = ((string)prefix).Length;
-      if (MplPrelude.values.IsGreater((object)((string)text).Length, prefixLength) != null)
+      if (MplPrelude.values.IsGreater(((string)text).Length, prefixLength) != null)
       {
-        return DorroNia.values.stringEqual(DorroNia.values.substr(text, (object)0, prefixLength), prefix);
+        return DorroNia.values.stringEqual(DorroNia.values.substr(text, 0, prefixLength), prefix);
       }
       return null;
     }
@@ -156,7 +156,7 @@ namespace SelveBex
     /// </summary>
     public static object hj(object[] bounds, object version)
     {
-      if (MplPrelude.values.IsEqual(version, (object)40) != null)
+      if (MplPrelude.values.IsEqual(version, 40) != null)
       {
         return emitTagged("ml:bounds", null, emitExprSeq(DorroNia.XML.singleton, new Cons(bounds[0], new Cons(bounds[1], null))));
       }
@@ -169,7 +169,7 @@ namespace SelveBex
     /// </summary>
     public static object hk(object[] operands, object version)
     {
-      if (MplPrelude.values.IsEqual(version, (object)40) != null)
+      if (MplPrelude.values.IsEqual(version, 40) != null)
       {
         return emitTagged("ml:apply", new Cons(new object[] { "fixity", "infix" }, null), emitExprSeq(DorroNia.XML.singleton, new Cons(new SolteBex.Literal(operands[0]), new Cons(operands[1], new Cons(operands[2], null)))));
       }
@@ -188,7 +188,7 @@ namespace SelveBex
 
     public static object hn(object pieces, object version)
     {
-      if (MplPrelude.values.IsEqual(version, (object)40) != null)
+      if (MplPrelude.values.IsEqual(version, 40) != null)
       {
         return emitPiecewiseXMLClassic(pieces);
       }
@@ -304,7 +304,7 @@ namespace SelveBex
     {
       // Emitting starts with an empty program and stack, indent 0 and count 0, and uses the
       // version as the schema. The writer exists only when withWriter is nonzero.
-      return emit(action, new EmitterState(null, null, make_string_writer(withWriter), (object)0, (object)0, version));
+      return emit(action, new EmitterState(null, null, make_string_writer(withWriter), 0, 0, version));
     }
 
     /// <summary>
@@ -313,7 +313,7 @@ namespace SelveBex
     /// </summary>
     public static object emitToStringForAny(object version, object action)
     {
-      EmitterState state = (EmitterState)emitAndGetState(version, (object)1, action);
+      EmitterState state = (EmitterState)emitAndGetState(version, 1, action);
       object writer = state.Field3;
       if (writer != null)
       {
@@ -333,7 +333,7 @@ namespace SelveBex
       object output;
       try
       {
-        output = emitToStringForAny(version, emitExpression(format, ((Function)((object)SolteBex.values.parseMathcadString)).Call_1<object, object>(text)));
+        output = emitToStringForAny(version, emitExpression(format, ((Function)SolteBex.values.parseMathcadString).Call_1<object, object>(text)));
       }
       catch (Exception)
       {
@@ -344,7 +344,7 @@ namespace SelveBex
 
     public static object mcshowOutputForClassic(object format, object text)
     {
-      return mcshowOutputForAny((object)40, format, text);
+      return mcshowOutputForAny(40, format, text);
     }
 
     public static object mcshowOutput(object format, object text)
@@ -387,7 +387,7 @@ namespace SelveBex
 
     public static object showOutputForClassic(object format, object text)
     {
-      return showOutputForAny((object)40, format, text);
+      return showOutputForAny(40, format, text);
     }
 
     public static object showOutput(object format, object text)
@@ -417,7 +417,7 @@ namespace SelveBex
 
     public static object showOutputForPrimeTwo(object format, object text)
     {
-      return showOutputForAny((object)50, format, text);
+      return showOutputForAny(50, format, text);
     }
 
     public static object showXMLForPrimeTwo(object text)
@@ -474,7 +474,7 @@ namespace SelveBex
 
     public static object sshowAnyOutputForClassic(object inputName, object outputName, object text)
     {
-      return sshowAnyOutputForAny((object)40, inputName, outputName, text);
+      return sshowAnyOutputForAny(40, inputName, outputName, text);
     }
 
     public static object sshowAnyOutput(object inputName, object outputName, object text)
@@ -484,7 +484,7 @@ namespace SelveBex
 
     public static object sshowAnyOutputForPrimeTwo(object inputName, object outputName, object text)
     {
-      return sshowAnyOutputForAny((object)50, inputName, outputName, text);
+      return sshowAnyOutputForAny(50, inputName, outputName, text);
     }
 
     public static object showAnyOutputForAny(object version, object inputFormat, object outputFormat, object text)
@@ -503,7 +503,7 @@ namespace SelveBex
 
     public static object showAnyOutputForClassic(object inputFormat, object outputFormat, object text)
     {
-      return showAnyOutputForAny((object)40, inputFormat, outputFormat, text);
+      return showAnyOutputForAny(40, inputFormat, outputFormat, text);
     }
 
     public static object showAnyOutput(object inputFormat, object outputFormat, object text)
@@ -513,17 +513,17 @@ namespace SelveBex
 
     public static object showAnyOutputForPrimeTwo(object inputFormat, object outputFormat, object text)
     {
-      return showAnyOutputForAny((object)50, inputFormat, outputFormat, text);
+      return showAnyOutputForAny(50, inputFormat, outputFormat, text);
     }
 
     public static object mcshowOutputForPrimeTwo(object format, object text)
     {
-      return mcshowOutputForAny((object)50, format, text);
+      return mcshowOutputForAny(50, format, text);
     }
 
     public static object emitToStringForPrimeTwo(object action)
     {
-      return emitToStringForAny((object)50, action);
+      return emitToStringForAny(50, action);
     }
 
     /// <summary>
@@ -561,7 +561,7 @@ namespace SelveBex
 
     public static object emitToStringForClassic(object action)
     {
-      return emitToStringForAny((object)40, action);
+      return emitToStringForAny(40, action);
     }
 
     /// <summary>

@@ -15,7 +15,7 @@ namespace SelveBex {
                     SolteBex.Literal literal = (SolteBex.Literal) head;
                     // Tag 209 marks the set-literal head; any other head falls through to the
                     // generic "not in" form.
-                    if (((Mpl.Run.Tag) (object) literal.Field1).m_tag == 209) {
+                    if (((Mpl.Run.Tag)literal.Field1).m_tag == 209) {
                         object elements = app.Field2;
                         if (elements == null) {
                             // Empty element list ends the recursion, so the result is just the
@@ -67,7 +67,7 @@ namespace SelveBex {
         public static object isBasicSet(object @as) {
             if (((Mpl.Run.Tag) @as).m_tag == 0) {
                 SolteBex.Literal literal = (SolteBex.Literal) @as;
-                switch (((Mpl.Run.Tag) (object) literal.Field1).m_tag) {
+                switch (((Mpl.Run.Tag)literal.Field1).m_tag) {
                     case 168:
                     case 169:
                     case 170:
@@ -90,7 +90,7 @@ namespace SelveBex {
             return emitString("end_proc");
         }
         public static object iExpr(object @as) {
-            return new SolteBex.Literal((object) new DorroNia.ITok((object) @as));
+            return new SolteBex.Literal(new DorroNia.ITok(@as));
         }
         public static object stripParens(object @as) {
             // Removes exactly one layer of parentheses; nested parentheses remain.

@@ -25,7 +25,7 @@ namespace SelveBex
 
             Mpl.Run.Cons second = (Mpl.Run.Cons)rest;
             // Only exactly two arguments qualify; any third argument leaves the node unchanged.
-            if ((object)second.Field2 != null)
+            if (second.Field2 != null)
                 return @as;
 
             object realPart;
@@ -38,7 +38,7 @@ namespace SelveBex
             else
                 return @as;
 
-            return new SolteBex.App((object)new SolteBex.Literal((object)DorroNia.T_MULT.singleton), (object)new Mpl.Run.Cons(simplifyRealLit(realPart), (object)new Mpl.Run.Cons((object)new SolteBex.Literal((object)DorroNia.TImagUnit.singleton), (object)null)));
+            return new SolteBex.App(new SolteBex.Literal(DorroNia.T_MULT.singleton), new Mpl.Run.Cons(simplifyRealLit(realPart), new Mpl.Run.Cons(new SolteBex.Literal(DorroNia.TImagUnit.singleton), null)));
         }
 
         private static bool isLiteralWithTag(object node, int tag)
@@ -49,7 +49,7 @@ namespace SelveBex
                 return false;
 
             SolteBex.Literal literal = (SolteBex.Literal)node;
-            return ((Tag)(object)literal.Field1).m_tag == tag;
+            return ((Tag)literal.Field1).m_tag == tag;
         }
     } // class values
 } // namespace SelveBex

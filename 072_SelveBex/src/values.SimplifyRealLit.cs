@@ -21,26 +21,26 @@ public static object simplifyRealLit(object t)
       }
       else if (expr is App) {
         App app = (App)expr;
-        Literal op = (object)app.Field1 as Literal;
+        Literal op = app.Field1 as Literal;
         // Only an App whose head is the minus-token literal is folded; any other operator returns
         // the expression untouched.
-        if (op == null || ((Mpl.Run.Tag)(object)op.Field1).m_tag != MinusTokenTag) {
+        if (op == null || ((Mpl.Run.Tag)op.Field1).m_tag != MinusTokenTag) {
           return t;
         }
-        Mpl.Run.Cons args = (object)app.Field2 as Mpl.Run.Cons;
+        Mpl.Run.Cons args = app.Field2 as Mpl.Run.Cons;
         // A null tail means exactly one argument; binary minus is left alone.
-        if (args != null && (object)args.Field2 == null) {
-          Literal x = (object)args.Field1 as Literal;
+        if (args != null && args.Field2 == null) {
+          Literal x = args.Field1 as Literal;
           if (x != null) {
-            object tok = (object)x.Field1;
+            object tok = x.Field1;
             if (tok is ITok) {
-              return SolteBex.values.negative((object)args.Field1);
+              return SolteBex.values.negative(args.Field1);
             }
             else if (tok is BigITok) {
-              return SolteBex.values.negative((object)args.Field1);
+              return SolteBex.values.negative(args.Field1);
             }
             else if (tok is Float) {
-              return SolteBex.values.negative((object)args.Field1);
+              return SolteBex.values.negative(args.Field1);
             }
             else {
               return t;
@@ -56,7 +56,7 @@ public static object simplifyRealLit(object t)
       }
       else if (expr is Parens) {
         Parens p = (Parens)expr;
-        object inner = (object)p.Field1;
+        object inner = p.Field1;
         // Loop instead of recursion so nested parentheses are unwrapped without growing the stack.
         t = inner;
         continue;

@@ -13,7 +13,7 @@ namespace SelveBex {
                             case 3: // DorroNia.ITok
                                 {
                                     DorroNia.ITok intToken = (DorroNia.ITok)token;
-                                    int order = (int)(object)intToken.Field1;
+                                    int order = (int)intToken.Field1;
                                     switch (order) {
                                         case 0: {
                                                 object function = by;
@@ -102,7 +102,7 @@ namespace SelveBex {
                             case 3: // DorroNia.ITok
                                 {
                                     DorroNia.ITok intToken = (DorroNia.ITok)token;
-                                    int order = (int)(object)intToken.Field1;
+                                    int order = (int)intToken.Field1;
                                     switch (order) {
                                         case 0: {
                                                 // A zeroth derivative is the function itself, so it

@@ -78,7 +78,7 @@ namespace SelveBex
                         Literal L=((Literal)(head));
                         // Only a literal whose tag is 116 is taken as the head of a negation; any
                         // other literal head is rejected.
-                        if (((Tag)(object)(L.Field1)).m_tag == 120)
+                        if (((Tag)L.Field1).m_tag == 120)
                         {
                             object args = A.Field2;
                             if (args is Cons)

@@ -209,15 +209,15 @@ public partial class values
       new object[] {DorroNia.T_OP_XOR.singleton, 
       DorroNia.T_XOR.singleton}).AsList());
       
-    eGetIndent = eDoIndent((object)get_indent);
+    eGetIndent = eDoIndent(get_indent);
 
     // Writes CRLF through the writer action, then continues with give_up_28.
-    emitNewline = eBind((object)eDoWriter((object)((Mpl.Run.Function)write52).
-      Call_1<object, object>((object)"\r\n")), (object)give_up_28);
+    emitNewline = eBind(eDoWriter(((Mpl.Run.Function)write52).
+      Call_1<object, object>("\r\n")), give_up_28);
       
-    eIndentDown = eDoIndent((object)decr);
+    eIndentDown = eDoIndent(decr);
 
-    eIndentUp = eDoIndent((object)incr);
+    eIndentUp = eDoIndent(incr);
 
     no_loop_ = new SolteBex.Literal(new DorroNia.Id(
       "no-loop"));
@@ -234,7 +234,7 @@ public partial class values
     subs_ = new SolteBex.Literal(new DorroNia.Id(
       "subscript"));
 
-    emitInt = (object)emitInt_33;
+    emitInt = emitInt_33;
 
     // The registry flag is inverted: a set AvoidUnicodeIdentifiers turns Unicode identifiers off.
     useUnicodeIdentifiers = MplPrelude.values.@not(
@@ -250,8 +250,8 @@ public partial class values
 
     // A single label set with only CONSTANT, shared by all four number-set identifiers below.
     basic_set_labels = VelriNix.values.make_labels(
-      new Mpl.Run.Cons(VelriNix.CONSTANT.singleton, (object)null),
-      (object)null);
+      new Mpl.Run.Cons(VelriNix.CONSTANT.singleton, null),
+      null);
 
     doublestruck_Z = new DorroNia.LabeledId(str_integers,
       basic_set_labels);
@@ -289,13 +289,13 @@ public partial class values
 
   public static object parseMuPad(object text)
   {
-    return ((Mpl.Run.Function)(object)SolteBex.values.parseMuPadString).
+    return ((Mpl.Run.Function)SolteBex.values.parseMuPadString).
       Call_1<object, object>(text);
   }
 
   public static object parseMathcad(object text)
   {
-    return ((Mpl.Run.Function)(object)SolteBex.values.parseMathcadString
+    return ((Mpl.Run.Function)SolteBex.values.parseMathcadString
       ).Call_1<object, object>(text);
   }
 
@@ -382,12 +382,12 @@ public partial class values
       colsDoneFlag = Mpl.Run.True.singleton;
     }
 
-    if((object)colsDoneFlag != null)
+    if(colsDoneFlag != null)
     {
       // Reached only after every cell has been mapped. The reversed list has Rows*Cols entries in
       // column-major order, and Rows and Cols are passed in with it.
       return pe_return(McdRun.values.init_array((int)info[1],
-        (int)info[2], ((Mpl.Run.Function)(object)MplPrelude.values.reverse).
+        (int)info[2], ((Mpl.Run.Function)MplPrelude.values.reverse).
         Call_1<object, object>(results)));
         
     }
@@ -407,7 +407,7 @@ public partial class values
 
     // The end of a column resets row to 0 and moves to the next column. If Rows is 0, every column
     // is skipped without calling fn.
-    if((object)rowsDoneFlag != null)
+    if(rowsDoneFlag != null)
     {
       return mapMatrixCells(info, fn, 0, col + 1, results);
     }
