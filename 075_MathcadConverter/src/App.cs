@@ -90,7 +90,7 @@ namespace MathcadConverter
             // interface the sinks are advised on.
             System.Guid tmpRiid = new global::System.Guid(new byte[] { 32, 102, 87, 17, 154, 234, 248, 69, 143, 162, 142, 105, 11, 206, 207, 26 });
             ((global::System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)m_wkConnectionPointContainer.Target).FindConnectionPoint(ref tmpRiid, out tmpConnectionPoint);
-            m_ConnectionPoint = (global::System.Runtime.InteropServices.ComTypes.IConnectionPoint)tmpConnectionPoint;
+            m_ConnectionPoint = tmpConnectionPoint;
             // Init replaces the sink list, so it must only run while no sinks are registered,
             // which the null check on the connection point ensures.
             m_aEventSinkHelpers = new System.Collections.ArrayList();

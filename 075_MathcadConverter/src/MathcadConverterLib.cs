@@ -168,7 +168,7 @@ namespace MathcadConverter {
             }
             // m_ConnectionPoint and m_aEventSinkHelpers are set together and cleared together, and
             // the add_ and remove_ methods rely on that pairing.
-            m_ConnectionPoint = (IConnectionPoint)rCP;
+            m_ConnectionPoint = rCP;
             m_aEventSinkHelpers = new ArrayList();
         }
 
