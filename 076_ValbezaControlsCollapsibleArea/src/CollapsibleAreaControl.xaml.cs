@@ -188,7 +188,7 @@ namespace Valbeza.Controls.CollapsibleArea
         }
 
         /// <summary>For the XamlCopy which needs new AreaViewModel Clone.</summary>
-        private CollapsibleAreaControl(CollapsibleAreaControl original) : base((IMathboardViewModel) original.AreaViewModel.Clone())
+        private CollapsibleAreaControl(CollapsibleAreaControl original) : base(original.AreaViewModel.Clone())
         {
             InitializeComponent();
 
