@@ -73,7 +73,7 @@ namespace Valbeza.Controls.Core
             while (!foundValid && continueCondition(startIndex));
 
 
-            return (!foundValid) ? (int?)null : foundAt;
+            return (!foundValid) ? null : foundAt;
         }
         private static bool IsWholeWord(string text, int start, int length)
         {

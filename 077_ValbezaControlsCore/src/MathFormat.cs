@@ -41,7 +41,7 @@ namespace Valbeza.Controls.Core
                 // seven separate entries.
                 using (new CommandScope(new CompoundCommand()))
                 {
-                    FontFamilyName = (string)initialValue.FontFamilyName;
+                    FontFamilyName = initialValue.FontFamilyName;
                     FontSize = initialValue.FontSize;
                     IsItalic = initialValue.IsItalic;
                     IsBold = initialValue.IsBold;
@@ -579,7 +579,7 @@ namespace Valbeza.Controls.Core
 
             var initialValue = mathFormatOwnerWithInitialValue.InitialMathFormat;
 
-            FontFamilyName = (string)initialValue.FontFamilyName;
+            FontFamilyName = initialValue.FontFamilyName;
             FontSize = initialValue.FontSize;
             IsItalic = initialValue.IsItalic;
             IsBold = initialValue.IsBold;

@@ -83,7 +83,7 @@ namespace Valbeza.Controls.Core
         {
             var binding = new CommandBinding(command);
             // Passes the command as well, so one delegate can serve several commands.
-            binding.Executed += (param1, param2) => execute((RoutedCommand)param2.Command, (object)param2.Parameter);
+            binding.Executed += (param1, param2) => execute((RoutedCommand)param2.Command, param2.Parameter);
             if (canExecute != null)
             {
                 binding.CanExecute += (param1, param2) => param2.CanExecute = canExecute(param2.Parameter);

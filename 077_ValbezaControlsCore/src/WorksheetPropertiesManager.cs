@@ -67,9 +67,9 @@ namespace Valbeza.Controls.Core
         {
           DebugTools.FailAssertion();
         }
-        (worksheetElement as DependencyObject).ClearValue(_propertiesChangeInfoKey);
+        worksheetElement.ClearValue(_propertiesChangeInfoKey);
         DebugTools.DevAssert(GetWorksheetPropertiesSource(worksheetElement) == propertiesSource);
-        (worksheetElement as DependencyObject).ClearValue(_propertiesSourcePropertyKey);
+        worksheetElement.ClearValue(_propertiesSourcePropertyKey);
       }
     }
     /// <summary>

@@ -151,7 +151,7 @@ namespace Valbeza.Controls.Core.AttachedBehavior
             {
                 // Each true value makes a fresh behaviour instance, so no two elements share the
                 // state of one activator.
-                return val ? new TAttachedBehavior() : (object)val;
+                return val ? new TAttachedBehavior() : val;
             }
             else
             {

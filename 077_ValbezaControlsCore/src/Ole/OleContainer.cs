@@ -463,7 +463,7 @@ namespace Valbeza.Controls.Core.Ole
 		[UsedImplicitly]
 		public bool? IsOleOpenForXamlSerializationInPrinting
 		{
-			get { return IsInPrinting ? (bool?)(ViewModel.GrayVisibility == Visibility.Visible) : null; }
+			get { return IsInPrinting ? ViewModel.GrayVisibility == Visibility.Visible : null; }
 			set { if (value == true){ ViewModel.ForceGrayVisibility();}}
 		}
 
@@ -558,8 +558,8 @@ namespace Valbeza.Controls.Core.Ole
 			// the value later brings it back.
 			if (hadPrintingZoom != set)
 			{
-				_prePrintingZoom = set ? Zoom : (double?)null;
-				ApplyPrintingZoom(set ? needPrintingZoom : (double?)null);
+				_prePrintingZoom = set ? Zoom : null;
+				ApplyPrintingZoom(set ? needPrintingZoom : null);
 			}
 			DebugTools.DevAssert(Zoom == needPrintingZoom);
 		}

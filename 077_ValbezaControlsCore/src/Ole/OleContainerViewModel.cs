@@ -321,7 +321,7 @@ namespace Valbeza.Controls.Core.Ole
         {
             // Size data is copied into the model before the rest of the persistent data is
             // applied.
-            this.Model.CopyFrom((IOleSizeData)data, false);
+            this.Model.CopyFrom(data, false);
 
             return this.Model.SetRegionPersistentData(d11NProvider, data);
         }
@@ -764,7 +764,7 @@ namespace Valbeza.Controls.Core.Ole
                 // empty size yields an empty result.
                 if (DebugTools.DevAssert(!size.IsEmpty).Passed)
                 {
-                    gSize = (Size)size;
+                    gSize = size;
                 }
             }
             else if (DebugTools.DevAssert(diagonal.IsValid() && !this.OleViewportSize.IsEmpty).Passed)

@@ -112,7 +112,7 @@ namespace Valbeza.Controls.Core.Serialization
         // the document.
         Validate(xDocument, null, true);
       }
-      ((IXElementSerializable)_xmlSerializable).ReadXml(xDocument.Root);
+            _xmlSerializable.ReadXml(xDocument.Root);
     }
 
     /// <summary>
