@@ -268,8 +268,8 @@ namespace WeldeMex
             {
                 return vsize(cell.Field2, new object[] { current[0], current[1] });
             }
-            if ((object)MplPrelude.values.IsEqual(current[0], elementSize[0]) != null
-                && (object)MplPrelude.values.IsEqual(current[1], elementSize[1]) != null)
+            if (MplPrelude.values.IsEqual(current[0], elementSize[0]) != null
+                && MplPrelude.values.IsEqual(current[1], elementSize[1]) != null)
             {
                 return vsize(cell.Field2, new object[] { current[0], current[1] });
             }
@@ -367,7 +367,7 @@ namespace WeldeMex
         /// </summary>
         public static object axiom_eval(object[] env, object expr)
         {
-            object body = (object)ElvenoLabels.values.labels_in_symbolics(null) == null ? expr : new ElvenoParser.App(new ElvenoParser.Literal(new ElvenoLexer.Id("with_env")), new Cons(new ElvenoParser.App(new ElvenoParser.Literal(new ElvenoLexer.Id("use_labels")), new Cons(new ElvenoParser.Literal(new ElvenoLexer.ITok(1)), null)), new Cons(expr, null)));
+            object body = ElvenoLabels.values.labels_in_symbolics(null) == null ? expr : new ElvenoParser.App(new ElvenoParser.Literal(new ElvenoLexer.Id("with_env")), new Cons(new ElvenoParser.App(new ElvenoParser.Literal(new ElvenoLexer.Id("use_labels")), new Cons(new ElvenoParser.Literal(new ElvenoLexer.ITok(1)), null)), new Cons(expr, null)));
             object emitter = env[2];
             return ElvenoParser.values.parseAxiomTop(Symbolics.mc_axiom_eval(ElvenoEmitter.values.emitToString(((Function)emitter).Call_1<object, object>(new ElvenoParser.App(env[0], new Cons(env[1], new Cons(body, null)))))));
         }
@@ -539,7 +539,7 @@ namespace WeldeMex
         /// </summary>
         private static object pse_default(object fn, object expr)
         {
-            if ((object)ElvenoParser.values.maps(expr) != null)
+            if (ElvenoParser.values.maps(expr) != null)
             {
                 return ElvenoParser.values.mapExpr(((Function)pse_fn).Call_1<object, object>(fn), expr);
             }
@@ -751,7 +751,7 @@ namespace WeldeMex
             object precision = ElvenoParser.values.foldTokens(max_float_prec_fn, 0, expr);
             object digits = env[0];
             object environment;
-            if ((object)MplPrelude.values.IsGreater(precision, 20) == null)
+            if (MplPrelude.values.IsGreater(precision, 20) == null)
             {
                 environment = env[2];
             }
@@ -777,7 +777,7 @@ namespace WeldeMex
         /// </summary>
         public static object max_float_prec(object token, object current)
         {
-            object precision = token is ElvenoLexer.Float floatTok ? (object)Symbolics.float_prec((string)floatTok.Field1) : 0;
+            object precision = token is ElvenoLexer.Float floatTok ? Symbolics.float_prec((string)floatTok.Field1) : 0;
             return MplPrelude.values.max(precision, current);
         }
 
@@ -1028,7 +1028,7 @@ namespace WeldeMex
         {
             if (expr is ElvenoParser.SMat matrix)
             {
-                object flag = (object)MplPrelude.values.IsEqual(McdRun.values.cols(McdRun.values.as_matrix(matrix.Field1)), 1) == null ? (object)0 : (object)1;
+                object flag = MplPrelude.values.IsEqual(McdRun.values.cols(McdRun.values.as_matrix(matrix.Field1)), 1) == null ? 0 : 1;
                 return new ElvenoParser.Literal(new ElvenoLexer.ITok(flag));
             }
             if (expr is ElvenoParser.SRaw raw)
@@ -1348,11 +1348,11 @@ namespace WeldeMex
         public static object make_sym_labeled_sol(object name, object labels, object context)
         {
             object useVariable;
-            if ((object)ElvenoLabels.values.labels_in_symbolics(null) != null
-                && (object)MplPrelude.values.@null(MplPrelude.values.VectorFromList(labels)) != null
-                && (object)MplPrelude.values.@not(ElvenoMap.values.is_axiom_name(null, ElvenoMap.values.mangle_hex(name))) != null)
+            if (ElvenoLabels.values.labels_in_symbolics(null) != null
+                && MplPrelude.values.@null(MplPrelude.values.VectorFromList(labels)) != null
+                && MplPrelude.values.@not(ElvenoMap.values.is_axiom_name(null, ElvenoMap.values.mangle_hex(name))) != null)
             {
-                object isUnit = (object)ElvenoLabels.values.units_in_symbolics(null) == null ? null : (object)ElvenoLabels.values.is_unit_symbol(name);
+                object isUnit = ElvenoLabels.values.units_in_symbolics(null) == null ? null : ElvenoLabels.values.is_unit_symbol(name);
                 useVariable = MplPrelude.values.@not(isUnit);
             }
             else
@@ -1361,12 +1361,12 @@ namespace WeldeMex
             }
             // With labels on, the interned labels travel with the identifier. Otherwise only the
             // VARIABLE label decides between a mangled variable and a plain symbol.
-            object interned = useVariable == null ? (object)ElvenoLabels.values.intern_labels(labels, context) : (object)ElvenoLabels.values.intern_labels(MplPrelude.values.vector(new Cons("VARIABLE", null)), context);
-            if ((object)ElvenoLabels.values.labels_in_symbolics(null) != null)
+            object interned = useVariable == null ? ElvenoLabels.values.intern_labels(labels, context) : ElvenoLabels.values.intern_labels(MplPrelude.values.vector(new Cons("VARIABLE", null)), context);
+            if (ElvenoLabels.values.labels_in_symbolics(null) != null)
             {
                 return new ElvenoParser.Literal(new ElvenoLexer.LabeledId(name, interned));
             }
-            if ((object)ElvenoLabels.values.has_label("VARIABLE", interned) != null)
+            if (ElvenoLabels.values.has_label("VARIABLE", interned) != null)
             {
                 return make_sym_var(name);
             }
@@ -1376,11 +1376,11 @@ namespace WeldeMex
         public static object make_sym_labeled(object name, object labels, object context)
         {
             object interned = ElvenoLabels.values.intern_labels(labels, context);
-            if ((object)ElvenoLabels.values.labels_in_symbolics(null) != null)
+            if (ElvenoLabels.values.labels_in_symbolics(null) != null)
             {
                 return new ElvenoParser.Literal(new ElvenoLexer.LabeledId(name, interned));
             }
-            if ((object)ElvenoLabels.values.has_label("VARIABLE", interned) != null)
+            if (ElvenoLabels.values.has_label("VARIABLE", interned) != null)
             {
                 return make_sym_var(name);
             }
@@ -1411,7 +1411,7 @@ namespace WeldeMex
             }
             if (eqn is ElvenoParser.SMat matrix)
             {
-                return MplPrelude.values.foldr(solve_eqn_fn, rest, MplPrelude.values.VectorFromList((object[])((MatVal)matrix.Field1).PackObjects()));
+                return MplPrelude.values.foldr(solve_eqn_fn, rest, MplPrelude.values.VectorFromList(((MatVal)matrix.Field1).PackObjects()));
             }
             if (eqn is ElvenoParser.SRaw raw)
             {
