@@ -171,7 +171,7 @@ namespace DorroNia
         /// </summary>
         public static void Update()
         {
-            testFailure = ((Function)test_expecting_fn).Call_1<object, object>((object)null);
+            testFailure = ((Function)test_expecting_fn).Call_1<object, object>(null);
             testSuccess = ((Function)test_expecting_fn).Call_1<object, object>(True.singleton);
             lexAnyChar = nextCharFn;
             getPos = lDoState(statePosFn);
@@ -179,12 +179,12 @@ namespace DorroNia
             lexmonad_return = lempty_fn;
             lexChar = lexCharFn;
             lexOneOrMoreWhile = oneOrMoreWhileFn;
-            ascii_zero = (object)(int)'0';
-            negative_one = (object)-(int)1;
+            ascii_zero = (int)'0';
+            negative_one = -1;
             lexMatchString = matchStringFn;
-            bang = (object)(int)'!';
+            bang = (int)'!';
             lexBang = ((Function)lexChar).Call_1<object, object>(bang);
-            underscore = (object)(int)'_';
+            underscore = (int)'_';
             lexUnderscore = ((Function)lexChar).Call_1<object, object>(underscore);
             lex_bang_underscore = lBind(lexBang, underscoreAfterBangFn);
             lex_two_underscores = lBind(lexUnderscore, secondUnderscoreFn);
@@ -473,8 +473,8 @@ namespace DorroNia
                 null)))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))))))) )))))));
 
             lexZeroOrMoreWhile = zeroOrMoreWhileFn;
-            _squote = (object)(int)'\'';
-            _quote = (object)(int)'\"';
+            _squote = (int)'\'';
+            _quote = (int)'\"';
 
             testall = run_tests(1, 26);
             // The lexers in this file do not read these fields. They use the same strings as
@@ -544,7 +544,7 @@ namespace DorroNia
         public static object nextChar(object state)
         {
             LexState lexState = (LexState)state;
-            if ((object)MplPrelude.values.GreaterOrEqualInts(lexState.Field1, lexState.Field2) != null)
+            if (MplPrelude.values.GreaterOrEqualInts(lexState.Field1, lexState.Field2) != null)
             {
                 return null;
             }
@@ -1211,7 +1211,7 @@ namespace DorroNia
         public static object substr(object text, object start, object end)
         {
             int from = (int)start;
-            int length = (int)(object)MplPrelude.values.SubtractInts(end, start);
+            int length = (int)MplPrelude.values.SubtractInts(end, start);
             return ((string)text).Substring(from, length);
         }
 
@@ -1578,7 +1578,7 @@ namespace DorroNia
         public static object listStep(object loop, object state)
         {
             object[] collected = (object[])((Function)loop).Call_2<object, object, object>(null, state);
-            return new LexResult(collected[1], ((Function)(object)MplPrelude.values.reverse).Call_1<object, object>(collected[0]));
+            return new LexResult(collected[1], ((Function)MplPrelude.values.reverse).Call_1<object, object>(collected[0]));
         }
 
         /// <summary>
@@ -1707,7 +1707,7 @@ namespace DorroNia
             if (stripped != null)
             {
                 Just strippedName = (Just)stripped;
-                if ((object)VelriNix.values.labels_in_symbolics(null) != null)
+                if (VelriNix.values.labels_in_symbolics(null) != null)
                 {
                     object labels = EfiSymbolicsMap.values.canonicalize_labels(strippedName.Field1, EfiSymbolicsMap.values.wild_labels);
                     if (labels != null)
@@ -1997,7 +1997,7 @@ namespace DorroNia
                 {
                     return new Cons(outcome[0], run_tests(from + 1, to));
                 }
-                return Raise((string)(object)strcat_l(new Cons("lexer failed integrity check! ", new Cons("test ", new Cons(from.ToString(), new Cons(" gave unexpected result: ", new Cons(outcome[0], null)))))));
+                return Raise((string)strcat_l(new Cons("lexer failed integrity check! ", new Cons("test ", new Cons(from.ToString(), new Cons(" gave unexpected result: ", new Cons(outcome[0], null)))))));
             }
             return null;
         }
@@ -2023,7 +2023,7 @@ namespace DorroNia
             if (result != null)
             {
                 LexResult lexed = (LexResult)result;
-                if ((object)MplPrelude.values.IsEqual(lex_chars_remaining(lexed.Field1), 0) != null)
+                if (MplPrelude.values.IsEqual(lex_chars_remaining(lexed.Field1), 0) != null)
                 {
                     return new LexResult(lexed.Field1, lexed.Field2);
                 }
