@@ -628,7 +628,7 @@ internal unsafe partial class Module1
     {
         IntPtr pointer = new IntPtr(*(long*)slot);
         GCHandle handle = (GCHandle)pointer;
-        handle.Target = (object)t;
+        handle.Target = t;
         return slot;
     }
 
@@ -750,7 +750,7 @@ internal unsafe partial class Module1
         Lorrevex.MatVal matrix = null;
         if (!TryGetRealMatrix(v, ref matrix))
         {
-            RaiseError(msg, (ulong)param);
+            RaiseError(msg, param);
         }
 
         return matrix;
@@ -803,7 +803,7 @@ internal unsafe partial class Module1
         Lorrevex.MatVal matrix = null;
         if (!TryGetMixedRealMatrix(v, ref matrix))
         {
-            RaiseError(msg, (ulong)param);
+            RaiseError(msg, param);
         }
 
         return matrix;
@@ -971,7 +971,7 @@ internal unsafe partial class Module1
     {
         IntPtr pointer = new IntPtr(*(long*)slot);
         GCHandle handle = (GCHandle)pointer;
-        handle.Target = (object)t;
+        handle.Target = t;
         return slot;
     }
 
@@ -1286,7 +1286,7 @@ internal unsafe partial class Module1
     {
         IntPtr pointer = new IntPtr(*(long*)slot);
         GCHandle handle = (GCHandle)pointer;
-        handle.Target = (object)t;
+        handle.Target = t;
         return slot;
     }
 
@@ -1320,7 +1320,7 @@ internal unsafe partial class Module1
         if (lockHandle != null)
         {
             IntPtr pointer = new IntPtr(lockHandle);
-            return (ValueType)GCHandle.FromIntPtr(pointer);
+            return GCHandle.FromIntPtr(pointer);
         }
 
         return null!;

@@ -16,7 +16,7 @@ internal partial class DiffEqFunc
     private DiffEqFunc(Function f, int vcount)
     {
         m_f = f;
-        m_siz = (int)(vcount * 8);
+        m_siz = vcount * 8;
         MatVal MatVal0 = new MatVal(vcount);
         m_mat = MatVal0;
         m_vec = MatVal0.m_rarr;

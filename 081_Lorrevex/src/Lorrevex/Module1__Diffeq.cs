@@ -168,8 +168,8 @@ internal class DiffEqBase
     /// </summary>
     public MatDim CheckDimensions(NumVal x1, NumVal x2, MatVal y)
     {
-        Dim dim1 = ((DimVal)x2).m_dim;
-        Dim lhs = ((DimVal)x1).m_dim;
+        Dim dim1 = x2.m_dim;
+        Dim lhs = x1.m_dim;
         Dim dim2;
         // Same Dim reference, so the equality check is skipped.
         if (lhs == dim1)
@@ -193,8 +193,8 @@ internal class DiffEqBase
     /// </summary>
     public MatDim CheckDimensions(NumVal x1, NumVal x2, NumVal y)
     {
-        Dim dim1 = ((DimVal)x2).m_dim;
-        Dim lhs = ((DimVal)x1).m_dim;
+        Dim dim1 = x2.m_dim;
+        Dim lhs = x1.m_dim;
         Dim dim2;
         if (lhs == dim1)
         {
@@ -205,7 +205,7 @@ internal class DiffEqBase
             dim2 = Dim.Eq(lhs, dim1, 3U);
         }
 
-        MatDim result = MatDim.makeColDimension(dim2, Dim.Mult(((DimVal)y).m_dim, dim2), 0);
+        MatDim result = MatDim.makeColDimension(dim2, Dim.Mult(y.m_dim, dim2), 0);
         System.GC.KeepAlive(this);
         return result;
     }
@@ -542,12 +542,12 @@ namespace Efi
                 bool valid = true;
                 for (int tmp3 = 0; tmp3 < 2; tmp3 = tmp3 + 1)
                 {
-                    if (Module1.is_num((object)MatVal1.GetAt(tmp0, tmp3)) != null)
+                    if (Module1.is_num(MatVal1.GetAt(tmp0, tmp3)) != null)
                     {
                         // tmp12 is used again here for the column offset; the fill loop above is
                         // finished with it.
                         tmp12 = MatVal2.Anr * tmp3;
-                        int tmp4 = (int)(MatVal2.m_offset + (tmp12 + tmp0));
+                        int tmp4 = MatVal2.m_offset + (tmp12 + tmp0);
                         if (str.Equals("D"))
                         {
                             double[] tmp10 = MatVal2.m_rarr;
@@ -615,7 +615,7 @@ namespace Efi
                     return new MatVal();
                 }
 
-                tmp2 = Module1.is_num((object)MatVal.GetAt(tmp1, A_0));
+                tmp2 = Module1.is_num(MatVal.GetAt(tmp1, A_0));
                 if (str.Equals(A_1) && (tmp2 != null))
                 {
                     stuff[tmp6] = tmp2.Data.rp;
