@@ -115,8 +115,8 @@ namespace Efi
 
                     // Rows and columns of the mesh are swapped relative to the matrix dimensions.
                     // The mesh row count follows matrix columns.
-                    m_rows = (int)(m_mdata.Cols);
-                    m_cols = (int)(m_mdata.Rows);
+                    m_rows = m_mdata.Cols;
+                    m_cols = m_mdata.Rows;
 
                     x = Utl.as_rmatrix(m[0]);        // x coordinates
                     y = Utl.as_rmatrix(m[1]);        // y coordinates
@@ -277,8 +277,8 @@ namespace Efi
                     AppException.Raise("inconsistent units", AppException.APP_CODE.CODE_ARGUMENT);
 
                 // Rows and columns are swapped here too, and each needs at least two samples.
-                m_rows = (int)(m_mdata.Cols);
-                m_cols = (int)(m_mdata.Rows);
+                m_rows = m_mdata.Cols;
+                m_cols = m_mdata.Rows;
                 if (m_rows < 2 || m_cols < 2) AppException.Raise("invalid argument", AppException.APP_CODE.CODE_ARGUMENT);
 
                 // The plot extents come from the clipped indices in limits, shifted back by
@@ -358,17 +358,17 @@ namespace Efi
             object rv = m_F.Call(x, y);
             if (!(rv is NumVal))
                 AppException.Raise("invalid argument", AppException.APP_CODE.CODE_ARGUMENT);
-            Dim FDim = ((DimVal)Utl.as_scalar(rv)).m_dim;
+            Dim FDim = Utl.as_scalar(rv).m_dim;
 
             if (scaleFactor != null)
                 rv = Plot.OpScaleInverse(rv, scaleFactor) as NumVal;
 
-            m_Fdim = ((DimVal)Utl.as_scalar(rv)).m_dim;
+            m_Fdim = Utl.as_scalar(rv).m_dim;
             double pws = 1.0;
             // Dividing by the scale factor is done during sampling only when both the function
             // result and the factor are unitless. A zero factor is treated as 1.
             if (!Dim.IsDimensioned(FDim) && scaleFactor != null &&
-                !Dim.IsDimensioned(((DimVal)Utl.as_scalar(scaleFactor)).m_dim))
+                !Dim.IsDimensioned(Utl.as_scalar(scaleFactor).m_dim))
             {
                 pws = Utl.as_scalar(scaleFactor).Real;
                 if (pws == 0) pws = 1;

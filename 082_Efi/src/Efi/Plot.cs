@@ -113,7 +113,7 @@ namespace Efi
             Double ldel = (Math.Log10(lmax) - llg10min) / (ln - 1);
             for (int i = 0; i < ln; ++i)
                 lret[i] = Math.Pow(10.0, i * ldel + llg10min);
-            ((DimVal)lret).m_dim = d;
+            lret.m_dim = d;
             return lret;
         }
         /// <summary>
@@ -133,7 +133,7 @@ namespace Efi
                 for (int j = 0; j < ln; ++j)
                     lret[j + i * (int)ln] = base_i + j * del;
             }
-            ((DimVal)lret).m_dim = Dim.identity; 
+            lret.m_dim = Dim.identity; 
             return lret;
         }
 		public static object OpScaleInverse(object x, object y)

@@ -143,7 +143,7 @@ namespace Efi
             xval.setcolumn(1, yval);
             xval.m_dim = Dim.identity;
 
-            res.set_ptrs_1(0, (object) xval);
+            res.set_ptrs_1(0, xval);
             // An infinity here means no finite value was seen, so the configurable no_min_max is
             // stored in its place.
             res[1] = xmin == double.PositiveInfinity ? no_min_max : xmin;
@@ -221,8 +221,8 @@ namespace Efi
             Dim xsave_dim = x_mat.DivideByDefaultDimension();
             Dim ysave_dim = y_mat.DivideByDefaultDimension();
 
-            res.set_ptrs_1(0, (object) x_mat);
-            res.set_ptrs_1(1, (object) y_mat);
+            res.set_ptrs_1(0, x_mat);
+            res.set_ptrs_1(1, y_mat);
             res[2] = xmin == double.PositiveInfinity ? no_min_max : xmin;
             res[3] = xmax == double.NegativeInfinity ? no_min_max : xmax;
             res.set_1(4, 1.0, xsave_dim);
@@ -879,11 +879,11 @@ namespace Efi
             // failure counts as not identity, so a function that merely agrees at these points is
             // also accepted.
             try {
-                if (((NumVal)(ev(fn, new NumVal(-123.4)) as NumVal)).asReal() != -123.4)
+                if ((ev(fn, new NumVal(-123.4)) as NumVal).asReal() != -123.4)
                     return false;
-                if (((NumVal)(ev(fn, new NumVal(0)) as NumVal)).asReal() != 0.0)
+                if ((ev(fn, new NumVal(0)) as NumVal).asReal() != 0.0)
                     return false;
-                if (((NumVal)(ev(fn, new NumVal(567.8)) as NumVal)).asReal() != 567.8)
+                if ((ev(fn, new NumVal(567.8)) as NumVal).asReal() != 567.8)
                     return false;
             } catch (System.Exception) {
                 return false;

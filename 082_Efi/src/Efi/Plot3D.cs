@@ -722,7 +722,7 @@ namespace Efi
 			{
 				AppException.Raise("plot3D function must return scalar or 3 element vector", 1);
 			}
-			m_Fdim = (Utl.as_scalar(test_z) as DimVal).m_dim;
+			m_Fdim = Utl.as_scalar(test_z).m_dim;
 
 			try
 			{
@@ -744,10 +744,10 @@ namespace Efi
 			setLimits(m_data.get(2) as MatVal, 4);
 
 			MatVal r = new MatVal(4);
-			r.set_1(0, (double)m_plotType, Dim.identity);
+			r.set_1(0, m_plotType, Dim.identity);
 			r.set(1, m_data);
 			r.set(2, m_limits);
-			r.set_1(3, (double)m_fullyConstrained, Dim.identity);
+			r.set_1(3, m_fullyConstrained, Dim.identity);
 			return r;
 		}
 
@@ -970,8 +970,8 @@ namespace Efi
 					// x is the row index and y is the column index, both offset by the origin. For
 					// example, a 3x4 matrix with origin 0 gives x limits of 0 to 2 and y limits of
 					// 0 to 3.
-					x_.set_2(row, c, (double)(row + m_origin));
-					y_.set_2(row, c, (double)(c + m_origin));
+					x_.set_2(row, c, row + m_origin);
+					y_.set_2(row, c, c + m_origin);
 				}
 			}
 			// A 1x1 matrix is treated as a single scattered point
@@ -1001,10 +1001,10 @@ namespace Efi
 			m_limits.set(3, (double)(m_mdata.Cols - 1 + m_origin));
 			setLimits(m_mdata, 4);
 			MatVal r = new MatVal(4);
-			r.set_1(0, (double)m_plotType, Dim.identity);
+			r.set_1(0, m_plotType, Dim.identity);
 			r.set(1, m_data);
 			r.set(2, m_limits);
-			r.set_1(3, (double)m_fullyConstrained, Dim.identity);
+			r.set_1(3, m_fullyConstrained, Dim.identity);
 			return r;
 		}
 
@@ -1182,10 +1182,10 @@ namespace Efi
 			setLimits(Z, 4);
 
 			MatVal r = new MatVal(4);
-			r.set_1(0, (double)m_plotType, Dim.identity);
+			r.set_1(0, m_plotType, Dim.identity);
 			r.set(1, m_data);
 			r.set(2, m_limits);
-			r.set_1(3, (double)m_fullyConstrained, Dim.identity);
+			r.set_1(3, m_fullyConstrained, Dim.identity);
 			return r;
 		}
 

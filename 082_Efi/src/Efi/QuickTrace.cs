@@ -184,11 +184,11 @@ namespace Efi
                 xHighLog = Math.Log10 (xHigh);
                 // On a log axis the samples are evenly spaced in log10(x), e.g. 1..1000 over 1001
                 // points steps by 0.003 decades.
-                this.delta = (xHighLog - xLowLog) / (double)(Size - 1);
+                this.delta = (xHighLog - xLowLog) / (Size - 1);
             }
             else
             {
-                this.delta = (xHigh - xLow) / (double)(Size - 1);
+                this.delta = (xHigh - xLow) / (Size - 1);
             }
 
             NumVal val = new NumVal ();

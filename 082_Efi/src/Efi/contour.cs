@@ -166,7 +166,7 @@ namespace Efi
         case 2:
           return new ContourMain(
             m_F,
-            (Lorrevex.MatVal)m_gridn,
+            m_gridn,
             m_limits,
             m_scale).getContours(m_levels);
 
@@ -179,7 +179,7 @@ namespace Efi
           if (m_mdata.Rows < 2 || m_mdata.Cols < 2)
             mpl.AppException.Raise("plot3D unsupported data format");
           return new ContourMain(
-            (Lorrevex.MatVal)m_mdata,
+            m_mdata,
             m_origin,
             m_limits,
             m_scale).getContours(m_levels);

@@ -246,8 +246,8 @@ namespace Efi.CalculationAssistant
                             // is requested.
                             for (int i = begin; i <= end && !token.IsCancellationRequested; i++)
 	                        {
-	                            first[i] = (object)0;
-	                            second[i] = (object)0;
+	                            first[i] = 0;
+	                            second[i] = 0;
 	                        }
 	                        return;
 	                    },
