@@ -27,7 +27,7 @@ public class DefinitionAction : Action {
         // IDisposable or the cast throws.
         if (m_action != null)
         {
-            ((IDisposable)m_action).Dispose();
+            m_action.Dispose();
         }
         GC.KeepAlive(this);
     }

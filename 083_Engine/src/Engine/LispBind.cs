@@ -34,7 +34,7 @@ public class LispBind : Action {
     {
         if (m_action != null)
         {
-            ((IDisposable)m_action).Dispose();
+            m_action.Dispose();
         }
         GC.KeepAlive(this);
     }

@@ -72,7 +72,7 @@ namespace Engine
 	{
 		public override object Invoke(object[] args)
 		{
-			object result = (object)(((args[0]) == null) ? 0u : Module1.Tag_Value_Tag(((args[0]).ToString())));
+			object result = ((args[0]) == null) ? 0u : Module1.Tag_Value_Tag(((args[0]).ToString()));
 			System.GC.KeepAlive(this);
 			return result;
 		}
@@ -112,7 +112,7 @@ namespace Engine
 						{
 							if (s.Tag != null)
 							{
-								throw new alnerex.Condition("bad_wildcard_label", (object)s.Tag.ToString());
+								throw new alnerex.Condition("bad_wildcard_label", s.Tag.ToString());
 							}
 							throw new alnerex.Condition("bad_wildcard_label");
 						}

@@ -225,7 +225,7 @@ namespace Engine{
 			return false;
 		    }
 
-		    if (Module1.di != (uint)1)
+		    if (Module1.di != 1)
 			OutputLine("wait .");
 
 		    if (v is IDictionary) {
@@ -237,9 +237,9 @@ namespace Engine{
 				if (errors != null && errors.Count > 0) {
 				    var error = errors[0] as AppException;
 				    if (error != null) {
-					if (Module1.di == (uint)2) {
+					if (Module1.di == 2) {
 					    OutputLine("assert errmsg . != \"NO_ERROR\"");
-					} else if (Module1.di == (uint)0) {
+					} else if (Module1.di == 0) {
 					    LogErrMsg(error.Message);
 					    OutputLine("assert errloc . = " + error.Argument);
 					}
@@ -255,9 +255,9 @@ namespace Engine{
 				OutputLine("# LOG NOTE: no %errors or %result found");
 				return true;
 			    }
-			    if (Module1.di == (uint)2) {
+			    if (Module1.di == 2) {
 				OutputLine("assert errmsg . = \"NO_ERROR\"");
-			    } else if (Module1.di == (uint)0) {
+			    } else if (Module1.di == 0) {
 				AssertionContext c = new AssertionContext(0);
 				EmitAssertions(c, result);
 			    }

@@ -1965,7 +1965,7 @@ namespace Engine
       // Served locally, matching DoSetOption; the core never sees this option.
       if (option.Equals("symbolic_result_maximum_size"))
       {
-        object ret = (object)m_symbolic_result_maximum_size;
+        object ret = m_symbolic_result_maximum_size;
         GC.KeepAlive(this);
         return ret;
       }
