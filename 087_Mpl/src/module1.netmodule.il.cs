@@ -408,7 +408,7 @@ internal partial class Module1
             {
                 Cleanup(_this, null);
             }
-            ThrowModuleLoadException(GetStringRoot((StringRoot*)_this), (Exception)null);
+            ThrowModuleLoadException(GetStringRoot((StringRoot*)_this), null);
         }
         return;
     }
@@ -524,9 +524,9 @@ internal partial class Module1
         if (*((int*)_this) != 0)
         {
             IntPtr handlePtr = new IntPtr((int)((uint)(*((int*)_this))));
-            return (ValueType)GCHandle.FromIntPtr(handlePtr);
+            return GCHandle.FromIntPtr(handlePtr);
         }
-        return (ValueType)null;
+        return null;
     }
 
     [DebuggerStepThrough]
