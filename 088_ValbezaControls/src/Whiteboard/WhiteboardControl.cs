@@ -373,9 +373,9 @@ namespace Valbeza.Controls.Whiteboard
 
         #region Converter annotations, math format, pixel snapping
 
-        public bool HasRegionsWithConverterAnnotations => ((IWhiteboardItemContainer)this).HasRegionsWithConverterAnnotations();
+        public bool HasRegionsWithConverterAnnotations => this.HasRegionsWithConverterAnnotations();
 
-        public IEnumerable<UIElement> RegionsWithConverterAnnotations => ((IWhiteboardItemContainer)this).RegionsWithConverterAnnotations();
+        public IEnumerable<UIElement> RegionsWithConverterAnnotations => this.RegionsWithConverterAnnotations();
 
         public StaticMathFormat TargetMathFormat => new StaticMathFormat(new MathFormatDobjController(this));
 

@@ -108,7 +108,7 @@ namespace Valbeza.Controls.Whiteboard
                         var nearestIntersection = _grid.GetNearestIntersectionPointDisregardingBounds(new Point(itemAddingRect.Left, itemAddingActualTop), GridRestriction.SizeToGrid, Direction.ToRight);
 
                         // don't move it over an entire cell if we didn't move it to the grid first
-                        var residualXOffset = nearestIntersection.X.IsEqualTo(itemAddingRect.Left) ? (double)0 : nearestIntersection.X - itemAddingRect.Left;
+                        var residualXOffset = nearestIntersection.X.IsEqualTo(itemAddingRect.Left) ? 0 : nearestIntersection.X - itemAddingRect.Left;
                         itemAddingRect.Offset(residualXOffset + (residualXOffset.IsGreaterThanOrEqual(0) ? 0 : _grid.GridCellSize.Width), 0);
                     }
                     else
@@ -150,7 +150,7 @@ namespace Valbeza.Controls.Whiteboard
                         var nearestIntersectionY = _grid.GetNearestIntersectionPointDisregardingBounds(new Point(itemAddingRect.Left, itemAddingActualTop), GridRestriction.SizeToGrid, Direction.ToBottom);
 
                         // don't move it over an entire cell if we didn't move it to the grid first
-                        var residualYOffset = nearestIntersectionY.Y.IsEqualTo(itemAddingActualTop) ? (double)0 : nearestIntersectionY.Y - itemAddingActualTop;
+                        var residualYOffset = nearestIntersectionY.Y.IsEqualTo(itemAddingActualTop) ? 0 : nearestIntersectionY.Y - itemAddingActualTop;
                         // Same rule as horizontal: a snap upward is turned into a downward move of
                         // less than one cell.
                         itemAddingRect.Offset(0, residualYOffset + (residualYOffset.IsGreaterThanOrEqual(0) ? 0 : _grid.GridCellSize.Height));

@@ -134,7 +134,7 @@ namespace Valbeza.Controls.Whiteboard
             item.OnGotFocusEvent += HandleChildItemGotFocus;
             item.RequestRemove += HandleChildRequestRemove;
             if (item is DependencyObject)
-                _sizeHandlers[item] = WhiteboardItemMgr.HookupSizeChanged(item, (Action<IWhiteboardItem, Size, Size>)HandleChildSizeChanged);
+                _sizeHandlers[item] = WhiteboardItemMgr.HookupSizeChanged(item, HandleChildSizeChanged);
         }
 
         protected virtual void HandleItemRemoved(IWhiteboardItem item)
