@@ -60,7 +60,7 @@ namespace Lorrevex
 	if (o != null) return (Dim) o;
 	// The scratch array is about to become the owned key of a new Dim. It is replaced so that
 	// later writes cannot alter an interned entry.
-	if ((Object)v == (Object)s_vec) s_vec = new int[s_rank];
+	if (v == s_vec) s_vec = new int[s_rank];
 	return new Dim(v);
       }
     }
@@ -95,8 +95,8 @@ namespace Lorrevex
     }  
 
     public String Format() {
-      if ((Object)this == (Object)string_dim) return "String";
-      if ((Object)this == (Object)function_dim) return "Function";
+      if (this == string_dim) return "String";
+      if (this == function_dim) return "Function";
       return Product.Format();
     }
 
@@ -136,21 +136,21 @@ namespace Lorrevex
       
     public static bool Id_b(Dim x) {
       // Null and mcd_zero count as dimensionless. Zero takes any unit.
-      return (Object)x == (Object)identity || x == null || (Object)x == (Object)mcd_zero;
+      return x == identity || x == null || x == mcd_zero;
     }
 
     public static bool Eq_b(Dim x, Dim y) {
-      return (Object)x == (Object)y || x == null || y == null || (Object)x == (Object)mcd_zero || (Object)y == (Object)mcd_zero;
+      return x == y || x == null || y == null || x == mcd_zero || y == mcd_zero;
     }
 
     public static bool NonScalar_b(Dim x) {
-      return (Object)x == (Object)function_dim ||
-		(Object)x == (Object)string_dim ||
-		(Object)x == (Object)mixed_matrix_dim;
+      return x == function_dim ||
+        x == string_dim ||
+        x == mixed_matrix_dim;
     }
 
     public static bool IsSpecial(Dim x) {
-      return (Object)x == (Object)mcd_zero || x == null || NonScalar_b(x);
+      return x == mcd_zero || x == null || NonScalar_b(x);
     }
   
     public static Dim Id(Dim x) {
@@ -158,7 +158,7 @@ namespace Lorrevex
     }
 
     public static Dim Id(Dim x, uint a) {
-      if ((Object)x == (Object)identity || x == null || (Object)x == (Object)mcd_zero) return identity;
+      if (x == identity || x == null || x == mcd_zero) return identity;
       OnError("bad_dimensions", x, a);
       return null;
     }
@@ -170,10 +170,10 @@ namespace Lorrevex
     public static Dim Eq(Dim x, Dim y, uint arg) {
       // Null and mcd_zero are compatible with anything, and the other side's dimension wins. For
       // example, Eq(length, zero) gives length.
-      if ((Object)x == (Object)y || y == null) return x;
+      if (x == y || y == null) return x;
       if (x == null) return y;
-      if ((Object)x == (Object)mcd_zero) return y;
-      if ((Object)y == (Object)mcd_zero) return x;
+      if (x == mcd_zero) return y;
+      if (y == mcd_zero) return x;
       OnError("bad_dimensions", x, y, arg);
       return null;
     }
@@ -183,11 +183,11 @@ namespace Lorrevex
     }
 
     public static Dim Mult(Dim x, Dim y) {
-      if ((Object)x == (Object)identity || y == null) {
+      if (x == identity || y == null) {
 	// mcd_zero is folded to identity, so a product never carries the zero marker.
 	return y == mcd_zero ? identity : y;
       }
-      if ((Object)y == (Object)identity || x == null) {
+      if (y == identity || x == null) {
 	return x == mcd_zero ? identity : x;
       }
       for (int zz = 0, rank = s_rank; zz != rank; zz++) {
@@ -197,14 +197,14 @@ namespace Lorrevex
     }
 
     public static Dim Div(Dim x, Dim y) {
-      if ((Object)y == (Object)identity || x == null) {
+      if (y == identity || x == null) {
 	return x;
       }
       // A polymorphic divisor makes the quotient polymorphic.
       if (y == null) {
 	return y;
       }
-      if ((Object)x == (Object)y) {
+      if (x == y) {
 	return identity;
       }
       for (int zz = 0, rank = s_rank; zz != rank; zz++) {
@@ -214,7 +214,7 @@ namespace Lorrevex
     }
     
     public static Dim Pwr(Dim x, double e) {
-      if ((Object)x == (Object)identity || x == null || e == 1) return x;
+      if (x == identity || x == null || e == 1) return x;
       if (e == 0) return identity;
       for (int zz = 0, rank = s_rank; zz != rank; zz++) {
 	// Exponents are rounded to whole numbers. Squaring length^1 gives length^2, but the square

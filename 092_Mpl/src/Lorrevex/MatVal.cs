@@ -240,7 +240,7 @@ public sealed unsafe partial class MatVal : DimVal
 		// A string unit on the matrix is reset to the identity before merging. Unlike
 		// IsUniformScalarPtrs, a number with a disagreeing unit is skipped rather than ending the
 		// scan; only a non-number returns false.
-		if ((object) m_dim == (object) Dim.string_dim)
+		if (m_dim == Dim.string_dim)
 		{ m_dim = Dim.identity; }
 		int n = 0;
 	        Dim d = null;
@@ -352,7 +352,7 @@ public sealed unsafe partial class MatVal : DimVal
 	public static MatVal AsPolymorphic(MatVal m)
 	{
 		if (!(m.IsUniformScalar & m.IsPolymorphic))
-		{ return new MatVal(m, (Dim) null); }
+		{ return new MatVal(m, null); }
 		return m;
 	}
 
@@ -378,7 +378,7 @@ public sealed unsafe partial class MatVal : DimVal
 		for (int j = 0; j < cols; j++)
 		{
 			dim = d.dim(i, j);
-			if ((object) dim != (object) Dim.identity)
+			if (dim != Dim.identity)
 			{
 				idx = Index(i, j);
 				set_ptrs_at(idx, new NumVal(m_rarr[idx], 0.0, dim));
@@ -389,7 +389,7 @@ public sealed unsafe partial class MatVal : DimVal
 		for (int j = 0; j < cols; j++)
 		{
 			dim = d.dim(i, j);
-			if ((object) dim != (object) Dim.identity)
+			if (dim != Dim.identity)
 			{
 				idx = Index(i, j);
 				set_ptrs_at(idx, new NumVal(m_rarr[idx], m_iarr[idx], dim));
@@ -745,8 +745,8 @@ public sealed unsafe partial class MatVal : DimVal
 		{ m_rarr[i] = r.get(i); }
 	}
 
-	private MatVal(DimVal first, DimVal last) : this((RngVal) RngVal.mkRange2(first, last)) {}
-	private MatVal(DimVal first, DimVal next, DimVal last) : this((RngVal) RngVal.mkRange3(first, next, last)) { }
+	private MatVal(DimVal first, DimVal last) : this(RngVal.mkRange2(first, last)) {}
+	private MatVal(DimVal first, DimVal next, DimVal last) : this(RngVal.mkRange3(first, next, last)) { }
 
 	/////////////////////////////////////////////////////////////////////
 	//
@@ -760,7 +760,7 @@ public sealed unsafe partial class MatVal : DimVal
 		int size = collection.Isize;
                 MatVal res = reserve(size);
 		for (int i = 0; i < size; i++)
-		{ res.Push((object) f((object) collection.iterator_get(i))); }
+		{ res.Push(f(collection.iterator_get(i))); }
                 MatVal cm = collection as MatVal;
                 if (cm != null) {
                     res = res.Reshape(cm.Rows, cm.Cols);
@@ -782,7 +782,7 @@ public sealed unsafe partial class MatVal : DimVal
 		{
 			DimVal cval = cvals.iterator_get(j);
 			for (int k = 0; k < rsize; k++)
-			{ res.Push((object) f((object) rvals.iterator_get(k), (object) cval)); }
+			{ res.Push(f(rvals.iterator_get(k), cval)); }
 		}
 		return res.Reshape(rsize, csize);
 	}
@@ -795,7 +795,7 @@ public sealed unsafe partial class MatVal : DimVal
 		int size = collection.Isize;
 		object[] os = new object[size];
 		for (int i = 0; i < size; i++)
-		{ os[i] = (object) f((object) collection.iterator_get(i)); }
+		{ os[i] = f(collection.iterator_get(i)); }
 		return os;
 	}
 
@@ -808,7 +808,7 @@ public sealed unsafe partial class MatVal : DimVal
 		int size = collection.Isize;
 		object[] os = new object[size];
 		for (int i = 0; i < size; i++)
-		{ os[i] = (object) collection.iterator_get(i); }
+		{ os[i] = collection.iterator_get(i); }
 		return os;
 	}
 
@@ -1577,7 +1577,7 @@ public sealed unsafe partial class MatVal : DimVal
 	{
 		// Units are compared by reference. When both sides have different units, elements are
 		// copied one by one so each keeps its own unit. A target with no unit adopts the column's.
-		if ((object) v.m_dim != (object) m_dim)
+		if (v.m_dim != m_dim)
 		{
 			if (m_dim == null)
 			{ m_dim = v.m_dim; }
@@ -1666,7 +1666,7 @@ public sealed unsafe partial class MatVal : DimVal
 
 	unsafe private void setmatrix(int i, int j, MatVal v)
 	{
-		if ((object) v.m_dim != (object) m_dim)
+		if (v.m_dim != m_dim)
 		{
 			if (m_dim == null)
 			{ m_dim = v.m_dim; }
@@ -1766,7 +1766,7 @@ public sealed unsafe partial class MatVal : DimVal
 	{
 		// A differing unit that is not special is adopted when the matrix has none, and otherwise
 		// stored as a pointer NumVal. A null unit falls through to a dense write.
-		if ((object) d != (object) m_dim && !Dim.IsSpecial(d))
+		if (d != m_dim && !Dim.IsSpecial(d))
 		{
 			if (m_dim == null)
 			{ m_dim = d; }
@@ -1793,7 +1793,7 @@ public sealed unsafe partial class MatVal : DimVal
 
 	private void set(int offset, double re, double im, Dim d)
 	{
-		if ((object) d != (object) m_dim && !Dim.IsSpecial(d))
+		if (d != m_dim && !Dim.IsSpecial(d))
 		{
 			if (m_dim == null)
 			{ m_dim = d; }
@@ -1828,7 +1828,7 @@ public sealed unsafe partial class MatVal : DimVal
 
 	private void set(int offset, NumVal x)
 	{
-		if ((object) x.m_dim != (object) m_dim && !Dim.IsSpecial(x.m_dim))
+		if (x.m_dim != m_dim && !Dim.IsSpecial(x.m_dim))
 		{
 			if (m_dim == null)
 			{ m_dim = x.m_dim; }
@@ -1871,7 +1871,7 @@ public sealed unsafe partial class MatVal : DimVal
 		MatVal pm = p as MatVal;
 		if (pm != null)
 		{
-			if ((object) pm == (object) this || pm.contains(this))
+			if (pm == this || pm.contains(this))
 				p = pm = new MatVal(pm);
 			pm.Immutable = true;
 		}
@@ -2123,7 +2123,7 @@ public sealed unsafe partial class MatVal : DimVal
 		fixed (double* p = &r)
 		{
 			int* b_ = (int*) p;
-			return (*((int*) (b_ + 1)) == -1);
+			return (*(b_ + 1) == -1);
 		}
 	}
 

@@ -100,7 +100,7 @@ namespace Lorrevex
 
         public static NumVal IntDv(int i)
         {
-            return new NumVal((double)i, 0.0, Dim.identity);
+            return new NumVal(i, 0.0, Dim.identity);
         }
 
         public static NumVal RealDv(double r)

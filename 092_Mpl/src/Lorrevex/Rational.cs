@@ -106,7 +106,7 @@ namespace Lorrevex
 
         public static implicit operator double(Rational r)
         {
-            return (double)r.Numerator / (double)r.Denominator;
+            return r.Numerator / (double)r.Denominator;
         }
 
         public static explicit operator int(Rational r)

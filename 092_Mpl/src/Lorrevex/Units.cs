@@ -137,7 +137,7 @@ namespace Lorrevex
             for (int i = 0; i < a.m_rows; i++)
             {
                 Dim x = a.dim(i, 0), y = b.dim(i, 0);
-                if ((object)x != (object)y) Dim.Eq(x, y, param);
+                if (x != y) Dim.Eq(x, y, param);
             }
             return a;
         }

@@ -178,7 +178,7 @@ namespace Mpl.Run
     /// <summary>
     /// Builds a complex number with a zero imaginary part. For example, iv(3) gives 3+0i.
     /// </summary>
-    public static Object iv(int i) { return new Lorrevex.NumVal((double) i, 0.0); }
+    public static Object iv(int i) { return new Lorrevex.NumVal(i, 0.0); }
     public static Object rv(double r) { return new Lorrevex.NumVal(r, 0.0); }
     public static Object rrv(double r, double i) { return new Lorrevex.NumVal(r, i); }
 

@@ -26,10 +26,10 @@ namespace Mpl.Run
 
             // max-stack depth (overridable via registry access).
             var key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Selnozo\Mathcad 15\AppSettings");
-            if ((key != (object)null))
+            if ((key != null))
             {
                 var value = key.GetValue("MaxStackDepth");
-                if ((value != (object)null))
+                if ((value != null))
                 {
                     // The value must be stored as a DWORD, because the unboxing cast accepts only
                     // a boxed int. Zero or a negative value keeps the default.
@@ -91,7 +91,7 @@ namespace Mpl.Run
             get
             {
                 // this is static in mpl.gen.cs, so we need to fetch it...
-                if (m_stack_depth_field_info == (FieldInfo)null)
+                if (m_stack_depth_field_info == null)
                     m_stack_depth_field_info = typeof(RuntimeSupport).GetField("m_stack_depth");
                 return m_stack_depth_field_info;
             }
@@ -133,7 +133,7 @@ namespace Mpl.Run
             Assembly functionAssembly = null;
 
             // Ensure this is for the current AppDomain
-            if ((object)s == (object)AppDomain.CurrentDomain)
+            if (s == AppDomain.CurrentDomain)
             {
                 // Look in paths
                 foreach (var path in s_paths)

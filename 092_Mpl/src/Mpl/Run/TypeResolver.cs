@@ -45,7 +45,7 @@ namespace Mpl.Run {
     /// returns that assembly, and otherwise returns null.
     /// </summary>
     public static Assembly ResolveDynamicType (AppDomain domain, string tyName) {
-      if ((Object)domain != AppDomain.CurrentDomain) {
+      if (domain != AppDomain.CurrentDomain) {
         return null;
       }
       if (LoadDynamicType(tyName) != null) {
