@@ -52,7 +52,7 @@ namespace DOE
 
             m_nfacts = nfacts;
             // The run count is 2^(nfacts-q). For example, 7 factors with q=4 give 8 runs.
-            m_nruns = (int)(1 << (nfacts - q));
+            m_nruns = 1 << (nfacts - q);
             // There must be at least as many runs as factors.
             if (m_nruns < nfacts)
             {
@@ -166,7 +166,7 @@ namespace DOE
             }
 
             // m_gens.Length equals the number of generators, so this gives 2^(base factors) runs.
-            m_nruns = (int)(1 << (m_nfacts - m_gens.Length));
+            m_nruns = 1 << (m_nfacts - m_gens.Length);
 
             init();
 

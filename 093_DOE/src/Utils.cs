@@ -578,7 +578,7 @@ namespace DOE
 			ie.Reset();
 			while (ie.MoveNext() == true)
 			{
-				string e = ((char)ie.Current).ToString();
+				string e = ie.Current.ToString();
 				// Stops at the first character that is not a key. The remaining slots stay 0,
 				// which is also the index of A.
 				if (m_alphbetMap.TryGetValue(e, out findx[i++]) == false)
