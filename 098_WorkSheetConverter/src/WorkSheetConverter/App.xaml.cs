@@ -72,7 +72,7 @@ namespace WorkSheetConverter
             // still exits.
             Exception e = args.ExceptionObject as Exception;
 
-            IExceptionLogger exceptionLogger = AppServiceRegistry.GetService<IExceptionLogger>() as IExceptionLogger;
+            IExceptionLogger exceptionLogger = AppServiceRegistry.GetService<IExceptionLogger>();
 
             if (e != null && exceptionLogger != null)
             {
@@ -88,7 +88,7 @@ namespace WorkSheetConverter
         /// </summary>
         private void UnhandledDispatcherExceptionHandler(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
-            IExceptionLogger exceptionLogger = AppServiceRegistry.GetService<IExceptionLogger>() as IExceptionLogger;
+            IExceptionLogger exceptionLogger = AppServiceRegistry.GetService<IExceptionLogger>();
 
             if (e.Exception != null && exceptionLogger != null)
             {
