@@ -230,7 +230,7 @@ namespace Valbeza.Controls.Worksheet
         {
             base.Dispose();
 
-            (ViewModel as INotifyPropertyChanged).PropertyChanged -= ViewModelPropertyChangedHandler;
+            ViewModel.PropertyChanged -= ViewModelPropertyChangedHandler;
         }
 
         /// <summary>

@@ -115,7 +115,7 @@ namespace Valbeza.Controls.Worksheet
             if (!(visitor is IVisitorFuncOfRegionPersistentData regionVisitor))
                 throw new ArgumentException("Unknown visitor type to RegionPersistentData");
 
-            return regionVisitor.Visit((IRegionPersistentData)this);
+            return regionVisitor.Visit(this);
         }
 
         /// <summary>

@@ -68,7 +68,7 @@ namespace Valbeza.Controls.Worksheet
             _worksheetPageManager = worksheet.PageManager;
 
             _itemLocationStrategyDefault = handleAsWholeDocument 
-                ? (IItemLocationStrategy)new ItemLocationInWorksheetStrategy(_worksheetPageManager) 
+                ? new ItemLocationInWorksheetStrategy(_worksheetPageManager)
                 : new ItemLocationInWhiteboardStrategyOnePage(_worksheetPageManager);
 
             _engineeringDocument = engineeringDocument;
@@ -167,7 +167,7 @@ namespace Valbeza.Controls.Worksheet
 
             // A textbox counts as single-item when it holds at least one embedded item and has no
             // line after the first.
-            var isSingleItemTextbox = ((IWhiteboardItemContainer)textBox).WhiteboardItems.IsNotEmpty() && textBox.Lines.Skip(1).IsNullOrEmpty();
+            var isSingleItemTextbox = textBox.WhiteboardItems.IsNotEmpty() && textBox.Lines.Skip(1).IsNullOrEmpty();
 
             // The page is found from the meaningful bounds' Y through the page manager, not
             // through the current location strategy.

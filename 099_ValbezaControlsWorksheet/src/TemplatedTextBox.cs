@@ -291,7 +291,7 @@ namespace Valbeza.Controls.Worksheet
             }
             else
             {
-                var regionXmlType = dataTextElementArea.text as PersistentDataObjects.textType;
+                var regionXmlType = dataTextElementArea.text;
                 if (regionXmlType != null)
                 {
                     try

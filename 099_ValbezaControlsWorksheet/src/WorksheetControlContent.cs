@@ -861,12 +861,12 @@ namespace Valbeza.Controls.Worksheet
 
         public bool HasRegionsWithConverterAnnotations
         {
-            get { return (this as IWhiteboardItemContainer).HasRegionsWithConverterAnnotations(); }
+            get { return this.HasRegionsWithConverterAnnotations(); }
         }
 
         public IEnumerable<UIElement> RegionsWithConverterAnnotations
         {
-            get { return (this as IWhiteboardItemContainer).RegionsWithConverterAnnotations(); }
+            get { return this.RegionsWithConverterAnnotations(); }
         }
 
 

@@ -98,7 +98,7 @@ namespace Valbeza.Controls.Worksheet
         {
             // The index is into the active section's WhiteboardItems. An index out of range
             // throws, and the section must implement IWhiteboardItemContainer or the cast throws.
-            return control.GetWorksheetSectionItemLocation(((IWhiteboardItemContainer)control.GetViewModel().ActiveSection).WhiteboardItems[itemIndex]);
+            return control.GetWorksheetSectionItemLocation(control.GetViewModel().ActiveSection.WhiteboardItems[itemIndex]);
         }
 
         public static Point GetItemWorksheetGridLocation(this WorksheetControl control, IWhiteboardItem item)

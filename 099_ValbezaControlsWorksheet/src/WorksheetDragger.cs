@@ -437,8 +437,8 @@ namespace Valbeza.Controls.Worksheet
 				double itemPageOffset = visualPageOffset * (firstPageNumber - currentPageNumber);
 				
 				item.RenderTransform = ViewModel.GetItemIgnoreForHorizontalMovementAndWidth((IWhiteboardItem)item) 
-					? (Transform) new TranslateTransform(0, currentItemOffset.Y + itemPageOffset)
-					: new TranslateTransform(currentItemOffset.X, currentItemOffset.Y + itemPageOffset);
+					? new TranslateTransform(0, currentItemOffset.Y + itemPageOffset)
+                    : new TranslateTransform(currentItemOffset.X, currentItemOffset.Y + itemPageOffset);
 
 				item.IsHitTestVisible = false;
 				// The real items are hidden and excluded from hit testing while the drag adorners

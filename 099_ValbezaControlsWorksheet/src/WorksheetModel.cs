@@ -677,10 +677,10 @@ namespace Valbeza.Controls.Worksheet
                 // InvalidCastException. The subscription moves from the old manager to the new
                 // one.
                 if (_inputOutputRegionManager != null)
-                    ((INotifyCollectionChanged)_inputOutputRegionManager.ShadowCalculationsChangedNotifier).CollectionChanged -= HandleShadowCalculatableCollectionChanged;
+                    _inputOutputRegionManager.ShadowCalculationsChangedNotifier.CollectionChanged -= HandleShadowCalculatableCollectionChanged;
                 _inputOutputRegionManager = value;
                 if (_inputOutputRegionManager != null)
-                    ((INotifyCollectionChanged)_inputOutputRegionManager.ShadowCalculationsChangedNotifier).CollectionChanged += HandleShadowCalculatableCollectionChanged;
+                    _inputOutputRegionManager.ShadowCalculationsChangedNotifier.CollectionChanged += HandleShadowCalculatableCollectionChanged;
             }
         }
 
@@ -855,7 +855,7 @@ namespace Valbeza.Controls.Worksheet
 
                 // move it!
                 if (oldIndex != newIndex)
-                    ((ObservableCollection<IWhiteboardItem>)this.WhiteboardItems).Move(oldIndex, newIndex);
+                    WhiteboardItems.Move(oldIndex, newIndex);
             }
         }
 
@@ -940,7 +940,7 @@ namespace Valbeza.Controls.Worksheet
                 {
                     // Only the first owner holding the error is considered. If it cannot be
                     // activated, nothing is shown and the search still stops.
-                    if (((IContainerItemManager)ItemManager).GetCanActivate(item))
+                    if (ItemManager.GetCanActivate(item))
                     {
                         errorOwner.ShowError(error);
                     }

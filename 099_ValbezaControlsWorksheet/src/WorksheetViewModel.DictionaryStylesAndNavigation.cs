@@ -392,7 +392,7 @@ internal partial class WorksheetViewModel : ViewModelBase, IWorksheetViewModel
             return false;
 
         // With no selection, the whole worksheet is considered.
-        IEnumerable<IWhiteboardItem> selectedItems = SelectedItems.Any() ? SelectedItems : (INotifyCollectionRangeChanged<IWhiteboardItem>)WorksheetItems;
+        IEnumerable<IWhiteboardItem> selectedItems = SelectedItems.Any() ? SelectedItems : WorksheetItems;
         //check the nested whiteboard elements if they need to be separated overlapped
         if (selectedItems.OfType<IWhiteboardControl>().Any(wb => wb.CanSeparateOverlappedItems(dimension)))
             return true;
@@ -405,7 +405,7 @@ internal partial class WorksheetViewModel : ViewModelBase, IWorksheetViewModel
 
     private void SeparateOverlappedItems(Dimension dimension)
     {
-        var selectedItems = SelectedItems.Any() ? SelectedItems : (INotifyCollectionRangeChanged<IWhiteboardItem>)WorksheetItems;
+        var selectedItems = SelectedItems.Any() ? SelectedItems : WorksheetItems;
         IEnumerable<IWhiteboardItem> withoutPageWideSizablePredicate = selectedItems;
         if (dimension == Dimension.Horizontal)
             withoutPageWideSizablePredicate = selectedItems.Where(item => !IsPageWideSizablePredicate(item));

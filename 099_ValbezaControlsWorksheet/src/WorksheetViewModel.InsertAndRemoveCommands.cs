@@ -77,7 +77,7 @@ namespace Valbeza.Controls.Worksheet
 				// Activation happens after the item is placed, so the section's ActiveItem always
 				// refers to an item that is already in the section.
 				_item.Activate();
-				((IWhiteboardItemContainer)ViewModel.ActiveSection).ActiveItem = _item;
+                ViewModel.ActiveSection.ActiveItem = _item;
 			}
 
 			#endregion
@@ -182,7 +182,7 @@ namespace Valbeza.Controls.Worksheet
 			{
 				ViewModel.AddItemAtLocation(control, _insertionPoint);
 				control.Activate();
-				((IWhiteboardItemContainer)ViewModel.ActiveSection).ActiveItem = control;
+                ViewModel.ActiveSection.ActiveItem = control;
 			}
 
 			public override void Undo()
@@ -208,7 +208,7 @@ namespace Valbeza.Controls.Worksheet
 
 			private void RemoveItem(IWhiteboardItem control)
 			{
-				((IWhiteboardItemContainer)ViewModel.ActiveSection).RemoveItem(control);
+                ViewModel.ActiveSection.RemoveItem(control);
 				ViewModelInterface.InsertionPoint = _itemLocation;
 			}
 
@@ -444,12 +444,12 @@ namespace Valbeza.Controls.Worksheet
 				var nextPageBreak = ViewModel.PageBreaks.OrderBy(b => ViewModelInterface.WorksheetContent.GetItemLocation(b).Y).
 					FirstOrDefault(pb => ViewModelInterface.WorksheetContent.GetItemLocation(pb).Y.IsGreaterThan(_referencePoint.Y));
 
-				var allItemsToBeMoved = ViewModelInterface.WorksheetItems.Where(item => ((IWhiteboardControl)ViewModelInterface.WorksheetContent).GetItemLocation(item).Y.IsGreaterThanOrEqual((_referencePoint).Y));
+				var allItemsToBeMoved = ViewModelInterface.WorksheetItems.Where(item => ViewModelInterface.WorksheetContent.GetItemLocation(item).Y.IsGreaterThanOrEqual((_referencePoint).Y));
 
 				if (nextPageBreak != null)
 				{
 					var nextPageBreakLocationY = ViewModelInterface.WorksheetContent.GetItemLocation(nextPageBreak).Y;
-					allItemsToBeMoved = allItemsToBeMoved.Where(item => ((IWhiteboardControl)ViewModelInterface.WorksheetContent).GetItemLocation(item).Y.IsLessThan(nextPageBreakLocationY));
+					allItemsToBeMoved = allItemsToBeMoved.Where(item => ViewModelInterface.WorksheetContent.GetItemLocation(item).Y.IsLessThan(nextPageBreakLocationY));
 					if (!allItemsToBeMoved.Any() && !_ignoreIfEncounteredPagBreakBeforeItem)
 					{
 						if ((_referencePoint.Y + _offset.Y).IsGreaterThanOrEqual(nextPageBreakLocationY))
@@ -463,7 +463,7 @@ namespace Valbeza.Controls.Worksheet
 				// on or below it) decides the break that is passed. Later items are not examined.
 				foreach (var item in allItemsToBeMoved)
 				{
-					var startHeight = ((IWhiteboardControl)ViewModelInterface.WorksheetContent).GetItemLocation(item).Y;
+					var startHeight = ViewModelInterface.WorksheetContent.GetItemLocation(item).Y;
 					var endHeight = startHeight + _offset.Y;
 
 					var passedPageBreak = ViewModel.PageBreaks.OrderBy(b => ViewModelInterface.WorksheetContent.GetItemLocation(b).Y).

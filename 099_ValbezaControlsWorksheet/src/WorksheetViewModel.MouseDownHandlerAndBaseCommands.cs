@@ -372,7 +372,7 @@ internal partial class WorksheetViewModel : ViewModelBase, IWorksheetViewModel
                         {
                             var header = _worksheetViewModel.IsFirstPageHeaderFooterDifferent && worksheetPage.PageNumber == 1
                                 ? _worksheetViewModel.FirstPageHeader
-                                : (IHeaderFooterControl)_worksheetViewModel.Header;
+                                : _worksheetViewModel.Header;
                             DebugTools.DevAssert(worksheetPage.PageNumber == header.PageNumber, "The page number of header should be the same to one of the page");
                             worksheetPageSection = header;
                         }
@@ -380,7 +380,7 @@ internal partial class WorksheetViewModel : ViewModelBase, IWorksheetViewModel
                         {
                             var footer = _worksheetViewModel.IsFirstPageHeaderFooterDifferent && worksheetPage.PageNumber == 1
                                 ? _worksheetViewModel.FirstPageFooter
-                                : (IHeaderFooterControl)_worksheetViewModel.Footer;
+                                : _worksheetViewModel.Footer;
                             DebugTools.DevAssert(worksheetPage.PageNumber == footer.PageNumber, "The page number of footer should be the same to one of the page");
                             worksheetPageSection = footer;
                         }

@@ -209,7 +209,7 @@ namespace Valbeza.Controls.Worksheet
 
             if (_itemSizeChangedHandlerMap.TryGetValue(item, out var handlers))
             {
-                handlers.Each(handler => ((IContainerItemManager)ItemManager).UnhookSizeChanged(item, handler));
+                handlers.Each(handler => ItemManager.UnhookSizeChanged(item, handler));
                 _itemSizeChangedHandlerMap.Remove(item);
             }
 

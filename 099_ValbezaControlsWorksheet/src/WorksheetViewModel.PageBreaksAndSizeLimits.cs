@@ -431,7 +431,7 @@ namespace Valbeza.Controls.Worksheet
             }
 
             // Only the configured grid-restricted types get an area; other items are ignored.
-            if (!_gridRestrictionTypes.Any(type => type.IsAssignableFrom(((object) item).GetType())))
+            if (!_gridRestrictionTypes.Any(type => type.IsAssignableFrom(item.GetType())))
             {
                 return;
             }

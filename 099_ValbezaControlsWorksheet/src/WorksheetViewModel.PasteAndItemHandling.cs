@@ -34,13 +34,13 @@ namespace Valbeza.Controls.Worksheet
 
             IWhiteboardControl pasteWhiteboardTarget = null;
 
-            var contentPartActiveDescendant = ((IWhiteboardControl)ActiveSection).ActiveDescendant as IRichTextWithEmbeddedItem;
+            var contentPartActiveDescendant = ActiveSection.ActiveDescendant as IRichTextWithEmbeddedItem;
 
             if (contentPartActiveDescendant == null)
             {
                 // When the active descendant is neither rich text nor a whiteboard control, the
                 // active section itself becomes the paste target.
-                pasteWhiteboardTarget = ((IWhiteboardControl)ActiveSection).ActiveDescendant as IWhiteboardControl ?? (IWhiteboardControl)ActiveSection;
+                pasteWhiteboardTarget = ActiveSection.ActiveDescendant as IWhiteboardControl ?? ActiveSection;
             }
 
             try
@@ -76,14 +76,14 @@ namespace Valbeza.Controls.Worksheet
                         }
 
                         // Suppress the change of the item size because it could cause pageSplit and text will be arranged incorrectly in the text content.
-                        ((IFrameworkElementFacade)ItemManager).SetHandleChangesEnabled(item, false);
+                        ItemManager.SetHandleChangesEnabled(item, false);
                         // The pasting flag is set only around PasteItem and cleared right after,
                         // so handlers that check it only see it during the insertion itself.
                         ItemManager.SetItemIsInPasting(item, true);
                         contentPartActiveDescendant.PasteItem(item);
                         ItemManager.ClearItemIsInPasting(item);
 
-                        ((IFrameworkElementFacade)ItemManager).ClearHandleChangesEnabled(item);
+                        ItemManager.ClearHandleChangesEnabled(item);
                     }
                     else
                     {
@@ -304,7 +304,7 @@ namespace Valbeza.Controls.Worksheet
             // cleared too so the two stay in step.
             if (ActivePage.ActiveItem == null)
             {
-                ((IWhiteboardItemContainer)WorksheetContent).ActiveItem = null;
+                WorksheetContent.ActiveItem = null;
             }
             ClearSelection();
         }
@@ -364,8 +364,8 @@ namespace Valbeza.Controls.Worksheet
                     // New zombies take the page's current visibility, since they miss any earlier
                     // visibility change.
                     var pageIsVisible = VisiblePages.Contains(page);
-                    ((IContainerItemManager)ItemManager).SetElementIsOnVisiblePage(page.HeaderZombie, pageIsVisible);
-                    ((IContainerItemManager)ItemManager).SetElementIsOnVisiblePage(page.FooterZombie, pageIsVisible);
+                    ItemManager.SetElementIsOnVisiblePage(page.HeaderZombie, pageIsVisible);
+                    ItemManager.SetElementIsOnVisiblePage(page.FooterZombie, pageIsVisible);
                 }
             }
 
@@ -379,8 +379,8 @@ namespace Valbeza.Controls.Worksheet
                     page.FirstPageFooterZombie = ControlCreator.CreateHeaderFooterZombieControl(FirstPageFooter);
 
                     var pageIsVisible = VisiblePages.Contains(page);
-                    ((IContainerItemManager)ItemManager).SetElementIsOnVisiblePage(page.FirstPageHeaderZombie, pageIsVisible);
-                    ((IContainerItemManager)ItemManager).SetElementIsOnVisiblePage(page.FirstPageFooterZombie, pageIsVisible);
+                    ItemManager.SetElementIsOnVisiblePage(page.FirstPageHeaderZombie, pageIsVisible);
+                    ItemManager.SetElementIsOnVisiblePage(page.FirstPageFooterZombie, pageIsVisible);
                 }
             }
 
@@ -475,7 +475,7 @@ namespace Valbeza.Controls.Worksheet
                     {
                         // Suppress the change because we do not want page splits when item content is being cleaned up due
                         // to being removed from the worksheet
-                        ((IFrameworkElementFacade) ItemManager).SetHandleChangesEnabled(item, false);
+                        ItemManager.SetHandleChangesEnabled(item, false);
                     });
                     break;
                 case NotifyCollectionChangedAction.Add:
@@ -501,7 +501,7 @@ namespace Valbeza.Controls.Worksheet
                     // but change handling suppressed while the items were moving is restored.
                     args.NewItems.OfType<IWhiteboardItem>().Each(item =>
                     {
-                        ((IFrameworkElementFacade) ItemManager).ClearHandleChangesEnabled(item);
+                        ItemManager.ClearHandleChangesEnabled(item);
                     });
                     break;
                 default:
@@ -582,15 +582,15 @@ namespace Valbeza.Controls.Worksheet
             // All items should get hooked up to the size changed event
             // to make sure they get shifted over when their pages change.
             WhiteboardItemSizeChangedEventHandler handler =
-                ((IContainerItemManager)ItemManager).HookupSizeChanged(item, this.HandleItemSizeChanged);
+                ItemManager.HookupSizeChanged(item, this.HandleItemSizeChanged);
             // Handlers are stored per item so they can be unhooked later; a page-wide item can
             // store a second one.
             this.AddSizeChangedHandlerToItemMap(item, handler);
 
-            ((IContainerItemManager)ItemManager).AddItemIsOnVisiblePageChangedHandler(item, this.HandleIsOnVisiblePagePropertyChanged);
+            ItemManager.AddItemIsOnVisiblePageChangedHandler(item, this.HandleIsOnVisiblePagePropertyChanged);
 
             ItemManager.HookupAreaBorderChanged(item);
-            this.CheckFlagsAndSplitItemIfNeeded(item, ((IContainerItemManager) ItemManager).GetItemIsOnVisiblePage(item));
+            this.CheckFlagsAndSplitItemIfNeeded(item, ItemManager.GetItemIsOnVisiblePage(item));
 
             var pageWideItem = item as IPageWideSizable;
 
@@ -616,7 +616,7 @@ namespace Valbeza.Controls.Worksheet
             {
                 Action del = () =>
                 {
-                    handler = ((IContainerItemManager)ItemManager)
+                    handler = ItemManager
                         .HookupSizeChanged(item, this.HandlePageWideSizableSizeChanged);
                     this.AddSizeChangedHandlerToItemMap(item, handler);
                 };
@@ -654,7 +654,7 @@ namespace Valbeza.Controls.Worksheet
                 // items subscribe to resize requests.
                 if (resizeToFitItem.ResizeState != ResizeToFitState.Idle)
                 {
-                    ((IFrameworkElementFacade)ItemManager).ClearMaxSize(item);
+                    ItemManager.ClearMaxSize(item);
                 }
                 else
                 {

@@ -194,10 +194,10 @@ namespace Valbeza.Controls.Worksheet
         }
 
         public ObservableRangeCollection<IWhiteboardItem> WorksheetItems
-        { get { return ((IWhiteboardItemContainer)WorksheetContent).WhiteboardItems; } }
+        { get { return WorksheetContent.WhiteboardItems; } }
 
-        public INotifyCollectionRangeChanged<IWhiteboardItem> SelectedItems { get { return ((IWhiteboardControl)ActiveSection).SelectedItems; } }
-        public IEnumerable<IWhiteboardItem> ActiveOrSelectedItems { get { return ((IWhiteboardControl)ActiveSection).ActiveOrSelectedItems; } }
+        public INotifyCollectionRangeChanged<IWhiteboardItem> SelectedItems { get { return ActiveSection.SelectedItems; } }
+        public IEnumerable<IWhiteboardItem> ActiveOrSelectedItems { get { return ActiveSection.ActiveOrSelectedItems; } }
 
         public bool CanDeleteVerticalSpace(Direction direction)
         {

@@ -468,7 +468,7 @@ namespace Valbeza.Controls.Worksheet
         {
             // A null container is passed, so the check runs without any particular container as
             // context.
-            return CanCreateControlOfType<T>((IWhiteboardItemContainer)null);
+            return CanCreateControlOfType<T>(null);
         }
 
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]

@@ -170,7 +170,7 @@ namespace Valbeza.Controls.Worksheet
                     new RectangleGeometry(new Rect(itemClipBounds.Left, itemClipBounds.Top - offsetClipAmount, itemClipBounds.Width, itemClipBounds.Height + offsetClipAmount)));
             }
 
-            var lastZombieOrItem = numZombiesCreatedBelow > 0 ? allZombies.Last() : (IWhiteboardItem)Item;
+            var lastZombieOrItem = numZombiesCreatedBelow > 0 ? allZombies.Last() : Item;
             var lastZombieOrItemClip = ItemManager.GetItemClipGeometry(lastZombieOrItem).Bounds;
 
             ItemManager.SetItemClipGeometry(lastZombieOrItem, new RectangleGeometry(

@@ -1334,7 +1334,7 @@ namespace Valbeza.Controls
             public string Margin
             {
                 get => PageMargin.HasValue ? new ThicknessConverter().ConvertToInvariantString(PageMargin.Value) : string.Empty;
-                set => PageMargin = string.IsNullOrEmpty(value) ? (Thickness?)null : (Thickness)new ThicknessConverter().ConvertFromInvariantString(value);
+                set => PageMargin = string.IsNullOrEmpty(value) ? null : (Thickness)new ThicknessConverter().ConvertFromInvariantString(value);
             }
 
             public string LayoutSize { get; set; }

@@ -607,7 +607,7 @@ namespace Valbeza.Controls.Core
             var stateToCompare = globalValue ?? oleObjects.First().OleObjectAutoResize;
             var commonState = oleObjects
                 .All(oleObjectControl => oleObjectControl.OleObjectAutoResize == stateToCompare)
-                ? (bool?) stateToCompare
+                ? stateToCompare
                 : (bool?) null;
             return commonState;
         }
@@ -724,7 +724,7 @@ namespace Valbeza.Controls.Core
                     case PropertiesForUpdate.TextFormat:
                         // Only the first rich-text region's format is taken as the shared text
                         // format.
-                        var region = (IWhiteboardItem)_regions.FirstOrDefault(childRegion => childRegion is IRichTextBase);
+                        var region = _regions.FirstOrDefault(childRegion => childRegion is IRichTextBase);
                         if (region == null)
                             break;
                         CurrentTextFormat = ((ICurrentTextFormatProperty)(IRichTextBase)region).CurrentTextFormat;
