@@ -228,7 +228,7 @@ namespace Valbeza.Calculation.Core
 
 			if (value is RealSimpleResultNode realSimpleResultNode)
 			{
-				return (double) realSimpleResultNode.Value;
+				return realSimpleResultNode.Value;
 			}
 
 			if (value is StringSimpleResultNode stringSimpleResultNode)

@@ -94,6 +94,6 @@ public class VectorListResultNode : SimpleResultNode, IVectorListResultNode
 
     public override void Accept(IResultNodeVisitor visitor)
     {
-        visitor.Visit((IVectorListResultNode)this);
+        visitor.Visit(this);
     }
 }
