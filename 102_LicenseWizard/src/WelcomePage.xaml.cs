@@ -48,11 +48,11 @@ namespace LicenseWizard
         /// </summary>
         public void SetupOptions(bool includeNoLicenseOption, bool includeTrialLicenseOption)
         {
-            (NoLicenseChoice as UIElement).Visibility = includeNoLicenseOption ? Visibility.Visible : Visibility.Collapsed;
-            (TrialLicenseChoice as UIElement).Visibility = includeTrialLicenseOption ? Visibility.Visible : Visibility.Collapsed;
-            (NoLicenseChoiceInfoButton as UIElement).Visibility = includeNoLicenseOption ? Visibility.Visible : Visibility.Collapsed;
-            (TrialLicenseChoiceInfoButton as UIElement).Visibility = includeTrialLicenseOption ? Visibility.Visible : Visibility.Collapsed;
-            (MathcadExpressLabel as UIElement).Visibility = includeTrialLicenseOption || includeNoLicenseOption ? Visibility.Visible : Visibility.Collapsed;
+            NoLicenseChoice.Visibility = includeNoLicenseOption ? Visibility.Visible : Visibility.Collapsed;
+            TrialLicenseChoice.Visibility = includeTrialLicenseOption ? Visibility.Visible : Visibility.Collapsed;
+            NoLicenseChoiceInfoButton.Visibility = includeNoLicenseOption ? Visibility.Visible : Visibility.Collapsed;
+            TrialLicenseChoiceInfoButton.Visibility = includeTrialLicenseOption ? Visibility.Visible : Visibility.Collapsed;
+            MathcadExpressLabel.Visibility = includeTrialLicenseOption || includeNoLicenseOption ? Visibility.Visible : Visibility.Collapsed;
 
         }
 
