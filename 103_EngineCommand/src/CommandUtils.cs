@@ -709,7 +709,7 @@ namespace Engine.Command
                     throw new RequestFailure("Missing 0x");
                 }
                 ushort num = ushort.Parse(res.Substring(2), System.Globalization.NumberStyles.HexNumber);
-                IRegion region = document.ToRegion((ushort)num);
+                IRegion region = document.ToRegion(num);
                 if (region == null)
                 {
                     // When no region is found, number 0 is reported as UNKNOWN_REGION and any
@@ -986,7 +986,7 @@ namespace Engine.Command
         /// </summary>
         public static Mathcad.Automation.IValueProxy ToValueProxyMatrixElement(Mathcad.Automation.MatrixValue v, List<System.Web.UI.Pair> location, bool simplify)
         {
-            Mathcad.Automation.Value valueProxy = (Mathcad.Automation.Value)v;
+            Mathcad.Automation.Value valueProxy = v;
             
             foreach (System.Web.UI.Pair p in location)
             {
@@ -996,7 +996,7 @@ namespace Engine.Command
         }
         public static string ToDisplayMatrixElement(Mathcad.Automation.MatrixValue v, List<System.Web.UI.Pair> location, bool simplify)
         {
-            Mathcad.Automation.Value valueElement = (Mathcad.Automation.Value)v;
+            Mathcad.Automation.Value valueElement = v;
             foreach (System.Web.UI.Pair p in location)
             {
                 valueElement = (Mathcad.Automation.Value)((Mathcad.Automation.MatrixValue)valueElement).GetElement((int)p.First, (int)p.Second);
@@ -1184,7 +1184,7 @@ namespace Engine.Command
 			// m == 0 is reported as complete. Otherwise the result is floored, so 2 of 3 gives
 			// "66%".
 			if (m == 0) { return "100%"; }
-			return string.Format("{0:##0}%", System.Math.Floor(((float)n * 100d) / m));
+			return string.Format("{0:##0}%", System.Math.Floor((n * 100d) / m));
 		}
 		#endregion
     #endregion

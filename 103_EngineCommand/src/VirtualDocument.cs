@@ -384,7 +384,7 @@ namespace Engine.Command
         /// build an unnamed virtual document
         /// </summary>
         public VirtualDocument(VirtualEditor supervisor, string assembly_path, string app_data)
-            : this((string)null, supervisor, assembly_path, app_data)
+            : this(null, supervisor, assembly_path, app_data)
         {
         }
 
@@ -1509,7 +1509,7 @@ namespace Engine.Command
 		/// </summary>
 		/// <param name="request">The raw_request.</param>
 		/// <returns>The cursor value.</returns>
-		public int StartRequest(string raw_request) { return StartRequest(raw_request, (string)null); }
+		public int StartRequest(string raw_request) { return StartRequest(raw_request, null); }
 		/// <summary>
 		/// Start a new request at the cursor's current position, with an initial value.
 		/// </summary>
@@ -1523,7 +1523,7 @@ namespace Engine.Command
 		/// </summary>
 		/// <param name="request">The raw_request.</param>
 		/// <returns>The cursor value.</returns>
-		public int StartRequest(ref string raw_request) { return StartRequest(ref raw_request, (string)null); }
+		public int StartRequest(ref string raw_request) { return StartRequest(ref raw_request, null); }
 		/// <summary>
 		/// Start a new request at the cursor's current position, with an initial value.
 		/// </summary>
@@ -1539,7 +1539,7 @@ namespace Engine.Command
 		/// <param name="request">The raw_request.</param>
 		/// <param name="input_mode">The input mode (real, complex, estimate).</param>
 		/// <returns>The cursor value.</returns>
-		public int StartRequest(string raw_request, InputModeName input_mode) { return StartRequest(raw_request, input_mode, (string)null); }
+		public int StartRequest(string raw_request, InputModeName input_mode) { return StartRequest(raw_request, input_mode, null); }
 		/// <summary>
 		/// Start a new request at the cursor's current position, with an initial value.
 		/// </summary>
@@ -1555,7 +1555,7 @@ namespace Engine.Command
 		/// <param name="request">The raw_request.</param>
 		/// <param name="input_mode">The input mode (real, complex, estimate).</param>
 		/// <returns>The cursor value.</returns>
-		public int StartRequest(ref string raw_request, InputModeName input_mode) { return StartRequest(ref raw_request, input_mode, (string)null); }
+		public int StartRequest(ref string raw_request, InputModeName input_mode) { return StartRequest(ref raw_request, input_mode, null); }
 		/// <summary>
 		/// Start a new request at the cursor's current position, with an initial value.
 		/// </summary>
@@ -1572,7 +1572,7 @@ namespace Engine.Command
 		/// <param name="request">The raw_request.</param>
 		/// <param name="editing_mode">The editing mode (insert/replace/getval/setval).</param>
 		/// <returns>The cursor value.</returns>
-		public int StartRequest(string raw_request, EditingModeName editing_mode) { return StartRequest(raw_request, editing_mode, (string)null); }
+		public int StartRequest(string raw_request, EditingModeName editing_mode) { return StartRequest(raw_request, editing_mode, null); }
 		/// <summary>
 		/// Start a new request at the cursor's current position, with an initial value.
 		/// </summary>
@@ -1589,7 +1589,7 @@ namespace Engine.Command
 		/// <param name="request">The raw_request.</param>
 		/// <param name="editing_mode">The editing mode (insert/replace/getval/setval).</param>
 		/// <returns>The cursor value.</returns>
-		public int StartRequest(ref string raw_request, EditingModeName editing_mode) { return StartRequest(ref raw_request, editing_mode, (string)null); }
+		public int StartRequest(ref string raw_request, EditingModeName editing_mode) { return StartRequest(ref raw_request, editing_mode, null); }
 		/// <summary>
 		/// Start a new request at the cursor's current position, with an initial value.
 		/// </summary>
@@ -1607,7 +1607,7 @@ namespace Engine.Command
 		/// <param name="input_mode">The input mode (real, complex, estimate).</param>
 		/// <param name="editing_mode">The editing mode (insert/replace/getval/setval).</param>
 		/// <returns>The cursor value.</returns>
-		public int StartRequest(string request, InputModeName input_mode, EditingModeName editing_mode) { return StartRequest(request, input_mode, editing_mode, (string)null); }
+		public int StartRequest(string request, InputModeName input_mode, EditingModeName editing_mode) { return StartRequest(request, input_mode, editing_mode, null); }
 		/// <summary>
 		/// Start a new request at the cursor's current position.
 		/// </summary>
@@ -1625,7 +1625,7 @@ namespace Engine.Command
 		/// <param name="input_mode">The input mode (real, complex, estimate).</param>
 		/// <param name="editing_mode">The editing mode (insert/replace/getval/setval).</param>
 		/// <returns>The cursor value.</returns>
-		public int StartRequest(ref string ref_request, InputModeName input_mode, EditingModeName editing_mode) { return StartRequest(ref ref_request, input_mode, editing_mode, (string)null); }
+		public int StartRequest(ref string ref_request, InputModeName input_mode, EditingModeName editing_mode) { return StartRequest(ref ref_request, input_mode, editing_mode, null); }
 		/// <summary>
 		/// Start a new request at the cursor's current position, with an initial value.
 		/// </summary>
