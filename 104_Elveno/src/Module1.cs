@@ -497,11 +497,11 @@ internal partial class Module1
 			if (block != null)
 			{
 				*(int*)block = (int)r;
-				*(int*)((nint)block + (nint)4) = 2146697216;
-				*(int*)((nint)block + (nint)8) = (int)r;
-				*(int*)((nint)block + (nint)12) = (int)c;
-				*(int*)((nint)block + (nint)16) = (int)(void*)rv;
-				*(int*)((nint)block + (nint)20) = (int)(void*)iv;
+				*(int*)((nint)block + 4) = 2146697216;
+				*(int*)((nint)block + 8) = (int)r;
+				*(int*)((nint)block + 12) = (int)c;
+				*(int*)((nint)block + 16) = (int)(void*)rv;
+				*(int*)((nint)block + 20) = (int)(void*)iv;
 				array_val* result = block;
 				done = true;
 				return (aMatrix*)result;
@@ -573,7 +573,7 @@ internal partial class Module1
 	internal unsafe static double* left_bell_fun(int m, double_to_double_lambda bell)
 	{
 		int size = ((uint)m > 536870911u) ? (-1) : (m << 3);
-		double position = 0.5 - 0.25 / ((double)m * 0.5) * 0.5;
+		double position = 0.5 - 0.25 / (m * 0.5) * 0.5;
 		double* values = (double*)AllocNativeBlock((uint)size);
 		if (values == null)
 		{
@@ -586,7 +586,7 @@ internal partial class Module1
 			{
 				do
 				{
-					position += 0.25 / ((double)m * 0.5);
+					position += 0.25 / (m * 0.5);
 					*(double*)(index * 8 + (nint)values) = bell.Invoke(position);
 					index++;
 				}
@@ -600,7 +600,7 @@ internal partial class Module1
 			{
 				do
 				{
-					position += 0.25 / ((double)m * 0.5);
+					position += 0.25 / (m * 0.5);
 					*(double*)(index * 8 + (nint)values) = Math.Sin((1.0 - Math.Cos(position * Math.PI)) * Math.PI * 0.25);
 					index++;
 				}
@@ -658,7 +658,7 @@ internal partial class Module1
 
 	internal unsafe static aRealVec* CalcPacketTree(EfiCallContext* cc, aRealMatrix* data, uint level)
 	{
-		return cpt(cc, data, level, (double_to_double_lambda)null);
+		return cpt(cc, data, level, null);
 	}
 
 	internal unsafe static double dlfather(EfiCallContext* cc, double x, uint j, uint n, sbyte* str)
@@ -1072,7 +1072,7 @@ internal partial class Module1
 
 	internal unsafe static aRealMatrix* InverseCalcPacketTree(EfiCallContext* cc, aRealMatrix* data, uint oLev, aRealMatrix* basis)
 	{
-		return icpt(cc, data, oLev, basis, (double_to_double_lambda)null);
+		return icpt(cc, data, oLev, basis, null);
 	}
 
 	internal unsafe static double mother(EfiCallContext* cc, double x, uint j, uint n, sbyte* str)
