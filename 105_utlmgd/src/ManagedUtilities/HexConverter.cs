@@ -65,8 +65,8 @@ namespace ManagedUtilities {
       for(int i = 0; i < len; i++) {
 	char hi = s[i * 2];
 	char lo = s[i * 2 + 1];
-	byte hib = (byte)hexdig((int)hi);
-	byte lob = (byte)hexdig((int)lo);
+	byte hib = hexdig(hi);
+	byte lob = hexdig(lo);
 
 	// Example: "3C" gives 3 * 16 + 12 = 60.
 	out_bytes[j++] = (byte)(hib * 16 + lob);

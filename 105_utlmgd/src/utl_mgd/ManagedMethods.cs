@@ -58,7 +58,7 @@ internal static unsafe class ManagedMethods
   internal static uint WaitForSingleObject(void* handle, uint milliseconds)
   {
     WaitHandle h = (WaitHandle)Get(handle);
-    int ms = milliseconds == 0xFFFFFFFF ? Timeout.Infinite : (int)Math.Min(milliseconds, (uint)int.MaxValue);
+    int ms = milliseconds == 0xFFFFFFFF ? Timeout.Infinite : (int)Math.Min(milliseconds, int.MaxValue);
     try { return h.WaitOne(ms) ? 0u : 258u; }
     catch (AbandonedMutexException) { return 0x80; }
   }
