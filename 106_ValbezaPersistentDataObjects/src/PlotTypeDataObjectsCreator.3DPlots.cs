@@ -394,7 +394,7 @@ namespace Valbeza.PersistentDataObjects
                         if (expressionsList.Count < plotsCollection.Count &&
                             expectedQuickPlotEnableValue == plotsCollection.ElementAt(expressionsList.Count).QuickPlotEnable)
                         {
-                            expressionsList.Add((XmlNode)expressions);
+                            expressionsList.Add(expressions);
                         }
                         else
                         {

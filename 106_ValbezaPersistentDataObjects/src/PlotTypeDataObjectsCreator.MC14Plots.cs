@@ -562,7 +562,7 @@ namespace Valbeza.PersistentDataObjects
             var xmlWorksheetDataString =
                 $"<math optimize=\"false\" disable-calc=\"false\"><ml:apply xmlns:ml=\"http://schemas.selnozo.com/math30\"> <ml:id xml:space=\"preserve\">augment</ml:id> <ml:sequence>{first.Expression.FirstChild.OuterXml}{secondExprString}</ml:sequence></ml:apply></math>";
 
-            return XmlWorksheetData.XmlElementFromString(xmlWorksheetDataString) as XmlElement;
+            return XmlWorksheetData.XmlElementFromString(xmlWorksheetDataString);
         }
 
         private static void AddEquationsToBothAxes(this plotBaseType plotBaseType, XmlElement resultExpression, XmlElement rangeExpression, DataObjectHelper helper)

@@ -277,9 +277,9 @@ namespace Valbeza.PersistentDataObjects
 
                 ((SliderScriptableControlData)data).SelectedValueIndex = props.Position;
                 defaultValue = props.Position;
-                ((SliderScriptableControlData)data).Maximum = (double)props.Maximum;
-                ((SliderScriptableControlData)data).Minimum = (double)props.Minimum;
-                ((SliderScriptableControlData)data).TickFrequency = (double)props.TickFrequency;
+                ((SliderScriptableControlData)data).Maximum = props.Maximum;
+                ((SliderScriptableControlData)data).Minimum = props.Minimum;
+                ((SliderScriptableControlData)data).TickFrequency = props.TickFrequency;
                 ((SliderScriptableControlData)data).IsSnapToTickEnabled = props.AutoTicks;
                 ((SliderScriptableControlData)data).Border = props.Border;
                 ((SliderScriptableControlData)data).Orientation = (props.Orientation == 0) ? Orientation.Horizontal : Orientation.Vertical;
