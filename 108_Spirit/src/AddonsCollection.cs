@@ -363,7 +363,7 @@ namespace Spirit
                 return null;
             }
 
-            return FilePathToNameConverter.Convert(CallAddonsToGetDisplayName(filePath), (string)null);
+            return FilePathToNameConverter.Convert(CallAddonsToGetDisplayName(filePath), null);
         }
 
         public string GetDisplayTitle(string filePath)

@@ -83,9 +83,9 @@ namespace Spirit
             {
                 // Any exception resets all outputs so the caller never sees partial data.
                 iomanagerErrorCode = (IOManagerErrorCode) (-1);
-                aliasArg = (string) null;
+                aliasArg = null;
                 valueArg = double.NaN;
-                unitsArg = (string) null;
+                unitsArg = null;
             }
 
             return (int) iomanagerErrorCode;
@@ -106,9 +106,9 @@ namespace Spirit
             catch
             {
                 iomanagerErrorCode = (IOManagerErrorCode) (-1);
-                aliasArg = (string) null;
+                aliasArg = null;
                 valueArg = double.NaN;
-                unitsArg = (string) null;
+                unitsArg = null;
             }
 
             return (int) iomanagerErrorCode;
@@ -131,7 +131,7 @@ namespace Spirit
             {
                 iomanagerErrorCode = (IOManagerErrorCode) (-1);
                 valueArg = double.NaN;
-                unitsArg = (string) null;
+                unitsArg = null;
             }
 
             return (int) iomanagerErrorCode;
@@ -151,7 +151,7 @@ namespace Spirit
             {
                 iomanagerErrorCode = (IOManagerErrorCode) (-1);
                 valueArg = double.NaN;
-                unitsArg = (string) null;
+                unitsArg = null;
             }
 
             return (int) iomanagerErrorCode;
@@ -169,8 +169,8 @@ namespace Spirit
             }
             else
             {
-                scalarItemWithOriginalState = (IScalarItemWithOriginalState) null;
-                alias = (string) null;
+                scalarItemWithOriginalState = null;
+                alias = null;
             }
 
             return scalarItemWithOriginalState;
@@ -186,8 +186,8 @@ namespace Spirit
             }
             else
             {
-                scalarItem = (IScalarItem) null;
-                alias = (string) null;
+                scalarItem = null;
+                alias = null;
             }
 
             return scalarItem;
@@ -198,12 +198,12 @@ namespace Spirit
             // The map is skipped when there are no inputs, so every lookup then returns null.
             // ToDictionary throws on duplicate aliases, and the caller turns that into -1.
             if (_inputAliasToItemStatesMap == null && _itemsWithStates.InputItems.Any())
-                _inputAliasToItemStatesMap = (IDictionary<string, IScalarItemWithOriginalState>)
+                _inputAliasToItemStatesMap =
                     _itemsWithStates.InputItems.ToDictionary(item => item.Alias);
             // ContainsKey throws on a null alias; the public callers catch this and return -1.
             return _inputAliasToItemStatesMap != null && _inputAliasToItemStatesMap.ContainsKey(alias)
                 ? _inputAliasToItemStatesMap[alias]
-                : (IScalarItemWithOriginalState) null;
+                : null;
         }
 
         private IScalarItem GetOutputItem(string alias)
@@ -212,11 +212,11 @@ namespace Spirit
             // with -1.
             if (_outputAliasToItemStatesMap == null && _itemsWithStates.OutputItems.Any())
                 _outputAliasToItemStatesMap =
-                    (IDictionary<string, IScalarItem>) _itemsWithStates.OutputItems.ToDictionary(
+                     _itemsWithStates.OutputItems.ToDictionary(
                         item => item.Alias);
             return _outputAliasToItemStatesMap != null && _outputAliasToItemStatesMap.ContainsKey(alias)
                 ? _outputAliasToItemStatesMap[alias]
-                : (IScalarItem) null;
+                : null;
         }
     }
 }

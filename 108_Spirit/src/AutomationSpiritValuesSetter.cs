@@ -88,7 +88,7 @@ namespace Spirit
             {
             }
 
-            return (IMathcadPrimeSetValueResults) null;
+            return null;
         }
 
         private ISetValueResults DoSetValues(int seconds)
@@ -102,7 +102,7 @@ namespace Spirit
             {
             }
 
-            return (ISetValueResults) null;
+            return null;
         }
     }
 }

@@ -265,11 +265,11 @@ namespace Spirit
         /// </summary>
         public static readonly DependencyProperty FindTextSubscriptPositionsProperty =
             DependencyProperty.Register("FindTextSubscriptPositions", typeof(List<Pair<int, int>>), typeof(FindUserProperties),
-            new FrameworkPropertyMetadata((PropertyChangedCallback)null));
+            new FrameworkPropertyMetadata(null));
 
         public static readonly DependencyProperty ReplaceTextSubscriptPositionsProperty =
             DependencyProperty.Register("ReplaceTextSubscriptPositions", typeof(List<Pair<int, int>>), typeof(FindUserProperties),
-            new FrameworkPropertyMetadata((PropertyChangedCallback)null));
+            new FrameworkPropertyMetadata(null));
         
         public static readonly DependencyProperty FindReplaceIsActiveProperty =
             DependencyProperty.Register("FindReplaceIsActive", typeof(bool), typeof(FindUserProperties),

@@ -21,7 +21,7 @@ namespace Spirit
         public virtual object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             return FontSizeValidationRule.ValidateFontSizeStringInput(value as string, culture, out var points)
-                ? (object)points.PointsToDips()
+                ? points.PointsToDips()
                 : Binding.DoNothing;
         }
     }

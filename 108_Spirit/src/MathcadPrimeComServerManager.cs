@@ -91,14 +91,14 @@ namespace Spirit
                 ;
             foreach (char c in RuntimeKey)
             {
-                sum += (int)c - 48;
+                sum += c - 48;
             }
             int shift = sum % 100;
 
             long localKey = 1;
             foreach (char c in RuntimeKey)
             {
-                localKey = (localKey * shift + (int)(c ^ 0x5a)) % 1000000000000;
+                localKey = (localKey * shift + (c ^ 0x5a)) % 1000000000000;
             }
 
             var hexLocalKey = localKey.ToString("X").PadLeft(12, '0');
@@ -274,11 +274,11 @@ namespace Spirit
 
                 int result = ComNativeExternalApi.CoRegisterClassObject(
                                            new Guid(isApplicationObsolete ? OldMathcadPrimeId : MathcadPrimeId),
-                                           (IClassFactory)(
+
                                                isApplicationObsolete ?
                                                    new MathcadPrimeClassFactoryObsolete() :
                                                    new MathcadPrimeClassFactory()
-                                           ),
+                                           ,
                                            ComInteropEnums.CLSCTX.CLSCTX_LOCAL_SERVER,
                                            ComInteropEnums.REGCLS.REGCLS_MULTIPLEUSE, out _cookie);
 

@@ -219,9 +219,9 @@ namespace Spirit
             Unloaded += (s, a) => HandleWindowUnloaded();
 
             IsComInstance = isEmbedding;
-            ((ButtonDropDown)RibbonControl.ApplicationMenu).PopupOpened += MruFileManager.Menu_Opened;
+            RibbonControl.ApplicationMenu.PopupOpened += MruFileManager.Menu_Opened;
             Addons = new AddonsCollection(this);
-            ((ButtonDropDown)RibbonControl.ApplicationMenu).PopupOpened += Addons.UpdateRibbonMenuItems;
+            RibbonControl.ApplicationMenu.PopupOpened += Addons.UpdateRibbonMenuItems;
             RibbonControl.ContextMenuOpening += ContextMenuOpeningEventHandler;
             IsVisibleChanged += IsVisibleChangedEventHandler;
             SpiritOptions.Instance.PropertyChanged += SpiritOptionPropertyChanged;
@@ -2117,7 +2117,7 @@ namespace Spirit
         private static IList<T> ExtractCaseInsensitiveDuplicates<T>(IEnumerable<T> allItems, out IList<string> duplicates) where T : IItemAlias
         {
             var comparer = new IOManager.ItemAliasComparer(true);
-            var groups = allItems.GroupBy(item => (IItemAlias)item, comparer);
+            var groups = allItems.GroupBy(item => item, comparer);
 
             duplicates = new List<string>();
             var uniqueItems = new List<T>();
@@ -3381,7 +3381,7 @@ namespace Spirit
                     Mode = BindingMode.OneWay
                 });
 
-            var worksheet = (WorksheetControl)document.Worksheet;
+            var worksheet = document.Worksheet;
 
             //Scripting
             BindingOperations.SetBinding(worksheet, WorksheetControl.ShowScriptableControlsWarningDialogProperty,
@@ -3878,7 +3878,7 @@ namespace Spirit
             if (query.Status != null)// Set the status only if we passed all tests in the FindReplaceQuery::Callback
             {
                 ToolTipService.SetShowOnDisabled(FindBar.ReplaceButton, !query.Status.Value.IsEmpty());
-                ((FrameworkElement)FindBar.ReplaceButtonTooltipTextBlock).Tag = query.Status;
+                FindBar.ReplaceButtonTooltipTextBlock.Tag = query.Status;
             }   
         }
 

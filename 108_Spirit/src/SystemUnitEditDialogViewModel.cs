@@ -52,10 +52,10 @@ namespace Spirit
             if (_systemUnitsDerivedDim[UnitSystems.Custom].Count != _systemUnitsDerivedDim[_customBaseUnitSystem].Count)
                 return false;
 
-            if (((List<UnitDescriptor>)_systemUnitsDerivedDim[UnitSystems.Custom]).Except(_systemUnitsDerivedDim[_customBaseUnitSystem]).ToList().Count != 0)
+            if (_systemUnitsDerivedDim[UnitSystems.Custom].Except(_systemUnitsDerivedDim[_customBaseUnitSystem]).ToList().Count != 0)
                 return false;
 
-            if (((List<UnitDescriptor>)_systemUnitsBaseDim[UnitSystems.Custom]).Except(_systemUnitsBaseDim[_customBaseUnitSystem]).ToList().Count != 0)
+            if (_systemUnitsBaseDim[UnitSystems.Custom].Except(_systemUnitsBaseDim[_customBaseUnitSystem]).ToList().Count != 0)
                 return false;
 
             return true;

@@ -47,7 +47,7 @@ namespace Spirit.AutomationServiceEngNote
                 if (_valueItem.ScalarState != null)
                     return _valueItem.ScalarState.Units;
                 // Only scalar and matrix values carry units; strings and errors give null.
-                return _valueItem.MatrixState != null ? _valueItem.MatrixState.Units : (string) null;
+                return _valueItem.MatrixState != null ? _valueItem.MatrixState.Units : null;
             }
         }
 
@@ -58,14 +58,14 @@ namespace Spirit.AutomationServiceEngNote
             _valueItem.ScalarState != null ? _valueItem.ScalarState.Value : double.NaN;
 
         public string StringResult =>
-            _valueItem.StringState != null ? _valueItem.StringState.Value : (string) null;
+            _valueItem.StringState != null ? _valueItem.StringState.Value : null;
 
         /// <summary>
         /// A new matrix wrapper is built on each read, sharing the underlying jagged array.
         /// </summary>
         public IMathcadPrimeMatrix MatrixResult =>
             _valueItem.MatrixState != null
-                ? (IMathcadPrimeMatrix) new AutomationSpiritMatrix(_valueItem.MatrixState.Value)
+                ? new AutomationSpiritMatrix(_valueItem.MatrixState.Value)
                 : (IMathcadPrimeMatrix) null;
     }
 }

@@ -41,7 +41,7 @@ namespace Spirit.AutomationServiceEngNote
                 catch
                 {
                 }
-                return (IMathcadPrimeMatrix) null;
+                return null;
             }
         }
 
@@ -56,7 +56,7 @@ namespace Spirit.AutomationServiceEngNote
                 catch
                 {
                 }
-                return (string) null;
+                return null;
             }
         }
     }

@@ -55,7 +55,7 @@ namespace Spirit.AutomationServiceEngNote
         catch
         {
         }
-        return (string) null;
+        return null;
       }
     }
   }

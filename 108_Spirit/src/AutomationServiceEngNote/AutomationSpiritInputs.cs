@@ -51,7 +51,7 @@ namespace Spirit.AutomationServiceEngNote
             {
             }
 
-            return (string) null;
+            return null;
         }
     }
 }

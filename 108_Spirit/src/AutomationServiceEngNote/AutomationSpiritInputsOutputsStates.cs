@@ -19,7 +19,7 @@ namespace Spirit.AutomationServiceEngNote
             out string originalUnits)
         {
             originalValue = double.NaN;
-            originalUnits = (string) null;
+            originalUnits = null;
             if (item == null)
                 return IOManagerErrorCode.AliasNotFound;
             if (item.OriginalScalarState == null)
@@ -28,7 +28,7 @@ namespace Spirit.AutomationServiceEngNote
             originalUnits = item.OriginalScalarState.Units;
             // The error code comes from the same state object as the value, so value and code stay
             // consistent.
-            return (item.OriginalScalarState as IErrorState).ErrorCode;
+            return item.OriginalScalarState.ErrorCode;
         }
 
         public static IOManagerErrorCode GetScalarState(
@@ -37,14 +37,14 @@ namespace Spirit.AutomationServiceEngNote
             out string units)
         {
             value = double.NaN;
-            units = (string) null;
+            units = null;
             if (item == null)
                 return IOManagerErrorCode.AliasNotFound;
             if (item.ScalarState == null)
                 return (IOManagerErrorCode) (-1);
             value = item.ScalarState.Value;
             units = item.ScalarState.Units;
-            return (item.ScalarState as IErrorState).ErrorCode;
+            return item.ScalarState.ErrorCode;
         }
     }
 
@@ -126,9 +126,9 @@ namespace Spirit.AutomationServiceEngNote
             {
                 // Any exception resets all outputs so the caller never sees partial data.
                 iomanagerErrorCode = (IOManagerErrorCode) (-1);
-                aliasArg = (string) null;
+                aliasArg = null;
                 valueArg = double.NaN;
-                unitsArg = (string) null;
+                unitsArg = null;
             }
 
             return (int) iomanagerErrorCode;
@@ -149,9 +149,9 @@ namespace Spirit.AutomationServiceEngNote
             catch
             {
                 iomanagerErrorCode = (IOManagerErrorCode) (-1);
-                aliasArg = (string) null;
+                aliasArg = null;
                 valueArg = double.NaN;
-                unitsArg = (string) null;
+                unitsArg = null;
             }
 
             return (int) iomanagerErrorCode;
@@ -174,7 +174,7 @@ namespace Spirit.AutomationServiceEngNote
             {
                 iomanagerErrorCode = (IOManagerErrorCode) (-1);
                 valueArg = double.NaN;
-                unitsArg = (string) null;
+                unitsArg = null;
             }
 
             return (int) iomanagerErrorCode;
@@ -194,7 +194,7 @@ namespace Spirit.AutomationServiceEngNote
             {
                 iomanagerErrorCode = (IOManagerErrorCode) (-1);
                 valueArg = double.NaN;
-                unitsArg = (string) null;
+                unitsArg = null;
             }
 
             return (int) iomanagerErrorCode;
@@ -212,8 +212,8 @@ namespace Spirit.AutomationServiceEngNote
             }
             else
             {
-                scalarItemWithOriginalState = (IScalarItemWithOriginalState) null;
-                alias = (string) null;
+                scalarItemWithOriginalState = null;
+                alias = null;
             }
 
             return scalarItemWithOriginalState;
@@ -229,8 +229,8 @@ namespace Spirit.AutomationServiceEngNote
             }
             else
             {
-                scalarItem = (IScalarItem) null;
-                alias = (string) null;
+                scalarItem = null;
+                alias = null;
             }
 
             return scalarItem;
@@ -241,12 +241,12 @@ namespace Spirit.AutomationServiceEngNote
             // The map is skipped when there are no inputs, so every lookup then returns null.
             // ToDictionary throws on duplicate aliases, and the caller turns that into -1.
             if (_inputAliasToItemStatesMap == null && _itemsWithStates.InputItems.Any())
-                _inputAliasToItemStatesMap = (IDictionary<string, IScalarItemWithOriginalState>)
+                _inputAliasToItemStatesMap =
                     _itemsWithStates.InputItems.ToDictionary(item => item.Alias);
             // ContainsKey throws on a null alias; the public callers catch this and return -1.
             return _inputAliasToItemStatesMap != null && _inputAliasToItemStatesMap.ContainsKey(alias)
                 ? _inputAliasToItemStatesMap[alias]
-                : (IScalarItemWithOriginalState) null;
+                : null;
         }
 
         private IScalarItem GetOutputItem(string alias)
@@ -255,11 +255,11 @@ namespace Spirit.AutomationServiceEngNote
             // with -1.
             if (_outputAliasToItemStatesMap == null && _itemsWithStates.OutputItems.Any())
                 _outputAliasToItemStatesMap =
-                    (IDictionary<string, IScalarItem>) _itemsWithStates.OutputItems.ToDictionary(
+                     _itemsWithStates.OutputItems.ToDictionary(
                         item => item.Alias);
             return _outputAliasToItemStatesMap != null && _outputAliasToItemStatesMap.ContainsKey(alias)
                 ? _outputAliasToItemStatesMap[alias]
-                : (IScalarItem) null;
+                : null;
         }
     }
 }

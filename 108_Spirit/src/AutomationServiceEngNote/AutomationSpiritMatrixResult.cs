@@ -16,7 +16,7 @@ namespace Spirit.AutomationServiceEngNote
         {
             if (matrixState != null)
             {
-                _errorCode = (matrixState as IErrorState).ErrorCode;
+                _errorCode = matrixState.ErrorCode;
                 _matrixResult = new AutomationSpiritMatrix(matrixState.Value);
                 _units = matrixState.Units;
             }

@@ -43,7 +43,7 @@ namespace Spirit.AutomationServiceEngNote
                 {
                 }
 
-                return (IMathcadPrimeMatrix) null;
+                return null;
             }
         }
 
@@ -59,7 +59,7 @@ namespace Spirit.AutomationServiceEngNote
                 {
                 }
 
-                return (string) null;
+                return null;
             }
         }
     }

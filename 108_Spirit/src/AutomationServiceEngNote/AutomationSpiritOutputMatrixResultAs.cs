@@ -47,7 +47,7 @@ namespace Spirit.AutomationServiceEngNote
                 {
                 }
 
-                return (IMathcadPrimeMatrix) null;
+                return null;
             }
         }
     }

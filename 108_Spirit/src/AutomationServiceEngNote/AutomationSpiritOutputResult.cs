@@ -61,7 +61,7 @@ namespace Spirit.AutomationServiceEngNote
                 {
                 }
 
-                return (string) null;
+                return null;
             }
         }
     }

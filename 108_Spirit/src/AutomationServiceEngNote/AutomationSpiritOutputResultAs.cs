@@ -16,7 +16,7 @@ namespace Spirit.AutomationServiceEngNote
         /// </summary>
         public AutomationSpiritOutputResultAs(IUnitedScalarState scalarState)
         {
-            _errorCode = (scalarState as IErrorState).ErrorCode;
+            _errorCode = scalarState.ErrorCode;
             _realResult = scalarState.Value;
         }
 

@@ -16,7 +16,7 @@ namespace Spirit.AutomationServiceEngNote
             if (scalarState != null)
             {
                 // The error code is read through IErrorState on the same state object.
-                _errorCode = (scalarState as IErrorState).ErrorCode;
+                _errorCode = scalarState.ErrorCode;
                 _realResult = scalarState.Value;
                 _units = scalarState.Units;
             }

@@ -794,7 +794,7 @@ namespace Spirit.AutomationServiceEngNotePlus
                         var doc = MathcadPrimeComServerManager.Instance.PrimeWindow.ActiveDocument;
                         if (doc != null)
                         {
-                            ((IING.IMathcadPrimeWorksheet2)new CMathcadPrimeWorksheet(doc, _isUiInteractiveModeDisabled, false)).Close(saveOption);
+                            new CMathcadPrimeWorksheet(doc, _isUiInteractiveModeDisabled, false).Close(saveOption);
 
                             // If the document is still open, its close was declined. Stopping here
                             // avoids retrying the same active document on every remaining pass.

@@ -37,9 +37,9 @@ namespace Spirit.Controls
         //RGB to HSL properties are automatically calculated
         public ColorInfo(double red, double green, double blue)
         {
-            Red = (double)red;
-            Green = (double)green;
-            Blue = (double)blue;
+            Red = red;
+            Green = green;
+            Blue = blue;
             Hue = 0;
             Saturation = 0;
             Lum = 0;
@@ -52,9 +52,9 @@ namespace Spirit.Controls
         public ColorInfo(string sValue)
         {
             // Expects at least nine characters in "#AARRGGBB" form; the alpha digits are ignored.
-            Red = (double)(Convert.ToUInt32(sValue.Substring(3, 2), 16));
-            Green = (double)(Convert.ToUInt32(sValue.Substring(5, 2), 16));
-            Blue = (double)(Convert.ToUInt32(sValue.Substring(7, 2), 16));
+            Red = Convert.ToUInt32(sValue.Substring(3, 2), 16);
+            Green = Convert.ToUInt32(sValue.Substring(5, 2), 16);
+            Blue = Convert.ToUInt32(sValue.Substring(7, 2), 16);
             Hue = 0;
             Saturation = 0;
             Lum = 0;

@@ -15,7 +15,7 @@ namespace Spirit.Controls
         public object ConvertBack(object value, System.Type targetType, object parameter, CultureInfo culture)
         {
             // Alpha is dropped; the result is always opaque.
-            return new ColorInfo((double)((Color)value).R, (double)((Color)value).G, (double)((Color)value).B);
+            return new ColorInfo(((Color)value).R, ((Color)value).G, (double)((Color)value).B);
         }
     }
 }

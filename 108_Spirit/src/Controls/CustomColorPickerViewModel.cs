@@ -21,7 +21,7 @@ namespace Spirit.Controls
             {
                 _currentColor = value;
                 // Setting the current colour also resets the edited colour; alpha is lost here.
-                NewColor = new ColorInfo((double)value.R, (double)value.G, (double)value.B);
+                NewColor = new ColorInfo(value.R, value.G, (double)value.B);
                 OnPropertyChanged("CurrentColor");
             }
         }
@@ -89,7 +89,7 @@ namespace Spirit.Controls
         public void Reset()
         {
             // Discards edits and goes back to the colour given to Init.
-            NewColor = new ColorInfo((double)_currentColor.R, (double)_currentColor.G, (double)_currentColor.B);
+            NewColor = new ColorInfo(_currentColor.R, _currentColor.G, (double)_currentColor.B);
         }
         #endregion
     }

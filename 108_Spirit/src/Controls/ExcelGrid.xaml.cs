@@ -168,7 +168,7 @@ namespace Spirit.Controls
 			if (grid.IsLoaded)
 				grid.SelectCells();
 			else
-				grid.Dispatcher.BeginInvoke((Action)grid.SelectCells, DispatcherPriority.Loaded);
+				grid.Dispatcher.BeginInvoke(grid.SelectCells, DispatcherPriority.Loaded);
 		}
 
 		public bool SelectionValid
@@ -237,7 +237,7 @@ namespace Spirit.Controls
 			if (dataGrid1.IsLoaded)
 				SelectAllDataIfNotEmpty();
 			else
-				dataGrid1.Dispatcher.BeginInvoke((Action) SelectAllDataIfNotEmpty, DispatcherPriority.Loaded);
+				dataGrid1.Dispatcher.BeginInvoke(SelectAllDataIfNotEmpty, DispatcherPriority.Loaded);
 		}
 
 		private void SelectAllDataIfNotEmpty()

@@ -418,7 +418,7 @@ namespace Spirit.MruFiles
 
       foreach (var item in this.MruList)
       {
-        ((MruFileItem)item).onPinChangedEvent += this.onPinChanged;
+                item.onPinChangedEvent += this.onPinChanged;
       }
 
       this.userConfigPersistance.Clear();
