@@ -63,7 +63,7 @@ namespace Engine
 	  if (redef != null) 
 	    {
 	      if (redefs == null) redefs = new ArrayList();
-	      ((ArrayList)redefs).Add(redef);
+                    redefs.Add(redef);
 	    }
 	} // for
 
