@@ -12,7 +12,7 @@ namespace McdDynamicEfi {
          return Mpl.Run.AppException.Raise("macro call only");
       }
       public static object op_numol(int arg) {
-         return McdRun.values.userfunc((object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)mc_numol5).Call_2<object, object, int>(arr_ref6, arg));
+         return McdRun.values.userfunc(null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)mc_numol5).Call_2<object, object, int>(arr_ref6, arg));
       }
       public static object op_polyroots(int arg) {
          if (arg == 0)
@@ -22,7 +22,7 @@ namespace McdDynamicEfi {
          return mc_polyroots_2;
       }
       public static object op_round(object arg) {
-         return TalneLin.values.mc_round(arg, (object)null);
+         return TalneLin.values.mc_round(arg, null);
       }
       public static object lastv(object args) {
          return ((object[])args)[((System.Array)args).Length - 1];
@@ -98,7 +98,7 @@ namespace McdDynamicEfi {
          // function is left out of the arguments passed on after the first arity entries.
          if (color == null)
          {
-            return Efi.Graphics.CreateSpace(McdDynamicEfi.values.ay(arity), (Mpl.Run.Function)function, (Mpl.Run.Function)null, (object[])McdDynamicEfi.values.subvector(args, arity, 0));
+            return Efi.Graphics.CreateSpace(McdDynamicEfi.values.ay(arity), (Mpl.Run.Function)function, null, (object[])McdDynamicEfi.values.subvector(args, arity, 0));
          }
          return Efi.Graphics.CreateSpace(McdDynamicEfi.values.ay(arity), (Mpl.Run.Function)function, (Mpl.Run.Function)color, (object[])McdDynamicEfi.values.subvector(args, arity, 1));
       }
@@ -184,7 +184,7 @@ namespace McdDynamicEfi {
          }
          if (color == null)
          {
-            return Efi.Graphics.CreateMesh(arity, (Mpl.Run.Function)function, (Mpl.Run.Function)null, (object[])McdDynamicEfi.values.subvector(args, arity, 0));
+            return Efi.Graphics.CreateMesh(arity, (Mpl.Run.Function)function, null, (object[])McdDynamicEfi.values.subvector(args, arity, 0));
          }
          return Efi.Graphics.CreateMesh(arity, (Mpl.Run.Function)function, (Mpl.Run.Function)color, (object[])McdDynamicEfi.values.subvector(args, arity, 1));
       }
@@ -202,16 +202,16 @@ namespace McdDynamicEfi {
          return withSecond.PushRaw(((Mpl.Run.Function)first).Call_2<object, object, object>(u, v)).SetShape();
       }
       public static object mc_genfit_1(double arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.CurveFittingFns.singleton, (object)null), (object)null, (object)McdRun.IgnoreVectorization.singleton, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)genfit23).Call_1<object, double>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.CurveFittingFns.singleton, null), null, McdRun.IgnoreVectorization.singleton, McdRun.StdArgs.singleton, ((Mpl.Run.Function)genfit23).Call_1<object, double>(arg));
       }
       public static object mc_genfit(double arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.CurveFittingFns.singleton, (object)null), (object)null, (object)McdRun.IgnoreVectorization.singleton, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)genfit224).Call_1<object, double>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.CurveFittingFns.singleton, null), null, McdRun.IgnoreVectorization.singleton, McdRun.StdArgs.singleton, ((Mpl.Run.Function)genfit224).Call_1<object, double>(arg));
       }
       public static object bc(object xs, object ys, object function, object guess, object arg4, object arg5, object arg6, object arg7) {
          return Efi.Data.LeastSquaresFit(xs, ys, ((Lorrevex.DimVal)function).asFunction(), guess, arg4, arg5, arg6, arg7);
       }
       public static object bd(object function, object arg1, object arg2, object arg3, object arg4) {
-         return ZalveTo.MonteCarlo((object)((Lorrevex.DimVal)function).asFunction(), arg1, arg2, arg3, arg4);
+         return ZalveTo.MonteCarlo(((Lorrevex.DimVal)function).asFunction(), arg1, arg2, arg3, arg4);
       }
       /// <summary>
       /// Left fold over a Cons list with a zero-based index. function receives (index, accumulator,
@@ -226,7 +226,7 @@ namespace McdDynamicEfi {
             Mpl.Run.Cons cell = (Mpl.Run.Cons)rest;
             int next = index + 1;
             // The index is passed before it is advanced, so the first element sees 0.
-            accumulator = ((Mpl.Run.Function)function).Call_3<object, int, object, object>(index, accumulator, (object)cell.Field1);
+            accumulator = ((Mpl.Run.Function)function).Call_3<object, int, object, object>(index, accumulator, cell.Field1);
             rest = cell.Field2;
             index = next;
          }
@@ -244,10 +244,10 @@ namespace McdDynamicEfi {
          // Both bounds are negated as well. Once reversed, the negated low bound is the larger
          // value, so it is stored as "high"; be compares x >= state[0] and x <= state[1], so the
          // negated bounds are swapped to keep them ordered.
-         object high = reversed == null ? highBound : (object)Efi.Core.neg(lowBound);
-         object low = reversed == null ? lowBound : (object)Efi.Core.neg(highBound);
+         object high = reversed == null ? highBound : Efi.Core.neg(lowBound);
+         object low = reversed == null ? lowBound : Efi.Core.neg(highBound);
          object ys = Lorrevex.MatVal.mcd_column(data, column);
-         object xs = reversed == null ? (object)Lorrevex.MatVal.mcd_column(data, 0) : (object)Efi.Core.neg((object)Lorrevex.MatVal.mcd_column(data, 0));
+         object xs = reversed == null ? Lorrevex.MatVal.mcd_column(data, 0) : Efi.Core.neg(Lorrevex.MatVal.mcd_column(data, 0));
          object spline = Efi.Fitting.lspline(xs, ys);
          // Layout read by be: [0] low, [1] high, [2] xs, [3] ys, [4] spline coefficients.
          object[] state = new object[] { low, high, xs, ys, spline };
@@ -267,18 +267,18 @@ namespace McdDynamicEfi {
       /// </summary>
       public static object be(object[] state, object x) {
          // Short-circuits as an AND: leq_b runs only when geq_b returns non-null.
-         if (((object)McdRun.values.geq_b(x, state[0]) == null ? null : (object)McdRun.values.leq_b(x, state[1])) != null)
+         if ((McdRun.values.geq_b(x, state[0]) == null ? null : McdRun.values.leq_b(x, state[1])) != null)
          {
-            return McdDynamicEfi.values.op_dimcast((object)Efi.Fitting.interp(state[4], state[2], state[3], x), state[3]);
+            return McdDynamicEfi.values.op_dimcast(Efi.Fitting.interp(state[4], state[2], state[3], x), state[3]);
          }
-         return Mpl.Run.AppException.Raise((object)new Lorrevex.StrVal("ODECannotExtrapolate"));
+         return Mpl.Run.AppException.Raise(new Lorrevex.StrVal("ODECannotExtrapolate"));
       }
       /// <summary>
       /// Negates x before calling, so that reversed interpolants from make_interp accept x in the
       /// caller's direction. Example: x = 3 looks up -3 in the negated table.
       /// </summary>
       public static object bf(object function, object x) {
-         return ((Mpl.Run.Function)function).Call_1<object, object>((object)Efi.Core.neg(x));
+         return ((Mpl.Run.Function)function).Call_1<object, object>(Efi.Core.neg(x));
       }
       public static object op_mdimcast(object value, object unitSource) {
          return Lorrevex.MatVal.MDimCast(value, Lorrevex.DimVal.MatDimOf(unitSource));
@@ -288,7 +288,7 @@ namespace McdDynamicEfi {
       /// the same unit.
       /// </summary>
       public static object op_mdimcast1(object value, object rows, object columns, object unit) {
-         return McdDynamicEfi.values.op_mdimcast(value, (object)Lorrevex.MatVal.MatCreateDim(rows, columns, unit));
+         return McdDynamicEfi.values.op_mdimcast(value, Lorrevex.MatVal.MatCreateDim(rows, columns, unit));
       }
       public static object mc_UnitsOf(object value) {
          return ((Lorrevex.DimVal)value).PhysicalUnit;
@@ -297,177 +297,177 @@ namespace McdDynamicEfi {
       /// Hidden from the documented menus (Undocumented, DevOnly). It accepts 1 to 5 arguments.
       /// </summary>
       public static object mc_plot3d(int arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Undocumented.singleton, (object)new Mpl.Run.Cons((object)McdRun.DevOnly.singleton, (object)new Mpl.Run.Cons((object)McdRun.Plotting.singleton, (object)null))), (object)null, (object)null, (object)new McdRun.OptArgs((object)1, (object)5), ((Mpl.Run.Function)plot3d63).Call_1<object, int>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Undocumented.singleton, new Mpl.Run.Cons(McdRun.DevOnly.singleton, new Mpl.Run.Cons(McdRun.Plotting.singleton, null))), null, null, new McdRun.OptArgs(1, 5), ((Mpl.Run.Function)plot3d63).Call_1<object, int>(arg));
       }
       public static object bg(object value) {
-         return Lorrevex.NumVal.McdBool((object)((Lorrevex.DimVal)value).IsFunction);
+         return Lorrevex.NumVal.McdBool(((DimVal)value).IsFunction);
       }
       public static object mc_contour(int arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Undocumented.singleton, (object)new Mpl.Run.Cons((object)McdRun.DevOnly.singleton, (object)new Mpl.Run.Cons((object)McdRun.Plotting.singleton, (object)null))), (object)null, (object)null, (object)new McdRun.OptArgs((object)1, (object)5), ((Mpl.Run.Function)contour78).Call_1<object, int>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Undocumented.singleton, new Mpl.Run.Cons(McdRun.DevOnly.singleton, new Mpl.Run.Cons(McdRun.Plotting.singleton, null))), null, null, new McdRun.OptArgs(1, 5), ((Mpl.Run.Function)contour78).Call_1<object, int>(arg));
       }
       public static object mc_WRITERAW(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Deprecated.singleton, (object)new Mpl.Run.Cons((object)McdRun.ImageFns.singleton, (object)null)), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)imgwrite_raw84).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Deprecated.singleton, new Mpl.Run.Cons(McdRun.ImageFns.singleton, null)), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)imgwrite_raw84).Call_1<object, object>(arg));
       }
       public static object mc_warp(int arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Deprecated.singleton, (object)new Mpl.Run.Cons((object)McdRun.ImageFns.singleton, (object)null)), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)warp94).Call_1<object, int>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Deprecated.singleton, new Mpl.Run.Cons(McdRun.ImageFns.singleton, null)), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)warp94).Call_1<object, int>(arg));
       }
       /// <summary>
       /// Capitalised lookup names are the Deprecated registrations. The lower-case vlookup/vhlookup
       /// below are the current VectorFns entries and take 3 or 4 arguments.
       /// </summary>
       public static object mc_Vlookup(int arg, double arg2) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Deprecated.singleton, (object)new Mpl.Run.Cons((object)McdRun.VectorFns.singleton, (object)null)), McdRun.Free.singleton, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)Vlookup95).Call_2<object, int, double>(arg, arg2));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Deprecated.singleton, new Mpl.Run.Cons(McdRun.VectorFns.singleton, null)), McdRun.Free.singleton, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)Vlookup95).Call_2<object, int, double>(arg, arg2));
       }
       public static object mc_VHlookup(int arg, double arg2) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Deprecated.singleton, (object)new Mpl.Run.Cons((object)McdRun.VectorFns.singleton, (object)null)), McdRun.Free.singleton, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)VHlookup96).Call_2<object, int, double>(arg, arg2));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Deprecated.singleton, new Mpl.Run.Cons(McdRun.VectorFns.singleton, null)), McdRun.Free.singleton, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)VHlookup96).Call_2<object, int, double>(arg, arg2));
       }
       public static object mc_subcolor(int arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Deprecated.singleton, (object)new Mpl.Run.Cons((object)McdRun.ImageFns.singleton, (object)null)), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)subcolor105).Call_1<object, int>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Deprecated.singleton, new Mpl.Run.Cons(McdRun.ImageFns.singleton, null)), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)subcolor105).Call_1<object, int>(arg));
       }
       public static object mc_READRAW(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Deprecated.singleton, (object)new Mpl.Run.Cons((object)McdRun.ImageFns.singleton, (object)null)), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)imgread_raw117).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Deprecated.singleton, new Mpl.Run.Cons(McdRun.ImageFns.singleton, null)), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)imgread_raw117).Call_1<object, object>(arg));
       }
       public static object mc_READ_5F_HSV_5F_VALUE(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Deprecated.singleton, (object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)new Mpl.Run.Cons((object)McdRun.ImageFns.singleton, (object)null))), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)READ_HSV_VALUE118).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Deprecated.singleton, new Mpl.Run.Cons(McdRun.FileFns.singleton, new Mpl.Run.Cons(McdRun.ImageFns.singleton, null))), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)READ_HSV_VALUE118).Call_1<object, object>(arg));
       }
       public static object mc_READ_5F_HSV_5F_HUE(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Deprecated.singleton, (object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)new Mpl.Run.Cons((object)McdRun.ImageFns.singleton, (object)null))), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)READ_HSV_HUE119).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Deprecated.singleton, new Mpl.Run.Cons(McdRun.FileFns.singleton, new Mpl.Run.Cons(McdRun.ImageFns.singleton, null))), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)READ_HSV_HUE119).Call_1<object, object>(arg));
       }
       public static object mc_READ_5F_HLS_5F_LIGHT(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Deprecated.singleton, (object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)new Mpl.Run.Cons((object)McdRun.ImageFns.singleton, (object)null))), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)READ_HLS_LIGHT120).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Deprecated.singleton, new Mpl.Run.Cons(McdRun.FileFns.singleton, new Mpl.Run.Cons(McdRun.ImageFns.singleton, null))), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)READ_HLS_LIGHT120).Call_1<object, object>(arg));
       }
       public static object mc_READ_5F_HLS_5F_HUE(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Deprecated.singleton, (object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)new Mpl.Run.Cons((object)McdRun.ImageFns.singleton, (object)null))), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)READ_HLS_HUE121).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Deprecated.singleton, new Mpl.Run.Cons(McdRun.FileFns.singleton, new Mpl.Run.Cons(McdRun.ImageFns.singleton, null))), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)READ_HLS_HUE121).Call_1<object, object>(arg));
       }
       public static object mc_Radau2(double arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Deprecated.singleton, (object)new Mpl.Run.Cons((object)McdRun.DiffEqFns.singleton, (object)null)), (object)null, (object)McdRun.IgnoreVectorization.singleton, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)Radau122).Call_1<object, double>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Deprecated.singleton, new Mpl.Run.Cons(McdRun.DiffEqFns.singleton, null)), null, McdRun.IgnoreVectorization.singleton, McdRun.StdArgs.singleton, ((Mpl.Run.Function)Radau122).Call_1<object, double>(arg));
       }
       public static object mc_Match(int arg, double arg2) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Deprecated.singleton, (object)new Mpl.Run.Cons((object)McdRun.VectorFns.singleton, (object)null)), McdRun.Free.singleton, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)Match139).Call_2<object, int, double>(arg, arg2));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Deprecated.singleton, new Mpl.Run.Cons(McdRun.VectorFns.singleton, null)), McdRun.Free.singleton, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)Match139).Call_2<object, int, double>(arg, arg2));
       }
       public static object mc_Lookup(int arg, double arg2) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Deprecated.singleton, (object)new Mpl.Run.Cons((object)McdRun.VectorFns.singleton, (object)null)), McdRun.Free.singleton, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)Lookup142).Call_2<object, int, double>(arg, arg2));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Deprecated.singleton, new Mpl.Run.Cons(McdRun.VectorFns.singleton, null)), McdRun.Free.singleton, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)Lookup142).Call_2<object, int, double>(arg, arg2));
       }
       public static object mc_Hlookup(int arg, double arg2) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Deprecated.singleton, (object)new Mpl.Run.Cons((object)McdRun.VectorFns.singleton, (object)null)), McdRun.Free.singleton, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)Hlookup165).Call_2<object, int, double>(arg, arg2));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Deprecated.singleton, new Mpl.Run.Cons(McdRun.VectorFns.singleton, null)), McdRun.Free.singleton, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)Hlookup165).Call_2<object, int, double>(arg, arg2));
       }
       public static object _sym_error(object arg) {
          return Mpl.Run.AppException.Raise("symbolic operator only");
       }
       public static object mc_WRITEWAV(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)WRITEWAV233).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, null), McdRun.Free.singleton, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)WRITEWAV233).Call_1<object, object>(arg));
       }
       public static object mc_WRITETEXT(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)new McdRun.OptArgs((object)2, (object)5), ((Mpl.Run.Function)WRITETEXT234).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, null), McdRun.Free.singleton, null, new McdRun.OptArgs(2, 5), ((Mpl.Run.Function)WRITETEXT234).Call_1<object, object>(arg));
       }
       public static object mc_WRITERGB(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)new Mpl.Run.Cons((object)McdRun.ImageFns.singleton, (object)null)), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)WRITERGB235).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, new Mpl.Run.Cons(McdRun.ImageFns.singleton, null)), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)WRITERGB235).Call_1<object, object>(arg));
       }
       public static object mc_WRITEPRN(object arg, int arg2, int arg3) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)new McdRun.OptArgs((object)2, (object)5), ((Mpl.Run.Function)WRITEPRN236).Call_3<object, object, int, int>(arg, arg2, arg3));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, null), McdRun.Free.singleton, null, new McdRun.OptArgs(2, 5), ((Mpl.Run.Function)WRITEPRN236).Call_3<object, object, int, int>(arg, arg2, arg3));
       }
       public static object mc_WRITEFILE(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)WRITEFILE237).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, null), McdRun.Free.singleton, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)WRITEFILE237).Call_1<object, object>(arg));
       }
       public static object mc_WRITEEXCEL(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)new McdRun.OptArgs((object)2, (object)5), ((Mpl.Run.Function)WRITEEXCEL238).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, null), McdRun.Free.singleton, null, new McdRun.OptArgs(2, 5), ((Mpl.Run.Function)WRITEEXCEL238).Call_1<object, object>(arg));
       }
       public static object mc_WRITECSV(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)new McdRun.OptArgs((object)2, (object)5), ((Mpl.Run.Function)WRITECSV239).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, null), McdRun.Free.singleton, null, new McdRun.OptArgs(2, 5), ((Mpl.Run.Function)WRITECSV239).Call_1<object, object>(arg));
       }
       public static object mc_WRITEBMP(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)new Mpl.Run.Cons((object)McdRun.ImageFns.singleton, (object)null)), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)WRITEBMP240).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, new Mpl.Run.Cons(McdRun.ImageFns.singleton, null)), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)WRITEBMP240).Call_1<object, object>(arg));
       }
       public static object mc_WRITEBIN(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)WRITEBIN241).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, null), McdRun.Free.singleton, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)WRITEBIN241).Call_1<object, object>(arg));
       }
       public static object mc_WRITE_5F_HSV(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)new Mpl.Run.Cons((object)McdRun.ImageFns.singleton, (object)null)), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)WRITE_HSV242).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, new Mpl.Run.Cons(McdRun.ImageFns.singleton, null)), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)WRITE_HSV242).Call_1<object, object>(arg));
       }
       public static object mc_WRITE_5F_HLS(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)new Mpl.Run.Cons((object)McdRun.ImageFns.singleton, (object)null)), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)WRITE_HLS243).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, new Mpl.Run.Cons(McdRun.ImageFns.singleton, null)), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)WRITE_HLS243).Call_1<object, object>(arg));
       }
       public static object mc_VSmooth(double arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.CurveFittingFns.singleton, (object)null), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)VSmooth250).Call_1<object, double>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.CurveFittingFns.singleton, null), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)VSmooth250).Call_1<object, double>(arg));
       }
       public static object mc_vlookup(int arg, double arg2) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.VectorFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)new McdRun.OptArgs((object)3, (object)4), ((Mpl.Run.Function)Vlookup251).Call_2<object, int, double>(arg, arg2));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.VectorFns.singleton, null), McdRun.Free.singleton, null, new McdRun.OptArgs(3, 4), ((Mpl.Run.Function)Vlookup251).Call_2<object, int, double>(arg, arg2));
       }
       public static object mc_vhlookup(int arg, double arg2) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.VectorFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)new McdRun.OptArgs((object)3, (object)4), ((Mpl.Run.Function)VHlookup252).Call_2<object, int, double>(arg, arg2));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.VectorFns.singleton, null), McdRun.Free.singleton, null, new McdRun.OptArgs(3, 4), ((Mpl.Run.Function)VHlookup252).Call_2<object, int, double>(arg, arg2));
       }
       public static object mc_trim(int arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.DataAnalysisFns.singleton, (object)null), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)trim263).Call_1<object, int>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.DataAnalysisFns.singleton, null), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)trim263).Call_1<object, int>(arg));
       }
       public static object mc_ThreeSigma(int arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.DataAnalysisFns.singleton, (object)null), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)ThreeSigma271).Call_1<object, int>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.DataAnalysisFns.singleton, null), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)ThreeSigma271).Call_1<object, int>(arg));
       }
       public static object mc_substr(int arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.StringFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)mc_substr280).Call_1<object, int>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.StringFns.singleton, null), McdRun.Free.singleton, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)mc_substr280).Call_1<object, int>(arg));
       }
       public static object mc_submatrix(int arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.VectorFns.singleton, (object)null), McdRun.Free.singleton, (object)McdRun.IgnoreVectorization.singleton, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)submatrix281).Call_1<object, int>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.VectorFns.singleton, null), McdRun.Free.singleton, McdRun.IgnoreVectorization.singleton, McdRun.StdArgs.singleton, ((Mpl.Run.Function)submatrix281).Call_1<object, int>(arg));
       }
       public static object mc_Stiffr(double arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.DiffEqFns.singleton, (object)null), (object)null, (object)McdRun.IgnoreVectorization.singleton, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)Stiffr285).Call_1<object, double>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.DiffEqFns.singleton, null), null, McdRun.IgnoreVectorization.singleton, McdRun.StdArgs.singleton, ((Mpl.Run.Function)Stiffr285).Call_1<object, double>(arg));
       }
       public static object mc_Stiffb(double arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.DiffEqFns.singleton, (object)null), (object)null, (object)McdRun.IgnoreVectorization.singleton, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)Stiffb286).Call_1<object, double>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.DiffEqFns.singleton, null), null, McdRun.IgnoreVectorization.singleton, McdRun.StdArgs.singleton, ((Mpl.Run.Function)Stiffb286).Call_1<object, double>(arg));
       }
       public static object mc_statespace(double arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.DiffEqFns.singleton, (object)null), (object)null, (object)null, (object)new McdRun.OptArgs((object)5, (object)7), ((Mpl.Run.Function)stateSpace291).Call_1<object, double>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.DiffEqFns.singleton, null), null, null, new McdRun.OptArgs(5, 7), ((Mpl.Run.Function)stateSpace291).Call_1<object, double>(arg));
       }
       public static object mc_sinfit(double arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.CurveFittingFns.singleton, (object)null), (object)null, (object)McdRun.IgnoreVectorization.singleton, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)sinfit303).Call_1<object, double>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.CurveFittingFns.singleton, null), null, McdRun.IgnoreVectorization.singleton, McdRun.StdArgs.singleton, ((Mpl.Run.Function)sinfit303).Call_1<object, double>(arg));
       }
       public static object mc_search(int arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.StringFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)mc_search311).Call_1<object, int>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.StringFns.singleton, null), McdRun.Free.singleton, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)mc_search311).Call_1<object, int>(arg));
       }
       public static object mc_rsort(int arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.SortingFns.singleton, (object)null), McdRun.Free.singleton, (object)McdRun.IgnoreVectorization.singleton, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)rsort317).Call_1<object, int>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.SortingFns.singleton, null), McdRun.Free.singleton, McdRun.IgnoreVectorization.singleton, McdRun.StdArgs.singleton, ((Mpl.Run.Function)rsort317).Call_1<object, int>(arg));
       }
       public static object mc_Rkadapt(double arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.DiffEqFns.singleton, (object)null), (object)null, (object)McdRun.IgnoreVectorization.singleton, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)Rkadapt10).Call_1<object, double>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.DiffEqFns.singleton, null), null, McdRun.IgnoreVectorization.singleton, McdRun.StdArgs.singleton, ((Mpl.Run.Function)Rkadapt10).Call_1<object, double>(arg));
       }
       /// <summary>
       /// Rkadapt10 (also op_Rkadapt) with TOL bound, as mc_Rkadapt, under a second, Deprecated menu entry.
       /// </summary>
       public static object mc_Rkadapt2(double arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.Deprecated.singleton, (object)new Mpl.Run.Cons((object)McdRun.DiffEqFns.singleton, (object)null)), (object)null, (object)McdRun.IgnoreVectorization.singleton, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)Rkadapt10).Call_1<object, double>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.Deprecated.singleton, new Mpl.Run.Cons(McdRun.DiffEqFns.singleton, null)), null, McdRun.IgnoreVectorization.singleton, McdRun.StdArgs.singleton, ((Mpl.Run.Function)Rkadapt10).Call_1<object, double>(arg));
       }
       public static object mc_READWAV(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)READWAV350).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, null), McdRun.Free.singleton, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)READWAV350).Call_1<object, object>(arg));
       }
       public static object mc_READTEXT(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)McdRun.VarArgs.singleton, ((Mpl.Run.Function)READTEXT351).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, null), McdRun.Free.singleton, null, McdRun.VarArgs.singleton, ((Mpl.Run.Function)READTEXT351).Call_1<object, object>(arg));
       }
       public static object mc_READRGB(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)new Mpl.Run.Cons((object)McdRun.ImageFns.singleton, (object)null)), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)READRGB352).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, new Mpl.Run.Cons(McdRun.ImageFns.singleton, null)), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)READRGB352).Call_1<object, object>(arg));
       }
       public static object mc_READPRN(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)READPRN353).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, null), McdRun.Free.singleton, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)READPRN353).Call_1<object, object>(arg));
       }
       public static object mc_READFILE(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)McdRun.VarArgs.singleton, ((Mpl.Run.Function)READFILE354).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, null), McdRun.Free.singleton, null, McdRun.VarArgs.singleton, ((Mpl.Run.Function)READFILE354).Call_1<object, object>(arg));
       }
       public static object mc_READEXCEL(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)new McdRun.OptArgs((object)1, (object)4), ((Mpl.Run.Function)READEXCEL355).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, null), McdRun.Free.singleton, null, new McdRun.OptArgs(1, 4), ((Mpl.Run.Function)READEXCEL355).Call_1<object, object>(arg));
       }
       public static object mc_READCSV(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)new McdRun.OptArgs((object)1, (object)5), ((Mpl.Run.Function)READCSV356).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, null), McdRun.Free.singleton, null, new McdRun.OptArgs(1, 5), ((Mpl.Run.Function)READCSV356).Call_1<object, object>(arg));
       }
       public static object mc_READBMP(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)new Mpl.Run.Cons((object)McdRun.ImageFns.singleton, (object)null)), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)READBMP357).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, new Mpl.Run.Cons(McdRun.ImageFns.singleton, null)), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)READBMP357).Call_1<object, object>(arg));
       }
       public static object mc_READBIN(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)null), McdRun.Free.singleton, (object)null, (object)McdRun.VarArgs.singleton, ((Mpl.Run.Function)READBIN358).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, null), McdRun.Free.singleton, null, McdRun.VarArgs.singleton, ((Mpl.Run.Function)READBIN358).Call_1<object, object>(arg));
       }
       /// <summary>
       /// Registered under the non-deprecated name, but it calls the same READ_HSV_VALUE118
       /// implementation as mc_READ_5F_HSV_5F_VALUE.
       /// </summary>
       public static object mc_READ_5F_VALUE(object arg) {
-         return McdRun.values.menufunc((object)new Mpl.Run.Cons((object)McdRun.FileFns.singleton, (object)new Mpl.Run.Cons((object)McdRun.ImageFns.singleton, (object)null)), (object)null, (object)null, (object)McdRun.StdArgs.singleton, ((Mpl.Run.Function)READ_HSV_VALUE118).Call_1<object, object>(arg));
+         return McdRun.values.menufunc(new Mpl.Run.Cons(McdRun.FileFns.singleton, new Mpl.Run.Cons(McdRun.ImageFns.singleton, null)), null, null, McdRun.StdArgs.singleton, ((Mpl.Run.Function)READ_HSV_VALUE118).Call_1<object, object>(arg));
       }
    }
 }
