@@ -1245,7 +1245,7 @@ namespace MCDXConverter12
 
         {
 
-            ((regionBase)NewRegion).Item = InputOutputFileDataObjectCreator.CreateMathFromMC14ImportWizard(this, XmlRegionData, (DataObjectHelper)settings);
+            NewRegion.Item = InputOutputFileDataObjectCreator.CreateMathFromMC14ImportWizard(this, XmlRegionData, (DataObjectHelper)settings);
 
             // NewRegion is returned with its Item replaced each time this is called, built from
             // the current wizard settings and the region XML.

@@ -88,7 +88,7 @@ namespace MCDXConverter12
 
             {
 
-                ((regionBase)NewRegion).Item = IncludeWorksheetTypeDataObjectsCreator.CreateMC14IncludeWorksheetDataObject(worksheetPath);
+                NewRegion.Item = IncludeWorksheetTypeDataObjectsCreator.CreateMC14IncludeWorksheetDataObject(worksheetPath);
 
                 return NewRegion;
 

@@ -311,7 +311,7 @@ namespace MCDXConverter12
 
                 {
 
-                    ((object[])MatrixData.Items)[index] = GetMatrixItemData(realArray.GetValue(rowLowerBound + index), hasImaginary ? imaginaryArray.GetValue(imaginaryArray.GetLowerBound(0) + index) : null);
+                    MatrixData.Items[index] = GetMatrixItemData(realArray.GetValue(rowLowerBound + index), hasImaginary ? imaginaryArray.GetValue(imaginaryArray.GetLowerBound(0) + index) : null);
 
                 }
 
@@ -361,7 +361,7 @@ namespace MCDXConverter12
 
                         {
 
-                            ((object[])MatrixData.Items)[itemIndex++] = GetMatrixItemData(realArray.GetValue(rowIndex, colIndex), imaginaryArray.GetValue(rowIndex, colIndex));
+                            MatrixData.Items[itemIndex++] = GetMatrixItemData(realArray.GetValue(rowIndex, colIndex), imaginaryArray.GetValue(rowIndex, colIndex));
 
                         }
 
@@ -381,7 +381,7 @@ namespace MCDXConverter12
 
                         {
 
-                            ((object[])MatrixData.Items)[itemIndex++] = GetMatrixItemData(realArray.GetValue(rowIndex, colIndex), null);
+                            MatrixData.Items[itemIndex++] = GetMatrixItemData(realArray.GetValue(rowIndex, colIndex), null);
 
                         }
 
@@ -631,7 +631,7 @@ namespace MCDXConverter12
 
         {
 
-            ((regionBase)NewRegion).Item = MathTypeCreator.CreateMathFromInputTable(OutputExpression, MatrixData, XmlRegionData, (DataObjectHelper)settings);
+            NewRegion.Item = MathTypeCreator.CreateMathFromInputTable(OutputExpression, MatrixData, XmlRegionData, (DataObjectHelper)settings);
 
             return NewRegion;
 

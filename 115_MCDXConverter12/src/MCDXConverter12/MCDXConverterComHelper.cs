@@ -74,7 +74,7 @@ namespace MCDXConverter12
                         _pingTimer.Stop();
                         // Shutdown has to run on the dispatcher thread; timer callbacks run on
                         // pool threads.
-                        Invoke((Valbeza.Delegate0) Shutdown);
+                        Invoke(Shutdown);
                     }
                 };
 

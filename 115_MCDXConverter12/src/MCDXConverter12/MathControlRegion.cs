@@ -269,7 +269,7 @@ namespace MCDXConverter12
             {
                 // Unlike the other setters, this passes the method group cast to Delegate, so the
                 // eighteen arguments are matched only at invoke time.
-                MCDXConverterComHelper.Invoke((Delegate)TrySetMathTexBoxProperties,
+                MCDXConverterComHelper.Invoke(TrySetMathTexBoxProperties,
                     text, multiline, number, hScroll, autoHScroll, vScroll, autoVScroll, password, noHideSelect, oemConvert, wantsReturn, border, uppercase, lowercase, readOnly,
                     clientEdge, rightToLeft, leftScrollBar);
             }

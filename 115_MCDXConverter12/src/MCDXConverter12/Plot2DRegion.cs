@@ -310,7 +310,7 @@ namespace MCDXConverter12
                 // conversion.
                 NumberFormat result = new NumberFormat();
                 NumberFormat = result;
-                return result as INumberFormat;
+                return result;
             }
             catch { /* exception shielding (COM) */ throw; }
         }

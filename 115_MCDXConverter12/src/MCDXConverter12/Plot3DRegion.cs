@@ -112,7 +112,7 @@ namespace MCDXConverter12
                 // Each call appends a new model, so the index of a model is the order in which it
                 // was created. TrySetIsScatterPlotValueForModel depends on that index.
                 this.PlotsCollection.Add(plot3DModel);
-                return plot3DModel as IPlot3DModel;
+                return plot3DModel;
             }
             catch
             {
@@ -168,7 +168,7 @@ namespace MCDXConverter12
                 // The axis type is not checked against the axes already present, so repeated calls
                 // with the same type add duplicates.
                 this.Axes.Add(plot3DAxis);
-                return plot3DAxis as IPlot3DAxis;
+                return plot3DAxis;
             }
             catch
             {
@@ -353,7 +353,7 @@ namespace MCDXConverter12
             {
                 // Passing four arguments goes through a delegate cast to Delegate, unlike the
                 // generic Invoke overloads used by the single-value setters.
-                MCDXConverterComHelper.Invoke((Delegate)new Valbeza.Delegate4<byte, byte, byte, byte>(TrySetBorderColor), red, green, blue, alpha);
+                MCDXConverterComHelper.Invoke(new Valbeza.Delegate4<byte, byte, byte, byte>(TrySetBorderColor), red, green, blue, alpha);
             }
             catch
             {
@@ -401,7 +401,7 @@ namespace MCDXConverter12
         {
             try
             {
-                MCDXConverterComHelper.Invoke((Delegate)new Valbeza.Delegate4<byte, byte, byte, byte>(TrySetBoxColor), red, green, blue, alpha);
+                MCDXConverterComHelper.Invoke(new Valbeza.Delegate4<byte, byte, byte, byte>(TrySetBoxColor), red, green, blue, alpha);
             }
             catch
             {
@@ -559,7 +559,7 @@ namespace MCDXConverter12
             {
                 var plot3DBackPlane = new Plot3DBackPlane(backPlaneType);
                 this.BackPlanes.Add(plot3DBackPlane);
-                return plot3DBackPlane as IPlot3DBackPlane;
+                return plot3DBackPlane;
             }
             catch
             {
