@@ -1137,7 +1137,7 @@ namespace Engine.Test
                 m_Script.CurrentDocument.PeekValue(location),
                 depth, index,
                 false);
-              string errreg = CommandUtils.ToErrRegionNameString(ex, (IDocument)m_Script.CurrentDocument);
+              string errreg = CommandUtils.ToErrRegionNameString(ex, m_Script.CurrentDocument);
               DoAssertPredicate(
                 bBreak,
                 what,
@@ -2500,7 +2500,7 @@ namespace Engine.Test
           }
           else if (Int32.TryParse(value, out ignored1))
           {
-            int valuei = (int)ignored1;
+            int valuei = ignored1;
             m_Script.CurrentDocument.SetOption(name, valuei);
             ShowInfo("Value of option {0} set to integer {1}", name, valuei);
           }
@@ -2993,9 +2993,9 @@ namespace Engine.Test
         relation,
         loc, 
         CommandUtils.ToDisplayString(
-          relation.Equals("at") ? (object)m_Script.CurrentDocument.PeekValueAt(loc, what) :
-          relation.Equals("after") ? (object)m_Script.CurrentDocument.PeekValueAfter(loc, what) :
-            (object)m_Script.CurrentDocument.PeekValueBefore(loc, what),
+          relation.Equals("at") ? m_Script.CurrentDocument.PeekValueAt(loc, what) :
+          relation.Equals("after") ? m_Script.CurrentDocument.PeekValueAfter(loc, what) :
+            m_Script.CurrentDocument.PeekValueBefore(loc, what),
           m_Script.DisplayMode));
     }
 
@@ -4443,7 +4443,7 @@ namespace Engine.Test
               SyntaxError(
                   "Expected value given to \"labels=\" predicate expected more characters after ':'.\n"
                   + " Expected={0}",
-                  (string)expectedLine
+                  expectedLine
                   );
             }
             if (expectedLine[j + 1] != '0' || expectedLine[j + 2] != 'x')
@@ -4451,7 +4451,7 @@ namespace Engine.Test
               SyntaxError(
                   "Expected value given to \"labels=\" predicate expected '0x' after ':'.\n"
                   + " Expected={0}",
-                  (string)expectedLine
+                  expectedLine
                   );
             }
             if (expectedLine[j + 11] != ' ')
@@ -4459,7 +4459,7 @@ namespace Engine.Test
               SyntaxError(
                   "Expected value given to \"labels=\" predicate expected '0xNNNNMMMMM tags' after ':'.\n"
                   + " Expected={0}",
-                  (string)expectedLine
+                  expectedLine
                   );
             }
           }
