@@ -63,7 +63,7 @@ namespace alnerex {
 	if (list != null) {
 	  do {
 	    count += 1;
-	    list = (PCons)list.tl;
+	    list = list.tl;
 	  } while (list != null);
 	  return count;
 	} else { Globals.report_error("Cannot take length of ",o); return 0; } // unrecognized argument
@@ -85,7 +85,7 @@ namespace alnerex {
 	do {
 	  args[0] = list.hd;
 	  accum = new PCons(ff.Invoke(args),accum);
-	  list = (PCons)list.tl;
+	  list = list.tl;
 	} while (list != null);
       }
       // Results are pushed in reverse order, so one nreverse restores input order, e.g. (1 2 3)
@@ -106,7 +106,7 @@ namespace alnerex {
 	  if (!Globals.is_true(ff.Invoke(args))) {
 	    return null;
 	  }
-	  list = (PCons)list.tl;
+	  list = list.tl;
 	} while (list != null);
       }
       return True;
@@ -127,7 +127,7 @@ namespace alnerex {
 	    // Returns the first true value itself rather than True. An empty list gives nil.
 	    return val;
 	  }
-	  list = (PCons)list.tl;
+	  list = list.tl;
 	} while (list != null);
       }
       return null;
@@ -182,7 +182,7 @@ namespace alnerex {
 	  if (!Globals.is_true(ff.Invoke(args))) {
 	    accum = new PCons(list.hd,accum);
 	  }
-	  list = (PCons)list.tl;
+	  list = list.tl;
 	} while (list != null);
       }
       return PCons.nreverse(accum);
@@ -220,7 +220,7 @@ namespace alnerex {
 	  if (list.tl != null) {
 	    accum = new PCons(list.hd,accum);
 	  }
-	  list = (PCons)list.tl;
+	  list = list.tl;
 	} while (list != null);
       }
       return PCons.nreverse(accum);
@@ -318,7 +318,7 @@ namespace alnerex {
 	do {
 	  object q = find_tag(list.hd);
 	  if (null != q) { return q; }
-	  list = (PCons)list.tl;
+	  list = list.tl;
 	} while (list != null);
       }
       return null;
@@ -331,7 +331,7 @@ namespace alnerex {
     public static object find_tag_on(object x, object y) {
       TaggedSymbol ty = y as TaggedSymbol;
       // compare base symbol without tags
-      if (ty != null && (object)ty.Base == x) {
+      if (ty != null && ty.Base == x) {
 	// return the tag irrespective of value
 	return ty.Tag;
       }
@@ -340,7 +340,7 @@ namespace alnerex {
 	do {
 	  object q = find_tag_on(x, list.hd);
 	  if (null != q) { return q; }
-	  list = (PCons)list.tl;
+	  list = list.tl;
 	} while (list != null);
       }
       return null;
@@ -373,10 +373,10 @@ namespace alnerex {
 	  if (sublist != null) {
 	    do {
 	      accum = new PCons(sublist.hd,accum);
-	      sublist = (PCons)sublist.tl;
+	      sublist = sublist.tl;
 	    } while (sublist != null);
 	  }
-	  list = (PCons)list.tl;
+	  list = list.tl;
 	} while (list != null);
       }
       return PCons.nreverse(accum);
@@ -394,7 +394,7 @@ namespace alnerex {
 	o = new object[n];
 	for (int i = 0; i < n; i++) {
 	  o[i] = l.hd;
-	  l = (PCons)l.tl;
+	  l = l.tl;
 	}
       }
       return o;
@@ -488,35 +488,35 @@ class ApplyFunction : utl.FunctionBase {
 			}
 			int n=args.Length;
 			l=args[n - 1] as PCons;
-			object[] t=(object[]) new object[PCons.length(l) + (n - 2)];
+			object[] t= new object[PCons.length(l) + (n - 2)];
 			i=0;
 			for (int k=1; k < n - 1; k++) {
-				t[i]=(object) args[k];
+				t[i]= args[k];
 				i++;
 			}
 			for (;l!=null;) {
-				t[i]=(object) l.hd;
+				t[i]= l.hd;
 				i++;
-				l=(PCons) l.tl;
+				l= l.tl;
 			}
-			object res=(object) f.Invoke(t);
+			object res= f.Invoke(t);
 			GC.KeepAlive(this);
-			return (object) res;
+			return res;
 		}
 	}
 [Serializable]
 class StrcatFunction : utl.FunctionBase {
 		public override object Invoke(object[] args) {
-			string res=(string) string.Concat(args);
+			string res= string.Concat(args);
 			GC.KeepAlive(this);
-			return (object) res;
+			return res;
 		}
 	}
 [Serializable]
 partial class PlusFunction : utl.FunctionBase {
 		private int m_multiplier;
 		public PlusFunction(int multiplier) {
-			m_multiplier=(int) multiplier;
+			m_multiplier= multiplier;
 		}
 		/// <summary>
 		/// isum sets b when the integer sum is valid. Otherwise fsum gives the floating-point sum.
@@ -525,9 +525,9 @@ partial class PlusFunction : utl.FunctionBase {
 			bool b=false;
 			int i_sum=isum(args, ref b);
 			if (b) {
-				return (object)i_sum;
+				return i_sum;
 			} else {
-				return (object)fsum(args);
+				return fsum(args);
 			}
 		}
 	}
@@ -539,10 +539,10 @@ class SignalFunction : utl.FunctionBase {
 			if (args.Length == 1) {
 				Condition t=args[0] as Condition;
 				if (t!=null) {
-					throw (Condition) t;
+					throw t;
 				}
 			}
-			throw (Condition) new Condition(args);
+			throw new Condition(args);
 		}
 	}
 public class Condition : Exception {

@@ -920,7 +920,7 @@ namespace alnerex
                         Expression e;
 
                         // A macro call with no arguments has a null tail and gets no arguments.
-                        e = analyze(((LambdaExpr)me).Invoke(cdr == null ? new object[0] : cdr.ToArray()), env);
+                        e = analyze(me.Invoke(cdr == null ? new object[0] : cdr.ToArray()), env);
                         GC.KeepAlive(this);
                         return e;
                     }

@@ -20,17 +20,17 @@ namespace alnerex {
     private bool   m_not_set;
     
     public SymbolImp(SerializationInfo info, StreamingContext context) {
-      m_name = (string)info.GetString("m_name");
-      m_package = (string)info.GetString("m_package");
+      m_name = info.GetString("m_name");
+      m_package = info.GetString("m_package");
       m_fullname = String.Format("{0}.{1}",m_package,m_name);
       // The value is read only when the writer flagged it, so an unserializable or null value
       // never reaches the stream.
       if (info.GetBoolean("is_value")) {
-	m_value = (object)info.GetValue("m_value",typeof(object));
+	m_value = info.GetValue("m_value",typeof(object));
       }
       // Read after the value because the writer can force this flag to true when it drops an
       // unserializable value.
-      m_not_set = (bool)info.GetBoolean("m_not_set");
+      m_not_set = info.GetBoolean("m_not_set");
       GC.KeepAlive(this);
     }
 
@@ -46,25 +46,25 @@ namespace alnerex {
     }
     
     public virtual void GetObjectData(SerializationInfo info, StreamingContext context) {
-      info.AddValue("m_name",(object)m_name);
-      info.AddValue("m_package",(object)m_package);
+      info.AddValue("m_name",m_name);
+      info.AddValue("m_package",m_package);
       // Only values whose runtime type is serializable are written. Any other value is skipped and
       // the symbol is saved as unset.
       bool not_set = m_not_set;
-      if ((object)m_value != null) {
+      if (m_value != null) {
 	if (m_value.GetType().IsSerializable) {
-	  info.AddValue("is_value",(bool)true);
-	  info.AddValue("m_value",(object)m_value);
+	  info.AddValue("is_value",true);
+	  info.AddValue("m_value",m_value);
 	} else {
-	  info.AddValue("is_value",(bool)false);
+	  info.AddValue("is_value",false);
 	  // Setting the flag here, before it is written below, marks the copy as unset. The live
 	  // symbol's flag is left as it was.
-	  not_set = (bool)true;
+	  not_set = true;
 	}
       } else {
-	info.AddValue("is_value",(bool)false);
+	info.AddValue("is_value",false);
       }
-      info.AddValue("m_not_set",(bool)not_set);
+      info.AddValue("m_not_set",not_set);
       GC.KeepAlive(this);
     }
 
@@ -95,7 +95,7 @@ namespace alnerex {
       if (bWild != Wild) {
 	// A plain symbol has no tag or labels, so marking it wild wraps it with a null tag and an
 	// empty label set carrying only the wild flag.
-	Symbol result = (Symbol)new TaggedSymbol(this, null, utl.LabelTrie.WithWild(utl.LabelTrie.Empty(), bWild));
+	Symbol result = new TaggedSymbol(this, null, utl.LabelTrie.WithWild(utl.LabelTrie.Empty(), bWild));
 	GC.KeepAlive(this);
 	return result;
       } else {
@@ -193,7 +193,7 @@ namespace alnerex {
       if (bWild != Wild) {
 	// Builds a new wrapper and leaves this one as it was. Base and tag carry over, and only the
 	// label set's wild flag changes.
-	Symbol result = (Symbol)new TaggedSymbol(Base, Tag, utl.LabelTrie.WithWild(Labels, bWild));
+	Symbol result = new TaggedSymbol(Base, Tag, utl.LabelTrie.WithWild(Labels, bWild));
 	GC.KeepAlive(this);
 	return result;
       } else {
@@ -231,7 +231,7 @@ namespace alnerex {
 	GC.KeepAlive(this);
 	return s;
       }
-      s = (Symbol)new SymbolImp(m_name,(string)name);
+      s = new SymbolImp(m_name,name);
       m_internal.Add(name,s);
       GC.KeepAlive(this);
       return s;
@@ -241,10 +241,10 @@ namespace alnerex {
     /// internal entry with that name stays where it is.
     /// </summary>
     public Symbol _export(Symbol s) {
-      if (((Dictionary<string,Symbol>)m_external).ContainsKey(s.get_name())) {
-	((Dictionary<string,Symbol>)m_external).Remove((string)s.get_name());
+      if (m_external.ContainsKey(s.get_name())) {
+                m_external.Remove(s.get_name());
       }
-      ((Dictionary<string,Symbol>)m_external).Add(s.get_name(),s);
+            m_external.Add(s.get_name(),s);
       GC.KeepAlive(this);
       return s;
     }
@@ -261,7 +261,7 @@ namespace alnerex {
       if (m_internal.TryGetValue(name, out s)) {
 	m_internal.Remove(name);
       } else { 
-	s = (Symbol)new SymbolImp(m_name,(string)name);
+	s = new SymbolImp(m_name,name);
       }
       m_external.Add(name,s);
       GC.KeepAlive(this);
@@ -277,7 +277,7 @@ namespace alnerex {
 	GC.KeepAlive(this);
 	return s;
       }
-      return (Symbol)null;
+      return null;
     }
 
     public string get_name() {
