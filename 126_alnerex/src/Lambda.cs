@@ -52,7 +52,7 @@ public LocalVar lookup (Symbol s) {
   int size = env.m_size;
   if (0 < size) {
    do {
-   if ((object)s == pcons.hd) {
+   if (s == pcons.hd) {
     return new LocalVar(s, level, index);
     }
     pcons = pcons.tl;
@@ -75,7 +75,7 @@ public SetfExpr (Analyzer i, Env e, PCons args) {
   Expression place = i.analyze(args.hd, e);
   m_place = (place as Settable);
   if (m_place == null) {
-   aid("Cannot be assigned to: ", (args.hd as object));
+   aid("Cannot be assigned to: ", args.hd);
    }
   PCons rest = args.tl;
   if (rest != null) {
@@ -97,7 +97,7 @@ public override string ToString () {
  object[] objArray = new object[2];
  objArray[0] = m_place;
  objArray[1] = m_expr;
- return string.Format("(setf {0} {1})",(objArray as object[]));
+ return string.Format("(setf {0} {1})",objArray);
  }
 }
 }
