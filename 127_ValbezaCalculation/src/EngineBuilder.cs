@@ -127,7 +127,7 @@ namespace Valbeza.Calculation
 
     public void Dispose()
     {
-      ((IDisposable)_factory).Dispose();
+            _factory.Dispose();
     }
   }
 }
