@@ -548,7 +548,7 @@ namespace Valbeza.Controls
         /// </summary>
         public bool ToggleIdLabel(IdLabels label)
         {
-            return SetIdLabel(Current.Label == LabelText(label) ? (IdLabels?)null : label);
+            return SetIdLabel(Current.Label == LabelText(label) ? null : label);
         }
 
         private static string LabelText(IdLabels? label) => label == IdLabels.None ? "*" : label?.ToString().ToUpperInvariant();

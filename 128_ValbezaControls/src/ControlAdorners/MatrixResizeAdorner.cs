@@ -139,7 +139,7 @@ public partial class MatrixResizeAdorner : VisualAdorner
                 new SetPropertyValueCommandParameter(MatrixFormat, "Size", newSize), _eqControl);
         }
 
-        ((FrameworkElement)_activeDragger).BringIntoView();
+        _activeDragger.BringIntoView();
         InvalidateArrange();
     }
 

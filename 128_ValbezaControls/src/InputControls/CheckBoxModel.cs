@@ -217,7 +217,7 @@ namespace Valbeza.Controls.InputControls
                 // Checkbox supports only update of "text", "leftText" and "check" property from script.
                 if (scriptOutputTable.ContainsKey("text"))
                 {
-                    (_data as IInputControlDataWithValues).Values = new System.Collections.ObjectModel.Collection<string> { scriptOutputTable["text"].ToString() };
+                    _data.Values = new System.Collections.ObjectModel.Collection<string> { scriptOutputTable["text"].ToString() };
                     // The whole Values collection is replaced with one item, so list-style values
                     // are discarded.
                     OnPropertyChanged("Text");

@@ -291,7 +291,7 @@ namespace Valbeza.Controls.InputControls
                             }
                         }
 
-                        cellsInitStr += "{Value: [" + String.Join(",", (strArr as IEnumerable).Cast<string>()) + "]" +
+                        cellsInitStr += "{Value: [" + String.Join(",", strArr.Cast<string>()) + "]" +
                                         string.Format(initString, rows, cols) + "}";
                         continue;
                     }

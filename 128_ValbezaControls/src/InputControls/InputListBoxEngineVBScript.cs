@@ -122,7 +122,7 @@ namespace Valbeza.Controls.InputControls
                     {
                         // CurSel is parsed with the invariant culture so a script value like "2.0"
                         // is read the same on every locale.
-                        value = (object)double.Parse(hashTable["CurSel"].ToString(), CultureInfo.InvariantCulture);
+                        value = double.Parse(hashTable["CurSel"].ToString(), CultureInfo.InvariantCulture);
                     }
                 }
                 // A sort flag set by the script overrides the sort setting from the control data.

@@ -78,7 +78,7 @@ namespace Valbeza.Controls.InputControls
             {
                 // Apply sets Script, which fills Data.Script, so a later model built on the same
                 // data takes the other branch.
-                Apply(scriptableEngine.Script, out var v, out var e, (object[])Data.InputsResultValue);
+                Apply(scriptableEngine.Script, out var v, out var e, Data.InputsResultValue);
             }
             else
             {
@@ -163,7 +163,7 @@ namespace Valbeza.Controls.InputControls
         {
             InputsInit(args);
 
-            return scriptableEngine.ScriptInternalInputsInit((object[])Data.InputsResultValue, Data.InputFieldSize, !Data.IsInputsExists);
+            return scriptableEngine.ScriptInternalInputsInit(Data.InputsResultValue, Data.InputFieldSize, !Data.IsInputsExists);
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace Valbeza.Controls.InputControls
                     return;
                 }
 
-                var currentValue = (object[]) Data.InputsResultValue;
+                var currentValue = Data.InputsResultValue;
                 if (result.Length >= currentValue.Length)
                 {
                     Array.Copy(currentValue, result, currentValue.Length);
@@ -482,7 +482,7 @@ namespace Valbeza.Controls.InputControls
                 // Row 0 holds the inputs and row 1 the calculated values, or null when there are
                 // none; PushResult reads this layout back.
                 var result = new EagerMatrixSimpleResultNode(2, 1);
-                result[0, 0] = ResultConverter.ConvertToIResultNode((object[])Data.InputsResultValue, true);
+                result[0, 0] = ResultConverter.ConvertToIResultNode(Data.InputsResultValue, true);
                 // When HasCalculatedValue is true, SelectedCalculatedValue must be an
                 // IList<object>.
                 result[1, 0] = ResultConverter.ConvertToIResultNode(
@@ -612,7 +612,7 @@ namespace Valbeza.Controls.InputControls
             if (IsEnabled && IsFunctionalityEnabled && !IsBlockRunningScript)
             {
                 // Apply the engine specific action then handle the calaulated value from engin specifications
-                _data.SelectedCalculatedValue = scriptableEngine.GetCalculatedValue(Script, ref value, out var scriptObject, out var error, (object[])Data.InputsResultValue, new ScriptEngineParams(Data) { IsRecalculate = isRecalculate });
+                _data.SelectedCalculatedValue = scriptableEngine.GetCalculatedValue(Script, ref value, out var scriptObject, out var error, Data.InputsResultValue, new ScriptEngineParams(Data) { IsRecalculate = isRecalculate });
                 HandlePostInputFieldResultChanged(ref value, scriptObject, error, isRecalculate);
                 HandlePostError(error);
                 HandelValueIndexChanged(value);

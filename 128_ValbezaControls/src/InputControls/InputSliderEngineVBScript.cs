@@ -109,31 +109,31 @@ namespace Valbeza.Controls.InputControls
             // unchanged.
             if (properties is Hashtable hash)
             {
-                if (IsNumeric(((dynamic)obj).tickfrequency))
+                if (IsNumeric(obj.tickfrequency))
                     hash["tickfrequency"] = obj.tickfrequency;
-                if (IsNumeric(((dynamic)obj).orientation))
+                if (IsNumeric(obj.orientation))
                     hash["orientation"] = obj.orientation;
-                if (IsNumeric(((dynamic)obj).minrange))
+                if (IsNumeric(obj.minrange))
                     hash["minrange"] = obj.minrange;
-                if (IsNumeric(((dynamic)obj).maxrange))
+                if (IsNumeric(obj.maxrange))
                     hash["maxrange"] = obj.maxrange;
-                if (IsNumeric(((dynamic)obj).pagesize))
+                if (IsNumeric(obj.pagesize))
                     hash["pagesize"] = obj.pagesize;
-                if (IsNumeric(((dynamic)obj).linesize))
+                if (IsNumeric(obj.linesize))
                     hash["linesize"] = obj.linesize;
-                if (((dynamic)obj).ShowMinMax is bool)
+                if (obj.ShowMinMax is bool)
                     hash["showminmax"] = obj.showminmax;
-                if (((dynamic)obj).Invert is bool)
+                if (obj.Invert is bool)
                     hash["invert"] = obj.invert;
-                if (((dynamic)obj).ticks is bool)
+                if (obj.ticks is bool)
                     hash["ticks"] = obj.ticks;
-                if (((dynamic)obj).Border is bool)
+                if (obj.Border is bool)
                     hash["border"] = obj.Border;
-                if (((dynamic)obj).autoticks is bool)
+                if (obj.autoticks is bool)
                     hash["autoticks"] = obj.autoticks;
-                if (((dynamic)obj).point is short)
+                if (obj.point is short)
                     hash["point"] = obj.point;
-                if (IsNumeric(((dynamic)obj).position))
+                if (IsNumeric(obj.position))
                     hash["position"] = obj.position;
             }
 

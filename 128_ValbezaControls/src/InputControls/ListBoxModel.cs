@@ -17,11 +17,11 @@ public class ListBoxModel : InputScriptableControlModelWithInputs, IListBoxPrope
     public ListBoxModel(IInputControlDataCalculatedValue data)
       : base(new InputListBoxEngineFactory(), data)
     {
-      if (((IInputControlDataWithValues) data).Values == null)
+      if (data.Values == null)
         return;
       // Items are kept as one string joined with vertical tabs, the same form a script returns
       // under "items", so the two can be compared directly.
-      _itemsCache = string.Join('\v'.ToString(), ((IInputControlDataWithValues) data).Values);
+      _itemsCache = string.Join('\v'.ToString(), data.Values);
     }
 
     /// <summary>
@@ -97,7 +97,7 @@ public class ListBoxModel : InputScriptableControlModelWithInputs, IListBoxPrope
         {
           itemsChanged = true;
           _itemsCache = hashtable["items"].ToString();
-          ((IInputControlDataWithValues) _data).Values = new Collection<string>(_itemsCache.Split('\v'));
+                _data.Values = new Collection<string>(_itemsCache.Split('\v'));
           // Initialization is switched off around the notification so the list box rebinding to
           // new items cannot write a selection back through SelectedIndex.
           IsInitializeComponent = false;
@@ -146,7 +146,7 @@ public class ListBoxModel : InputScriptableControlModelWithInputs, IListBoxPrope
       if (Data.SelectedValueIndex >= 0.0)
       {
         object objectProperties;
-        _data.SelectedCalculatedValue = scriptableEngine.GetCalculatedValue(Script, ref sOutValue, out objectProperties, out exception, Data.InputsResultValue, new ScriptEngineParams((IInputScriptableControlData) Data)
+        _data.SelectedCalculatedValue = scriptableEngine.GetCalculatedValue(Script, ref sOutValue, out objectProperties, out exception, Data.InputsResultValue, new ScriptEngineParams(Data)
         {
           IsInteractChanged = true
         });
@@ -183,7 +183,7 @@ public class ListBoxModel : InputScriptableControlModelWithInputs, IListBoxPrope
       return ((IInputControlScriptingEngine) _engineFactory.CreateEngine(engineType)).Script;
     }
 
-    public Collection<string> DataSourceItems => ((IInputControlDataWithValues) _data).Values;
+    public Collection<string> DataSourceItems => _data.Values;
 
     public override bool Apply(
       string userScript,
@@ -196,7 +196,7 @@ public class ListBoxModel : InputScriptableControlModelWithInputs, IListBoxPrope
       // Inputs fall back from the arguments to the stored input results and then to labels parsed
       // from the input field expression.
       object[] objArray = inputs ?? Data.InputsResultValue ?? scriptableEngine.GetLabelsFromSExpresstion(Data.InputFieldSExpression)?.ToArray<object>();
-      IScriptEngineParams scriptEngineParams = engineParams ?? new ScriptEngineParams((IInputScriptableControlData) Data)
+      IScriptEngineParams scriptEngineParams = engineParams ?? new ScriptEngineParams(Data)
       {
         IsApply = true
       };

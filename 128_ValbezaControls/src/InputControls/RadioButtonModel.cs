@@ -54,7 +54,7 @@ namespace Valbeza.Controls.InputControls
                         if (_itemsCache == null || _itemsCache != object_render["items"].ToString())
                         {
                             _itemsCache = object_render["items"].ToString();
-                            ((IInputControlDataWithValues)_data).Values = new Collection<string>(_itemsCache.Split('\v'));
+                            _data.Values = new Collection<string>(_itemsCache.Split('\v'));
                             IsDataSourceChanged = true;
                             // A recalculation refreshes state without marking the worksheet as
                             // edited; only a direct apply or interaction does.

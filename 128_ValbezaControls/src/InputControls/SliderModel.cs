@@ -150,7 +150,7 @@ namespace Valbeza.Controls.InputControls
                 object scriptObject;
                 // IsInteractChanged tells the engine this run comes from the user moving the
                 // thumb.
-                _data.SelectedCalculatedValue = scriptableEngine.GetCalculatedValue(Script, ref newActualValue, out scriptObject, out exception, (object[])Data.InputsResultValue, new ScriptEngineParams(Data) { IsInteractChanged = true });
+                _data.SelectedCalculatedValue = scriptableEngine.GetCalculatedValue(Script, ref newActualValue, out scriptObject, out exception, Data.InputsResultValue, new ScriptEngineParams(Data) { IsInteractChanged = true });
                 // The script result may change properties, including the position itself, before
                 // the value is committed.
                 HandlePostInputFieldResultChanged(ref newActualValue, scriptObject, exception);

@@ -78,7 +78,7 @@ internal class TextBoxModel : InputScriptableControlModelWithInputs, ITextBoxPro
             {
                 var text = scriptParamsObject["text"].ToString();
                 textShownInTheBox = text;
-                ((IInputControlDataWithValues)_data).Values = new Collection<string> { text };
+                _data.Values = new Collection<string> { text };
                 IsDirty = !isRecalculate;
                 OnPropertyChanged("Text");
             }

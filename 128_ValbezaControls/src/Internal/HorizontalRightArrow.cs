@@ -55,7 +55,7 @@ namespace Valbeza.Controls.Internal
         public override object Clone()
         {
             HorizontalRightArrow f = new HorizontalRightArrow();
-            Clone((Fence)f);
+            Clone(f);
             return f;
         }
 

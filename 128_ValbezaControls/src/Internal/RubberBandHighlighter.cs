@@ -538,7 +538,7 @@ namespace Valbeza.Controls.Internal
                 return;
             }
 
-            var bounds = linesRects.Aggregate(Rect.Empty, (Func<Rect, Rect, Rect>) Rect.Union);
+            var bounds = linesRects.Aggregate(Rect.Empty, Rect.Union);
 
             if (DebugTools.DevAssert(bounds != Rect.Empty).Failed)
             {

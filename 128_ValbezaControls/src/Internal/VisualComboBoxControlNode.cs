@@ -377,7 +377,7 @@ internal class VisualComboBoxControlNode : VisualInputControlNode, IVisualComboB
     public new IComboBoxControlNodeInfo ComboBoxControlInfo => NodeInfo as IComboBoxControlNodeInfo;
 
     /// <inheritdoc cref="IVisualComboBoxControlNode.ComboBoxData"/>
-    public ComboBoxInputControlData ComboBoxData => (ComboBoxInputControlData)ComboBoxControlInfo?.Value.Clone();
+    public ComboBoxInputControlData ComboBoxData => ComboBoxControlInfo?.Value.Clone();
 
     /// <inheritdoc cref="IVisualComboBoxControlNode.NodeInfo"/>
     public override INodeInfo NodeInfo

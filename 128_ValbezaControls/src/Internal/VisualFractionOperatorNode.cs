@@ -155,7 +155,7 @@ namespace Valbeza.Controls.Internal
         /// </summary>
         private double DenominatorY()
         {
-            VisualMathNode denominator = (VisualMathNode) FirstOperand;
+            VisualMathNode denominator = FirstOperand;
             return denominator.DesiredSize.Height + 2 * FractionBarVerticalPad;
         }
 

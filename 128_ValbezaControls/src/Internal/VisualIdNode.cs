@@ -45,7 +45,7 @@ namespace Valbeza.Controls.Internal
             set
             {
                 base.NodeInfo = value;
-                ((IMathFormat)MathFormat).IsItalic = true;
+                MathFormat.IsItalic = true;
                 this.CreateVisualChildren();
             }
         }
@@ -59,7 +59,7 @@ namespace Valbeza.Controls.Internal
             // Without a label, or with labels switched off, only the italic default applies.
             if( idLabel is null || idLabel == IdLabels.None )
             {
-                ((IMathFormat)MathFormat).IsItalic = true;
+                MathFormat.IsItalic = true;
                 return;
             }
 
@@ -69,15 +69,15 @@ namespace Valbeza.Controls.Internal
             if(formatDictionary == null || !formatDictionary.TryGetValue( idLabel.Value, out ExtendedFont limitFormat ) )
                 return;
 
-            ((IMathFormat)MathFormat).IsBold = limitFormat.FontWeight == FontWeights.Bold;
-            ((IMathFormat)MathFormat).IsItalic = limitFormat.FontStyle == FontStyles.Italic;
-            ((IMathFormat)MathFormat).IsUnderline = limitFormat.TextDecorations.SequenceEqual(TextDecorations.Underline);
+            MathFormat.IsBold = limitFormat.FontWeight == FontWeights.Bold;
+            MathFormat.IsItalic = limitFormat.FontStyle == FontStyles.Italic;
+            MathFormat.IsUnderline = limitFormat.TextDecorations.SequenceEqual(TextDecorations.Underline);
 
             var overrideColor = EquationControl.GetOverrideLabelColor(this);
             // An override color set on the control takes precedence over the label's foreground.
             // The cast requires the label foreground to be a SolidColorBrush.
             if ( !overrideColor )
-                ((IMathFormat)MathFormat).FontColor = ((System.Windows.Media.SolidColorBrush)limitFormat.Foreground).Color;
+                MathFormat.FontColor = ((System.Windows.Media.SolidColorBrush)limitFormat.Foreground).Color;
         }
 
         public override double TextBaselineY =>

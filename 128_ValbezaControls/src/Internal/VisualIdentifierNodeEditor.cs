@@ -229,7 +229,7 @@ namespace Valbeza.Controls.Internal
         protected override void OnRender(DrawingContext drawingContext)
         {
             // Draw (transparent) background
-            drawingContext.DrawRectangle(Brushes.Transparent, (Pen)null,
+            drawingContext.DrawRectangle(Brushes.Transparent, null,
                 new Rect(EditNode.DesiredSize));
         }
 

@@ -46,7 +46,7 @@ namespace Valbeza.Controls.Internal
       _inputControl         = InitInputControl( mathNodeName, mathNode );
       DataContext           = ViewModel;
       ((IInputScriptableControlModelWithInputs)ViewModel.Model).CommitNeeded += HandleCommitNeeded;
-      ((INotifyPropertyChanged)((IInputScriptableControlModelWithInputs)ViewModel.Model))
+      ((IInputScriptableControlModelWithInputs)ViewModel.Model)
         .PropertyChanged
         += HandleModelPropertyChanged;
       BindCommands();

@@ -120,7 +120,7 @@ namespace Valbeza.Controls.Internal
 				return new VisualMathNodeHitTestResult(this, Direction.Right, Direction.None, hitPoint);
 
 			// see if we fall into the big operator symbol
-			Point symbolPoint = TransformToDescendant((Visual)OperatorElement).Transform(hitPoint);
+			Point symbolPoint = TransformToDescendant(OperatorElement).Transform(hitPoint);
 			if (symbolPoint.X <= 0)
 				return new VisualMathNodeHitTestResult(this, Direction.Left, Direction.None, hitPoint);
 

@@ -188,7 +188,7 @@ namespace Valbeza.Controls.Internal
 
                 // Uses the operator's DesiredSize, so its width is only meaningful after the
                 // operator has been measured.
-                visualLinearOperatorWidth = (visualLinearOperator as UIElement).DesiredSize.Width;
+                visualLinearOperatorWidth = visualLinearOperator.DesiredSize.Width;
                 return child.Child as VisualTextNode;
             }
 

@@ -353,7 +353,7 @@ namespace Valbeza.Controls.Internal
                 // elements rather than the whole node.
                 foreach (var element in visualMathNode.CoreElements)
                 {
-                    yield return (UIElement)element;
+                    yield return element;
                 }
             }
         }
@@ -365,11 +365,11 @@ namespace Valbeza.Controls.Internal
             if (onlyCoreElem)
             {
                 // Falls back to the region as root when root is null.
-                ret = new RubberBandHighlighter(root?? (UIElement) Region, Convert(node));
+                ret = new RubberBandHighlighter(root?? Region, Convert(node));
             }
             else
             {
-                ret = new RubberBandHighlighter(root ?? (UIElement)Region, node);
+                ret = new RubberBandHighlighter(root ?? Region, node);
             }
             ret.CornerStyle = style;
             BindHighlighterProperties(ret);

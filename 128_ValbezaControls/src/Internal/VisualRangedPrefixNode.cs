@@ -63,7 +63,7 @@ internal class VisualRangedPrefixNode : VisualUnaryOperatorNodeForEditor, IVisua
             throw new InvalidOperationException(
                 string.Format(
                     "Index cannot be greater than {0} when adding childnodes to a ranged prefix operator.",
-                    (int)_operatorDescriptor.ChildCount));
+                    _operatorDescriptor.ChildCount));
          }
 
          var visualMathNode = value as VisualMathNode;

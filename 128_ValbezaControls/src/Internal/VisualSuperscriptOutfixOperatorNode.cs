@@ -63,9 +63,9 @@ namespace Valbeza.Controls.Internal
             }
 
             // Otherwise pass the hit on to the enclosed node.
-            GeneralTransform t = this.TransformToDescendant(this.Child as VisualMathNode);
+            GeneralTransform t = this.TransformToDescendant(Child);
             // The enclosed node expects the point in its own coordinates.
-            return (this.Child as VisualMathNode).GetNodeAtPoint(t.Transform(hitPoint));
+            return Child.GetNodeAtPoint(t.Transform(hitPoint));
         }
     }
 }

@@ -401,7 +401,7 @@ namespace Valbeza.Controls.Internal
                     HasFirstOperandAtLeft && (hitPoint.X < _operatorExtendedRectangle.Left)
                         ? FirstMathNode
                         : hitPoint.X < _operatorExtendedRectangle.Right
-                            ? (VisualMathNode)this
+                            ? this
                             : SecondMathNode;
             return matchingNode;
         }
