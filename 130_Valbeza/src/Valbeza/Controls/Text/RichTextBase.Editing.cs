@@ -161,7 +161,7 @@ namespace Valbeza.Controls.Text
                 string text = range.Text;
                 range.Text = string.Empty;
                 Run run = state == ScriptState.Subscript ? new SubscriptRun(text, range.Start)
-                        : state == ScriptState.Superscript ? (Run)new SuperscriptRun(text, range.Start)
+                        : state == ScriptState.Superscript ? new SuperscriptRun(text, range.Start)
                         : new Run(text, range.Start);
                 CaretPosition = run.ContentEnd;
             }

@@ -294,7 +294,7 @@ namespace Valbeza.Controls.Text
 
         public void SetTextFormatPropertyValue(DependencyProperty property, object value, bool isPending)
         {
-            var range = Selection.IsEmpty ? new TextRange(Document.ContentStart, Document.ContentEnd) : (TextRange)Selection;
+            var range = Selection.IsEmpty ? new TextRange(Document.ContentStart, Document.ContentEnd) : Selection;
             range.ApplyPropertyValue(property, value);
             UpdateCurrentFormats();
         }
@@ -392,7 +392,7 @@ namespace Valbeza.Controls.Text
 
         public double? DequeueSplitFontSizeData()
         {
-            return _splitFontSizeData.Count > 0 ? _splitFontSizeData.Dequeue() : (double?)null;
+            return _splitFontSizeData.Count > 0 ? _splitFontSizeData.Dequeue() : null;
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace Valbeza.Controls.Text
         {
             if (dataObject == null || !dataObject.GetDataPresent(DataFormat))
                 return null;
-            return int.TryParse(dataObject.GetData(DataFormat) as string, out int value) ? (RichTextEmbeddedItemsInfo)value : (RichTextEmbeddedItemsInfo?)null;
+            return int.TryParse(dataObject.GetData(DataFormat) as string, out int value) ? (RichTextEmbeddedItemsInfo)value : null;
         }
     }
 }

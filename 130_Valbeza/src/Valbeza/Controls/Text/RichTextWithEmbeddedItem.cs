@@ -981,7 +981,7 @@ namespace Valbeza.Controls.Text
             int caretOffset = CaretOffset;
             _keyDownData = DebugTools.DevAssert(caretOffset >= 0).Passed
                 ? new PreviewKeyDownData(key, caretOffset)
-                : (PreviewKeyDownData?)null;
+                : null;
         }
 
         /// <summary>
