@@ -231,12 +231,12 @@ namespace ZaltaVan
     {
       add
       {
-        this._onOleEvent = (OleEventDelegate) Delegate.Combine((Delegate) this._onOleEvent, (Delegate) value);
+        this._onOleEvent = (OleEventDelegate) Delegate.Combine(_onOleEvent, value);
         GC.KeepAlive(this);
       }
       remove
       {
-        this._onOleEvent = (OleEventDelegate) Delegate.Remove((Delegate) this._onOleEvent, (Delegate) value);
+        this._onOleEvent = (OleEventDelegate) Delegate.Remove(_onOleEvent, value);
         GC.KeepAlive(this);
       }
     }
@@ -245,12 +245,12 @@ namespace ZaltaVan
     {
       add
       {
-        this._shown = (Action) Delegate.Combine((Delegate) this._shown, (Delegate) value);
+        this._shown = (Action) Delegate.Combine(_shown, value);
         GC.KeepAlive(this);
       }
       remove
       {
-        this._shown = (Action) Delegate.Remove((Delegate) this._shown, (Delegate) value);
+        this._shown = (Action) Delegate.Remove(_shown, value);
         GC.KeepAlive(this);
       }
     }
@@ -259,12 +259,12 @@ namespace ZaltaVan
     {
       add
       {
-        this._hidden = (Action) Delegate.Combine((Delegate) this._hidden, (Delegate) value);
+        this._hidden = (Action) Delegate.Combine(_hidden, value);
         GC.KeepAlive(this);
       }
       remove
       {
-        this._hidden = (Action) Delegate.Remove((Delegate) this._hidden, (Delegate) value);
+        this._hidden = (Action) Delegate.Remove(_hidden, value);
         GC.KeepAlive(this);
       }
     }
@@ -273,12 +273,12 @@ namespace ZaltaVan
     {
       add
       {
-        this._saved = (Action) Delegate.Combine((Delegate) this._saved, (Delegate) value);
+        this._saved = (Action) Delegate.Combine(_saved, value);
         GC.KeepAlive(this);
       }
       remove
       {
-        this._saved = (Action) Delegate.Remove((Delegate) this._saved, (Delegate) value);
+        this._saved = (Action) Delegate.Remove(_saved, value);
         GC.KeepAlive(this);
       }
     }
@@ -287,12 +287,12 @@ namespace ZaltaVan
     {
       add
       {
-        this._viewChanged = (Action) Delegate.Combine((Delegate) this._viewChanged, (Delegate) value);
+        this._viewChanged = (Action) Delegate.Combine(_viewChanged, value);
         GC.KeepAlive(this);
       }
       remove
       {
-        this._viewChanged = (Action) Delegate.Remove((Delegate) this._viewChanged, (Delegate) value);
+        this._viewChanged = (Action) Delegate.Remove(_viewChanged, value);
         GC.KeepAlive(this);
       }
     }
@@ -301,12 +301,12 @@ namespace ZaltaVan
     {
       add
       {
-        this._closed = (Action) Delegate.Combine((Delegate) this._closed, (Delegate) value);
+        this._closed = (Action) Delegate.Combine(_closed, value);
         GC.KeepAlive(this);
       }
       remove
       {
-        this._closed = (Action) Delegate.Remove((Delegate) this._closed, (Delegate) value);
+        this._closed = (Action) Delegate.Remove(_closed, value);
         GC.KeepAlive(this);
       }
     }
@@ -315,12 +315,12 @@ namespace ZaltaVan
     {
       add
       {
-        this._dataChanged = (Action) Delegate.Combine((Delegate) this._dataChanged, (Delegate) value);
+        this._dataChanged = (Action) Delegate.Combine(_dataChanged, value);
         GC.KeepAlive(this);
       }
       remove
       {
-        this._dataChanged = (Action) Delegate.Remove((Delegate) this._dataChanged, (Delegate) value);
+        this._dataChanged = (Action) Delegate.Remove(_dataChanged, value);
         GC.KeepAlive(this);
       }
     }
@@ -329,12 +329,12 @@ namespace ZaltaVan
     {
       add
       {
-        this._editingStarted = (Action) Delegate.Combine((Delegate) this._editingStarted, (Delegate) value);
+        this._editingStarted = (Action) Delegate.Combine(_editingStarted, value);
         GC.KeepAlive(this);
       }
       remove
       {
-        this._editingStarted = (Action) Delegate.Remove((Delegate) this._editingStarted, (Delegate) value);
+        this._editingStarted = (Action) Delegate.Remove(_editingStarted, value);
         GC.KeepAlive(this);
       }
     }
@@ -343,12 +343,12 @@ namespace ZaltaVan
     {
       add
       {
-        this._editingEnded = (Action) Delegate.Combine((Delegate) this._editingEnded, (Delegate) value);
+        this._editingEnded = (Action) Delegate.Combine(_editingEnded, value);
         GC.KeepAlive(this);
       }
       remove
       {
-        this._editingEnded = (Action) Delegate.Remove((Delegate) this._editingEnded, (Delegate) value);
+        this._editingEnded = (Action) Delegate.Remove(_editingEnded, value);
         GC.KeepAlive(this);
       }
     }
@@ -402,7 +402,7 @@ namespace ZaltaVan
       HDC__* hdc = Module1.GetDC(HWnd);
       HBITMAP__* bitmapForDc = this.CreateHBitmapForDC(newRect, hdc);
       Module1.ReleaseDC(HWnd, hdc);
-      IntPtr ptr = bitmapForDc != null ? new IntPtr((void*) bitmapForDc) : IntPtr.Zero;
+      IntPtr ptr = bitmapForDc != null ? new IntPtr(bitmapForDc) : IntPtr.Zero;
       GC.KeepAlive(this);
       return ptr;
     }

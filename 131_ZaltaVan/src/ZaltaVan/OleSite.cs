@@ -41,7 +41,7 @@ namespace ZaltaVan
         /// </summary>
         private int OnPOleEventOnDispatcher(int code)
         {
-            this._dispatcher.BeginInvoke((Delegate)new Action(() =>
+            this._dispatcher.BeginInvoke(new Action(() =>
             {
                 pole_event_data copy = new pole_event_data { code = code };
                 this.OnPOleEvent(&copy, null, null);
