@@ -82,7 +82,7 @@ namespace Valbeza.SpiritAutomation
 		{
 			// Reads the out-of-place flag through the IOleContainer interface, so "active" here
 			// means out-of-place activation.
-			get { return ((IOleContainer)Control.OleContainerItem).IsOutOfPlaceActive; }
+			get { return Control.OleContainerItem.IsOutOfPlaceActive; }
 		}
 		
 
@@ -430,7 +430,7 @@ namespace Valbeza.SpiritAutomation
 		/// </summary>		
 		public void SetRegionGridPosition(RegionApi regionApi, double x, double y)
 		{
-			((WhiteboardControl)Control).SetItemGridPosition(regionApi.WhiteboardItemInstance, new Point(x, y));
+            Control.SetItemGridPosition(regionApi.WhiteboardItemInstance, new Point(x, y));
 		}
 
 		/// <summary>
@@ -442,7 +442,7 @@ namespace Valbeza.SpiritAutomation
 		{
 			// The cast throws InvalidCastException when the wrapped control is not a
 			// WhiteboardControl.
-			return ((WhiteboardControl)Control).GetItemGridPosition(regionApi.WhiteboardItemInstance);
+			return Control.GetItemGridPosition(regionApi.WhiteboardItemInstance);
 		}
 
 

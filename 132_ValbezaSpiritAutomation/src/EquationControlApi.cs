@@ -235,17 +235,17 @@ namespace Valbeza.SpiritAutomation
 		/// </summary>
 		public void InsertMatrix()
 		{
-			((IEquationCommandsApi)_equationEditorApi).InsertMatrix();
+            _equationEditorApi.InsertMatrix();
 		}
 
 		public void InsertMatrix(int rows, int columns)
 		{
-			((IEquationCommandsApi)_equationEditorApi).InsertMatrix(rows, columns);
+            _equationEditorApi.InsertMatrix(rows, columns);
 		}
 
 		public void InsertMatrix(string tableSize)
 		{
-			((IEquationCommandsApi)_equationEditorApi).InsertMatrix(tableSize);
+            _equationEditorApi.InsertMatrix(tableSize);
 		}
 
 		public void InsertComboBoxControl()
@@ -297,7 +297,7 @@ namespace Valbeza.SpiritAutomation
 
 		public void InsertFunction(string functionName, int functionArgCount)
 		{
-			((IEquationCommandsApi)_equationEditorApi).InsertFunction(functionName, functionArgCount);
+            _equationEditorApi.InsertFunction(functionName, functionArgCount);
 		}
 
 		public bool CanInsertFunction(string functionName, int functionArgCount)
@@ -307,7 +307,7 @@ namespace Valbeza.SpiritAutomation
 
 		public void InsertFunction(string functionName, int functionArgCount, IdLabels? label)
 		{
-			((IEquationCommandsApi)_equationEditorApi).InsertFunction(functionName, functionArgCount, label);
+            _equationEditorApi.InsertFunction(functionName, functionArgCount, label);
 		}
 
 		public void InsertKeyword(string keyword)
@@ -456,22 +456,22 @@ namespace Valbeza.SpiritAutomation
 
 		public void NewMatrixCol(Direction dir)
 		{
-			((IEquationCommandsApi)_equationEditorApi).NewMatrixCol(dir);
+            _equationEditorApi.NewMatrixCol(dir);
 		}
 
 		public void NewMatrixCol()
 		{
-			((IEquationCommandsApi)_equationEditorApi).NewMatrixCol();
+            _equationEditorApi.NewMatrixCol();
 		}
 
 		public void NewRow(Direction dir)
 		{
-			((IEquationCommandsApi)_equationEditorApi).NewRow(dir);
+            _equationEditorApi.NewRow(dir);
 		}
 
 		public void NewRow()
 		{
-			((IEquationCommandsApi)_equationEditorApi).NewRow();
+            _equationEditorApi.NewRow();
 		}
 
 		public void ToggleShowLhsOfDefinition()
@@ -485,32 +485,32 @@ namespace Valbeza.SpiritAutomation
 		/// </summary>
 		public void ClickOnNode(string label, double xPercent, double yPercent)
 		{
-			((IMouseTestingApi)_equationEditorApi).ClickOnNode(label, xPercent, yPercent);
+            _equationEditorApi.ClickOnNode(label, xPercent, yPercent);
 		}
 
 		public void ClickOnNode(string label)
 		{
-			((IMouseTestingApi)_equationEditorApi).ClickOnNode(label);
+            _equationEditorApi.ClickOnNode(label);
 		}
 
 		public void DoubleClickOnNode(string label, double xPercent, double yPercent)
 		{
-			((IMouseTestingApi)_equationEditorApi).DoubleClickOnNode(label, xPercent, yPercent);
+            _equationEditorApi.DoubleClickOnNode(label, xPercent, yPercent);
 		}
 
 		public void DoubleClickOnNode(string label)
 		{
-			((IMouseTestingApi)_equationEditorApi).DoubleClickOnNode(label);
+            _equationEditorApi.DoubleClickOnNode(label);
 		}
 
 		public void MoveToNode(string label, double xPercent, double yPercent)
 		{
-			((IMouseTestingApi)_equationEditorApi).MoveToNode(label, xPercent, yPercent);
+            _equationEditorApi.MoveToNode(label, xPercent, yPercent);
 		}
 
 		public void MoveToNode(string label)
 		{
-			((IMouseTestingApi)_equationEditorApi).MoveToNode(label);
+            _equationEditorApi.MoveToNode(label);
 		}
 
 		public void MouseMoveToNode(string label, double xPercent, double yPercent)

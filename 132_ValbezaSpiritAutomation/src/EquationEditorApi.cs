@@ -55,7 +55,7 @@ namespace Valbeza.SpiritAutomation
 				var rootNode = _control.EquationRoot;
 				if (_control.EquationRoot.DescriptorName != "DEFINITION") return null;
 				// Children[0] of a DEFINITION root is taken to be its left-hand side.
-				var visibility = _control.VisualOf(rootNode.Children[0]) as UIElement;
+				var visibility = _control.VisualOf(rootNode.Children[0]);
 				if (visibility == null) return null;
 				return visibility.Visibility == Visibility.Visible; 
 			}

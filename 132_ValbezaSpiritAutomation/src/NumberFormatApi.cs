@@ -24,7 +24,7 @@ namespace Valbeza.SpiritAutomation
 		public NumberStyles? NumberStyle =>
 			_numberFormat.NumberStyle.HasValue && Enum.TryParse(_numberFormat.NumberStyle.Value.ToString(), out NumberStyles style)
 				? style
-				: (NumberStyles?)null;
+				: null;
 
 		[SerializableMember]
 		public int? DecimalPlaces => _numberFormat.DecimalPlaces;

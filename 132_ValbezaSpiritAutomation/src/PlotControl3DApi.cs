@@ -242,19 +242,19 @@ namespace Valbeza.SpiritAutomation
         private void Activate2ndTickmarkEquation(AxesType axis)
         {
             _plotControl.ActivateAxis(axis);
-            ((PlotGraphAxis)_plotControl.AxesWidget.GetAxis(axis)).ActivateSecondTickLimitEditor(false);
+            _plotControl.AxesWidget.GetAxis(axis).ActivateSecondTickLimitEditor(false);
         }
 
         private void ActivateMaxLimitEquation(AxesType axis)
         {
             _plotControl.ActivateAxis(axis);
-            ((PlotGraphAxis)_plotControl.AxesWidget.GetAxis(axis)).ActivateEndLimitEditor(false);
+            _plotControl.AxesWidget.GetAxis(axis).ActivateEndLimitEditor(false);
         }
 
         private void ActivateMinLimitEquation(AxesType axis)
         {
             _plotControl.ActivateAxis(axis);
-            ((PlotGraphAxis)_plotControl.AxesWidget.GetAxis(axis)).ActivateStartLimitEditor(false);
+            _plotControl.AxesWidget.GetAxis(axis).ActivateStartLimitEditor(false);
         }
 
         [UsedImplicitly]

@@ -227,7 +227,7 @@ namespace Valbeza.SpiritAutomation
         {
             var apis = new EquationItemApi[equationList.EquationCount];
             for (int i = 0; i < equationList.EquationCount; i++)
-                apis[i] = new EquationItemApi((IEquationListItem)equationList.GetItem(i));
+                apis[i] = new EquationItemApi(equationList.GetItem(i));
 
             return apis;
         }

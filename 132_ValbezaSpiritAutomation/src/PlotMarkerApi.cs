@@ -37,7 +37,7 @@ namespace Valbeza.SpiritAutomation
             // Rounds to the format's decimal places, or to three when unset. Since this
             // NumberFormat is newly built and never changed here, the places it has by default are
             // what apply.
-            return Math.Round(value, (int)(_numberFormat.DecimalPlaces ?? 3));
+            return Math.Round(value, _numberFormat.DecimalPlaces ?? 3);
         }
 
         [SerializableMember]

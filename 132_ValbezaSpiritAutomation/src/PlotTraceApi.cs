@@ -51,7 +51,7 @@ namespace Valbeza.SpiritAutomation
 		/// The color of this Trace, expressed as a hex string (e.g. "#FF000000")
 		/// </summary>
 		[SerializableMember]
-		public string Color => ((IPlotTraceStyle) _trace).Color.ToString();
+		public string Color => _trace.Color.ToString();
 
 		/// <summary>
 		/// The line weight of this Trace
@@ -63,13 +63,13 @@ namespace Valbeza.SpiritAutomation
 		/// The line style of this Trace
 		/// </summary>
 		[SerializableMember]
-		public LineStyle LineStyle => ((IPlotTraceStyle) _trace).LineStyle;
+		public LineStyle LineStyle => _trace.LineStyle;
 
 		/// <summary>
 		/// The symbol type of this Trace
 		/// </summary>
 		[SerializableMember]
-		public TraceSymbol Symbol => ((IPlotTraceStyle) _trace).Symbol;
+		public TraceSymbol Symbol => _trace.Symbol;
 
 		/// <summary>
 		/// The type of this Trace

@@ -27,8 +27,8 @@ namespace Valbeza.SpiritAutomation
 			// The toggle command takes a bare password when unprotecting and a full dialog state
 			// when protecting, so the parameter type depends on the current state.
 			object param = IsProtected
-				? (object) password
-				: new ProtectionDialogState
+				? password
+                : new ProtectionDialogState
 				{
 					Password            = password, ShowTimeStamp = showTimeStamp, IsDisplayStateLocked = lockDisplayState,
 					IsCollapsed = stateIsCollapsed

@@ -53,19 +53,19 @@ namespace Valbeza.SpiritAutomation
         /// </summary>
         public void SetRegionGridPosition(RegionApi regionApi, double x, double y)
         {
-            ((WhiteboardControl)_control).SetItemGridPosition(regionApi.WhiteboardItemInstance, new Point(x, y));
+            _control.SetItemGridPosition(regionApi.WhiteboardItemInstance, new Point(x, y));
         }
 
         public Point GetRegionGridPosition(RegionApi regionApi)
         {
-            return ((WhiteboardControl)_control).GetItemGridPosition(regionApi.WhiteboardItemInstance);
+            return _control.GetItemGridPosition(regionApi.WhiteboardItemInstance);
         }
 
         public Point GetRegionGridPosition(int regionIndex)
         {
             // Indexes the item collection directly, so an index outside its range throws instead
             // of returning a default point.
-            return ((WhiteboardControl)_control).GetItemGridPosition(((WhiteboardControl)_control).WhiteboardItems[regionIndex]);
+            return _control.GetItemGridPosition(_control.WhiteboardItems[regionIndex]);
         }
         #endregion
 

@@ -456,31 +456,31 @@ namespace Valbeza.SpiritAutomation
 
         public void CloseAllTabs()
         {
-            var commandWrapper = new InputBindingFunctionalityCommandWrapper((RoutedUICommand)AppCommands.CloseTabsCommand);
+            var commandWrapper = new InputBindingFunctionalityCommandWrapper(AppCommands.CloseTabsCommand);
             commandWrapper.Execute(CloseTabCommandEnum.CloseAll, _spiritMainWindow);
         }
 
         public void CloseOtherTabs()
         {
-            var commandWrapper = new InputBindingFunctionalityCommandWrapper((RoutedUICommand)AppCommands.CloseTabsCommand);
+            var commandWrapper = new InputBindingFunctionalityCommandWrapper(AppCommands.CloseTabsCommand);
             commandWrapper.Execute(CloseTabCommandEnum.CloseOther, _spiritMainWindow);
         }
 
         public void CloseTabsToTheRight()
         {
-            var commandWrapper = new InputBindingFunctionalityCommandWrapper((RoutedUICommand)AppCommands.CloseTabsCommand);
+            var commandWrapper = new InputBindingFunctionalityCommandWrapper(AppCommands.CloseTabsCommand);
             commandWrapper.Execute(CloseTabCommandEnum.CloseToTheRight, _spiritMainWindow);
         }
 
         public void CloseTabsToTheLeft()
         {
-            var commandWrapper = new InputBindingFunctionalityCommandWrapper((RoutedUICommand)AppCommands.CloseTabsCommand);
+            var commandWrapper = new InputBindingFunctionalityCommandWrapper(AppCommands.CloseTabsCommand);
             commandWrapper.Execute(CloseTabCommandEnum.CloseToTheLeft, _spiritMainWindow);
         }
 
         public void CloseUnchangedTabs()
         {
-            var commandWrapper = new InputBindingFunctionalityCommandWrapper((RoutedUICommand)AppCommands.CloseTabsCommand);
+            var commandWrapper = new InputBindingFunctionalityCommandWrapper(AppCommands.CloseTabsCommand);
             commandWrapper.Execute(CloseTabCommandEnum.CloseUnchanged, _spiritMainWindow);
         }
 
@@ -491,13 +491,13 @@ namespace Valbeza.SpiritAutomation
 
         public void MoveTabToStart()
         {
-            var commandWrapper = new InputBindingFunctionalityCommandWrapper((RoutedUICommand)AppCommands.MoveTabCommand);
+            var commandWrapper = new InputBindingFunctionalityCommandWrapper(AppCommands.MoveTabCommand);
             commandWrapper.Execute(Direction.ToTheStart, _spiritMainWindow);
         }
 
         public void MoveTabToEnd()
         {
-            var commandWrapper = new InputBindingFunctionalityCommandWrapper((RoutedUICommand)AppCommands.MoveTabCommand);
+            var commandWrapper = new InputBindingFunctionalityCommandWrapper(AppCommands.MoveTabCommand);
             commandWrapper.Execute(Direction.ToTheEnd, _spiritMainWindow);
         }
 

@@ -14,6 +14,6 @@ namespace Valbeza.SpiritAutomation
         /// <summary>
         /// The page body is assumed to be an IWhiteboardControl; the cast throws otherwise.
         /// </summary>
-        public bool IsCrosshairVisible => ((IWhiteboardControl)_page.PageBody).IsCrosshairVisible;
+        public bool IsCrosshairVisible => _page.PageBody.IsCrosshairVisible;
     }
 }
