@@ -272,7 +272,7 @@ namespace Valbeza.EquationEditor.Tree.Transform
                 }
                 return matrix;
             }
-            return value.LocalName == "real" ? double.Parse(value.InnerText, CultureInfo.InvariantCulture) : (object)value.InnerText;
+            return value.LocalName == "real" ? double.Parse(value.InnerText, CultureInfo.InvariantCulture) : value.InnerText;
         }
 
         internal static IEnumerable<XmlElement> Elements(XmlElement parent)
