@@ -60,7 +60,7 @@ namespace Valbeza.License
         /// </summary>
         public int? DaysLeft => _checkedOut && _expirationDate.HasValue
             ? Math.Max(0, (int)(_expirationDate.Value.Date - DateTime.Today).TotalDays)
-            : (int?)null;
+            : null;
 
         /// <summary>
         /// The expiration date of the checked-out licence; null for none or one without end.
