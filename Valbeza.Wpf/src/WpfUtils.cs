@@ -417,7 +417,7 @@ namespace Valbeza.Wpf
         /// </summary>
         public static BindingExpressionBase BindToSetting(this DependencyObject target, INotifyPropertyChanged settings, DependencyProperty property, string settingName)
         {
-            return BindToSetting((object)settings, target, property, settingName);
+            return BindToSetting(settings, target, property, settingName);
         }
 
         /// <summary>
