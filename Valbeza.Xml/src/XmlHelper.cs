@@ -38,7 +38,7 @@ namespace Valbeza.Xml
             XmlElement child = document.CreateElement(name);
             if (text != null)
             {
-                child.AppendChild(asCData ? (XmlNode)document.CreateCDataSection(text) : document.CreateTextNode(text));
+                child.AppendChild(asCData ? document.CreateCDataSection(text) : document.CreateTextNode(text));
             }
             element.AppendChild(child);
             return child;
