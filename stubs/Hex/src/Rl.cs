@@ -122,7 +122,7 @@ namespace Hex
         {
             object v;
             if (!TryName(HiddenVariable(p, first) ?? "mc_CWD", out v)) return Directory.GetCurrentDirectory();
-            return p.ParameterType == typeof(int) ? ((DimVal)v).asDimlessInt() : p.ParameterType == typeof(double) ? (object)((NumVal)v).Real : v;
+            return p.ParameterType == typeof(int) ? ((DimVal)v).asDimlessInt() : p.ParameterType == typeof(double) ? ((NumVal)v).Real : v;
         }
 
         /// <summary>
