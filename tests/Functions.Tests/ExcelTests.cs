@@ -35,7 +35,7 @@ namespace Functions.Tests
         static object Cell(MatVal m, int i, int j)
         {
             object v = m.GetAt(i, j);
-            return v is NumVal n && n.IsReal != 0 ? (object)n.Real : v.ToString();
+            return v is NumVal n && n.IsReal != 0 ? n.Real : v.ToString();
         }
 
         static string Raised(Action action) { return AppException.asAppException(Record.Exception(action)).Message; }

@@ -11,7 +11,7 @@ namespace Numerics.Tests
     {
         public CoreTests() { new RuntimeOptions().SyncToThread(); }
 
-        static Function Slot(F<object, object> f) { return (Function)DelegateFunction.make(f, 1); }
+        static Function Slot(F<object, object> f) { return DelegateFunction.make(f, 1); }
 
         static double[] Reals(object v)
         {

@@ -78,7 +78,7 @@ namespace Numerics.Tests
             Assert.Equal(0.0625, Cell(u, 8, 8), 3);
             var one = grid((i, j) => 1.0);
             var relax = DelegateFunction.make(new F<object, object, object, object, object, object, object, object, object>(Efi.DiffEq.relax), 8);
-            var ur = relax.Call(one, one, one, one, grid((i, j) => -4.0), grid((i, j) => h * h * ((MatVal)rho).get_real(i, j)), grid((i, j) => 0.0), new NumVal(Math.Cos(Math.PI / n)));
+            var ur = relax.Call(one, one, one, one, grid((i, j) => -4.0), grid((i, j) => h * h * rho.get_real(i, j)), grid((i, j) => 0.0), new NumVal(Math.Cos(Math.PI / n)));
             Assert.Equal(Cell(u, 8, 8), Cell(ur, 8, 8), 3);
         }
 

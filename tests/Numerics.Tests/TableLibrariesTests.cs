@@ -13,8 +13,8 @@ namespace Numerics.Tests
     {
         public TableLibrariesTests() { new RuntimeOptions().SyncToThread(); }
 
-        static Function Slot1(F<object, object> f) => (Function)DelegateFunction.make(f, 1);
-        static Function Slot2(F<object, object, object> f) => (Function)DelegateFunction.make(f, 2);
+        static Function Slot1(F<object, object> f) => DelegateFunction.make(f, 1);
+        static Function Slot2(F<object, object, object> f) => DelegateFunction.make(f, 2);
         static object Call(Function f, object a) => f.Call_1<object, object>(a);
         static object Call(Function f, object a, object b) => f.Call_2<object, object, object>(a, b);
         static double[] Column(object m) => ((MatVal)m).real_column(0);
