@@ -2,7 +2,7 @@
 
 internal partial class Module1 {
     /// <summary>
-    /// Applies dd to every entry of a plain complex matrix and returns a new packed matrix of the
+    /// Applies BesselI1Scaled to every entry of a plain complex matrix and returns a new packed matrix of the
     /// same shape. Columns are read with stride m_anr, and the output is written contiguously in
     /// column-major order.
     /// </summary>
@@ -23,7 +23,7 @@ internal partial class Module1 {
             // Reading begins at m_offset, not 0, so the input may be a view into a larger shared
             // array.
             int source = x.m_offset;
-            // These two structs are reused for every entry, and dd overwrites result through the
+            // These two structs are reused for every entry, and BesselI1Scaled overwrites result through the
             // ref parameter each time.
             Lorrevex.num_val result = default(Lorrevex.num_val);
             Lorrevex.num_val argument = default(Lorrevex.num_val);
@@ -31,7 +31,7 @@ internal partial class Module1 {
                 argument.rp = sourceReal[source];
                 argument.ip = sourceImaginary[source];
                 source = source + 1;
-                dd(ref result, ref argument);
+                BesselI1Scaled(ref result, ref argument);
                 double im = result.ip;
                 double re = result.rp;
                 // Only infinities raise an error. NaN results are stored unchanged.
@@ -440,7 +440,7 @@ internal partial class Module1 {
     }
     /// <summary>
     /// Same strided walk as oo, with the same lazy imaginary array and infinity check, but each
-    /// entry goes through dg.
+    /// entry goes through BesselI0.
     /// </summary>
     internal static Lorrevex.MatVal pl(Lorrevex.MatVal x) {
         int rows = x.Data.m_rows;
@@ -459,7 +459,7 @@ internal partial class Module1 {
                 argument.rp = sourceReal[source];
                 argument.ip = sourceImaginary[source];
                 source = source + 1;
-                dg(ref result, ref argument);
+                BesselI0(ref result, ref argument);
                 double im = result.ip;
                 double re = result.rp;
                 if (double.IsInfinity(re) || double.IsInfinity(im)) {
@@ -514,7 +514,7 @@ internal partial class Module1 {
         return result;
     }
     /// <summary>
-    /// Same strided walk as oo, but each entry goes through dh.
+    /// Same strided walk as oo, but each entry goes through BesselI1.
     /// </summary>
     internal static Lorrevex.MatVal pn(Lorrevex.MatVal x) {
         int rows = x.Data.m_rows;
@@ -533,7 +533,7 @@ internal partial class Module1 {
                 argument.rp = sourceReal[source];
                 argument.ip = sourceImaginary[source];
                 source = source + 1;
-                dh(ref result, ref argument);
+                BesselI1(ref result, ref argument);
                 double im = result.ip;
                 double re = result.rp;
                 if (double.IsInfinity(re) || double.IsInfinity(im)) {
@@ -588,7 +588,7 @@ internal partial class Module1 {
         return result;
     }
     /// <summary>
-    /// Same strided walk as oo, but each entry goes through di.
+    /// Same strided walk as oo, but each entry goes through BesselK0Scaled.
     /// </summary>
     internal static Lorrevex.MatVal pp(Lorrevex.MatVal x) {
         int rows = x.Data.m_rows;
@@ -607,7 +607,7 @@ internal partial class Module1 {
                 argument.rp = sourceReal[source];
                 argument.ip = sourceImaginary[source];
                 source = source + 1;
-                di(ref result, ref argument);
+                BesselK0Scaled(ref result, ref argument);
                 double im = result.ip;
                 double re = result.rp;
                 if (double.IsInfinity(re) || double.IsInfinity(im)) {
@@ -662,7 +662,7 @@ internal partial class Module1 {
         return result;
     }
     /// <summary>
-    /// Same strided walk as oo, but each entry goes through dj.
+    /// Same strided walk as oo, but each entry goes through BesselK1Scaled.
     /// </summary>
     internal static Lorrevex.MatVal pr(Lorrevex.MatVal x) {
         int rows = x.Data.m_rows;
@@ -681,7 +681,7 @@ internal partial class Module1 {
                 argument.rp = sourceReal[source];
                 argument.ip = sourceImaginary[source];
                 source = source + 1;
-                dj(ref result, ref argument);
+                BesselK1Scaled(ref result, ref argument);
                 double im = result.ip;
                 double re = result.rp;
                 if (double.IsInfinity(re) || double.IsInfinity(im)) {

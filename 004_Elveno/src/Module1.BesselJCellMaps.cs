@@ -53,7 +53,7 @@ internal partial class Module1 {
         return y;
     }
     /// <summary>
-    /// Applies cp to every element of a numeric matrix, passing real and imaginary parts together,
+    /// Applies BesselJ1Scaled to every element of a numeric matrix, passing real and imaginary parts together,
     /// and returns the results in a new matrix of the same shape.
     /// </summary>
     internal static Lorrevex.MatVal lo(Lorrevex.MatVal ma) {
@@ -89,10 +89,10 @@ internal partial class Module1 {
                 xx.rp = rv1[r];
                 xx.ip = ri[r];
                 r = r+1;
-                // yy receives cp's result through ref. xx is reused for every element, and both of
+                // yy receives BesselJ1Scaled's result through ref. xx is reused for every element, and both of
                 // its fields are set before each call, so nothing carries over from the previous
                 // element.
-                cp(ref yy,ref xx);
+                BesselJ1Scaled(ref yy,ref xx);
                 iv = yy.ip;
                 nn = double.IsInfinity(iv) ? 1L : 0L;
                 rv = yy.rp;
@@ -609,7 +609,7 @@ internal partial class Module1 {
         return y;
     }
     /// <summary>
-    /// Same strided walk, infinity check and lazy imaginary array as lo, with cs applied to each
+    /// Same strided walk, infinity check and lazy imaginary array as lo, with BesselJ0 applied to each
     /// element.
     /// </summary>
     internal static Lorrevex.MatVal mk(Lorrevex.MatVal ma) {
@@ -637,7 +637,7 @@ internal partial class Module1 {
                 xx.rp = rv1[r];
                 xx.ip = ri[r];
                 r = r+1;
-                cs(ref yy,ref xx);
+                BesselJ0(ref yy,ref xx);
                 iv = yy.ip;
                 nn = double.IsInfinity(iv) ? 1L : 0L;
                 rv = yy.rp;
@@ -708,7 +708,7 @@ internal partial class Module1 {
         return y;
     }
     /// <summary>
-    /// Same walk as lo, with ct applied to each element.
+    /// Same walk as lo, with BesselJ1 applied to each element.
     /// </summary>
     internal static Lorrevex.MatVal mm(Lorrevex.MatVal ma) {
         int r, j;
@@ -735,7 +735,7 @@ internal partial class Module1 {
                 xx.rp = rv1[r];
                 xx.ip = ri[r];
                 r = r+1;
-                ct(ref yy,ref xx);
+                BesselJ1(ref yy,ref xx);
                 iv = yy.ip;
                 nn = double.IsInfinity(iv) ? 1L : 0L;
                 rv = yy.rp;
@@ -806,7 +806,7 @@ internal partial class Module1 {
         return y;
     }
     /// <summary>
-    /// Same walk as lo, with cu applied to each element.
+    /// Same walk as lo, with BesselY0Scaled applied to each element.
     /// </summary>
     internal static Lorrevex.MatVal mo(Lorrevex.MatVal ma) {
         int r, j;
@@ -833,7 +833,7 @@ internal partial class Module1 {
                 xx.rp = rv1[r];
                 xx.ip = ri[r];
                 r = r+1;
-                cu(ref yy,ref xx);
+                BesselY0Scaled(ref yy,ref xx);
                 iv = yy.ip;
                 nn = double.IsInfinity(iv) ? 1L : 0L;
                 rv = yy.rp;
@@ -904,7 +904,7 @@ internal partial class Module1 {
         return y;
     }
     /// <summary>
-    /// Same walk as lo, with cv applied to each element.
+    /// Same walk as lo, with BesselY1Scaled applied to each element.
     /// </summary>
     internal static Lorrevex.MatVal mq(Lorrevex.MatVal ma) {
         int r, j;
@@ -931,7 +931,7 @@ internal partial class Module1 {
                 xx.rp = rv1[r];
                 xx.ip = ri[r];
                 r = r+1;
-                cv(ref yy,ref xx);
+                BesselY1Scaled(ref yy,ref xx);
                 iv = yy.ip;
                 nn = double.IsInfinity(iv) ? 1L : 0L;
                 rv = yy.rp;

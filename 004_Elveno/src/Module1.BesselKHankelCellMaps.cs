@@ -273,7 +273,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Applies dm to every complex entry of a numeric matrix and returns a new packed matrix of the
+    /// Applies BesselK0 to every complex entry of a numeric matrix and returns a new packed matrix of the
     /// same shape. The source may be a view into a larger array: it starts at m_offset and its
     /// columns sit m_anr apart, so the walk below skips the gap after each column.
     /// </summary>
@@ -306,7 +306,7 @@ internal partial class Module1 {
                 // at each index reached whenever count is nonzero.
                 input.ip = sourceImaginary[index];
                 index = index + 1;
-                dm(ref value, ref input);
+                BesselK0(ref value, ref input);
                 imaginaryPart = value.ip;
                 imaginaryInfinite = (!(double.IsInfinity(imaginaryPart))) ? 0 : (uint)1;
                 realPart = value.rp;
@@ -393,7 +393,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same strided walk as qn but applies dn to each complex entry; the same rules on offset,
+    /// Same strided walk as qn but applies BesselK1 to each complex entry; the same rules on offset,
     /// stride, lazy imaginary storage and the infinity check hold.
     /// </summary>
     internal static Lorrevex.MatVal qp(Lorrevex.MatVal matrix) {
@@ -422,7 +422,7 @@ internal partial class Module1 {
                 input.rp = sourceReal[index];
                 input.ip = sourceImaginary[index];
                 index = index + 1;
-                dn(ref value, ref input);
+                BesselK1(ref value, ref input);
                 imaginaryPart = value.ip;
                 imaginaryInfinite = (!(double.IsInfinity(imaginaryPart))) ? 0 : (uint)1;
                 realPart = value.rp;

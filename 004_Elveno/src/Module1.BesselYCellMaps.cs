@@ -221,7 +221,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Applies cy to every element of a plain numeric matrix and returns a new matrix of the same
+    /// Applies BesselY0 to every element of a plain numeric matrix and returns a new matrix of the same
     /// shape. Unlike the cell-by-cell helpers, it reads the backing real and imaginary arrays
     /// directly and never looks at nested cells.
     /// </summary>
@@ -246,7 +246,7 @@ internal partial class Module1 {
                 source++;
                 // input is reused for every element; both its parts are overwritten before each
                 // call, so nothing carries over from the previous element.
-                cy(ref output, ref input);
+                BesselY0(ref output, ref input);
                 double imag = output.ip;
                 double real = output.rp;
                 // Only infinities are reported here. NaN results fail both tests and are stored as
@@ -315,7 +315,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same strided walk as nn, but each element goes through cz. The lazy imaginary array and the
+    /// Same strided walk as nn, but each element goes through BesselY1. The lazy imaginary array and the
     /// infinity check work the same way.
     /// </summary>
     internal static Lorrevex.MatVal np(Lorrevex.MatVal x) {
@@ -335,10 +335,10 @@ internal partial class Module1 {
                 input.rp = sourceReal[source];
                 input.ip = sourceImag[source];
                 source++;
-                cz(ref output, ref input);
+                BesselY1(ref output, ref input);
                 double imag = output.ip;
                 double real = output.rp;
-                // Only infinities are reported. A NaN from cz passes through into the result.
+                // Only infinities are reported. A NaN from BesselY1 passes through into the result.
                 if (double.IsInfinity(real) || double.IsInfinity(imag)) {
                     Mpl.Run.AppException.Raise("floating point error");
                 }
@@ -648,7 +648,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same strided walk as nn, but each element goes through dc. The lazy imaginary array and the
+    /// Same strided walk as nn, but each element goes through BesselI0Scaled. The lazy imaginary array and the
     /// infinity check work the same way.
     /// </summary>
     internal static Lorrevex.MatVal ol(Lorrevex.MatVal x) {
@@ -668,10 +668,10 @@ internal partial class Module1 {
                 input.rp = sourceReal[source];
                 input.ip = sourceImag[source];
                 source++;
-                dc(ref output, ref input);
+                BesselI0Scaled(ref output, ref input);
                 double imag = output.ip;
                 double real = output.rp;
-                // Only infinities are reported. A NaN from dc passes through into the result.
+                // Only infinities are reported. A NaN from BesselI0Scaled passes through into the result.
                 if (double.IsInfinity(real) || double.IsInfinity(imag)) {
                     Mpl.Run.AppException.Raise("floating point error");
                 }

@@ -4,7 +4,7 @@ using Lorrevex;
 internal partial class Module1
 {
 	/// <summary>
-	/// Maps cu over every element of x and returns a new dense real matrix of the same shape. x may
+	/// Maps BesselY0Scaled over every element of x and returns a new dense real matrix of the same shape. x may
 	/// be a view into a larger column-major array, so reading follows x's stride while writing is
 	/// packed.
 	/// </summary>
@@ -31,14 +31,14 @@ internal partial class Module1
 			num_val output, input;
 			input = default(num_val);
 			output = default(num_val);
-			// ip is set only once. Each pass reassigns just rp, so every element is passed to cu
+			// ip is set only once. Each pass reassigns just rp, so every element is passed to BesselY0Scaled
 			// as a value with a zero imaginary part.
 			input.ip = 0.0;
 			while (true)
 			{
 				input.rp = values[source];
 				source++;
-				cu(ref output, ref input);
+				BesselY0Scaled(ref output, ref input);
 				// Only an infinite real part raises. A NaN result is stored as it is, and the
 				// imaginary part of output is never read.
 				if (double.IsInfinity(output.rp))
@@ -69,7 +69,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same strided walk and checks as td, applying cv to each element.
+	/// Same strided walk and checks as td, applying BesselY1Scaled to each element.
 	/// </summary>
 	internal static MatVal te(MatVal x)
 	{
@@ -92,7 +92,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				cv(ref output, ref input);
+				BesselY1Scaled(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -113,7 +113,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying cy.
+	/// Same as td, applying BesselY0.
 	/// </summary>
 	internal static MatVal tj(MatVal x)
 	{
@@ -136,7 +136,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				cy(ref output, ref input);
+				BesselY0(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -157,7 +157,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying cz.
+	/// Same as td, applying BesselY1.
 	/// </summary>
 	internal static MatVal tk(MatVal x)
 	{
@@ -180,7 +180,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				cz(ref output, ref input);
+				BesselY1(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -201,7 +201,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying dc.
+	/// Same as td, applying BesselI0Scaled.
 	/// </summary>
 	internal static MatVal tp(MatVal x)
 	{
@@ -224,7 +224,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				dc(ref output, ref input);
+				BesselI0Scaled(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -245,7 +245,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying dd.
+	/// Same as td, applying BesselI1Scaled.
 	/// </summary>
 	internal static MatVal tq(MatVal x)
 	{
@@ -268,7 +268,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				dd(ref output, ref input);
+				BesselI1Scaled(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -289,7 +289,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying dg.
+	/// Same as td, applying BesselI0.
 	/// </summary>
 	internal static MatVal tv(MatVal x)
 	{
@@ -312,7 +312,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				dg(ref output, ref input);
+				BesselI0(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -333,7 +333,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying dh.
+	/// Same as td, applying BesselI1.
 	/// </summary>
 	internal static MatVal tw(MatVal x)
 	{
@@ -356,7 +356,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				dh(ref output, ref input);
+				BesselI1(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -377,7 +377,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying di.
+	/// Same as td, applying BesselK0Scaled.
 	/// </summary>
 	internal static MatVal tx(MatVal x)
 	{
@@ -400,7 +400,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				di(ref output, ref input);
+				BesselK0Scaled(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -421,7 +421,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying dj.
+	/// Same as td, applying BesselK1Scaled.
 	/// </summary>
 	internal static MatVal ty(MatVal x)
 	{
@@ -444,7 +444,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				dj(ref output, ref input);
+				BesselK1Scaled(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -465,7 +465,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying dm.
+	/// Same as td, applying BesselK0.
 	/// </summary>
 	internal static MatVal ud(MatVal x)
 	{
@@ -488,7 +488,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				dm(ref output, ref input);
+				BesselK0(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -509,7 +509,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying dn.
+	/// Same as td, applying BesselK1.
 	/// </summary>
 	internal static MatVal ue(MatVal x)
 	{
@@ -532,7 +532,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				dn(ref output, ref input);
+				BesselK1(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -553,7 +553,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying dt.
+	/// Same as td, applying AiryAi.
 	/// </summary>
 	internal static MatVal un(MatVal x)
 	{
@@ -576,7 +576,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				dt(ref output, ref input);
+				AiryAi(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -597,7 +597,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying du.
+	/// Same as td, applying AiryAiPrime.
 	/// </summary>
 	internal static MatVal uo(MatVal x)
 	{
@@ -620,7 +620,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				du(ref output, ref input);
+				AiryAiPrime(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -641,7 +641,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying dv.
+	/// Same as td, applying AiryAiScaled.
 	/// </summary>
 	internal static MatVal up(MatVal x)
 	{
@@ -664,7 +664,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				dv(ref output, ref input);
+				AiryAiScaled(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -685,7 +685,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying dw.
+	/// Same as td, applying AiryAiPrimeScaled.
 	/// </summary>
 	internal static MatVal uq(MatVal x)
 	{
@@ -708,7 +708,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				dw(ref output, ref input);
+				AiryAiPrimeScaled(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -729,7 +729,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying dx.
+	/// Same as td, applying AiryBi.
 	/// </summary>
 	internal static MatVal ur(MatVal x)
 	{
@@ -752,7 +752,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				dx(ref output, ref input);
+				AiryBi(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -773,7 +773,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying dy.
+	/// Same as td, applying AiryBiPrime.
 	/// </summary>
 	internal static MatVal us(MatVal x)
 	{
@@ -796,7 +796,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				dy(ref output, ref input);
+				AiryBiPrime(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -817,7 +817,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying dz.
+	/// Same as td, applying AiryBiScaled.
 	/// </summary>
 	internal static MatVal ut(MatVal x)
 	{
@@ -840,7 +840,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				dz(ref output, ref input);
+				AiryBiScaled(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -861,7 +861,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Same as td, applying ea.
+	/// Same as td, applying AiryBiPrimeScaled.
 	/// </summary>
 	internal static MatVal uu(MatVal x)
 	{
@@ -884,7 +884,7 @@ internal partial class Module1
 			{
 				input.rp = values[source];
 				source++;
-				ea(ref output, ref input);
+				AiryBiPrimeScaled(ref output, ref input);
 				if (double.IsInfinity(output.rp))
 				{
 					AppException.Raise("floating point error");
@@ -905,7 +905,7 @@ internal partial class Module1
 		return new MatVal(result, null, rows, x.Data.m_cols);
 	}
 	/// <summary>
-	/// Combines two scalars with cq. The result takes its unit from a, and b's unit goes through
+	/// Combines two scalars with BesselJScaledOfOrder. The result takes its unit from a, and b's unit goes through
 	/// Dim.Id only when it is not the identity.
 	/// </summary>
 	internal static NumVal vj(NumVal a, NumVal b)
@@ -921,9 +921,9 @@ internal partial class Module1
 		}
 
         result.m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
-		// b is passed before a, so cq receives the operands in reverse order of this method's
+		// b is passed before a, so BesselJScaledOfOrder receives the operands in reverse order of this method's
 		// parameters.
-		cq(ref result.Data, ref b.Data, ref a.Data);
+		BesselJScaledOfOrder(ref result.Data, ref b.Data, ref a.Data);
 		// The non-short-circuit | tests both parts. An infinite real or imaginary part raises, but
 		// NaN does not.
 		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
@@ -966,7 +966,7 @@ internal partial class Module1
 		return xa(a, b);
 	}
 	/// <summary>
-	/// Same unit handling and infinity check as vj, combining with cr.
+	/// Same unit handling and infinity check as vj, combining with BesselJOfOrder.
 	/// </summary>
 	internal static NumVal vm(NumVal a, NumVal b)
 	{
@@ -978,7 +978,7 @@ internal partial class Module1
 			Dim.Id(rightDim, 1u);
 		}
         result.m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
-		cr(ref result.Data, ref b.Data, ref a.Data);
+		BesselJOfOrder(ref result.Data, ref b.Data, ref a.Data);
 		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
 		{
 			AppException.Raise("floating point error");
@@ -1016,7 +1016,7 @@ internal partial class Module1
 		return xc(a, b);
 	}
 	/// <summary>
-	/// Same as vj, combining with cw.
+	/// Same as vj, combining with BesselYScaledOfOrder.
 	/// </summary>
 	internal static NumVal vp(NumVal a, NumVal b)
 	{
@@ -1029,7 +1029,7 @@ internal partial class Module1
 		}
 
         result.m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
-		cw(ref result.Data, ref b.Data, ref a.Data);
+		BesselYScaledOfOrder(ref result.Data, ref b.Data, ref a.Data);
 		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
 		{
 			AppException.Raise("floating point error");
@@ -1067,7 +1067,7 @@ internal partial class Module1
 		return xe(a, b);
 	}
 	/// <summary>
-	/// Same as vj, combining with cx.
+	/// Same as vj, combining with BesselYOfOrder.
 	/// </summary>
 	internal static NumVal vs(NumVal a, NumVal b)
 	{
@@ -1080,7 +1080,7 @@ internal partial class Module1
 		}
 
         result.m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
-		cx(ref result.Data, ref b.Data, ref a.Data);
+		BesselYOfOrder(ref result.Data, ref b.Data, ref a.Data);
 		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
 		{
 			AppException.Raise("floating point error");
@@ -1118,7 +1118,7 @@ internal partial class Module1
 		return xg(a, b);
 	}
 	/// <summary>
-	/// Same as vj, combining with da.
+	/// Same as vj, combining with SphericalBesselJOfOrder.
 	/// </summary>
 	internal static NumVal vv(NumVal a, NumVal b)
 	{
@@ -1131,7 +1131,7 @@ internal partial class Module1
 		}
 
         result.m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
-		da(ref result.Data, ref b.Data, ref a.Data);
+		SphericalBesselJOfOrder(ref result.Data, ref b.Data, ref a.Data);
 		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
 		{
 			AppException.Raise("floating point error");
@@ -1169,7 +1169,7 @@ internal partial class Module1
 		return xi(a, b);
 	}
 	/// <summary>
-	/// Same as vj, combining with db.
+	/// Same as vj, combining with SphericalBesselYOfOrder.
 	/// </summary>
 	internal static NumVal vy(NumVal a, NumVal b)
 	{
@@ -1182,7 +1182,7 @@ internal partial class Module1
 		}
 
         result.m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
-		db(ref result.Data, ref b.Data, ref a.Data);
+		SphericalBesselYOfOrder(ref result.Data, ref b.Data, ref a.Data);
 		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
 		{
 			AppException.Raise("floating point error");
@@ -1220,7 +1220,7 @@ internal partial class Module1
 		return xk(a, b);
 	}
 	/// <summary>
-	/// Same as vj, combining with de.
+	/// Same as vj, combining with BesselIScaledOfOrder.
 	/// </summary>
 	internal static NumVal wb(NumVal a, NumVal b)
 	{
@@ -1233,7 +1233,7 @@ internal partial class Module1
 		}
 
         result.m_dim = ((object.ReferenceEquals(leftDim, Dim.identity)) ? leftDim : Dim.Id(leftDim, 2u));
-		de(ref result.Data, ref b.Data, ref a.Data);
+		BesselIScaledOfOrder(ref result.Data, ref b.Data, ref a.Data);
 		if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
 		{
 			AppException.Raise("floating point error");

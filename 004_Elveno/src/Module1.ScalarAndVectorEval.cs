@@ -85,7 +85,7 @@ internal partial class Module1 {
         }
         result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
         // The kernel writes into result.Data in place; a and b are also passed by ref.
-        cq(ref result.Data, ref a.Data, ref b.Data);
+        BesselJScaledOfOrder(ref result.Data, ref a.Data, ref b.Data);
         // An infinite real or imaginary part counts as overflow. NaN is not checked and is
         // returned as it is.
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
@@ -119,7 +119,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same as EvalScalar1, but with the cr kernel.
+    /// Same as EvalScalar1, but with the BesselJOfOrder kernel.
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar2(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
@@ -131,7 +131,7 @@ internal partial class Module1 {
         result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
         // The unit checks above must stay before the kernel call, so that a unit error is raised
         // before any numeric work is done.
-        cr(ref result.Data, ref a.Data, ref b.Data);
+        BesselJOfOrder(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
         }
@@ -155,7 +155,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same template as EvalScalar1, with the cw kernel.
+    /// Same template as EvalScalar1, with the BesselYScaledOfOrder kernel.
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar3(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
@@ -165,7 +165,7 @@ internal partial class Module1 {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
         result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
-        cw(ref result.Data, ref a.Data, ref b.Data);
+        BesselYScaledOfOrder(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
         }
@@ -186,7 +186,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same template, with the cx kernel.
+    /// Same template, with the BesselYOfOrder kernel.
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar4(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
@@ -196,7 +196,7 @@ internal partial class Module1 {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
         result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
-        cx(ref result.Data, ref a.Data, ref b.Data);
+        BesselYOfOrder(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
         }
@@ -217,7 +217,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same template, with the da kernel.
+    /// Same template, with the SphericalBesselJOfOrder kernel.
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar5(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
@@ -227,7 +227,7 @@ internal partial class Module1 {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
         result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
-        da(ref result.Data, ref a.Data, ref b.Data);
+        SphericalBesselJOfOrder(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
         }
@@ -248,7 +248,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same template, with the db kernel.
+    /// Same template, with the SphericalBesselYOfOrder kernel.
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar6(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
@@ -258,7 +258,7 @@ internal partial class Module1 {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
         result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
-        db(ref result.Data, ref a.Data, ref b.Data);
+        SphericalBesselYOfOrder(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
         }
@@ -279,7 +279,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same template, with the de kernel.
+    /// Same template, with the BesselIScaledOfOrder kernel.
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar7(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
@@ -289,7 +289,7 @@ internal partial class Module1 {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
         result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
-        de(ref result.Data, ref a.Data, ref b.Data);
+        BesselIScaledOfOrder(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
         }
@@ -310,7 +310,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same template, with the df kernel.
+    /// Same template, with the BesselIOfOrder kernel.
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar8(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
@@ -320,7 +320,7 @@ internal partial class Module1 {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
         result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
-        df(ref result.Data, ref a.Data, ref b.Data);
+        BesselIOfOrder(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
         }
@@ -345,7 +345,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same template, with the dk kernel.
+    /// Same template, with the BesselKScaledOfOrder kernel.
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar9(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
@@ -355,7 +355,7 @@ internal partial class Module1 {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
         result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
-        dk(ref result.Data, ref a.Data, ref b.Data);
+        BesselKScaledOfOrder(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
         }
@@ -376,7 +376,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same template, with the dl kernel.
+    /// Same template, with the BesselKOfOrder kernel.
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar10(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
@@ -386,7 +386,7 @@ internal partial class Module1 {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
         result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
-        dl(ref result.Data, ref a.Data, ref b.Data);
+        BesselKOfOrder(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
         }
@@ -407,7 +407,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same template, with the dp kernel.
+    /// Same template, with the HankelH1ScaledOfOrder kernel.
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar11(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
@@ -417,7 +417,7 @@ internal partial class Module1 {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
         result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
-        dp(ref result.Data, ref a.Data, ref b.Data);
+        HankelH1ScaledOfOrder(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
         }
@@ -438,7 +438,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same template, with the dq kernel.
+    /// Same template, with the HankelH1OfOrder kernel.
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar12(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
@@ -448,7 +448,7 @@ internal partial class Module1 {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
         result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
-        dq(ref result.Data, ref a.Data, ref b.Data);
+        HankelH1OfOrder(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
         }
@@ -469,7 +469,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same template, with the dr kernel.
+    /// Same template, with the HankelH2ScaledOfOrder kernel.
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar13(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
@@ -479,7 +479,7 @@ internal partial class Module1 {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
         result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
-        dr(ref result.Data, ref a.Data, ref b.Data);
+        HankelH2ScaledOfOrder(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
         }
@@ -500,7 +500,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same template, with the ds kernel.
+    /// Same template, with the HankelH2OfOrder kernel.
     /// </summary>
     internal static Lorrevex.NumVal EvalScalar14(Lorrevex.NumVal a, Lorrevex.NumVal b) {
         Lorrevex.NumVal result = new Lorrevex.NumVal();
@@ -510,7 +510,7 @@ internal partial class Module1 {
             Lorrevex.Dim.Id(firstDim, 1u);
         }
         result.m_dim = object.ReferenceEquals(secondDim, Lorrevex.Dim.identity) ? secondDim : Lorrevex.Dim.Id(secondDim, 2u);
-        ds(ref result.Data, ref a.Data, ref b.Data);
+        HankelH2OfOrder(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.rp) || double.IsInfinity(result.Data.ip)) {
             Mpl.Run.AppException.Raise("floating point error");
         }

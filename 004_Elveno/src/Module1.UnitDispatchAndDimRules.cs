@@ -1470,7 +1470,7 @@ vr_mdef.SetAt (vp_rr, vp_cc, vr_block);
 return vr_mdef;
    }
    /// <summary>
-   /// Applies co to every element of a complex matrix and returns a dense matrix of the results, in
+   /// Applies BesselJ0Scaled to every element of a complex matrix and returns a dense matrix of the results, in
    /// column-major order.
    /// </summary>
    internal static MatVal lm (MatVal x)
@@ -1511,9 +1511,9 @@ vp_p = default(num_val);
 vp_q.rp = vp_re [vp_ir];
 vp_q.ip = vp_im [vp_ir];
 vp_ir = vp_ir + 1;
-// co writes its result into vp_p. vp_q is reused for each element, so only its two fields are
+// BesselJ0Scaled writes its result into vp_p. vp_q is reused for each element, so only its two fields are
 // refreshed here.
-co(ref vp_p, ref vp_q);
+BesselJ0Scaled(ref vp_p, ref vp_q);
 // An infinite real or imaginary part is reported as a floating point error instead of being
 // stored. NaN is not caught by this test.
 if (Double.IsInfinity (vp_p.rp) || Double.IsInfinity (vp_p.ip))
