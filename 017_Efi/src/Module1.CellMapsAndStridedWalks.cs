@@ -30,7 +30,7 @@ internal partial class Module1 {
   }
 
   /// <summary>
-  /// Applies cf to every complex entry of x and returns a dense matrix with the same rows and
+  /// Applies LogGamma to every complex entry of x and returns a dense matrix with the same rows and
   /// columns. An empty x (m == 0) skips the loop and returns empty arrays.
   /// </summary>
   internal static Lorrevex.MatVal kf(Lorrevex.MatVal x) {
@@ -53,7 +53,7 @@ internal partial class Module1 {
         xi.rp = ai[i];
         xi.ip = bi[i];
         ++i;
-        cf(ref yi, ref xi);
+        LogGamma(ref yi, ref xi);
         var yip = yi.ip;
         // Only infinities in either part are rejected here. The flags are OR-ed so that one test
         // covers both parts.
@@ -102,7 +102,7 @@ internal partial class Module1 {
   }
 
   /// <summary>
-  /// Same walk as kf, applying cj instead of cf.
+  /// Same walk as kf, applying Digamma instead of LogGamma.
   /// </summary>
   internal static Lorrevex.MatVal kh(Lorrevex.MatVal x) {
     int r = x.Data.m_rows, c = x.Data.m_cols;
@@ -121,7 +121,7 @@ internal partial class Module1 {
         xi.rp = ai[i];
         xi.ip = bi[i];
         ++i;
-        cj(ref yi, ref xi);
+        Digamma(ref yi, ref xi);
         var yip = yi.ip;
         var ee = double.IsInfinity(yip) ? 1u : 0;
         var yrp = yi.rp;
@@ -425,7 +425,7 @@ internal partial class Module1 {
   }
   /// <summary>
   /// Real-only walk. The imaginary part of the input is fixed at 0, m_iarr is never read, and the
-  /// result is created with no imaginary array. Any imaginary part that bw produces is dropped.
+  /// result is created with no imaginary array. Any imaginary part that Gamma produces is dropped.
   /// </summary>
   internal static Lorrevex.MatVal lg(Lorrevex.MatVal x) {
     int r = x.Data.m_rows;
@@ -440,7 +440,7 @@ internal partial class Module1 {
       var yi = new num_val();
       for(;;) { 
         xi.rp = ai[i]; ++i;
-        bw(ref yi, ref xi);
+        Gamma(ref yi, ref xi);
         var yrp = yi.rp;
         var ee = double.IsInfinity(yrp) ? 1u : 0;
         if (ee != 0) Mpl.Run.AppException.Raise("floating point error");
@@ -452,7 +452,7 @@ internal partial class Module1 {
     return new Lorrevex.MatVal(d, null, r,x.Data.m_cols);
   }
   /// <summary>
-  /// Real-only form of kf, applying cf. Stride handling is the same as in lg.
+  /// Real-only form of kf, applying LogGamma. Stride handling is the same as in lg.
   /// </summary>
   internal static Lorrevex.MatVal lr(Lorrevex.MatVal x) {
     int r = x.Data.m_rows;
@@ -466,7 +466,7 @@ internal partial class Module1 {
       var yi = new num_val();
       for(;;) { 
         xi.rp = ai[i]; ++i;
-        cf(ref yi, ref xi);
+        LogGamma(ref yi, ref xi);
         var yrp = yi.rp;
         var ee = double.IsInfinity(yrp) ? 1u : 0;
         if (ee != 0) Mpl.Run.AppException.Raise("floating point error");
@@ -478,7 +478,7 @@ internal partial class Module1 {
     return new Lorrevex.MatVal(d, null, r,x.Data.m_cols);
   }
   /// <summary>
-  /// Real-only form of kh, applying cj.
+  /// Real-only form of kh, applying Digamma.
   /// </summary>
   internal static Lorrevex.MatVal ls(Lorrevex.MatVal x) {
     int r = x.Data.m_rows;
@@ -492,7 +492,7 @@ internal partial class Module1 {
       var yi = new num_val();
       for(;;) { 
         xi.rp = ai[i]; ++i;
-        cj(ref yi, ref xi);
+        Digamma(ref yi, ref xi);
         var yrp = yi.rp;
         var ee = double.IsInfinity(yrp) ? 1u : 0;
         if (ee != 0) Mpl.Run.AppException.Raise("floating point error");
@@ -504,7 +504,7 @@ internal partial class Module1 {
     return new Lorrevex.MatVal(d, null, r,x.Data.m_cols);
   }
   /// <summary>
-  /// Combines two numbers through bt, which is passed the result first and then b before a. When b
+  /// Combines two numbers through KelvinBei, which is passed the result first and then b before a. When b
   /// carries a unit other than identity, Dim.Id is called on it with argument index 1. Its result
   /// is not kept. The result takes a's unit as is when that unit is identity, and otherwise takes
   /// Dim.Id(da, 2).
@@ -517,7 +517,7 @@ internal partial class Module1 {
         t.m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
     // The identity check uses reference equality. A unit equal to identity but held in another
     // instance still goes through Dim.Id.
-    bt(ref t.Data, ref b.Data, ref a.Data);
+    KelvinBei(ref t.Data, ref b.Data, ref a.Data);
     var ee = double.IsInfinity(t.Data.ip) ? 1u : 0;
     var index = ((uint)((double.IsInfinity(t.Data.rp) ? 1 : 0) | ee));
     // Infinite real or imaginary parts raise, and the result is never returned.
@@ -542,7 +542,7 @@ internal partial class Module1 {
     return nj(a, b);
   }
   /// <summary>
-  /// Same unit handling and infinity check as mg, with bu.
+  /// Same unit handling and infinity check as mg, with KelvinBer.
   /// </summary>
   internal static Lorrevex.NumVal mj(Lorrevex.NumVal a, Lorrevex.NumVal b) {
     var t = new Lorrevex.NumVal();
@@ -550,7 +550,7 @@ internal partial class Module1 {
     var da = a.m_dim;
     if (!ReferenceEquals(db, Lorrevex.Dim.identity)) Lorrevex.Dim.Id(db, 1);
         t.m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
-    bu(ref t.Data, ref b.Data, ref a.Data);
+    KelvinBer(ref t.Data, ref b.Data, ref a.Data);
     var ee = double.IsInfinity(t.Data.ip) ? 1u : 0;
     var index = ((uint)((double.IsInfinity(t.Data.rp) ? 1 : 0) | ee));
     if (index != 0) Mpl.Run.AppException.Raise("floating point error");
@@ -573,7 +573,7 @@ internal partial class Module1 {
     return nl(a, b);
   }
   /// <summary>
-  /// As mg, with bx.
+  /// As mg, with UpperIncompleteGamma.
   /// </summary>
   internal static Lorrevex.NumVal mm(Lorrevex.NumVal a, Lorrevex.NumVal b) {
     var t = new Lorrevex.NumVal();
@@ -581,7 +581,7 @@ internal partial class Module1 {
     var da = a.m_dim;
     if (!ReferenceEquals(db, Lorrevex.Dim.identity)) Lorrevex.Dim.Id(db, 1);
         t.m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
-    bx(ref t.Data, ref b.Data, ref a.Data);
+    UpperIncompleteGamma(ref t.Data, ref b.Data, ref a.Data);
     var ee = double.IsInfinity(t.Data.ip) ? 1u : 0;
     var index = ((uint)((double.IsInfinity(t.Data.rp) ? 1 : 0) | ee));
     if (index != 0) Mpl.Run.AppException.Raise("floating point error");
@@ -604,7 +604,7 @@ internal partial class Module1 {
     return nn(a, b);
   }
   /// <summary>
-  /// As mg, with bz.
+  /// As mg, with HermitePolynomial.
   /// </summary>
   internal static Lorrevex.NumVal mp(Lorrevex.NumVal a, Lorrevex.NumVal b) {
     var t = new Lorrevex.NumVal();
@@ -612,7 +612,7 @@ internal partial class Module1 {
     var da = a.m_dim;
     if (!ReferenceEquals(db, Lorrevex.Dim.identity)) Lorrevex.Dim.Id(db, 1);
         t.m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
-    bz(ref t.Data, ref b.Data, ref a.Data);
+    HermitePolynomial(ref t.Data, ref b.Data, ref a.Data);
     var ee = double.IsInfinity(t.Data.ip) ? 1u : 0;
     var index = ((uint)((double.IsInfinity(t.Data.rp) ? 1 : 0) | ee));
     if (index != 0) Mpl.Run.AppException.Raise("floating point error");
@@ -635,7 +635,7 @@ internal partial class Module1 {
     return np(a, b);
   }
   /// <summary>
-  /// As mg, with cb.
+  /// As mg, with RegularizedLowerIncompleteGamma.
   /// </summary>
   internal static Lorrevex.NumVal ms(Lorrevex.NumVal a, Lorrevex.NumVal b) {
     var t = new Lorrevex.NumVal();
@@ -643,7 +643,7 @@ internal partial class Module1 {
     var da = a.m_dim;
     if (!ReferenceEquals(db, Lorrevex.Dim.identity)) Lorrevex.Dim.Id(db, 1);
         t.m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
-    cb(ref t.Data, ref b.Data, ref a.Data);
+    RegularizedLowerIncompleteGamma(ref t.Data, ref b.Data, ref a.Data);
     var ee = double.IsInfinity(t.Data.ip) ? 1u : 0;
     var index = ((uint)((double.IsInfinity(t.Data.rp) ? 1 : 0) | ee));
     if (index != 0) Mpl.Run.AppException.Raise("floating point error");
@@ -666,7 +666,7 @@ internal partial class Module1 {
     return nr(a, b);
   }
   /// <summary>
-  /// As mg, with cd.
+  /// As mg, with LaguerrePolynomial.
   /// </summary>
   internal static Lorrevex.NumVal mv(Lorrevex.NumVal a, Lorrevex.NumVal b) {
     var t = new Lorrevex.NumVal();
@@ -674,7 +674,7 @@ internal partial class Module1 {
     var da = a.m_dim;
     if (!ReferenceEquals(db, Lorrevex.Dim.identity)) Lorrevex.Dim.Id(db, 1);
         t.m_dim = ReferenceEquals(da, Lorrevex.Dim.identity) ? da : Lorrevex.Dim.Id(da, 2);
-    cd(ref t.Data, ref b.Data, ref a.Data);
+    LaguerrePolynomial(ref t.Data, ref b.Data, ref a.Data);
     var ee = double.IsInfinity(t.Data.ip) ? 1u : 0;
     var index = ((uint)((double.IsInfinity(t.Data.rp) ? 1 : 0) | ee));
     if (index != 0) Mpl.Run.AppException.Raise("floating point error");

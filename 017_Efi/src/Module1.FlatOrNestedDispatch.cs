@@ -30,7 +30,7 @@ r = Lorrevex.Dim.Id(d,2);
 
 // The kernel receives the output first, then b, then a. Swapping the operands changes the result
 // of any operation where order matters.
-ce(ref c.Data, ref b.Data, ref a.Data);
+LegendrePolynomial(ref c.Data, ref b.Data, ref a.Data);
 // Only infinity raises. A NaN in either part is returned without an error.
 if ((System.Double.IsInfinity( c.Data.ip))||(System.Double.IsInfinity( c.Data.rp))) AppException.Raise("floating point error");
 return c;
@@ -58,7 +58,7 @@ if (a.Data.m_rows != b.Data.m_rows) AppException.Raise("array size mismatch", ui
 return nv( a,  b);
 }
 /// <summary>
-/// Same unit handling and overflow check as mz, with kernel ch.
+/// Same unit handling and overflow check as mz, with kernel ChebyshevFirstKind.
 /// </summary>
 internal static Lorrevex.NumVal nc(Lorrevex.NumVal a, Lorrevex.NumVal b)
 {
@@ -79,7 +79,7 @@ r = Lorrevex.Dim.Id(d,2);
             c.m_dim = r;
 
 // Argument order is output, b, a, as in mz.
-ch(ref c.Data, ref b.Data, ref a.Data);
+ChebyshevFirstKind(ref c.Data, ref b.Data, ref a.Data);
 if ((System.Double.IsInfinity( c.Data.ip))||(System.Double.IsInfinity( c.Data.rp))) AppException.Raise("floating point error");
 return c;
 }
@@ -98,7 +98,7 @@ if (a.Data.m_rows != b.Data.m_rows) AppException.Raise("array size mismatch", ui
 return nx( a,  b);
 }
 /// <summary>
-/// Same unit handling and overflow check as mz, with kernel ci.
+/// Same unit handling and overflow check as mz, with kernel ChebyshevSecondKind.
 /// </summary>
 internal static Lorrevex.NumVal nf(Lorrevex.NumVal a, Lorrevex.NumVal b)
 {
@@ -118,7 +118,7 @@ r = Lorrevex.Dim.Id(d,2);
 }
             c.m_dim = r;
 
-ci(ref c.Data, ref b.Data, ref a.Data);
+ChebyshevSecondKind(ref c.Data, ref b.Data, ref a.Data);
 if ((System.Double.IsInfinity( c.Data.ip))||(System.Double.IsInfinity( c.Data.rp))) AppException.Raise("floating point error");
 return c;
 }

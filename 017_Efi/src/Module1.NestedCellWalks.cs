@@ -787,7 +787,7 @@ internal static Lorrevex.NumVal qw(Lorrevex.NumVal left, Lorrevex.NumVal right) 
 	if (rightDim != Lorrevex.Dim.identity) resultDim = Lorrevex.Dim.Id(rightDim, 2); else resultDim = rightDim;
         result.m_dim = resultDim;
 	// The helper writes straight into result.Data from both operands' data through ref arguments.
-	bt(ref result.Data, ref left.Data, ref right.Data);
+	KelvinBei(ref result.Data, ref left.Data, ref right.Data);
 	// An infinite real or imaginary part counts as overflow and is raised as an error. NaN does
 	// not match IsInfinity and passes through.
 	if (System.Double.IsInfinity(result.Data.ip)
@@ -825,7 +825,7 @@ internal static Lorrevex.NumVal qy(Lorrevex.NumVal left, Lorrevex.NumVal right) 
 	if (leftDim != Lorrevex.Dim.identity) Lorrevex.Dim.Id(leftDim, 1);
 	if (rightDim != Lorrevex.Dim.identity) resultDim = Lorrevex.Dim.Id(rightDim, 2); else resultDim = rightDim;
         result.m_dim = resultDim;
-	bu(ref result.Data, ref left.Data, ref right.Data);
+	KelvinBer(ref result.Data, ref left.Data, ref right.Data);
 	if (System.Double.IsInfinity(result.Data.ip)
 			|| System.Double.IsInfinity(result.Data.rp))
 		Mpl.Run.AppException.Raise("floating point error");
@@ -856,7 +856,7 @@ internal static Lorrevex.NumVal ra(Lorrevex.NumVal left, Lorrevex.NumVal right) 
 	if (leftDim != Lorrevex.Dim.identity) Lorrevex.Dim.Id(leftDim, 1);
 	if (rightDim != Lorrevex.Dim.identity) resultDim = Lorrevex.Dim.Id(rightDim, 2); else resultDim = rightDim;
         result.m_dim = resultDim;
-	bx(ref result.Data, ref left.Data, ref right.Data);
+	UpperIncompleteGamma(ref result.Data, ref left.Data, ref right.Data);
 	if (System.Double.IsInfinity(result.Data.ip)
 			|| System.Double.IsInfinity(result.Data.rp))
 		Mpl.Run.AppException.Raise("floating point error");
@@ -888,7 +888,7 @@ internal static Lorrevex.NumVal rc(Lorrevex.NumVal left, Lorrevex.NumVal right) 
 	if (leftDim != Lorrevex.Dim.identity) Lorrevex.Dim.Id(leftDim, 1);
 	if (rightDim != Lorrevex.Dim.identity) resultDim = Lorrevex.Dim.Id(rightDim, 2); else resultDim = rightDim;
         result.m_dim = resultDim;
-	bz(ref result.Data, ref left.Data, ref right.Data);
+	HermitePolynomial(ref result.Data, ref left.Data, ref right.Data);
 	if (System.Double.IsInfinity(result.Data.ip)
 			|| System.Double.IsInfinity(result.Data.rp))
 		Mpl.Run.AppException.Raise("floating point error");

@@ -29,7 +29,7 @@ partial class Module1
     }
     /// <summary>
     /// Scalar pair operation. The result takes its dimension from b alone. Both real and imaginary
-    /// parts are checked for overflow after cb fills them.
+    /// parts are checked for overflow after RegularizedLowerIncompleteGamma fills them.
     /// </summary>
     internal static Lorrevex.NumVal re(Lorrevex.NumVal a, Lorrevex.NumVal b)
     {
@@ -54,7 +54,7 @@ partial class Module1
             dim1 = Lorrevex.Dim.Id(dim, 2);
         }
         result.m_dim = dim1;
-        cb(ref result.Data, ref a.Data, ref b.Data);
+        RegularizedLowerIncompleteGamma(ref result.Data, ref a.Data, ref b.Data);
         // The non-short-circuit | evaluates both tests. A value that is infinite in either the
         // real or imaginary part is reported as an error instead of being returned.
         if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
@@ -83,7 +83,7 @@ partial class Module1
         return rt(a, b);
     }
     /// <summary>
-    /// Same steps as re, but the combining routine is cd. The result dimension comes from b, and
+    /// Same steps as re, but the combining routine is LaguerrePolynomial. The result dimension comes from b, and
     /// infinity in either part raises.
     /// </summary>
     internal static Lorrevex.NumVal rg(Lorrevex.NumVal a, Lorrevex.NumVal b)
@@ -105,7 +105,7 @@ partial class Module1
             dim1 = Lorrevex.Dim.Id(dim, 2);
         }
         result.m_dim = dim1;
-        cd(ref result.Data, ref a.Data, ref b.Data);
+        LaguerrePolynomial(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
         {
             Mpl.Run.AppException.Raise("floating point error");
@@ -132,7 +132,7 @@ partial class Module1
         return ru(a, b);
     }
     /// <summary>
-    /// Same steps as re, but the combining routine is ce.
+    /// Same steps as re, but the combining routine is LegendrePolynomial.
     /// </summary>
     internal static Lorrevex.NumVal ri(Lorrevex.NumVal a, Lorrevex.NumVal b)
     {
@@ -153,7 +153,7 @@ partial class Module1
             dim1 = Lorrevex.Dim.Id(dim, 2);
         }
         result.m_dim = dim1;
-        ce(ref result.Data, ref a.Data, ref b.Data);
+        LegendrePolynomial(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
         {
             Mpl.Run.AppException.Raise("floating point error");
@@ -180,7 +180,7 @@ partial class Module1
         return rv(a, b);
     }
     /// <summary>
-    /// Same steps as re, but the combining routine is ch.
+    /// Same steps as re, but the combining routine is ChebyshevFirstKind.
     /// </summary>
     internal static Lorrevex.NumVal rk(Lorrevex.NumVal a, Lorrevex.NumVal b)
     {
@@ -201,7 +201,7 @@ partial class Module1
             dim1 = Lorrevex.Dim.Id(dim, 2);
         }
         result.m_dim = dim1;
-        ch(ref result.Data, ref a.Data, ref b.Data);
+        ChebyshevFirstKind(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
         {
             Mpl.Run.AppException.Raise("floating point error");
@@ -228,7 +228,7 @@ partial class Module1
         return rw(a, b);
     }
     /// <summary>
-    /// Same steps as re, but the combining routine is ci.
+    /// Same steps as re, but the combining routine is ChebyshevSecondKind.
     /// </summary>
     internal static Lorrevex.NumVal rm(Lorrevex.NumVal a, Lorrevex.NumVal b)
     {
@@ -249,7 +249,7 @@ partial class Module1
             dim1 = Lorrevex.Dim.Id(dim, 2);
         }
         result.m_dim = dim1;
-        ci(ref result.Data, ref a.Data, ref b.Data);
+        ChebyshevSecondKind(ref result.Data, ref a.Data, ref b.Data);
         if (double.IsInfinity(result.Data.ip) | double.IsInfinity(result.Data.rp))
         {
             Mpl.Run.AppException.Raise("floating point error");

@@ -45,8 +45,8 @@ internal partial class Module1
       dim = Dim.Id(m_dim1, 2U);
     }
         numVal.m_dim = dim;
-    // bz writes into numVal.Data in place, so the unit set just above is kept.
-    Module1.bz(ref numVal.Data, ref a.Data, ref b.Data);
+    // HermitePolynomial writes into numVal.Data in place, so the unit set just above is kept.
+    Module1.HermitePolynomial(ref numVal.Data, ref a.Data, ref b.Data);
     // Overflow in either the real or the imaginary part is reported as a floating-point error. A
     // NaN is not infinite, so it passes this check.
     if (double.IsInfinity(numVal.Data.ip) || double.IsInfinity(numVal.Data.rp))
@@ -87,7 +87,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same unit and overflow handling as ej, with cb doing the arithmetic.
+  /// Same unit and overflow handling as ej, with RegularizedLowerIncompleteGamma doing the arithmetic.
   /// </summary>
   internal static NumVal en(NumVal a, NumVal b)
   {
@@ -105,7 +105,7 @@ internal partial class Module1
       dim = Dim.Id(m_dim1, 2U);
     }
         numVal.m_dim = dim;
-    Module1.cb(ref numVal.Data, ref a.Data, ref b.Data);
+    Module1.RegularizedLowerIncompleteGamma(ref numVal.Data, ref a.Data, ref b.Data);
     if (double.IsInfinity(numVal.Data.ip) || double.IsInfinity(numVal.Data.rp))
       AppException.Raise("floating point error");
     return numVal;
@@ -140,7 +140,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same pattern as ej, with cd doing the arithmetic.
+  /// Same pattern as ej, with LaguerrePolynomial doing the arithmetic.
   /// </summary>
   internal static NumVal er(NumVal a, NumVal b)
   {
@@ -158,7 +158,7 @@ internal partial class Module1
       dim = Dim.Id(m_dim1, 2U);
     }
         numVal.m_dim = dim;
-    Module1.cd(ref numVal.Data, ref a.Data, ref b.Data);
+    Module1.LaguerrePolynomial(ref numVal.Data, ref a.Data, ref b.Data);
     if (double.IsInfinity(numVal.Data.ip) || double.IsInfinity(numVal.Data.rp))
       AppException.Raise("floating point error");
     return numVal;
@@ -193,7 +193,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same pattern as ej, with ce doing the arithmetic.
+  /// Same pattern as ej, with LegendrePolynomial doing the arithmetic.
   /// </summary>
   internal static NumVal ev(NumVal a, NumVal b)
   {
@@ -211,7 +211,7 @@ internal partial class Module1
       dim = Dim.Id(m_dim1, 2U);
     }
         numVal.m_dim = dim;
-    Module1.ce(ref numVal.Data, ref a.Data, ref b.Data);
+    Module1.LegendrePolynomial(ref numVal.Data, ref a.Data, ref b.Data);
     if (double.IsInfinity(numVal.Data.ip) || double.IsInfinity(numVal.Data.rp))
       AppException.Raise("floating point error");
     return numVal;
@@ -263,14 +263,14 @@ internal partial class Module1
       dim = Dim.Id(m_dim, 1U);
     }
         numVal.m_dim = dim;
-    Module1.cf(ref numVal.Data, ref a.Data);
+    Module1.LogGamma(ref numVal.Data, ref a.Data);
     if (double.IsInfinity(numVal.Data.ip) || double.IsInfinity(numVal.Data.rp))
       AppException.Raise("floating point error");
     return numVal;
   }
 
   /// <summary>
-  /// Unary form with the same unit and overflow handling as ez, using cj.
+  /// Unary form with the same unit and overflow handling as ez, using Digamma.
   /// </summary>
   internal static NumVal fa(NumVal a)
   {
@@ -286,14 +286,14 @@ internal partial class Module1
       dim = Dim.Id(m_dim, 1U);
     }
         numVal.m_dim = dim;
-    Module1.cj(ref numVal.Data, ref a.Data);
+    Module1.Digamma(ref numVal.Data, ref a.Data);
     if (double.IsInfinity(numVal.Data.ip) || double.IsInfinity(numVal.Data.rp))
       AppException.Raise("floating point error");
     return numVal;
   }
 
   /// <summary>
-  /// Same pattern as ej, with ch doing the arithmetic.
+  /// Same pattern as ej, with ChebyshevFirstKind doing the arithmetic.
   /// </summary>
   internal static NumVal fb(NumVal a, NumVal b)
   {
@@ -311,7 +311,7 @@ internal partial class Module1
       dim = Dim.Id(m_dim1, 2U);
     }
         numVal.m_dim = dim;
-    Module1.ch(ref numVal.Data, ref a.Data, ref b.Data);
+    Module1.ChebyshevFirstKind(ref numVal.Data, ref a.Data, ref b.Data);
     if (double.IsInfinity(numVal.Data.ip) || double.IsInfinity(numVal.Data.rp))
       AppException.Raise("floating point error");
     return numVal;
@@ -346,7 +346,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same pattern as ej, with ci doing the arithmetic.
+  /// Same pattern as ej, with ChebyshevSecondKind doing the arithmetic.
   /// </summary>
   internal static NumVal ff(NumVal a, NumVal b)
   {
@@ -364,7 +364,7 @@ internal partial class Module1
       dim = Dim.Id(m_dim1, 2U);
     }
         numVal.m_dim = dim;
-    Module1.ci(ref numVal.Data, ref a.Data, ref b.Data);
+    Module1.ChebyshevSecondKind(ref numVal.Data, ref a.Data, ref b.Data);
     if (double.IsInfinity(numVal.Data.ip) || double.IsInfinity(numVal.Data.rp))
       AppException.Raise("floating point error");
     return numVal;

@@ -980,7 +980,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Converts every element of a stored matrix through bw and packs the results into a new dense
+  /// Converts every element of a stored matrix through Gamma and packs the results into a new dense
   /// matrix with the same row and column counts. The source may be a view whose columns lie m_anr
   /// apart in the shared arrays, starting at m_offset. The output is always packed with a column
   /// stride of rows.
@@ -1003,7 +1003,7 @@ internal partial class Module1
         input.rp = sourceReal[source];
         input.ip = sourceImag[source];
         source = source + 1;
-        bw(ref converted, ref input);
+        Gamma(ref converted, ref input);
         double imag = converted.ip;
         double real = converted.rp;
         // An infinite real or imaginary part from the conversion raises a floating point error

@@ -598,7 +598,7 @@ internal partial class Module1
     {
         // The result starts with default units; the caller sets the unit through dv.
         var @new = new Lorrevex.NumVal();
-        bv(ref @new.Data, ref z1.Data, ref z2.Data, ref z3.Data, ref z4.Data);
+        Hypergeometric2F1(ref @new.Data, ref z1.Data, ref z2.Data, ref z3.Data, ref z4.Data);
         var flag = !double.IsInfinity(@new.Data.ip) ? 0 : 1;
         var flag2 = !double.IsInfinity(@new.Data.rp) ? 0 : 1;
         if ((flag | flag2) != 0)
@@ -648,7 +648,7 @@ internal partial class Module1
       Lorrevex.NumVal z3)
     {
         var @new = new Lorrevex.NumVal();
-        ca(ref @new.Data, ref z1.Data, ref z2.Data, ref z3.Data);
+        RegularizedIncompleteBeta(ref @new.Data, ref z1.Data, ref z2.Data, ref z3.Data);
         var flag = !double.IsInfinity(@new.Data.ip) ? 0 : 1;
         var flag2 = !double.IsInfinity(@new.Data.rp) ? 0 : 1;
         if ((flag | flag2) != 0)
@@ -705,7 +705,7 @@ internal partial class Module1
       Lorrevex.NumVal z4)
     {
         var @new = new Lorrevex.NumVal();
-        cc(ref @new.Data, ref z1.Data, ref z2.Data, ref z3.Data, ref z4.Data);
+        JacobiPolynomial(ref @new.Data, ref z1.Data, ref z2.Data, ref z3.Data, ref z4.Data);
         var flag = !double.IsInfinity(@new.Data.ip) ? 0 : 1;
         var flag2 = !double.IsInfinity(@new.Data.rp) ? 0 : 1;
         if ((flag | flag2) != 0)
@@ -750,7 +750,7 @@ internal partial class Module1
       Lorrevex.NumVal z3)
     {
         var @new = new Lorrevex.NumVal();
-        cg(ref @new.Data, ref z1.Data, ref z2.Data, ref z3.Data);
+        Hypergeometric1F1(ref @new.Data, ref z1.Data, ref z2.Data, ref z3.Data);
         var flag = !double.IsInfinity(@new.Data.ip) ? 0 : 1;
         var flag2 = !double.IsInfinity(@new.Data.rp) ? 0 : 1;
         if ((flag | flag2) != 0)
@@ -816,7 +816,7 @@ internal partial class Module1
             Lorrevex.Dim.Id(dim1, 1U);
         }
         @new.m_dim = dim == Lorrevex.Dim.identity ? dim : Lorrevex.Dim.Id(dim, 2U);
-        bt(ref @new.Data, ref a.Data, ref b.Data);
+        KelvinBei(ref @new.Data, ref a.Data, ref b.Data);
         var flag = !double.IsInfinity(@new.Data.ip) ? 0 : 1;
         var flag2 = !double.IsInfinity(@new.Data.rp) ? 0 : 1;
         if ((flag | flag2) != 0)
@@ -891,7 +891,7 @@ internal partial class Module1
             Lorrevex.Dim.Id(dim1, 1U);
         }
         @new.m_dim = dim == Lorrevex.Dim.identity ? dim : Lorrevex.Dim.Id(dim, 2U);
-        bu(ref @new.Data, ref a.Data, ref b.Data);
+        KelvinBer(ref @new.Data, ref a.Data, ref b.Data);
         var flag = !double.IsInfinity(@new.Data.ip) ? 0 : 1;
         var flag2 = !double.IsInfinity(@new.Data.rp) ? 0 : 1;
         if ((flag | flag2) != 0)
@@ -956,7 +956,7 @@ internal partial class Module1
         var @new = new Lorrevex.NumVal();
         var dim = a.m_dim;
         @new.m_dim = dim == Lorrevex.Dim.identity ? dim : Lorrevex.Dim.Id(dim, 1U);
-        bw(ref @new.Data, ref a.Data);
+        Gamma(ref @new.Data, ref a.Data);
         var flag = !double.IsInfinity(@new.Data.ip) ? 0 : 1;
         var flag2 = !double.IsInfinity(@new.Data.rp) ? 0 : 1;
         if ((flag | flag2) != 0)
@@ -979,7 +979,7 @@ internal partial class Module1
             Lorrevex.Dim.Id(dim1, 1U);
         }
         @new.m_dim = dim == Lorrevex.Dim.identity ? dim : Lorrevex.Dim.Id(dim, 2U);
-        bx(ref @new.Data, ref a.Data, ref b.Data);
+        UpperIncompleteGamma(ref @new.Data, ref a.Data, ref b.Data);
         var flag = !double.IsInfinity(@new.Data.ip) ? 0 : 1;
         var flag2 = !double.IsInfinity(@new.Data.rp) ? 0 : 1;
         if ((flag | flag2) != 0)
