@@ -820,16 +820,16 @@ internal partial class Module1
       // complex scalar, or complex matrix with any scalar.
       if (b.Data.ip == 0.0)
       {
-        result = dw(a, ref b.Data);
+        result = AddRealScalarRealMatrix(a, ref b.Data);
       }
       else
       {
-        result = dq(a, ref b.Data);
+        result = AddComplexScalarRealMatrix(a, ref b.Data);
       }
     }
     else
     {
-      result = dr(a, ref b.Data);
+      result = AddScalarComplexMatrix(a, ref b.Data);
     }
     result.m_dim = resultDim;
     return result;
@@ -853,16 +853,16 @@ internal partial class Module1
     {
       if (b.Data.ip == 0.0)
       {
-        result = dx(a, ref b.Data);
+        result = AddRealMatrixRealScalar(a, ref b.Data);
       }
       else
       {
-        result = dt(a, ref b.Data);
+        result = AddRealMatrixComplexScalar(a, ref b.Data);
       }
     }
     else
     {
-      result = du(a, ref b.Data);
+      result = AddComplexMatrixScalar(a, ref b.Data);
     }
     result.m_dim = resultDim;
     return result;
@@ -896,22 +896,22 @@ internal partial class Module1
       {
         if (b.m_iarr == null)
         {
-          result = ec(a, b);
+          result = AddRealRealMatrices(a, b);
         }
         else
         {
-          result = dz(a, b);
+          result = AddRealComplexMatrices(a, b);
         }
       }
       else
       {
         if (b.m_iarr == null)
         {
-          result = ea(a, b);
+          result = AddComplexRealMatrices(a, b);
         }
         else
         {
-          result = eb(a, b);
+          result = AddComplexComplexMatrices(a, b);
         }
       }
       result.m_dim = resultDim;

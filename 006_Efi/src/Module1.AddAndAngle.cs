@@ -44,21 +44,21 @@ partial class Module1
     if(a.m_iarr == null)
     {
       MatVal tm;
-      // A scalar with a zero imaginary part takes the dx path; any other scalar takes ek. The path
+      // A scalar with a zero imaginary part takes the AddRealMatrixRealScalar path; any other scalar takes AddRealMatrixComplexScalarSwapped. The path
       // depends only on the scalar, not on a.
       if((b.Data).ip == 0)
       {
-        tm = dx(a, ref b.Data);
+        tm = AddRealMatrixRealScalar(a, ref b.Data);
       }
       else
       {
-        tm = ek(a, ref b.Data);
+        tm = AddRealMatrixComplexScalarSwapped(a, ref b.Data);
       }
       rv = tm;
     }
     else
     {
-      rv = el(a, ref b.Data);
+      rv = AddComplexMatrixScalarSwapped(a, ref b.Data);
     }
         rv.m_dim = dim;
     return rv;
@@ -118,11 +118,11 @@ partial class Module1
       MatVal vo;
       if(b.m_iarr == null)
       {
-        vo = eq(a, b);
+        vo = AddRealRealMatricesSwapped(a, b);
       }
       else
       {
-        vo = en(a, b);
+        vo = AddRealComplexMatricesSwapped(a, b);
       }
       rv = vo;
     }
@@ -131,11 +131,11 @@ partial class Module1
       MatVal qu;
       if(b.m_iarr == null)
       {
-        qu = eo(a, b);
+        qu = AddComplexRealMatricesSwapped(a, b);
       }
       else
       {
-        qu = ep(a, b);
+        qu = AddComplexComplexMatricesSwapped(a, b);
       }
       rv = qu;
     }
@@ -379,11 +379,11 @@ partial class Module1
       MatVal to;
       if(b.m_iarr == null)
       {
-        to = ec(a, b);
+        to = AddRealRealMatrices(a, b);
       }
       else
       {
-        to = ex(a, b);
+        to = AddRealComplexMatricesSwappedInner(a, b);
       }
       rv = to;
     }
@@ -392,11 +392,11 @@ partial class Module1
       MatVal oo;
       if(b.m_iarr == null)
       {
-        oo = ey(a, b);
+        oo = AddComplexRealMatricesSwappedInner(a, b);
       }
       else
       {
-        oo = ez(a, b);
+        oo = AddComplexComplexMatricesSwappedInner(a, b);
       }
       rv = oo;
     }
@@ -504,7 +504,7 @@ partial class Module1
       bp("domain error", 18446744073709551615uL);
     }
     double y = b.rp;
-    angle = gu(y, x);
+    angle = RealAtan2(y, x);
     // Negative results are moved up by one full turn. For example, -π/2 becomes 3π/2, so every
     // result lies on [0, 2π).
     if(angle < 0)
@@ -634,11 +634,11 @@ partial class Module1
       MatVal pq;
       if(b.m_iarr == null)
       {
-        pq = fw(a, b);
+        pq = AngleRealRealMatrices(a, b);
       }
       else
       {
-        pq = fl(a, b);
+        pq = AngleRealComplexMatrices(a, b);
       }
       rv = pq;
     }
@@ -647,11 +647,11 @@ partial class Module1
       MatVal sq;
       if(b.m_iarr == null)
       {
-        sq = fm(a, b);
+        sq = AngleComplexRealMatrices(a, b);
       }
       else
       {
-        sq = fn(a, b);
+        sq = AngleComplexComplexMatrices(a, b);
       }
       rv = sq;
     }
@@ -676,21 +676,21 @@ partial class Module1
     if(a.m_iarr == null)
     {
       MatVal kq;
-      // A real scalar takes the fu path and a complex one takes fp. mcangle rejects complex input,
+      // A real scalar takes the AngleRealScalarRealMatrix path and a complex one takes AngleComplexScalarRealMatrix. mcangle rejects complex input,
       // so that path can still fail further down.
       if((b.Data).ip == 0)
       {
-        kq = fu(a, ref b.Data);
+        kq = AngleRealScalarRealMatrix(a, ref b.Data);
       }
       else
       {
-        kq = fp(a, ref b.Data);
+        kq = AngleComplexScalarRealMatrix(a, ref b.Data);
       }
       rv = kq;
     }
     else
     {
-      rv = fq(a, ref b.Data);
+      rv = AngleScalarComplexMatrix(a, ref b.Data);
     }
         rv.m_dim = dq;
     return rv;
@@ -715,17 +715,17 @@ partial class Module1
       MatVal lq;
       if((b.Data).ip == 0)
       {
-        lq = fv(a, ref b.Data);
+        lq = AngleRealMatrixRealScalar(a, ref b.Data);
       }
       else
       {
-        lq = fs(a, ref b.Data);
+        lq = AngleRealMatrixComplexScalar(a, ref b.Data);
       }
       rv = lq;
     }
     else
     {
-      rv = ft(a, ref b.Data);
+      rv = AngleComplexMatrixScalar(a, ref b.Data);
     }
         rv.m_dim = dq;
     return rv;
@@ -1048,11 +1048,11 @@ partial class Module1
       MatVal ir;
       if(b.m_iarr == null)
       {
-        ir = gl(a, b);
+        ir = AngleRealRealMatricesSwapped(a, b);
       }
       else
       {
-        ir = gf(a, b);
+        ir = AngleRealComplexMatricesSwapped(a, b);
       }
       rv = ir;
     }
@@ -1061,11 +1061,11 @@ partial class Module1
       MatVal jr;
       if(b.m_iarr == null)
       {
-        jr = gg(a, b);
+        jr = AngleComplexRealMatricesSwapped(a, b);
       }
       else
       {
-        jr = gh(a, b);
+        jr = AngleComplexComplexMatricesSwapped(a, b);
       }
       rv = jr;
     }
@@ -1074,7 +1074,7 @@ partial class Module1
   }
 
   /// <summary>
-  /// Same as fj, except that complex scalars go to gj and arrays with m_iarr set go to gk.
+  /// Same as fj, except that complex scalars go to AngleRealMatrixComplexScalarSwapped and arrays with m_iarr set go to AngleComplexMatrixScalarSwapped.
   /// </summary>
   internal static MatVal gd(MatVal a, NumVal b)
   {
@@ -1095,17 +1095,17 @@ partial class Module1
       MatVal lr;
       if((b.Data).ip == 0)
       {
-        lr = fv(a, ref b.Data);
+        lr = AngleRealMatrixRealScalar(a, ref b.Data);
       }
       else
       {
-        lr = gj(a, ref b.Data);
+        lr = AngleRealMatrixComplexScalarSwapped(a, ref b.Data);
       }
       rv = lr;
     }
     else
     {
-      rv = gk(a, ref b.Data);
+      rv = AngleComplexMatrixScalarSwapped(a, ref b.Data);
     }
         rv.m_dim = kr;
     return rv;
@@ -1332,11 +1332,11 @@ partial class Module1
       MatVal ji;
       if(b.m_iarr == null)
       {
-        ji = fw(a, b);
+        ji = AngleRealRealMatrices(a, b);
       }
       else
       {
-        ji = gr(a, b);
+        ji = AngleRealComplexMatricesSwappedInner(a, b);
       }
       rv = ji;
     }
@@ -1345,11 +1345,11 @@ partial class Module1
       MatVal ki;
       if(b.m_iarr == null)
       {
-        ki = gs(a, b);
+        ki = AngleComplexRealMatricesSwappedInner(a, b);
       }
       else
       {
-        ki = gt(a, b);
+        ki = AngleComplexComplexMatricesSwappedInner(a, b);
       }
       rv = ki;
     }

@@ -79,8 +79,8 @@ internal unsafe partial class Module1
 				bp((sbyte*)message, 1uL);
 			}
 		}
-		// gu receives the imaginary part first, in the (y, x) order of an atan2-style argument.
-		res.rp = gu(a.ip, re);
+		// RealAtan2 receives the imaginary part first, in the (y, x) order of an atan2-style argument.
+		res.rp = RealAtan2(a.ip, re);
 		res.ip = 0.0;
 	}
 

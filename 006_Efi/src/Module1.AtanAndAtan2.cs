@@ -197,7 +197,7 @@ internal partial class Module1 {
         if (!(System.Math.Abs(real) > 1e+76) && !(System.Math.Abs(imag) > 1e+76)) {
             double realSquared = real * real;
             double denominator = 1d - realSquared - imag * imag;
-            r.rp = gu(real * 2d, denominator) * 0.5;
+            r.rp = RealAtan2(real * 2d, denominator) * 0.5;
             double shifted = imag + 1d;
             // Uses (imag + 1) squared plus real squared as the scale, so the imaginary part
             // follows the sign of imag.
@@ -345,8 +345,8 @@ internal partial class Module1 {
         if (y == 0d && b.rp == 0d) {
             RaiseError("domain error", ulong.MaxValue);
         }
-        // The y value, a.rp, goes second to gu and the x value, b.rp, goes first.
-        res.rp = gu(b.rp, y);
+        // The y value, a.rp, goes second to RealAtan2 and the x value, b.rp, goes first.
+        res.rp = RealAtan2(b.rp, y);
         res.ip = 0d;
     }
 
@@ -438,9 +438,9 @@ internal partial class Module1 {
             Lorrevex.Dim resultDim = Lorrevex.Dim.identity;
             Lorrevex.MatVal result;
             if (left.m_iarr == null) {
-                result = right.m_iarr == null ? jm(left, right) : jb(left, right);
+                result = right.m_iarr == null ? Atan2RealRealMatrices(left, right) : Atan2RealComplexMatrices(left, right);
             } else {
-                result = right.m_iarr == null ? jc(left, right) : jd(left, right);
+                result = right.m_iarr == null ? Atan2ComplexRealMatrices(left, right) : Atan2ComplexComplexMatrices(left, right);
             }
             result.m_dim = resultDim;
             return result;
@@ -461,10 +461,10 @@ internal partial class Module1 {
         Lorrevex.MatVal result;
         if (array.m_iarr == null) {
             // With real array storage, the scalar's imaginary part picks the helper; complex
-            // storage always uses jg.
-            result = scalar.Data.ip == 0d ? jk(array, ref scalar.Data) : jf(array, ref scalar.Data);
+            // storage always uses Atan2ScalarComplexMatrix.
+            result = scalar.Data.ip == 0d ? Atan2RealScalarRealMatrix(array, ref scalar.Data) : Atan2ComplexScalarRealMatrix(array, ref scalar.Data);
         } else {
-            result = jg(array, ref scalar.Data);
+            result = Atan2ScalarComplexMatrix(array, ref scalar.Data);
         }
         result.m_dim = resultDim;
         return result;
@@ -482,9 +482,9 @@ internal partial class Module1 {
         Lorrevex.Dim resultDim = Lorrevex.Dim.identity;
         Lorrevex.MatVal result;
         if (array.m_iarr == null) {
-            result = scalar.Data.ip == 0d ? jl(array, ref scalar.Data) : ji(array, ref scalar.Data);
+            result = scalar.Data.ip == 0d ? Atan2RealMatrixRealScalar(array, ref scalar.Data) : Atan2RealMatrixComplexScalar(array, ref scalar.Data);
         } else {
-            result = jj(array, ref scalar.Data);
+            result = Atan2ComplexMatrixScalar(array, ref scalar.Data);
         }
         result.m_dim = resultDim;
         return result;
@@ -712,9 +712,9 @@ internal partial class Module1 {
             Lorrevex.Dim resultDim = Lorrevex.Dim.identity;
             Lorrevex.MatVal result;
             if (first.m_iarr == null) {
-                result = second.m_iarr == null ? kb(first, second) : jv(first, second);
+                result = second.m_iarr == null ? Atan2RealRealMatricesSwapped(first, second) : Atan2RealComplexMatricesSwapped(first, second);
             } else {
-                result = second.m_iarr == null ? jw(first, second) : jx(first, second);
+                result = second.m_iarr == null ? Atan2ComplexRealMatricesSwapped(first, second) : Atan2ComplexComplexMatricesSwapped(first, second);
             }
             result.m_dim = resultDim;
             return result;
@@ -734,9 +734,9 @@ internal partial class Module1 {
         Lorrevex.Dim resultDim = Lorrevex.Dim.identity;
         Lorrevex.MatVal result;
         if (array.m_iarr == null) {
-            result = scalar.Data.ip == 0d ? jl(array, ref scalar.Data) : jz(array, ref scalar.Data);
+            result = scalar.Data.ip == 0d ? Atan2RealMatrixRealScalar(array, ref scalar.Data) : Atan2RealMatrixComplexScalarSwapped(array, ref scalar.Data);
         } else {
-            result = ka(array, ref scalar.Data);
+            result = Atan2ComplexMatrixScalarSwapped(array, ref scalar.Data);
         }
         result.m_dim = resultDim;
         return result;

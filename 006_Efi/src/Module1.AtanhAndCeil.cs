@@ -38,22 +38,22 @@ internal partial class Module1 {
             // kernel.
             if ((a.m_iarr == null)) {
                 if ((b.m_iarr == null)) {
-                    result = jm(a, b);
+                    result = Atan2RealRealMatrices(a, b);
                 }
 
                 else {
-                    result = kh(a, b);
+                    result = Atan2RealComplexMatricesSwappedInner(a, b);
                 }
 
             }
 
             else {
                 if ((b.m_iarr == null)) {
-                    result = ki(a, b);
+                    result = Atan2ComplexRealMatricesSwappedInner(a, b);
                 }
 
                 else {
-                    result = kj(a, b);
+                    result = Atan2ComplexComplexMatricesSwappedInner(a, b);
                 }
 
             }
@@ -248,10 +248,10 @@ internal partial class Module1 {
                 // real-axis formula.
                 resultRe = (resultRe * 2.5e-1d);
                 // The imaginary part is ½[arg(1+z) − arg(1−z)]. arg(1−z) = atan2(−im, 1−re) =
-                // −atan2(im, 1−re), so both halves are added. This assumes gu takes its arguments
+                // −atan2(im, 1−re), so both halves are added. This assumes RealAtan2 takes its arguments
                 // in atan2 order (y, x).
-                double lowerAngle = (gu(im, (1d - re)) * 5e-1d);
-                resultIm = ((gu(im, rePlusOne) * 5e-1d) + lowerAngle);
+                double lowerAngle = (RealAtan2(im, (1d - re)) * 5e-1d);
+                resultIm = ((RealAtan2(im, rePlusOne) * 5e-1d) + lowerAngle);
             }
 
         }
@@ -834,22 +834,22 @@ internal partial class Module1 {
 
             if ((a.m_iarr == null)) {
                 if ((b.m_iarr == null)) {
-                    result = mu(a, b);
+                    result = CeilFuzzyRealRealMatrices(a, b);
                 }
 
                 else {
-                    result = lu(a, b);
+                    result = CeilFuzzyRealComplexMatrices(a, b);
                 }
 
             }
 
             else {
                 if ((b.m_iarr == null)) {
-                    result = lv(a, b);
+                    result = CeilFuzzyComplexRealMatrices(a, b);
                 }
 
                 else {
-                    result = lw(a, b);
+                    result = CeilFuzzyComplexComplexMatrices(a, b);
                 }
 
             }
@@ -882,17 +882,17 @@ internal partial class Module1 {
             // A scalar with a zero imaginary part uses the real-only kernel, so a real matrix is
             // not widened.
             if ((b.Data.ip == 0d)) {
-                result = ms(a, ref b.Data);
+                result = CeilFuzzyRealScalarRealMatrix(a, ref b.Data);
             }
 
             else {
-                result = ly(a, ref b.Data);
+                result = CeilFuzzyComplexScalarRealMatrix(a, ref b.Data);
             }
 
         }
 
         else {
-            result = lz(a, ref b.Data);
+            result = CeilFuzzyScalarComplexMatrix(a, ref b.Data);
         }
 
         result.m_dim = dim;
@@ -919,17 +919,17 @@ internal partial class Module1 {
 
         if ((a.m_iarr == null)) {
             if ((b.Data.ip == 0d)) {
-                result = mt(a, ref b.Data);
+                result = CeilFuzzyRealMatrixRealScalar(a, ref b.Data);
             }
 
             else {
-                result = mb(a, ref b.Data);
+                result = CeilFuzzyRealMatrixComplexScalar(a, ref b.Data);
             }
 
         }
 
         else {
-            result = mc(a, ref b.Data);
+            result = CeilFuzzyComplexMatrixScalar(a, ref b.Data);
         }
 
         result.m_dim = dim;
@@ -938,7 +938,7 @@ internal partial class Module1 {
 
     internal static Lorrevex.MatVal CeilFuzzyUnaryMatrix(Lorrevex.MatVal mx) {
         if ((mx.HasPtrs)) {
-            return md(mx);
+            return CeilFuzzyUnaryNestedMatrix(mx);
         }
 
         Lorrevex.MatVal result;
@@ -953,11 +953,11 @@ internal partial class Module1 {
         }
 
         if ((mx.m_iarr == null)) {
-            result = mv(mx);
+            result = CeilFuzzyUnaryRealMatrix(mx);
         }
 
         else {
-            result = me(mx);
+            result = CeilFuzzyUnaryComplexMatrix(mx);
         }
 
         result.m_dim = dim;
@@ -981,22 +981,22 @@ internal partial class Module1 {
 
             if ((a.m_iarr == null)) {
                 if ((b.m_iarr == null)) {
-                    result = my(a, b);
+                    result = CeilRealRealMatrices(a, b);
                 }
 
                 else {
-                    result = mg(a, b);
+                    result = CeilRealComplexMatrices(a, b);
                 }
 
             }
 
             else {
                 if ((b.m_iarr == null)) {
-                    result = mh(a, b);
+                    result = CeilComplexRealMatrices(a, b);
                 }
 
                 else {
-                    result = mi(a, b);
+                    result = CeilComplexComplexMatrices(a, b);
                 }
 
             }
@@ -1010,7 +1010,7 @@ internal partial class Module1 {
 
     internal static Lorrevex.MatVal CeilScalarMatrix(Lorrevex.MatVal a, Lorrevex.NumVal b) {
         if ((a.HasPtrs)) {
-            return mj(a, b);
+            return CeilNestedScalarMatrix(a, b);
         }
 
         Lorrevex.MatVal result;
@@ -1027,17 +1027,17 @@ internal partial class Module1 {
 
         if ((a.m_iarr == null)) {
             if ((b.Data.ip == 0d)) {
-                result = mr(a, ref b.Data);
+                result = CeilRealScalarRealMatrix(a, ref b.Data);
             }
 
             else {
-                result = mk(a, ref b.Data);
+                result = CeilComplexScalarRealMatrix(a, ref b.Data);
             }
 
         }
 
         else {
-            result = ml(a, ref b.Data);
+            result = CeilScalarComplexMatrix(a, ref b.Data);
         }
 
         result.m_dim = dim;
@@ -1046,7 +1046,7 @@ internal partial class Module1 {
 
     internal static Lorrevex.MatVal CeilMatrixScalar(Lorrevex.MatVal a, Lorrevex.NumVal b) {
         if ((a.HasPtrs)) {
-            return mm(a, b);
+            return CeilNestedMatrixScalar(a, b);
         }
 
         Lorrevex.MatVal result;
@@ -1064,17 +1064,17 @@ internal partial class Module1 {
 
         if ((a.m_iarr == null)) {
             if ((b.Data.ip == 0d)) {
-                result = mw(a, ref b.Data);
+                result = CeilRealMatrixRealScalar(a, ref b.Data);
             }
 
             else {
-                result = mn(a, ref b.Data);
+                result = CeilRealMatrixComplexScalar(a, ref b.Data);
             }
 
         }
 
         else {
-            result = mo(a, ref b.Data);
+            result = CeilComplexMatrixScalar(a, ref b.Data);
         }
 
         result.m_dim = dim;
@@ -1083,7 +1083,7 @@ internal partial class Module1 {
 
     internal static Lorrevex.MatVal CeilUnaryMatrix(Lorrevex.MatVal mx) {
         if ((mx.HasPtrs)) {
-            return mp(mx);
+            return CeilUnaryNestedMatrix(mx);
         }
 
         Lorrevex.MatVal result;
@@ -1098,11 +1098,11 @@ internal partial class Module1 {
         }
 
         if ((mx.m_iarr == null)) {
-            result = mz(mx);
+            result = CeilUnaryRealMatrix(mx);
         }
 
         else {
-            result = mq(mx);
+            result = CeilUnaryComplexMatrix(mx);
         }
 
         result.m_dim = dim;
@@ -1190,7 +1190,7 @@ internal partial class Module1 {
                 if ((itemNum is not null)) {
                     Lorrevex.NumVal scalarNum = (scalar as Lorrevex.NumVal);
                     if ((scalarNum is not null)) {
-                        element = nh(itemNum, scalarNum);
+                        element = CeilFuzzyScalarScalarSwapped(itemNum, scalarNum);
                     }
 
                     else {
@@ -1224,7 +1224,7 @@ internal partial class Module1 {
                             return result;
                         }
 
-                        element = nf(itemMat, scalarMat);
+                        element = CeilFuzzyVectorVectorSwapped(itemMat, scalarMat);
                     }
 
                 }

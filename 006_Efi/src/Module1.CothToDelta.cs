@@ -1095,20 +1095,20 @@ internal partial class Module1
 			{
 				if (b.m_iarr == null)
 				{
-					res2 = sg(a, b);
+					res2 = DeltaRealRealMatrices(a, b);
 				}
 				else
 				{
-					res2 = rv(a, b);
+					res2 = DeltaRealComplexMatrices(a, b);
 				}
 			}
 			else if (b.m_iarr == null)
 			{
-				res2 = rw(a, b);
+				res2 = DeltaComplexRealMatrices(a, b);
 			}
 			else
 			{
-				res2 = rx(a, b);
+				res2 = DeltaComplexComplexMatrices(a, b);
 			}
             res2.m_dim = dim2;
 			return res2;
@@ -1128,16 +1128,16 @@ internal partial class Module1
 		{
 			if (b.Data.ip == 0d)
 			{
-				res2 = se(a, ref b.Data);
+				res2 = DeltaRealScalarRealMatrix(a, ref b.Data);
 			}
 			else
 			{
-				res2 = rz(a, ref b.Data);
+				res2 = DeltaComplexScalarRealMatrix(a, ref b.Data);
 			}
 		}
 		else
 		{
-			res2 = sa(a, ref b.Data);
+			res2 = DeltaScalarComplexMatrix(a, ref b.Data);
 		}
         res2.m_dim = dim;
 		return res2;
@@ -1169,16 +1169,16 @@ internal partial class Module1
 		{
 			if (b.Data.ip == 0d)
 			{
-				res2 = sf(a, ref b.Data);
+				res2 = DeltaRealMatrixRealScalar(a, ref b.Data);
 			}
 			else
 			{
-				res2 = sc(a, ref b.Data);
+				res2 = DeltaRealMatrixComplexScalar(a, ref b.Data);
 			}
 		}
 		else
 		{
-			res2 = sd(a, ref b.Data);
+			res2 = DeltaComplexMatrixScalar(a, ref b.Data);
 		}
         res2.m_dim = dim2;
 		return res2;

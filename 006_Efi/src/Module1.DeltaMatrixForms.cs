@@ -202,20 +202,20 @@ internal partial class Module1
 			{
 				if (b.m_iarr == null)
 				{
-					result = sv(a, b);
+					result = DeltaRealRealMatricesSwapped(a, b);
 				}
 				else
 				{
-					result = sp(a, b);
+					result = DeltaRealComplexMatricesSwapped(a, b);
 				}
 			}
 			else if (b.m_iarr == null)
 			{
-				result = sq(a, b);
+				result = DeltaComplexRealMatricesSwapped(a, b);
 			}
 			else
 			{
-				result = sr(a, b);
+				result = DeltaComplexComplexMatricesSwapped(a, b);
 			}
 			// The unit from rt overwrites whatever dimension the helper set.
 			result.m_dim = rdim;
@@ -259,20 +259,20 @@ internal partial class Module1
 			}
 			if (a.m_iarr == null)
 			{
-				// A scalar with a zero imaginary part takes the real-only path sf, even when a is
+				// A scalar with a zero imaginary part takes the real-only path DeltaRealMatrixRealScalar, even when a is
 				// real.
 				if (b.Data.ip == 0d)
 				{
-					result = sf(a, ref b.Data);
+					result = DeltaRealMatrixRealScalar(a, ref b.Data);
 				}
 				else
 				{
-					result = st(a, ref b.Data);
+					result = DeltaRealMatrixComplexScalarSwapped(a, ref b.Data);
 				}
 			}
 			else
 			{
-				result = su(a, ref b.Data);
+				result = DeltaComplexMatrixScalarSwapped(a, ref b.Data);
 			}
 			result.m_dim = rdim;
 			return result;
@@ -447,7 +447,7 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same dispatch as sm, but the unit is taken from b the way sy takes it, and sg, tb, tc and td
+	/// Same dispatch as sm, but the unit is taken from b the way sy takes it, and DeltaRealRealMatrices, DeltaRealComplexMatricesSwappedInner, DeltaComplexRealMatricesSwappedInner and DeltaComplexComplexMatricesSwappedInner
 	/// do the flat work.
 	/// </summary>
 	internal static Lorrevex.MatVal sz(Lorrevex.MatVal a, Lorrevex.MatVal b)
@@ -474,20 +474,20 @@ internal partial class Module1
 			{
 				if (b.m_iarr == null)
 				{
-					result = sg(a, b);
+					result = DeltaRealRealMatrices(a, b);
 				}
 				else
 				{
-					result = tb(a, b);
+					result = DeltaRealComplexMatricesSwappedInner(a, b);
 				}
 			}
 			else if (b.m_iarr == null)
 			{
-				result = tc(a, b);
+				result = DeltaComplexRealMatricesSwappedInner(a, b);
 			}
 			else
 			{
-				result = td(a, b);
+				result = DeltaComplexComplexMatricesSwappedInner(a, b);
 			}
 			result.m_dim = rdim;
 			return result;

@@ -8,7 +8,7 @@ internal partial class Module1
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	internal static bool tf(ref Lorrevex.num_val z)
 	{
-		return z.ip == 0d && te(z.rp);
+		return z.ip == 0d && IsInteger(z.rp);
 	}
 	/// <summary>
 	/// Complex division res = a / b. res may alias a or b, because each branch reads its inputs

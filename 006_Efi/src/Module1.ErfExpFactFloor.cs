@@ -995,11 +995,11 @@ internal partial class Module1
             if (a.m_iarr == null)
             {
                 // Each of the four combinations of real and complex operands has its own loop.
-                result = b.m_iarr == null ? wn(a, b) : vn(a, b);
+                result = b.m_iarr == null ? FloorFuzzyRealRealMatrices(a, b) : FloorFuzzyRealComplexMatrices(a, b);
             }
             else
             {
-                result = b.m_iarr == null ? vo(a, b) : vp(a, b);
+                result = b.m_iarr == null ? FloorFuzzyComplexRealMatrices(a, b) : FloorFuzzyComplexComplexMatrices(a, b);
             }
 
             result.m_dim = resultDim;
@@ -1029,11 +1029,11 @@ internal partial class Module1
 
         if (a.m_iarr == null)
         {
-            result = b.Data.ip == 0 ? wl(a, ref b.Data) : vr(a, ref b.Data);
+            result = b.Data.ip == 0 ? FloorFuzzyRealScalarRealMatrix(a, ref b.Data) : FloorFuzzyComplexScalarRealMatrix(a, ref b.Data);
         }
         else
         {
-            result = vs(a, ref b.Data);
+            result = FloorFuzzyScalarComplexMatrix(a, ref b.Data);
         }
 
         result.m_dim = resultDim;
@@ -1059,11 +1059,11 @@ internal partial class Module1
 
         if (a.m_iarr == null)
         {
-            result = b.Data.ip == 0 ? wm(a, ref b.Data) : vu(a, ref b.Data);
+            result = b.Data.ip == 0 ? FloorFuzzyRealMatrixRealScalar(a, ref b.Data) : FloorFuzzyRealMatrixComplexScalar(a, ref b.Data);
         }
         else
         {
-            result = vv(a, ref b.Data);
+            result = FloorFuzzyComplexMatrixScalar(a, ref b.Data);
         }
 
         result.m_dim = resultDim;
@@ -1116,11 +1116,11 @@ internal partial class Module1
 
             if (a.m_iarr == null)
             {
-                result = b.m_iarr == null ? wq(a, b) : vz(a, b);
+                result = b.m_iarr == null ? FloorRealRealMatrices(a, b) : FloorRealComplexMatrices(a, b);
             }
             else
             {
-                result = b.m_iarr == null ? wa(a, b) : wb(a, b);
+                result = b.m_iarr == null ? FloorComplexRealMatrices(a, b) : FloorComplexComplexMatrices(a, b);
             }
 
             result.m_dim = resultDim;
@@ -1148,11 +1148,11 @@ internal partial class Module1
 
         if (a.m_iarr == null)
         {
-            result = b.Data.ip == 0 ? wk(a, ref b.Data) : wd(a, ref b.Data);
+            result = b.Data.ip == 0 ? FloorRealScalarRealMatrix(a, ref b.Data) : FloorComplexScalarRealMatrix(a, ref b.Data);
         }
         else
         {
-            result = we(a, ref b.Data);
+            result = FloorScalarComplexMatrix(a, ref b.Data);
         }
 
         result.m_dim = resultDim;
@@ -1177,11 +1177,11 @@ internal partial class Module1
 
         if (a.m_iarr == null)
         {
-            result = b.Data.ip == 0 ? wp(a, ref b.Data) : wg(a, ref b.Data);
+            result = b.Data.ip == 0 ? FloorRealMatrixRealScalar(a, ref b.Data) : FloorRealMatrixComplexScalar(a, ref b.Data);
         }
         else
         {
-            result = wh(a, ref b.Data);
+            result = FloorComplexMatrixScalar(a, ref b.Data);
         }
 
         result.m_dim = resultDim;

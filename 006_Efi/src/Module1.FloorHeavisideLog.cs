@@ -69,11 +69,11 @@ internal partial class Module1
 				MatVal matVal2;
 				if (b.m_iarr == null)
 				{
-					matVal2 = Module1.wn(a, b);
+					matVal2 = Module1.FloorFuzzyRealRealMatrices(a, b);
 				}
 				else
 				{
-					matVal2 = Module1.yf(a, b);
+					matVal2 = Module1.FloorFuzzyRealComplexMatricesSwappedInner(a, b);
 				}
 				matVal = matVal2;
 			}
@@ -82,11 +82,11 @@ internal partial class Module1
 				MatVal matVal3;
 				if (b.m_iarr == null)
 				{
-					matVal3 = Module1.yg(a, b);
+					matVal3 = Module1.FloorFuzzyComplexRealMatricesSwappedInner(a, b);
 				}
 				else
 				{
-					matVal3 = Module1.yh(a, b);
+					matVal3 = Module1.FloorFuzzyComplexComplexMatricesSwappedInner(a, b);
 				}
 				matVal = matVal3;
 			}
@@ -109,11 +109,11 @@ internal partial class Module1
 				MatVal matVal2;
 				if (b.m_iarr == null)
 				{
-					matVal2 = Module1.wq(a, b);
+					matVal2 = Module1.FloorRealRealMatrices(a, b);
 				}
 				else
 				{
-					matVal2 = Module1.yj(a, b);
+					matVal2 = Module1.FloorRealComplexMatricesSwappedInner(a, b);
 				}
 				matVal = matVal2;
 			}
@@ -122,11 +122,11 @@ internal partial class Module1
 				MatVal matVal3;
 				if (b.m_iarr == null)
 				{
-					matVal3 = Module1.yk(a, b);
+					matVal3 = Module1.FloorComplexRealMatricesSwappedInner(a, b);
 				}
 				else
 				{
-					matVal3 = Module1.yl(a, b);
+					matVal3 = Module1.FloorComplexComplexMatricesSwappedInner(a, b);
 				}
 				matVal = matVal3;
 			}
@@ -534,7 +534,7 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Natural logarithm: ln|a| is the real part and gu(a.ip, a.rp) the imaginary part. A zero
+	/// Natural logarithm: ln|a| is the real part and RealAtan2(a.ip, a.rp) the imaginary part. A zero
 	/// magnitude is reported as a domain error on argument 1.
 	/// </summary>
 	internal unsafe static void mclog(ref num_val res, ref num_val a)
@@ -547,7 +547,7 @@ internal partial class Module1
 			Module1.bp((sbyte*)((void*)Marshal.StringToHGlobalAnsi("domain error")), 1UL);
 		}
 		res.rp = Math.Log(rp);
-		res.ip = Module1.gu(a.ip, a.rp);
+		res.ip = Module1.RealAtan2(a.ip, a.rp);
 	}
 
 	internal unsafe static void ScalarOrVectorError(ulong i)
@@ -687,11 +687,11 @@ internal partial class Module1
 				MatVal matVal2;
 				if (b.m_iarr == null)
 				{
-					matVal2 = Module1.aac(a, b);
+					matVal2 = Module1.LogbRealRealMatrices(a, b);
 				}
 				else
 				{
-					matVal2 = Module1.zn(a, b);
+					matVal2 = Module1.LogbRealComplexMatrices(a, b);
 				}
 				matVal = matVal2;
 			}
@@ -700,11 +700,11 @@ internal partial class Module1
 				MatVal matVal3;
 				if (b.m_iarr == null)
 				{
-					matVal3 = Module1.zo(a, b);
+					matVal3 = Module1.LogbComplexRealMatrices(a, b);
 				}
 				else
 				{
-					matVal3 = Module1.zp(a, b);
+					matVal3 = Module1.LogbComplexComplexMatrices(a, b);
 				}
 				matVal = matVal3;
 			}
@@ -727,17 +727,17 @@ internal partial class Module1
 			MatVal matVal2;
 			if (b.Data.ip == 0.0)
 			{
-				matVal2 = Module1.aaa(a, ref b.Data);
+				matVal2 = Module1.LogbRealScalarRealMatrix(a, ref b.Data);
 			}
 			else
 			{
-				matVal2 = Module1.zr(a, ref b.Data);
+				matVal2 = Module1.LogbComplexScalarRealMatrix(a, ref b.Data);
 			}
 			matVal = matVal2;
 		}
 		else
 		{
-			matVal = Module1.zs(a, ref b.Data);
+			matVal = Module1.LogbScalarComplexMatrix(a, ref b.Data);
 		}
 		matVal.m_dim = dim;
 		return matVal;
@@ -756,17 +756,17 @@ internal partial class Module1
 			MatVal matVal3;
 			if (b.Data.ip == 0.0)
 			{
-				matVal3 = Module1.aab(a, ref b.Data);
+				matVal3 = Module1.LogbRealMatrixRealScalar(a, ref b.Data);
 			}
 			else
 			{
-				matVal3 = Module1.zu(a, ref b.Data);
+				matVal3 = Module1.LogbRealMatrixComplexScalar(a, ref b.Data);
 			}
 			matVal2 = matVal3;
 		}
 		else
 		{
-			matVal2 = Module1.zv(a, ref b.Data);
+			matVal2 = Module1.LogbComplexMatrixScalar(a, ref b.Data);
 		}
 		matVal2.m_dim = dim;
 		return matVal2;
@@ -782,7 +782,7 @@ internal partial class Module1
 		MatVal matVal;
 		if (mx.m_iarr == null)
 		{
-			matVal = Module1.aad(mx);
+			matVal = Module1.LogRealMatrix(mx);
 		}
 		else
 		{
@@ -805,11 +805,11 @@ internal partial class Module1
 		MatVal matVal;
 		if (mx.m_iarr == null)
 		{
-			matVal = Module1.aae(mx);
+			matVal = Module1.Log0RealMatrix(mx);
 		}
 		else
 		{
-			matVal = Module1.zz(mx);
+			matVal = Module1.Log0ComplexMatrix(mx);
 		}
 		matVal.m_dim = dim;
 		return matVal;
@@ -914,7 +914,7 @@ internal partial class Module1
 					NumVal operandNum = operand as NumVal;
 					if (operandNum != null)
 					{
-						result = Module1.aai(elementNum, operandNum);
+						result = Module1.LogbScalarsSwapped(elementNum, operandNum);
 					}
 					else
 					{
@@ -952,7 +952,7 @@ internal partial class Module1
 							Module1.ScalarOrVectorError(Module1.SwappedArgIndex(2UL));
 							return matVal;
 						}
-						result = Module1.aag(elementMat, operandMat);
+						result = Module1.LogbVectorsSwapped(elementMat, operandMat);
 					}
 				}
 				matVal.SetAt(row, col, result);

@@ -718,15 +718,15 @@ partial class Module1
           // allocates imaginary storage.
           if (null==left.m_iarr) {
             if (null==right.m_iarr) {
-              result=xu(left,right);result.m_dim=dim;return result;
+              result=FloorRealRealMatricesSwapped(left,right);result.m_dim=dim;return result;
             } else {
-              result=xh(left,right);result.m_dim=dim;return result;
+              result=FloorRealComplexMatricesSwapped(left,right);result.m_dim=dim;return result;
             };
           } else {
             if (null==right.m_iarr) {
-              result=xi(left,right);result.m_dim=dim;return result;
+              result=FloorComplexRealMatricesSwapped(left,right);result.m_dim=dim;return result;
             } else {
-              result=xj(left,right);result.m_dim=dim;return result;
+              result=FloorComplexComplexMatricesSwapped(left,right);result.m_dim=dim;return result;
             };
           };
         };
@@ -750,12 +750,12 @@ partial class Module1
           // A scalar with zero imaginary part uses the purely real kernel even if it is stored as
           // complex.
           if (0.0==right.Data.ip) {
-            result=wp(left,ref right.Data);result.m_dim=dim;return result;
+            result=FloorRealMatrixRealScalar(left,ref right.Data);result.m_dim=dim;return result;
           } else {
-            result=xl(left,ref right.Data);result.m_dim=dim;return result;
+            result=FloorRealMatrixComplexScalarSwapped(left,ref right.Data);result.m_dim=dim;return result;
           };
         } else {
-          result=xm(left,ref right.Data);result.m_dim=dim;return result;
+          result=FloorComplexMatrixScalarSwapped(left,ref right.Data);result.m_dim=dim;return result;
         };
     }
 
@@ -769,15 +769,15 @@ partial class Module1
           dim=ReferenceEquals(rightDim,leftDim)?rightDim:Dim.Eq(rightDim,leftDim);
           if (null==left.m_iarr) {
             if (null==right.m_iarr) {
-              result=xv(left,right);result.m_dim=dim;return result;
+              result=FloorFuzzyRealRealMatricesSwapped(left,right);result.m_dim=dim;return result;
             } else {
-              result=xo(left,right);result.m_dim=dim;return result;
+              result=FloorFuzzyRealComplexMatricesSwapped(left,right);result.m_dim=dim;return result;
             };
           } else {
             if (null==right.m_iarr) {
-              result=xp(left,right);result.m_dim=dim;return result;
+              result=FloorFuzzyComplexRealMatricesSwapped(left,right);result.m_dim=dim;return result;
             } else {
-              result=xq(left,right);result.m_dim=dim;return result;
+              result=FloorFuzzyComplexComplexMatricesSwapped(left,right);result.m_dim=dim;return result;
             };
           };
         };
@@ -796,12 +796,12 @@ partial class Module1
         dim=ReferenceEquals(leftDim,rightDim)?leftDim:Dim.Eq(leftDim,rightDim);
         if (null==left.m_iarr) {
           if (0.0==right.Data.ip) {
-            result=wm(left,ref right.Data);result.m_dim=dim;return result;
+            result=FloorFuzzyRealMatrixRealScalar(left,ref right.Data);result.m_dim=dim;return result;
           } else {
-            result=xs(left,ref right.Data);result.m_dim=dim;return result;
+            result=FloorFuzzyRealMatrixComplexScalarSwapped(left,ref right.Data);result.m_dim=dim;return result;
           };
         } else {
-          result=xt(left,ref right.Data);result.m_dim=dim;return result;
+          result=FloorFuzzyComplexMatrixScalarSwapped(left,ref right.Data);result.m_dim=dim;return result;
         };
     }
 

@@ -10,6 +10,12 @@ using Mpl.Run;
 /// complex erf/erfc forms, the real cot, atan2). Each kernel names its routine and the operand order
 /// of the dispatcher that calls it: a scalar-first dispatcher (the scalar was the left argument)
 /// computes op(s, a[i]), a swapped one op(b[i], a[i]).
+/// Kernel names: the function, the operand kinds the dispatcher picks the kernel for (Real: no
+/// imaginary array, or a zero imaginary part; a complex matrix takes either scalar), then the form:
+/// OpXYMatrices computes op(a[i], b[i]) for a of kind X and b of kind Y, OpXScalarYMatrix
+/// op(s, a[i]) and OpXMatrixYScalar op(a[i], s). Swapped marks the copies that serve the swapped
+/// family of dispatchers (its pairwise kernels compute op(b[i], a[i]); add keeps op(a[i], b[i]),
+/// the same sum), SwappedInner the copies that the nested walks of that family reach.
 /// </summary>
 internal partial class Module1
 {
@@ -86,121 +92,121 @@ internal partial class Module1
     static void TruncOpt(ref num_val r, ref num_val a, ref num_val b) { if (RuntimeOptions.strict_comparisons) mcTruncStrict(ref r, ref a, ref b); else mcTruncFuzzy(ref r, ref a, ref b); }
 
     // add
-    internal static MatVal dq(MatVal a, ref num_val b) => ScalarFirst(a, b, mcadd);
-    internal static MatVal dr(MatVal a, ref num_val b) => ScalarFirst(a, b, mcadd);
-    internal static MatVal dw(MatVal a, ref num_val b) => ScalarFirst(a, b, mcadd);
-    internal static MatVal dt(MatVal a, ref num_val b) => ScalarLast(a, b, mcadd);
-    internal static MatVal du(MatVal a, ref num_val b) => ScalarLast(a, b, mcadd);
-    internal static MatVal dx(MatVal a, ref num_val b) => ScalarLast(a, b, mcadd);
-    internal static MatVal ek(MatVal a, ref num_val b) => ScalarLast(a, b, mcadd);
-    internal static MatVal el(MatVal a, ref num_val b) => ScalarLast(a, b, mcadd);
-    internal static MatVal dz(MatVal a, MatVal b) => Pairs(a, b, mcadd);
-    internal static MatVal ea(MatVal a, MatVal b) => Pairs(a, b, mcadd);
-    internal static MatVal eb(MatVal a, MatVal b) => Pairs(a, b, mcadd);
-    internal static MatVal ec(MatVal a, MatVal b) => Pairs(a, b, mcadd);
-    internal static MatVal en(MatVal a, MatVal b) => Pairs(a, b, mcadd);
-    internal static MatVal eo(MatVal a, MatVal b) => Pairs(a, b, mcadd);
-    internal static MatVal ep(MatVal a, MatVal b) => Pairs(a, b, mcadd);
-    internal static MatVal eq(MatVal a, MatVal b) => Pairs(a, b, mcadd);
-    internal static MatVal ex(MatVal a, MatVal b) => Pairs(a, b, mcadd);
-    internal static MatVal ey(MatVal a, MatVal b) => Pairs(a, b, mcadd);
-    internal static MatVal ez(MatVal a, MatVal b) => Pairs(a, b, mcadd);
+    internal static MatVal AddComplexScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcadd);
+    internal static MatVal AddScalarComplexMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcadd);
+    internal static MatVal AddRealScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcadd);
+    internal static MatVal AddRealMatrixComplexScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcadd);
+    internal static MatVal AddComplexMatrixScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcadd);
+    internal static MatVal AddRealMatrixRealScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcadd);
+    internal static MatVal AddRealMatrixComplexScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcadd);
+    internal static MatVal AddComplexMatrixScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcadd);
+    internal static MatVal AddRealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcadd);
+    internal static MatVal AddComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcadd);
+    internal static MatVal AddComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcadd);
+    internal static MatVal AddRealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcadd);
+    internal static MatVal AddRealComplexMatricesSwapped(MatVal a, MatVal b) => Pairs(a, b, mcadd);
+    internal static MatVal AddComplexRealMatricesSwapped(MatVal a, MatVal b) => Pairs(a, b, mcadd);
+    internal static MatVal AddComplexComplexMatricesSwapped(MatVal a, MatVal b) => Pairs(a, b, mcadd);
+    internal static MatVal AddRealRealMatricesSwapped(MatVal a, MatVal b) => Pairs(a, b, mcadd);
+    internal static MatVal AddRealComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcadd);
+    internal static MatVal AddComplexRealMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcadd);
+    internal static MatVal AddComplexComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcadd);
 
     // angle
-    internal static double gu(double y, double x) => Math.Atan2(y, x);
-    internal static MatVal fw(MatVal a, MatVal b) => Pairs(a, b, mcangle);
-    internal static MatVal fl(MatVal a, MatVal b) => Pairs(a, b, mcangle);
-    internal static MatVal fm(MatVal a, MatVal b) => Pairs(a, b, mcangle);
-    internal static MatVal fn(MatVal a, MatVal b) => Pairs(a, b, mcangle);
-    internal static MatVal gr(MatVal a, MatVal b) => Pairs(a, b, mcangle);
-    internal static MatVal gs(MatVal a, MatVal b) => Pairs(a, b, mcangle);
-    internal static MatVal gt(MatVal a, MatVal b) => Pairs(a, b, mcangle);
-    internal static MatVal gl(MatVal a, MatVal b) => PairsSwapped(a, b, mcangle);
-    internal static MatVal gf(MatVal a, MatVal b) => PairsSwapped(a, b, mcangle);
-    internal static MatVal gg(MatVal a, MatVal b) => PairsSwapped(a, b, mcangle);
-    internal static MatVal gh(MatVal a, MatVal b) => PairsSwapped(a, b, mcangle);
-    internal static MatVal fu(MatVal a, ref num_val b) => ScalarFirst(a, b, mcangle);
-    internal static MatVal fp(MatVal a, ref num_val b) => ScalarFirst(a, b, mcangle);
-    internal static MatVal fq(MatVal a, ref num_val b) => ScalarFirst(a, b, mcangle);
-    internal static MatVal fv(MatVal a, ref num_val b) => ScalarLast(a, b, mcangle);
-    internal static MatVal fs(MatVal a, ref num_val b) => ScalarLast(a, b, mcangle);
-    internal static MatVal ft(MatVal a, ref num_val b) => ScalarLast(a, b, mcangle);
-    internal static MatVal gj(MatVal a, ref num_val b) => ScalarLast(a, b, mcangle);
-    internal static MatVal gk(MatVal a, ref num_val b) => ScalarLast(a, b, mcangle);
+    internal static double RealAtan2(double y, double x) => Math.Atan2(y, x);
+    internal static MatVal AngleRealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcangle);
+    internal static MatVal AngleRealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcangle);
+    internal static MatVal AngleComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcangle);
+    internal static MatVal AngleComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcangle);
+    internal static MatVal AngleRealComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcangle);
+    internal static MatVal AngleComplexRealMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcangle);
+    internal static MatVal AngleComplexComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcangle);
+    internal static MatVal AngleRealRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcangle);
+    internal static MatVal AngleRealComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcangle);
+    internal static MatVal AngleComplexRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcangle);
+    internal static MatVal AngleComplexComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcangle);
+    internal static MatVal AngleRealScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcangle);
+    internal static MatVal AngleComplexScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcangle);
+    internal static MatVal AngleScalarComplexMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcangle);
+    internal static MatVal AngleRealMatrixRealScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcangle);
+    internal static MatVal AngleRealMatrixComplexScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcangle);
+    internal static MatVal AngleComplexMatrixScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcangle);
+    internal static MatVal AngleRealMatrixComplexScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcangle);
+    internal static MatVal AngleComplexMatrixScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcangle);
 
     // atan2
-    internal static MatVal jm(MatVal a, MatVal b) => Pairs(a, b, mcatan2);
-    internal static MatVal jb(MatVal a, MatVal b) => Pairs(a, b, mcatan2);
-    internal static MatVal jc(MatVal a, MatVal b) => Pairs(a, b, mcatan2);
-    internal static MatVal jd(MatVal a, MatVal b) => Pairs(a, b, mcatan2);
-    internal static MatVal kh(MatVal a, MatVal b) => Pairs(a, b, mcatan2);
-    internal static MatVal ki(MatVal a, MatVal b) => Pairs(a, b, mcatan2);
-    internal static MatVal kj(MatVal a, MatVal b) => Pairs(a, b, mcatan2);
-    internal static MatVal kb(MatVal a, MatVal b) => PairsSwapped(a, b, mcatan2);
-    internal static MatVal jv(MatVal a, MatVal b) => PairsSwapped(a, b, mcatan2);
-    internal static MatVal jw(MatVal a, MatVal b) => PairsSwapped(a, b, mcatan2);
-    internal static MatVal jx(MatVal a, MatVal b) => PairsSwapped(a, b, mcatan2);
-    internal static MatVal jk(MatVal a, ref num_val b) => ScalarFirst(a, b, mcatan2);
-    internal static MatVal jf(MatVal a, ref num_val b) => ScalarFirst(a, b, mcatan2);
-    internal static MatVal jg(MatVal a, ref num_val b) => ScalarFirst(a, b, mcatan2);
-    internal static MatVal jl(MatVal a, ref num_val b) => ScalarLast(a, b, mcatan2);
-    internal static MatVal ji(MatVal a, ref num_val b) => ScalarLast(a, b, mcatan2);
-    internal static MatVal jj(MatVal a, ref num_val b) => ScalarLast(a, b, mcatan2);
-    internal static MatVal jz(MatVal a, ref num_val b) => ScalarLast(a, b, mcatan2);
-    internal static MatVal ka(MatVal a, ref num_val b) => ScalarLast(a, b, mcatan2);
+    internal static MatVal Atan2RealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcatan2);
+    internal static MatVal Atan2RealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcatan2);
+    internal static MatVal Atan2ComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcatan2);
+    internal static MatVal Atan2ComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcatan2);
+    internal static MatVal Atan2RealComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcatan2);
+    internal static MatVal Atan2ComplexRealMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcatan2);
+    internal static MatVal Atan2ComplexComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcatan2);
+    internal static MatVal Atan2RealRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcatan2);
+    internal static MatVal Atan2RealComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcatan2);
+    internal static MatVal Atan2ComplexRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcatan2);
+    internal static MatVal Atan2ComplexComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcatan2);
+    internal static MatVal Atan2RealScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcatan2);
+    internal static MatVal Atan2ComplexScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcatan2);
+    internal static MatVal Atan2ScalarComplexMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcatan2);
+    internal static MatVal Atan2RealMatrixRealScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcatan2);
+    internal static MatVal Atan2RealMatrixComplexScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcatan2);
+    internal static MatVal Atan2ComplexMatrixScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcatan2);
+    internal static MatVal Atan2RealMatrixComplexScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcatan2);
+    internal static MatVal Atan2ComplexMatrixScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcatan2);
 
     // CeilFuzzy and Ceil, with the unary forms and their nested walks
-    internal static MatVal mu(MatVal a, MatVal b) => Pairs(a, b, mcCeilFuzzy);
-    internal static MatVal lu(MatVal a, MatVal b) => Pairs(a, b, mcCeilFuzzy);
-    internal static MatVal lv(MatVal a, MatVal b) => Pairs(a, b, mcCeilFuzzy);
-    internal static MatVal lw(MatVal a, MatVal b) => Pairs(a, b, mcCeilFuzzy);
-    internal static MatVal ms(MatVal a, ref num_val b) => ScalarFirst(a, b, mcCeilFuzzy);
-    internal static MatVal ly(MatVal a, ref num_val b) => ScalarFirst(a, b, mcCeilFuzzy);
-    internal static MatVal lz(MatVal a, ref num_val b) => ScalarFirst(a, b, mcCeilFuzzy);
-    internal static MatVal mt(MatVal a, ref num_val b) => ScalarLast(a, b, mcCeilFuzzy);
-    internal static MatVal mb(MatVal a, ref num_val b) => ScalarLast(a, b, mcCeilFuzzy);
-    internal static MatVal mc(MatVal a, ref num_val b) => ScalarLast(a, b, mcCeilFuzzy);
-    internal static MatVal mv(MatVal x) => Each(x, mcceilFuzzy);
-    internal static MatVal me(MatVal x) => Each(x, mcceilFuzzy);
-    internal static MatVal my(MatVal a, MatVal b) => Pairs(a, b, CeilOpt);
-    internal static MatVal mg(MatVal a, MatVal b) => Pairs(a, b, CeilOpt);
-    internal static MatVal mh(MatVal a, MatVal b) => Pairs(a, b, CeilOpt);
-    internal static MatVal mi(MatVal a, MatVal b) => Pairs(a, b, CeilOpt);
-    internal static MatVal mr(MatVal a, ref num_val b) => ScalarFirst(a, b, CeilOpt);
-    internal static MatVal mk(MatVal a, ref num_val b) => ScalarFirst(a, b, CeilOpt);
-    internal static MatVal ml(MatVal a, ref num_val b) => ScalarFirst(a, b, CeilOpt);
-    internal static MatVal mw(MatVal a, ref num_val b) => ScalarLast(a, b, CeilOpt);
-    internal static MatVal mn(MatVal a, ref num_val b) => ScalarLast(a, b, CeilOpt);
-    internal static MatVal mo(MatVal a, ref num_val b) => ScalarLast(a, b, CeilOpt);
-    internal static MatVal mz(MatVal x) => Each(x, CeilUnaryOpt);
-    internal static MatVal mq(MatVal x) => Each(x, CeilUnaryOpt);
-    internal static MatVal md(MatVal x) => Cells(x, CeilFuzzyUnaryScalar, CeilFuzzyUnaryVector, CeilFuzzyNotScalarOrVectorFirst);
-    internal static MatVal mp(MatVal x) => Cells(x, CeilUnaryScalar, CeilUnaryVector, CeilNotScalarOrVectorFirst);
-    internal static MatVal mj(MatVal a, NumVal b) => CellsWithScalar(a, b, (e, s) => CeilScalarScalar(s, e), CeilScalarVector, CeilNotScalarOrVector, CeilSwappedArgumentIndex);
-    internal static MatVal mm(MatVal a, NumVal b) => CellsWithScalar(a, b, CeilScalarScalar, CeilVectorScalar, CeilNotScalarOrVector, CeilArgumentIndex);
-    internal static NumVal nh(NumVal a, NumVal b) => CeilFuzzyScalarScalar(b, a);
-    internal static MatVal nf(MatVal a, MatVal b) => CeilFuzzyVectorVector(b, a);
+    internal static MatVal CeilFuzzyRealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcCeilFuzzy);
+    internal static MatVal CeilFuzzyRealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcCeilFuzzy);
+    internal static MatVal CeilFuzzyComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcCeilFuzzy);
+    internal static MatVal CeilFuzzyComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcCeilFuzzy);
+    internal static MatVal CeilFuzzyRealScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcCeilFuzzy);
+    internal static MatVal CeilFuzzyComplexScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcCeilFuzzy);
+    internal static MatVal CeilFuzzyScalarComplexMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcCeilFuzzy);
+    internal static MatVal CeilFuzzyRealMatrixRealScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcCeilFuzzy);
+    internal static MatVal CeilFuzzyRealMatrixComplexScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcCeilFuzzy);
+    internal static MatVal CeilFuzzyComplexMatrixScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcCeilFuzzy);
+    internal static MatVal CeilFuzzyUnaryRealMatrix(MatVal x) => Each(x, mcceilFuzzy);
+    internal static MatVal CeilFuzzyUnaryComplexMatrix(MatVal x) => Each(x, mcceilFuzzy);
+    internal static MatVal CeilRealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, CeilOpt);
+    internal static MatVal CeilRealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, CeilOpt);
+    internal static MatVal CeilComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, CeilOpt);
+    internal static MatVal CeilComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, CeilOpt);
+    internal static MatVal CeilRealScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, CeilOpt);
+    internal static MatVal CeilComplexScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, CeilOpt);
+    internal static MatVal CeilScalarComplexMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, CeilOpt);
+    internal static MatVal CeilRealMatrixRealScalar(MatVal a, ref num_val b) => ScalarLast(a, b, CeilOpt);
+    internal static MatVal CeilRealMatrixComplexScalar(MatVal a, ref num_val b) => ScalarLast(a, b, CeilOpt);
+    internal static MatVal CeilComplexMatrixScalar(MatVal a, ref num_val b) => ScalarLast(a, b, CeilOpt);
+    internal static MatVal CeilUnaryRealMatrix(MatVal x) => Each(x, CeilUnaryOpt);
+    internal static MatVal CeilUnaryComplexMatrix(MatVal x) => Each(x, CeilUnaryOpt);
+    internal static MatVal CeilFuzzyUnaryNestedMatrix(MatVal x) => Cells(x, CeilFuzzyUnaryScalar, CeilFuzzyUnaryVector, CeilFuzzyNotScalarOrVectorFirst);
+    internal static MatVal CeilUnaryNestedMatrix(MatVal x) => Cells(x, CeilUnaryScalar, CeilUnaryVector, CeilNotScalarOrVectorFirst);
+    internal static MatVal CeilNestedScalarMatrix(MatVal a, NumVal b) => CellsWithScalar(a, b, (e, s) => CeilScalarScalar(s, e), CeilScalarVector, CeilNotScalarOrVector, CeilSwappedArgumentIndex);
+    internal static MatVal CeilNestedMatrixScalar(MatVal a, NumVal b) => CellsWithScalar(a, b, CeilScalarScalar, CeilVectorScalar, CeilNotScalarOrVector, CeilArgumentIndex);
+    internal static NumVal CeilFuzzyScalarScalarSwapped(NumVal a, NumVal b) => CeilFuzzyScalarScalar(b, a);
+    internal static MatVal CeilFuzzyVectorVectorSwapped(MatVal a, MatVal b) => CeilFuzzyVectorVector(b, a);
 
     // delta
-    internal static MatVal sg(MatVal a, MatVal b) => Pairs(a, b, mcdelta);
-    internal static MatVal rv(MatVal a, MatVal b) => Pairs(a, b, mcdelta);
-    internal static MatVal rw(MatVal a, MatVal b) => Pairs(a, b, mcdelta);
-    internal static MatVal rx(MatVal a, MatVal b) => Pairs(a, b, mcdelta);
-    internal static MatVal tb(MatVal a, MatVal b) => Pairs(a, b, mcdelta);
-    internal static MatVal tc(MatVal a, MatVal b) => Pairs(a, b, mcdelta);
-    internal static MatVal td(MatVal a, MatVal b) => Pairs(a, b, mcdelta);
-    internal static MatVal sv(MatVal a, MatVal b) => PairsSwapped(a, b, mcdelta);
-    internal static MatVal sp(MatVal a, MatVal b) => PairsSwapped(a, b, mcdelta);
-    internal static MatVal sq(MatVal a, MatVal b) => PairsSwapped(a, b, mcdelta);
-    internal static MatVal sr(MatVal a, MatVal b) => PairsSwapped(a, b, mcdelta);
-    internal static MatVal se(MatVal a, ref num_val b) => ScalarFirst(a, b, mcdelta);
-    internal static MatVal rz(MatVal a, ref num_val b) => ScalarFirst(a, b, mcdelta);
-    internal static MatVal sa(MatVal a, ref num_val b) => ScalarFirst(a, b, mcdelta);
-    internal static MatVal sf(MatVal a, ref num_val b) => ScalarLast(a, b, mcdelta);
-    internal static MatVal sc(MatVal a, ref num_val b) => ScalarLast(a, b, mcdelta);
-    internal static MatVal sd(MatVal a, ref num_val b) => ScalarLast(a, b, mcdelta);
-    internal static MatVal st(MatVal a, ref num_val b) => ScalarLast(a, b, mcdelta);
-    internal static MatVal su(MatVal a, ref num_val b) => ScalarLast(a, b, mcdelta);
+    internal static MatVal DeltaRealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcdelta);
+    internal static MatVal DeltaRealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcdelta);
+    internal static MatVal DeltaComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcdelta);
+    internal static MatVal DeltaComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcdelta);
+    internal static MatVal DeltaRealComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcdelta);
+    internal static MatVal DeltaComplexRealMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcdelta);
+    internal static MatVal DeltaComplexComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcdelta);
+    internal static MatVal DeltaRealRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcdelta);
+    internal static MatVal DeltaRealComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcdelta);
+    internal static MatVal DeltaComplexRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcdelta);
+    internal static MatVal DeltaComplexComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcdelta);
+    internal static MatVal DeltaRealScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcdelta);
+    internal static MatVal DeltaComplexScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcdelta);
+    internal static MatVal DeltaScalarComplexMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcdelta);
+    internal static MatVal DeltaRealMatrixRealScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcdelta);
+    internal static MatVal DeltaRealMatrixComplexScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcdelta);
+    internal static MatVal DeltaComplexMatrixScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcdelta);
+    internal static MatVal DeltaRealMatrixComplexScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcdelta);
+    internal static MatVal DeltaComplexMatrixScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcdelta);
 
     // erf, erfc, cot: the complex forms combine the value with the offset mcerfc hands back
     internal static unsafe void mcerfc(ref num_val r, ref num_val a)
@@ -224,66 +230,66 @@ internal partial class Module1
         r.ip = -r.ip;
     }
 
-    internal static bool te(double x) => uj(x) == 0;
+    internal static bool IsInteger(double x) => uj(x) == 0;
 
     internal static double mccot(double x) => 1d / Math.Tan(x);
 
-    // FloorFuzzy and Floor (the swapped forms in Module1.11, the paired forms in Module1.12)
-    internal static MatVal wn(MatVal a, MatVal b) => Pairs(a, b, mcFloorFuzzy);
-    internal static MatVal vn(MatVal a, MatVal b) => Pairs(a, b, mcFloorFuzzy);
-    internal static MatVal vo(MatVal a, MatVal b) => Pairs(a, b, mcFloorFuzzy);
-    internal static MatVal vp(MatVal a, MatVal b) => Pairs(a, b, mcFloorFuzzy);
-    internal static MatVal yf(MatVal a, MatVal b) => Pairs(a, b, mcFloorFuzzy);
-    internal static MatVal yg(MatVal a, MatVal b) => Pairs(a, b, mcFloorFuzzy);
-    internal static MatVal yh(MatVal a, MatVal b) => Pairs(a, b, mcFloorFuzzy);
-    internal static MatVal xv(MatVal a, MatVal b) => PairsSwapped(a, b, mcFloorFuzzy);
-    internal static MatVal xo(MatVal a, MatVal b) => PairsSwapped(a, b, mcFloorFuzzy);
-    internal static MatVal xp(MatVal a, MatVal b) => PairsSwapped(a, b, mcFloorFuzzy);
-    internal static MatVal xq(MatVal a, MatVal b) => PairsSwapped(a, b, mcFloorFuzzy);
-    internal static MatVal wl(MatVal a, ref num_val b) => ScalarFirst(a, b, mcFloorFuzzy);
-    internal static MatVal vr(MatVal a, ref num_val b) => ScalarFirst(a, b, mcFloorFuzzy);
-    internal static MatVal vs(MatVal a, ref num_val b) => ScalarFirst(a, b, mcFloorFuzzy);
-    internal static MatVal wm(MatVal a, ref num_val b) => ScalarLast(a, b, mcFloorFuzzy);
-    internal static MatVal vu(MatVal a, ref num_val b) => ScalarLast(a, b, mcFloorFuzzy);
-    internal static MatVal vv(MatVal a, ref num_val b) => ScalarLast(a, b, mcFloorFuzzy);
-    internal static MatVal xs(MatVal a, ref num_val b) => ScalarLast(a, b, mcFloorFuzzy);
-    internal static MatVal xt(MatVal a, ref num_val b) => ScalarLast(a, b, mcFloorFuzzy);
-    internal static MatVal wq(MatVal a, MatVal b) => Pairs(a, b, FloorOpt);
-    internal static MatVal vz(MatVal a, MatVal b) => Pairs(a, b, FloorOpt);
-    internal static MatVal wa(MatVal a, MatVal b) => Pairs(a, b, FloorOpt);
-    internal static MatVal wb(MatVal a, MatVal b) => Pairs(a, b, FloorOpt);
-    internal static MatVal yj(MatVal a, MatVal b) => Pairs(a, b, FloorOpt);
-    internal static MatVal yk(MatVal a, MatVal b) => Pairs(a, b, FloorOpt);
-    internal static MatVal yl(MatVal a, MatVal b) => Pairs(a, b, FloorOpt);
-    internal static MatVal xu(MatVal a, MatVal b) => PairsSwapped(a, b, FloorOpt);
-    internal static MatVal xh(MatVal a, MatVal b) => PairsSwapped(a, b, FloorOpt);
-    internal static MatVal xi(MatVal a, MatVal b) => PairsSwapped(a, b, FloorOpt);
-    internal static MatVal xj(MatVal a, MatVal b) => PairsSwapped(a, b, FloorOpt);
-    internal static MatVal wk(MatVal a, ref num_val b) => ScalarFirst(a, b, FloorOpt);
-    internal static MatVal wd(MatVal a, ref num_val b) => ScalarFirst(a, b, FloorOpt);
-    internal static MatVal we(MatVal a, ref num_val b) => ScalarFirst(a, b, FloorOpt);
-    internal static MatVal wp(MatVal a, ref num_val b) => ScalarLast(a, b, FloorOpt);
-    internal static MatVal wg(MatVal a, ref num_val b) => ScalarLast(a, b, FloorOpt);
-    internal static MatVal wh(MatVal a, ref num_val b) => ScalarLast(a, b, FloorOpt);
-    internal static MatVal xl(MatVal a, ref num_val b) => ScalarLast(a, b, FloorOpt);
-    internal static MatVal xm(MatVal a, ref num_val b) => ScalarLast(a, b, FloorOpt);
+    // FloorFuzzy and Floor (the swapped forms in Module1.FloorMatrixForms, the paired forms in Module1.FloorHeavisideLog)
+    internal static MatVal FloorFuzzyRealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyRealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyRealComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyComplexRealMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyComplexComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyRealRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyRealComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyComplexRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyComplexComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyRealScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyComplexScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyScalarComplexMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyRealMatrixRealScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyRealMatrixComplexScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyComplexMatrixScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyRealMatrixComplexScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcFloorFuzzy);
+    internal static MatVal FloorFuzzyComplexMatrixScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcFloorFuzzy);
+    internal static MatVal FloorRealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, FloorOpt);
+    internal static MatVal FloorRealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, FloorOpt);
+    internal static MatVal FloorComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, FloorOpt);
+    internal static MatVal FloorComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, FloorOpt);
+    internal static MatVal FloorRealComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, FloorOpt);
+    internal static MatVal FloorComplexRealMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, FloorOpt);
+    internal static MatVal FloorComplexComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, FloorOpt);
+    internal static MatVal FloorRealRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, FloorOpt);
+    internal static MatVal FloorRealComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, FloorOpt);
+    internal static MatVal FloorComplexRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, FloorOpt);
+    internal static MatVal FloorComplexComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, FloorOpt);
+    internal static MatVal FloorRealScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, FloorOpt);
+    internal static MatVal FloorComplexScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, FloorOpt);
+    internal static MatVal FloorScalarComplexMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, FloorOpt);
+    internal static MatVal FloorRealMatrixRealScalar(MatVal a, ref num_val b) => ScalarLast(a, b, FloorOpt);
+    internal static MatVal FloorRealMatrixComplexScalar(MatVal a, ref num_val b) => ScalarLast(a, b, FloorOpt);
+    internal static MatVal FloorComplexMatrixScalar(MatVal a, ref num_val b) => ScalarLast(a, b, FloorOpt);
+    internal static MatVal FloorRealMatrixComplexScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, FloorOpt);
+    internal static MatVal FloorComplexMatrixScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, FloorOpt);
 
     // logb (value first, base second), log, log0
-    internal static MatVal aac(MatVal a, MatVal b) => Pairs(a, b, mclogb);
-    internal static MatVal zn(MatVal a, MatVal b) => Pairs(a, b, mclogb);
-    internal static MatVal zo(MatVal a, MatVal b) => Pairs(a, b, mclogb);
-    internal static MatVal zp(MatVal a, MatVal b) => Pairs(a, b, mclogb);
-    internal static MatVal aaa(MatVal a, ref num_val b) => ScalarFirst(a, b, mclogb);
-    internal static MatVal zr(MatVal a, ref num_val b) => ScalarFirst(a, b, mclogb);
-    internal static MatVal zs(MatVal a, ref num_val b) => ScalarFirst(a, b, mclogb);
-    internal static MatVal aab(MatVal a, ref num_val b) => ScalarLast(a, b, mclogb);
-    internal static MatVal zu(MatVal a, ref num_val b) => ScalarLast(a, b, mclogb);
-    internal static MatVal zv(MatVal a, ref num_val b) => ScalarLast(a, b, mclogb);
-    internal static MatVal aad(MatVal x) => Each(x, mclog);
-    internal static MatVal aae(MatVal x) => Each(x, mclog0);
-    internal static MatVal zz(MatVal x) => Each(x, mclog0);
-    internal static NumVal aai(NumVal a, NumVal b) => LogbScalars(b, a);
-    internal static MatVal aag(MatVal a, MatVal b) => LogbVectors(b, a);
+    internal static MatVal LogbRealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mclogb);
+    internal static MatVal LogbRealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mclogb);
+    internal static MatVal LogbComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mclogb);
+    internal static MatVal LogbComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mclogb);
+    internal static MatVal LogbRealScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mclogb);
+    internal static MatVal LogbComplexScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mclogb);
+    internal static MatVal LogbScalarComplexMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mclogb);
+    internal static MatVal LogbRealMatrixRealScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mclogb);
+    internal static MatVal LogbRealMatrixComplexScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mclogb);
+    internal static MatVal LogbComplexMatrixScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mclogb);
+    internal static MatVal LogRealMatrix(MatVal x) => Each(x, mclog);
+    internal static MatVal Log0RealMatrix(MatVal x) => Each(x, mclog0);
+    internal static MatVal Log0ComplexMatrix(MatVal x) => Each(x, mclog0);
+    internal static NumVal LogbScalarsSwapped(NumVal a, NumVal b) => LogbScalars(b, a);
+    internal static MatVal LogbVectorsSwapped(MatVal a, MatVal b) => LogbVectors(b, a);
 
     // mod: the head of the family (index, scalar-first and matrix-scalar entries) and its kernels
     internal static void mcmod(ref num_val r, ref num_val a, ref num_val b)
@@ -294,16 +300,16 @@ internal partial class Module1
         r.ip = 0d;
     }
 
-    internal static ulong abd(ulong i) => i;
-    internal static ulong ace(ulong i) => i;
-    internal static ulong abi(ulong i) => 3uL - i;
+    internal static ulong ModOperand(ulong i) => i;
+    internal static ulong NestedModOperand(ulong i) => i;
+    internal static ulong SwappedModOperand(ulong i) => 3uL - i;
 
     /// <summary>mod(b, a[i]): the scalar was the left argument, so a reports as argument 2.</summary>
-    internal static MatVal abf(MatVal a, NumVal b)
+    internal static MatVal ModScalarVector(MatVal a, NumVal b)
     {
-        if (a.Data.m_cols != 1) bp("must be vector", abi(1uL));
+        if (a.Data.m_cols != 1) bp("must be vector", SwappedModOperand(1uL));
         if (a.HasPtrs)
-            return CellsWithScalar(a, b, (e, s) => ModScalars(s, e), abf, ReportModOperand, abi);
+            return CellsWithScalar(a, b, (e, s) => ModScalars(s, e), ModScalarVector, ReportModOperand, SwappedModOperand);
         Dim dim = ReferenceEquals(b.m_dim, a.m_dim) ? b.m_dim : Dim.Eq(b.m_dim, a.m_dim);
         MatVal result = ScalarFirst(a, b.Data, mcmod);
         result.m_dim = dim;
@@ -311,9 +317,9 @@ internal partial class Module1
     }
 
     /// <summary>mod(a[i], b).</summary>
-    internal static MatVal abg(MatVal a, NumVal b)
+    internal static MatVal ModVectorScalar(MatVal a, NumVal b)
     {
-        if (a.Data.m_cols != 1) bp("must be vector", abd(1uL));
+        if (a.Data.m_cols != 1) bp("must be vector", ModOperand(1uL));
         if (a.HasPtrs)
             return ModNestedByScalar(a, b);
         Dim dim = ReferenceEquals(a.m_dim, b.m_dim) ? a.m_dim : Dim.Eq(a.m_dim, b.m_dim);
@@ -322,88 +328,88 @@ internal partial class Module1
         return result;
     }
 
-    internal static MatVal acc(MatVal a, NumVal b) => abg(a, b);
-    internal static NumVal acd(NumVal a, NumVal b) => ModScalars(b, a);
-    internal static MatVal acb(MatVal a, MatVal b) => ModVectors(b, a);
-    internal static MatVal abz(MatVal a, MatVal b) => Pairs(a, b, mcmod);
-    internal static MatVal acu(MatVal a, MatVal b) => Pairs(a, b, mcmod);
-    internal static MatVal acv(MatVal a, MatVal b) => Pairs(a, b, mcmod);
-    internal static MatVal acw(MatVal a, MatVal b) => Pairs(a, b, mcmod);
+    internal static MatVal ModVectorScalarInner(MatVal a, NumVal b) => ModVectorScalar(a, b);
+    internal static NumVal ModScalarsSwapped(NumVal a, NumVal b) => ModScalars(b, a);
+    internal static MatVal ModVectorsSwapped(MatVal a, MatVal b) => ModVectors(b, a);
+    internal static MatVal ModRealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcmod);
+    internal static MatVal ModRealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcmod);
+    internal static MatVal ModComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcmod);
+    internal static MatVal ModComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcmod);
 
     // mult
-    internal static MatVal adl(MatVal a, ref num_val b) => ScalarFirst(a, b, mcmult);
-    internal static MatVal adg(MatVal a, ref num_val b) => ScalarFirst(a, b, mcmult);
-    internal static MatVal adh(MatVal a, ref num_val b) => ScalarFirst(a, b, mcmult);
-    internal static MatVal adm(MatVal a, ref num_val b) => ScalarLast(a, b, mcmult);
-    internal static MatVal adj(MatVal a, ref num_val b) => ScalarLast(a, b, mcmult);
-    internal static MatVal adk(MatVal a, ref num_val b) => ScalarLast(a, b, mcmult);
-    internal static MatVal adz(MatVal a, ref num_val b) => ScalarLast(a, b, mcmult);
-    internal static MatVal aea(MatVal a, ref num_val b) => ScalarLast(a, b, mcmult);
-    internal static MatVal adr(MatVal a, MatVal b) => Pairs(a, b, mcmult);
-    internal static MatVal ado(MatVal a, MatVal b) => Pairs(a, b, mcmult);
-    internal static MatVal adp(MatVal a, MatVal b) => Pairs(a, b, mcmult);
-    internal static MatVal adq(MatVal a, MatVal b) => Pairs(a, b, mcmult);
-    internal static MatVal aem(MatVal a, MatVal b) => Pairs(a, b, mcmult);
-    internal static MatVal aen(MatVal a, MatVal b) => Pairs(a, b, mcmult);
-    internal static MatVal aeo(MatVal a, MatVal b) => Pairs(a, b, mcmult);
-    internal static MatVal aef(MatVal a, MatVal b) => PairsSwapped(a, b, mcmult);
-    internal static MatVal aec(MatVal a, MatVal b) => PairsSwapped(a, b, mcmult);
-    internal static MatVal aed(MatVal a, MatVal b) => PairsSwapped(a, b, mcmult);
-    internal static MatVal aee(MatVal a, MatVal b) => PairsSwapped(a, b, mcmult);
+    internal static MatVal MultiplyRealScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcmult);
+    internal static MatVal MultiplyComplexScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcmult);
+    internal static MatVal MultiplyScalarComplexMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcmult);
+    internal static MatVal MultiplyRealMatrixRealScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcmult);
+    internal static MatVal MultiplyRealMatrixComplexScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcmult);
+    internal static MatVal MultiplyComplexMatrixScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcmult);
+    internal static MatVal MultiplyRealMatrixComplexScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcmult);
+    internal static MatVal MultiplyComplexMatrixScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcmult);
+    internal static MatVal MultiplyRealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcmult);
+    internal static MatVal MultiplyRealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcmult);
+    internal static MatVal MultiplyComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcmult);
+    internal static MatVal MultiplyComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcmult);
+    internal static MatVal MultiplyRealComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcmult);
+    internal static MatVal MultiplyComplexRealMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcmult);
+    internal static MatVal MultiplyComplexComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcmult);
+    internal static MatVal MultiplyRealRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcmult);
+    internal static MatVal MultiplyRealComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcmult);
+    internal static MatVal MultiplyComplexRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcmult);
+    internal static MatVal MultiplyComplexComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcmult);
 
     // Round (mcRound) and round (mcround)
-    internal static MatVal ahf(MatVal a, MatVal b) => Pairs(a, b, mcRound);
-    internal static MatVal agj(MatVal a, MatVal b) => Pairs(a, b, mcRound);
-    internal static MatVal agk(MatVal a, MatVal b) => Pairs(a, b, mcRound);
-    internal static MatVal agl(MatVal a, MatVal b) => Pairs(a, b, mcRound);
-    internal static MatVal aiv(MatVal a, MatVal b) => Pairs(a, b, mcRound);
-    internal static MatVal aiw(MatVal a, MatVal b) => Pairs(a, b, mcRound);
-    internal static MatVal aix(MatVal a, MatVal b) => Pairs(a, b, mcRound);
-    internal static MatVal ail(MatVal a, MatVal b) => PairsSwapped(a, b, mcRound);
-    internal static MatVal aie(MatVal a, MatVal b) => PairsSwapped(a, b, mcRound);
-    internal static MatVal aif(MatVal a, MatVal b) => PairsSwapped(a, b, mcRound);
-    internal static MatVal aig(MatVal a, MatVal b) => PairsSwapped(a, b, mcRound);
-    internal static MatVal ahd(MatVal a, ref num_val b) => ScalarFirst(a, b, mcRound);
-    internal static MatVal agn(MatVal a, ref num_val b) => ScalarFirst(a, b, mcRound);
-    internal static MatVal ago(MatVal a, ref num_val b) => ScalarFirst(a, b, mcRound);
-    internal static MatVal ahe(MatVal a, ref num_val b) => ScalarLast(a, b, mcRound);
-    internal static MatVal agq(MatVal a, ref num_val b) => ScalarLast(a, b, mcRound);
-    internal static MatVal agr(MatVal a, ref num_val b) => ScalarLast(a, b, mcRound);
-    internal static MatVal aij(MatVal a, ref num_val b) => ScalarLast(a, b, mcRound);
-    internal static MatVal aii(MatVal a, ref num_val b) => ScalarLast(a, b, mcRound);
-    internal static MatVal ahh(MatVal a, MatVal b) => Pairs(a, b, mcround);
-    internal static MatVal agt(MatVal a, MatVal b) => Pairs(a, b, mcround);
-    internal static MatVal agu(MatVal a, MatVal b) => Pairs(a, b, mcround);
-    internal static MatVal agv(MatVal a, MatVal b) => Pairs(a, b, mcround);
-    internal static MatVal aiz(MatVal a, MatVal b) => Pairs(a, b, mcround);
-    internal static MatVal aja(MatVal a, MatVal b) => Pairs(a, b, mcround);
-    internal static MatVal ajb(MatVal a, MatVal b) => Pairs(a, b, mcround);
-    internal static MatVal aik(MatVal a, MatVal b) => PairsSwapped(a, b, mcround);
-    internal static MatVal ahx(MatVal a, MatVal b) => PairsSwapped(a, b, mcround);
-    internal static MatVal ahy(MatVal a, MatVal b) => PairsSwapped(a, b, mcround);
-    internal static MatVal ahz(MatVal a, MatVal b) => PairsSwapped(a, b, mcround);
-    internal static MatVal agy(MatVal a, ref num_val b) => ScalarFirst(a, b, mcround);
-    internal static MatVal ahc(MatVal a, ref num_val b) => ScalarFirst(a, b, mcround);
-    internal static MatVal agx(MatVal a, ref num_val b) => ScalarFirst(a, b, mcround);
-    internal static MatVal ahb(MatVal a, ref num_val b) => ScalarLast(a, b, mcround);
-    internal static MatVal ahg(MatVal a, ref num_val b) => ScalarLast(a, b, mcround);
-    internal static MatVal aha(MatVal a, ref num_val b) => ScalarLast(a, b, mcround);
-    internal static MatVal aic(MatVal a, ref num_val b) => ScalarLast(a, b, mcround);
-    internal static MatVal aib(MatVal a, ref num_val b) => ScalarLast(a, b, mcround);
+    internal static MatVal RoundToMultipleRealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcRound);
+    internal static MatVal RoundToMultipleRealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcRound);
+    internal static MatVal RoundToMultipleComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcRound);
+    internal static MatVal RoundToMultipleComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcRound);
+    internal static MatVal RoundToMultipleRealComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcRound);
+    internal static MatVal RoundToMultipleComplexRealMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcRound);
+    internal static MatVal RoundToMultipleComplexComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcRound);
+    internal static MatVal RoundToMultipleRealRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcRound);
+    internal static MatVal RoundToMultipleRealComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcRound);
+    internal static MatVal RoundToMultipleComplexRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcRound);
+    internal static MatVal RoundToMultipleComplexComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcRound);
+    internal static MatVal RoundToMultipleRealScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcRound);
+    internal static MatVal RoundToMultipleComplexScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcRound);
+    internal static MatVal RoundToMultipleScalarComplexMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcRound);
+    internal static MatVal RoundToMultipleRealMatrixRealScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcRound);
+    internal static MatVal RoundToMultipleRealMatrixComplexScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcRound);
+    internal static MatVal RoundToMultipleComplexMatrixScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcRound);
+    internal static MatVal RoundToMultipleComplexMatrixScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcRound);
+    internal static MatVal RoundToMultipleRealMatrixComplexScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcRound);
+    internal static MatVal RoundToPlacesRealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcround);
+    internal static MatVal RoundToPlacesRealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcround);
+    internal static MatVal RoundToPlacesComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcround);
+    internal static MatVal RoundToPlacesComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcround);
+    internal static MatVal RoundToPlacesRealComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcround);
+    internal static MatVal RoundToPlacesComplexRealMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcround);
+    internal static MatVal RoundToPlacesComplexComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcround);
+    internal static MatVal RoundToPlacesRealRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcround);
+    internal static MatVal RoundToPlacesRealComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcround);
+    internal static MatVal RoundToPlacesComplexRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcround);
+    internal static MatVal RoundToPlacesComplexComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcround);
+    internal static MatVal RoundToPlacesScalarComplexMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcround);
+    internal static MatVal RoundToPlacesRealScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcround);
+    internal static MatVal RoundToPlacesComplexScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcround);
+    internal static MatVal RoundToPlacesComplexMatrixScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcround);
+    internal static MatVal RoundToPlacesRealMatrixRealScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcround);
+    internal static MatVal RoundToPlacesRealMatrixComplexScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcround);
+    internal static MatVal RoundToPlacesComplexMatrixScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcround);
+    internal static MatVal RoundToPlacesRealMatrixComplexScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcround);
 
     // signum
-    internal static MatVal akl(MatVal a, MatVal b) => Pairs(a, b, mcsignum);
-    internal static MatVal akk(MatVal a, MatVal b) => Pairs(a, b, mcsignum);
-    internal static MatVal akj(MatVal a, MatVal b) => Pairs(a, b, mcsignum);
-    internal static MatVal aku(MatVal a, MatVal b) => Pairs(a, b, mcsignum);
-    internal static MatVal aks(MatVal a, ref num_val b) => ScalarFirst(a, b, mcsignum);
-    internal static MatVal akn(MatVal a, ref num_val b) => ScalarFirst(a, b, mcsignum);
-    internal static MatVal ako(MatVal a, ref num_val b) => ScalarFirst(a, b, mcsignum);
-    internal static MatVal akt(MatVal a, ref num_val b) => ScalarLast(a, b, mcsignum);
-    internal static MatVal akq(MatVal a, ref num_val b) => ScalarLast(a, b, mcsignum);
-    internal static MatVal akr(MatVal a, ref num_val b) => ScalarLast(a, b, mcsignum);
-    internal static MatVal akm(MatVal a, NumVal b) => CellsWithScalar(a, b, (e, s) => akc(s, e), aka, ajx, akd);
-    internal static MatVal akp(MatVal a, NumVal b) => CellsWithScalar(a, b, akc, akb, ajx, ajy);
+    internal static MatVal SignumComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcsignum);
+    internal static MatVal SignumComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcsignum);
+    internal static MatVal SignumRealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcsignum);
+    internal static MatVal SignumRealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcsignum);
+    internal static MatVal SignumRealScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcsignum);
+    internal static MatVal SignumComplexScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcsignum);
+    internal static MatVal SignumScalarComplexMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcsignum);
+    internal static MatVal SignumRealMatrixRealScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcsignum);
+    internal static MatVal SignumRealMatrixComplexScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcsignum);
+    internal static MatVal SignumComplexMatrixScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcsignum);
+    internal static MatVal SignumNestedScalarMatrix(MatVal a, NumVal b) => CellsWithScalar(a, b, (e, s) => akc(s, e), aka, ajx, akd);
+    internal static MatVal SignumNestedMatrixScalar(MatVal a, NumVal b) => CellsWithScalar(a, b, akc, akb, ajx, ajy);
 
     // sin, sinc, sinh
     internal static void mcsin(ref num_val r, ref num_val a)
@@ -455,73 +461,73 @@ internal partial class Module1
         return result;
     }
 
-    internal static void als() => RaiseNativeError("must be a scalar or a vector", 1uL);
-    internal static MatVal alt(MatVal mx) => UnaryVector(mx, mcsin, alu, alt, als);
-    internal static NumVal alu(NumVal a) => UnaryScalar(a, mcsin);
-    internal static void alz() => RaiseNativeError("must be a scalar or a vector", 1uL);
-    internal static MatVal ama(MatVal mx) => UnaryVector(mx, mcsinc, amb, ama, alz);
-    internal static NumVal amb(NumVal a) => UnaryScalar(a, mcsinc);
-    internal static void amg() => RaiseNativeError("must be a scalar or a vector", 1uL);
-    internal static MatVal amh(MatVal mx) => UnaryVector(mx, mcsinh, ami, amh, amg);
-    internal static NumVal ami(NumVal a) => UnaryScalar(a, mcsinh);
+    internal static void SinNotScalarOrVector() => RaiseNativeError("must be a scalar or a vector", 1uL);
+    internal static MatVal SinVector(MatVal mx) => UnaryVector(mx, mcsin, SinScalar, SinVector, SinNotScalarOrVector);
+    internal static NumVal SinScalar(NumVal a) => UnaryScalar(a, mcsin);
+    internal static void SincNotScalarOrVector() => RaiseNativeError("must be a scalar or a vector", 1uL);
+    internal static MatVal SincVector(MatVal mx) => UnaryVector(mx, mcsinc, SincScalar, SincVector, SincNotScalarOrVector);
+    internal static NumVal SincScalar(NumVal a) => UnaryScalar(a, mcsinc);
+    internal static void SinhNotScalarOrVector() => RaiseNativeError("must be a scalar or a vector", 1uL);
+    internal static MatVal SinhVector(MatVal mx) => UnaryVector(mx, mcsinh, SinhScalar, SinhVector, SinhNotScalarOrVector);
+    internal static NumVal SinhScalar(NumVal a) => UnaryScalar(a, mcsinh);
 
     // sleep
-    internal static void amn() => bp("must be a scalar or a vector", 1uL);
+    internal static void SleepNotScalarOrVector() => bp("must be a scalar or a vector", 1uL);
 
     // sub
-    internal static MatVal any(MatVal a, MatVal b) => Pairs(a, b, mcsub);
-    internal static MatVal anv(MatVal a, MatVal b) => Pairs(a, b, mcsub);
-    internal static MatVal anw(MatVal a, MatVal b) => Pairs(a, b, mcsub);
-    internal static MatVal anx(MatVal a, MatVal b) => Pairs(a, b, mcsub);
-    internal static MatVal aot(MatVal a, MatVal b) => Pairs(a, b, mcsub);
-    internal static MatVal aou(MatVal a, MatVal b) => Pairs(a, b, mcsub);
-    internal static MatVal aov(MatVal a, MatVal b) => Pairs(a, b, mcsub);
-    internal static MatVal aom(MatVal a, MatVal b) => PairsSwapped(a, b, mcsub);
-    internal static MatVal aoj(MatVal a, MatVal b) => PairsSwapped(a, b, mcsub);
-    internal static MatVal aok(MatVal a, MatVal b) => PairsSwapped(a, b, mcsub);
-    internal static MatVal aol(MatVal a, MatVal b) => PairsSwapped(a, b, mcsub);
-    internal static MatVal anr(MatVal a, ref num_val b) => ScalarFirst(a, b, mcsub);
-    internal static MatVal anm(MatVal a, ref num_val b) => ScalarFirst(a, b, mcsub);
-    internal static MatVal ann(MatVal a, ref num_val b) => ScalarFirst(a, b, mcsub);
-    internal static MatVal ant(MatVal a, ref num_val b) => ScalarLast(a, b, mcsub);
-    internal static MatVal anp(MatVal a, ref num_val b) => ScalarLast(a, b, mcsub);
-    internal static MatVal anq(MatVal a, ref num_val b) => ScalarLast(a, b, mcsub);
-    internal static MatVal aog(MatVal a, ref num_val b) => ScalarLast(a, b, mcsub);
-    internal static MatVal aoh(MatVal a, ref num_val b) => ScalarLast(a, b, mcsub);
+    internal static MatVal SubtractRealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcsub);
+    internal static MatVal SubtractRealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcsub);
+    internal static MatVal SubtractComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcsub);
+    internal static MatVal SubtractComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcsub);
+    internal static MatVal SubtractRealComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcsub);
+    internal static MatVal SubtractComplexRealMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcsub);
+    internal static MatVal SubtractComplexComplexMatricesSwappedInner(MatVal a, MatVal b) => Pairs(a, b, mcsub);
+    internal static MatVal SubtractRealRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcsub);
+    internal static MatVal SubtractRealComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcsub);
+    internal static MatVal SubtractComplexRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcsub);
+    internal static MatVal SubtractComplexComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcsub);
+    internal static MatVal SubtractRealScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcsub);
+    internal static MatVal SubtractComplexScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcsub);
+    internal static MatVal SubtractScalarComplexMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcsub);
+    internal static MatVal SubtractRealMatrixRealScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcsub);
+    internal static MatVal SubtractRealMatrixComplexScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcsub);
+    internal static MatVal SubtractComplexMatrixScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcsub);
+    internal static MatVal SubtractRealMatrixComplexScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcsub);
+    internal static MatVal SubtractComplexMatrixScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcsub);
 
     // TruncFuzzy and Trunc
-    internal static MatVal aro(MatVal a, MatVal b) => Pairs(a, b, mcTruncFuzzy);
-    internal static MatVal aqn(MatVal a, MatVal b) => Pairs(a, b, mcTruncFuzzy);
-    internal static MatVal aqo(MatVal a, MatVal b) => Pairs(a, b, mcTruncFuzzy);
-    internal static MatVal aqp(MatVal a, MatVal b) => Pairs(a, b, mcTruncFuzzy);
-    internal static MatVal asy(MatVal a, MatVal b) => PairsSwapped(a, b, mcTruncFuzzy);
-    internal static MatVal asr(MatVal a, MatVal b) => PairsSwapped(a, b, mcTruncFuzzy);
-    internal static MatVal ass(MatVal a, MatVal b) => PairsSwapped(a, b, mcTruncFuzzy);
-    internal static MatVal ast(MatVal a, MatVal b) => PairsSwapped(a, b, mcTruncFuzzy);
-    internal static MatVal arm(MatVal a, ref num_val b) => ScalarFirst(a, b, mcTruncFuzzy);
-    internal static MatVal aqr(MatVal a, ref num_val b) => ScalarFirst(a, b, mcTruncFuzzy);
-    internal static MatVal aqs(MatVal a, ref num_val b) => ScalarFirst(a, b, mcTruncFuzzy);
-    internal static MatVal arn(MatVal a, ref num_val b) => ScalarLast(a, b, mcTruncFuzzy);
-    internal static MatVal aqu(MatVal a, ref num_val b) => ScalarLast(a, b, mcTruncFuzzy);
-    internal static MatVal aqv(MatVal a, ref num_val b) => ScalarLast(a, b, mcTruncFuzzy);
-    internal static MatVal asv(MatVal a, ref num_val b) => ScalarLast(a, b, mcTruncFuzzy);
-    internal static MatVal asw(MatVal a, ref num_val b) => ScalarLast(a, b, mcTruncFuzzy);
-    internal static MatVal arr(MatVal a, MatVal b) => Pairs(a, b, TruncOpt);
-    internal static MatVal aqz(MatVal a, MatVal b) => Pairs(a, b, TruncOpt);
-    internal static MatVal ara(MatVal a, MatVal b) => Pairs(a, b, TruncOpt);
-    internal static MatVal arb(MatVal a, MatVal b) => Pairs(a, b, TruncOpt);
-    internal static MatVal asx(MatVal a, MatVal b) => PairsSwapped(a, b, TruncOpt);
-    internal static MatVal ask(MatVal a, MatVal b) => PairsSwapped(a, b, TruncOpt);
-    internal static MatVal asl(MatVal a, MatVal b) => PairsSwapped(a, b, TruncOpt);
-    internal static MatVal asm(MatVal a, MatVal b) => PairsSwapped(a, b, TruncOpt);
-    internal static MatVal arl(MatVal a, ref num_val b) => ScalarFirst(a, b, TruncOpt);
-    internal static MatVal ard(MatVal a, ref num_val b) => ScalarFirst(a, b, TruncOpt);
-    internal static MatVal are(MatVal a, ref num_val b) => ScalarFirst(a, b, TruncOpt);
-    internal static MatVal arq(MatVal a, ref num_val b) => ScalarLast(a, b, TruncOpt);
-    internal static MatVal arh(MatVal a, ref num_val b) => ScalarLast(a, b, TruncOpt);
-    internal static MatVal ari(MatVal a, ref num_val b) => ScalarLast(a, b, TruncOpt);
-    internal static MatVal aso(MatVal a, ref num_val b) => ScalarLast(a, b, TruncOpt);
-    internal static MatVal asp(MatVal a, ref num_val b) => ScalarLast(a, b, TruncOpt);
+    internal static MatVal TruncFuzzyRealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcTruncFuzzy);
+    internal static MatVal TruncFuzzyRealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcTruncFuzzy);
+    internal static MatVal TruncFuzzyComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, mcTruncFuzzy);
+    internal static MatVal TruncFuzzyComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, mcTruncFuzzy);
+    internal static MatVal TruncFuzzyRealRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcTruncFuzzy);
+    internal static MatVal TruncFuzzyRealComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcTruncFuzzy);
+    internal static MatVal TruncFuzzyComplexRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcTruncFuzzy);
+    internal static MatVal TruncFuzzyComplexComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, mcTruncFuzzy);
+    internal static MatVal TruncFuzzyRealScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcTruncFuzzy);
+    internal static MatVal TruncFuzzyComplexScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcTruncFuzzy);
+    internal static MatVal TruncFuzzyScalarComplexMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, mcTruncFuzzy);
+    internal static MatVal TruncFuzzyRealMatrixRealScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcTruncFuzzy);
+    internal static MatVal TruncFuzzyRealMatrixComplexScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcTruncFuzzy);
+    internal static MatVal TruncFuzzyComplexMatrixScalar(MatVal a, ref num_val b) => ScalarLast(a, b, mcTruncFuzzy);
+    internal static MatVal TruncFuzzyRealMatrixComplexScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcTruncFuzzy);
+    internal static MatVal TruncFuzzyComplexMatrixScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, mcTruncFuzzy);
+    internal static MatVal TruncRealRealMatrices(MatVal a, MatVal b) => Pairs(a, b, TruncOpt);
+    internal static MatVal TruncRealComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, TruncOpt);
+    internal static MatVal TruncComplexRealMatrices(MatVal a, MatVal b) => Pairs(a, b, TruncOpt);
+    internal static MatVal TruncComplexComplexMatrices(MatVal a, MatVal b) => Pairs(a, b, TruncOpt);
+    internal static MatVal TruncRealRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, TruncOpt);
+    internal static MatVal TruncRealComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, TruncOpt);
+    internal static MatVal TruncComplexRealMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, TruncOpt);
+    internal static MatVal TruncComplexComplexMatricesSwapped(MatVal a, MatVal b) => PairsSwapped(a, b, TruncOpt);
+    internal static MatVal TruncRealScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, TruncOpt);
+    internal static MatVal TruncComplexScalarRealMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, TruncOpt);
+    internal static MatVal TruncScalarComplexMatrix(MatVal a, ref num_val b) => ScalarFirst(a, b, TruncOpt);
+    internal static MatVal TruncRealMatrixRealScalar(MatVal a, ref num_val b) => ScalarLast(a, b, TruncOpt);
+    internal static MatVal TruncRealMatrixComplexScalar(MatVal a, ref num_val b) => ScalarLast(a, b, TruncOpt);
+    internal static MatVal TruncComplexMatrixScalar(MatVal a, ref num_val b) => ScalarLast(a, b, TruncOpt);
+    internal static MatVal TruncRealMatrixComplexScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, TruncOpt);
+    internal static MatVal TruncComplexMatrixScalarSwapped(MatVal a, ref num_val b) => ScalarLast(a, b, TruncOpt);
     internal static NumVal ate(NumVal a, NumVal b) => arz(b, a);
     internal static NumVal atc(NumVal a, NumVal b) => asc(b, a);
     internal static MatVal atf(MatVal a, MatVal b) => aqe(a, b);

@@ -21,8 +21,8 @@ internal partial class Module1
 #endif
 
 	/// <summary>
-	/// Same walk as ModNested, but each element pair goes through acd, acc, abf and acb, with
-	/// errors raised through aca and abi.
+	/// Same walk as ModNested, but each element pair goes through ModScalarsSwapped, ModVectorScalarInner, ModScalarVector and ModVectorsSwapped, with
+	/// errors raised through aca and SwappedModOperand.
 	/// </summary>
 	internal static MatVal ModNestedReversed(MatVal left, MatVal right)
 	{
@@ -40,17 +40,17 @@ internal partial class Module1
 				{
 					if (rightItem is NumVal rightNumber)
 					{
-						value = acd(leftNumber, rightNumber);
+						value = ModScalarsSwapped(leftNumber, rightNumber);
 					}
 					else if (rightItem is MatVal rightMatrix)
 					{
-						value = acc(rightMatrix, leftNumber);
+						value = ModVectorScalarInner(rightMatrix, leftNumber);
 					}
 					else
 					{
-						ReportModOperand(abi(2uL));
-						ReportModOperand(abi(2uL));
-						ReportModOperand(abi(1uL));
+						ReportModOperand(SwappedModOperand(2uL));
+						ReportModOperand(SwappedModOperand(2uL));
+						ReportModOperand(SwappedModOperand(1uL));
 						return result;
 					}
 				}
@@ -58,22 +58,22 @@ internal partial class Module1
 				{
 					if (rightItem is NumVal number)
 					{
-						value = abf(leftMatrix, number);
+						value = ModScalarVector(leftMatrix, number);
 					}
 					else if (rightItem is MatVal matrix)
 					{
-						value = acb(leftMatrix, matrix);
+						value = ModVectorsSwapped(leftMatrix, matrix);
 					}
 					else
 					{
-						ReportModOperand(abi(2uL));
-						ReportModOperand(abi(1uL));
+						ReportModOperand(SwappedModOperand(2uL));
+						ReportModOperand(SwappedModOperand(1uL));
 						return result;
 					}
 				}
 				else
 				{
-					ReportModOperand(abi(1uL));
+					ReportModOperand(SwappedModOperand(1uL));
 					return result;
 				}
 				result.SetAt(row, col, value);
@@ -101,9 +101,9 @@ internal partial class Module1
 				{
 					if (scalar is null)
 					{
-						ReportModOperand(ace(2uL));
-						ReportModOperand(ace(2uL));
-						ReportModOperand(ace(1uL));
+						ReportModOperand(NestedModOperand(2uL));
+						ReportModOperand(NestedModOperand(2uL));
+						ReportModOperand(NestedModOperand(1uL));
 						return result;
 					}
 					value = ModScalars(number, scalar);
@@ -112,15 +112,15 @@ internal partial class Module1
 				{
 					if (scalar is null)
 					{
-						ReportModOperand(ace(2uL));
-						ReportModOperand(ace(1uL));
+						ReportModOperand(NestedModOperand(2uL));
+						ReportModOperand(NestedModOperand(1uL));
 						return result;
 					}
-					value = acc(matrix, scalar);
+					value = ModVectorScalarInner(matrix, scalar);
 				}
 				else
 				{
-					ReportModOperand(ace(1uL));
+					ReportModOperand(NestedModOperand(1uL));
 					return result;
 				}
 				result.SetAt(row, col, value);
@@ -192,22 +192,22 @@ internal partial class Module1
 			{
 				if (right.m_iarr == null)
 				{
-					result = abz(left, right);
+					result = ModRealRealMatrices(left, right);
 				}
 				else
 				{
-					result = acu(left, right);
+					result = ModRealComplexMatrices(left, right);
 				}
 			}
 			else
 			{
 				if (right.m_iarr == null)
 				{
-					result = acv(left, right);
+					result = ModComplexRealMatrices(left, right);
 				}
 				else
 				{
-					result = acw(left, right);
+					result = ModComplexComplexMatrices(left, right);
 				}
 			}
             result.m_dim = dim;
@@ -242,15 +242,15 @@ internal partial class Module1
 					}
 					else if (rightItem is MatVal rightMatrix)
 					{
-						value = abf(rightMatrix, leftNumber);
+						value = ModScalarVector(rightMatrix, leftNumber);
 					}
 					else
 					{
 						// The empty operand is reported with operand numbers 2, 2, 1 in that
 						// order.
-						ReportModOperand(ace(2uL));
-						ReportModOperand(ace(2uL));
-						ReportModOperand(ace(1uL));
+						ReportModOperand(NestedModOperand(2uL));
+						ReportModOperand(NestedModOperand(2uL));
+						ReportModOperand(NestedModOperand(1uL));
 						return result;
 					}
 				}
@@ -258,7 +258,7 @@ internal partial class Module1
 				{
 					if (rightItem is NumVal number)
 					{
-						value = acc(leftMatrix, number);
+						value = ModVectorScalarInner(leftMatrix, number);
 					}
 					else if (rightItem is MatVal matrix)
 					{
@@ -268,14 +268,14 @@ internal partial class Module1
 					}
 					else
 					{
-						ReportModOperand(ace(2uL));
-						ReportModOperand(ace(1uL));
+						ReportModOperand(NestedModOperand(2uL));
+						ReportModOperand(NestedModOperand(1uL));
 						return result;
 					}
 				}
 				else
 				{
-					ReportModOperand(ace(1uL));
+					ReportModOperand(NestedModOperand(1uL));
 					return result;
 				}
 				result.SetAt(row, col, value);
@@ -368,16 +368,16 @@ internal partial class Module1
 		{
 			if (scalar.Data.ip == 0.0)
 			{
-				result = adl(array, ref scalar.Data);
+				result = MultiplyRealScalarRealMatrix(array, ref scalar.Data);
 			}
 			else
 			{
-				result = adg(array, ref scalar.Data);
+				result = MultiplyComplexScalarRealMatrix(array, ref scalar.Data);
 			}
 		}
 		else
 		{
-			result = adh(array, ref scalar.Data);
+			result = MultiplyScalarComplexMatrix(array, ref scalar.Data);
 		}
         result.m_dim = dim;
 		return result;
@@ -401,16 +401,16 @@ internal partial class Module1
 		{
 			if (scalar.Data.ip == 0.0)
 			{
-				result = adm(array, ref scalar.Data);
+				result = MultiplyRealMatrixRealScalar(array, ref scalar.Data);
 			}
 			else
 			{
-				result = adj(array, ref scalar.Data);
+				result = MultiplyRealMatrixComplexScalar(array, ref scalar.Data);
 			}
 		}
 		else
 		{
-			result = adk(array, ref scalar.Data);
+			result = MultiplyComplexMatrixScalar(array, ref scalar.Data);
 		}
         result.m_dim = dim;
 		return result;
@@ -448,22 +448,22 @@ internal partial class Module1
 			{
 				if (right.m_iarr == null)
 				{
-					result = adr(left, right);
+					result = MultiplyRealRealMatrices(left, right);
 				}
 				else
 				{
-					result = ado(left, right);
+					result = MultiplyRealComplexMatrices(left, right);
 				}
 			}
 			else
 			{
 				if (right.m_iarr == null)
 				{
-					result = adp(left, right);
+					result = MultiplyComplexRealMatrices(left, right);
 				}
 				else
 				{
-					result = adq(left, right);
+					result = MultiplyComplexComplexMatrices(left, right);
 				}
 			}
             result.m_dim = dim;
@@ -658,16 +658,16 @@ internal partial class Module1
 		{
 			if (scalar.Data.ip == 0.0)
 			{
-				result = adm(array, ref scalar.Data);
+				result = MultiplyRealMatrixRealScalar(array, ref scalar.Data);
 			}
 			else
 			{
-				result = adz(array, ref scalar.Data);
+				result = MultiplyRealMatrixComplexScalarSwapped(array, ref scalar.Data);
 			}
 		}
 		else
 		{
-			result = aea(array, ref scalar.Data);
+			result = MultiplyComplexMatrixScalarSwapped(array, ref scalar.Data);
 		}
         result.m_dim = dim;
 		return result;
@@ -705,22 +705,22 @@ internal partial class Module1
 			{
 				if (right.m_iarr == null)
 				{
-					result = aef(left, right);
+					result = MultiplyRealRealMatricesSwapped(left, right);
 				}
 				else
 				{
-					result = aec(left, right);
+					result = MultiplyRealComplexMatricesSwapped(left, right);
 				}
 			}
 			else
 			{
 				if (right.m_iarr == null)
 				{
-					result = aed(left, right);
+					result = MultiplyComplexRealMatricesSwapped(left, right);
 				}
 				else
 				{
-					result = aee(left, right);
+					result = MultiplyComplexComplexMatricesSwapped(left, right);
 				}
 			}
             result.m_dim = dim;
@@ -889,22 +889,22 @@ internal partial class Module1
 			{
 				if (right.m_iarr == null)
 				{
-					result = adr(left, right);
+					result = MultiplyRealRealMatrices(left, right);
 				}
 				else
 				{
-					result = aem(left, right);
+					result = MultiplyRealComplexMatricesSwappedInner(left, right);
 				}
 			}
 			else
 			{
 				if (right.m_iarr == null)
 				{
-					result = aen(left, right);
+					result = MultiplyComplexRealMatricesSwappedInner(left, right);
 				}
 				else
 				{
-					result = aeo(left, right);
+					result = MultiplyComplexComplexMatricesSwappedInner(left, right);
 				}
 			}
             result.m_dim = dim;

@@ -943,7 +943,7 @@ internal unsafe partial class Module1
 
 	internal static double mcround(double a, double b)
 	{
-		if (!te(b))
+		if (!IsInteger(b))
 		{
 			RaiseNativeError("must be integer"u8, 2uL);
 		}
@@ -1220,7 +1220,7 @@ internal unsafe partial class Module1
 			Dim bDim = b.m_dim;
 			Dim aDim = a.m_dim;
 			Dim dim = ((aDim == bDim) ? aDim : Dim.Eq(aDim, bDim));
-			MatVal matVal = ((a.m_iarr != null) ? ((b.m_iarr != null) ? agl(a, b) : agk(a, b)) : ((b.m_iarr != null) ? agj(a, b) : ahf(a, b)));
+			MatVal matVal = ((a.m_iarr != null) ? ((b.m_iarr != null) ? RoundToMultipleComplexComplexMatrices(a, b) : RoundToMultipleComplexRealMatrices(a, b)) : ((b.m_iarr != null) ? RoundToMultipleRealComplexMatrices(a, b) : RoundToMultipleRealRealMatrices(a, b)));
 			matVal.m_dim = dim;
 			return matVal;
 		}
@@ -1236,7 +1236,7 @@ internal unsafe partial class Module1
 		Dim bDim = b.m_dim;
 		Dim aDim = a.m_dim;
 		Dim dim = ((bDim == aDim) ? bDim : Dim.Eq(bDim, aDim));
-		MatVal matVal = ((a.m_iarr != null) ? ago(a, ref b.Data) : ((!(b.Data.ip == 0.0)) ? agn(a, ref b.Data) : ahd(a, ref b.Data)));
+		MatVal matVal = ((a.m_iarr != null) ? RoundToMultipleScalarComplexMatrix(a, ref b.Data) : ((!(b.Data.ip == 0.0)) ? RoundToMultipleComplexScalarRealMatrix(a, ref b.Data) : RoundToMultipleRealScalarRealMatrix(a, ref b.Data)));
 		matVal.m_dim = dim;
 		return matVal;
 	}
@@ -1250,7 +1250,7 @@ internal unsafe partial class Module1
 		Dim bDim = b.m_dim;
 		Dim aDim = a.m_dim;
 		Dim dim = ((aDim == bDim) ? aDim : Dim.Eq(aDim, bDim));
-		MatVal matVal = ((a.m_iarr != null) ? agr(a, ref b.Data) : ((!(b.Data.ip == 0.0)) ? agq(a, ref b.Data) : ahe(a, ref b.Data)));
+		MatVal matVal = ((a.m_iarr != null) ? RoundToMultipleComplexMatrixScalar(a, ref b.Data) : ((!(b.Data.ip == 0.0)) ? RoundToMultipleRealMatrixComplexScalar(a, ref b.Data) : RoundToMultipleRealMatrixRealScalar(a, ref b.Data)));
 		matVal.m_dim = dim;
 		return matVal;
 	}

@@ -26,16 +26,16 @@ internal partial class Module1
       // four real and complex pairings gets its own kernel.
       if (a.m_iarr == null) {
         if (b.m_iarr == null)
-          val = ahh(a, b);
+          val = RoundToPlacesRealRealMatrices(a, b);
         else
-          val = agt(a, b);
+          val = RoundToPlacesRealComplexMatrices(a, b);
       }
       else
       {
         if (b.m_iarr == null)
-          val = agu(a, b);
+          val = RoundToPlacesComplexRealMatrices(a, b);
         else
-          val = agv(a, b);
+          val = RoundToPlacesComplexComplexMatrices(a, b);
       }
             val.m_dim = dim2;
       return val;
@@ -57,7 +57,7 @@ internal partial class Module1
     // agh validates b's unit and passes a's unit through, so the order of the arguments matters.
     Dim dim = agh(a.m_dim, b.m_dim);
     if (a.m_iarr != null) {
-      obj = agy(a, ref b.Data);
+      obj = RoundToPlacesScalarComplexMatrix(a, ref b.Data);
     }
     else
     {
@@ -65,11 +65,11 @@ internal partial class Module1
       // A scalar with a zero imaginary part uses the real-only kernel, even though it is stored as
       // a complex value.
       if (b.Data.ip == 0.0) {
-        obj = ahc(a, ref data);
+        obj = RoundToPlacesRealScalarRealMatrix(a, ref data);
       }
       else
       {
-        obj = agx(a, ref data);
+        obj = RoundToPlacesComplexScalarRealMatrix(a, ref data);
       }
     }
     val = (MatVal) obj;
@@ -96,17 +96,17 @@ internal partial class Module1
     else
       dim = Dim.Id(m_dim, 2u);
     if (a.m_iarr != null) {
-      obj = ahb(a, ref b.Data);
+      obj = RoundToPlacesComplexMatrixScalar(a, ref b.Data);
     }
     else
     {
       ref num_val data = ref b.Data;
       if (b.Data.ip == 0.0) {
-        obj = ahg(a, ref data);
+        obj = RoundToPlacesRealMatrixRealScalar(a, ref data);
       }
       else
       {
-        obj = aha(a, ref data);
+        obj = RoundToPlacesRealMatrixComplexScalar(a, ref data);
       }
     }
     val = (MatVal) obj;
@@ -725,16 +725,16 @@ internal partial class Module1
       if (a.m_iarr == null)
       {
         if (b.m_iarr == null)
-          val = aik(a, b);
+          val = RoundToPlacesRealRealMatricesSwapped(a, b);
         else
-          val = ahx(a, b);
+          val = RoundToPlacesRealComplexMatricesSwapped(a, b);
       }
       else
       {
         if (b.m_iarr == null)
-          val = ahy(a, b);
+          val = RoundToPlacesComplexRealMatricesSwapped(a, b);
         else
-          val = ahz(a, b);
+          val = RoundToPlacesComplexComplexMatricesSwapped(a, b);
       }
             val.m_dim = dim;
       return val;
@@ -759,17 +759,17 @@ internal partial class Module1
     else
       dim = Dim.Id(m_dim, 2u);
     if (a.m_iarr != null) {
-      obj = aic(a, ref b.Data);
+      obj = RoundToPlacesComplexMatrixScalarSwapped(a, ref b.Data);
     }
     else
     {
       ref num_val data = ref b.Data;
       if (b.Data.ip == 0.0) {
-        obj = ahg(a, ref data);
+        obj = RoundToPlacesRealMatrixRealScalar(a, ref data);
       }
       else
       {
-        obj = aib(a, ref data);
+        obj = RoundToPlacesRealMatrixComplexScalarSwapped(a, ref data);
       }
     }
     val = (MatVal) obj;
@@ -795,16 +795,16 @@ internal partial class Module1
       if (a.m_iarr == null)
       {
         if (b.m_iarr == null)
-          val = ail(a, b);
+          val = RoundToMultipleRealRealMatricesSwapped(a, b);
         else
-          val = aie(a, b);
+          val = RoundToMultipleRealComplexMatricesSwapped(a, b);
       }
       else
       {
         if (b.m_iarr == null)
-          val = aif(a, b);
+          val = RoundToMultipleComplexRealMatricesSwapped(a, b);
         else
-          val = aig(a, b);
+          val = RoundToMultipleComplexComplexMatricesSwapped(a, b);
       }
             val.m_dim = dim;
       return val;
@@ -831,17 +831,17 @@ internal partial class Module1
     else
       dim = Dim.Eq(m_dim1, m_dim);
     if (a.m_iarr != null) {
-      obj = aij(a, ref b.Data);
+      obj = RoundToMultipleComplexMatrixScalarSwapped(a, ref b.Data);
     }
     else
     {
       ref num_val data = ref b.Data;
       if (b.Data.ip == 0.0) {
-        obj = ahe(a, ref data);
+        obj = RoundToMultipleRealMatrixRealScalar(a, ref data);
       }
       else
       {
-        obj = aii(a, ref data);
+        obj = RoundToMultipleRealMatrixComplexScalarSwapped(a, ref data);
       }
     }
     val = (MatVal) obj;

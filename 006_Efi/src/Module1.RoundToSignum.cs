@@ -15,7 +15,7 @@ internal partial class Module1
             Lorrevex.Dim dimA = a.m_dim;
             // Units of both operands must agree; a shared reference skips the check.
             Lorrevex.Dim id = object.ReferenceEquals(dimA, dimB) ? dimA : Lorrevex.Dim.Eq(dimA, dimB);
-            Lorrevex.MatVal matVal = object.ReferenceEquals(a.m_iarr, null) ? (object.ReferenceEquals(b.m_iarr, null) ? Module1.ahf(a, b) : Module1.aiv(a, b)) : (object.ReferenceEquals(b.m_iarr, null) ? Module1.aiw(a, b) : Module1.aix(a, b));
+            Lorrevex.MatVal matVal = object.ReferenceEquals(a.m_iarr, null) ? (object.ReferenceEquals(b.m_iarr, null) ? Module1.RoundToMultipleRealRealMatrices(a, b) : Module1.RoundToMultipleRealComplexMatricesSwappedInner(a, b)) : (object.ReferenceEquals(b.m_iarr, null) ? Module1.RoundToMultipleComplexRealMatricesSwappedInner(a, b) : Module1.RoundToMultipleComplexComplexMatricesSwappedInner(a, b));
             matVal.m_dim = id;
             return matVal;
         }
@@ -34,7 +34,7 @@ internal partial class Module1
                 Lorrevex.Dim.Id(dimA, 1U);
             // The result takes the second operand's units as returned by the check.
             Lorrevex.Dim id = object.ReferenceEquals(dimB, Dim.identity) ? dimB : Lorrevex.Dim.Id(dimB, 2U);
-            Lorrevex.MatVal matVal = object.ReferenceEquals(a.m_iarr, null) ? (object.ReferenceEquals(b.m_iarr, null) ? Module1.ahh(a, b) : Module1.aiz(a, b)) : (object.ReferenceEquals(b.m_iarr, null) ? Module1.aja(a, b) : Module1.ajb(a, b));
+            Lorrevex.MatVal matVal = object.ReferenceEquals(a.m_iarr, null) ? (object.ReferenceEquals(b.m_iarr, null) ? Module1.RoundToPlacesRealRealMatrices(a, b) : Module1.RoundToPlacesRealComplexMatricesSwappedInner(a, b)) : (object.ReferenceEquals(b.m_iarr, null) ? Module1.RoundToPlacesComplexRealMatricesSwappedInner(a, b) : Module1.RoundToPlacesComplexComplexMatricesSwappedInner(a, b));
             matVal.m_dim = id;
             return matVal;
         }
@@ -901,7 +901,7 @@ internal partial class Module1
             if (!object.ReferenceEquals(b.m_dim, Dim.identity))
                 Lorrevex.Dim.Eq(b.m_dim, Lorrevex.Dim.identity);
             Lorrevex.Dim identity = Lorrevex.Dim.identity;
-            Lorrevex.MatVal matVal = !object.ReferenceEquals(a.m_iarr, null) ? (!object.ReferenceEquals(b.m_iarr, null) ? Module1.akl(a, b) : Module1.akk(a, b)) : (!object.ReferenceEquals(b.m_iarr, null) ? Module1.akj(a, b) : Module1.aku(a, b));
+            Lorrevex.MatVal matVal = !object.ReferenceEquals(a.m_iarr, null) ? (!object.ReferenceEquals(b.m_iarr, null) ? Module1.SignumComplexComplexMatrices(a, b) : Module1.SignumComplexRealMatrices(a, b)) : (!object.ReferenceEquals(b.m_iarr, null) ? Module1.SignumRealComplexMatrices(a, b) : Module1.SignumRealRealMatrices(a, b));
             matVal.m_dim = identity;
             return matVal;
         }
@@ -911,11 +911,11 @@ internal partial class Module1
     internal static Lorrevex.MatVal akf(Lorrevex.MatVal a, Lorrevex.NumVal b)
     {
         if (a.HasPtrs)
-            return Module1.akm(a, b);
+            return Module1.SignumNestedScalarMatrix(a, b);
         Lorrevex.Dim dim = Module1.akh(a.m_dim, b.m_dim);
         // With real a and real b the result stays real; a complex b may make zeros of a map to
         // complex values.
-        Lorrevex.MatVal matVal = object.ReferenceEquals(a.m_iarr, null) ? (b.Data.ip == 0.0 ? Module1.aks(a, ref b.Data) : Module1.akn(a, ref b.Data)) : Module1.ako(a, ref b.Data);
+        Lorrevex.MatVal matVal = object.ReferenceEquals(a.m_iarr, null) ? (b.Data.ip == 0.0 ? Module1.SignumRealScalarRealMatrix(a, ref b.Data) : Module1.SignumComplexScalarRealMatrix(a, ref b.Data)) : Module1.SignumScalarComplexMatrix(a, ref b.Data);
         matVal.m_dim = dim;
         return matVal;
     }
@@ -923,11 +923,11 @@ internal partial class Module1
     internal static Lorrevex.MatVal akg(Lorrevex.MatVal a, Lorrevex.NumVal b)
     {
         if (a.HasPtrs)
-            return Module1.akp(a, b);
+            return Module1.SignumNestedMatrixScalar(a, b);
         if (!object.ReferenceEquals(b.m_dim, Dim.identity))
             Lorrevex.Dim.Eq(b.m_dim, Lorrevex.Dim.identity);
         Lorrevex.Dim identity = Lorrevex.Dim.identity;
-        Lorrevex.MatVal matVal = object.ReferenceEquals(a.m_iarr, null) ? (b.Data.ip == 0.0 ? Module1.akt(a, ref b.Data) : Module1.akq(a, ref b.Data)) : Module1.akr(a, ref b.Data);
+        Lorrevex.MatVal matVal = object.ReferenceEquals(a.m_iarr, null) ? (b.Data.ip == 0.0 ? Module1.SignumRealMatrixRealScalar(a, ref b.Data) : Module1.SignumRealMatrixComplexScalar(a, ref b.Data)) : Module1.SignumComplexMatrixScalar(a, ref b.Data);
         matVal.m_dim = identity;
         return matVal;
     }

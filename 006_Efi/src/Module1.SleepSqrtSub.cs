@@ -95,7 +95,7 @@ internal partial class Module1
 						{
 							if (!(obj is MatVal mx))
 							{
-								amn();
+								SleepNotScalarOrVector();
 								return result;
 							}
 							obj = amo(mx);
@@ -236,9 +236,9 @@ internal partial class Module1
 			{
 				mcabs(ref res, ref a);
 				double num3 = System.Math.Sqrt(res.rp);
-				// This is half of the angle returned by gu from the absolute parts. It is computed
+				// This is half of the angle returned by RealAtan2 from the absolute parts. It is computed
 				// for the first quadrant and mapped back by the swap and sign steps below.
-				double num4 = gu(System.Math.Abs(a.ip), System.Math.Abs(a.rp)) * 0.5;
+				double num4 = RealAtan2(System.Math.Abs(a.ip), System.Math.Abs(a.rp)) * 0.5;
 				bool num5 = a.rp < 0.0;
 				bool flag = a.ip < 0.0;
 				res.rp = System.Math.Cos(num4) * num3;
@@ -573,11 +573,11 @@ internal partial class Module1
 		Dim d3 = (d == d2) ? d : Dim.Eq(d, d2);
 		if (a.m_iarr == null)
 		{
-			result = ((b.Data.ip == 0.0) ? anr(a, ref b.Data) : anm(a, ref b.Data));
+			result = ((b.Data.ip == 0.0) ? SubtractRealScalarRealMatrix(a, ref b.Data) : SubtractComplexScalarRealMatrix(a, ref b.Data));
 		}
 		else
 		{
-			result = ann(a, ref b.Data);
+			result = SubtractScalarComplexMatrix(a, ref b.Data);
 		}
         result.m_dim = d3;
 		return result;
@@ -595,11 +595,11 @@ internal partial class Module1
 		Dim d4 = (d3 == d) ? d3 : Dim.Eq(d3, d);
 		if (a.m_iarr == null)
 		{
-			result = ((b.Data.ip == 0.0) ? ant(a, ref b.Data) : anp(a, ref b.Data));
+			result = ((b.Data.ip == 0.0) ? SubtractRealMatrixRealScalar(a, ref b.Data) : SubtractRealMatrixComplexScalar(a, ref b.Data));
 		}
 		else
 		{
-			result = anq(a, ref b.Data);
+			result = SubtractComplexMatrixScalar(a, ref b.Data);
 		}
         result.m_dim = d4;
 		return result;
@@ -639,11 +639,11 @@ internal partial class Module1
 		Dim d3 = (d2 == d) ? d2 : Dim.Eq(d2, d);
 		if (a.m_iarr == null)
 		{
-			result = ((b.m_iarr == null) ? any(a, b) : anv(a, b));
+			result = ((b.m_iarr == null) ? SubtractRealRealMatrices(a, b) : SubtractRealComplexMatrices(a, b));
 		}
 		else
 		{
-			result = ((b.m_iarr == null) ? anw(a, b) : anx(a, b));
+			result = ((b.m_iarr == null) ? SubtractComplexRealMatrices(a, b) : SubtractComplexComplexMatrices(a, b));
 		}
         result.m_dim = d3;
 		return result;
@@ -906,11 +906,11 @@ internal partial class Module1
 		Dim d3 = (d2 == d) ? d2 : Dim.Eq(d2, d);
 		if (a.m_iarr == null)
 		{
-			result = ((b.Data.ip == 0.0) ? ant(a, ref b.Data) : aog(a, ref b.Data));
+			result = ((b.Data.ip == 0.0) ? SubtractRealMatrixRealScalar(a, ref b.Data) : SubtractRealMatrixComplexScalarSwapped(a, ref b.Data));
 		}
 		else
 		{
-			result = aoh(a, ref b.Data);
+			result = SubtractComplexMatrixScalarSwapped(a, ref b.Data);
 		}
         result.m_dim = d3;
 		return result;
@@ -946,11 +946,11 @@ internal partial class Module1
 		Dim d3 = (d == d2) ? d : Dim.Eq(d, d2);
 		if (a.m_iarr == null)
 		{
-			result = ((b.m_iarr == null) ? aom(a, b) : aoj(a, b));
+			result = ((b.m_iarr == null) ? SubtractRealRealMatricesSwapped(a, b) : SubtractRealComplexMatricesSwapped(a, b));
 		}
 		else
 		{
-			result = ((b.m_iarr == null) ? aok(a, b) : aol(a, b));
+			result = ((b.m_iarr == null) ? SubtractComplexRealMatricesSwapped(a, b) : SubtractComplexComplexMatricesSwapped(a, b));
 		}
         result.m_dim = d3;
 		return result;
@@ -1147,11 +1147,11 @@ internal partial class Module1
 		Dim d3 = (d2 == d) ? d2 : Dim.Eq(d2, d);
 		if (a.m_iarr == null)
 		{
-			result = ((b.m_iarr == null) ? any(a, b) : aot(a, b));
+			result = ((b.m_iarr == null) ? SubtractRealRealMatrices(a, b) : SubtractRealComplexMatricesSwappedInner(a, b));
 		}
 		else
 		{
-			result = ((b.m_iarr == null) ? aou(a, b) : aov(a, b));
+			result = ((b.m_iarr == null) ? SubtractComplexRealMatricesSwappedInner(a, b) : SubtractComplexComplexMatricesSwappedInner(a, b));
 		}
         result.m_dim = d3;
 		return result;

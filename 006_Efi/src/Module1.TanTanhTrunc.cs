@@ -698,15 +698,15 @@ internal partial class Module1 {
         Lorrevex.Dim resDim = object.ReferenceEquals (aDim, bDim) ? aDim : Lorrevex.Dim.Eq (aDim, bDim);
         if (a.m_iarr == null) {
           if (b.m_iarr == null) {
-            res = aro (a, b);
+            res = TruncFuzzyRealRealMatrices (a, b);
           } else {
-            res = aqn (a, b);
+            res = TruncFuzzyRealComplexMatrices (a, b);
           }
         } else {
           if (b.m_iarr == null) {
-            res = aqo (a, b);
+            res = TruncFuzzyComplexRealMatrices (a, b);
           } else {
-            res = aqp (a, b);
+            res = TruncFuzzyComplexComplexMatrices (a, b);
           }
         }
             res.m_dim = resDim;
@@ -726,9 +726,9 @@ internal partial class Module1 {
       if (a.m_iarr == null) {
         // A real matrix with a complex multiple takes a separate routine, since the imaginary part
         // of the multiple must still be checked.
-        res = b.Data.ip == 0.0 ? arm (a, ref b.Data) : aqr (a, ref b.Data);
+        res = b.Data.ip == 0.0 ? TruncFuzzyRealScalarRealMatrix (a, ref b.Data) : TruncFuzzyComplexScalarRealMatrix (a, ref b.Data);
       } else {
-        res = aqs (a, ref b.Data);
+        res = TruncFuzzyScalarComplexMatrix (a, ref b.Data);
       }
         res.m_dim = resDim;
       return res;
@@ -743,9 +743,9 @@ internal partial class Module1 {
       Lorrevex.Dim bDim = b.m_dim;
       Lorrevex.Dim resDim = object.ReferenceEquals (aDim, bDim) ? aDim : Lorrevex.Dim.Eq (aDim, bDim);
       if (a.m_iarr == null) {
-        res = b.Data.ip == 0.0 ? arn (a, ref b.Data) : aqu (a, ref b.Data);
+        res = b.Data.ip == 0.0 ? TruncFuzzyRealMatrixRealScalar (a, ref b.Data) : TruncFuzzyRealMatrixComplexScalar (a, ref b.Data);
       } else {
-        res = aqv (a, ref b.Data);
+        res = TruncFuzzyComplexMatrixScalar (a, ref b.Data);
       }
         res.m_dim = resDim;
       return res;
@@ -775,15 +775,15 @@ internal partial class Module1 {
         Lorrevex.Dim resDim = object.ReferenceEquals (aDim, bDim) ? aDim : Lorrevex.Dim.Eq (aDim, bDim);
         if (a.m_iarr == null) {
           if (b.m_iarr == null) {
-            res = arr (a, b);
+            res = TruncRealRealMatrices (a, b);
           } else {
-            res = aqz (a, b);
+            res = TruncRealComplexMatrices (a, b);
           }
         } else {
           if (b.m_iarr == null) {
-            res = ara (a, b);
+            res = TruncComplexRealMatrices (a, b);
           } else {
-            res = arb (a, b);
+            res = TruncComplexComplexMatrices (a, b);
           }
         }
             res.m_dim = resDim;
@@ -801,9 +801,9 @@ internal partial class Module1 {
       Lorrevex.Dim aDim = a.m_dim;
       Lorrevex.Dim resDim = object.ReferenceEquals (bDim, aDim) ? bDim : Lorrevex.Dim.Eq (bDim, aDim);
       if (a.m_iarr == null) {
-        res = b.Data.ip == 0.0 ? arl (a, ref b.Data) : ard (a, ref b.Data);
+        res = b.Data.ip == 0.0 ? TruncRealScalarRealMatrix (a, ref b.Data) : TruncComplexScalarRealMatrix (a, ref b.Data);
       } else {
-        res = are (a, ref b.Data);
+        res = TruncScalarComplexMatrix (a, ref b.Data);
       }
         res.m_dim = resDim;
       return res;
@@ -818,9 +818,9 @@ internal partial class Module1 {
       Lorrevex.Dim bDim = b.m_dim;
       Lorrevex.Dim resDim = object.ReferenceEquals (aDim, bDim) ? aDim : Lorrevex.Dim.Eq (aDim, bDim);
       if (a.m_iarr == null) {
-        res = b.Data.ip == 0.0 ? arq (a, ref b.Data) : arh (a, ref b.Data);
+        res = b.Data.ip == 0.0 ? TruncRealMatrixRealScalar (a, ref b.Data) : TruncRealMatrixComplexScalar (a, ref b.Data);
       } else {
-        res = ari (a, ref b.Data);
+        res = TruncComplexMatrixScalar (a, ref b.Data);
       }
         res.m_dim = resDim;
       return res;

@@ -649,18 +649,18 @@ internal partial class Module1
          // complex/real or complex/complex.
          if (a.m_iarr == null) {
             if (b.m_iarr == null) {
-               r = asx(a, b);
+               r = TruncRealRealMatricesSwapped(a, b);
             }
             else {
-               r = ask(a, b);
+               r = TruncRealComplexMatricesSwapped(a, b);
             }
          }
          else {
             if (b.m_iarr == null) {
-               r = asl(a, b);
+               r = TruncComplexRealMatricesSwapped(a, b);
             }
             else {
-               r = asm(a, b);
+               r = TruncComplexComplexMatricesSwapped(a, b);
             }
          }
             r.m_dim = dim;
@@ -686,17 +686,17 @@ internal partial class Module1
       }
       Lorrevex.MatVal r;
       // A real matrix paired with a scalar whose imaginary part is zero takes the purely real
-      // kernel arq. Any complex side takes aso or asp.
+      // kernel TruncRealMatrixRealScalar. Any complex side takes TruncRealMatrixComplexScalarSwapped or TruncComplexMatrixScalarSwapped.
       if (a.m_iarr == null) {
          if (b.Data.ip == 0d) {
-            r = arq(a, ref b.Data);
+            r = TruncRealMatrixRealScalar(a, ref b.Data);
          }
          else {
-            r = aso(a, ref b.Data);
+            r = TruncRealMatrixComplexScalarSwapped(a, ref b.Data);
          }
       }
       else {
-         r = asp(a, ref b.Data);
+         r = TruncComplexMatrixScalarSwapped(a, ref b.Data);
       }
         r.m_dim = dim;
       return r;
@@ -717,18 +717,18 @@ internal partial class Module1
          Lorrevex.MatVal r;
          if (a.m_iarr == null) {
             if (b.m_iarr == null) {
-               r = asy(a, b);
+               r = TruncFuzzyRealRealMatricesSwapped(a, b);
             }
             else {
-               r = asr(a, b);
+               r = TruncFuzzyRealComplexMatricesSwapped(a, b);
             }
          }
          else {
             if (b.m_iarr == null) {
-               r = ass(a, b);
+               r = TruncFuzzyComplexRealMatricesSwapped(a, b);
             }
             else {
-               r = ast(a, b);
+               r = TruncFuzzyComplexComplexMatricesSwapped(a, b);
             }
          }
             r.m_dim = dim;
@@ -754,14 +754,14 @@ internal partial class Module1
       Lorrevex.MatVal r;
       if (a.m_iarr == null) {
          if (b.Data.ip == 0d) {
-            r = arn(a, ref b.Data);
+            r = TruncFuzzyRealMatrixRealScalar(a, ref b.Data);
          }
          else {
-            r = asv(a, ref b.Data);
+            r = TruncFuzzyRealMatrixComplexScalarSwapped(a, ref b.Data);
          }
       }
       else {
-         r = asw(a, ref b.Data);
+         r = TruncFuzzyComplexMatrixScalarSwapped(a, ref b.Data);
       }
         r.m_dim = dim;
       return r;

@@ -1272,9 +1272,9 @@ namespace Efi
                 MatVal rightMatrix = right as MatVal;
                 if (rightMatrix != null)
                 {
-                    return Module1.abf(rightMatrix, leftNumber);
+                    return Module1.ModScalarVector(rightMatrix, leftNumber);
                 }
-                Module1.ReportModOperand(Module1.abd(2ul));
+                Module1.ReportModOperand(Module1.ModOperand(2ul));
             }
             MatVal leftMatrix = left as MatVal;
             if (leftMatrix != null)
@@ -1282,16 +1282,16 @@ namespace Efi
                 NumVal rightNumber = right as NumVal;
                 if (rightNumber != null)
                 {
-                    return Module1.abg(leftMatrix, rightNumber);
+                    return Module1.ModVectorScalar(leftMatrix, rightNumber);
                 }
                 MatVal rightMatrix = right as MatVal;
                 if (rightMatrix != null)
                 {
                     return Module1.ModVectors(leftMatrix, rightMatrix);
                 }
-                Module1.ReportModOperand(Module1.abd(2ul));
+                Module1.ReportModOperand(Module1.ModOperand(2ul));
             }
-            Module1.ReportModOperand(Module1.abd(1ul));
+            Module1.ReportModOperand(Module1.ModOperand(1ul));
             return null;
         }
 
@@ -1731,18 +1731,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.alu(number);
+                result = Module1.SinScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.alt(matrix);
+                    result = Module1.SinVector(matrix);
                 }
                 else
                 {
-                    Module1.als();
+                    Module1.SinNotScalarOrVector();
                     result = null;
                 }
             }
@@ -1756,18 +1756,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.amb(number);
+                result = Module1.SincScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.ama(matrix);
+                    result = Module1.SincVector(matrix);
                 }
                 else
                 {
-                    Module1.alz();
+                    Module1.SincNotScalarOrVector();
                     result = null;
                 }
             }
@@ -1781,18 +1781,18 @@ namespace Efi
             NumVal number = value as NumVal;
             if (number != null)
             {
-                result = Module1.ami(number);
+                result = Module1.SinhScalar(number);
             }
             else
             {
                 matrix = (value as MatVal);
                 if (matrix != null)
                 {
-                    result = Module1.amh(matrix);
+                    result = Module1.SinhVector(matrix);
                 }
                 else
                 {
-                    Module1.amg();
+                    Module1.SinhNotScalarOrVector();
                     result = null;
                 }
             }
@@ -2064,7 +2064,7 @@ namespace Efi
                 }
                 else
                 {
-                    Module1.amn();
+                    Module1.SleepNotScalarOrVector();
                     result = null;
                 }
             }
