@@ -3,8 +3,8 @@ internal partial class Module1
   /// <summary>
   /// Combines the scalar b with every cell of a and returns a new matrix of a's shape. a is only
   /// read. Each cell may be a number or a nested matrix, and the pairing picks one of four helpers:
-  /// rw for number with number, ry for a matrix operand with a number cell, rx for a matrix cell
-  /// with a number operand, and rz for matrix with matrix. If a has zero rows or columns, the loops
+  /// PgammaScalars for number with number, PgammaVectorScalarSwapped for a matrix operand with a number cell, PgammaVectorScalar for a matrix cell
+  /// with a number operand, and PgammaVectors for matrix with matrix. If a has zero rows or columns, the loops
   /// never run and b is never examined. Even a null b then yields an empty result without error.
   /// </summary>
   internal static Lorrevex.MatVal adw(Lorrevex.MatVal a, Lorrevex.NumVal b)
@@ -30,7 +30,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = rw(cellNum, operandNum);
+            value = PgammaScalars(cellNum, operandNum);
           }
           else
           {
@@ -43,8 +43,8 @@ internal partial class Module1
               return result;
             }
             // The helper takes the matrix first and the number second, so the operand goes ahead
-            // of the cell here. rx below keeps the same order with the roles swapped.
-            value = ry(operandMat, cellNum);
+            // of the cell here. PgammaVectorScalar below keeps the same order with the roles swapped.
+            value = PgammaVectorScalarSwapped(operandMat, cellNum);
           }
         }
         else
@@ -60,7 +60,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = rx(cellMat, operandNum);
+            value = PgammaVectorScalar(cellMat, operandNum);
           }
           else
           {
@@ -70,7 +70,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
               return result;
             }
-            value = rz(cellMat, operandMat);
+            value = PgammaVectors(cellMat, operandMat);
           }
         }
         result.SetAt(row, col, value);
@@ -80,7 +80,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same walk as adw, with amb, aoe, ry and amd in the four slots. It adds a one-column test when
+  /// Same walk as adw, with PgammaScalarsSwapped, PgammaVectorScalar4, PgammaVectorScalarSwapped and PgammaVectorsSwapped in the four slots. It adds a one-column test when
   /// a number cell meets a matrix operand. Empty a returns an empty result without looking at b.
   /// </summary>
   internal static Lorrevex.MatVal adz(Lorrevex.MatVal a, Lorrevex.NumVal b)
@@ -101,7 +101,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = amb(cellNum, operandNum);
+            value = PgammaScalarsSwapped(cellNum, operandNum);
           }
           else
           {
@@ -118,7 +118,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be vector", 2U);
               return result;
             }
-            value = aoe(operandMat, cellNum);
+            value = PgammaVectorScalar4(operandMat, cellNum);
           }
         }
         else
@@ -132,9 +132,9 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            // ry also serves adw, where the number is the cell and the matrix is b. Here the
+            // PgammaVectorScalarSwapped also serves adw, where the number is the cell and the matrix is b. Here the
             // matrix is the cell, still passed first.
-            value = ry(cellMat, operandNum);
+            value = PgammaVectorScalarSwapped(cellMat, operandNum);
           }
           else
           {
@@ -144,7 +144,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
               return result;
             }
-            value = amd(cellMat, operandMat);
+            value = PgammaVectorsSwapped(cellMat, operandMat);
           }
         }
         result.SetAt(row, col, value);
@@ -155,8 +155,8 @@ internal partial class Module1
 
   /// <summary>
   /// Pairs each cell of a with the cell of b at the same index, rather than with one fixed operand.
-  /// It uses the same number-number helper (rw) and matrix-matrix helper (rz) as adw. Mixed pairs
-  /// go to uv and uu, and only after the one-column test. Codes follow adw: 1 for a's cell, 2 for
+  /// It uses the same number-number helper (PgammaScalars) and matrix-matrix helper (PgammaVectors) as adw. Mixed pairs
+  /// go to PgammaVectorScalarSwapped2 and PgammaVectorScalar2, and only after the one-column test. Codes follow adw: 1 for a's cell, 2 for
   /// b's.
   /// </summary>
   internal static Lorrevex.MatVal aec(Lorrevex.MatVal a, Lorrevex.MatVal b)
@@ -179,7 +179,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = rw(cellNum, operandNum);
+            value = PgammaScalars(cellNum, operandNum);
           }
           else
           {
@@ -196,7 +196,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be vector", 2U);
               return result;
             }
-            value = uv(operandMat, cellNum);
+            value = PgammaVectorScalarSwapped2(operandMat, cellNum);
           }
         }
         else
@@ -217,7 +217,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be vector", 1U);
               return result;
             }
-            value = uu(cellMat, operandNum);
+            value = PgammaVectorScalar2(cellMat, operandNum);
           }
           else
           {
@@ -227,8 +227,8 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
               return result;
             }
-            // Two matrix cells reach rz with no shape test here, unlike the mixed pairs above.
-            value = rz(cellMat, operandMat);
+            // Two matrix cells reach PgammaVectors with no shape test here, unlike the mixed pairs above.
+            value = PgammaVectors(cellMat, operandMat);
           }
         }
         result.SetAt(row, col, value);
@@ -238,7 +238,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same walk as adw, with sa, sc, sb and sd for number-number, matrix operand, matrix cell and
+  /// Same walk as adw, with PgeomScalars, PgeomVectorScalarSwapped, PgeomVectorScalar and PgeomVectors for number-number, matrix operand, matrix cell and
   /// matrix-matrix. Codes: 1 for a cell of a, 2 for b.
   /// </summary>
   internal static Lorrevex.MatVal aeg(Lorrevex.MatVal a, Lorrevex.NumVal b)
@@ -259,7 +259,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = sa(cellNum, operandNum);
+            value = PgeomScalars(cellNum, operandNum);
           }
           else
           {
@@ -269,9 +269,9 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
               return result;
             }
-            // sc takes the matrix first. aej calls it with a matrix cell and a number b in the
+            // PgeomVectorScalarSwapped takes the matrix first. aej calls it with a matrix cell and a number b in the
             // same argument order.
-            value = sc(operandMat, cellNum);
+            value = PgeomVectorScalarSwapped(operandMat, cellNum);
           }
         }
         else
@@ -285,7 +285,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = sb(cellMat, operandNum);
+            value = PgeomVectorScalar(cellMat, operandNum);
           }
           else
           {
@@ -295,7 +295,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
               return result;
             }
-            value = sd(cellMat, operandMat);
+            value = PgeomVectors(cellMat, operandMat);
           }
         }
         result.SetAt(row, col, value);
@@ -305,7 +305,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same walk as adz, with ame, aog, sc and amg. The one-column test applies only to a matrix b
+  /// Same walk as adz, with PgeomScalarsSwapped, PgeomVectorScalar4, PgeomVectorScalarSwapped and PgeomVectorsSwapped. The one-column test applies only to a matrix b
   /// meeting a number cell.
   /// </summary>
   internal static Lorrevex.MatVal aej(Lorrevex.MatVal a, Lorrevex.NumVal b)
@@ -326,7 +326,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = ame(cellNum, operandNum);
+            value = PgeomScalarsSwapped(cellNum, operandNum);
           }
           else
           {
@@ -341,7 +341,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be vector", 2U);
               return result;
             }
-            value = aog(operandMat, cellNum);
+            value = PgeomVectorScalar4(operandMat, cellNum);
           }
         }
         else
@@ -355,7 +355,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = sc(cellMat, operandNum);
+            value = PgeomVectorScalarSwapped(cellMat, operandNum);
           }
           else
           {
@@ -365,7 +365,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
               return result;
             }
-            value = amg(cellMat, operandMat);
+            value = PgeomVectorsSwapped(cellMat, operandMat);
           }
         }
         result.SetAt(row, col, value);
@@ -375,8 +375,8 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Cell-by-cell pairing of a with b, like aec. It shares sa and sd with aeg and sends mixed pairs
-  /// to uy and ux after the one-column test. b must be at least as large as a in both directions.
+  /// Cell-by-cell pairing of a with b, like aec. It shares PgeomScalars and PgeomVectors with aeg and sends mixed pairs
+  /// to PgeomVectorScalarSwapped2 and PgeomVectorScalar2 after the one-column test. b must be at least as large as a in both directions.
   /// </summary>
   internal static Lorrevex.MatVal aem(Lorrevex.MatVal a, Lorrevex.MatVal b)
   {
@@ -396,7 +396,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = sa(cellNum, operandNum);
+            value = PgeomScalars(cellNum, operandNum);
           }
           else
           {
@@ -411,7 +411,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be vector", 2U);
               return result;
             }
-            value = uy(operandMat, cellNum);
+            value = PgeomVectorScalarSwapped2(operandMat, cellNum);
           }
         }
         else
@@ -430,7 +430,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be vector", 1U);
               return result;
             }
-            value = ux(cellMat, operandNum);
+            value = PgeomVectorScalar2(cellMat, operandNum);
           }
           else
           {
@@ -440,7 +440,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
               return result;
             }
-            value = sd(cellMat, operandMat);
+            value = PgeomVectors(cellMat, operandMat);
           }
         }
         result.SetAt(row, col, value);
@@ -450,7 +450,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same walk as adw, with se, sg, sf and sh in the four slots.
+  /// Same walk as adw, with PpoisScalars, PpoisVectorScalarSwapped, PpoisVectorScalar and PpoisVectors in the four slots.
   /// </summary>
   internal static Lorrevex.MatVal aeq(Lorrevex.MatVal a, Lorrevex.NumVal b)
   {
@@ -470,7 +470,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = se(cellNum, operandNum);
+            value = PpoisScalars(cellNum, operandNum);
           }
           else
           {
@@ -480,7 +480,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
               return result;
             }
-            value = sg(operandMat, cellNum);
+            value = PpoisVectorScalarSwapped(operandMat, cellNum);
           }
         }
         else
@@ -494,7 +494,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = sf(cellMat, operandNum);
+            value = PpoisVectorScalar(cellMat, operandNum);
           }
           else
           {
@@ -504,7 +504,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
               return result;
             }
-            value = sh(cellMat, operandMat);
+            value = PpoisVectors(cellMat, operandMat);
           }
         }
         result.SetAt(row, col, value);
@@ -514,7 +514,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same walk as adz, with amh, aoi, sg and amj. sg again receives the matrix first whichever side
+  /// Same walk as adz, with PpoisScalarsSwapped, PpoisVectorScalar4, PpoisVectorScalarSwapped and PpoisVectorsSwapped. PpoisVectorScalarSwapped again receives the matrix first whichever side
   /// it came from.
   /// </summary>
   internal static Lorrevex.MatVal aet(Lorrevex.MatVal a, Lorrevex.NumVal b)
@@ -535,7 +535,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = amh(cellNum, operandNum);
+            value = PpoisScalarsSwapped(cellNum, operandNum);
           }
           else
           {
@@ -550,7 +550,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be vector", 2U);
               return result;
             }
-            value = aoi(operandMat, cellNum);
+            value = PpoisVectorScalar4(operandMat, cellNum);
           }
         }
         else
@@ -564,7 +564,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = sg(cellMat, operandNum);
+            value = PpoisVectorScalarSwapped(cellMat, operandNum);
           }
           else
           {
@@ -574,7 +574,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
               return result;
             }
-            value = amj(cellMat, operandMat);
+            value = PpoisVectorsSwapped(cellMat, operandMat);
           }
         }
         result.SetAt(row, col, value);
@@ -584,8 +584,8 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Cell-by-cell pairing like aec. It shares se and sh with aeq and sends mixed pairs to vb and
-  /// va, each gated by the one-column test.
+  /// Cell-by-cell pairing like aec. It shares PpoisScalars and PpoisVectors with aeq and sends mixed pairs to PpoisVectorScalarSwapped2 and
+  /// PpoisVectorScalar2, each gated by the one-column test.
   /// </summary>
   internal static Lorrevex.MatVal aew(Lorrevex.MatVal a, Lorrevex.MatVal b)
   {
@@ -605,7 +605,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = se(cellNum, operandNum);
+            value = PpoisScalars(cellNum, operandNum);
           }
           else
           {
@@ -620,7 +620,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be vector", 2U);
               return result;
             }
-            value = vb(operandMat, cellNum);
+            value = PpoisVectorScalarSwapped2(operandMat, cellNum);
           }
         }
         else
@@ -639,7 +639,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be vector", 1U);
               return result;
             }
-            value = va(cellMat, operandNum);
+            value = PpoisVectorScalar2(cellMat, operandNum);
           }
           else
           {
@@ -649,7 +649,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
               return result;
             }
-            value = sh(cellMat, operandMat);
+            value = PpoisVectors(cellMat, operandMat);
           }
         }
         result.SetAt(row, col, value);
@@ -659,7 +659,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same walk as adw, with si, sk, sj and sl in the four slots.
+  /// Same walk as adw, with PtScalars, PtVectorScalarSwapped, PtVectorScalar and PtVectors in the four slots.
   /// </summary>
   internal static Lorrevex.MatVal afa(Lorrevex.MatVal a, Lorrevex.NumVal b)
   {
@@ -679,7 +679,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = si(cellNum, operandNum);
+            value = PtScalars(cellNum, operandNum);
           }
           else
           {
@@ -689,7 +689,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
               return result;
             }
-            value = sk(operandMat, cellNum);
+            value = PtVectorScalarSwapped(operandMat, cellNum);
           }
         }
         else
@@ -703,7 +703,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = sj(cellMat, operandNum);
+            value = PtVectorScalar(cellMat, operandNum);
           }
           else
           {
@@ -713,7 +713,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
               return result;
             }
-            value = sl(cellMat, operandMat);
+            value = PtVectors(cellMat, operandMat);
           }
         }
         result.SetAt(row, col, value);
@@ -723,7 +723,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same walk as adz, with amk, aok, sk and amm.
+  /// Same walk as adz, with PtScalarsSwapped, PtVectorScalar4, PtVectorScalarSwapped and PtVectorsSwapped.
   /// </summary>
   internal static Lorrevex.MatVal afd(Lorrevex.MatVal a, Lorrevex.NumVal b)
   {
@@ -743,7 +743,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = amk(cellNum, operandNum);
+            value = PtScalarsSwapped(cellNum, operandNum);
           }
           else
           {
@@ -758,7 +758,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be vector", 2U);
               return result;
             }
-            value = aok(operandMat, cellNum);
+            value = PtVectorScalar4(operandMat, cellNum);
           }
         }
         else
@@ -772,7 +772,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = sk(cellMat, operandNum);
+            value = PtVectorScalarSwapped(cellMat, operandNum);
           }
           else
           {
@@ -782,7 +782,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
               return result;
             }
-            value = amm(cellMat, operandMat);
+            value = PtVectorsSwapped(cellMat, operandMat);
           }
         }
         result.SetAt(row, col, value);
@@ -792,7 +792,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Cell-by-cell pairing like aec. It shares si and sl with afa and sends mixed pairs to ve and vd
+  /// Cell-by-cell pairing like aec. It shares PtScalars and PtVectors with afa and sends mixed pairs to PtVectorScalarSwapped2 and PtVectorScalar2
   /// after the one-column test.
   /// </summary>
   internal static Lorrevex.MatVal afg(Lorrevex.MatVal a, Lorrevex.MatVal b)
@@ -813,7 +813,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = si(cellNum, operandNum);
+            value = PtScalars(cellNum, operandNum);
           }
           else
           {
@@ -828,7 +828,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be vector", 2U);
               return result;
             }
-            value = ve(operandMat, cellNum);
+            value = PtVectorScalarSwapped2(operandMat, cellNum);
           }
         }
         else
@@ -847,7 +847,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be vector", 1U);
               return result;
             }
-            value = vd(cellMat, operandNum);
+            value = PtVectorScalar2(cellMat, operandNum);
           }
           else
           {
@@ -857,7 +857,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
               return result;
             }
-            value = sl(cellMat, operandMat);
+            value = PtVectors(cellMat, operandMat);
           }
         }
         result.SetAt(row, col, value);
@@ -867,7 +867,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same walk as adw, with sm, so, sn and sp in the four slots.
+  /// Same walk as adw, with PweibullScalars, PweibullVectorScalarSwapped, PweibullVectorScalar and PweibullVectors in the four slots.
   /// </summary>
   internal static Lorrevex.MatVal afk(Lorrevex.MatVal a, Lorrevex.NumVal b)
   {
@@ -887,7 +887,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = sm(cellNum, operandNum);
+            value = PweibullScalars(cellNum, operandNum);
           }
           else
           {
@@ -897,7 +897,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
               return result;
             }
-            value = so(operandMat, cellNum);
+            value = PweibullVectorScalarSwapped(operandMat, cellNum);
           }
         }
         else
@@ -911,7 +911,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = sn(cellMat, operandNum);
+            value = PweibullVectorScalar(cellMat, operandNum);
           }
           else
           {
@@ -921,7 +921,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
               return result;
             }
-            value = sp(cellMat, operandMat);
+            value = PweibullVectors(cellMat, operandMat);
           }
         }
         result.SetAt(row, col, value);
@@ -931,7 +931,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same walk as adz, with amn, aom, so and amp.
+  /// Same walk as adz, with PweibullScalarsSwapped, PweibullVectorScalar4, PweibullVectorScalarSwapped and PweibullVectorsSwapped.
   /// </summary>
   internal static Lorrevex.MatVal afn(Lorrevex.MatVal a, Lorrevex.NumVal b)
   {
@@ -951,7 +951,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = amn(cellNum, operandNum);
+            value = PweibullScalarsSwapped(cellNum, operandNum);
           }
           else
           {
@@ -966,7 +966,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be vector", 2U);
               return result;
             }
-            value = aom(operandMat, cellNum);
+            value = PweibullVectorScalar4(operandMat, cellNum);
           }
         }
         else
@@ -980,7 +980,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = so(cellMat, operandNum);
+            value = PweibullVectorScalarSwapped(cellMat, operandNum);
           }
           else
           {
@@ -990,7 +990,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 1U);
               return result;
             }
-            value = amp(cellMat, operandMat);
+            value = PweibullVectorsSwapped(cellMat, operandMat);
           }
         }
         result.SetAt(row, col, value);
@@ -1000,7 +1000,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Cell-by-cell pairing like aec. It shares sm and sp with afk and sends mixed pairs to vh and vg
+  /// Cell-by-cell pairing like aec. It shares PweibullScalars and PweibullVectors with afk and sends mixed pairs to PweibullVectorScalarSwapped2 and PweibullVectorScalar2
   /// after the one-column test. Only a's size drives the loops.
   /// </summary>
   internal static Lorrevex.MatVal afq(Lorrevex.MatVal a, Lorrevex.MatVal b)
@@ -1021,7 +1021,7 @@ internal partial class Module1
           Lorrevex.NumVal operandNum = operand as Lorrevex.NumVal;
           if (operandNum != null)
           {
-            value = sm(cellNum, operandNum);
+            value = PweibullScalars(cellNum, operandNum);
           }
           else
           {
@@ -1036,7 +1036,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be vector", 2U);
               return result;
             }
-            value = vh(operandMat, cellNum);
+            value = PweibullVectorScalarSwapped2(operandMat, cellNum);
           }
         }
         else
@@ -1055,7 +1055,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be vector", 1U);
               return result;
             }
-            value = vg(cellMat, operandNum);
+            value = PweibullVectorScalar2(cellMat, operandNum);
           }
           else
           {
@@ -1065,7 +1065,7 @@ internal partial class Module1
               Mpl.Run.AppException.Raise("must be a scalar or a vector", 2U);
               return result;
             }
-            value = sp(cellMat, operandMat);
+            value = PweibullVectors(cellMat, operandMat);
           }
         }
         result.SetAt(row, col, value);

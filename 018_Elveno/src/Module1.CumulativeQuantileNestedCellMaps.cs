@@ -30,11 +30,11 @@ internal partial class Module1
                 {
                     if (operand is Lorrevex.NumVal scalar)
                     {
-                        value = awg(number, scalar);
+                        value = PgammaScalars2(number, scalar);
                     }
                     else if (operand is Lorrevex.MatVal matrix)
                     {
-                        value = ry(matrix, number);
+                        value = PgammaVectorScalarSwapped(matrix, number);
                     }
                     else
                     {
@@ -51,13 +51,13 @@ internal partial class Module1
                     if (operand is Lorrevex.NumVal scalar)
                     {
                         // The nested entry is handed over whole with the scalar, with the matrix
-                        // first. amc also serves arq when a number in a meets a matrix in b, so a
-                        // change to amc affects both methods.
-                        value = amc(nested, scalar);
+                        // first. PgammaVectorScalar3 also serves arq when a number in a meets a matrix in b, so a
+                        // change to PgammaVectorScalar3 affects both methods.
+                        value = PgammaVectorScalar3(nested, scalar);
                     }
                     else if (operand is Lorrevex.MatVal matrix)
                     {
-                        value = awh(nested, matrix);
+                        value = PgammaVectors2(nested, matrix);
                     }
                     else
                     {
@@ -106,14 +106,14 @@ internal partial class Module1
                 {
                     if (right is Lorrevex.NumVal rightNumber)
                     {
-                        value = amb(leftNumber, rightNumber);
+                        value = PgammaScalarsSwapped(leftNumber, rightNumber);
                     }
                     else if (right is Lorrevex.MatVal rightMatrix)
                     {
                         // Mixed pairs always pass the matrix first and the number second,
-                        // whichever side each came from. This call shares amc with arn, and the
-                        // matrix-with-number call below shares ry with it.
-                        value = amc(rightMatrix, leftNumber);
+                        // whichever side each came from. This call shares PgammaVectorScalar3 with arn, and the
+                        // matrix-with-number call below shares PgammaVectorScalarSwapped with it.
+                        value = PgammaVectorScalar3(rightMatrix, leftNumber);
                     }
                     else
                     {
@@ -125,13 +125,13 @@ internal partial class Module1
                 {
                     if (right is Lorrevex.NumVal rightNumber)
                     {
-                        value = ry(leftMatrix, rightNumber);
+                        value = PgammaVectorScalarSwapped(leftMatrix, rightNumber);
                     }
                     else if (right is Lorrevex.MatVal rightMatrix)
                     {
-                        // Two nested matrices at the same position go to amd as they are. No shape
+                        // Two nested matrices at the same position go to PgammaVectorsSwapped as they are. No shape
                         // check is made on them here.
-                        value = amd(leftMatrix, rightMatrix);
+                        value = PgammaVectorsSwapped(leftMatrix, rightMatrix);
                     }
                     else
                     {
@@ -155,8 +155,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same walk, empty-input behaviour and error codes as arn. Number entries go to awi with the
-    /// scalar, and nested entries go to amf. amf is also used by arx for mixed pairs, so a change
+    /// Same walk, empty-input behaviour and error codes as arn. Number entries go to PgeomScalars2 with the
+    /// scalar, and nested entries go to PgeomVectorScalar3. PgeomVectorScalar3 is also used by arx for mixed pairs, so a change
     /// there reaches both methods.
     /// </summary>
     internal static Lorrevex.MatVal aru(Lorrevex.MatVal a, Lorrevex.NumVal b)
@@ -175,11 +175,11 @@ internal partial class Module1
                 {
                     if (operand is Lorrevex.NumVal scalar)
                     {
-                        value = awi(number, scalar);
+                        value = PgeomScalars2(number, scalar);
                     }
                     else if (operand is Lorrevex.MatVal matrix)
                     {
-                        value = sc(matrix, number);
+                        value = PgeomVectorScalarSwapped(matrix, number);
                     }
                     else
                     {
@@ -191,11 +191,11 @@ internal partial class Module1
                 {
                     if (operand is Lorrevex.NumVal scalar)
                     {
-                        value = amf(nested, scalar);
+                        value = PgeomVectorScalar3(nested, scalar);
                     }
                     else if (operand is Lorrevex.MatVal matrix)
                     {
-                        value = awj(nested, matrix);
+                        value = PgeomVectors2(nested, matrix);
                     }
                     else
                     {
@@ -215,8 +215,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same walk, shape rule and error codes as arq. Two numbers go to ame and two nested matrices
-    /// go to amg. Mixed pairs go to amf or sc with the matrix first, in either case.
+    /// Same walk, shape rule and error codes as arq. Two numbers go to PgeomScalarsSwapped and two nested matrices
+    /// go to PgeomVectorsSwapped. Mixed pairs go to PgeomVectorScalar3 or PgeomVectorScalarSwapped with the matrix first, in either case.
     /// </summary>
     internal static Lorrevex.MatVal arx(Lorrevex.MatVal a, Lorrevex.MatVal b)
     {
@@ -234,11 +234,11 @@ internal partial class Module1
                 {
                     if (right is Lorrevex.NumVal rightNumber)
                     {
-                        value = ame(leftNumber, rightNumber);
+                        value = PgeomScalarsSwapped(leftNumber, rightNumber);
                     }
                     else if (right is Lorrevex.MatVal rightMatrix)
                     {
-                        value = amf(rightMatrix, leftNumber);
+                        value = PgeomVectorScalar3(rightMatrix, leftNumber);
                     }
                     else
                     {
@@ -250,11 +250,11 @@ internal partial class Module1
                 {
                     if (right is Lorrevex.NumVal rightNumber)
                     {
-                        value = sc(leftMatrix, rightNumber);
+                        value = PgeomVectorScalarSwapped(leftMatrix, rightNumber);
                     }
                     else if (right is Lorrevex.MatVal rightMatrix)
                     {
-                        value = amg(leftMatrix, rightMatrix);
+                        value = PgeomVectorsSwapped(leftMatrix, rightMatrix);
                     }
                     else
                     {
@@ -274,8 +274,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same walk, empty-input behaviour and error codes as arn. Number entries go to awk with the
-    /// scalar, and nested entries go to ami. ami is shared with ase's mixed pairs.
+    /// Same walk, empty-input behaviour and error codes as arn. Number entries go to PpoisScalars2 with the
+    /// scalar, and nested entries go to PpoisVectorScalar3. PpoisVectorScalar3 is shared with ase's mixed pairs.
     /// </summary>
     internal static Lorrevex.MatVal asb(Lorrevex.MatVal a, Lorrevex.NumVal b)
     {
@@ -293,11 +293,11 @@ internal partial class Module1
                 {
                     if (operand is Lorrevex.NumVal scalar)
                     {
-                        value = awk(number, scalar);
+                        value = PpoisScalars2(number, scalar);
                     }
                     else if (operand is Lorrevex.MatVal matrix)
                     {
-                        value = sg(matrix, number);
+                        value = PpoisVectorScalarSwapped(matrix, number);
                     }
                     else
                     {
@@ -309,11 +309,11 @@ internal partial class Module1
                 {
                     if (operand is Lorrevex.NumVal scalar)
                     {
-                        value = ami(nested, scalar);
+                        value = PpoisVectorScalar3(nested, scalar);
                     }
                     else if (operand is Lorrevex.MatVal matrix)
                     {
-                        value = awl(nested, matrix);
+                        value = PpoisVectors2(nested, matrix);
                     }
                     else
                     {
@@ -333,8 +333,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same walk, shape rule and error codes as arq. Two numbers go to amh and two nested matrices
-    /// go to amj. Mixed pairs go to ami or sg, always with the matrix first.
+    /// Same walk, shape rule and error codes as arq. Two numbers go to PpoisScalarsSwapped and two nested matrices
+    /// go to PpoisVectorsSwapped. Mixed pairs go to PpoisVectorScalar3 or PpoisVectorScalarSwapped, always with the matrix first.
     /// </summary>
     internal static Lorrevex.MatVal ase(Lorrevex.MatVal a, Lorrevex.MatVal b)
     {
@@ -352,11 +352,11 @@ internal partial class Module1
                 {
                     if (right is Lorrevex.NumVal rightNumber)
                     {
-                        value = amh(leftNumber, rightNumber);
+                        value = PpoisScalarsSwapped(leftNumber, rightNumber);
                     }
                     else if (right is Lorrevex.MatVal rightMatrix)
                     {
-                        value = ami(rightMatrix, leftNumber);
+                        value = PpoisVectorScalar3(rightMatrix, leftNumber);
                     }
                     else
                     {
@@ -368,11 +368,11 @@ internal partial class Module1
                 {
                     if (right is Lorrevex.NumVal rightNumber)
                     {
-                        value = sg(leftMatrix, rightNumber);
+                        value = PpoisVectorScalarSwapped(leftMatrix, rightNumber);
                     }
                     else if (right is Lorrevex.MatVal rightMatrix)
                     {
-                        value = amj(leftMatrix, rightMatrix);
+                        value = PpoisVectorsSwapped(leftMatrix, rightMatrix);
                     }
                     else
                     {
@@ -392,8 +392,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same walk, empty-input behaviour and error codes as arn. Number entries go to awm with the
-    /// scalar, and nested entries go to aml. aml is shared with asl's mixed pairs.
+    /// Same walk, empty-input behaviour and error codes as arn. Number entries go to PtScalars2 with the
+    /// scalar, and nested entries go to PtVectorScalar3. PtVectorScalar3 is shared with asl's mixed pairs.
     /// </summary>
     internal static Lorrevex.MatVal asi(Lorrevex.MatVal a, Lorrevex.NumVal b)
     {
@@ -411,11 +411,11 @@ internal partial class Module1
                 {
                     if (operand is Lorrevex.NumVal scalar)
                     {
-                        value = awm(number, scalar);
+                        value = PtScalars2(number, scalar);
                     }
                     else if (operand is Lorrevex.MatVal matrix)
                     {
-                        value = sk(matrix, number);
+                        value = PtVectorScalarSwapped(matrix, number);
                     }
                     else
                     {
@@ -427,11 +427,11 @@ internal partial class Module1
                 {
                     if (operand is Lorrevex.NumVal scalar)
                     {
-                        value = aml(nested, scalar);
+                        value = PtVectorScalar3(nested, scalar);
                     }
                     else if (operand is Lorrevex.MatVal matrix)
                     {
-                        value = awn(nested, matrix);
+                        value = PtVectors2(nested, matrix);
                     }
                     else
                     {
@@ -451,8 +451,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same walk, shape rule and error codes as arq. Two numbers go to amk and two nested matrices
-    /// go to amm. Mixed pairs go to aml or sk, always with the matrix first.
+    /// Same walk, shape rule and error codes as arq. Two numbers go to PtScalarsSwapped and two nested matrices
+    /// go to PtVectorsSwapped. Mixed pairs go to PtVectorScalar3 or PtVectorScalarSwapped, always with the matrix first.
     /// </summary>
     internal static Lorrevex.MatVal asl(Lorrevex.MatVal a, Lorrevex.MatVal b)
     {
@@ -470,11 +470,11 @@ internal partial class Module1
                 {
                     if (right is Lorrevex.NumVal rightNumber)
                     {
-                        value = amk(leftNumber, rightNumber);
+                        value = PtScalarsSwapped(leftNumber, rightNumber);
                     }
                     else if (right is Lorrevex.MatVal rightMatrix)
                     {
-                        value = aml(rightMatrix, leftNumber);
+                        value = PtVectorScalar3(rightMatrix, leftNumber);
                     }
                     else
                     {
@@ -486,11 +486,11 @@ internal partial class Module1
                 {
                     if (right is Lorrevex.NumVal rightNumber)
                     {
-                        value = sk(leftMatrix, rightNumber);
+                        value = PtVectorScalarSwapped(leftMatrix, rightNumber);
                     }
                     else if (right is Lorrevex.MatVal rightMatrix)
                     {
-                        value = amm(leftMatrix, rightMatrix);
+                        value = PtVectorsSwapped(leftMatrix, rightMatrix);
                     }
                     else
                     {
@@ -510,8 +510,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same walk, empty-input behaviour and error codes as arn. Number entries go to awo with the
-    /// scalar, and nested entries go to amo. amo is shared with ass's mixed pairs.
+    /// Same walk, empty-input behaviour and error codes as arn. Number entries go to PweibullScalars2 with the
+    /// scalar, and nested entries go to PweibullVectorScalar3. PweibullVectorScalar3 is shared with ass's mixed pairs.
     /// </summary>
     internal static Lorrevex.MatVal asp(Lorrevex.MatVal a, Lorrevex.NumVal b)
     {
@@ -529,11 +529,11 @@ internal partial class Module1
                 {
                     if (operand is Lorrevex.NumVal scalar)
                     {
-                        value = awo(number, scalar);
+                        value = PweibullScalars2(number, scalar);
                     }
                     else if (operand is Lorrevex.MatVal matrix)
                     {
-                        value = so(matrix, number);
+                        value = PweibullVectorScalarSwapped(matrix, number);
                     }
                     else
                     {
@@ -545,11 +545,11 @@ internal partial class Module1
                 {
                     if (operand is Lorrevex.NumVal scalar)
                     {
-                        value = amo(nested, scalar);
+                        value = PweibullVectorScalar3(nested, scalar);
                     }
                     else if (operand is Lorrevex.MatVal matrix)
                     {
-                        value = awp(nested, matrix);
+                        value = PweibullVectors2(nested, matrix);
                     }
                     else
                     {
@@ -569,8 +569,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same walk, shape rule and error codes as arq. Two numbers go to amn and two nested matrices
-    /// go to amp. Mixed pairs go to amo or so, always with the matrix first.
+    /// Same walk, shape rule and error codes as arq. Two numbers go to PweibullScalarsSwapped and two nested matrices
+    /// go to PweibullVectorsSwapped. Mixed pairs go to PweibullVectorScalar3 or PweibullVectorScalarSwapped, always with the matrix first.
     /// </summary>
     internal static Lorrevex.MatVal ass(Lorrevex.MatVal a, Lorrevex.MatVal b)
     {
@@ -588,11 +588,11 @@ internal partial class Module1
                 {
                     if (right is Lorrevex.NumVal rightNumber)
                     {
-                        value = amn(leftNumber, rightNumber);
+                        value = PweibullScalarsSwapped(leftNumber, rightNumber);
                     }
                     else if (right is Lorrevex.MatVal rightMatrix)
                     {
-                        value = amo(rightMatrix, leftNumber);
+                        value = PweibullVectorScalar3(rightMatrix, leftNumber);
                     }
                     else
                     {
@@ -604,11 +604,11 @@ internal partial class Module1
                 {
                     if (right is Lorrevex.NumVal rightNumber)
                     {
-                        value = so(leftMatrix, rightNumber);
+                        value = PweibullVectorScalarSwapped(leftMatrix, rightNumber);
                     }
                     else if (right is Lorrevex.MatVal rightMatrix)
                     {
-                        value = amp(leftMatrix, rightMatrix);
+                        value = PweibullVectorsSwapped(leftMatrix, rightMatrix);
                     }
                     else
                     {
@@ -628,8 +628,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same walk, empty-input behaviour and error codes as arn. Number entries go to awq with the
-    /// scalar, and nested entries go to amr. amr is shared with asz's mixed pairs.
+    /// Same walk, empty-input behaviour and error codes as arn. Number entries go to QchisqScalars2 with the
+    /// scalar, and nested entries go to QchisqVectorScalar3. QchisqVectorScalar3 is shared with asz's mixed pairs.
     /// </summary>
     internal static Lorrevex.MatVal asw(Lorrevex.MatVal a, Lorrevex.NumVal b)
     {
@@ -647,11 +647,11 @@ internal partial class Module1
                 {
                     if (operand is Lorrevex.NumVal scalar)
                     {
-                        value = awq(number, scalar);
+                        value = QchisqScalars2(number, scalar);
                     }
                     else if (operand is Lorrevex.MatVal matrix)
                     {
-                        value = ss(matrix, number);
+                        value = QchisqVectorScalarSwapped(matrix, number);
                     }
                     else
                     {
@@ -663,11 +663,11 @@ internal partial class Module1
                 {
                     if (operand is Lorrevex.NumVal scalar)
                     {
-                        value = amr(nested, scalar);
+                        value = QchisqVectorScalar3(nested, scalar);
                     }
                     else if (operand is Lorrevex.MatVal matrix)
                     {
-                        value = awr(nested, matrix);
+                        value = QchisqVectors2(nested, matrix);
                     }
                     else
                     {
@@ -687,8 +687,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same walk, shape rule and error codes as arq. Two numbers go to amq and two nested matrices
-    /// go to ams. Mixed pairs go to amr or ss, always with the matrix first.
+    /// Same walk, shape rule and error codes as arq. Two numbers go to QchisqScalarsSwapped and two nested matrices
+    /// go to QchisqVectorsSwapped. Mixed pairs go to QchisqVectorScalar3 or QchisqVectorScalarSwapped, always with the matrix first.
     /// </summary>
     internal static Lorrevex.MatVal asz(Lorrevex.MatVal a, Lorrevex.MatVal b)
     {
@@ -706,11 +706,11 @@ internal partial class Module1
                 {
                     if (right is Lorrevex.NumVal rightNumber)
                     {
-                        value = amq(leftNumber, rightNumber);
+                        value = QchisqScalarsSwapped(leftNumber, rightNumber);
                     }
                     else if (right is Lorrevex.MatVal rightMatrix)
                     {
-                        value = amr(rightMatrix, leftNumber);
+                        value = QchisqVectorScalar3(rightMatrix, leftNumber);
                     }
                     else
                     {
@@ -722,11 +722,11 @@ internal partial class Module1
                 {
                     if (right is Lorrevex.NumVal rightNumber)
                     {
-                        value = ss(leftMatrix, rightNumber);
+                        value = QchisqVectorScalarSwapped(leftMatrix, rightNumber);
                     }
                     else if (right is Lorrevex.MatVal rightMatrix)
                     {
-                        value = ams(leftMatrix, rightMatrix);
+                        value = QchisqVectorsSwapped(leftMatrix, rightMatrix);
                     }
                     else
                     {
@@ -746,8 +746,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same walk, empty-input behaviour and error codes as arn. Number entries go to aws with the
-    /// scalar, and nested entries go to amu. amu is shared with atg's mixed pairs.
+    /// Same walk, empty-input behaviour and error codes as arn. Number entries go to QexpScalars2 with the
+    /// scalar, and nested entries go to QexpVectorScalar3. QexpVectorScalar3 is shared with atg's mixed pairs.
     /// </summary>
     internal static Lorrevex.MatVal atd(Lorrevex.MatVal a, Lorrevex.NumVal b)
     {
@@ -765,11 +765,11 @@ internal partial class Module1
                 {
                     if (operand is Lorrevex.NumVal scalar)
                     {
-                        value = aws(number, scalar);
+                        value = QexpScalars2(number, scalar);
                     }
                     else if (operand is Lorrevex.MatVal matrix)
                     {
-                        value = sw(matrix, number);
+                        value = QexpVectorScalarSwapped(matrix, number);
                     }
                     else
                     {
@@ -781,11 +781,11 @@ internal partial class Module1
                 {
                     if (operand is Lorrevex.NumVal scalar)
                     {
-                        value = amu(nested, scalar);
+                        value = QexpVectorScalar3(nested, scalar);
                     }
                     else if (operand is Lorrevex.MatVal matrix)
                     {
-                        value = awt(nested, matrix);
+                        value = QexpVectors2(nested, matrix);
                     }
                     else
                     {
@@ -805,8 +805,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same walk, shape rule and error codes as arq. Two numbers go to amt and two nested matrices
-    /// go to amv. Mixed pairs go to amu or sw, always with the matrix first.
+    /// Same walk, shape rule and error codes as arq. Two numbers go to QexpScalarsSwapped and two nested matrices
+    /// go to QexpVectorsSwapped. Mixed pairs go to QexpVectorScalar3 or QexpVectorScalarSwapped, always with the matrix first.
     /// </summary>
     internal static Lorrevex.MatVal atg(Lorrevex.MatVal a, Lorrevex.MatVal b)
     {
@@ -824,11 +824,11 @@ internal partial class Module1
                 {
                     if (right is Lorrevex.NumVal rightNumber)
                     {
-                        value = amt(leftNumber, rightNumber);
+                        value = QexpScalarsSwapped(leftNumber, rightNumber);
                     }
                     else if (right is Lorrevex.MatVal rightMatrix)
                     {
-                        value = amu(rightMatrix, leftNumber);
+                        value = QexpVectorScalar3(rightMatrix, leftNumber);
                     }
                     else
                     {
@@ -840,11 +840,11 @@ internal partial class Module1
                 {
                     if (right is Lorrevex.NumVal rightNumber)
                     {
-                        value = sw(leftMatrix, rightNumber);
+                        value = QexpVectorScalarSwapped(leftMatrix, rightNumber);
                     }
                     else if (right is Lorrevex.MatVal rightMatrix)
                     {
-                        value = amv(leftMatrix, rightMatrix);
+                        value = QexpVectorsSwapped(leftMatrix, rightMatrix);
                     }
                     else
                     {
@@ -864,8 +864,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same walk, empty-input behaviour and error codes as arn. Number entries go to awu with the
-    /// scalar, and nested entries go to amx. amx is shared with atn's mixed pairs.
+    /// Same walk, empty-input behaviour and error codes as arn. Number entries go to QgammaScalars2 with the
+    /// scalar, and nested entries go to QgammaVectorScalar3. QgammaVectorScalar3 is shared with atn's mixed pairs.
     /// </summary>
     internal static Lorrevex.MatVal atk(Lorrevex.MatVal a, Lorrevex.NumVal b)
     {
@@ -883,11 +883,11 @@ internal partial class Module1
                 {
                     if (operand is Lorrevex.NumVal scalar)
                     {
-                        value = awu(number, scalar);
+                        value = QgammaScalars2(number, scalar);
                     }
                     else if (operand is Lorrevex.MatVal matrix)
                     {
-                        value = ta(matrix, number);
+                        value = QgammaVectorScalarSwapped(matrix, number);
                     }
                     else
                     {
@@ -899,11 +899,11 @@ internal partial class Module1
                 {
                     if (operand is Lorrevex.NumVal scalar)
                     {
-                        value = amx(nested, scalar);
+                        value = QgammaVectorScalar3(nested, scalar);
                     }
                     else if (operand is Lorrevex.MatVal matrix)
                     {
-                        value = awv(nested, matrix);
+                        value = QgammaVectors2(nested, matrix);
                     }
                     else
                     {
@@ -923,8 +923,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same walk, shape rule and error codes as arq. Two numbers go to amw and two nested matrices
-    /// go to amy. Mixed pairs go to amx or ta, always with the matrix first.
+    /// Same walk, shape rule and error codes as arq. Two numbers go to QgammaScalarsSwapped and two nested matrices
+    /// go to QgammaVectorsSwapped. Mixed pairs go to QgammaVectorScalar3 or QgammaVectorScalarSwapped, always with the matrix first.
     /// </summary>
     internal static Lorrevex.MatVal atn(Lorrevex.MatVal a, Lorrevex.MatVal b)
     {
@@ -942,11 +942,11 @@ internal partial class Module1
                 {
                     if (right is Lorrevex.NumVal rightNumber)
                     {
-                        value = amw(leftNumber, rightNumber);
+                        value = QgammaScalarsSwapped(leftNumber, rightNumber);
                     }
                     else if (right is Lorrevex.MatVal rightMatrix)
                     {
-                        value = amx(rightMatrix, leftNumber);
+                        value = QgammaVectorScalar3(rightMatrix, leftNumber);
                     }
                     else
                     {
@@ -958,11 +958,11 @@ internal partial class Module1
                 {
                     if (right is Lorrevex.NumVal rightNumber)
                     {
-                        value = ta(leftMatrix, rightNumber);
+                        value = QgammaVectorScalarSwapped(leftMatrix, rightNumber);
                     }
                     else if (right is Lorrevex.MatVal rightMatrix)
                     {
-                        value = amy(leftMatrix, rightMatrix);
+                        value = QgammaVectorsSwapped(leftMatrix, rightMatrix);
                     }
                     else
                     {

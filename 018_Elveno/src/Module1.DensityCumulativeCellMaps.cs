@@ -5,7 +5,7 @@ internal partial class Module1
      /// <summary>
      /// Applies one binary operation to every cell of a, pairing each cell with the same b. The
      /// result always has a's shape, and each cell holds whatever the chosen helper returns. A cell
-     /// of a must be a NumVal or a MatVal; any other type raises an error. A matrix cell goes to rd
+     /// of a must be a NumVal or a MatVal; any other type raises an error. A matrix cell goes to DpoisVectors
      /// with no column check here, unlike in acd.
      /// </summary>
      internal static Lorrevex.MatVal abx ( Lorrevex.MatVal a , Lorrevex.NumVal b   )
@@ -35,7 +35,7 @@ internal partial class Module1
                     {
                         // In the scalar-with-scalar case the arguments keep operand order: a's
                         // cell first, then b.
-                        value = ra(number, scalar);
+                        value = DpoisScalars(number, scalar);
                     }
                     else
                     {
@@ -50,10 +50,10 @@ internal partial class Module1
                             // them.
                             return res;
                         }
-                        // The vector is passed first even though it came from b. aca also calls rc
-                        // with a's matrix cell and b's scalar, so any change to rc affects both
+                        // The vector is passed first even though it came from b. aca also calls DpoisVectorScalarSwapped
+                        // with a's matrix cell and b's scalar, so any change to DpoisVectorScalarSwapped affects both
                         // methods.
-                        value = rc(vector, number);
+                        value = DpoisVectorScalarSwapped(vector, number);
                     }
                 }
                 else
@@ -69,7 +69,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = rb(matrix, scalar);
+                        value = DpoisVectorScalar(matrix, scalar);
                     }
                     else
                     {
@@ -79,8 +79,8 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
                         }
-                        // rd is shared with acd, where both operands come from matching cells.
-                        value = rd(matrix, vector);
+                        // DpoisVectors is shared with acd, where both operands come from matching cells.
+                        value = DpoisVectors(matrix, vector);
                     }
                 }
                 // Each result cell is written once, at the same position it was read from in a.
@@ -92,7 +92,7 @@ internal partial class Module1
     
      /// <summary>
      /// Walks a cell by cell like abx, with its own scalar and vector helpers. Here a vector taken
-     /// from b must be a single column before anu is called. The matrix-cell case reuses rc, which
+     /// from b must be a single column before DpoisVectorScalar4 is called. The matrix-cell case reuses DpoisVectorScalarSwapped, which
      /// abx uses for a scalar cell paired with a vector b.
      /// </summary>
      internal static Lorrevex.MatVal aca ( Lorrevex.MatVal a , Lorrevex.NumVal b   )
@@ -110,7 +110,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = alm(number, scalar);
+                        value = DpoisScalarsSwapped(number, scalar);
                     }
                     else
                     {
@@ -127,7 +127,7 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be vector",2);
                             return res;
                         }
-                        value = anu(vector, number);
+                        value = DpoisVectorScalar4(vector, number);
                     }
                 }
                 else
@@ -141,9 +141,9 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        // Here rc gets a's cell first and b second, the reverse of its call in
+                        // Here DpoisVectorScalarSwapped gets a's cell first and b second, the reverse of its call in
                         // abx.
-                        value = rc(matrix, scalar);
+                        value = DpoisVectorScalarSwapped(matrix, scalar);
                     }
                     else
                     {
@@ -153,8 +153,8 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                             return res;
                         }
-                        // A matrix cell paired with a matrix b gets no column check before alo.
-                        value = alo(matrix, vector);
+                        // A matrix cell paired with a matrix b gets no column check before DpoisVectorsSwapped.
+                        value = DpoisVectorsSwapped(matrix, vector);
                     }
                 }
                 res.SetAt(i,j,value);
@@ -185,7 +185,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = ra(number, scalar);
+                        value = DpoisScalars(number, scalar);
                     }
                     else
                     {
@@ -195,16 +195,16 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
                         }
-                        // The column check applies to the vector taken from b's cell, before ug
+                        // The column check applies to the vector taken from b's cell, before DpoisVectorScalarSwapped2
                         // sees it.
                         if (vector.Data.m_cols != 1)
                         {
                             Mpl.Run.AppException.Raise("must be vector",2);
                             return res;
                         }
-                        // ug takes b's vector first and a's number second. The opposite pairing
-                        // goes to uf, so each side has its own helper here, unlike rc in abx.
-                        value = ug(vector, number);
+                        // DpoisVectorScalarSwapped2 takes b's vector first and a's number second. The opposite pairing
+                        // goes to DpoisVectorScalar2, so each side has its own helper here, unlike DpoisVectorScalarSwapped in abx.
+                        value = DpoisVectorScalarSwapped2(vector, number);
                     }
                 }
                 else
@@ -219,13 +219,13 @@ internal partial class Module1
                     if (scalar != null)
                     {
                         // a's cell must be a single column only when it is paired with a scalar. A
-                        // matrix paired with a matrix goes to rd unchecked.
+                        // matrix paired with a matrix goes to DpoisVectors unchecked.
                         if (matrix.Data.m_cols != 1)
                         {
                             Mpl.Run.AppException.Raise("must be vector",1);
                             return res;
                         }
-                        value = uf(matrix, scalar);
+                        value = DpoisVectorScalar2(matrix, scalar);
                     }
                     else
                     {
@@ -235,8 +235,8 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
                         }
-                        // rd is the same helper abx uses when a matrix cell meets a matrix b.
-                        value = rd(matrix, vector);
+                        // DpoisVectors is the same helper abx uses when a matrix cell meets a matrix b.
+                        value = DpoisVectors(matrix, vector);
                     }
                 }
                 res.SetAt(i,j,value);
@@ -246,8 +246,8 @@ internal partial class Module1
     }
     
      /// <summary>
-     /// Same walk and checks as abx, using re, rg, rf and rh. rg is also called from ack with a's
-     /// matrix cell and b's scalar. rh is shared with acn.
+     /// Same walk and checks as abx, using DtScalars, DtVectorScalarSwapped, DtVectorScalar and DtVectors. DtVectorScalarSwapped is also called from ack with a's
+     /// matrix cell and b's scalar. DtVectors is shared with acn.
      /// </summary>
      internal static Lorrevex.MatVal ach ( Lorrevex.MatVal a , Lorrevex.NumVal b   )
     {
@@ -264,7 +264,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = re(number, scalar);
+                        value = DtScalars(number, scalar);
                     }
                     else
                     {
@@ -275,8 +275,8 @@ internal partial class Module1
                             return res;
                         }
                         // The vector from b goes first here, the same argument order ack uses for
-                        // rg with the sides swapped.
-                        value = rg(vector, number);
+                        // DtVectorScalarSwapped with the sides swapped.
+                        value = DtVectorScalarSwapped(vector, number);
                     }
                 }
                 else
@@ -290,7 +290,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = rf(matrix, scalar);
+                        value = DtVectorScalar(matrix, scalar);
                     }
                     else
                     {
@@ -300,7 +300,7 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
                         }
-                        value = rh(matrix, vector);
+                        value = DtVectors(matrix, vector);
                     }
                 }
                 res.SetAt(i,j,value);
@@ -310,8 +310,8 @@ internal partial class Module1
     }
     
      /// <summary>
-     /// Counterpart of aca for the family that uses rg. A vector from b must be a single column
-     /// before anw. A matrix cell with a scalar b goes to rg, which ach calls with b's vector and
+     /// Counterpart of aca for the family that uses DtVectorScalarSwapped. A vector from b must be a single column
+     /// before DtVectorScalar4. A matrix cell with a scalar b goes to DtVectorScalarSwapped, which ach calls with b's vector and
      /// a's number.
      /// </summary>
      internal static Lorrevex.MatVal ack ( Lorrevex.MatVal a , Lorrevex.NumVal b   )
@@ -329,7 +329,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = alp(number, scalar);
+                        value = DtScalarsSwapped(number, scalar);
                     }
                     else
                     {
@@ -345,7 +345,7 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be vector",2);
                             return res;
                         }
-                        value = anw(vector, number);
+                        value = DtVectorScalar4(vector, number);
                     }
                 }
                 else
@@ -359,7 +359,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = rg(matrix, scalar);
+                        value = DtVectorScalarSwapped(matrix, scalar);
                     }
                     else
                     {
@@ -369,8 +369,8 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                             return res;
                         }
-                        // No column check is made on either matrix before alr.
-                        value = alr(matrix, vector);
+                        // No column check is made on either matrix before DtVectorsSwapped.
+                        value = DtVectorsSwapped(matrix, vector);
                     }
                 }
                 res.SetAt(i,j,value);
@@ -380,7 +380,7 @@ internal partial class Module1
     }
     
      /// <summary>
-     /// Cell-by-cell pairing of a with b, like acd, using re for two scalars and rh for two
+     /// Cell-by-cell pairing of a with b, like acd, using DtScalars for two scalars and DtVectors for two
      /// matrices. b must be at least as large as a, and only a's shape is walked.
      /// </summary>
      internal static Lorrevex.MatVal acn ( Lorrevex.MatVal a , Lorrevex.MatVal b   )
@@ -399,7 +399,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = re(number, scalar);
+                        value = DtScalars(number, scalar);
                     }
                     else
                     {
@@ -409,13 +409,13 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
                         }
-                        // b's matrix cell must be a single column before uj.
+                        // b's matrix cell must be a single column before DtVectorScalarSwapped2.
                         if (vector.Data.m_cols != 1)
                         {
                             Mpl.Run.AppException.Raise("must be vector",2);
                             return res;
                         }
-                        value = uj(vector, number);
+                        value = DtVectorScalarSwapped2(vector, number);
                     }
                 }
                 else
@@ -430,13 +430,13 @@ internal partial class Module1
                     if (scalar != null)
                     {
                         // a's matrix cell is checked for a single column only when it meets a
-                        // scalar, before ui.
+                        // scalar, before DtVectorScalar2.
                         if (matrix.Data.m_cols != 1)
                         {
                             Mpl.Run.AppException.Raise("must be vector",1);
                             return res;
                         }
-                        value = ui(matrix, scalar);
+                        value = DtVectorScalar2(matrix, scalar);
                     }
                     else
                     {
@@ -446,9 +446,9 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
                         }
-                        // rh is shared with ach. No column check is made when both cells are
+                        // DtVectors is shared with ach. No column check is made when both cells are
                         // matrices.
-                        value = rh(matrix, vector);
+                        value = DtVectors(matrix, vector);
                     }
                 }
                 res.SetAt(i,j,value);
@@ -458,8 +458,8 @@ internal partial class Module1
     }
     
      /// <summary>
-     /// Same walk and checks as abx, using ri, rk, rj and rl. rk is also called from acu with a's
-     /// matrix cell and b's scalar. rl is shared with acx.
+     /// Same walk and checks as abx, using DweibullScalars, DweibullVectorScalarSwapped, DweibullVectorScalar and DweibullVectors. DweibullVectorScalarSwapped is also called from acu with a's
+     /// matrix cell and b's scalar. DweibullVectors is shared with acx.
      /// </summary>
      internal static Lorrevex.MatVal acr ( Lorrevex.MatVal a , Lorrevex.NumVal b   )
     {
@@ -476,7 +476,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = ri(number, scalar);
+                        value = DweibullScalars(number, scalar);
                     }
                     else
                     {
@@ -487,8 +487,8 @@ internal partial class Module1
                             return res;
                         }
                         // The vector from b goes first, matching the argument order acu uses for
-                        // rk.
-                        value = rk(vector, number);
+                        // DweibullVectorScalarSwapped.
+                        value = DweibullVectorScalarSwapped(vector, number);
                     }
                 }
                 else
@@ -502,7 +502,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = rj(matrix, scalar);
+                        value = DweibullVectorScalar(matrix, scalar);
                     }
                     else
                     {
@@ -512,7 +512,7 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
                         }
-                        value = rl(matrix, vector);
+                        value = DweibullVectors(matrix, vector);
                     }
                 }
                 res.SetAt(i,j,value);
@@ -522,8 +522,8 @@ internal partial class Module1
     }
     
      /// <summary>
-     /// Counterpart of aca for the family that uses rk. A vector from b must be a single column
-     /// before any is called. A matrix cell with a scalar b goes to rk.
+     /// Counterpart of aca for the family that uses DweibullVectorScalarSwapped. A vector from b must be a single column
+     /// before DweibullVectorScalar4 is called. A matrix cell with a scalar b goes to DweibullVectorScalarSwapped.
      /// </summary>
      internal static Lorrevex.MatVal acu ( Lorrevex.MatVal a , Lorrevex.NumVal b   )
     {
@@ -540,7 +540,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = als(number, scalar);
+                        value = DweibullScalarsSwapped(number, scalar);
                     }
                     else
                     {
@@ -556,7 +556,7 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be vector",2);
                             return res;
                         }
-                        value = any(vector, number);
+                        value = DweibullVectorScalar4(vector, number);
                     }
                 }
                 else
@@ -570,7 +570,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = rk(matrix, scalar);
+                        value = DweibullVectorScalarSwapped(matrix, scalar);
                     }
                     else
                     {
@@ -580,8 +580,8 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                             return res;
                         }
-                        // No column check is made on either matrix before alu.
-                        value = alu(matrix, vector);
+                        // No column check is made on either matrix before DweibullVectorsSwapped.
+                        value = DweibullVectorsSwapped(matrix, vector);
                     }
                 }
                 res.SetAt(i,j,value);
@@ -591,7 +591,7 @@ internal partial class Module1
     }
     
      /// <summary>
-     /// Cell-by-cell pairing of a with b, like acd, using ri for two scalars and rl for two
+     /// Cell-by-cell pairing of a with b, like acd, using DweibullScalars for two scalars and DweibullVectors for two
      /// matrices. b must have at least a's rows and columns.
      /// </summary>
      internal static Lorrevex.MatVal acx ( Lorrevex.MatVal a , Lorrevex.MatVal b   )
@@ -610,7 +610,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = ri(number, scalar);
+                        value = DweibullScalars(number, scalar);
                     }
                     else
                     {
@@ -620,13 +620,13 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
                         }
-                        // b's matrix cell must be a single column before um.
+                        // b's matrix cell must be a single column before DweibullVectorScalarSwapped2.
                         if (vector.Data.m_cols != 1)
                         {
                             Mpl.Run.AppException.Raise("must be vector",2);
                             return res;
                         }
-                        value = um(vector, number);
+                        value = DweibullVectorScalarSwapped2(vector, number);
                     }
                 }
                 else
@@ -641,13 +641,13 @@ internal partial class Module1
                     if (scalar != null)
                     {
                         // a's matrix cell must be a single column when it meets a scalar, before
-                        // ul.
+                        // DweibullVectorScalar2.
                         if (matrix.Data.m_cols != 1)
                         {
                             Mpl.Run.AppException.Raise("must be vector",1);
                             return res;
                         }
-                        value = ul(matrix, scalar);
+                        value = DweibullVectorScalar2(matrix, scalar);
                     }
                     else
                     {
@@ -657,8 +657,8 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
                         }
-                        // rl is shared with acr. Two matrix cells are passed unchecked.
-                        value = rl(matrix, vector);
+                        // DweibullVectors is shared with acr. Two matrix cells are passed unchecked.
+                        value = DweibullVectors(matrix, vector);
                     }
                 }
                 res.SetAt(i,j,value);
@@ -668,8 +668,8 @@ internal partial class Module1
     }
     
      /// <summary>
-     /// Same walk and checks as abx, using rm, ro, rn and rq. ro is also called from adf with a's
-     /// matrix cell and b's scalar. rq is shared with adi.
+     /// Same walk and checks as abx, using PchisqScalars, PchisqVectorScalarSwapped, PchisqVectorScalar and PchisqVectors. PchisqVectorScalarSwapped is also called from adf with a's
+     /// matrix cell and b's scalar. PchisqVectors is shared with adi.
      /// </summary>
      internal static Lorrevex.MatVal adb ( Lorrevex.MatVal a , Lorrevex.NumVal b   )
     {
@@ -686,7 +686,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = rm(number, scalar);
+                        value = PchisqScalars(number, scalar);
                     }
                     else
                     {
@@ -697,8 +697,8 @@ internal partial class Module1
                             return res;
                         }
                         // The vector from b goes first, matching the argument order adf uses for
-                        // ro.
-                        value = ro(vector, number);
+                        // PchisqVectorScalarSwapped.
+                        value = PchisqVectorScalarSwapped(vector, number);
                     }
                 }
                 else
@@ -712,7 +712,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = rn(matrix, scalar);
+                        value = PchisqVectorScalar(matrix, scalar);
                     }
                     else
                     {
@@ -722,7 +722,7 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
                         }
-                        value = rq(matrix, vector);
+                        value = PchisqVectors(matrix, vector);
                     }
                 }
                 res.SetAt(i,j,value);
@@ -732,8 +732,8 @@ internal partial class Module1
     }
     
      /// <summary>
-     /// Counterpart of aca for the family that uses ro. A vector from b must be a single column
-     /// before aoa is called. A matrix cell with a scalar b goes to ro.
+     /// Counterpart of aca for the family that uses PchisqVectorScalarSwapped. A vector from b must be a single column
+     /// before PchisqVectorScalar4 is called. A matrix cell with a scalar b goes to PchisqVectorScalarSwapped.
      /// </summary>
      internal static Lorrevex.MatVal adf ( Lorrevex.MatVal a , Lorrevex.NumVal b   )
     {
@@ -750,7 +750,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = alv(number, scalar);
+                        value = PchisqScalarsSwapped(number, scalar);
                     }
                     else
                     {
@@ -766,7 +766,7 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be vector",2);
                             return res;
                         }
-                        value = aoa(vector, number);
+                        value = PchisqVectorScalar4(vector, number);
                     }
                 }
                 else
@@ -780,7 +780,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = ro(matrix, scalar);
+                        value = PchisqVectorScalarSwapped(matrix, scalar);
                     }
                     else
                     {
@@ -790,8 +790,8 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                             return res;
                         }
-                        // No column check is made on either matrix before alx.
-                        value = alx(matrix, vector);
+                        // No column check is made on either matrix before PchisqVectorsSwapped.
+                        value = PchisqVectorsSwapped(matrix, vector);
                     }
                 }
                 res.SetAt(i,j,value);
@@ -801,7 +801,7 @@ internal partial class Module1
     }
     
      /// <summary>
-     /// Cell-by-cell pairing of a with b, like acd, using rm for two scalars and rq for two
+     /// Cell-by-cell pairing of a with b, like acd, using PchisqScalars for two scalars and PchisqVectors for two
      /// matrices. b must have at least a's rows and columns, and an empty a never reads b.
      /// </summary>
      internal static Lorrevex.MatVal adi ( Lorrevex.MatVal a , Lorrevex.MatVal b   )
@@ -820,7 +820,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = rm(number, scalar);
+                        value = PchisqScalars(number, scalar);
                     }
                     else
                     {
@@ -830,13 +830,13 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
                         }
-                        // b's matrix cell must be a single column before up.
+                        // b's matrix cell must be a single column before PchisqVectorScalarSwapped2.
                         if (vector.Data.m_cols != 1)
                         {
                             Mpl.Run.AppException.Raise("must be vector",2);
                             return res;
                         }
-                        value = up(vector, number);
+                        value = PchisqVectorScalarSwapped2(vector, number);
                     }
                 }
                 else
@@ -851,13 +851,13 @@ internal partial class Module1
                     if (scalar != null)
                     {
                         // a's matrix cell must be a single column when it meets a scalar, before
-                        // uo.
+                        // PchisqVectorScalar2.
                         if (matrix.Data.m_cols != 1)
                         {
                             Mpl.Run.AppException.Raise("must be vector",1);
                             return res;
                         }
-                        value = uo(matrix, scalar);
+                        value = PchisqVectorScalar2(matrix, scalar);
                     }
                     else
                     {
@@ -867,8 +867,8 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
                         }
-                        // rq is shared with adb. Two matrix cells are passed unchecked.
-                        value = rq(matrix, vector);
+                        // PchisqVectors is shared with adb. Two matrix cells are passed unchecked.
+                        value = PchisqVectors(matrix, vector);
                     }
                 }
                 res.SetAt(i,j,value);
@@ -878,8 +878,8 @@ internal partial class Module1
     }
     
      /// <summary>
-     /// Same walk and checks as abx, using rr, ru, rs and rv. ru is also called from adp with a's
-     /// matrix cell and b's scalar. rv is shared with ads.
+     /// Same walk and checks as abx, using PexpScalars, PexpVectorScalarSwapped, PexpVectorScalar and PexpVectors. PexpVectorScalarSwapped is also called from adp with a's
+     /// matrix cell and b's scalar. PexpVectors is shared with ads.
      /// </summary>
      internal static Lorrevex.MatVal adm ( Lorrevex.MatVal a , Lorrevex.NumVal b   )
     {
@@ -896,7 +896,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = rr(number, scalar);
+                        value = PexpScalars(number, scalar);
                     }
                     else
                     {
@@ -907,8 +907,8 @@ internal partial class Module1
                             return res;
                         }
                         // The vector from b goes first, matching the argument order adp uses for
-                        // ru.
-                        value = ru(vector, number);
+                        // PexpVectorScalarSwapped.
+                        value = PexpVectorScalarSwapped(vector, number);
                     }
                 }
                 else
@@ -922,7 +922,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = rs(matrix, scalar);
+                        value = PexpVectorScalar(matrix, scalar);
                     }
                     else
                     {
@@ -932,7 +932,7 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
                         }
-                        value = rv(matrix, vector);
+                        value = PexpVectors(matrix, vector);
                     }
                 }
                 res.SetAt(i,j,value);
@@ -942,8 +942,8 @@ internal partial class Module1
     }
     
      /// <summary>
-     /// Counterpart of aca for the family that uses ru. A vector from b must be a single column
-     /// before aoc is called. A matrix cell with a scalar b goes to ru.
+     /// Counterpart of aca for the family that uses PexpVectorScalarSwapped. A vector from b must be a single column
+     /// before PexpVectorScalar4 is called. A matrix cell with a scalar b goes to PexpVectorScalarSwapped.
      /// </summary>
      internal static Lorrevex.MatVal adp ( Lorrevex.MatVal a , Lorrevex.NumVal b   )
     {
@@ -960,7 +960,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = aly(number, scalar);
+                        value = PexpScalarsSwapped(number, scalar);
                     }
                     else
                     {
@@ -976,7 +976,7 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be vector",2);
                             return res;
                         }
-                        value = aoc(vector, number);
+                        value = PexpVectorScalar4(vector, number);
                     }
                 }
                 else
@@ -990,7 +990,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = (object) b as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = ru(matrix, scalar);
+                        value = PexpVectorScalarSwapped(matrix, scalar);
                     }
                     else
                     {
@@ -1000,8 +1000,8 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
                             return res;
                         }
-                        // No column check is made on either matrix before ama.
-                        value = ama(matrix, vector);
+                        // No column check is made on either matrix before PexpVectorsSwapped.
+                        value = PexpVectorsSwapped(matrix, vector);
                     }
                 }
                 res.SetAt(i,j,value);
@@ -1011,7 +1011,7 @@ internal partial class Module1
     }
     
      /// <summary>
-     /// Cell-by-cell pairing of a with b, like acd, using rr for two scalars and rv for two
+     /// Cell-by-cell pairing of a with b, like acd, using PexpScalars for two scalars and PexpVectors for two
      /// matrices. b must have at least a's rows and columns. Extra cells of b are ignored.
      /// </summary>
      internal static Lorrevex.MatVal ads ( Lorrevex.MatVal a , Lorrevex.MatVal b   )
@@ -1030,7 +1030,7 @@ internal partial class Module1
                     Lorrevex.NumVal scalar = other as Lorrevex.NumVal;
                     if (scalar != null)
                     {
-                        value = rr(number, scalar);
+                        value = PexpScalars(number, scalar);
                     }
                     else
                     {
@@ -1040,13 +1040,13 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
                         }
-                        // b's matrix cell must be a single column before us.
+                        // b's matrix cell must be a single column before PexpVectorScalarSwapped2.
                         if (vector.Data.m_cols != 1)
                         {
                             Mpl.Run.AppException.Raise("must be vector",2);
                             return res;
                         }
-                        value = us(vector, number);
+                        value = PexpVectorScalarSwapped2(vector, number);
                     }
                 }
                 else
@@ -1061,13 +1061,13 @@ internal partial class Module1
                     if (scalar != null)
                     {
                         // a's matrix cell must be a single column when it meets a scalar, before
-                        // ur.
+                        // PexpVectorScalar2.
                         if (matrix.Data.m_cols != 1)
                         {
                             Mpl.Run.AppException.Raise("must be vector",1);
                             return res;
                         }
-                        value = ur(matrix, scalar);
+                        value = PexpVectorScalar2(matrix, scalar);
                     }
                     else
                     {
@@ -1077,8 +1077,8 @@ internal partial class Module1
                             Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
                             return res;
                         }
-                        // rv is shared with adm. Two matrix cells are passed unchecked.
-                        value = rv(matrix, vector);
+                        // PexpVectors is shared with adm. Two matrix cells are passed unchecked.
+                        value = PexpVectors(matrix, vector);
                     }
                 }
                 res.SetAt(i,j,value);

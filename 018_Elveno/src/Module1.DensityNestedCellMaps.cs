@@ -39,7 +39,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = avq(elementNum, rightNum);
+                value = DexpScalars2(elementNum, rightNum);
               }
               else
               {
@@ -54,10 +54,10 @@ internal partial class Module1
                   return result;
                 }
                 // The helpers take the table first, so the side the number came from is carried by
-                // the choice of helper. Here qq gets number-then-table and ale below gets
+                // the choice of helper. Here DexpVectorScalarSwapped gets number-then-table and DexpVectorScalar3 below gets
                 // table-then-number. The table-by-table variant apm uses the same two helpers with
                 // these cases swapped, so a change to either helper reaches both methods.
-                value = qq(rightMat, elementNum);
+                value = DexpVectorScalarSwapped(rightMat, elementNum);
               }
             }
             else
@@ -73,7 +73,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = ale(elementMat, rightNum);
+                value = DexpVectorScalar3(elementMat, rightNum);
               }
               else
               {
@@ -83,7 +83,7 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                value = avr(elementMat, rightMat);
+                value = DexpVectors2(elementMat, rightMat);
               }
             }
 
@@ -134,7 +134,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = ald(elementNum, rightNum);
+                value = DexpScalarsSwapped(elementNum, rightNum);
               }
               else
               {
@@ -144,9 +144,9 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                // The helper use mirrors apj with the cases swapped: ale takes number-then-table
-                // and qq takes table-then-number, each given the table first.
-                value = ale(rightMat, elementNum);
+                // The helper use mirrors apj with the cases swapped: DexpVectorScalar3 takes number-then-table
+                // and DexpVectorScalarSwapped takes table-then-number, each given the table first.
+                value = DexpVectorScalar3(rightMat, elementNum);
               }
             }
             else
@@ -162,7 +162,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = qq(elementMat, rightNum);
+                value = DexpVectorScalarSwapped(elementMat, rightNum);
               }
               else
               {
@@ -172,7 +172,7 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                value = alf(elementMat, rightMat);
+                value = DexpVectorsSwapped(elementMat, rightMat);
               }
             }
 
@@ -189,7 +189,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same column-order walk, null-b rule and error codes as apj, using avs, qu, alh and avt for the
+  /// Same column-order walk, null-b rule and error codes as apj, using DgammaScalars2, DgammaVectorScalarSwapped, DgammaVectorScalar3 and DgammaVectors2 for the
   /// four cases.
   /// </summary>
   internal static Lorrevex.MatVal apq(Lorrevex.MatVal a, Lorrevex.NumVal b)
@@ -220,7 +220,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = avs(elementNum, rightNum);
+                value = DgammaScalars2(elementNum, rightNum);
               }
               else
               {
@@ -230,9 +230,9 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                // qu gets number-then-table here and alh gets table-then-number; apt uses the two
+                // DgammaVectorScalarSwapped gets number-then-table here and DgammaVectorScalar3 gets table-then-number; apt uses the two
                 // the other way round.
-                value = qu(rightMat, elementNum);
+                value = DgammaVectorScalarSwapped(rightMat, elementNum);
               }
             }
             else
@@ -246,7 +246,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = alh(elementMat, rightNum);
+                value = DgammaVectorScalar3(elementMat, rightNum);
               }
               else
               {
@@ -256,7 +256,7 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                value = avt(elementMat, rightMat);
+                value = DgammaVectors2(elementMat, rightMat);
               }
             }
 
@@ -273,7 +273,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same position-by-position walk as apm, using alg, alh, qu and ali. b needs at least a's rows
+  /// Same position-by-position walk as apm, using DgammaScalarsSwapped, DgammaVectorScalar3, DgammaVectorScalarSwapped and DgammaVectorsSwapped. b needs at least a's rows
   /// and columns.
   /// </summary>
   internal static Lorrevex.MatVal apt(Lorrevex.MatVal a, Lorrevex.MatVal b)
@@ -304,7 +304,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = alg(elementNum, rightNum);
+                value = DgammaScalarsSwapped(elementNum, rightNum);
               }
               else
               {
@@ -314,8 +314,8 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                // alh takes number-then-table here, the case apq gives to qu.
-                value = alh(rightMat, elementNum);
+                // DgammaVectorScalar3 takes number-then-table here, the case apq gives to DgammaVectorScalarSwapped.
+                value = DgammaVectorScalar3(rightMat, elementNum);
               }
             }
             else
@@ -329,7 +329,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = qu(elementMat, rightNum);
+                value = DgammaVectorScalarSwapped(elementMat, rightNum);
               }
               else
               {
@@ -339,7 +339,7 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                value = ali(elementMat, rightMat);
+                value = DgammaVectorsSwapped(elementMat, rightMat);
               }
             }
 
@@ -356,7 +356,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same column-order walk, null-b rule and error codes as apj, using avu, qy, alk and avv for the
+  /// Same column-order walk, null-b rule and error codes as apj, using DgeomScalars2, DgeomVectorScalarSwapped, DgeomVectorScalar3 and DgeomVectors2 for the
   /// four cases.
   /// </summary>
   internal static Lorrevex.MatVal apx(Lorrevex.MatVal a, Lorrevex.NumVal b)
@@ -387,7 +387,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = avu(elementNum, rightNum);
+                value = DgeomScalars2(elementNum, rightNum);
               }
               else
               {
@@ -397,9 +397,9 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                // qy gets number-then-table here and alk gets table-then-number; aqa uses the two
+                // DgeomVectorScalarSwapped gets number-then-table here and DgeomVectorScalar3 gets table-then-number; aqa uses the two
                 // the other way round.
-                value = qy(rightMat, elementNum);
+                value = DgeomVectorScalarSwapped(rightMat, elementNum);
               }
             }
             else
@@ -413,7 +413,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = alk(elementMat, rightNum);
+                value = DgeomVectorScalar3(elementMat, rightNum);
               }
               else
               {
@@ -423,7 +423,7 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                value = avv(elementMat, rightMat);
+                value = DgeomVectors2(elementMat, rightMat);
               }
             }
 
@@ -440,7 +440,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same position-by-position walk as apm, using alj, alk, qy and all. b needs at least a's rows
+  /// Same position-by-position walk as apm, using DgeomScalarsSwapped, DgeomVectorScalar3, DgeomVectorScalarSwapped and DgeomVectorsSwapped. b needs at least a's rows
   /// and columns.
   /// </summary>
   internal static Lorrevex.MatVal aqa(Lorrevex.MatVal a, Lorrevex.MatVal b)
@@ -471,7 +471,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = alj(elementNum, rightNum);
+                value = DgeomScalarsSwapped(elementNum, rightNum);
               }
               else
               {
@@ -481,8 +481,8 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                // alk takes number-then-table here, the case apx gives to qy.
-                value = alk(rightMat, elementNum);
+                // DgeomVectorScalar3 takes number-then-table here, the case apx gives to DgeomVectorScalarSwapped.
+                value = DgeomVectorScalar3(rightMat, elementNum);
               }
             }
             else
@@ -496,7 +496,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = qy(elementMat, rightNum);
+                value = DgeomVectorScalarSwapped(elementMat, rightNum);
               }
               else
               {
@@ -506,7 +506,7 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                value = all(elementMat, rightMat);
+                value = DgeomVectorsSwapped(elementMat, rightMat);
               }
             }
 
@@ -523,7 +523,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same column-order walk, null-b rule and error codes as apj, using avw, rc, aln and avx for the
+  /// Same column-order walk, null-b rule and error codes as apj, using DpoisScalars2, DpoisVectorScalarSwapped, DpoisVectorScalar3 and DpoisVectors2 for the
   /// four cases.
   /// </summary>
   internal static Lorrevex.MatVal aqe(Lorrevex.MatVal a, Lorrevex.NumVal b)
@@ -554,7 +554,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = avw(elementNum, rightNum);
+                value = DpoisScalars2(elementNum, rightNum);
               }
               else
               {
@@ -564,9 +564,9 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                // rc gets number-then-table here and aln gets table-then-number; aqh uses the two
+                // DpoisVectorScalarSwapped gets number-then-table here and DpoisVectorScalar3 gets table-then-number; aqh uses the two
                 // the other way round.
-                value = rc(rightMat, elementNum);
+                value = DpoisVectorScalarSwapped(rightMat, elementNum);
               }
             }
             else
@@ -580,7 +580,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = aln(elementMat, rightNum);
+                value = DpoisVectorScalar3(elementMat, rightNum);
               }
               else
               {
@@ -590,7 +590,7 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                value = avx(elementMat, rightMat);
+                value = DpoisVectors2(elementMat, rightMat);
               }
             }
 
@@ -607,7 +607,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same position-by-position walk as apm, using alm, aln, rc and alo. b needs at least a's rows
+  /// Same position-by-position walk as apm, using DpoisScalarsSwapped, DpoisVectorScalar3, DpoisVectorScalarSwapped and DpoisVectorsSwapped. b needs at least a's rows
   /// and columns.
   /// </summary>
   internal static Lorrevex.MatVal aqh(Lorrevex.MatVal a, Lorrevex.MatVal b)
@@ -638,7 +638,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = alm(elementNum, rightNum);
+                value = DpoisScalarsSwapped(elementNum, rightNum);
               }
               else
               {
@@ -648,8 +648,8 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                // aln takes number-then-table here, the case aqe gives to rc.
-                value = aln(rightMat, elementNum);
+                // DpoisVectorScalar3 takes number-then-table here, the case aqe gives to DpoisVectorScalarSwapped.
+                value = DpoisVectorScalar3(rightMat, elementNum);
               }
             }
             else
@@ -663,7 +663,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = rc(elementMat, rightNum);
+                value = DpoisVectorScalarSwapped(elementMat, rightNum);
               }
               else
               {
@@ -673,7 +673,7 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                value = alo(elementMat, rightMat);
+                value = DpoisVectorsSwapped(elementMat, rightMat);
               }
             }
 
@@ -690,7 +690,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same column-order walk, null-b rule and error codes as apj, using avy, rg, alq and avz for the
+  /// Same column-order walk, null-b rule and error codes as apj, using DtScalars2, DtVectorScalarSwapped, DtVectorScalar3 and DtVectors2 for the
   /// four cases.
   /// </summary>
   internal static Lorrevex.MatVal aql(Lorrevex.MatVal a, Lorrevex.NumVal b)
@@ -721,7 +721,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = avy(elementNum, rightNum);
+                value = DtScalars2(elementNum, rightNum);
               }
               else
               {
@@ -731,9 +731,9 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                // rg gets number-then-table here and alq gets table-then-number; aqo uses the two
+                // DtVectorScalarSwapped gets number-then-table here and DtVectorScalar3 gets table-then-number; aqo uses the two
                 // the other way round.
-                value = rg(rightMat, elementNum);
+                value = DtVectorScalarSwapped(rightMat, elementNum);
               }
             }
             else
@@ -747,7 +747,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = alq(elementMat, rightNum);
+                value = DtVectorScalar3(elementMat, rightNum);
               }
               else
               {
@@ -757,7 +757,7 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                value = avz(elementMat, rightMat);
+                value = DtVectors2(elementMat, rightMat);
               }
             }
 
@@ -774,7 +774,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same position-by-position walk as apm, using alp, alq, rg and alr. b needs at least a's rows
+  /// Same position-by-position walk as apm, using DtScalarsSwapped, DtVectorScalar3, DtVectorScalarSwapped and DtVectorsSwapped. b needs at least a's rows
   /// and columns.
   /// </summary>
   internal static Lorrevex.MatVal aqo(Lorrevex.MatVal a, Lorrevex.MatVal b)
@@ -805,7 +805,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = alp(elementNum, rightNum);
+                value = DtScalarsSwapped(elementNum, rightNum);
               }
               else
               {
@@ -815,8 +815,8 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                // alq takes number-then-table here, the case aql gives to rg.
-                value = alq(rightMat, elementNum);
+                // DtVectorScalar3 takes number-then-table here, the case aql gives to DtVectorScalarSwapped.
+                value = DtVectorScalar3(rightMat, elementNum);
               }
             }
             else
@@ -830,7 +830,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = rg(elementMat, rightNum);
+                value = DtVectorScalarSwapped(elementMat, rightNum);
               }
               else
               {
@@ -840,7 +840,7 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                value = alr(elementMat, rightMat);
+                value = DtVectorsSwapped(elementMat, rightMat);
               }
             }
 
@@ -857,7 +857,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same column-order walk, null-b rule and error codes as apj, using awa, rk, alt and awb for the
+  /// Same column-order walk, null-b rule and error codes as apj, using DweibullScalars2, DweibullVectorScalarSwapped, DweibullVectorScalar3 and DweibullVectors2 for the
   /// four cases.
   /// </summary>
   internal static Lorrevex.MatVal aqs(Lorrevex.MatVal a, Lorrevex.NumVal b)
@@ -888,7 +888,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = awa(elementNum, rightNum);
+                value = DweibullScalars2(elementNum, rightNum);
               }
               else
               {
@@ -898,9 +898,9 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                // rk gets number-then-table here and alt gets table-then-number; aqv uses the two
+                // DweibullVectorScalarSwapped gets number-then-table here and DweibullVectorScalar3 gets table-then-number; aqv uses the two
                 // the other way round.
-                value = rk(rightMat, elementNum);
+                value = DweibullVectorScalarSwapped(rightMat, elementNum);
               }
             }
             else
@@ -914,7 +914,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = alt(elementMat, rightNum);
+                value = DweibullVectorScalar3(elementMat, rightNum);
               }
               else
               {
@@ -924,7 +924,7 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                value = awb(elementMat, rightMat);
+                value = DweibullVectors2(elementMat, rightMat);
               }
             }
 
@@ -941,7 +941,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same position-by-position walk as apm, using als, alt, rk and alu. b needs at least a's rows
+  /// Same position-by-position walk as apm, using DweibullScalarsSwapped, DweibullVectorScalar3, DweibullVectorScalarSwapped and DweibullVectorsSwapped. b needs at least a's rows
   /// and columns.
   /// </summary>
   internal static Lorrevex.MatVal aqv(Lorrevex.MatVal a, Lorrevex.MatVal b)
@@ -972,7 +972,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = als(elementNum, rightNum);
+                value = DweibullScalarsSwapped(elementNum, rightNum);
               }
               else
               {
@@ -982,8 +982,8 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                // alt takes number-then-table here, the case aqs gives to rk.
-                value = alt(rightMat, elementNum);
+                // DweibullVectorScalar3 takes number-then-table here, the case aqs gives to DweibullVectorScalarSwapped.
+                value = DweibullVectorScalar3(rightMat, elementNum);
               }
             }
             else
@@ -997,7 +997,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = rk(elementMat, rightNum);
+                value = DweibullVectorScalarSwapped(elementMat, rightNum);
               }
               else
               {
@@ -1007,7 +1007,7 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                value = alu(elementMat, rightMat);
+                value = DweibullVectorsSwapped(elementMat, rightMat);
               }
             }
 
@@ -1024,7 +1024,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same column-order walk, null-b rule and error codes as apj, using awc, ro, alw and awd for the
+  /// Same column-order walk, null-b rule and error codes as apj, using PchisqScalars2, PchisqVectorScalarSwapped, PchisqVectorScalar3 and PchisqVectors2 for the
   /// four cases.
   /// </summary>
   internal static Lorrevex.MatVal aqz(Lorrevex.MatVal a, Lorrevex.NumVal b)
@@ -1055,7 +1055,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = awc(elementNum, rightNum);
+                value = PchisqScalars2(elementNum, rightNum);
               }
               else
               {
@@ -1065,9 +1065,9 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                // ro gets number-then-table here and alw gets table-then-number; arc uses the two
+                // PchisqVectorScalarSwapped gets number-then-table here and PchisqVectorScalar3 gets table-then-number; arc uses the two
                 // the other way round.
-                value = ro(rightMat, elementNum);
+                value = PchisqVectorScalarSwapped(rightMat, elementNum);
               }
             }
             else
@@ -1081,7 +1081,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = alw(elementMat, rightNum);
+                value = PchisqVectorScalar3(elementMat, rightNum);
               }
               else
               {
@@ -1091,7 +1091,7 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                value = awd(elementMat, rightMat);
+                value = PchisqVectors2(elementMat, rightMat);
               }
             }
 
@@ -1108,7 +1108,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same position-by-position walk as apm, using alv, alw, ro and alx. b needs at least a's rows
+  /// Same position-by-position walk as apm, using PchisqScalarsSwapped, PchisqVectorScalar3, PchisqVectorScalarSwapped and PchisqVectorsSwapped. b needs at least a's rows
   /// and columns.
   /// </summary>
   internal static Lorrevex.MatVal arc(Lorrevex.MatVal a, Lorrevex.MatVal b)
@@ -1139,7 +1139,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = alv(elementNum, rightNum);
+                value = PchisqScalarsSwapped(elementNum, rightNum);
               }
               else
               {
@@ -1149,8 +1149,8 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                // alw takes number-then-table here, the case aqz gives to ro.
-                value = alw(rightMat, elementNum);
+                // PchisqVectorScalar3 takes number-then-table here, the case aqz gives to PchisqVectorScalarSwapped.
+                value = PchisqVectorScalar3(rightMat, elementNum);
               }
             }
             else
@@ -1164,7 +1164,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = ro(elementMat, rightNum);
+                value = PchisqVectorScalarSwapped(elementMat, rightNum);
               }
               else
               {
@@ -1174,7 +1174,7 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                value = alx(elementMat, rightMat);
+                value = PchisqVectorsSwapped(elementMat, rightMat);
               }
             }
 
@@ -1191,7 +1191,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same column-order walk, null-b rule and error codes as apj, using awe, ru, alz and awf for the
+  /// Same column-order walk, null-b rule and error codes as apj, using PexpScalars2, PexpVectorScalarSwapped, PexpVectorScalar3 and PexpVectors2 for the
   /// four cases.
   /// </summary>
   internal static Lorrevex.MatVal arg(Lorrevex.MatVal a, Lorrevex.NumVal b)
@@ -1222,7 +1222,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = awe(elementNum, rightNum);
+                value = PexpScalars2(elementNum, rightNum);
               }
               else
               {
@@ -1232,9 +1232,9 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                // ru gets number-then-table here and alz gets table-then-number; arj uses the two
+                // PexpVectorScalarSwapped gets number-then-table here and PexpVectorScalar3 gets table-then-number; arj uses the two
                 // the other way round.
-                value = ru(rightMat, elementNum);
+                value = PexpVectorScalarSwapped(rightMat, elementNum);
               }
             }
             else
@@ -1248,7 +1248,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = alz(elementMat, rightNum);
+                value = PexpVectorScalar3(elementMat, rightNum);
               }
               else
               {
@@ -1258,7 +1258,7 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                value = awf(elementMat, rightMat);
+                value = PexpVectors2(elementMat, rightMat);
               }
             }
 
@@ -1275,7 +1275,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same position-by-position walk as apm, using aly, alz, ru and ama. b needs at least a's rows
+  /// Same position-by-position walk as apm, using PexpScalarsSwapped, PexpVectorScalar3, PexpVectorScalarSwapped and PexpVectorsSwapped. b needs at least a's rows
   /// and columns.
   /// </summary>
   internal static Lorrevex.MatVal arj(Lorrevex.MatVal a, Lorrevex.MatVal b)
@@ -1306,7 +1306,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = aly(elementNum, rightNum);
+                value = PexpScalarsSwapped(elementNum, rightNum);
               }
               else
               {
@@ -1316,8 +1316,8 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                // alz takes number-then-table here, the case arg gives to ru.
-                value = alz(rightMat, elementNum);
+                // PexpVectorScalar3 takes number-then-table here, the case arg gives to PexpVectorScalarSwapped.
+                value = PexpVectorScalar3(rightMat, elementNum);
               }
             }
             else
@@ -1331,7 +1331,7 @@ internal partial class Module1
               rightNum = right as Lorrevex.NumVal;
               if (rightNum != null)
               {
-                value = ru(elementMat, rightNum);
+                value = PexpVectorScalarSwapped(elementMat, rightNum);
               }
               else
               {
@@ -1341,7 +1341,7 @@ internal partial class Module1
                   Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                   return result;
                 }
-                value = ama(elementMat, rightMat);
+                value = PexpVectorsSwapped(elementMat, rightMat);
               }
             }
 

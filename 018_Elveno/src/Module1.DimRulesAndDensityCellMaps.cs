@@ -251,7 +251,7 @@ Dim result;
   /// <summary>
   /// Combines every cell of matrix with the one operand into a new matrix of the same shape, and
   /// only the result is written. Cells and operand may each be a number or a vector, which gives
-  /// four cases: number-number qk, number-vector qm, vector-number ql, vector-vector qn.
+  /// four cases: number-number DchisqScalars, number-vector DchisqVectorScalarSwapped, vector-number DchisqVectorScalar, vector-vector DchisqVectors.
   /// </summary>
   internal static MatVal aaj(MatVal matrix, NumVal operand)
   {
@@ -287,15 +287,15 @@ object value;
                   if (operand is NumVal)
                   {
                     NumVal scalarOperand = operand;
-                    value = qk(scalarElement, scalarOperand);
+                    value = DchisqScalars(scalarElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
                   {
                     MatVal vectorOperand = (object)operand as MatVal;
-                    // The vector goes first even though it is the operand. qm always takes
+                    // The vector goes first even though it is the operand. DchisqVectorScalarSwapped always takes
                     // (vector, number), and aam calls it the other way round, with the cell's
                     // vector and the operand number.
-                    value = qm(vectorOperand, scalarElement);
+                    value = DchisqVectorScalarSwapped(vectorOperand, scalarElement);
                   }
                   else
                   {
@@ -311,12 +311,12 @@ object value;
                   if (operand is NumVal)
                   {
                     NumVal scalarOperand = operand;
-                    value = ql(vectorElement, scalarOperand);
+                    value = DchisqVectorScalar(vectorElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
                   {
                     MatVal vectorOperand = (object)operand as MatVal;
-                    value = qn(vectorElement, vectorOperand);
+                    value = DchisqVectors(vectorElement, vectorOperand);
                   }
                   else
                   {
@@ -344,7 +344,7 @@ object value;
   }
 
   /// <summary>
-  /// Same shape, order and empty-matrix rule as aaj, but with the helpers ala, anm, qm and alc. Of
+  /// Same shape, order and empty-matrix rule as aaj, but with the helpers DchisqScalarsSwapped, DchisqVectorScalar3, DchisqVectorScalarSwapped and DchisqVectorsSwapped. Of
   /// the vector cases, only number-cell with vector-operand checks the width here.
   /// </summary>
   internal static MatVal aam(MatVal matrix, NumVal operand)
@@ -376,18 +376,18 @@ object value;
                   if (operand is NumVal)
                   {
                     NumVal scalarOperand = operand;
-                    value = ala(scalarElement, scalarOperand);
+                    value = DchisqScalarsSwapped(scalarElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
                   {
                     MatVal vectorOperand = (object)operand as MatVal;
                     // A vector here must be a single column, so a 3x2 operand is reported before
-                    // anm. No else follows, so anm still runs if Raise returns.
+                    // DchisqVectorScalar3. No else follows, so DchisqVectorScalar3 still runs if Raise returns.
                     if (vectorOperand.Data.m_cols != 1)
                     {
                       AppException.Raise("must be vector", 2);
                     }
-                    value = anm(vectorOperand, scalarElement);
+                    value = DchisqVectorScalar3(vectorOperand, scalarElement);
                   }
                   else
                   {
@@ -401,14 +401,14 @@ object value;
                   if (operand is NumVal)
                   {
                     NumVal scalarOperand = operand;
-                    // This is the same qm that aaj uses, again with the vector first.
-                    value = qm(vectorElement, scalarOperand);
+                    // This is the same DchisqVectorScalarSwapped that aaj uses, again with the vector first.
+                    value = DchisqVectorScalarSwapped(vectorElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
                   {
                     MatVal vectorOperand = (object)operand as MatVal;
-                    // Vector-vector cells go to alc without a width check in this method.
-                    value = alc(vectorElement, vectorOperand);
+                    // Vector-vector cells go to DchisqVectorsSwapped without a width check in this method.
+                    value = DchisqVectorsSwapped(vectorElement, vectorOperand);
                   }
                   else
                   {
@@ -468,21 +468,21 @@ object value;
                   if (rightElement is NumVal)
                   {
                     NumVal rightScalar = (NumVal)rightElement;
-                    value = qk(leftScalar, rightScalar);
+                    value = DchisqScalars(leftScalar, rightScalar);
                   }
                   else if (rightElement is MatVal)
                   {
                     MatVal rightVector = (MatVal)rightElement;
                     // Only the mixed number/vector cases check width. In the vector-vector case
-                    // both cells go to qn unchecked here.
+                    // both cells go to DchisqVectors unchecked here.
                     if (rightVector.Data.m_cols != 1)
                     {
                       AppException.Raise("must be vector", 2);
                     }
-                    // Each mixed case has its own helper, tu here and tt below, and both take the
+                    // Each mixed case has its own helper, DchisqVectorScalarSwapped2 here and DchisqVectorScalar2 below, and both take the
                     // vector first. Which side the number came from is carried by the choice of
                     // helper, not by argument order.
-                    value = tu(rightVector, leftScalar);
+                    value = DchisqVectorScalarSwapped2(rightVector, leftScalar);
                   }
                   else
                   {
@@ -500,13 +500,13 @@ object value;
                     {
                       AppException.Raise("must be vector", 1);
                     }
-                    value = tt(leftVector, rightScalar);
+                    value = DchisqVectorScalar2(leftVector, rightScalar);
                   }
                   else if (rightElement is MatVal)
                   {
                     MatVal rightVector = (MatVal)rightElement;
-                    // This is the same qn that aaj uses for a vector cell with a vector operand.
-                    value = qn(leftVector, rightVector);
+                    // This is the same DchisqVectors that aaj uses for a vector cell with a vector operand.
+                    value = DchisqVectors(leftVector, rightVector);
                   }
                   else
                   {
@@ -534,7 +534,7 @@ object value;
   }
 
   /// <summary>
-  /// Same pattern as aaj with qo, qq, qp and qr. No width check is made here on either mixed case.
+  /// Same pattern as aaj with DexpScalars, DexpVectorScalarSwapped, DexpVectorScalar and DexpVectors. No width check is made here on either mixed case.
   /// </summary>
   internal static MatVal aat(MatVal matrix, NumVal operand)
   {
@@ -565,14 +565,14 @@ object value;
                   if (operand is NumVal)
                   {
                     NumVal scalarOperand = operand;
-                    value = qo(scalarElement, scalarOperand);
+                    value = DexpScalars(scalarElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
                   {
                     MatVal vectorOperand = (object)operand as MatVal;
-                    // qq takes (vector, number); aaw calls it with the cell's vector and the
+                    // DexpVectorScalarSwapped takes (vector, number); aaw calls it with the cell's vector and the
                     // operand number.
-                    value = qq(vectorOperand, scalarElement);
+                    value = DexpVectorScalarSwapped(vectorOperand, scalarElement);
                   }
                   else
                   {
@@ -586,13 +586,13 @@ object value;
                   if (operand is NumVal)
                   {
                     NumVal scalarOperand = operand;
-                    value = qp(vectorElement, scalarOperand);
+                    value = DexpVectorScalar(vectorElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
                   {
                     MatVal vectorOperand = (object)operand as MatVal;
-                    // Vector-vector cells go to qr, which aaz also uses.
-                    value = qr(vectorElement, vectorOperand);
+                    // Vector-vector cells go to DexpVectors, which aaz also uses.
+                    value = DexpVectors(vectorElement, vectorOperand);
                   }
                   else
                   {
@@ -618,7 +618,7 @@ object value;
   }
 
   /// <summary>
-  /// Same pattern as aam with ald, ano, qq and alf. Only number-cell with vector-operand checks
+  /// Same pattern as aam with DexpScalarsSwapped, DexpVectorScalar4, DexpVectorScalarSwapped and DexpVectorsSwapped. Only number-cell with vector-operand checks
   /// that the operand is one column wide.
   /// </summary>
   internal static MatVal aaw(MatVal matrix, NumVal operand)
@@ -649,18 +649,18 @@ object value;
                   if (operand is NumVal)
                   {
                     NumVal scalarOperand = operand;
-                    value = ald(scalarElement, scalarOperand);
+                    value = DexpScalarsSwapped(scalarElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
                   {
                     MatVal vectorOperand = (object)operand as MatVal;
-                    // The width is checked before ano. No else follows, so ano still runs if Raise
+                    // The width is checked before DexpVectorScalar4. No else follows, so DexpVectorScalar4 still runs if Raise
                     // returns.
                     if (vectorOperand.Data.m_cols != 1)
                     {
                       AppException.Raise("must be vector", 2);
                     }
-                    value = ano(vectorOperand, scalarElement);
+                    value = DexpVectorScalar4(vectorOperand, scalarElement);
                   }
                   else
                   {
@@ -674,13 +674,13 @@ object value;
                   if (operand is NumVal)
                   {
                     NumVal scalarOperand = operand;
-                    // This is the same qq that aat uses, with the vector first.
-                    value = qq(vectorElement, scalarOperand);
+                    // This is the same DexpVectorScalarSwapped that aat uses, with the vector first.
+                    value = DexpVectorScalarSwapped(vectorElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
                   {
                     MatVal vectorOperand = (object)operand as MatVal;
-                    value = alf(vectorElement, vectorOperand);
+                    value = DexpVectorsSwapped(vectorElement, vectorOperand);
                   }
                   else
                   {
@@ -706,7 +706,7 @@ object value;
   }
 
   /// <summary>
-  /// Like aap but with qo, tx, tw and qr. right is read at every index of left, so it must be at
+  /// Like aap but with DexpScalars, DexpVectorScalarSwapped2, DexpVectorScalar2 and DexpVectors. right is read at every index of left, so it must be at
   /// least as large.
   /// </summary>
   internal static MatVal aaz(MatVal left, MatVal right)
@@ -738,19 +738,19 @@ object value;
                   if (rightElement is NumVal)
                   {
                     NumVal rightScalar = (NumVal)rightElement;
-                    value = qo(leftScalar, rightScalar);
+                    value = DexpScalars(leftScalar, rightScalar);
                   }
                   else if (rightElement is MatVal)
                   {
                     MatVal rightVector = (MatVal)rightElement;
                     // A single column is required only where one side is a number; vector-vector
-                    // cells go to qr unchecked.
+                    // cells go to DexpVectors unchecked.
                     if (rightVector.Data.m_cols != 1)
                     {
                       AppException.Raise("must be vector", 2);
                     }
-                    // The vector is passed first; tx and tw tell apart which side held the number.
-                    value = tx(rightVector, leftScalar);
+                    // The vector is passed first; DexpVectorScalarSwapped2 and DexpVectorScalar2 tell apart which side held the number.
+                    value = DexpVectorScalarSwapped2(rightVector, leftScalar);
                   }
                   else
                   {
@@ -768,12 +768,12 @@ object value;
                     {
                       AppException.Raise("must be vector", 1);
                     }
-                    value = tw(leftVector, rightScalar);
+                    value = DexpVectorScalar2(leftVector, rightScalar);
                   }
                   else if (rightElement is MatVal)
                   {
                     MatVal rightVector = (MatVal)rightElement;
-                    value = qr(leftVector, rightVector);
+                    value = DexpVectors(leftVector, rightVector);
                   }
                   else
                   {
@@ -799,7 +799,7 @@ object value;
   }
 
   /// <summary>
-  /// Same pattern as aaj with qs, qu, qt and qv. Neither mixed case checks width here.
+  /// Same pattern as aaj with DgammaScalars, DgammaVectorScalarSwapped, DgammaVectorScalar and DgammaVectors. Neither mixed case checks width here.
   /// </summary>
   internal static MatVal abd(MatVal matrix, NumVal operand)
   {
@@ -830,13 +830,13 @@ object value;
                   if (operand is NumVal)
                   {
                     NumVal scalarOperand = operand;
-                    value = qs(scalarElement, scalarOperand);
+                    value = DgammaScalars(scalarElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
                   {
                     MatVal vectorOperand = (object)operand as MatVal;
-                    // qu takes (vector, number) and is shared with abg.
-                    value = qu(vectorOperand, scalarElement);
+                    // DgammaVectorScalarSwapped takes (vector, number) and is shared with abg.
+                    value = DgammaVectorScalarSwapped(vectorOperand, scalarElement);
                   }
                   else
                   {
@@ -850,12 +850,12 @@ object value;
                   if (operand is NumVal)
                   {
                     NumVal scalarOperand = operand;
-                    value = qt(vectorElement, scalarOperand);
+                    value = DgammaVectorScalar(vectorElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
                   {
                     MatVal vectorOperand = (object)operand as MatVal;
-                    value = qv(vectorElement, vectorOperand);
+                    value = DgammaVectors(vectorElement, vectorOperand);
                   }
                   else
                   {
@@ -881,7 +881,7 @@ object value;
   }
 
   /// <summary>
-  /// Same pattern as aam with alg, anq, qu and ali. Only number-cell with vector-operand checks
+  /// Same pattern as aam with DgammaScalarsSwapped, DgammaVectorScalar4, DgammaVectorScalarSwapped and DgammaVectorsSwapped. Only number-cell with vector-operand checks
   /// width.
   /// </summary>
   internal static MatVal abg(MatVal matrix, NumVal operand)
@@ -912,18 +912,18 @@ object value;
                   if (operand is NumVal)
                   {
                     NumVal scalarOperand = operand;
-                    value = alg(scalarElement, scalarOperand);
+                    value = DgammaScalarsSwapped(scalarElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
                   {
                     MatVal vectorOperand = (object)operand as MatVal;
-                    // The width is checked before anq. No else follows, so anq still runs if Raise
+                    // The width is checked before DgammaVectorScalar4. No else follows, so DgammaVectorScalar4 still runs if Raise
                     // returns.
                     if (vectorOperand.Data.m_cols != 1)
                     {
                       AppException.Raise("must be vector", 2);
                     }
-                    value = anq(vectorOperand, scalarElement);
+                    value = DgammaVectorScalar4(vectorOperand, scalarElement);
                   }
                   else
                   {
@@ -937,13 +937,13 @@ object value;
                   if (operand is NumVal)
                   {
                     NumVal scalarOperand = operand;
-                    // This is the same qu that abd uses, with the vector first.
-                    value = qu(vectorElement, scalarOperand);
+                    // This is the same DgammaVectorScalarSwapped that abd uses, with the vector first.
+                    value = DgammaVectorScalarSwapped(vectorElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
                   {
                     MatVal vectorOperand = (object)operand as MatVal;
-                    value = ali(vectorElement, vectorOperand);
+                    value = DgammaVectorsSwapped(vectorElement, vectorOperand);
                   }
                   else
                   {
@@ -969,7 +969,7 @@ object value;
   }
 
   /// <summary>
-  /// Like aap but with qs, ua, tz and qv. The shape comes from left, so right must cover every
+  /// Like aap but with DgammaScalars, DgammaVectorScalarSwapped2, DgammaVectorScalar2 and DgammaVectors. The shape comes from left, so right must cover every
   /// index of left.
   /// </summary>
   internal static MatVal abj(MatVal left, MatVal right)
@@ -1001,19 +1001,19 @@ object value;
                   if (rightElement is NumVal)
                   {
                     NumVal rightScalar = (NumVal)rightElement;
-                    value = qs(leftScalar, rightScalar);
+                    value = DgammaScalars(leftScalar, rightScalar);
                   }
                   else if (rightElement is MatVal)
                   {
                     MatVal rightVector = (MatVal)rightElement;
                     // A single column is required only in the mixed cases; vector-vector cells go
-                    // to qv unchecked.
+                    // to DgammaVectors unchecked.
                     if (rightVector.Data.m_cols != 1)
                     {
                       AppException.Raise("must be vector", 2);
                     }
-                    // The vector is passed first; ua and tz tell apart which side held the number.
-                    value = ua(rightVector, leftScalar);
+                    // The vector is passed first; DgammaVectorScalarSwapped2 and DgammaVectorScalar2 tell apart which side held the number.
+                    value = DgammaVectorScalarSwapped2(rightVector, leftScalar);
                   }
                   else
                   {
@@ -1031,12 +1031,12 @@ object value;
                     {
                       AppException.Raise("must be vector", 1);
                     }
-                    value = tz(leftVector, rightScalar);
+                    value = DgammaVectorScalar2(leftVector, rightScalar);
                   }
                   else if (rightElement is MatVal)
                   {
                     MatVal rightVector = (MatVal)rightElement;
-                    value = qv(leftVector, rightVector);
+                    value = DgammaVectors(leftVector, rightVector);
                   }
                   else
                   {
@@ -1062,7 +1062,7 @@ object value;
   }
 
   /// <summary>
-  /// Same pattern as aaj with qw, qy, qx and qz. Neither mixed case checks width here.
+  /// Same pattern as aaj with DgeomScalars, DgeomVectorScalarSwapped, DgeomVectorScalar and DgeomVectors. Neither mixed case checks width here.
   /// </summary>
   internal static MatVal abn(MatVal matrix, NumVal operand)
   {
@@ -1093,13 +1093,13 @@ object value;
                   if (operand is NumVal)
                   {
                     NumVal scalarOperand = operand;
-                    value = qw(scalarElement, scalarOperand);
+                    value = DgeomScalars(scalarElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
                   {
                     MatVal vectorOperand = (object)operand as MatVal;
-                    // qy takes (vector, number) and is shared with abq.
-                    value = qy(vectorOperand, scalarElement);
+                    // DgeomVectorScalarSwapped takes (vector, number) and is shared with abq.
+                    value = DgeomVectorScalarSwapped(vectorOperand, scalarElement);
                   }
                   else
                   {
@@ -1113,12 +1113,12 @@ object value;
                   if (operand is NumVal)
                   {
                     NumVal scalarOperand = operand;
-                    value = qx(vectorElement, scalarOperand);
+                    value = DgeomVectorScalar(vectorElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
                   {
                     MatVal vectorOperand = (object)operand as MatVal;
-                    value = qz(vectorElement, vectorOperand);
+                    value = DgeomVectors(vectorElement, vectorOperand);
                   }
                   else
                   {
@@ -1144,7 +1144,7 @@ object value;
   }
 
   /// <summary>
-  /// Same pattern as aam with alj, ans, qy and all. Only number-cell with vector-operand checks
+  /// Same pattern as aam with DgeomScalarsSwapped, DgeomVectorScalar4, DgeomVectorScalarSwapped and DgeomVectorsSwapped. Only number-cell with vector-operand checks
   /// width.
   /// </summary>
   internal static MatVal abq(MatVal matrix, NumVal operand)
@@ -1175,18 +1175,18 @@ object value;
                   if (operand is NumVal)
                   {
                     NumVal scalarOperand = operand;
-                    value = alj(scalarElement, scalarOperand);
+                    value = DgeomScalarsSwapped(scalarElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
                   {
                     MatVal vectorOperand = (object)operand as MatVal;
-                    // The width is checked before ans. No else follows, so ans still runs if Raise
+                    // The width is checked before DgeomVectorScalar4. No else follows, so DgeomVectorScalar4 still runs if Raise
                     // returns.
                     if (vectorOperand.Data.m_cols != 1)
                     {
                       AppException.Raise("must be vector", 2);
                     }
-                    value = ans(vectorOperand, scalarElement);
+                    value = DgeomVectorScalar4(vectorOperand, scalarElement);
                   }
                   else
                   {
@@ -1200,13 +1200,13 @@ object value;
                   if (operand is NumVal)
                   {
                     NumVal scalarOperand = operand;
-                    // This is the same qy that abn uses, with the vector first.
-                    value = qy(vectorElement, scalarOperand);
+                    // This is the same DgeomVectorScalarSwapped that abn uses, with the vector first.
+                    value = DgeomVectorScalarSwapped(vectorElement, scalarOperand);
                   }
                   else if ((object)operand is MatVal)
                   {
                     MatVal vectorOperand = (object)operand as MatVal;
-                    value = all(vectorElement, vectorOperand);
+                    value = DgeomVectorsSwapped(vectorElement, vectorOperand);
                   }
                   else
                   {
@@ -1232,7 +1232,7 @@ object value;
   }
 
   /// <summary>
-  /// Like aap but with qw, ud, uc and qz. The shape comes from left, so right must cover every
+  /// Like aap but with DgeomScalars, DgeomVectorScalarSwapped2, DgeomVectorScalar2 and DgeomVectors. The shape comes from left, so right must cover every
   /// index of left.
   /// </summary>
   internal static MatVal abt(MatVal left, MatVal right)
@@ -1264,19 +1264,19 @@ object value;
                   if (rightElement is NumVal)
                   {
                     NumVal rightScalar = (NumVal)rightElement;
-                    value = qw(leftScalar, rightScalar);
+                    value = DgeomScalars(leftScalar, rightScalar);
                   }
                   else if (rightElement is MatVal)
                   {
                     MatVal rightVector = (MatVal)rightElement;
                     // A single column is required only in the mixed cases; vector-vector cells go
-                    // to qz unchecked.
+                    // to DgeomVectors unchecked.
                     if (rightVector.Data.m_cols != 1)
                     {
                       AppException.Raise("must be vector", 2);
                     }
-                    // The vector is passed first; ud and uc tell apart which side held the number.
-                    value = ud(rightVector, leftScalar);
+                    // The vector is passed first; DgeomVectorScalarSwapped2 and DgeomVectorScalar2 tell apart which side held the number.
+                    value = DgeomVectorScalarSwapped2(rightVector, leftScalar);
                   }
                   else
                   {
@@ -1294,12 +1294,12 @@ object value;
                     {
                       AppException.Raise("must be vector", 1);
                     }
-                    value = uc(leftVector, rightScalar);
+                    value = DgeomVectorScalar2(leftVector, rightScalar);
                   }
                   else if (rightElement is MatVal)
                   {
                     MatVal rightVector = (MatVal)rightElement;
-                    value = qz(leftVector, rightVector);
+                    value = DgeomVectors(leftVector, rightVector);
                   }
                   else
                   {

@@ -229,19 +229,19 @@ internal partial class Module1
 		// "illegal context".
 		if (numVal != null && numVal2 != null && numVal3 != null)
 		{
-			return lu(numVal, numVal2, numVal3).dv(dim4);
+			return DbetaScalars(numVal, numVal2, numVal3).dv(dim4);
 		}
 		if (matVal != null && numVal2 != null && numVal3 != null)
 		{
-			return lv(matVal, numVal2, numVal3).dv(dim4);
+			return DbetaFirstMatrix(matVal, numVal2, numVal3).dv(dim4);
 		}
 		if (numVal != null && matVal2 != null && numVal3 != null)
 		{
-			return lw(numVal, matVal2, numVal3).dv(dim4);
+			return DbetaSecondMatrix(numVal, matVal2, numVal3).dv(dim4);
 		}
 		if (numVal != null && numVal2 != null && matVal3 != null)
 		{
-			return lx(numVal, numVal2, matVal3).dv(dim4);
+			return DbetaThirdMatrix(numVal, numVal2, matVal3).dv(dim4);
 		}
 		// uint.MaxValue marks the error as applying to the call as a whole rather than to one
 		// argument. The return after it only satisfies the compiler if Raise throws.
@@ -317,19 +317,19 @@ internal partial class Module1
 		}
 		if (numVal != null && numVal2 != null && numVal3 != null)
 		{
-			return ly(numVal, numVal2, numVal3).dv(dim4);
+			return DbinomScalars(numVal, numVal2, numVal3).dv(dim4);
 		}
 		if (matVal != null && numVal2 != null && numVal3 != null)
 		{
-			return lz(matVal, numVal2, numVal3).dv(dim4);
+			return DbinomFirstMatrix(matVal, numVal2, numVal3).dv(dim4);
 		}
 		if (numVal != null && matVal2 != null && numVal3 != null)
 		{
-			return ma(numVal, matVal2, numVal3).dv(dim4);
+			return DbinomSecondMatrix(numVal, matVal2, numVal3).dv(dim4);
 		}
 		if (numVal != null && numVal2 != null && matVal3 != null)
 		{
-			return mb(numVal, numVal2, matVal3).dv(dim4);
+			return DbinomThirdMatrix(numVal, numVal2, matVal3).dv(dim4);
 		}
 		AppException.Raise("illegal context", uint.MaxValue);
 		return null;
@@ -403,19 +403,19 @@ internal partial class Module1
 		}
 		if (numVal != null && numVal2 != null && numVal3 != null)
 		{
-			return mc(numVal, numVal2, numVal3).dv(dim4);
+			return DcauchyScalars(numVal, numVal2, numVal3).dv(dim4);
 		}
 		if (matVal != null && numVal2 != null && numVal3 != null)
 		{
-			return md(matVal, numVal2, numVal3).dv(dim4);
+			return DcauchyFirstMatrix(matVal, numVal2, numVal3).dv(dim4);
 		}
 		if (numVal != null && matVal2 != null && numVal3 != null)
 		{
-			return me(numVal, matVal2, numVal3).dv(dim4);
+			return DcauchySecondMatrix(numVal, matVal2, numVal3).dv(dim4);
 		}
 		if (numVal != null && numVal2 != null && matVal3 != null)
 		{
-			return mf(numVal, numVal2, matVal3).dv(dim4);
+			return DcauchyThirdMatrix(numVal, numVal2, matVal3).dv(dim4);
 		}
 		AppException.Raise("illegal context", uint.MaxValue);
 		return null;
@@ -489,19 +489,19 @@ internal partial class Module1
 		}
 		if (numVal != null && numVal2 != null && numVal3 != null)
 		{
-			return mg(numVal, numVal2, numVal3).dv(dim4);
+			return DFScalars(numVal, numVal2, numVal3).dv(dim4);
 		}
 		if (matVal != null && numVal2 != null && numVal3 != null)
 		{
-			return mh(matVal, numVal2, numVal3).dv(dim4);
+			return DFFirstMatrix(matVal, numVal2, numVal3).dv(dim4);
 		}
 		if (numVal != null && matVal2 != null && numVal3 != null)
 		{
-			return mi(numVal, matVal2, numVal3).dv(dim4);
+			return DFSecondMatrix(numVal, matVal2, numVal3).dv(dim4);
 		}
 		if (numVal != null && numVal2 != null && matVal3 != null)
 		{
-			return mj(numVal, numVal2, matVal3).dv(dim4);
+			return DFThirdMatrix(numVal, numVal2, matVal3).dv(dim4);
 		}
 		AppException.Raise("illegal context", uint.MaxValue);
 		return null;
@@ -575,15 +575,15 @@ internal partial class Module1
 		}
 		if (numVal != null && numVal4 != null)
 		{
-			return Module1.mk(numVal, numVal2, numVal3, numVal4).dv(dim5);
+			return Module1.DhypergeomScalars(numVal, numVal2, numVal3, numVal4).dv(dim5);
 		}
 		if (matVal != null && numVal4 != null)
 		{
-			return Module1.ml(matVal, numVal2, numVal3, numVal4).dv(dim5);
+			return Module1.DhypergeomFirstMatrix(matVal, numVal2, numVal3, numVal4).dv(dim5);
 		}
 		if (numVal != null && matVal2 != null)
 		{
-			return Module1.mm(numVal, numVal2, numVal3, matVal2).dv(dim5);
+			return Module1.DhypergeomFourthMatrix(numVal, numVal2, numVal3, matVal2).dv(dim5);
 		}
 		// Both outer arguments being matrices is reported against argument 1 as "must be scalar",
 		// so the caller learns that argument 1 is the one to reduce to a scalar.
@@ -669,19 +669,19 @@ internal partial class Module1
 		}
 		if (numVal != null && numVal2 != null && numVal3 != null)
 		{
-			return mn(numVal, numVal2, numVal3).dv(dim4);
+			return DlnormScalars(numVal, numVal2, numVal3).dv(dim4);
 		}
 		if (matVal != null && numVal2 != null && numVal3 != null)
 		{
-			return mo(matVal, numVal2, numVal3).dv(dim4);
+			return DlnormFirstMatrix(matVal, numVal2, numVal3).dv(dim4);
 		}
 		if (numVal != null && matVal2 != null && numVal3 != null)
 		{
-			return mp(numVal, matVal2, numVal3).dv(dim4);
+			return DlnormSecondMatrix(numVal, matVal2, numVal3).dv(dim4);
 		}
 		if (numVal != null && numVal2 != null && matVal3 != null)
 		{
-			return mq(numVal, numVal2, matVal3).dv(dim4);
+			return DlnormThirdMatrix(numVal, numVal2, matVal3).dv(dim4);
 		}
 		AppException.Raise("illegal context", uint.MaxValue);
 		return null;
@@ -755,19 +755,19 @@ internal partial class Module1
 		}
 		if (numVal != null && numVal2 != null && numVal3 != null)
 		{
-			return mr(numVal, numVal2, numVal3).dv(dim4);
+			return DlogisScalars(numVal, numVal2, numVal3).dv(dim4);
 		}
 		if (matVal != null && numVal2 != null && numVal3 != null)
 		{
-			return ms(matVal, numVal2, numVal3).dv(dim4);
+			return DlogisFirstMatrix(matVal, numVal2, numVal3).dv(dim4);
 		}
 		if (numVal != null && matVal2 != null && numVal3 != null)
 		{
-			return mt(numVal, matVal2, numVal3).dv(dim4);
+			return DlogisSecondMatrix(numVal, matVal2, numVal3).dv(dim4);
 		}
 		if (numVal != null && numVal2 != null && matVal3 != null)
 		{
-			return mu(numVal, numVal2, matVal3).dv(dim4);
+			return DlogisThirdMatrix(numVal, numVal2, matVal3).dv(dim4);
 		}
 		AppException.Raise("illegal context", uint.MaxValue);
 		return null;
@@ -841,19 +841,19 @@ internal partial class Module1
 		}
 		if (numVal != null && numVal2 != null && numVal3 != null)
 		{
-			return mv(numVal, numVal2, numVal3).dv(dim4);
+			return DnbinomScalars(numVal, numVal2, numVal3).dv(dim4);
 		}
 		if (matVal != null && numVal2 != null && numVal3 != null)
 		{
-			return mw(matVal, numVal2, numVal3).dv(dim4);
+			return DnbinomFirstMatrix(matVal, numVal2, numVal3).dv(dim4);
 		}
 		if (numVal != null && matVal2 != null && numVal3 != null)
 		{
-			return my(numVal, matVal2, numVal3).dv(dim4);
+			return DnbinomSecondMatrix(numVal, matVal2, numVal3).dv(dim4);
 		}
 		if (numVal != null && numVal2 != null && matVal3 != null)
 		{
-			return mz(numVal, numVal2, matVal3).dv(dim4);
+			return DnbinomThirdMatrix(numVal, numVal2, matVal3).dv(dim4);
 		}
 		AppException.Raise("illegal context", uint.MaxValue);
 		return null;

@@ -9,7 +9,13 @@ using Mpl.Run;
 /// the native half, the scalar routines that apply them, and the element-wise routines over column
 /// vectors and matrices. The kernels hand on to MathNet.Numerics.Distributions. They take real
 /// arguments; a parameter outside a distribution's range gives NaN, as a domain error of the C
-/// kernels does. The names and their argument order follow the dispatchers that call them.
+/// kernels does. Their argument order follows the dispatchers that call them. An entry is named by
+/// its kernel and its argument form: Scalars (numbers only), VectorScalar or ScalarVector (a column
+/// vector's cells with a number, in parameter order), Vectors (two column vectors, cell by cell),
+/// FirstMatrix to FourthMatrix (the one matrix argument of a three- or four-argument function);
+/// Swapped when the kernel takes the two arguments in the other order, Checked when the vector's
+/// one-column rule is tested first, and a trailing 2, 3 or 4 marks a second, third or fourth entry
+/// that computes the same.
 /// </summary>
 internal partial class Module1
 {
@@ -97,8 +103,8 @@ internal partial class Module1
     // The random number source of rand and of the r* functions; Seed starts it again.
     internal static System.Random Rng = new MersenneTwister();
 
-    internal static NumVal ts(NumVal a) { return Num(Rng.NextDouble() * Re(a, 1u)); }
-    internal static MatVal we(MatVal a) { return Cells(a, (i, j) => Rng.NextDouble() * At(a, i, j, 1u)); }
+    internal static NumVal RandScalar(NumVal a) { return Num(Rng.NextDouble() * Re(a, 1u)); }
+    internal static MatVal RandVector(MatVal a) { return Cells(a, (i, j) => Rng.NextDouble() * At(a, i, j, 1u)); }
 
     static double Re(NumVal v, uint arg)
     {
@@ -203,466 +209,466 @@ internal partial class Module1
     static MatVal Cells4(Kernel4 k, NumVal a, NumVal b, NumVal c, MatVal d) { double x = Re(a, 1u), y = Re(b, 2u), z = Re(c, 3u); return Cells(d, (i, j) => k(x, y, z, At(d, i, j, 4u))); }
 
     // Three- and four-argument functions: all scalars, then the matrix in first, second, third (or fourth) place.
-    internal static NumVal lu(NumVal a, NumVal b, NumVal c) { return Scalar3(Dbeta, a, b, c); }
-    internal static MatVal lv(MatVal a, NumVal b, NumVal c) { return Cells3(Dbeta, a, b, c); }
-    internal static MatVal lw(NumVal a, MatVal b, NumVal c) { return Cells3(Dbeta, a, b, c); }
-    internal static MatVal lx(NumVal a, NumVal b, MatVal c) { return Cells3(Dbeta, a, b, c); }
-    internal static NumVal ly(NumVal a, NumVal b, NumVal c) { return Scalar3(Dbinom, a, b, c); }
-    internal static MatVal lz(MatVal a, NumVal b, NumVal c) { return Cells3(Dbinom, a, b, c); }
-    internal static MatVal ma(NumVal a, MatVal b, NumVal c) { return Cells3(Dbinom, a, b, c); }
-    internal static MatVal mb(NumVal a, NumVal b, MatVal c) { return Cells3(Dbinom, a, b, c); }
-    internal static NumVal mc(NumVal a, NumVal b, NumVal c) { return Scalar3(Dcauchy, a, b, c); }
-    internal static MatVal md(MatVal a, NumVal b, NumVal c) { return Cells3(Dcauchy, a, b, c); }
-    internal static MatVal me(NumVal a, MatVal b, NumVal c) { return Cells3(Dcauchy, a, b, c); }
-    internal static MatVal mf(NumVal a, NumVal b, MatVal c) { return Cells3(Dcauchy, a, b, c); }
-    internal static NumVal mg(NumVal a, NumVal b, NumVal c) { return Scalar3(DF, a, b, c); }
-    internal static MatVal mh(MatVal a, NumVal b, NumVal c) { return Cells3(DF, a, b, c); }
-    internal static MatVal mi(NumVal a, MatVal b, NumVal c) { return Cells3(DF, a, b, c); }
-    internal static MatVal mj(NumVal a, NumVal b, MatVal c) { return Cells3(DF, a, b, c); }
-    internal static NumVal mk(NumVal a, NumVal b, NumVal c, NumVal d) { return Scalar4(Dhypergeom, a, b, c, d); }
-    internal static MatVal ml(MatVal a, NumVal b, NumVal c, NumVal d) { return Cells4(Dhypergeom, a, b, c, d); }
-    internal static MatVal mm(NumVal a, NumVal b, NumVal c, MatVal d) { return Cells4(Dhypergeom, a, b, c, d); }
-    internal static NumVal mn(NumVal a, NumVal b, NumVal c) { return Scalar3(Dlnorm, a, b, c); }
-    internal static MatVal mo(MatVal a, NumVal b, NumVal c) { return Cells3(Dlnorm, a, b, c); }
-    internal static MatVal mp(NumVal a, MatVal b, NumVal c) { return Cells3(Dlnorm, a, b, c); }
-    internal static MatVal mq(NumVal a, NumVal b, MatVal c) { return Cells3(Dlnorm, a, b, c); }
-    internal static NumVal mr(NumVal a, NumVal b, NumVal c) { return Scalar3(Dlogis, a, b, c); }
-    internal static MatVal ms(MatVal a, NumVal b, NumVal c) { return Cells3(Dlogis, a, b, c); }
-    internal static MatVal mt(NumVal a, MatVal b, NumVal c) { return Cells3(Dlogis, a, b, c); }
-    internal static MatVal mu(NumVal a, NumVal b, MatVal c) { return Cells3(Dlogis, a, b, c); }
-    internal static NumVal mv(NumVal a, NumVal b, NumVal c) { return Scalar3(Dnbinom, a, b, c); }
-    internal static MatVal mw(MatVal a, NumVal b, NumVal c) { return Cells3(Dnbinom, a, b, c); }
-    internal static MatVal my(NumVal a, MatVal b, NumVal c) { return Cells3(Dnbinom, a, b, c); }
-    internal static MatVal mz(NumVal a, NumVal b, MatVal c) { return Cells3(Dnbinom, a, b, c); }
-    internal static NumVal na(NumVal a, NumVal b, NumVal c) { return Scalar3(Dnorm, a, b, c); }
-    internal static MatVal nb(MatVal a, NumVal b, NumVal c) { return Cells3(Dnorm, a, b, c); }
-    internal static MatVal nc(NumVal a, MatVal b, NumVal c) { return Cells3(Dnorm, a, b, c); }
-    internal static MatVal nd(NumVal a, NumVal b, MatVal c) { return Cells3(Dnorm, a, b, c); }
-    internal static NumVal ne(NumVal a, NumVal b, NumVal c) { return Scalar3(Dunif, a, b, c); }
-    internal static MatVal nf(MatVal a, NumVal b, NumVal c) { return Cells3(Dunif, a, b, c); }
-    internal static MatVal ng(NumVal a, MatVal b, NumVal c) { return Cells3(Dunif, a, b, c); }
-    internal static MatVal nh(NumVal a, NumVal b, MatVal c) { return Cells3(Dunif, a, b, c); }
-    internal static NumVal ni(NumVal a, NumVal b, NumVal c) { return Scalar3(Pbeta, a, b, c); }
-    internal static MatVal nj(MatVal a, NumVal b, NumVal c) { return Cells3(Pbeta, a, b, c); }
-    internal static MatVal nk(NumVal a, MatVal b, NumVal c) { return Cells3(Pbeta, a, b, c); }
-    internal static MatVal nl(NumVal a, NumVal b, MatVal c) { return Cells3(Pbeta, a, b, c); }
-    internal static NumVal nm(NumVal a, NumVal b, NumVal c) { return Scalar3(Pbinom, a, b, c); }
-    internal static MatVal nn(MatVal a, NumVal b, NumVal c) { return Cells3(Pbinom, a, b, c); }
-    internal static MatVal no(NumVal a, MatVal b, NumVal c) { return Cells3(Pbinom, a, b, c); }
-    internal static MatVal np(NumVal a, NumVal b, MatVal c) { return Cells3(Pbinom, a, b, c); }
-    internal static NumVal nq(NumVal a, NumVal b, NumVal c) { return Scalar3(Pcauchy, a, b, c); }
-    internal static MatVal nr(MatVal a, NumVal b, NumVal c) { return Cells3(Pcauchy, a, b, c); }
-    internal static MatVal ns(NumVal a, MatVal b, NumVal c) { return Cells3(Pcauchy, a, b, c); }
-    internal static MatVal nt(NumVal a, NumVal b, MatVal c) { return Cells3(Pcauchy, a, b, c); }
-    internal static NumVal nu(NumVal a, NumVal b, NumVal c) { return Scalar3(PF, a, b, c); }
-    internal static MatVal nv(MatVal a, NumVal b, NumVal c) { return Cells3(PF, a, b, c); }
-    internal static MatVal nw(NumVal a, MatVal b, NumVal c) { return Cells3(PF, a, b, c); }
-    internal static MatVal nx(NumVal a, NumVal b, MatVal c) { return Cells3(PF, a, b, c); }
-    internal static NumVal ny(NumVal a, NumVal b, NumVal c, NumVal d) { return Scalar4(Phypergeom, a, b, c, d); }
-    internal static MatVal nz(MatVal a, NumVal b, NumVal c, NumVal d) { return Cells4(Phypergeom, a, b, c, d); }
-    internal static MatVal oa(NumVal a, NumVal b, NumVal c, MatVal d) { return Cells4(Phypergeom, a, b, c, d); }
-    internal static NumVal ob(NumVal a, NumVal b, NumVal c) { return Scalar3(Plnorm, a, b, c); }
-    internal static MatVal oc(MatVal a, NumVal b, NumVal c) { return Cells3(Plnorm, a, b, c); }
-    internal static MatVal od(NumVal a, MatVal b, NumVal c) { return Cells3(Plnorm, a, b, c); }
-    internal static MatVal oe(NumVal a, NumVal b, MatVal c) { return Cells3(Plnorm, a, b, c); }
-    internal static NumVal of(NumVal a, NumVal b, NumVal c) { return Scalar3(Plogis, a, b, c); }
-    internal static MatVal og(MatVal a, NumVal b, NumVal c) { return Cells3(Plogis, a, b, c); }
-    internal static MatVal oh(NumVal a, MatVal b, NumVal c) { return Cells3(Plogis, a, b, c); }
-    internal static MatVal oi(NumVal a, NumVal b, MatVal c) { return Cells3(Plogis, a, b, c); }
-    internal static NumVal oj(NumVal a, NumVal b, NumVal c) { return Scalar3(Pnbinom, a, b, c); }
-    internal static MatVal ok(MatVal a, NumVal b, NumVal c) { return Cells3(Pnbinom, a, b, c); }
-    internal static MatVal ol(NumVal a, MatVal b, NumVal c) { return Cells3(Pnbinom, a, b, c); }
-    internal static MatVal om(NumVal a, NumVal b, MatVal c) { return Cells3(Pnbinom, a, b, c); }
-    internal static NumVal oo(NumVal a, NumVal b, NumVal c) { return Scalar3(Pnorm, a, b, c); }
-    internal static MatVal op(MatVal a, NumVal b, NumVal c) { return Cells3(Pnorm, a, b, c); }
-    internal static MatVal oq(NumVal a, MatVal b, NumVal c) { return Cells3(Pnorm, a, b, c); }
-    internal static MatVal os(NumVal a, NumVal b, MatVal c) { return Cells3(Pnorm, a, b, c); }
-    internal static NumVal ot(NumVal a, NumVal b, NumVal c) { return Scalar3(Punif, a, b, c); }
-    internal static MatVal ou(MatVal a, NumVal b, NumVal c) { return Cells3(Punif, a, b, c); }
-    internal static MatVal ov(NumVal a, MatVal b, NumVal c) { return Cells3(Punif, a, b, c); }
-    internal static MatVal ow(NumVal a, NumVal b, MatVal c) { return Cells3(Punif, a, b, c); }
-    internal static NumVal ox(NumVal a, NumVal b, NumVal c) { return Scalar3(Qbeta, a, b, c); }
-    internal static MatVal oy(MatVal a, NumVal b, NumVal c) { return Cells3(Qbeta, a, b, c); }
-    internal static MatVal oz(NumVal a, MatVal b, NumVal c) { return Cells3(Qbeta, a, b, c); }
-    internal static MatVal pa(NumVal a, NumVal b, MatVal c) { return Cells3(Qbeta, a, b, c); }
-    internal static NumVal pb(NumVal a, NumVal b, NumVal c) { return Scalar3(Qbinom, a, b, c); }
-    internal static MatVal pc(MatVal a, NumVal b, NumVal c) { return Cells3(Qbinom, a, b, c); }
-    internal static MatVal pd(NumVal a, MatVal b, NumVal c) { return Cells3(Qbinom, a, b, c); }
-    internal static MatVal pe(NumVal a, NumVal b, MatVal c) { return Cells3(Qbinom, a, b, c); }
-    internal static NumVal pf(NumVal a, NumVal b, NumVal c) { return Scalar3(Qcauchy, a, b, c); }
-    internal static MatVal pg(MatVal a, NumVal b, NumVal c) { return Cells3(Qcauchy, a, b, c); }
-    internal static MatVal ph(NumVal a, MatVal b, NumVal c) { return Cells3(Qcauchy, a, b, c); }
-    internal static MatVal pi(NumVal a, NumVal b, MatVal c) { return Cells3(Qcauchy, a, b, c); }
-    internal static NumVal pj(NumVal a, NumVal b, NumVal c) { return Scalar3(QF, a, b, c); }
-    internal static MatVal pk(MatVal a, NumVal b, NumVal c) { return Cells3(QF, a, b, c); }
-    internal static MatVal pl(NumVal a, MatVal b, NumVal c) { return Cells3(QF, a, b, c); }
-    internal static MatVal pm(NumVal a, NumVal b, MatVal c) { return Cells3(QF, a, b, c); }
-    internal static NumVal pn(NumVal a, NumVal b, NumVal c, NumVal d) { return Scalar4(Qhypergeom, a, b, c, d); }
-    internal static MatVal po(MatVal a, NumVal b, NumVal c, NumVal d) { return Cells4(Qhypergeom, a, b, c, d); }
-    internal static MatVal pp(NumVal a, NumVal b, NumVal c, MatVal d) { return Cells4(Qhypergeom, a, b, c, d); }
-    internal static NumVal pq(NumVal a, NumVal b, NumVal c) { return Scalar3(Qlnorm, a, b, c); }
-    internal static MatVal pr(MatVal a, NumVal b, NumVal c) { return Cells3(Qlnorm, a, b, c); }
-    internal static MatVal ps(NumVal a, MatVal b, NumVal c) { return Cells3(Qlnorm, a, b, c); }
-    internal static MatVal pt(NumVal a, NumVal b, MatVal c) { return Cells3(Qlnorm, a, b, c); }
-    internal static NumVal pu(NumVal a, NumVal b, NumVal c) { return Scalar3(Qlogis, a, b, c); }
-    internal static MatVal pv(MatVal a, NumVal b, NumVal c) { return Cells3(Qlogis, a, b, c); }
-    internal static MatVal pw(NumVal a, MatVal b, NumVal c) { return Cells3(Qlogis, a, b, c); }
-    internal static MatVal px(NumVal a, NumVal b, MatVal c) { return Cells3(Qlogis, a, b, c); }
-    internal static NumVal py(NumVal a, NumVal b, NumVal c) { return Scalar3(Qnbinom, a, b, c); }
-    internal static MatVal pz(MatVal a, NumVal b, NumVal c) { return Cells3(Qnbinom, a, b, c); }
-    internal static MatVal qa(NumVal a, MatVal b, NumVal c) { return Cells3(Qnbinom, a, b, c); }
-    internal static MatVal qb(NumVal a, NumVal b, MatVal c) { return Cells3(Qnbinom, a, b, c); }
-    internal static NumVal qc(NumVal a, NumVal b, NumVal c) { return Scalar3(Qnorm, a, b, c); }
-    internal static MatVal qd(MatVal a, NumVal b, NumVal c) { return Cells3(Qnorm, a, b, c); }
-    internal static MatVal qe(NumVal a, MatVal b, NumVal c) { return Cells3(Qnorm, a, b, c); }
-    internal static MatVal qf(NumVal a, NumVal b, MatVal c) { return Cells3(Qnorm, a, b, c); }
-    internal static NumVal qg(NumVal a, NumVal b, NumVal c) { return Scalar3(Qunif, a, b, c); }
-    internal static MatVal qh(MatVal a, NumVal b, NumVal c) { return Cells3(Qunif, a, b, c); }
-    internal static MatVal qi(NumVal a, MatVal b, NumVal c) { return Cells3(Qunif, a, b, c); }
-    internal static MatVal qj(NumVal a, NumVal b, MatVal c) { return Cells3(Qunif, a, b, c); }
+    internal static NumVal DbetaScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Dbeta, a, b, c); }
+    internal static MatVal DbetaFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Dbeta, a, b, c); }
+    internal static MatVal DbetaSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Dbeta, a, b, c); }
+    internal static MatVal DbetaThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Dbeta, a, b, c); }
+    internal static NumVal DbinomScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Dbinom, a, b, c); }
+    internal static MatVal DbinomFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Dbinom, a, b, c); }
+    internal static MatVal DbinomSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Dbinom, a, b, c); }
+    internal static MatVal DbinomThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Dbinom, a, b, c); }
+    internal static NumVal DcauchyScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Dcauchy, a, b, c); }
+    internal static MatVal DcauchyFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Dcauchy, a, b, c); }
+    internal static MatVal DcauchySecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Dcauchy, a, b, c); }
+    internal static MatVal DcauchyThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Dcauchy, a, b, c); }
+    internal static NumVal DFScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(DF, a, b, c); }
+    internal static MatVal DFFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(DF, a, b, c); }
+    internal static MatVal DFSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(DF, a, b, c); }
+    internal static MatVal DFThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(DF, a, b, c); }
+    internal static NumVal DhypergeomScalars(NumVal a, NumVal b, NumVal c, NumVal d) { return Scalar4(Dhypergeom, a, b, c, d); }
+    internal static MatVal DhypergeomFirstMatrix(MatVal a, NumVal b, NumVal c, NumVal d) { return Cells4(Dhypergeom, a, b, c, d); }
+    internal static MatVal DhypergeomFourthMatrix(NumVal a, NumVal b, NumVal c, MatVal d) { return Cells4(Dhypergeom, a, b, c, d); }
+    internal static NumVal DlnormScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Dlnorm, a, b, c); }
+    internal static MatVal DlnormFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Dlnorm, a, b, c); }
+    internal static MatVal DlnormSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Dlnorm, a, b, c); }
+    internal static MatVal DlnormThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Dlnorm, a, b, c); }
+    internal static NumVal DlogisScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Dlogis, a, b, c); }
+    internal static MatVal DlogisFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Dlogis, a, b, c); }
+    internal static MatVal DlogisSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Dlogis, a, b, c); }
+    internal static MatVal DlogisThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Dlogis, a, b, c); }
+    internal static NumVal DnbinomScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Dnbinom, a, b, c); }
+    internal static MatVal DnbinomFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Dnbinom, a, b, c); }
+    internal static MatVal DnbinomSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Dnbinom, a, b, c); }
+    internal static MatVal DnbinomThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Dnbinom, a, b, c); }
+    internal static NumVal DnormScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Dnorm, a, b, c); }
+    internal static MatVal DnormFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Dnorm, a, b, c); }
+    internal static MatVal DnormSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Dnorm, a, b, c); }
+    internal static MatVal DnormThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Dnorm, a, b, c); }
+    internal static NumVal DunifScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Dunif, a, b, c); }
+    internal static MatVal DunifFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Dunif, a, b, c); }
+    internal static MatVal DunifSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Dunif, a, b, c); }
+    internal static MatVal DunifThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Dunif, a, b, c); }
+    internal static NumVal PbetaScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Pbeta, a, b, c); }
+    internal static MatVal PbetaFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Pbeta, a, b, c); }
+    internal static MatVal PbetaSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Pbeta, a, b, c); }
+    internal static MatVal PbetaThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Pbeta, a, b, c); }
+    internal static NumVal PbinomScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Pbinom, a, b, c); }
+    internal static MatVal PbinomFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Pbinom, a, b, c); }
+    internal static MatVal PbinomSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Pbinom, a, b, c); }
+    internal static MatVal PbinomThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Pbinom, a, b, c); }
+    internal static NumVal PcauchyScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Pcauchy, a, b, c); }
+    internal static MatVal PcauchyFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Pcauchy, a, b, c); }
+    internal static MatVal PcauchySecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Pcauchy, a, b, c); }
+    internal static MatVal PcauchyThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Pcauchy, a, b, c); }
+    internal static NumVal PFScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(PF, a, b, c); }
+    internal static MatVal PFFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(PF, a, b, c); }
+    internal static MatVal PFSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(PF, a, b, c); }
+    internal static MatVal PFThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(PF, a, b, c); }
+    internal static NumVal PhypergeomScalars(NumVal a, NumVal b, NumVal c, NumVal d) { return Scalar4(Phypergeom, a, b, c, d); }
+    internal static MatVal PhypergeomFirstMatrix(MatVal a, NumVal b, NumVal c, NumVal d) { return Cells4(Phypergeom, a, b, c, d); }
+    internal static MatVal PhypergeomFourthMatrix(NumVal a, NumVal b, NumVal c, MatVal d) { return Cells4(Phypergeom, a, b, c, d); }
+    internal static NumVal PlnormScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Plnorm, a, b, c); }
+    internal static MatVal PlnormFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Plnorm, a, b, c); }
+    internal static MatVal PlnormSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Plnorm, a, b, c); }
+    internal static MatVal PlnormThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Plnorm, a, b, c); }
+    internal static NumVal PlogisScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Plogis, a, b, c); }
+    internal static MatVal PlogisFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Plogis, a, b, c); }
+    internal static MatVal PlogisSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Plogis, a, b, c); }
+    internal static MatVal PlogisThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Plogis, a, b, c); }
+    internal static NumVal PnbinomScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Pnbinom, a, b, c); }
+    internal static MatVal PnbinomFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Pnbinom, a, b, c); }
+    internal static MatVal PnbinomSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Pnbinom, a, b, c); }
+    internal static MatVal PnbinomThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Pnbinom, a, b, c); }
+    internal static NumVal PnormScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Pnorm, a, b, c); }
+    internal static MatVal PnormFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Pnorm, a, b, c); }
+    internal static MatVal PnormSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Pnorm, a, b, c); }
+    internal static MatVal PnormThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Pnorm, a, b, c); }
+    internal static NumVal PunifScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Punif, a, b, c); }
+    internal static MatVal PunifFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Punif, a, b, c); }
+    internal static MatVal PunifSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Punif, a, b, c); }
+    internal static MatVal PunifThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Punif, a, b, c); }
+    internal static NumVal QbetaScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Qbeta, a, b, c); }
+    internal static MatVal QbetaFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Qbeta, a, b, c); }
+    internal static MatVal QbetaSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Qbeta, a, b, c); }
+    internal static MatVal QbetaThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Qbeta, a, b, c); }
+    internal static NumVal QbinomScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Qbinom, a, b, c); }
+    internal static MatVal QbinomFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Qbinom, a, b, c); }
+    internal static MatVal QbinomSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Qbinom, a, b, c); }
+    internal static MatVal QbinomThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Qbinom, a, b, c); }
+    internal static NumVal QcauchyScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Qcauchy, a, b, c); }
+    internal static MatVal QcauchyFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Qcauchy, a, b, c); }
+    internal static MatVal QcauchySecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Qcauchy, a, b, c); }
+    internal static MatVal QcauchyThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Qcauchy, a, b, c); }
+    internal static NumVal QFScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(QF, a, b, c); }
+    internal static MatVal QFFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(QF, a, b, c); }
+    internal static MatVal QFSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(QF, a, b, c); }
+    internal static MatVal QFThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(QF, a, b, c); }
+    internal static NumVal QhypergeomScalars(NumVal a, NumVal b, NumVal c, NumVal d) { return Scalar4(Qhypergeom, a, b, c, d); }
+    internal static MatVal QhypergeomFirstMatrix(MatVal a, NumVal b, NumVal c, NumVal d) { return Cells4(Qhypergeom, a, b, c, d); }
+    internal static MatVal QhypergeomFourthMatrix(NumVal a, NumVal b, NumVal c, MatVal d) { return Cells4(Qhypergeom, a, b, c, d); }
+    internal static NumVal QlnormScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Qlnorm, a, b, c); }
+    internal static MatVal QlnormFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Qlnorm, a, b, c); }
+    internal static MatVal QlnormSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Qlnorm, a, b, c); }
+    internal static MatVal QlnormThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Qlnorm, a, b, c); }
+    internal static NumVal QlogisScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Qlogis, a, b, c); }
+    internal static MatVal QlogisFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Qlogis, a, b, c); }
+    internal static MatVal QlogisSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Qlogis, a, b, c); }
+    internal static MatVal QlogisThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Qlogis, a, b, c); }
+    internal static NumVal QnbinomScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Qnbinom, a, b, c); }
+    internal static MatVal QnbinomFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Qnbinom, a, b, c); }
+    internal static MatVal QnbinomSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Qnbinom, a, b, c); }
+    internal static MatVal QnbinomThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Qnbinom, a, b, c); }
+    internal static NumVal QnormScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Qnorm, a, b, c); }
+    internal static MatVal QnormFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Qnorm, a, b, c); }
+    internal static MatVal QnormSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Qnorm, a, b, c); }
+    internal static MatVal QnormThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Qnorm, a, b, c); }
+    internal static NumVal QunifScalars(NumVal a, NumVal b, NumVal c) { return Scalar3(Qunif, a, b, c); }
+    internal static MatVal QunifFirstMatrix(MatVal a, NumVal b, NumVal c) { return Cells3(Qunif, a, b, c); }
+    internal static MatVal QunifSecondMatrix(NumVal a, MatVal b, NumVal c) { return Cells3(Qunif, a, b, c); }
+    internal static MatVal QunifThirdMatrix(NumVal a, NumVal b, MatVal c) { return Cells3(Qunif, a, b, c); }
 
     // Two-argument functions: the scalar routine, the walks of a column vector against a number (the
     // vector's cell first, or the number first when swapped) and of two vectors; a nested vector goes
     // to the family's cell-by-cell walk.
-    internal static NumVal qk(NumVal a, NumVal b) { return Scalar2(Dchisq, a, b, false); }
-    internal static MatVal ql(MatVal a, NumVal b) { return a.HasPtrs ? aaj(a, b) : Cells2(Dchisq, a, b, false); }
-    internal static MatVal qm(MatVal a, NumVal b) { return a.HasPtrs ? aam(a, b) : Cells2(Dchisq, a, b, true); }
-    internal static MatVal qn(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aap(a, b) : Pairs2(Dchisq, a, b, false); }
-    internal static NumVal qo(NumVal a, NumVal b) { return Scalar2(Dexp, a, b, false); }
-    internal static MatVal qp(MatVal a, NumVal b) { return a.HasPtrs ? aat(a, b) : Cells2(Dexp, a, b, false); }
-    internal static MatVal qq(MatVal a, NumVal b) { return a.HasPtrs ? aaw(a, b) : Cells2(Dexp, a, b, true); }
-    internal static MatVal qr(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aaz(a, b) : Pairs2(Dexp, a, b, false); }
-    internal static NumVal qs(NumVal a, NumVal b) { return Scalar2(Dgamma, a, b, false); }
-    internal static MatVal qt(MatVal a, NumVal b) { return a.HasPtrs ? abd(a, b) : Cells2(Dgamma, a, b, false); }
-    internal static MatVal qu(MatVal a, NumVal b) { return a.HasPtrs ? abg(a, b) : Cells2(Dgamma, a, b, true); }
-    internal static MatVal qv(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? abj(a, b) : Pairs2(Dgamma, a, b, false); }
-    internal static NumVal qw(NumVal a, NumVal b) { return Scalar2(Dgeom, a, b, false); }
-    internal static MatVal qx(MatVal a, NumVal b) { return a.HasPtrs ? abn(a, b) : Cells2(Dgeom, a, b, false); }
-    internal static MatVal qy(MatVal a, NumVal b) { return a.HasPtrs ? abq(a, b) : Cells2(Dgeom, a, b, true); }
-    internal static MatVal qz(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? abt(a, b) : Pairs2(Dgeom, a, b, false); }
-    internal static NumVal ra(NumVal a, NumVal b) { return Scalar2(Dpois, a, b, false); }
-    internal static MatVal rb(MatVal a, NumVal b) { return a.HasPtrs ? abx(a, b) : Cells2(Dpois, a, b, false); }
-    internal static MatVal rc(MatVal a, NumVal b) { return a.HasPtrs ? aca(a, b) : Cells2(Dpois, a, b, true); }
-    internal static MatVal rd(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? acd(a, b) : Pairs2(Dpois, a, b, false); }
-    internal static NumVal re(NumVal a, NumVal b) { return Scalar2(Dt, a, b, false); }
-    internal static MatVal rf(MatVal a, NumVal b) { return a.HasPtrs ? ach(a, b) : Cells2(Dt, a, b, false); }
-    internal static MatVal rg(MatVal a, NumVal b) { return a.HasPtrs ? ack(a, b) : Cells2(Dt, a, b, true); }
-    internal static MatVal rh(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? acn(a, b) : Pairs2(Dt, a, b, false); }
-    internal static NumVal ri(NumVal a, NumVal b) { return Scalar2(Dweibull, a, b, false); }
-    internal static MatVal rj(MatVal a, NumVal b) { return a.HasPtrs ? acr(a, b) : Cells2(Dweibull, a, b, false); }
-    internal static MatVal rk(MatVal a, NumVal b) { return a.HasPtrs ? acu(a, b) : Cells2(Dweibull, a, b, true); }
-    internal static MatVal rl(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? acx(a, b) : Pairs2(Dweibull, a, b, false); }
-    internal static NumVal rm(NumVal a, NumVal b) { return Scalar2(Pchisq, a, b, false); }
-    internal static MatVal rn(MatVal a, NumVal b) { return a.HasPtrs ? adb(a, b) : Cells2(Pchisq, a, b, false); }
-    internal static MatVal ro(MatVal a, NumVal b) { return a.HasPtrs ? adf(a, b) : Cells2(Pchisq, a, b, true); }
-    internal static MatVal rq(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? adi(a, b) : Pairs2(Pchisq, a, b, false); }
-    internal static NumVal rr(NumVal a, NumVal b) { return Scalar2(Pexp, a, b, false); }
-    internal static MatVal rs(MatVal a, NumVal b) { return a.HasPtrs ? adm(a, b) : Cells2(Pexp, a, b, false); }
-    internal static MatVal ru(MatVal a, NumVal b) { return a.HasPtrs ? adp(a, b) : Cells2(Pexp, a, b, true); }
-    internal static MatVal rv(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? ads(a, b) : Pairs2(Pexp, a, b, false); }
-    internal static NumVal rw(NumVal a, NumVal b) { return Scalar2(Pgamma, a, b, false); }
-    internal static MatVal rx(MatVal a, NumVal b) { return a.HasPtrs ? adw(a, b) : Cells2(Pgamma, a, b, false); }
-    internal static MatVal ry(MatVal a, NumVal b) { return a.HasPtrs ? adz(a, b) : Cells2(Pgamma, a, b, true); }
-    internal static MatVal rz(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aec(a, b) : Pairs2(Pgamma, a, b, false); }
-    internal static NumVal sa(NumVal a, NumVal b) { return Scalar2(Pgeom, a, b, false); }
-    internal static MatVal sb(MatVal a, NumVal b) { return a.HasPtrs ? aeg(a, b) : Cells2(Pgeom, a, b, false); }
-    internal static MatVal sc(MatVal a, NumVal b) { return a.HasPtrs ? aej(a, b) : Cells2(Pgeom, a, b, true); }
-    internal static MatVal sd(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aem(a, b) : Pairs2(Pgeom, a, b, false); }
-    internal static NumVal se(NumVal a, NumVal b) { return Scalar2(Ppois, a, b, false); }
-    internal static MatVal sf(MatVal a, NumVal b) { return a.HasPtrs ? aeq(a, b) : Cells2(Ppois, a, b, false); }
-    internal static MatVal sg(MatVal a, NumVal b) { return a.HasPtrs ? aet(a, b) : Cells2(Ppois, a, b, true); }
-    internal static MatVal sh(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aew(a, b) : Pairs2(Ppois, a, b, false); }
-    internal static NumVal si(NumVal a, NumVal b) { return Scalar2(Pt, a, b, false); }
-    internal static MatVal sj(MatVal a, NumVal b) { return a.HasPtrs ? afa(a, b) : Cells2(Pt, a, b, false); }
-    internal static MatVal sk(MatVal a, NumVal b) { return a.HasPtrs ? afd(a, b) : Cells2(Pt, a, b, true); }
-    internal static MatVal sl(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? afg(a, b) : Pairs2(Pt, a, b, false); }
-    internal static NumVal sm(NumVal a, NumVal b) { return Scalar2(Pweibull, a, b, false); }
-    internal static MatVal sn(MatVal a, NumVal b) { return a.HasPtrs ? afk(a, b) : Cells2(Pweibull, a, b, false); }
-    internal static MatVal so(MatVal a, NumVal b) { return a.HasPtrs ? afn(a, b) : Cells2(Pweibull, a, b, true); }
-    internal static MatVal sp(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? afq(a, b) : Pairs2(Pweibull, a, b, false); }
-    internal static NumVal sq(NumVal a, NumVal b) { return Scalar2(Qchisq, a, b, false); }
-    internal static MatVal sr(MatVal a, NumVal b) { return a.HasPtrs ? afu(a, b) : Cells2(Qchisq, a, b, false); }
-    internal static MatVal ss(MatVal a, NumVal b) { return a.HasPtrs ? afx(a, b) : Cells2(Qchisq, a, b, true); }
-    internal static MatVal st(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aga(a, b) : Pairs2(Qchisq, a, b, false); }
-    internal static NumVal su(NumVal a, NumVal b) { return Scalar2(Qexp, a, b, false); }
-    internal static MatVal sv(MatVal a, NumVal b) { return a.HasPtrs ? age(a, b) : Cells2(Qexp, a, b, false); }
-    internal static MatVal sw(MatVal a, NumVal b) { return a.HasPtrs ? agh(a, b) : Cells2(Qexp, a, b, true); }
-    internal static MatVal sx(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? agk(a, b) : Pairs2(Qexp, a, b, false); }
-    internal static NumVal sy(NumVal a, NumVal b) { return Scalar2(Qgamma, a, b, false); }
-    internal static MatVal sz(MatVal a, NumVal b) { return a.HasPtrs ? ago(a, b) : Cells2(Qgamma, a, b, false); }
-    internal static MatVal ta(MatVal a, NumVal b) { return a.HasPtrs ? agr(a, b) : Cells2(Qgamma, a, b, true); }
-    internal static MatVal tb(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? agu(a, b) : Pairs2(Qgamma, a, b, false); }
-    internal static NumVal tc(NumVal a, NumVal b) { return Scalar2(Qgeom, a, b, false); }
-    internal static MatVal td(MatVal a, NumVal b) { return a.HasPtrs ? agy(a, b) : Cells2(Qgeom, a, b, false); }
-    internal static MatVal te(MatVal a, NumVal b) { return a.HasPtrs ? ahb(a, b) : Cells2(Qgeom, a, b, true); }
-    internal static MatVal tf(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? ahe(a, b) : Pairs2(Qgeom, a, b, false); }
-    internal static NumVal tg(NumVal a, NumVal b) { return Scalar2(Qpois, a, b, false); }
-    internal static MatVal th(MatVal a, NumVal b) { return a.HasPtrs ? ahi(a, b) : Cells2(Qpois, a, b, false); }
-    internal static MatVal ti(MatVal a, NumVal b) { return a.HasPtrs ? ahl(a, b) : Cells2(Qpois, a, b, true); }
-    internal static MatVal tj(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aho(a, b) : Pairs2(Qpois, a, b, false); }
-    internal static NumVal tk(NumVal a, NumVal b) { return Scalar2(Qt, a, b, false); }
-    internal static MatVal tn(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? bax(a, b) : Pairs2(Qt, a, b, false); }
-    internal static NumVal to(NumVal a, NumVal b) { return Scalar2(Qweibull, a, b, false); }
-    internal static MatVal tr(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? bbb(a, b) : Pairs2(Qweibull, a, b, false); }
-    internal static MatVal tt(MatVal a, NumVal b) { return a.HasPtrs ? aaj(a, b) : Cells2(Dchisq, a, b, false); }
-    internal static MatVal tu(MatVal a, NumVal b) { return a.HasPtrs ? aam(a, b) : Cells2(Dchisq, a, b, true); }
-    internal static MatVal tw(MatVal a, NumVal b) { return a.HasPtrs ? aat(a, b) : Cells2(Dexp, a, b, false); }
-    internal static MatVal tx(MatVal a, NumVal b) { return a.HasPtrs ? aaw(a, b) : Cells2(Dexp, a, b, true); }
-    internal static MatVal tz(MatVal a, NumVal b) { return a.HasPtrs ? abd(a, b) : Cells2(Dgamma, a, b, false); }
-    internal static MatVal ua(MatVal a, NumVal b) { return a.HasPtrs ? abg(a, b) : Cells2(Dgamma, a, b, true); }
-    internal static MatVal uc(MatVal a, NumVal b) { return a.HasPtrs ? abn(a, b) : Cells2(Dgeom, a, b, false); }
-    internal static MatVal ud(MatVal a, NumVal b) { return a.HasPtrs ? abq(a, b) : Cells2(Dgeom, a, b, true); }
-    internal static MatVal uf(MatVal a, NumVal b) { return a.HasPtrs ? abx(a, b) : Cells2(Dpois, a, b, false); }
-    internal static MatVal ug(MatVal a, NumVal b) { return a.HasPtrs ? aca(a, b) : Cells2(Dpois, a, b, true); }
-    internal static MatVal ui(MatVal a, NumVal b) { return a.HasPtrs ? ach(a, b) : Cells2(Dt, a, b, false); }
-    internal static MatVal uj(MatVal a, NumVal b) { return a.HasPtrs ? ack(a, b) : Cells2(Dt, a, b, true); }
-    internal static MatVal ul(MatVal a, NumVal b) { return a.HasPtrs ? acr(a, b) : Cells2(Dweibull, a, b, false); }
-    internal static MatVal um(MatVal a, NumVal b) { return a.HasPtrs ? acu(a, b) : Cells2(Dweibull, a, b, true); }
-    internal static MatVal uo(MatVal a, NumVal b) { return a.HasPtrs ? adb(a, b) : Cells2(Pchisq, a, b, false); }
-    internal static MatVal up(MatVal a, NumVal b) { return a.HasPtrs ? adf(a, b) : Cells2(Pchisq, a, b, true); }
-    internal static MatVal ur(MatVal a, NumVal b) { return a.HasPtrs ? adm(a, b) : Cells2(Pexp, a, b, false); }
-    internal static MatVal us(MatVal a, NumVal b) { return a.HasPtrs ? adp(a, b) : Cells2(Pexp, a, b, true); }
-    internal static MatVal uu(MatVal a, NumVal b) { return a.HasPtrs ? adw(a, b) : Cells2(Pgamma, a, b, false); }
-    internal static MatVal uv(MatVal a, NumVal b) { return a.HasPtrs ? adz(a, b) : Cells2(Pgamma, a, b, true); }
-    internal static MatVal ux(MatVal a, NumVal b) { return a.HasPtrs ? aeg(a, b) : Cells2(Pgeom, a, b, false); }
-    internal static MatVal uy(MatVal a, NumVal b) { return a.HasPtrs ? aej(a, b) : Cells2(Pgeom, a, b, true); }
-    internal static MatVal va(MatVal a, NumVal b) { return a.HasPtrs ? aeq(a, b) : Cells2(Ppois, a, b, false); }
-    internal static MatVal vb(MatVal a, NumVal b) { return a.HasPtrs ? aet(a, b) : Cells2(Ppois, a, b, true); }
-    internal static MatVal vd(MatVal a, NumVal b) { return a.HasPtrs ? afa(a, b) : Cells2(Pt, a, b, false); }
-    internal static MatVal ve(MatVal a, NumVal b) { return a.HasPtrs ? afd(a, b) : Cells2(Pt, a, b, true); }
-    internal static MatVal vg(MatVal a, NumVal b) { return a.HasPtrs ? afk(a, b) : Cells2(Pweibull, a, b, false); }
-    internal static MatVal vh(MatVal a, NumVal b) { return a.HasPtrs ? afn(a, b) : Cells2(Pweibull, a, b, true); }
-    internal static MatVal vj(MatVal a, NumVal b) { return a.HasPtrs ? afu(a, b) : Cells2(Qchisq, a, b, false); }
-    internal static MatVal vk(MatVal a, NumVal b) { return a.HasPtrs ? afx(a, b) : Cells2(Qchisq, a, b, true); }
-    internal static MatVal vm(MatVal a, NumVal b) { return a.HasPtrs ? age(a, b) : Cells2(Qexp, a, b, false); }
-    internal static MatVal vn(MatVal a, NumVal b) { return a.HasPtrs ? agh(a, b) : Cells2(Qexp, a, b, true); }
-    internal static MatVal vp(MatVal a, NumVal b) { return a.HasPtrs ? ago(a, b) : Cells2(Qgamma, a, b, false); }
-    internal static MatVal vq(MatVal a, NumVal b) { return a.HasPtrs ? agr(a, b) : Cells2(Qgamma, a, b, true); }
-    internal static MatVal vs(MatVal a, NumVal b) { return a.HasPtrs ? agy(a, b) : Cells2(Qgeom, a, b, false); }
-    internal static MatVal vt(MatVal a, NumVal b) { return a.HasPtrs ? ahb(a, b) : Cells2(Qgeom, a, b, true); }
-    internal static MatVal vv(MatVal a, NumVal b) { return a.HasPtrs ? ahi(a, b) : Cells2(Qpois, a, b, false); }
-    internal static MatVal vw(MatVal a, NumVal b) { return a.HasPtrs ? ahl(a, b) : Cells2(Qpois, a, b, true); }
-    internal static MatVal vy(MatVal a, NumVal b) { return Cells2(Qt, a, b, false); }
-    internal static MatVal vz(MatVal a, NumVal b) { return Cells2(Qt, a, b, true); }
-    internal static MatVal wb(MatVal a, NumVal b) { return Cells2(Qweibull, a, b, false); }
-    internal static MatVal wc(MatVal a, NumVal b) { return Cells2(Qweibull, a, b, true); }
-    internal static NumVal ala(NumVal a, NumVal b) { return Scalar2(Dchisq, a, b, true); }
-    internal static MatVal alc(MatVal a, MatVal b) { return Pairs2(Dchisq, a, b, true); }
-    internal static NumVal ald(NumVal a, NumVal b) { return Scalar2(Dexp, a, b, true); }
-    internal static MatVal ale(MatVal a, NumVal b) { return a.HasPtrs ? aat(a, b) : Cells2(Dexp, a, b, false); }
-    internal static MatVal alf(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? apm(a, b) : Pairs2(Dexp, a, b, true); }
-    internal static NumVal alg(NumVal a, NumVal b) { return Scalar2(Dgamma, a, b, true); }
-    internal static MatVal alh(MatVal a, NumVal b) { return a.HasPtrs ? abd(a, b) : Cells2(Dgamma, a, b, false); }
-    internal static MatVal ali(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? apt(a, b) : Pairs2(Dgamma, a, b, true); }
-    internal static NumVal alj(NumVal a, NumVal b) { return Scalar2(Dgeom, a, b, true); }
-    internal static MatVal alk(MatVal a, NumVal b) { return a.HasPtrs ? abn(a, b) : Cells2(Dgeom, a, b, false); }
-    internal static MatVal all(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aqa(a, b) : Pairs2(Dgeom, a, b, true); }
-    internal static NumVal alm(NumVal a, NumVal b) { return Scalar2(Dpois, a, b, true); }
-    internal static MatVal aln(MatVal a, NumVal b) { return a.HasPtrs ? abx(a, b) : Cells2(Dpois, a, b, false); }
-    internal static MatVal alo(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aqh(a, b) : Pairs2(Dpois, a, b, true); }
-    internal static NumVal alp(NumVal a, NumVal b) { return Scalar2(Dt, a, b, true); }
-    internal static MatVal alq(MatVal a, NumVal b) { return a.HasPtrs ? ach(a, b) : Cells2(Dt, a, b, false); }
-    internal static MatVal alr(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aqo(a, b) : Pairs2(Dt, a, b, true); }
-    internal static NumVal als(NumVal a, NumVal b) { return Scalar2(Dweibull, a, b, true); }
-    internal static MatVal alt(MatVal a, NumVal b) { return a.HasPtrs ? acr(a, b) : Cells2(Dweibull, a, b, false); }
-    internal static MatVal alu(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aqv(a, b) : Pairs2(Dweibull, a, b, true); }
-    internal static NumVal alv(NumVal a, NumVal b) { return Scalar2(Pchisq, a, b, true); }
-    internal static MatVal alw(MatVal a, NumVal b) { return a.HasPtrs ? adb(a, b) : Cells2(Pchisq, a, b, false); }
-    internal static MatVal alx(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? arc(a, b) : Pairs2(Pchisq, a, b, true); }
-    internal static NumVal aly(NumVal a, NumVal b) { return Scalar2(Pexp, a, b, true); }
-    internal static MatVal alz(MatVal a, NumVal b) { return a.HasPtrs ? adm(a, b) : Cells2(Pexp, a, b, false); }
-    internal static MatVal ama(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? arj(a, b) : Pairs2(Pexp, a, b, true); }
-    internal static NumVal amb(NumVal a, NumVal b) { return Scalar2(Pgamma, a, b, true); }
-    internal static MatVal amc(MatVal a, NumVal b) { return a.HasPtrs ? adw(a, b) : Cells2(Pgamma, a, b, false); }
-    internal static MatVal amd(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? arq(a, b) : Pairs2(Pgamma, a, b, true); }
-    internal static NumVal ame(NumVal a, NumVal b) { return Scalar2(Pgeom, a, b, true); }
-    internal static MatVal amf(MatVal a, NumVal b) { return a.HasPtrs ? aeg(a, b) : Cells2(Pgeom, a, b, false); }
-    internal static MatVal amg(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? arx(a, b) : Pairs2(Pgeom, a, b, true); }
-    internal static NumVal amh(NumVal a, NumVal b) { return Scalar2(Ppois, a, b, true); }
-    internal static MatVal ami(MatVal a, NumVal b) { return a.HasPtrs ? aeq(a, b) : Cells2(Ppois, a, b, false); }
-    internal static MatVal amj(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? ase(a, b) : Pairs2(Ppois, a, b, true); }
-    internal static NumVal amk(NumVal a, NumVal b) { return Scalar2(Pt, a, b, true); }
-    internal static MatVal aml(MatVal a, NumVal b) { return a.HasPtrs ? afa(a, b) : Cells2(Pt, a, b, false); }
-    internal static MatVal amm(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? asl(a, b) : Pairs2(Pt, a, b, true); }
-    internal static NumVal amn(NumVal a, NumVal b) { return Scalar2(Pweibull, a, b, true); }
-    internal static MatVal amo(MatVal a, NumVal b) { return a.HasPtrs ? afk(a, b) : Cells2(Pweibull, a, b, false); }
-    internal static MatVal amp(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? ass(a, b) : Pairs2(Pweibull, a, b, true); }
-    internal static NumVal amq(NumVal a, NumVal b) { return Scalar2(Qchisq, a, b, true); }
-    internal static MatVal amr(MatVal a, NumVal b) { return a.HasPtrs ? afu(a, b) : Cells2(Qchisq, a, b, false); }
-    internal static MatVal ams(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? asz(a, b) : Pairs2(Qchisq, a, b, true); }
-    internal static NumVal amt(NumVal a, NumVal b) { return Scalar2(Qexp, a, b, true); }
-    internal static MatVal amu(MatVal a, NumVal b) { return a.HasPtrs ? age(a, b) : Cells2(Qexp, a, b, false); }
-    internal static MatVal amv(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? atg(a, b) : Pairs2(Qexp, a, b, true); }
-    internal static NumVal amw(NumVal a, NumVal b) { return Scalar2(Qgamma, a, b, true); }
-    internal static MatVal amx(MatVal a, NumVal b) { return a.HasPtrs ? ago(a, b) : Cells2(Qgamma, a, b, false); }
-    internal static MatVal amy(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? atn(a, b) : Pairs2(Qgamma, a, b, true); }
-    internal static NumVal amz(NumVal a, NumVal b) { return Scalar2(Qgeom, a, b, true); }
-    internal static MatVal anb(MatVal a, MatVal b) { return Pairs2(Qgeom, a, b, true); }
-    internal static NumVal anc(NumVal a, NumVal b) { return Scalar2(Qpois, a, b, true); }
-    internal static MatVal anf(MatVal a, MatVal b) { return Pairs2(Qpois, a, b, true); }
-    internal static MatVal anm(MatVal a, NumVal b) { return a.HasPtrs ? aaj(a, b) : Cells2(Dchisq, a, b, false); }
-    internal static MatVal ano(MatVal a, NumVal b) { return a.HasPtrs ? aat(a, b) : Cells2(Dexp, a, b, false); }
-    internal static MatVal anq(MatVal a, NumVal b) { return a.HasPtrs ? abd(a, b) : Cells2(Dgamma, a, b, false); }
-    internal static MatVal ans(MatVal a, NumVal b) { return a.HasPtrs ? abn(a, b) : Cells2(Dgeom, a, b, false); }
-    internal static MatVal anu(MatVal a, NumVal b) { return a.HasPtrs ? abx(a, b) : Cells2(Dpois, a, b, false); }
-    internal static MatVal anw(MatVal a, NumVal b) { return a.HasPtrs ? ach(a, b) : Cells2(Dt, a, b, false); }
-    internal static MatVal any(MatVal a, NumVal b) { return a.HasPtrs ? acr(a, b) : Cells2(Dweibull, a, b, false); }
-    internal static MatVal aoa(MatVal a, NumVal b) { return a.HasPtrs ? adb(a, b) : Cells2(Pchisq, a, b, false); }
-    internal static MatVal aoc(MatVal a, NumVal b) { return a.HasPtrs ? adm(a, b) : Cells2(Pexp, a, b, false); }
-    internal static MatVal aoe(MatVal a, NumVal b) { return a.HasPtrs ? adw(a, b) : Cells2(Pgamma, a, b, false); }
-    internal static MatVal aog(MatVal a, NumVal b) { return a.HasPtrs ? aeg(a, b) : Cells2(Pgeom, a, b, false); }
-    internal static MatVal aoi(MatVal a, NumVal b) { return a.HasPtrs ? aeq(a, b) : Cells2(Ppois, a, b, false); }
-    internal static MatVal aok(MatVal a, NumVal b) { return a.HasPtrs ? afa(a, b) : Cells2(Pt, a, b, false); }
-    internal static MatVal aom(MatVal a, NumVal b) { return a.HasPtrs ? afk(a, b) : Cells2(Pweibull, a, b, false); }
-    internal static MatVal aoo(MatVal a, NumVal b) { return a.HasPtrs ? afu(a, b) : Cells2(Qchisq, a, b, false); }
-    internal static MatVal aoq(MatVal a, NumVal b) { return a.HasPtrs ? age(a, b) : Cells2(Qexp, a, b, false); }
-    internal static MatVal aos(MatVal a, NumVal b) { return a.HasPtrs ? ago(a, b) : Cells2(Qgamma, a, b, false); }
-    internal static MatVal aou(MatVal a, NumVal b) { return a.HasPtrs ? agy(a, b) : Cells2(Qgeom, a, b, false); }
-    internal static MatVal aow(MatVal a, NumVal b) { return a.HasPtrs ? ahi(a, b) : Cells2(Qpois, a, b, false); }
-    internal static MatVal aoy(MatVal a, NumVal b) { return Cells2(Qt, a, b, false); }
-    internal static MatVal apa(MatVal a, NumVal b) { return Cells2(Qweibull, a, b, false); }
-    internal static NumVal avq(NumVal a, NumVal b) { return Scalar2(Dexp, a, b, false); }
-    internal static MatVal avr(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aaz(a, b) : Pairs2(Dexp, a, b, false); }
-    internal static NumVal avs(NumVal a, NumVal b) { return Scalar2(Dgamma, a, b, false); }
-    internal static MatVal avt(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? abj(a, b) : Pairs2(Dgamma, a, b, false); }
-    internal static NumVal avu(NumVal a, NumVal b) { return Scalar2(Dgeom, a, b, false); }
-    internal static MatVal avv(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? abt(a, b) : Pairs2(Dgeom, a, b, false); }
-    internal static NumVal avw(NumVal a, NumVal b) { return Scalar2(Dpois, a, b, false); }
-    internal static MatVal avx(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? acd(a, b) : Pairs2(Dpois, a, b, false); }
-    internal static NumVal avy(NumVal a, NumVal b) { return Scalar2(Dt, a, b, false); }
-    internal static MatVal avz(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? acn(a, b) : Pairs2(Dt, a, b, false); }
-    internal static NumVal awa(NumVal a, NumVal b) { return Scalar2(Dweibull, a, b, false); }
-    internal static MatVal awb(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? acx(a, b) : Pairs2(Dweibull, a, b, false); }
-    internal static NumVal awc(NumVal a, NumVal b) { return Scalar2(Pchisq, a, b, false); }
-    internal static MatVal awd(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? adi(a, b) : Pairs2(Pchisq, a, b, false); }
-    internal static NumVal awe(NumVal a, NumVal b) { return Scalar2(Pexp, a, b, false); }
-    internal static MatVal awf(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? ads(a, b) : Pairs2(Pexp, a, b, false); }
-    internal static NumVal awg(NumVal a, NumVal b) { return Scalar2(Pgamma, a, b, false); }
-    internal static MatVal awh(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aec(a, b) : Pairs2(Pgamma, a, b, false); }
-    internal static NumVal awi(NumVal a, NumVal b) { return Scalar2(Pgeom, a, b, false); }
-    internal static MatVal awj(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aem(a, b) : Pairs2(Pgeom, a, b, false); }
-    internal static NumVal awk(NumVal a, NumVal b) { return Scalar2(Ppois, a, b, false); }
-    internal static MatVal awl(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aew(a, b) : Pairs2(Ppois, a, b, false); }
-    internal static NumVal awm(NumVal a, NumVal b) { return Scalar2(Pt, a, b, false); }
-    internal static MatVal awn(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? afg(a, b) : Pairs2(Pt, a, b, false); }
-    internal static NumVal awo(NumVal a, NumVal b) { return Scalar2(Pweibull, a, b, false); }
-    internal static MatVal awp(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? afq(a, b) : Pairs2(Pweibull, a, b, false); }
-    internal static NumVal awq(NumVal a, NumVal b) { return Scalar2(Qchisq, a, b, false); }
-    internal static MatVal awr(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aga(a, b) : Pairs2(Qchisq, a, b, false); }
-    internal static NumVal aws(NumVal a, NumVal b) { return Scalar2(Qexp, a, b, false); }
-    internal static MatVal awt(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? agk(a, b) : Pairs2(Qexp, a, b, false); }
-    internal static NumVal awu(NumVal a, NumVal b) { return Scalar2(Qgamma, a, b, false); }
-    internal static MatVal awv(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? agu(a, b) : Pairs2(Qgamma, a, b, false); }
-    internal static NumVal aww(NumVal a, NumVal b) { return Scalar2(Qgeom, a, b, false); }
-    internal static MatVal awx(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? ahe(a, b) : Pairs2(Qgeom, a, b, false); }
-    internal static NumVal awy(NumVal a, NumVal b) { return Scalar2(Qpois, a, b, false); }
-    internal static MatVal awz(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aho(a, b) : Pairs2(Qpois, a, b, false); }
-    internal static NumVal axa(NumVal a, NumVal b) { return Scalar2(Qt, a, b, false); }
-    internal static MatVal axb(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? bax(a, b) : Pairs2(Qt, a, b, false); }
-    internal static NumVal axc(NumVal a, NumVal b) { return Scalar2(Qweibull, a, b, false); }
-    internal static MatVal axd(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? bbb(a, b) : Pairs2(Qweibull, a, b, false); }
+    internal static NumVal DchisqScalars(NumVal a, NumVal b) { return Scalar2(Dchisq, a, b, false); }
+    internal static MatVal DchisqVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? aaj(a, b) : Cells2(Dchisq, a, b, false); }
+    internal static MatVal DchisqVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? aam(a, b) : Cells2(Dchisq, a, b, true); }
+    internal static MatVal DchisqVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aap(a, b) : Pairs2(Dchisq, a, b, false); }
+    internal static NumVal DexpScalars(NumVal a, NumVal b) { return Scalar2(Dexp, a, b, false); }
+    internal static MatVal DexpVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? aat(a, b) : Cells2(Dexp, a, b, false); }
+    internal static MatVal DexpVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? aaw(a, b) : Cells2(Dexp, a, b, true); }
+    internal static MatVal DexpVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aaz(a, b) : Pairs2(Dexp, a, b, false); }
+    internal static NumVal DgammaScalars(NumVal a, NumVal b) { return Scalar2(Dgamma, a, b, false); }
+    internal static MatVal DgammaVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? abd(a, b) : Cells2(Dgamma, a, b, false); }
+    internal static MatVal DgammaVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? abg(a, b) : Cells2(Dgamma, a, b, true); }
+    internal static MatVal DgammaVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? abj(a, b) : Pairs2(Dgamma, a, b, false); }
+    internal static NumVal DgeomScalars(NumVal a, NumVal b) { return Scalar2(Dgeom, a, b, false); }
+    internal static MatVal DgeomVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? abn(a, b) : Cells2(Dgeom, a, b, false); }
+    internal static MatVal DgeomVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? abq(a, b) : Cells2(Dgeom, a, b, true); }
+    internal static MatVal DgeomVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? abt(a, b) : Pairs2(Dgeom, a, b, false); }
+    internal static NumVal DpoisScalars(NumVal a, NumVal b) { return Scalar2(Dpois, a, b, false); }
+    internal static MatVal DpoisVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? abx(a, b) : Cells2(Dpois, a, b, false); }
+    internal static MatVal DpoisVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? aca(a, b) : Cells2(Dpois, a, b, true); }
+    internal static MatVal DpoisVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? acd(a, b) : Pairs2(Dpois, a, b, false); }
+    internal static NumVal DtScalars(NumVal a, NumVal b) { return Scalar2(Dt, a, b, false); }
+    internal static MatVal DtVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? ach(a, b) : Cells2(Dt, a, b, false); }
+    internal static MatVal DtVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? ack(a, b) : Cells2(Dt, a, b, true); }
+    internal static MatVal DtVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? acn(a, b) : Pairs2(Dt, a, b, false); }
+    internal static NumVal DweibullScalars(NumVal a, NumVal b) { return Scalar2(Dweibull, a, b, false); }
+    internal static MatVal DweibullVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? acr(a, b) : Cells2(Dweibull, a, b, false); }
+    internal static MatVal DweibullVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? acu(a, b) : Cells2(Dweibull, a, b, true); }
+    internal static MatVal DweibullVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? acx(a, b) : Pairs2(Dweibull, a, b, false); }
+    internal static NumVal PchisqScalars(NumVal a, NumVal b) { return Scalar2(Pchisq, a, b, false); }
+    internal static MatVal PchisqVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? adb(a, b) : Cells2(Pchisq, a, b, false); }
+    internal static MatVal PchisqVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? adf(a, b) : Cells2(Pchisq, a, b, true); }
+    internal static MatVal PchisqVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? adi(a, b) : Pairs2(Pchisq, a, b, false); }
+    internal static NumVal PexpScalars(NumVal a, NumVal b) { return Scalar2(Pexp, a, b, false); }
+    internal static MatVal PexpVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? adm(a, b) : Cells2(Pexp, a, b, false); }
+    internal static MatVal PexpVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? adp(a, b) : Cells2(Pexp, a, b, true); }
+    internal static MatVal PexpVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? ads(a, b) : Pairs2(Pexp, a, b, false); }
+    internal static NumVal PgammaScalars(NumVal a, NumVal b) { return Scalar2(Pgamma, a, b, false); }
+    internal static MatVal PgammaVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? adw(a, b) : Cells2(Pgamma, a, b, false); }
+    internal static MatVal PgammaVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? adz(a, b) : Cells2(Pgamma, a, b, true); }
+    internal static MatVal PgammaVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aec(a, b) : Pairs2(Pgamma, a, b, false); }
+    internal static NumVal PgeomScalars(NumVal a, NumVal b) { return Scalar2(Pgeom, a, b, false); }
+    internal static MatVal PgeomVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? aeg(a, b) : Cells2(Pgeom, a, b, false); }
+    internal static MatVal PgeomVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? aej(a, b) : Cells2(Pgeom, a, b, true); }
+    internal static MatVal PgeomVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aem(a, b) : Pairs2(Pgeom, a, b, false); }
+    internal static NumVal PpoisScalars(NumVal a, NumVal b) { return Scalar2(Ppois, a, b, false); }
+    internal static MatVal PpoisVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? aeq(a, b) : Cells2(Ppois, a, b, false); }
+    internal static MatVal PpoisVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? aet(a, b) : Cells2(Ppois, a, b, true); }
+    internal static MatVal PpoisVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aew(a, b) : Pairs2(Ppois, a, b, false); }
+    internal static NumVal PtScalars(NumVal a, NumVal b) { return Scalar2(Pt, a, b, false); }
+    internal static MatVal PtVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? afa(a, b) : Cells2(Pt, a, b, false); }
+    internal static MatVal PtVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? afd(a, b) : Cells2(Pt, a, b, true); }
+    internal static MatVal PtVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? afg(a, b) : Pairs2(Pt, a, b, false); }
+    internal static NumVal PweibullScalars(NumVal a, NumVal b) { return Scalar2(Pweibull, a, b, false); }
+    internal static MatVal PweibullVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? afk(a, b) : Cells2(Pweibull, a, b, false); }
+    internal static MatVal PweibullVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? afn(a, b) : Cells2(Pweibull, a, b, true); }
+    internal static MatVal PweibullVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? afq(a, b) : Pairs2(Pweibull, a, b, false); }
+    internal static NumVal QchisqScalars(NumVal a, NumVal b) { return Scalar2(Qchisq, a, b, false); }
+    internal static MatVal QchisqVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? afu(a, b) : Cells2(Qchisq, a, b, false); }
+    internal static MatVal QchisqVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? afx(a, b) : Cells2(Qchisq, a, b, true); }
+    internal static MatVal QchisqVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aga(a, b) : Pairs2(Qchisq, a, b, false); }
+    internal static NumVal QexpScalars(NumVal a, NumVal b) { return Scalar2(Qexp, a, b, false); }
+    internal static MatVal QexpVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? age(a, b) : Cells2(Qexp, a, b, false); }
+    internal static MatVal QexpVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? agh(a, b) : Cells2(Qexp, a, b, true); }
+    internal static MatVal QexpVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? agk(a, b) : Pairs2(Qexp, a, b, false); }
+    internal static NumVal QgammaScalars(NumVal a, NumVal b) { return Scalar2(Qgamma, a, b, false); }
+    internal static MatVal QgammaVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? ago(a, b) : Cells2(Qgamma, a, b, false); }
+    internal static MatVal QgammaVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? agr(a, b) : Cells2(Qgamma, a, b, true); }
+    internal static MatVal QgammaVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? agu(a, b) : Pairs2(Qgamma, a, b, false); }
+    internal static NumVal QgeomScalars(NumVal a, NumVal b) { return Scalar2(Qgeom, a, b, false); }
+    internal static MatVal QgeomVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? agy(a, b) : Cells2(Qgeom, a, b, false); }
+    internal static MatVal QgeomVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? ahb(a, b) : Cells2(Qgeom, a, b, true); }
+    internal static MatVal QgeomVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? ahe(a, b) : Pairs2(Qgeom, a, b, false); }
+    internal static NumVal QpoisScalars(NumVal a, NumVal b) { return Scalar2(Qpois, a, b, false); }
+    internal static MatVal QpoisVectorScalar(MatVal a, NumVal b) { return a.HasPtrs ? ahi(a, b) : Cells2(Qpois, a, b, false); }
+    internal static MatVal QpoisVectorScalarSwapped(MatVal a, NumVal b) { return a.HasPtrs ? ahl(a, b) : Cells2(Qpois, a, b, true); }
+    internal static MatVal QpoisVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aho(a, b) : Pairs2(Qpois, a, b, false); }
+    internal static NumVal QtScalars(NumVal a, NumVal b) { return Scalar2(Qt, a, b, false); }
+    internal static MatVal QtVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? bax(a, b) : Pairs2(Qt, a, b, false); }
+    internal static NumVal QweibullScalars(NumVal a, NumVal b) { return Scalar2(Qweibull, a, b, false); }
+    internal static MatVal QweibullVectors(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? bbb(a, b) : Pairs2(Qweibull, a, b, false); }
+    internal static MatVal DchisqVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? aaj(a, b) : Cells2(Dchisq, a, b, false); }
+    internal static MatVal DchisqVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? aam(a, b) : Cells2(Dchisq, a, b, true); }
+    internal static MatVal DexpVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? aat(a, b) : Cells2(Dexp, a, b, false); }
+    internal static MatVal DexpVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? aaw(a, b) : Cells2(Dexp, a, b, true); }
+    internal static MatVal DgammaVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? abd(a, b) : Cells2(Dgamma, a, b, false); }
+    internal static MatVal DgammaVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? abg(a, b) : Cells2(Dgamma, a, b, true); }
+    internal static MatVal DgeomVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? abn(a, b) : Cells2(Dgeom, a, b, false); }
+    internal static MatVal DgeomVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? abq(a, b) : Cells2(Dgeom, a, b, true); }
+    internal static MatVal DpoisVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? abx(a, b) : Cells2(Dpois, a, b, false); }
+    internal static MatVal DpoisVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? aca(a, b) : Cells2(Dpois, a, b, true); }
+    internal static MatVal DtVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? ach(a, b) : Cells2(Dt, a, b, false); }
+    internal static MatVal DtVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? ack(a, b) : Cells2(Dt, a, b, true); }
+    internal static MatVal DweibullVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? acr(a, b) : Cells2(Dweibull, a, b, false); }
+    internal static MatVal DweibullVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? acu(a, b) : Cells2(Dweibull, a, b, true); }
+    internal static MatVal PchisqVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? adb(a, b) : Cells2(Pchisq, a, b, false); }
+    internal static MatVal PchisqVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? adf(a, b) : Cells2(Pchisq, a, b, true); }
+    internal static MatVal PexpVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? adm(a, b) : Cells2(Pexp, a, b, false); }
+    internal static MatVal PexpVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? adp(a, b) : Cells2(Pexp, a, b, true); }
+    internal static MatVal PgammaVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? adw(a, b) : Cells2(Pgamma, a, b, false); }
+    internal static MatVal PgammaVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? adz(a, b) : Cells2(Pgamma, a, b, true); }
+    internal static MatVal PgeomVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? aeg(a, b) : Cells2(Pgeom, a, b, false); }
+    internal static MatVal PgeomVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? aej(a, b) : Cells2(Pgeom, a, b, true); }
+    internal static MatVal PpoisVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? aeq(a, b) : Cells2(Ppois, a, b, false); }
+    internal static MatVal PpoisVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? aet(a, b) : Cells2(Ppois, a, b, true); }
+    internal static MatVal PtVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? afa(a, b) : Cells2(Pt, a, b, false); }
+    internal static MatVal PtVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? afd(a, b) : Cells2(Pt, a, b, true); }
+    internal static MatVal PweibullVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? afk(a, b) : Cells2(Pweibull, a, b, false); }
+    internal static MatVal PweibullVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? afn(a, b) : Cells2(Pweibull, a, b, true); }
+    internal static MatVal QchisqVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? afu(a, b) : Cells2(Qchisq, a, b, false); }
+    internal static MatVal QchisqVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? afx(a, b) : Cells2(Qchisq, a, b, true); }
+    internal static MatVal QexpVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? age(a, b) : Cells2(Qexp, a, b, false); }
+    internal static MatVal QexpVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? agh(a, b) : Cells2(Qexp, a, b, true); }
+    internal static MatVal QgammaVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? ago(a, b) : Cells2(Qgamma, a, b, false); }
+    internal static MatVal QgammaVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? agr(a, b) : Cells2(Qgamma, a, b, true); }
+    internal static MatVal QgeomVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? agy(a, b) : Cells2(Qgeom, a, b, false); }
+    internal static MatVal QgeomVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? ahb(a, b) : Cells2(Qgeom, a, b, true); }
+    internal static MatVal QpoisVectorScalar2(MatVal a, NumVal b) { return a.HasPtrs ? ahi(a, b) : Cells2(Qpois, a, b, false); }
+    internal static MatVal QpoisVectorScalarSwapped2(MatVal a, NumVal b) { return a.HasPtrs ? ahl(a, b) : Cells2(Qpois, a, b, true); }
+    internal static MatVal QtVectorScalar(MatVal a, NumVal b) { return Cells2(Qt, a, b, false); }
+    internal static MatVal QtVectorScalarSwapped(MatVal a, NumVal b) { return Cells2(Qt, a, b, true); }
+    internal static MatVal QweibullVectorScalar(MatVal a, NumVal b) { return Cells2(Qweibull, a, b, false); }
+    internal static MatVal QweibullVectorScalarSwapped(MatVal a, NumVal b) { return Cells2(Qweibull, a, b, true); }
+    internal static NumVal DchisqScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Dchisq, a, b, true); }
+    internal static MatVal DchisqVectorsSwapped(MatVal a, MatVal b) { return Pairs2(Dchisq, a, b, true); }
+    internal static NumVal DexpScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Dexp, a, b, true); }
+    internal static MatVal DexpVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? aat(a, b) : Cells2(Dexp, a, b, false); }
+    internal static MatVal DexpVectorsSwapped(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? apm(a, b) : Pairs2(Dexp, a, b, true); }
+    internal static NumVal DgammaScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Dgamma, a, b, true); }
+    internal static MatVal DgammaVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? abd(a, b) : Cells2(Dgamma, a, b, false); }
+    internal static MatVal DgammaVectorsSwapped(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? apt(a, b) : Pairs2(Dgamma, a, b, true); }
+    internal static NumVal DgeomScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Dgeom, a, b, true); }
+    internal static MatVal DgeomVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? abn(a, b) : Cells2(Dgeom, a, b, false); }
+    internal static MatVal DgeomVectorsSwapped(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aqa(a, b) : Pairs2(Dgeom, a, b, true); }
+    internal static NumVal DpoisScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Dpois, a, b, true); }
+    internal static MatVal DpoisVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? abx(a, b) : Cells2(Dpois, a, b, false); }
+    internal static MatVal DpoisVectorsSwapped(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aqh(a, b) : Pairs2(Dpois, a, b, true); }
+    internal static NumVal DtScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Dt, a, b, true); }
+    internal static MatVal DtVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? ach(a, b) : Cells2(Dt, a, b, false); }
+    internal static MatVal DtVectorsSwapped(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aqo(a, b) : Pairs2(Dt, a, b, true); }
+    internal static NumVal DweibullScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Dweibull, a, b, true); }
+    internal static MatVal DweibullVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? acr(a, b) : Cells2(Dweibull, a, b, false); }
+    internal static MatVal DweibullVectorsSwapped(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aqv(a, b) : Pairs2(Dweibull, a, b, true); }
+    internal static NumVal PchisqScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Pchisq, a, b, true); }
+    internal static MatVal PchisqVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? adb(a, b) : Cells2(Pchisq, a, b, false); }
+    internal static MatVal PchisqVectorsSwapped(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? arc(a, b) : Pairs2(Pchisq, a, b, true); }
+    internal static NumVal PexpScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Pexp, a, b, true); }
+    internal static MatVal PexpVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? adm(a, b) : Cells2(Pexp, a, b, false); }
+    internal static MatVal PexpVectorsSwapped(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? arj(a, b) : Pairs2(Pexp, a, b, true); }
+    internal static NumVal PgammaScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Pgamma, a, b, true); }
+    internal static MatVal PgammaVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? adw(a, b) : Cells2(Pgamma, a, b, false); }
+    internal static MatVal PgammaVectorsSwapped(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? arq(a, b) : Pairs2(Pgamma, a, b, true); }
+    internal static NumVal PgeomScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Pgeom, a, b, true); }
+    internal static MatVal PgeomVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? aeg(a, b) : Cells2(Pgeom, a, b, false); }
+    internal static MatVal PgeomVectorsSwapped(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? arx(a, b) : Pairs2(Pgeom, a, b, true); }
+    internal static NumVal PpoisScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Ppois, a, b, true); }
+    internal static MatVal PpoisVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? aeq(a, b) : Cells2(Ppois, a, b, false); }
+    internal static MatVal PpoisVectorsSwapped(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? ase(a, b) : Pairs2(Ppois, a, b, true); }
+    internal static NumVal PtScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Pt, a, b, true); }
+    internal static MatVal PtVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? afa(a, b) : Cells2(Pt, a, b, false); }
+    internal static MatVal PtVectorsSwapped(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? asl(a, b) : Pairs2(Pt, a, b, true); }
+    internal static NumVal PweibullScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Pweibull, a, b, true); }
+    internal static MatVal PweibullVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? afk(a, b) : Cells2(Pweibull, a, b, false); }
+    internal static MatVal PweibullVectorsSwapped(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? ass(a, b) : Pairs2(Pweibull, a, b, true); }
+    internal static NumVal QchisqScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Qchisq, a, b, true); }
+    internal static MatVal QchisqVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? afu(a, b) : Cells2(Qchisq, a, b, false); }
+    internal static MatVal QchisqVectorsSwapped(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? asz(a, b) : Pairs2(Qchisq, a, b, true); }
+    internal static NumVal QexpScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Qexp, a, b, true); }
+    internal static MatVal QexpVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? age(a, b) : Cells2(Qexp, a, b, false); }
+    internal static MatVal QexpVectorsSwapped(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? atg(a, b) : Pairs2(Qexp, a, b, true); }
+    internal static NumVal QgammaScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Qgamma, a, b, true); }
+    internal static MatVal QgammaVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? ago(a, b) : Cells2(Qgamma, a, b, false); }
+    internal static MatVal QgammaVectorsSwapped(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? atn(a, b) : Pairs2(Qgamma, a, b, true); }
+    internal static NumVal QgeomScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Qgeom, a, b, true); }
+    internal static MatVal QgeomVectorsSwapped(MatVal a, MatVal b) { return Pairs2(Qgeom, a, b, true); }
+    internal static NumVal QpoisScalarsSwapped(NumVal a, NumVal b) { return Scalar2(Qpois, a, b, true); }
+    internal static MatVal QpoisVectorsSwapped(MatVal a, MatVal b) { return Pairs2(Qpois, a, b, true); }
+    internal static MatVal DchisqVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? aaj(a, b) : Cells2(Dchisq, a, b, false); }
+    internal static MatVal DexpVectorScalar4(MatVal a, NumVal b) { return a.HasPtrs ? aat(a, b) : Cells2(Dexp, a, b, false); }
+    internal static MatVal DgammaVectorScalar4(MatVal a, NumVal b) { return a.HasPtrs ? abd(a, b) : Cells2(Dgamma, a, b, false); }
+    internal static MatVal DgeomVectorScalar4(MatVal a, NumVal b) { return a.HasPtrs ? abn(a, b) : Cells2(Dgeom, a, b, false); }
+    internal static MatVal DpoisVectorScalar4(MatVal a, NumVal b) { return a.HasPtrs ? abx(a, b) : Cells2(Dpois, a, b, false); }
+    internal static MatVal DtVectorScalar4(MatVal a, NumVal b) { return a.HasPtrs ? ach(a, b) : Cells2(Dt, a, b, false); }
+    internal static MatVal DweibullVectorScalar4(MatVal a, NumVal b) { return a.HasPtrs ? acr(a, b) : Cells2(Dweibull, a, b, false); }
+    internal static MatVal PchisqVectorScalar4(MatVal a, NumVal b) { return a.HasPtrs ? adb(a, b) : Cells2(Pchisq, a, b, false); }
+    internal static MatVal PexpVectorScalar4(MatVal a, NumVal b) { return a.HasPtrs ? adm(a, b) : Cells2(Pexp, a, b, false); }
+    internal static MatVal PgammaVectorScalar4(MatVal a, NumVal b) { return a.HasPtrs ? adw(a, b) : Cells2(Pgamma, a, b, false); }
+    internal static MatVal PgeomVectorScalar4(MatVal a, NumVal b) { return a.HasPtrs ? aeg(a, b) : Cells2(Pgeom, a, b, false); }
+    internal static MatVal PpoisVectorScalar4(MatVal a, NumVal b) { return a.HasPtrs ? aeq(a, b) : Cells2(Ppois, a, b, false); }
+    internal static MatVal PtVectorScalar4(MatVal a, NumVal b) { return a.HasPtrs ? afa(a, b) : Cells2(Pt, a, b, false); }
+    internal static MatVal PweibullVectorScalar4(MatVal a, NumVal b) { return a.HasPtrs ? afk(a, b) : Cells2(Pweibull, a, b, false); }
+    internal static MatVal QchisqVectorScalar4(MatVal a, NumVal b) { return a.HasPtrs ? afu(a, b) : Cells2(Qchisq, a, b, false); }
+    internal static MatVal QexpVectorScalar4(MatVal a, NumVal b) { return a.HasPtrs ? age(a, b) : Cells2(Qexp, a, b, false); }
+    internal static MatVal QgammaVectorScalar4(MatVal a, NumVal b) { return a.HasPtrs ? ago(a, b) : Cells2(Qgamma, a, b, false); }
+    internal static MatVal QgeomVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? agy(a, b) : Cells2(Qgeom, a, b, false); }
+    internal static MatVal QpoisVectorScalar3(MatVal a, NumVal b) { return a.HasPtrs ? ahi(a, b) : Cells2(Qpois, a, b, false); }
+    internal static MatVal QtVectorScalar2(MatVal a, NumVal b) { return Cells2(Qt, a, b, false); }
+    internal static MatVal QweibullVectorScalar2(MatVal a, NumVal b) { return Cells2(Qweibull, a, b, false); }
+    internal static NumVal DexpScalars2(NumVal a, NumVal b) { return Scalar2(Dexp, a, b, false); }
+    internal static MatVal DexpVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aaz(a, b) : Pairs2(Dexp, a, b, false); }
+    internal static NumVal DgammaScalars2(NumVal a, NumVal b) { return Scalar2(Dgamma, a, b, false); }
+    internal static MatVal DgammaVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? abj(a, b) : Pairs2(Dgamma, a, b, false); }
+    internal static NumVal DgeomScalars2(NumVal a, NumVal b) { return Scalar2(Dgeom, a, b, false); }
+    internal static MatVal DgeomVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? abt(a, b) : Pairs2(Dgeom, a, b, false); }
+    internal static NumVal DpoisScalars2(NumVal a, NumVal b) { return Scalar2(Dpois, a, b, false); }
+    internal static MatVal DpoisVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? acd(a, b) : Pairs2(Dpois, a, b, false); }
+    internal static NumVal DtScalars2(NumVal a, NumVal b) { return Scalar2(Dt, a, b, false); }
+    internal static MatVal DtVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? acn(a, b) : Pairs2(Dt, a, b, false); }
+    internal static NumVal DweibullScalars2(NumVal a, NumVal b) { return Scalar2(Dweibull, a, b, false); }
+    internal static MatVal DweibullVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? acx(a, b) : Pairs2(Dweibull, a, b, false); }
+    internal static NumVal PchisqScalars2(NumVal a, NumVal b) { return Scalar2(Pchisq, a, b, false); }
+    internal static MatVal PchisqVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? adi(a, b) : Pairs2(Pchisq, a, b, false); }
+    internal static NumVal PexpScalars2(NumVal a, NumVal b) { return Scalar2(Pexp, a, b, false); }
+    internal static MatVal PexpVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? ads(a, b) : Pairs2(Pexp, a, b, false); }
+    internal static NumVal PgammaScalars2(NumVal a, NumVal b) { return Scalar2(Pgamma, a, b, false); }
+    internal static MatVal PgammaVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aec(a, b) : Pairs2(Pgamma, a, b, false); }
+    internal static NumVal PgeomScalars2(NumVal a, NumVal b) { return Scalar2(Pgeom, a, b, false); }
+    internal static MatVal PgeomVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aem(a, b) : Pairs2(Pgeom, a, b, false); }
+    internal static NumVal PpoisScalars2(NumVal a, NumVal b) { return Scalar2(Ppois, a, b, false); }
+    internal static MatVal PpoisVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aew(a, b) : Pairs2(Ppois, a, b, false); }
+    internal static NumVal PtScalars2(NumVal a, NumVal b) { return Scalar2(Pt, a, b, false); }
+    internal static MatVal PtVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? afg(a, b) : Pairs2(Pt, a, b, false); }
+    internal static NumVal PweibullScalars2(NumVal a, NumVal b) { return Scalar2(Pweibull, a, b, false); }
+    internal static MatVal PweibullVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? afq(a, b) : Pairs2(Pweibull, a, b, false); }
+    internal static NumVal QchisqScalars2(NumVal a, NumVal b) { return Scalar2(Qchisq, a, b, false); }
+    internal static MatVal QchisqVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aga(a, b) : Pairs2(Qchisq, a, b, false); }
+    internal static NumVal QexpScalars2(NumVal a, NumVal b) { return Scalar2(Qexp, a, b, false); }
+    internal static MatVal QexpVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? agk(a, b) : Pairs2(Qexp, a, b, false); }
+    internal static NumVal QgammaScalars2(NumVal a, NumVal b) { return Scalar2(Qgamma, a, b, false); }
+    internal static MatVal QgammaVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? agu(a, b) : Pairs2(Qgamma, a, b, false); }
+    internal static NumVal QgeomScalars2(NumVal a, NumVal b) { return Scalar2(Qgeom, a, b, false); }
+    internal static MatVal QgeomVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? ahe(a, b) : Pairs2(Qgeom, a, b, false); }
+    internal static NumVal QpoisScalars2(NumVal a, NumVal b) { return Scalar2(Qpois, a, b, false); }
+    internal static MatVal QpoisVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? aho(a, b) : Pairs2(Qpois, a, b, false); }
+    internal static NumVal QtScalars2(NumVal a, NumVal b) { return Scalar2(Qt, a, b, false); }
+    internal static MatVal QtVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? bax(a, b) : Pairs2(Qt, a, b, false); }
+    internal static NumVal QweibullScalars2(NumVal a, NumVal b) { return Scalar2(Qweibull, a, b, false); }
+    internal static MatVal QweibullVectors2(MatVal a, MatVal b) { return a.HasPtrs || b.HasPtrs ? bbb(a, b) : Pairs2(Qweibull, a, b, false); }
 
     // The scalar-with-vector entries of the last two-argument functions (as ke to lc).
-    internal static MatVal ld(NumVal a, MatVal b) {
+    internal static MatVal PtScalarVectorChecked(NumVal a, MatVal b) {
         if (b.Data.m_cols != 1) {
             AppException.Raise("must be vector", 2);
         }
-        return ve(b, a);
+        return PtVectorScalarSwapped2(b, a);
     }
-    internal static MatVal le(MatVal a, NumVal b) {
+    internal static MatVal PweibullVectorScalarChecked(MatVal a, NumVal b) {
         if (a.Data.m_cols != 1) {
             AppException.Raise("must be vector", 1);
         }
-        return vg(a, b);
+        return PweibullVectorScalar2(a, b);
     }
-    internal static MatVal lf(NumVal a, MatVal b) {
+    internal static MatVal PweibullScalarVectorChecked(NumVal a, MatVal b) {
         if (b.Data.m_cols != 1) {
             AppException.Raise("must be vector", 2);
         }
-        return vh(b, a);
+        return PweibullVectorScalarSwapped2(b, a);
     }
-    internal static MatVal lg(MatVal a, NumVal b) {
+    internal static MatVal QchisqVectorScalarChecked(MatVal a, NumVal b) {
         if (a.Data.m_cols != 1) {
             AppException.Raise("must be vector", 1);
         }
-        return vj(a, b);
+        return QchisqVectorScalar2(a, b);
     }
-    internal static MatVal lh(NumVal a, MatVal b) {
+    internal static MatVal QchisqScalarVectorChecked(NumVal a, MatVal b) {
         if (b.Data.m_cols != 1) {
             AppException.Raise("must be vector", 2);
         }
-        return vk(b, a);
+        return QchisqVectorScalarSwapped2(b, a);
     }
-    internal static MatVal li(MatVal a, NumVal b) {
+    internal static MatVal QexpVectorScalarChecked(MatVal a, NumVal b) {
         if (a.Data.m_cols != 1) {
             AppException.Raise("must be vector", 1);
         }
-        return vm(a, b);
+        return QexpVectorScalar2(a, b);
     }
-    internal static MatVal lj(NumVal a, MatVal b) {
+    internal static MatVal QexpScalarVectorChecked(NumVal a, MatVal b) {
         if (b.Data.m_cols != 1) {
             AppException.Raise("must be vector", 2);
         }
-        return vn(b, a);
+        return QexpVectorScalarSwapped2(b, a);
     }
-    internal static MatVal lk(MatVal a, NumVal b) {
+    internal static MatVal QgammaVectorScalarChecked(MatVal a, NumVal b) {
         if (a.Data.m_cols != 1) {
             AppException.Raise("must be vector", 1);
         }
-        return vp(a, b);
+        return QgammaVectorScalar2(a, b);
     }
-    internal static MatVal ll(NumVal a, MatVal b) {
+    internal static MatVal QgammaScalarVectorChecked(NumVal a, MatVal b) {
         if (b.Data.m_cols != 1) {
             AppException.Raise("must be vector", 2);
         }
-        return vq(b, a);
+        return QgammaVectorScalarSwapped2(b, a);
     }
-    internal static MatVal lm(MatVal a, NumVal b) {
+    internal static MatVal QgeomVectorScalarChecked(MatVal a, NumVal b) {
         if (a.Data.m_cols != 1) {
             AppException.Raise("must be vector", 1);
         }
-        return vs(a, b);
+        return QgeomVectorScalar2(a, b);
     }
-    internal static MatVal ln(NumVal a, MatVal b) {
+    internal static MatVal QgeomScalarVectorChecked(NumVal a, MatVal b) {
         if (b.Data.m_cols != 1) {
             AppException.Raise("must be vector", 2);
         }
-        return vt(b, a);
+        return QgeomVectorScalarSwapped2(b, a);
     }
-    internal static MatVal lo(MatVal a, NumVal b) {
+    internal static MatVal QpoisVectorScalarChecked(MatVal a, NumVal b) {
         if (a.Data.m_cols != 1) {
             AppException.Raise("must be vector", 1);
         }
-        return vv(a, b);
+        return QpoisVectorScalar2(a, b);
     }
-    internal static MatVal lp(NumVal a, MatVal b) {
+    internal static MatVal QpoisScalarVectorChecked(NumVal a, MatVal b) {
         if (b.Data.m_cols != 1) {
             AppException.Raise("must be vector", 2);
         }
-        return vw(b, a);
+        return QpoisVectorScalarSwapped2(b, a);
     }
-    internal static MatVal lq(MatVal a, NumVal b) {
+    internal static MatVal QtVectorScalarChecked(MatVal a, NumVal b) {
         if (a.Data.m_cols != 1) {
             AppException.Raise("must be vector", 1);
         }
-        return vy(a, b);
+        return QtVectorScalar(a, b);
     }
-    internal static MatVal lr(NumVal a, MatVal b) {
+    internal static MatVal QtScalarVectorChecked(NumVal a, MatVal b) {
         if (b.Data.m_cols != 1) {
             AppException.Raise("must be vector", 2);
         }
-        return vz(b, a);
+        return QtVectorScalarSwapped(b, a);
     }
-    internal static MatVal ls(MatVal a, NumVal b) {
+    internal static MatVal QweibullVectorScalarChecked(MatVal a, NumVal b) {
         if (a.Data.m_cols != 1) {
             AppException.Raise("must be vector", 1);
         }
-        return wb(a, b);
+        return QweibullVectorScalar(a, b);
     }
-    internal static MatVal lt(NumVal a, MatVal b) {
+    internal static MatVal QweibullScalarVectorChecked(NumVal a, MatVal b) {
         if (b.Data.m_cols != 1) {
             AppException.Raise("must be vector", 2);
         }
-        return wc(b, a);
+        return QweibullVectorScalarSwapped(b, a);
     }
 }

@@ -2,8 +2,8 @@ internal partial class Module1 {
     /// <summary>
     /// Combines a and b cell by cell into a new matrix shaped like a. Only a's rows and columns are
     /// read, so b must have at least that many of each. Cells are visited column by column, top to
-    /// bottom. A scalar cell paired with a scalar cell uses awi. A scalar paired with a
-    /// single-column matrix uses uy or aog. Two matrix cells use awj. On any argument error the
+    /// bottom. A scalar cell paired with a scalar cell uses PgeomScalars2. A scalar paired with a
+    /// single-column matrix uses PgeomVectorScalarSwapped2 or PgeomVectorScalar4. Two matrix cells use PgeomVectors2. On any argument error the
     /// partly filled result is returned at once, and cells not yet visited stay as the constructor
     /// left them.
     /// </summary>
@@ -39,7 +39,7 @@ internal partial class Module1 {
                     if (e != null)
                     {
                         // Both cells are scalars, so no shape check is needed.
-                        o = awi(h, e);
+                        o = PgeomScalars2(h, e);
                     }
                     else
                     {
@@ -60,7 +60,7 @@ internal partial class Module1 {
                         }
                         // The vector is passed first and the scalar second, the reverse of the
                         // argument order in a and b.
-                        o = uy(m, h);
+                        o = PgeomVectorScalarSwapped2(m, h);
                     }
                 }
                 else
@@ -83,7 +83,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = aog(d, e);
+                        o = PgeomVectorScalar4(d, e);
                     }
                     else
                     {
@@ -95,7 +95,7 @@ internal partial class Module1 {
                         }
                         // When both cells are matrices, neither one's column count is checked
                         // here.
-                        o = awj(d, m);
+                        o = PgeomVectors2(d, m);
                     }
                 }
                 c.SetAt(i, j, o);
@@ -105,7 +105,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same cell-by-cell dispatch as azn, with awk, vb, aoi and awl as the four cell operations.
+    /// Same cell-by-cell dispatch as azn, with PpoisScalars2, PpoisVectorScalarSwapped2, PpoisVectorScalar4 and PpoisVectors2 as the four cell operations.
     /// </summary>
     internal static global::Lorrevex.MatVal azr( global::Lorrevex.MatVal a
                                           , global::Lorrevex.MatVal b
@@ -138,7 +138,7 @@ internal partial class Module1 {
                     e = oi as global::Lorrevex.NumVal;
                     if (e != null)
                     {
-                        o = awk(h, e);
+                        o = PpoisScalars2(h, e);
                     }
                     else
                     {
@@ -153,7 +153,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = vb(m, h);
+                        o = PpoisVectorScalarSwapped2(m, h);
                     }
                 }
                 else
@@ -172,7 +172,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = aoi(d, e);
+                        o = PpoisVectorScalar4(d, e);
                     }
                     else
                     {
@@ -182,7 +182,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                             return c;
                         }
-                        o = awl(d, m);
+                        o = PpoisVectors2(d, m);
                     }
                 }
                 c.SetAt(i, j, o);
@@ -192,7 +192,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same cell-by-cell dispatch as azn, with awm, ve, aok and awn as the four cell operations.
+    /// Same cell-by-cell dispatch as azn, with PtScalars2, PtVectorScalarSwapped2, PtVectorScalar4 and PtVectors2 as the four cell operations.
     /// </summary>
     internal static global::Lorrevex.MatVal azv( global::Lorrevex.MatVal a
                                           , global::Lorrevex.MatVal b
@@ -225,7 +225,7 @@ internal partial class Module1 {
                     e = oi as global::Lorrevex.NumVal;
                     if (e != null)
                     {
-                        o = awm(h, e);
+                        o = PtScalars2(h, e);
                     }
                     else
                     {
@@ -240,7 +240,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = ve(m, h);
+                        o = PtVectorScalarSwapped2(m, h);
                     }
                 }
                 else
@@ -259,7 +259,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = aok(d, e);
+                        o = PtVectorScalar4(d, e);
                     }
                     else
                     {
@@ -269,7 +269,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                             return c;
                         }
-                        o = awn(d, m);
+                        o = PtVectors2(d, m);
                     }
                 }
                 c.SetAt(i, j, o);
@@ -279,7 +279,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same cell-by-cell dispatch as azn, with awo, vh, aom and awp as the four cell operations.
+    /// Same cell-by-cell dispatch as azn, with PweibullScalars2, PweibullVectorScalarSwapped2, PweibullVectorScalar4 and PweibullVectors2 as the four cell operations.
     /// </summary>
     internal static global::Lorrevex.MatVal azz( global::Lorrevex.MatVal a
                                           , global::Lorrevex.MatVal b
@@ -312,7 +312,7 @@ internal partial class Module1 {
                     e = oi as global::Lorrevex.NumVal;
                     if (e != null)
                     {
-                        o = awo(h, e);
+                        o = PweibullScalars2(h, e);
                     }
                     else
                     {
@@ -327,7 +327,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = vh(m, h);
+                        o = PweibullVectorScalarSwapped2(m, h);
                     }
                 }
                 else
@@ -346,7 +346,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = aom(d, e);
+                        o = PweibullVectorScalar4(d, e);
                     }
                     else
                     {
@@ -356,7 +356,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                             return c;
                         }
-                        o = awp(d, m);
+                        o = PweibullVectors2(d, m);
                     }
                 }
                 c.SetAt(i, j, o);
@@ -366,7 +366,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same cell-by-cell dispatch as azn, with awq, vk, aoo and awr as the four cell operations.
+    /// Same cell-by-cell dispatch as azn, with QchisqScalars2, QchisqVectorScalarSwapped2, QchisqVectorScalar4 and QchisqVectors2 as the four cell operations.
     /// </summary>
     internal static global::Lorrevex.MatVal bad( global::Lorrevex.MatVal a
                                           , global::Lorrevex.MatVal b
@@ -399,7 +399,7 @@ internal partial class Module1 {
                     e = oi as global::Lorrevex.NumVal;
                     if (e != null)
                     {
-                        o = awq(h, e);
+                        o = QchisqScalars2(h, e);
                     }
                     else
                     {
@@ -414,7 +414,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = vk(m, h);
+                        o = QchisqVectorScalarSwapped2(m, h);
                     }
                 }
                 else
@@ -433,7 +433,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = aoo(d, e);
+                        o = QchisqVectorScalar4(d, e);
                     }
                     else
                     {
@@ -443,7 +443,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                             return c;
                         }
-                        o = awr(d, m);
+                        o = QchisqVectors2(d, m);
                     }
                 }
                 c.SetAt(i, j, o);
@@ -453,7 +453,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same cell-by-cell dispatch as azn, with aws, vn, aoq and awt as the four cell operations.
+    /// Same cell-by-cell dispatch as azn, with QexpScalars2, QexpVectorScalarSwapped2, QexpVectorScalar4 and QexpVectors2 as the four cell operations.
     /// </summary>
     internal static global::Lorrevex.MatVal bah( global::Lorrevex.MatVal a
                                           , global::Lorrevex.MatVal b
@@ -486,7 +486,7 @@ internal partial class Module1 {
                     e = oi as global::Lorrevex.NumVal;
                     if (e != null)
                     {
-                        o = aws(h, e);
+                        o = QexpScalars2(h, e);
                     }
                     else
                     {
@@ -501,7 +501,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = vn(m, h);
+                        o = QexpVectorScalarSwapped2(m, h);
                     }
                 }
                 else
@@ -520,7 +520,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = aoq(d, e);
+                        o = QexpVectorScalar4(d, e);
                     }
                     else
                     {
@@ -530,7 +530,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                             return c;
                         }
-                        o = awt(d, m);
+                        o = QexpVectors2(d, m);
                     }
                 }
                 c.SetAt(i, j, o);
@@ -540,7 +540,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same cell-by-cell dispatch as azn, with awu, vq, aos and awv as the four cell operations.
+    /// Same cell-by-cell dispatch as azn, with QgammaScalars2, QgammaVectorScalarSwapped2, QgammaVectorScalar4 and QgammaVectors2 as the four cell operations.
     /// </summary>
     internal static global::Lorrevex.MatVal bal( global::Lorrevex.MatVal a
                                           , global::Lorrevex.MatVal b
@@ -573,7 +573,7 @@ internal partial class Module1 {
                     e = oi as global::Lorrevex.NumVal;
                     if (e != null)
                     {
-                        o = awu(h, e);
+                        o = QgammaScalars2(h, e);
                     }
                     else
                     {
@@ -588,7 +588,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = vq(m, h);
+                        o = QgammaVectorScalarSwapped2(m, h);
                     }
                 }
                 else
@@ -607,7 +607,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = aos(d, e);
+                        o = QgammaVectorScalar4(d, e);
                     }
                     else
                     {
@@ -617,7 +617,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                             return c;
                         }
-                        o = awv(d, m);
+                        o = QgammaVectors2(d, m);
                     }
                 }
                 c.SetAt(i, j, o);
@@ -627,7 +627,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same cell-by-cell dispatch as azn, with aww, vt, aou and awx as the four cell operations.
+    /// Same cell-by-cell dispatch as azn, with QgeomScalars2, QgeomVectorScalarSwapped2, QgeomVectorScalar3 and QgeomVectors2 as the four cell operations.
     /// </summary>
     internal static global::Lorrevex.MatVal bap( global::Lorrevex.MatVal a
                                           , global::Lorrevex.MatVal b
@@ -660,7 +660,7 @@ internal partial class Module1 {
                     e = oi as global::Lorrevex.NumVal;
                     if (e != null)
                     {
-                        o = aww(h, e);
+                        o = QgeomScalars2(h, e);
                     }
                     else
                     {
@@ -675,7 +675,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = vt(m, h);
+                        o = QgeomVectorScalarSwapped2(m, h);
                     }
                 }
                 else
@@ -694,7 +694,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = aou(d, e);
+                        o = QgeomVectorScalar3(d, e);
                     }
                     else
                     {
@@ -704,7 +704,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                             return c;
                         }
-                        o = awx(d, m);
+                        o = QgeomVectors2(d, m);
                     }
                 }
                 c.SetAt(i, j, o);
@@ -714,7 +714,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same cell-by-cell dispatch as azn, with awy, vw, aow and awz as the four cell operations.
+    /// Same cell-by-cell dispatch as azn, with QpoisScalars2, QpoisVectorScalarSwapped2, QpoisVectorScalar3 and QpoisVectors2 as the four cell operations.
     /// </summary>
     internal static global::Lorrevex.MatVal bat( global::Lorrevex.MatVal a
                                           , global::Lorrevex.MatVal b
@@ -747,7 +747,7 @@ internal partial class Module1 {
                     e = oi as global::Lorrevex.NumVal;
                     if (e != null)
                     {
-                        o = awy(h, e);
+                        o = QpoisScalars2(h, e);
                     }
                     else
                     {
@@ -762,7 +762,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = vw(m, h);
+                        o = QpoisVectorScalarSwapped2(m, h);
                     }
                 }
                 else
@@ -781,7 +781,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = aow(d, e);
+                        o = QpoisVectorScalar3(d, e);
                     }
                     else
                     {
@@ -791,7 +791,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                             return c;
                         }
-                        o = awz(d, m);
+                        o = QpoisVectors2(d, m);
                     }
                 }
                 c.SetAt(i, j, o);
@@ -801,7 +801,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same cell-by-cell dispatch as azn, with axa, vz, aoy and axb as the four cell operations.
+    /// Same cell-by-cell dispatch as azn, with QtScalars2, QtVectorScalarSwapped, QtVectorScalar2 and QtVectors2 as the four cell operations.
     /// </summary>
     internal static global::Lorrevex.MatVal bax( global::Lorrevex.MatVal a
                                           , global::Lorrevex.MatVal b
@@ -834,7 +834,7 @@ internal partial class Module1 {
                     e = oi as global::Lorrevex.NumVal;
                     if (e != null)
                     {
-                        o = axa(h, e);
+                        o = QtScalars2(h, e);
                     }
                     else
                     {
@@ -849,7 +849,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = vz(m, h);
+                        o = QtVectorScalarSwapped(m, h);
                     }
                 }
                 else
@@ -868,7 +868,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = aoy(d, e);
+                        o = QtVectorScalar2(d, e);
                     }
                     else
                     {
@@ -881,7 +881,7 @@ internal partial class Module1 {
                             // reported against argument 2.
                             return c;
                         }
-                        o = axb(d, m);
+                        o = QtVectors2(d, m);
                     }
                 }
                 c.SetAt(i, j, o);
@@ -891,7 +891,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Same cell-by-cell dispatch as azn, with axc, wc, apa and axd as the four cell operations.
+    /// Same cell-by-cell dispatch as azn, with QweibullScalars2, QweibullVectorScalarSwapped, QweibullVectorScalar2 and QweibullVectors2 as the four cell operations.
     /// </summary>
     internal static global::Lorrevex.MatVal bbb( global::Lorrevex.MatVal a
                                           , global::Lorrevex.MatVal b
@@ -924,7 +924,7 @@ internal partial class Module1 {
                     e = oi as global::Lorrevex.NumVal;
                     if (e != null)
                     {
-                        o = axc(h, e);
+                        o = QweibullScalars2(h, e);
                     }
                     else
                     {
@@ -939,7 +939,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = wc(m, h);
+                        o = QweibullVectorScalarSwapped(m, h);
                     }
                 }
                 else
@@ -958,7 +958,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be vector", 2u);
                             return c;
                         }
-                        o = apa(d, e);
+                        o = QweibullVectorScalar2(d, e);
                     }
                     else
                     {
@@ -968,7 +968,7 @@ internal partial class Module1 {
                             Mpl.Run.AppException.Raise("must be a scalar or a vector", 1u);
                             return c;
                         }
-                        o = axd(d, m);
+                        o = QweibullVectors2(d, m);
                     }
                 }
                 c.SetAt(i, j, o);

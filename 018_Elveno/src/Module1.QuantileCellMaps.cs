@@ -3,8 +3,8 @@ internal partial class Module1
 {
 /// <summary>
 /// Applies one binary operation to every entry of matrix against operand and returns a new matrix
-/// of the same shape. A scalar entry with a scalar operand goes to sq, and with a matrix operand to
-/// ss. A nested-matrix entry goes to sr or st. An entry of any other type raises against argument
+/// of the same shape. A scalar entry with a scalar operand goes to QchisqScalars, and with a matrix operand to
+/// QchisqVectorScalarSwapped. A nested-matrix entry goes to QchisqVectorScalar or QchisqVectors. An entry of any other type raises against argument
 /// 1, and an operand of any other type raises against argument 2.
 /// </summary>
 internal static Lorrevex.MatVal afu(Lorrevex.MatVal matrix,Lorrevex.NumVal operand) {
@@ -24,11 +24,11 @@ internal static Lorrevex.MatVal afu(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
    object value;
    if (elementNum != null) {
     if (operandNum != null) {
-     value = sq(elementNum,operandNum);
+     value = QchisqScalars(elementNum,operandNum);
     } else if (operandMat != null) {
      // The operand matrix is passed first and the scalar entry second, the reverse of the
      // scalar-scalar call above. This form applies no single-column check to the operand.
-     value = ss(operandMat,elementNum);
+     value = QchisqVectorScalarSwapped(operandMat,elementNum);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      // value is unassigned on this path, so the method has to leave before the set call. If Raise
@@ -37,9 +37,9 @@ internal static Lorrevex.MatVal afu(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
     }
    } else if (elementMat != null) {
     if (operandNum != null) {
-     value = sr(elementMat,operandNum);
+     value = QchisqVectorScalar(elementMat,operandNum);
     } else if (operandMat != null) {
-     value = st(elementMat,operandMat);
+     value = QchisqVectors(elementMat,operandMat);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
@@ -56,7 +56,7 @@ internal static Lorrevex.MatVal afu(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
 }
 /// <summary>
 /// Second form of the scheme. A scalar entry against a matrix operand needs a single-column
-/// operand. A nested-matrix entry against a scalar operand reuses ss, the routine afu uses for a
+/// operand. A nested-matrix entry against a scalar operand reuses QchisqVectorScalarSwapped, the routine afu uses for a
 /// scalar entry against a matrix operand, with the matrix first in both. Errors here name the
 /// operand as argument 1 and the entry as argument 2, the reverse of afu.
 /// </summary>
@@ -74,7 +74,7 @@ internal static Lorrevex.MatVal afx(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
    object value;
    if (elementNum != null) {
     if (operandNum != null) {
-     value = amq(elementNum,operandNum);
+     value = QchisqScalarsSwapped(elementNum,operandNum);
     } else if (operandMat != null) {
      // This is checked on every scalar entry rather than once, so if the matrix has no scalar
      // entries, a multi-column operand is never rejected. Example: a 3×1 operand passes and a 3×2
@@ -83,7 +83,7 @@ internal static Lorrevex.MatVal afx(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
       AppException.Raise("must be vector",2);
       return result;
      }
-     value = aoo(operandMat,elementNum);
+     value = QchisqVectorScalar4(operandMat,elementNum);
     } else {
      AppException.Raise("must be a scalar or a vector",1);
      return result;
@@ -92,9 +92,9 @@ internal static Lorrevex.MatVal afx(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
     if (operandNum != null) {
      // Same routine and argument order as the call for a scalar entry against a matrix operand in
      // afu.
-     value = ss(elementMat,operandNum);
+     value = QchisqVectorScalarSwapped(elementMat,operandNum);
     } else if (operandMat != null) {
-     value = ams(elementMat,operandMat);
+     value = QchisqVectorsSwapped(elementMat,operandMat);
     } else {
      AppException.Raise("must be a scalar or a vector",1);
      return result;
@@ -110,9 +110,9 @@ internal static Lorrevex.MatVal afx(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
 }
 /// <summary>
 /// Pairs matrix with other cell by cell and sizes both by matrix, so other must have at least as
-/// many rows and columns. Scalar-scalar and matrix-matrix pairs use sq and st, as afu does, so
-/// those results match afu's. In a mixed pair the matrix side must be a single column before vk or
-/// vj is called.
+/// many rows and columns. Scalar-scalar and matrix-matrix pairs use QchisqScalars and QchisqVectors, as afu does, so
+/// those results match afu's. In a mixed pair the matrix side must be a single column before QchisqVectorScalarSwapped2 or
+/// QchisqVectorScalar2 is called.
 /// </summary>
 internal static Lorrevex.MatVal aga(Lorrevex.MatVal matrix,Lorrevex.MatVal other) {
  int rows = matrix.Data.m_rows;
@@ -129,7 +129,7 @@ internal static Lorrevex.MatVal aga(Lorrevex.MatVal matrix,Lorrevex.MatVal other
    object value;
    if (elementNum != null) {
     if (otherNum != null) {
-     value = sq(elementNum,otherNum);
+     value = QchisqScalars(elementNum,otherNum);
     } else if (otherMat != null) {
      // Example: a 3×1 entry of other paired with a scalar is accepted, and a 1×3 one raises "must
      // be vector" for argument 2.
@@ -137,7 +137,7 @@ internal static Lorrevex.MatVal aga(Lorrevex.MatVal matrix,Lorrevex.MatVal other
       AppException.Raise("must be vector",2);
       return result;
      }
-     value = vk(otherMat,elementNum);
+     value = QchisqVectorScalarSwapped2(otherMat,elementNum);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
@@ -149,10 +149,10 @@ internal static Lorrevex.MatVal aga(Lorrevex.MatVal matrix,Lorrevex.MatVal other
       AppException.Raise("must be vector",1);
       return result;
      }
-     value = vj(elementMat,otherNum);
+     value = QchisqVectorScalar2(elementMat,otherNum);
     } else if (otherMat != null) {
      // When both entries are matrices, neither side gets a column check.
-     value = st(elementMat,otherMat);
+     value = QchisqVectors(elementMat,otherMat);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
@@ -167,7 +167,7 @@ internal static Lorrevex.MatVal aga(Lorrevex.MatVal matrix,Lorrevex.MatVal other
  return result;
 }
 /// <summary>
-/// Same scheme as afu. It uses su for two scalars, sw and sv for a scalar against a matrix, and sx
+/// Same scheme as afu. It uses QexpScalars for two scalars, QexpVectorScalarSwapped and QexpVectorScalar for a scalar against a matrix, and QexpVectors
 /// for two matrices.
 /// </summary>
 internal static Lorrevex.MatVal age(Lorrevex.MatVal matrix,Lorrevex.NumVal operand) {
@@ -184,18 +184,18 @@ internal static Lorrevex.MatVal age(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
    object value;
    if (elementNum != null) {
     if (operandNum != null) {
-     value = su(elementNum,operandNum);
+     value = QexpScalars(elementNum,operandNum);
     } else if (operandMat != null) {
-     value = sw(operandMat,elementNum);
+     value = QexpVectorScalarSwapped(operandMat,elementNum);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
     }
    } else if (elementMat != null) {
     if (operandNum != null) {
-     value = sv(elementMat,operandNum);
+     value = QexpVectorScalar(elementMat,operandNum);
     } else if (operandMat != null) {
-     value = sx(elementMat,operandMat);
+     value = QexpVectors(elementMat,operandMat);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
@@ -210,7 +210,7 @@ internal static Lorrevex.MatVal age(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  return result;
 }
 /// <summary>
-/// Same scheme as afx. A nested-matrix entry against a scalar operand reuses sw, which age uses for
+/// Same scheme as afx. A nested-matrix entry against a scalar operand reuses QexpVectorScalarSwapped, which age uses for
 /// a scalar entry against a matrix operand.
 /// </summary>
 internal static Lorrevex.MatVal agh(Lorrevex.MatVal matrix,Lorrevex.NumVal operand) {
@@ -227,22 +227,22 @@ internal static Lorrevex.MatVal agh(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
    object value;
    if (elementNum != null) {
     if (operandNum != null) {
-     value = amt(elementNum,operandNum);
+     value = QexpScalarsSwapped(elementNum,operandNum);
     } else if (operandMat != null) {
      if (operandMat.Data.m_cols != 1) {
       AppException.Raise("must be vector",2);
       return result;
      }
-     value = aoq(operandMat,elementNum);
+     value = QexpVectorScalar4(operandMat,elementNum);
     } else {
      AppException.Raise("must be a scalar or a vector",1);
      return result;
     }
    } else if (elementMat != null) {
     if (operandNum != null) {
-     value = sw(elementMat,operandNum);
+     value = QexpVectorScalarSwapped(elementMat,operandNum);
     } else if (operandMat != null) {
-     value = amv(elementMat,operandMat);
+     value = QexpVectorsSwapped(elementMat,operandMat);
     } else {
      AppException.Raise("must be a scalar or a vector",1);
      return result;
@@ -257,7 +257,7 @@ internal static Lorrevex.MatVal agh(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  return result;
 }
 /// <summary>
-/// Same scheme as aga, sharing su and sx with age so those pairs match age. vn and vm take the
+/// Same scheme as aga, sharing QexpScalars and QexpVectors with age so those pairs match age. QexpVectorScalarSwapped2 and QexpVectorScalar2 take the
 /// mixed pairs after the single-column check.
 /// </summary>
 internal static Lorrevex.MatVal agk(Lorrevex.MatVal matrix,Lorrevex.MatVal other) {
@@ -275,13 +275,13 @@ internal static Lorrevex.MatVal agk(Lorrevex.MatVal matrix,Lorrevex.MatVal other
    object value;
    if (elementNum != null) {
     if (otherNum != null) {
-     value = su(elementNum,otherNum);
+     value = QexpScalars(elementNum,otherNum);
     } else if (otherMat != null) {
      if (otherMat.Data.m_cols != 1) {
       AppException.Raise("must be vector",2);
       return result;
      }
-     value = vn(otherMat,elementNum);
+     value = QexpVectorScalarSwapped2(otherMat,elementNum);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
@@ -292,9 +292,9 @@ internal static Lorrevex.MatVal agk(Lorrevex.MatVal matrix,Lorrevex.MatVal other
       AppException.Raise("must be vector",1);
       return result;
      }
-     value = vm(elementMat,otherNum);
+     value = QexpVectorScalar2(elementMat,otherNum);
     } else if (otherMat != null) {
-     value = sx(elementMat,otherMat);
+     value = QexpVectors(elementMat,otherMat);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
@@ -309,7 +309,7 @@ internal static Lorrevex.MatVal agk(Lorrevex.MatVal matrix,Lorrevex.MatVal other
  return result;
 }
 /// <summary>
-/// Same scheme as afu, with sy, ta, sz and tb in the places of sq, ss, sr and st.
+/// Same scheme as afu, with QgammaScalars, QgammaVectorScalarSwapped, QgammaVectorScalar and QgammaVectors in the places of QchisqScalars, QchisqVectorScalarSwapped, QchisqVectorScalar and QchisqVectors.
 /// </summary>
 internal static Lorrevex.MatVal ago(Lorrevex.MatVal matrix,Lorrevex.NumVal operand) {
  int rows = matrix.Data.m_rows;
@@ -325,18 +325,18 @@ internal static Lorrevex.MatVal ago(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
    object value;
    if (elementNum != null) {
     if (operandNum != null) {
-     value = sy(elementNum,operandNum);
+     value = QgammaScalars(elementNum,operandNum);
     } else if (operandMat != null) {
-     value = ta(operandMat,elementNum);
+     value = QgammaVectorScalarSwapped(operandMat,elementNum);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
     }
    } else if (elementMat != null) {
     if (operandNum != null) {
-     value = sz(elementMat,operandNum);
+     value = QgammaVectorScalar(elementMat,operandNum);
     } else if (operandMat != null) {
-     value = tb(elementMat,operandMat);
+     value = QgammaVectors(elementMat,operandMat);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
@@ -351,7 +351,7 @@ internal static Lorrevex.MatVal ago(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  return result;
 }
 /// <summary>
-/// Same scheme as afx. A nested-matrix entry against a scalar operand reuses ta, which ago uses for
+/// Same scheme as afx. A nested-matrix entry against a scalar operand reuses QgammaVectorScalarSwapped, which ago uses for
 /// a scalar entry against a matrix operand.
 /// </summary>
 internal static Lorrevex.MatVal agr(Lorrevex.MatVal matrix,Lorrevex.NumVal operand) {
@@ -368,22 +368,22 @@ internal static Lorrevex.MatVal agr(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
    object value;
    if (elementNum != null) {
     if (operandNum != null) {
-     value = amw(elementNum,operandNum);
+     value = QgammaScalarsSwapped(elementNum,operandNum);
     } else if (operandMat != null) {
      if (operandMat.Data.m_cols != 1) {
       AppException.Raise("must be vector",2);
       return result;
      }
-     value = aos(operandMat,elementNum);
+     value = QgammaVectorScalar4(operandMat,elementNum);
     } else {
      AppException.Raise("must be a scalar or a vector",1);
      return result;
     }
    } else if (elementMat != null) {
     if (operandNum != null) {
-     value = ta(elementMat,operandNum);
+     value = QgammaVectorScalarSwapped(elementMat,operandNum);
     } else if (operandMat != null) {
-     value = amy(elementMat,operandMat);
+     value = QgammaVectorsSwapped(elementMat,operandMat);
     } else {
      AppException.Raise("must be a scalar or a vector",1);
      return result;
@@ -398,7 +398,7 @@ internal static Lorrevex.MatVal agr(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  return result;
 }
 /// <summary>
-/// Same scheme as aga, sharing sy and tb with ago. vq and vp take the mixed pairs after the
+/// Same scheme as aga, sharing QgammaScalars and QgammaVectors with ago. QgammaVectorScalarSwapped2 and QgammaVectorScalar2 take the mixed pairs after the
 /// single-column check.
 /// </summary>
 internal static Lorrevex.MatVal agu(Lorrevex.MatVal matrix,Lorrevex.MatVal other) {
@@ -416,13 +416,13 @@ internal static Lorrevex.MatVal agu(Lorrevex.MatVal matrix,Lorrevex.MatVal other
    object value;
    if (elementNum != null) {
     if (otherNum != null) {
-     value = sy(elementNum,otherNum);
+     value = QgammaScalars(elementNum,otherNum);
     } else if (otherMat != null) {
      if (otherMat.Data.m_cols != 1) {
       AppException.Raise("must be vector",2);
       return result;
      }
-     value = vq(otherMat,elementNum);
+     value = QgammaVectorScalarSwapped2(otherMat,elementNum);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
@@ -433,9 +433,9 @@ internal static Lorrevex.MatVal agu(Lorrevex.MatVal matrix,Lorrevex.MatVal other
       AppException.Raise("must be vector",1);
       return result;
      }
-     value = vp(elementMat,otherNum);
+     value = QgammaVectorScalar2(elementMat,otherNum);
     } else if (otherMat != null) {
-     value = tb(elementMat,otherMat);
+     value = QgammaVectors(elementMat,otherMat);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
@@ -450,7 +450,7 @@ internal static Lorrevex.MatVal agu(Lorrevex.MatVal matrix,Lorrevex.MatVal other
  return result;
 }
 /// <summary>
-/// Same scheme as afu, with tc, te, td and tf in the places of sq, ss, sr and st.
+/// Same scheme as afu, with QgeomScalars, QgeomVectorScalarSwapped, QgeomVectorScalar and QgeomVectors in the places of QchisqScalars, QchisqVectorScalarSwapped, QchisqVectorScalar and QchisqVectors.
 /// </summary>
 internal static Lorrevex.MatVal agy(Lorrevex.MatVal matrix,Lorrevex.NumVal operand) {
  int rows = matrix.Data.m_rows;
@@ -466,18 +466,18 @@ internal static Lorrevex.MatVal agy(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
    object value;
    if (elementNum != null) {
     if (operandNum != null) {
-     value = tc(elementNum,operandNum);
+     value = QgeomScalars(elementNum,operandNum);
     } else if (operandMat != null) {
-     value = te(operandMat,elementNum);
+     value = QgeomVectorScalarSwapped(operandMat,elementNum);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
     }
    } else if (elementMat != null) {
     if (operandNum != null) {
-     value = td(elementMat,operandNum);
+     value = QgeomVectorScalar(elementMat,operandNum);
     } else if (operandMat != null) {
-     value = tf(elementMat,operandMat);
+     value = QgeomVectors(elementMat,operandMat);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
@@ -492,7 +492,7 @@ internal static Lorrevex.MatVal agy(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  return result;
 }
 /// <summary>
-/// Same scheme as afx. A nested-matrix entry against a scalar operand reuses te, which agy uses for
+/// Same scheme as afx. A nested-matrix entry against a scalar operand reuses QgeomVectorScalarSwapped, which agy uses for
 /// a scalar entry against a matrix operand.
 /// </summary>
 internal static Lorrevex.MatVal ahb(Lorrevex.MatVal matrix,Lorrevex.NumVal operand) {
@@ -509,22 +509,22 @@ internal static Lorrevex.MatVal ahb(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
    object value;
    if (elementNum != null) {
     if (operandNum != null) {
-     value = amz(elementNum,operandNum);
+     value = QgeomScalarsSwapped(elementNum,operandNum);
     } else if (operandMat != null) {
      if (operandMat.Data.m_cols != 1) {
       AppException.Raise("must be vector",2);
       return result;
      }
-     value = aou(operandMat,elementNum);
+     value = QgeomVectorScalar3(operandMat,elementNum);
     } else {
      AppException.Raise("must be a scalar or a vector",1);
      return result;
     }
    } else if (elementMat != null) {
     if (operandNum != null) {
-     value = te(elementMat,operandNum);
+     value = QgeomVectorScalarSwapped(elementMat,operandNum);
     } else if (operandMat != null) {
-     value = anb(elementMat,operandMat);
+     value = QgeomVectorsSwapped(elementMat,operandMat);
     } else {
      AppException.Raise("must be a scalar or a vector",1);
      return result;
@@ -539,7 +539,7 @@ internal static Lorrevex.MatVal ahb(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  return result;
 }
 /// <summary>
-/// Same scheme as aga, sharing tc and tf with agy. vt and vs take the mixed pairs after the
+/// Same scheme as aga, sharing QgeomScalars and QgeomVectors with agy. QgeomVectorScalarSwapped2 and QgeomVectorScalar2 take the mixed pairs after the
 /// single-column check.
 /// </summary>
 internal static Lorrevex.MatVal ahe(Lorrevex.MatVal matrix,Lorrevex.MatVal other) {
@@ -557,13 +557,13 @@ internal static Lorrevex.MatVal ahe(Lorrevex.MatVal matrix,Lorrevex.MatVal other
    object value;
    if (elementNum != null) {
     if (otherNum != null) {
-     value = tc(elementNum,otherNum);
+     value = QgeomScalars(elementNum,otherNum);
     } else if (otherMat != null) {
      if (otherMat.Data.m_cols != 1) {
       AppException.Raise("must be vector",2);
       return result;
      }
-     value = vt(otherMat,elementNum);
+     value = QgeomVectorScalarSwapped2(otherMat,elementNum);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
@@ -574,9 +574,9 @@ internal static Lorrevex.MatVal ahe(Lorrevex.MatVal matrix,Lorrevex.MatVal other
       AppException.Raise("must be vector",1);
       return result;
      }
-     value = vs(elementMat,otherNum);
+     value = QgeomVectorScalar2(elementMat,otherNum);
     } else if (otherMat != null) {
-     value = tf(elementMat,otherMat);
+     value = QgeomVectors(elementMat,otherMat);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
@@ -591,7 +591,7 @@ internal static Lorrevex.MatVal ahe(Lorrevex.MatVal matrix,Lorrevex.MatVal other
  return result;
 }
 /// <summary>
-/// Same scheme as afu, with tg, ti, th and tj in the places of sq, ss, sr and st.
+/// Same scheme as afu, with QpoisScalars, QpoisVectorScalarSwapped, QpoisVectorScalar and QpoisVectors in the places of QchisqScalars, QchisqVectorScalarSwapped, QchisqVectorScalar and QchisqVectors.
 /// </summary>
 internal static Lorrevex.MatVal ahi(Lorrevex.MatVal matrix,Lorrevex.NumVal operand) {
  int rows = matrix.Data.m_rows;
@@ -607,18 +607,18 @@ internal static Lorrevex.MatVal ahi(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
    object value;
    if (elementNum != null) {
     if (operandNum != null) {
-     value = tg(elementNum,operandNum);
+     value = QpoisScalars(elementNum,operandNum);
     } else if (operandMat != null) {
-     value = ti(operandMat,elementNum);
+     value = QpoisVectorScalarSwapped(operandMat,elementNum);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
     }
    } else if (elementMat != null) {
     if (operandNum != null) {
-     value = th(elementMat,operandNum);
+     value = QpoisVectorScalar(elementMat,operandNum);
     } else if (operandMat != null) {
-     value = tj(elementMat,operandMat);
+     value = QpoisVectors(elementMat,operandMat);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
@@ -633,7 +633,7 @@ internal static Lorrevex.MatVal ahi(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  return result;
 }
 /// <summary>
-/// Same scheme as afx. A nested-matrix entry against a scalar operand reuses ti, which ahi uses for
+/// Same scheme as afx. A nested-matrix entry against a scalar operand reuses QpoisVectorScalarSwapped, which ahi uses for
 /// a scalar entry against a matrix operand.
 /// </summary>
 internal static Lorrevex.MatVal ahl(Lorrevex.MatVal matrix,Lorrevex.NumVal operand) {
@@ -650,22 +650,22 @@ internal static Lorrevex.MatVal ahl(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
    object value;
    if (elementNum != null) {
     if (operandNum != null) {
-     value = anc(elementNum,operandNum);
+     value = QpoisScalarsSwapped(elementNum,operandNum);
     } else if (operandMat != null) {
      if (operandMat.Data.m_cols != 1) {
       AppException.Raise("must be vector",2);
       return result;
      }
-     value = aow(operandMat,elementNum);
+     value = QpoisVectorScalar3(operandMat,elementNum);
     } else {
      AppException.Raise("must be a scalar or a vector",1);
      return result;
     }
    } else if (elementMat != null) {
     if (operandNum != null) {
-     value = ti(elementMat,operandNum);
+     value = QpoisVectorScalarSwapped(elementMat,operandNum);
     } else if (operandMat != null) {
-     value = anf(elementMat,operandMat);
+     value = QpoisVectorsSwapped(elementMat,operandMat);
     } else {
      AppException.Raise("must be a scalar or a vector",1);
      return result;
@@ -680,7 +680,7 @@ internal static Lorrevex.MatVal ahl(Lorrevex.MatVal matrix,Lorrevex.NumVal opera
  return result;
 }
 /// <summary>
-/// Same scheme as aga, sharing tg and tj with ahi. vw and vv take the mixed pairs after the
+/// Same scheme as aga, sharing QpoisScalars and QpoisVectors with ahi. QpoisVectorScalarSwapped2 and QpoisVectorScalar2 take the mixed pairs after the
 /// single-column check.
 /// </summary>
 internal static Lorrevex.MatVal aho(Lorrevex.MatVal matrix,Lorrevex.MatVal other) {
@@ -698,13 +698,13 @@ internal static Lorrevex.MatVal aho(Lorrevex.MatVal matrix,Lorrevex.MatVal other
    object value;
    if (elementNum != null) {
     if (otherNum != null) {
-     value = tg(elementNum,otherNum);
+     value = QpoisScalars(elementNum,otherNum);
     } else if (otherMat != null) {
      if (otherMat.Data.m_cols != 1) {
       AppException.Raise("must be vector",2);
       return result;
      }
-     value = vw(otherMat,elementNum);
+     value = QpoisVectorScalarSwapped2(otherMat,elementNum);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;
@@ -715,9 +715,9 @@ internal static Lorrevex.MatVal aho(Lorrevex.MatVal matrix,Lorrevex.MatVal other
       AppException.Raise("must be vector",1);
       return result;
      }
-     value = vv(elementMat,otherNum);
+     value = QpoisVectorScalar2(elementMat,otherNum);
     } else if (otherMat != null) {
-     value = tj(elementMat,otherMat);
+     value = QpoisVectors(elementMat,otherMat);
     } else {
      AppException.Raise("must be a scalar or a vector",2);
      return result;

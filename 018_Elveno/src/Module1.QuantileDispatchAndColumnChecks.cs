@@ -77,16 +77,16 @@ DimVal fa;
 // Exactly one combination is accepted for each argument pattern: all scalars, or one matrix with
 // the other two scalar. Two or three matrices fall to the last branch.
 if (na != null && nb != null && nc != null) {
-  fa = ox(na,nb,nc);
+  fa = QbetaScalars(na,nb,nc);
 }
 else if (ma != null && nb != null && nc != null) {
-  fa = oy(ma,nb,nc);
+  fa = QbetaFirstMatrix(ma,nb,nc);
 }
 else if (na != null && mb != null && nc != null) {
-  fa = oz(na,mb,nc);
+  fa = QbetaSecondMatrix(na,mb,nc);
 }
 else if (na != null && nb != null && mc != null) {
-  fa = pa(na,nb,mc);
+  fa = QbetaThirdMatrix(na,nb,mc);
 }
 else {
   // This error carries uint.MaxValue rather than an argument position because no single argument
@@ -154,16 +154,16 @@ else {
 }
 DimVal ie;
 if (ga != null && gb != null && gc != null) {
-  ie = pb(ga,gb,gc);
+  ie = QbinomScalars(ga,gb,gc);
 }
 else if (gd != null && gb != null && gc != null) {
-  ie = pc(gd,gb,gc);
+  ie = QbinomFirstMatrix(gd,gb,gc);
 }
 else if (ga != null && ge != null && gc != null) {
-  ie = pd(ga,ge,gc);
+  ie = QbinomSecondMatrix(ga,ge,gc);
 }
 else if (ga != null && gb != null && gf != null) {
-  ie = pe(ga,gb,gf);
+  ie = QbinomThirdMatrix(ga,gb,gf);
 }
 else {
   AppException.Raise("illegal context",uint.MaxValue);
@@ -227,16 +227,16 @@ else {
 }
 DimVal lh;
 if (ja != null && jb != null && jc != null) {
-  lh = pf(ja,jb,jc);
+  lh = QcauchyScalars(ja,jb,jc);
 }
 else if (jd != null && jb != null && jc != null) {
-  lh = pg(jd,jb,jc);
+  lh = QcauchyFirstMatrix(jd,jb,jc);
 }
 else if (ja != null && je != null && jc != null) {
-  lh = ph(ja,je,jc);
+  lh = QcauchySecondMatrix(ja,je,jc);
 }
 else if (ja != null && jb != null && jf != null) {
-  lh = pi(ja,jb,jf);
+  lh = QcauchyThirdMatrix(ja,jb,jf);
 }
 else {
   AppException.Raise("illegal context",uint.MaxValue);
@@ -300,16 +300,16 @@ else {
 }
 DimVal nf;
 if (la != null && lb != null && lc != null) {
-  nf = pj(la,lb,lc);
+  nf = QFScalars(la,lb,lc);
 }
 else if (ld != null && lb != null && lc != null) {
-  nf = pk(ld,lb,lc);
+  nf = QFFirstMatrix(ld,lb,lc);
 }
 else if (la != null && le != null && lc != null) {
-  nf = pl(la,le,lc);
+  nf = QFSecondMatrix(la,le,lc);
 }
 else if (la != null && lb != null && lf != null) {
-  nf = pm(la,lb,lf);
+  nf = QFThirdMatrix(la,lb,lf);
 }
 else {
   AppException.Raise("illegal context",uint.MaxValue);
@@ -377,13 +377,13 @@ else {
 DimVal mc;
 // The dispatch depends only on a and d, since b and c were already required to be scalars.
 if (ja != null && jd != null) {
-  mc = pn(ja,jb,jc,jd);
+  mc = QhypergeomScalars(ja,jb,jc,jd);
 }
 else if (jf != null && jd != null) {
-  mc = po(jf,jb,jc,jd);
+  mc = QhypergeomFirstMatrix(jf,jb,jc,jd);
 }
 else if (ja != null && jn != null) {
-  mc = pp(ja,jb,jc,jn);
+  mc = QhypergeomFourthMatrix(ja,jb,jc,jn);
 }
 else {
   // Reaching this point means a and d did not form an accepted pair. Two matrices are reported
@@ -458,16 +458,16 @@ else {
 }
 DimVal og;
 if (la != null && lb != null && lc != null) {
-  og = pq(la,lb,lc);
+  og = QlnormScalars(la,lb,lc);
 }
 else if (ld != null && lb != null && lc != null) {
-  og = pr(ld,lb,lc);
+  og = QlnormFirstMatrix(ld,lb,lc);
 }
 else if (la != null && le != null && lc != null) {
-  og = ps(la,le,lc);
+  og = QlnormSecondMatrix(la,le,lc);
 }
 else if (la != null && lb != null && lf != null) {
-  og = pt(la,lb,lf);
+  og = QlnormThirdMatrix(la,lb,lf);
 }
 else {
   AppException.Raise("illegal context",uint.MaxValue);
@@ -513,8 +513,8 @@ if (lb == null && le == null) {
 if (lc == null && lf == null) {
   AppException.Raise("must be a scalar or a matrix",3);
 }
-// The local names here shadow methods of the same names in this class. Inside this method they
-// refer to the Dim values, not to the methods.
+// ph, pi and pj hold the units of c, b and a; pk is the unit of the result. They are Dim values
+// local to this method.
 Dim ph = ((DimVal)c).m_dim;
 Dim pi = ((DimVal)b).m_dim;
 Dim pj = ((DimVal)a).m_dim;
@@ -533,16 +533,16 @@ else {
 }
 DimVal qe;
 if (la != null && lb != null && lc != null) {
-  qe = pu(la,lb,lc);
+  qe = QlogisScalars(la,lb,lc);
 }
 else if (ld != null && lb != null && lc != null) {
-  qe = pv(ld,lb,lc);
+  qe = QlogisFirstMatrix(ld,lb,lc);
 }
 else if (la != null && le != null && lc != null) {
-  qe = pw(la,le,lc);
+  qe = QlogisSecondMatrix(la,le,lc);
 }
 else if (la != null && lb != null && lf != null) {
-  qe = px(la,lb,lf);
+  qe = QlogisThirdMatrix(la,lb,lf);
 }
 else {
   AppException.Raise("illegal context",uint.MaxValue);
@@ -606,16 +606,16 @@ else {
 }
 DimVal se;
 if (la != null && lb != null && lc != null) {
-  se = py(la,lb,lc);
+  se = QnbinomScalars(la,lb,lc);
 }
 else if (ld != null && lb != null && lc != null) {
-  se = pz(ld,lb,lc);
+  se = QnbinomFirstMatrix(ld,lb,lc);
 }
 else if (la != null && le != null && lc != null) {
-  se = qa(la,le,lc);
+  se = QnbinomSecondMatrix(la,le,lc);
 }
 else if (la != null && lb != null && lf != null) {
-  se = qb(la,lb,lf);
+  se = QnbinomThirdMatrix(la,lb,lf);
 }
 else {
   AppException.Raise("illegal context",uint.MaxValue);
@@ -679,17 +679,17 @@ else {
 }
 DimVal ue;
 if (la != null && lb != null && lc != null) {
-  ue = qc(la,lb,lc);
+  ue = QnormScalars(la,lb,lc);
 }
 else if (ld != null && lb != null && lc != null) {
-  ue = qd(ld,lb,lc);
+  ue = QnormFirstMatrix(ld,lb,lc);
 }
 else if (la != null && le != null && lc != null) {
-  // Here qe is the method of that name, since no local qe is declared in this method.
-  ue = qe(la,le,lc);
+  // The matrix is the second argument here, so this goes to QnormSecondMatrix.
+  ue = QnormSecondMatrix(la,le,lc);
 }
 else if (la != null && lb != null && lf != null) {
-  ue = qf(la,lb,lf);
+  ue = QnormThirdMatrix(la,lb,lf);
 }
 else {
   AppException.Raise("illegal context",uint.MaxValue);
@@ -753,16 +753,16 @@ else {
 }
 DimVal yf;
 if (la != null && lb != null && lc != null) {
-  yf = qg(la,lb,lc);
+  yf = QunifScalars(la,lb,lc);
 }
 else if (ld != null && lb != null && lc != null) {
-  yf = qh(ld,lb,lc);
+  yf = QunifFirstMatrix(ld,lb,lc);
 }
 else if (la != null && le != null && lc != null) {
-  yf = qi(la,le,lc);
+  yf = QunifSecondMatrix(la,le,lc);
 }
 else if (la != null && lb != null && lf != null) {
-  yf = qj(la,lb,lf);
+  yf = QunifThirdMatrix(la,lb,lf);
 }
 else {
   AppException.Raise("illegal context",uint.MaxValue);
@@ -780,7 +780,7 @@ if (a.Data.m_cols != 1) {
   AppException.Raise("must be vector",1);
 }
 // The matrix-first helpers pass their arguments to the computation in their given order.
-MatVal yq = tt(a,b);
+MatVal yq = DchisqVectorScalar2(a,b);
 return yq;
 }
 
@@ -794,7 +794,7 @@ if (b.Data.m_cols != 1) {
 }
 // The arguments are swapped so that the computation always receives the matrix first and the
 // scalar second, whichever order the caller used.
-MatVal yr = tu(b,a);
+MatVal yr = DchisqVectorScalarSwapped2(b,a);
 return yr;
 }
 
@@ -805,7 +805,7 @@ internal static MatVal kg(MatVal a, NumVal b) {
 if (a.Data.m_cols != 1) {
   AppException.Raise("must be vector",1);
 }
-MatVal yt = tw(a,b);
+MatVal yt = DexpVectorScalar2(a,b);
 return yt;
 }
 
@@ -817,7 +817,7 @@ internal static MatVal kh(NumVal a, MatVal b) {
 if (b.Data.m_cols != 1) {
   AppException.Raise("must be vector",2);
 }
-MatVal yu = tx(b,a);
+MatVal yu = DexpVectorScalarSwapped2(b,a);
 return yu;
 }
 
@@ -825,7 +825,7 @@ internal static MatVal ki(MatVal a, NumVal b) {
 if (a.Data.m_cols != 1) {
   AppException.Raise("must be vector",1);
 }
-MatVal yv = tz(a,b);
+MatVal yv = DgammaVectorScalar2(a,b);
 return yv;
 }
 
@@ -833,7 +833,7 @@ internal static MatVal kj(NumVal a, MatVal b) {
 if (b.Data.m_cols != 1) {
   AppException.Raise("must be vector",2);
 }
-MatVal yw = ua(b,a);
+MatVal yw = DgammaVectorScalarSwapped2(b,a);
 return yw;
 }
 
@@ -841,7 +841,7 @@ internal static MatVal kk(MatVal a, NumVal b) {
 if (a.Data.m_cols != 1) {
   AppException.Raise("must be vector",1);
 }
-MatVal yx = uc(a,b);
+MatVal yx = DgeomVectorScalar2(a,b);
 return yx;
 }
 
@@ -849,7 +849,7 @@ internal static MatVal kl(NumVal a, MatVal b) {
 if (b.Data.m_cols != 1) {
   AppException.Raise("must be vector",2);
 }
-MatVal yy = ud(b,a);
+MatVal yy = DgeomVectorScalarSwapped2(b,a);
 return yy;
 }
 
@@ -857,7 +857,7 @@ internal static MatVal km(MatVal a, NumVal b) {
 if (a.Data.m_cols != 1) {
   AppException.Raise("must be vector",1);
 }
-MatVal yz = uf(a,b);
+MatVal yz = DpoisVectorScalar2(a,b);
 return yz;
 }
 
@@ -865,7 +865,7 @@ internal static MatVal kn(NumVal a, MatVal b) {
 if (b.Data.m_cols != 1) {
   AppException.Raise("must be vector",2);
 }
-MatVal ze = ug(b,a);
+MatVal ze = DpoisVectorScalarSwapped2(b,a);
 return ze;
 }
 
@@ -873,7 +873,7 @@ internal static MatVal ko(MatVal a, NumVal b) {
 if (a.Data.m_cols != 1) {
   AppException.Raise("must be vector",1);
 }
-MatVal zf = ui(a,b);
+MatVal zf = DtVectorScalar2(a,b);
 return zf;
 }
 
@@ -881,7 +881,7 @@ internal static MatVal kp(NumVal a, MatVal b) {
 if (b.Data.m_cols != 1) {
   AppException.Raise("must be vector",2);
 }
-MatVal zg = uj(b,a);
+MatVal zg = DtVectorScalarSwapped2(b,a);
 return zg;
 }
 
@@ -889,7 +889,7 @@ internal static MatVal kq(MatVal a, NumVal b) {
 if (a.Data.m_cols != 1) {
   AppException.Raise("must be vector",1);
 }
-MatVal zh = ul(a,b);
+MatVal zh = DweibullVectorScalar2(a,b);
 return zh;
 }
 
@@ -897,7 +897,7 @@ internal static MatVal kr(NumVal a, MatVal b) {
 if (b.Data.m_cols != 1) {
   AppException.Raise("must be vector",2);
 }
-MatVal zi = um(b,a);
+MatVal zi = DweibullVectorScalarSwapped2(b,a);
 return zi;
 }
 
@@ -905,7 +905,7 @@ internal static MatVal ks(MatVal a, NumVal b) {
 if (a.Data.m_cols != 1) {
   AppException.Raise("must be vector",1);
 }
-MatVal zj = uo(a,b);
+MatVal zj = PchisqVectorScalar2(a,b);
 return zj;
 }
 
@@ -913,7 +913,7 @@ internal static MatVal kt(NumVal a, MatVal b) {
 if (b.Data.m_cols != 1) {
   AppException.Raise("must be vector",2);
 }
-MatVal zq = up(b,a);
+MatVal zq = PchisqVectorScalarSwapped2(b,a);
 return zq;
 }
 
@@ -921,7 +921,7 @@ internal static MatVal ku(MatVal a, NumVal b) {
 if (a.Data.m_cols != 1) {
   AppException.Raise("must be vector",1);
 }
-MatVal zr = ur(a,b);
+MatVal zr = PexpVectorScalar2(a,b);
 return zr;
 }
 
@@ -929,7 +929,7 @@ internal static MatVal kv(NumVal a, MatVal b) {
 if (b.Data.m_cols != 1) {
   AppException.Raise("must be vector",2);
 }
-MatVal zs = us(b,a);
+MatVal zs = PexpVectorScalarSwapped2(b,a);
 return zs;
 }
 
@@ -937,7 +937,7 @@ internal static MatVal kw(MatVal a, NumVal b) {
 if (a.Data.m_cols != 1) {
   AppException.Raise("must be vector",1);
 }
-MatVal zt = uu(a,b);
+MatVal zt = PgammaVectorScalar2(a,b);
 return zt;
 }
 
@@ -945,7 +945,7 @@ internal static MatVal kx(NumVal a, MatVal b) {
 if (b.Data.m_cols != 1) {
   AppException.Raise("must be vector",2);
 }
-MatVal zu = uv(b,a);
+MatVal zu = PgammaVectorScalarSwapped2(b,a);
 return zu;
 }
 
@@ -953,7 +953,7 @@ internal static MatVal ky(MatVal a, NumVal b) {
 if (a.Data.m_cols != 1) {
   AppException.Raise("must be vector",1);
 }
-MatVal zv = ux(a,b);
+MatVal zv = PgeomVectorScalar2(a,b);
 return zv;
 }
 
@@ -961,7 +961,7 @@ internal static MatVal kz(NumVal a, MatVal b) {
 if (b.Data.m_cols != 1) {
   AppException.Raise("must be vector",2);
 }
-MatVal zw = uy(b,a);
+MatVal zw = PgeomVectorScalarSwapped2(b,a);
 return zw;
 }
 
@@ -969,7 +969,7 @@ internal static MatVal la(MatVal a, NumVal b) {
 if (a.Data.m_cols != 1) {
   AppException.Raise("must be vector",1);
 }
-MatVal zx = va(a,b);
+MatVal zx = PpoisVectorScalar2(a,b);
 return zx;
 }
 
@@ -977,7 +977,7 @@ internal static MatVal lb(NumVal a, MatVal b) {
 if (b.Data.m_cols != 1) {
   AppException.Raise("must be vector",2);
 }
-MatVal zy = vb(b,a);
+MatVal zy = PpoisVectorScalarSwapped2(b,a);
 return zy;
 }
 
@@ -989,7 +989,7 @@ internal static MatVal lc(MatVal a, NumVal b) {
 if (a.Data.m_cols != 1) {
   AppException.Raise("must be vector",1);
 }
-MatVal zz = vd(a,b);
+MatVal zz = PtVectorScalar2(a,b);
 return zz;
 }
 }

@@ -87,27 +87,27 @@ internal partial class Module1 {
     }
 
     internal static object ElementwiseFunction1(object first, object second, object third) {
-        return ApplyElementwise(first, second, third, na, nb, nc, nd);
+        return ApplyElementwise(first, second, third, DnormScalars, DnormFirstMatrix, DnormSecondMatrix, DnormThirdMatrix);
     }
 
     internal static object ElementwiseFunction2(object first, object second, object third) {
-        return ApplyElementwise(first, second, third, ne, nf, ng, nh);
+        return ApplyElementwise(first, second, third, DunifScalars, DunifFirstMatrix, DunifSecondMatrix, DunifThirdMatrix);
     }
 
     internal static object ElementwiseFunction3(object first, object second, object third) {
-        return ApplyElementwise(first, second, third, ni, nj, nk, nl);
+        return ApplyElementwise(first, second, third, PbetaScalars, PbetaFirstMatrix, PbetaSecondMatrix, PbetaThirdMatrix);
     }
 
     internal static object ElementwiseFunction4(object first, object second, object third) {
-        return ApplyElementwise(first, second, third, nm, nn, no, np);
+        return ApplyElementwise(first, second, third, PbinomScalars, PbinomFirstMatrix, PbinomSecondMatrix, PbinomThirdMatrix);
     }
 
     internal static object ElementwiseFunction5(object first, object second, object third) {
-        return ApplyElementwise(first, second, third, nq, nr, ns, nt);
+        return ApplyElementwise(first, second, third, PcauchyScalars, PcauchyFirstMatrix, PcauchySecondMatrix, PcauchyThirdMatrix);
     }
 
     internal static object ElementwiseFunction6(object first, object second, object third) {
-        return ApplyElementwise(first, second, third, nu, nv, nw, nx);
+        return ApplyElementwise(first, second, third, PFScalars, PFFirstMatrix, PFSecondMatrix, PFThirdMatrix);
     }
 
     /// <summary>
@@ -154,11 +154,11 @@ internal partial class Module1 {
         Lorrevex.Dim resultDim = ReferenceEquals(fourthDim, Lorrevex.Dim.identity) ? fourthDim : Lorrevex.Dim.Id(fourthDim, 4u);
         Lorrevex.DimVal result;
         if (!ReferenceEquals(sourceNum, null) && !ReferenceEquals(fourthNum, null)) {
-            result = ny(sourceNum, secondNum, thirdNum, fourthNum);
+            result = PhypergeomScalars(sourceNum, secondNum, thirdNum, fourthNum);
         } else if (!ReferenceEquals(sourceMat, null) && !ReferenceEquals(fourthNum, null)) {
-            result = nz(sourceMat, secondNum, thirdNum, fourthNum);
+            result = PhypergeomFirstMatrix(sourceMat, secondNum, thirdNum, fourthNum);
         } else if (!ReferenceEquals(sourceNum, null) && !ReferenceEquals(fourthMat, null)) {
-            result = oa(sourceNum, secondNum, thirdNum, fourthMat);
+            result = PhypergeomFourthMatrix(sourceNum, secondNum, thirdNum, fourthMat);
         } else {
             // Error priority is: two matrices are reported at position 1, then a bad source,
             // otherwise the fourth argument.
@@ -175,22 +175,22 @@ internal partial class Module1 {
     }
 
     internal static object ElementwiseFunction7(object first, object second, object third) {
-        return ApplyElementwise(first, second, third, ob, oc, od, oe);
+        return ApplyElementwise(first, second, third, PlnormScalars, PlnormFirstMatrix, PlnormSecondMatrix, PlnormThirdMatrix);
     }
 
     internal static object ElementwiseFunction8(object first, object second, object third) {
-        return ApplyElementwise(first, second, third, of, og, oh, oi);
+        return ApplyElementwise(first, second, third, PlogisScalars, PlogisFirstMatrix, PlogisSecondMatrix, PlogisThirdMatrix);
     }
 
     internal static object ElementwiseFunction9(object first, object second, object third) {
-        return ApplyElementwise(first, second, third, oj, ok, ol, om);
+        return ApplyElementwise(first, second, third, PnbinomScalars, PnbinomFirstMatrix, PnbinomSecondMatrix, PnbinomThirdMatrix);
     }
 
     internal static object ElementwiseFunction10(object first, object second, object third) {
-        return ApplyElementwise(first, second, third, oo, op, oq, os);
+        return ApplyElementwise(first, second, third, PnormScalars, PnormFirstMatrix, PnormSecondMatrix, PnormThirdMatrix);
     }
 
     internal static object ElementwiseFunction11(object first, object second, object third) {
-        return ApplyElementwise(first, second, third, ot, ou, ov, ow);
+        return ApplyElementwise(first, second, third, PunifScalars, PunifFirstMatrix, PunifSecondMatrix, PunifThirdMatrix);
     }
 }

@@ -29,7 +29,7 @@ namespace Efi {
                 var x=_t1;
                 var _t2=b as Lorrevex.NumVal;
                 if (_t2!=null) {
-                    return Module1.qk(x,_t2);
+                    return Module1.DchisqScalars(x,_t2);
                 }
                 var _t3=b as Lorrevex.MatVal;
                 if (_t3!=null) {
@@ -48,7 +48,7 @@ namespace Efi {
                 }
                 var _t6=b as Lorrevex.MatVal;
                 if (_t6!=null) {
-                    return Module1.qn(x,_t6);
+                    return Module1.DchisqVectors(x,_t6);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -63,7 +63,7 @@ namespace Efi {
                 var x=_t7;
                 var _t8=b as Lorrevex.NumVal;
                 if (_t8!=null) {
-                    return Module1.qo(x,_t8);
+                    return Module1.DexpScalars(x,_t8);
                 }
                 var _t9=b as Lorrevex.MatVal;
                 if (_t9!=null) {
@@ -80,7 +80,7 @@ namespace Efi {
                 }
                 var _t12=b as Lorrevex.MatVal;
                 if (_t12!=null) {
-                    return Module1.qr(x,_t12);
+                    return Module1.DexpVectors(x,_t12);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -96,7 +96,7 @@ namespace Efi {
                 var x=_t13;
                 var _t14=b as Lorrevex.NumVal;
                 if (_t14!=null) {
-                    return Module1.qs(x,_t14);
+                    return Module1.DgammaScalars(x,_t14);
                 }
                 var _t15=b as Lorrevex.MatVal;
                 if (_t15!=null) {
@@ -113,7 +113,7 @@ namespace Efi {
                 }
                 var _t18=b as Lorrevex.MatVal;
                 if (_t18!=null) {
-                    return Module1.qv(x,_t18);
+                    return Module1.DgammaVectors(x,_t18);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -126,7 +126,7 @@ namespace Efi {
                 var x=_t19;
                 var _t20=b as Lorrevex.NumVal;
                 if (_t20!=null) {
-                    return Module1.qw(x,_t20);
+                    return Module1.DgeomScalars(x,_t20);
                 }
                 var _t21=b as Lorrevex.MatVal;
                 if (_t21!=null) {
@@ -143,7 +143,7 @@ namespace Efi {
                 }
                 var _t24=b as Lorrevex.MatVal;
                 if (_t24!=null) {
-                    return Module1.qz(x,_t24);
+                    return Module1.DgeomVectors(x,_t24);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -171,7 +171,7 @@ namespace Efi {
                 var x=_t25;
                 var _t26=b as Lorrevex.NumVal;
                 if (_t26!=null) {
-                    return Module1.ra(x,_t26);
+                    return Module1.DpoisScalars(x,_t26);
                 }
                 var _t27=b as Lorrevex.MatVal;
                 if (_t27!=null) {
@@ -188,7 +188,7 @@ namespace Efi {
                 }
                 var _t30=b as Lorrevex.MatVal;
                 if (_t30!=null) {
-                    return Module1.rd(x,_t30);
+                    return Module1.DpoisVectors(x,_t30);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -201,7 +201,7 @@ namespace Efi {
                 var x=_t31;
                 var _t32=b as Lorrevex.NumVal;
                 if (_t32!=null) {
-                    return Module1.re(x,_t32);
+                    return Module1.DtScalars(x,_t32);
                 }
                 var _t33=b as Lorrevex.MatVal;
                 if (_t33!=null) {
@@ -218,7 +218,7 @@ namespace Efi {
                 }
                 var _t36=b as Lorrevex.MatVal;
                 if (_t36!=null) {
-                    return Module1.rh(x,_t36);
+                    return Module1.DtVectors(x,_t36);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -234,7 +234,7 @@ namespace Efi {
                 var x=_t37;
                 var _t38=b as Lorrevex.NumVal;
                 if (_t38!=null) {
-                    return Module1.ri(x,_t38);
+                    return Module1.DweibullScalars(x,_t38);
                 }
                 var _t39=b as Lorrevex.MatVal;
                 if (_t39!=null) {
@@ -251,7 +251,7 @@ namespace Efi {
                 }
                 var _t42=b as Lorrevex.MatVal;
                 if (_t42!=null) {
-                    return Module1.rl(x,_t42);
+                    return Module1.DweibullVectors(x,_t42);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -273,7 +273,7 @@ namespace Efi {
                 var x=_t43;
                 var _t44=b as Lorrevex.NumVal;
                 if (_t44!=null) {
-                    return Module1.rm(x,_t44);
+                    return Module1.PchisqScalars(x,_t44);
                 }
                 var _t45=b as Lorrevex.MatVal;
                 if (_t45!=null) {
@@ -290,7 +290,7 @@ namespace Efi {
                 }
                 var _t48=b as Lorrevex.MatVal;
                 if (_t48!=null) {
-                    return Module1.rq(x,_t48);
+                    return Module1.PchisqVectors(x,_t48);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -303,7 +303,7 @@ namespace Efi {
                 var x=_t49;
                 var _t50=b as Lorrevex.NumVal;
                 if (_t50!=null) {
-                    return Module1.rr(x,_t50);
+                    return Module1.PexpScalars(x,_t50);
                 }
                 var _t51=b as Lorrevex.MatVal;
                 if (_t51!=null) {
@@ -320,7 +320,7 @@ namespace Efi {
                 }
                 var _t54=b as Lorrevex.MatVal;
                 if (_t54!=null) {
-                    return Module1.rv(x,_t54);
+                    return Module1.PexpVectors(x,_t54);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -336,7 +336,7 @@ namespace Efi {
                 var x=_t55;
                 var _t56=b as Lorrevex.NumVal;
                 if (_t56!=null) {
-                    return Module1.rw(x,_t56);
+                    return Module1.PgammaScalars(x,_t56);
                 }
                 var _t57=b as Lorrevex.MatVal;
                 if (_t57!=null) {
@@ -353,7 +353,7 @@ namespace Efi {
                 }
                 var _t60=b as Lorrevex.MatVal;
                 if (_t60!=null) {
-                    return Module1.rz(x,_t60);
+                    return Module1.PgammaVectors(x,_t60);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -366,7 +366,7 @@ namespace Efi {
                 var x=_t61;
                 var _t62=b as Lorrevex.NumVal;
                 if (_t62!=null) {
-                    return Module1.sa(x,_t62);
+                    return Module1.PgeomScalars(x,_t62);
                 }
                 var _t63=b as Lorrevex.MatVal;
                 if (_t63!=null) {
@@ -383,7 +383,7 @@ namespace Efi {
                 }
                 var _t66=b as Lorrevex.MatVal;
                 if (_t66!=null) {
-                    return Module1.sd(x,_t66);
+                    return Module1.PgeomVectors(x,_t66);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -411,7 +411,7 @@ namespace Efi {
                 var x=_t67;
                 var _t68=b as Lorrevex.NumVal;
                 if (_t68!=null) {
-                    return Module1.se(x,_t68);
+                    return Module1.PpoisScalars(x,_t68);
                 }
                 var _t69=b as Lorrevex.MatVal;
                 if (_t69!=null) {
@@ -428,7 +428,7 @@ namespace Efi {
                 }
                 var _t72=b as Lorrevex.MatVal;
                 if (_t72!=null) {
-                    return Module1.sh(x,_t72);
+                    return Module1.PpoisVectors(x,_t72);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -441,11 +441,11 @@ namespace Efi {
                 var x=_t73;
                 var _t74=b as Lorrevex.NumVal;
                 if (_t74!=null) {
-                    return Module1.si(x,_t74);
+                    return Module1.PtScalars(x,_t74);
                 }
                 var _t75=b as Lorrevex.MatVal;
                 if (_t75!=null) {
-                    return Module1.ld(x,_t75);
+                    return Module1.PtScalarVectorChecked(x,_t75);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -458,7 +458,7 @@ namespace Efi {
                 }
                 var _t78=b as Lorrevex.MatVal;
                 if (_t78!=null) {
-                    return Module1.sl(x,_t78);
+                    return Module1.PtVectors(x,_t78);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -474,11 +474,11 @@ namespace Efi {
                 var x=_t79;
                 var _t80=b as Lorrevex.NumVal;
                 if (_t80!=null) {
-                    return Module1.sm(x,_t80);
+                    return Module1.PweibullScalars(x,_t80);
                 }
                 var _t81=b as Lorrevex.MatVal;
                 if (_t81!=null) {
-                    return Module1.lf(x,_t81);
+                    return Module1.PweibullScalarVectorChecked(x,_t81);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -487,11 +487,11 @@ namespace Efi {
                 var x=_t82;
                 var _t83=b as Lorrevex.NumVal;
                 if (_t83!=null) {
-                    return Module1.le(x,_t83);
+                    return Module1.PweibullVectorScalarChecked(x,_t83);
                 }
                 var _t84=b as Lorrevex.MatVal;
                 if (_t84!=null) {
-                    return Module1.sp(x,_t84);
+                    return Module1.PweibullVectors(x,_t84);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -513,11 +513,11 @@ namespace Efi {
                 var x=_t85;
                 var _t86=b as Lorrevex.NumVal;
                 if (_t86!=null) {
-                    return Module1.sq(x,_t86);
+                    return Module1.QchisqScalars(x,_t86);
                 }
                 var _t87=b as Lorrevex.MatVal;
                 if (_t87!=null) {
-                    return Module1.lh(x,_t87);
+                    return Module1.QchisqScalarVectorChecked(x,_t87);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -526,11 +526,11 @@ namespace Efi {
                 var x=_t88;
                 var _t89=b as Lorrevex.NumVal;
                 if (_t89!=null) {
-                    return Module1.lg(x,_t89);
+                    return Module1.QchisqVectorScalarChecked(x,_t89);
                 }
                 var _t90=b as Lorrevex.MatVal;
                 if (_t90!=null) {
-                    return Module1.st(x,_t90);
+                    return Module1.QchisqVectors(x,_t90);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -543,11 +543,11 @@ namespace Efi {
                 var x=_t91;
                 var _t92=b as Lorrevex.NumVal;
                 if (_t92!=null) {
-                    return Module1.su(x,_t92);
+                    return Module1.QexpScalars(x,_t92);
                 }
                 var _t93=b as Lorrevex.MatVal;
                 if (_t93!=null) {
-                    return Module1.lj(x,_t93);
+                    return Module1.QexpScalarVectorChecked(x,_t93);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -556,11 +556,11 @@ namespace Efi {
                 var x=_t94;
                 var _t95=b as Lorrevex.NumVal;
                 if (_t95!=null) {
-                    return Module1.li(x,_t95);
+                    return Module1.QexpVectorScalarChecked(x,_t95);
                 }
                 var _t96=b as Lorrevex.MatVal;
                 if (_t96!=null) {
-                    return Module1.sx(x,_t96);
+                    return Module1.QexpVectors(x,_t96);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -576,11 +576,11 @@ namespace Efi {
                 var x=_t97;
                 var _t98=b as Lorrevex.NumVal;
                 if (_t98!=null) {
-                    return Module1.sy(x,_t98);
+                    return Module1.QgammaScalars(x,_t98);
                 }
                 var _t99=b as Lorrevex.MatVal;
                 if (_t99!=null) {
-                    return Module1.ll(x,_t99);
+                    return Module1.QgammaScalarVectorChecked(x,_t99);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -589,11 +589,11 @@ namespace Efi {
                 var x=_t100;
                 var _t101=b as Lorrevex.NumVal;
                 if (_t101!=null) {
-                    return Module1.lk(x,_t101);
+                    return Module1.QgammaVectorScalarChecked(x,_t101);
                 }
                 var _t102=b as Lorrevex.MatVal;
                 if (_t102!=null) {
-                    return Module1.tb(x,_t102);
+                    return Module1.QgammaVectors(x,_t102);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -606,11 +606,11 @@ namespace Efi {
                 var x=_t103;
                 var _t104=b as Lorrevex.NumVal;
                 if (_t104!=null) {
-                    return Module1.tc(x,_t104);
+                    return Module1.QgeomScalars(x,_t104);
                 }
                 var _t105=b as Lorrevex.MatVal;
                 if (_t105!=null) {
-                    return Module1.ln(x,_t105);
+                    return Module1.QgeomScalarVectorChecked(x,_t105);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -619,11 +619,11 @@ namespace Efi {
                 var x=_t106;
                 var _t107=b as Lorrevex.NumVal;
                 if (_t107!=null) {
-                    return Module1.lm(x,_t107);
+                    return Module1.QgeomVectorScalarChecked(x,_t107);
                 }
                 var _t108=b as Lorrevex.MatVal;
                 if (_t108!=null) {
-                    return Module1.tf(x,_t108);
+                    return Module1.QgeomVectors(x,_t108);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -651,11 +651,11 @@ namespace Efi {
                 var x=_t109;
                 var _t110=b as Lorrevex.NumVal;
                 if (_t110!=null) {
-                    return Module1.tg(x,_t110);
+                    return Module1.QpoisScalars(x,_t110);
                 }
                 var _t111=b as Lorrevex.MatVal;
                 if (_t111!=null) {
-                    return Module1.lp(x,_t111);
+                    return Module1.QpoisScalarVectorChecked(x,_t111);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -664,11 +664,11 @@ namespace Efi {
                 var x=_t112;
                 var _t113=b as Lorrevex.NumVal;
                 if (_t113!=null) {
-                    return Module1.lo(x,_t113);
+                    return Module1.QpoisVectorScalarChecked(x,_t113);
                 }
                 var _t114=b as Lorrevex.MatVal;
                 if (_t114!=null) {
-                    return Module1.tj(x,_t114);
+                    return Module1.QpoisVectors(x,_t114);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -681,11 +681,11 @@ namespace Efi {
                 var x=_t115;
                 var _t116=b as Lorrevex.NumVal;
                 if (_t116!=null) {
-                    return Module1.tk(x,_t116);
+                    return Module1.QtScalars(x,_t116);
                 }
                 var _t117=b as Lorrevex.MatVal;
                 if (_t117!=null) {
-                    return Module1.lr(x,_t117);
+                    return Module1.QtScalarVectorChecked(x,_t117);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -694,11 +694,11 @@ namespace Efi {
                 var x=_t118;
                 var _t119=b as Lorrevex.NumVal;
                 if (_t119!=null) {
-                    return Module1.lq(x,_t119);
+                    return Module1.QtVectorScalarChecked(x,_t119);
                 }
                 var _t120=b as Lorrevex.MatVal;
                 if (_t120!=null) {
-                    return Module1.tn(x,_t120);
+                    return Module1.QtVectors(x,_t120);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -714,11 +714,11 @@ namespace Efi {
                 var x=_t121;
                 var _t122=b as Lorrevex.NumVal;
                 if (_t122!=null) {
-                    return Module1.to(x,_t122);
+                    return Module1.QweibullScalars(x,_t122);
                 }
                 var _t123=b as Lorrevex.MatVal;
                 if (_t123!=null) {
-                    return Module1.lt(x,_t123);
+                    return Module1.QweibullScalarVectorChecked(x,_t123);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -727,11 +727,11 @@ namespace Efi {
                 var x=_t124;
                 var _t125=b as Lorrevex.NumVal;
                 if (_t125!=null) {
-                    return Module1.ls(x,_t125);
+                    return Module1.QweibullVectorScalarChecked(x,_t125);
                 }
                 var _t126=b as Lorrevex.MatVal;
                 if (_t126!=null) {
-                    return Module1.tr(x,_t126);
+                    return Module1.QweibullVectors(x,_t126);
                 }
                 Mpl.Run.AppException.Raise("must be a scalar or a vector",2);
             }
@@ -739,14 +739,14 @@ namespace Efi {
             return null;
         }
         /// <summary>
-        /// A scalar argument goes to ts. A matrix is accepted only as a single-column vector, and a
-        /// row or a wider matrix is rejected before we is called.
+        /// A scalar argument goes to RandScalar. A matrix is accepted only as a single-column vector, and a
+        /// row or a wider matrix is rejected before RandVector is called.
         /// </summary>
         public static object rand(object a) {
             var _t127=a as Lorrevex.NumVal;
             if (_t127!=null) {
                 var x=_t127;
-                return Module1.ts(x);
+                return Module1.RandScalar(x);
             }
             var _t128=a as Lorrevex.MatVal;
             if (_t128!=null) {
@@ -754,7 +754,7 @@ namespace Efi {
                 if (x.Data.m_cols!=1) {
                     Mpl.Run.AppException.Raise("must be vector",1);
                 }
-                return Module1.we(x);
+                return Module1.RandVector(x);
             }
             Mpl.Run.AppException.Raise("must be a scalar or a vector",1);
             return null;
