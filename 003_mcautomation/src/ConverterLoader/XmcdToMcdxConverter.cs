@@ -49,8 +49,8 @@ namespace ConverterLoader
         private const int SCRIPT_SECURITY_STATUS_LOW = 2;
 
         /// <summary>
-        /// Static and replaced by each new instance, so only the last constructed helper's saved
-        /// original value is restored on Dispose.
+        /// Static and shared by all instances until the server is stopped, so the value saved by
+        /// the first instance, not a value already lowered by it, is restored on Dispose.
         /// </summary>
         private static MathcadConverterRegistryKeysHelper _scriptSecurity;
 
@@ -92,8 +92,8 @@ namespace ConverterLoader
 
             // The constructor changes the registry value immediately, so the lowered setting is in
             // effect before any server start and stays lowered until StopMathcadConverterComServer
-            // calls OnFinalize.
-            _scriptSecurity = new MathcadConverterRegistryKeysHelper(
+            // calls OnFinalize; a helper still held from an earlier instance is kept.
+            _scriptSecurity ??= new MathcadConverterRegistryKeysHelper(
                 MATHCAD_CONVERTER_PREFERENCES_REG_KEY,
                 MATHCAD_CONVERTER_SCRIPT_SECURITY_LEVEL,
                 SCRIPT_SECURITY_STATUS_LOW);
@@ -841,7 +841,8 @@ namespace ConverterLoader
 
             // Runs even if quitting the server failed, so the registry value is always restored on
             // Dispose.
-            _scriptSecurity.OnFinalize();
+            _scriptSecurity?.OnFinalize();
+            _scriptSecurity = null;
 
             _mathcadConverterComServerProcess = null;
 
