@@ -167,8 +167,8 @@ public class PolynomialScalar
         Lorrevex.Dim argDim;
         Lorrevex.Dim xdim;
         double real;
-        // Real scalars take the fast path; anything else is read as a vector and only element 0 is
-        // used.
+        // Real scalars take the fast path; anything else must be a real one-row vector, and only
+        // element 0 is used.
         if ((arg != null) && (((Lorrevex.DimVal) arg).IsReal != 0))
         {
             real = ((Lorrevex.DimVal) arg).asReal();
@@ -176,7 +176,7 @@ public class PolynomialScalar
         else
         {
             vector = null;
-            if (!Module1.TryGetRealMatrix(arg, ref vector) && (vector.Rows == 1))
+            if (!Module1.TryGetRealMatrix(arg, ref vector) || (vector.Rows != 1))
             {
                 Module1.RaiseError("must be real vector or scalar", (ulong) ((long) this.m_param));
             }

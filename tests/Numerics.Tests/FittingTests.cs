@@ -78,5 +78,14 @@ namespace Numerics.Tests
             Assert.Equal("number of guess values wrong", Raised(() => Efi.Fitting.sinfit(1e-3, Vec(Xs), Vec(Xs), Vec(1, 2))));
             Assert.Equal("must be function", Raised(() => Efi.Fitting.genfit(1e-3, Vec(Xs), Vec(Xs), Vec(1.0), new NumVal(1.0))));
         }
+
+        [Fact]
+        public void ScalarPolynomialRejectsAComplexArgument()
+        {
+            // 1 + 2x + 3x^2: a real scalar or a one-row vector is evaluated, a complex number is refused.
+            var poly = PolynomialScalar.CreateScalarPolynomial(Vec(1, 2, 3));
+            Assert.Equal(17.0, Real(poly.Call(Vec(2.0))), 12);
+            Assert.Equal("must be real vector or scalar", Raised(() => poly.Call(new NumVal(2.0, 1.0))));
+        }
     }
 }
