@@ -91,10 +91,10 @@ namespace depman {
       GC.SuppressFinalize(this);
     }
     public void Start() {
-      unsafe { Module1.StopTimer(m_timer); }
+      unsafe { Module1.StartTimer(m_timer); }
     }
     public void Stop() {
-      unsafe { Module1.StartTimer(m_timer); }
+      unsafe { Module1.StopTimer(m_timer); }
     }
     public double GetElapsed() {
       unsafe { return Module1.GetElapsedSeconds(m_timer); }
