@@ -1559,6 +1559,7 @@ internal partial class Module1
 				kp(ptr2);
 				@delete(ptr2);
 			}
+			*(int*)((nint)b + 20) = 0;
 		}
 		if (a != null)
 		{
