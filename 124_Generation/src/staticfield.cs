@@ -38,8 +38,7 @@ namespace Generation {
 
     public override void LdVal(IlEmit emit) {
       if (m_field != null) {
-	// The record is loaded before ldfld; for stores, the value must already be on the stack below
-	// the record.
+	// The record is loaded before ldfld; StVal sets the value aside so the record goes below it.
 	m_record.LdVal(emit);
 	emit.Ldfld(m_field);
       }
@@ -47,7 +46,10 @@ namespace Generation {
 
     public override void StVal(IlEmit emit) {
       if (m_field != null) {
+	cli::Emit.LocalBuilder tmp = emit.DefineLocal(m_field.FieldType);
+	emit.Stloc(tmp);
 	m_record.LdVal(emit);
+	emit.Ldloc(tmp);
 	emit.Stfld(m_field);
       }
     }

@@ -37,9 +37,12 @@ namespace gen
         {
             if (m_field != null)
             {
-                // The record is loaded after the value already on the stack, so the two operands
-                // sit in the reverse of the order stfld expects.
+                // The value already on the stack is set aside so the record can go below it, the
+                // order stfld expects.
+                LocalBuilder tmp = emit.DefineLocal(m_field.FieldType);
+                emit.Stloc(tmp);
                 m_record.LdVal(emit);
+                emit.Ldloc(tmp);
                 emit.Stfld(m_field);
             }
             GC.KeepAlive(this);
