@@ -54,6 +54,7 @@ internal class CtxtTry : Ctxt {
 		// Start a protected block.
 		Label l = bcasm.Emitter().emit_begin_exception_block();
 		m_label_1 = l;
+		m_label_2 = e.new_label();
 	}
 
 	public override void EndCtxt(IlAsm bcasm) {
