@@ -477,6 +477,11 @@ namespace Valbeza.Controls.ExcelComponent.Model
 
             if (!foundValuesToPlot)
             {
+                // Nothing is plotted, so the limits registered above are dropped again.
+                lock (_dataLimitsLock)
+                {
+                    _dataLimitsDict?.Remove(traceId);
+                }
                 throw new Exception(errorMsg);
             }
 
