@@ -175,7 +175,7 @@ namespace Valbeza.Controls.Core
             return (CameraType3D)depObj.GetValue(PlotCameraTypeProperty);
         }
 
-        public static void SetPlotCameraType(DependencyObject depObj, BackgroundTypeE value)
+        public static void SetPlotCameraType(DependencyObject depObj, CameraType3D value)
         {
             depObj.SetValue(PlotCameraTypeProperty, value);
         }
