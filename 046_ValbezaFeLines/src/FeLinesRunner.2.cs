@@ -202,9 +202,9 @@ namespace Valbeza.FeLines
 			{
 				displayMessage = string.Format("(Line {0}) {1}", CurrentLineNumber, message);
 			}
-			// Only an abort sets the exited flag; an ordinary failure leaves the test running so
-			// later steps still execute.
-			_testExited = abortTest;
+			// Only an abort sets the exited flag; an ordinary failure leaves the flag as it is, so
+			// a running test goes on and an exited one stays exited.
+			_testExited |= abortTest;
 			ResponseHandler.ShowError(displayMessage);
 		}
 
@@ -643,6 +643,8 @@ namespace Valbeza.FeLines
 			if (pos < 0) return snippet;
 			int assertStart = snippet.IndexOf("assert", pos,
 				StringComparison.CurrentCultureIgnoreCase);
+			// With no assert after the prefix, the line is taken from just after the prefix.
+			if (assertStart < 0) assertStart = pos + searchText.Length;
 			// Searches from the assert found after the prefix; if there is no line break, the rest
 			// of the snippet is taken.
 			int endLine = snippet.IndexOf(Environment.NewLine, assertStart);

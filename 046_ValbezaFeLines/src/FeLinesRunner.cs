@@ -87,9 +87,9 @@ namespace Valbeza.FeLines
                 messageToDisplay = $"(Line {CurrentLineNumber}) {message}";
             }
 
-            // Only an abort ends the run of this file. A plain failure is reported and reading
-            // goes on.
-            _testExited = testWasAborted;
+            // Only an abort ends the run of this file. A plain failure is reported and leaves the
+            // flag as it is, so reading goes on unless the test has already exited.
+            _testExited |= testWasAborted;
             ResponseHandler.ShowError(messageToDisplay);
         }
 
@@ -624,6 +624,11 @@ namespace Valbeza.FeLines
             }
 
             int indexInSnippet = snippet.IndexOf("assert", lineNumberStart, StringComparison.CurrentCultureIgnoreCase);
+            // With no assert after the marker, the line is taken from just after the marker.
+            if (indexInSnippet < 0)
+            {
+                indexInSnippet = lineNumberStart + targetLine.Length;
+            }
             int lineEndIndex = snippet.IndexOf(Environment.NewLine, indexInSnippet);
             if (lineEndIndex == -1)
             {

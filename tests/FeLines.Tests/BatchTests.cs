@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Xml;
 using System.Xml.Xsl;
 using Valbeza.IO;
@@ -82,6 +84,29 @@ namespace FeLines.Tests
             Assert.Contains("True.rbct: Passed</h2>", html.ToString());
             Assert.Contains("False.rbct: Failed</h2>", html.ToString());
             Assert.Contains("<code>assert x == 1</code>", html.ToString());
+        }
+
+        // A script line that exits the test, then one whose step fails: the test stays exited, so
+        // the batch reads no more of the file.
+        [Fact]
+        public void FailureAfterExitDoesNotResumeTheTest()
+        {
+            var runner = FormatterServices.GetUninitializedObject(typeof(BatchRunner));
+            var test = new CustomerTest();
+            typeof(FeLinesRunner).GetProperty("CurrentTest", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(runner, test);
+            test.ExitTest();
+            // No console handler is registered (its message box types are WPF's), so printing the
+            // failure throws after the runner has taken it.
+            Record.Exception(() => test.DisplayMessage("cell not found", true));
+            Assert.True((bool)typeof(FeLinesRunner).GetField("_testExited", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(runner));
+        }
+
+        // An assert raised by a helper: its line holds no "assert" word, so the line itself is shown.
+        [Fact]
+        public void AssertionLineWithoutAssertWordIsTheLineItself()
+        {
+            var find = typeof(FeLinesRunner).GetMethod("FindAssertionLine", BindingFlags.NonPublic | BindingFlags.Static);
+            Assert.Equal("check_total(3)", find.Invoke(null, new object[] { "x = 1" + Environment.NewLine + "SetLineNumber(2);check_total(3)", 2 }));
         }
     }
 }
