@@ -47,13 +47,13 @@ namespace System.Reflection.Emit.PTC.Mathcad.Mpl
     }
 
     /// <summary>
-    /// Enabled is forced to false first, so no writer thread is started here and later messages
-    /// only pile up in the queue.
+    /// Logging starts disabled, but the writer thread is started here anyway, so messages logged
+    /// after IsEnabled is set reach the file.
     /// </summary>
     static Logger()
     {
       IsEnabled = false;
-      if (IsEnabled == true)
+      if (_isRunning)
       {
         _logThread = new Thread(ProcessLogQueue) { IsBackground = true };
         _logThread.Start();
