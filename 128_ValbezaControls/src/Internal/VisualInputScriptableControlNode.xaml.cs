@@ -217,7 +217,7 @@ namespace Valbeza.Controls.Internal
       clrDesiredNodeColor  = WpfUtils.GdiToWpf( GetCaretColor() );
       switch ( NodeSide )
       {
-        // The symbol on the caret side is drawn at CaretOpacity and the other at full opacity;
+        // The symbol on the caret side is drawn at full opacity and the other at CaretOpacity;
         // Left marks the integral sign, Right the 'd' prefix.
         case Direction.Left:
           _integralSymbol.MathFormat.FontColor   = clrDesiredNodeColor;
