@@ -91,6 +91,20 @@ namespace Spirit.Tests
         }
 
         [Fact]
+        public void AddonWithInteractiveUiSubscribesToASecondInterfaceEvent()
+        {
+            // The add-ons build the application with interactive UI enabled; the client's sink is
+            // put in place as InitializeEvents2 would, without its dispatch to the main window.
+            var application = new CMathcadPrimeApplication(false);
+            typeof(CMathcadPrimeApplication)
+                .GetField("_events2", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(application, new Mock<IMathcadPrimeEvents2>().Object);
+
+            Assert.Equal(0, application.SubscribeEvent(MathcadPrimeEvents.WorksheetSaved));
+            Assert.Equal(0, application.UnsubscribeEvent(MathcadPrimeEvents.WorksheetSaved));
+        }
+
+        [Fact]
         public void RuntimeKeyDigitsAreDrawnFromTheWholeRange()
         {
             var seen = new HashSet<int>();
