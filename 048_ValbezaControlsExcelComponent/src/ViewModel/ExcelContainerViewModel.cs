@@ -132,9 +132,14 @@ namespace Valbeza.Controls.ExcelComponent.ViewModel
                     return;
                 base.IsResizing = value;
                 // When resizing starts, the minimum size comes from cell A1. If the lookup fails
-                // it falls back to a zero size, but an empty A1 still yields Size.Empty.
+                // it falls back to a zero size; an empty A1 (Size.Empty) leaves MinSize as it is,
+                // as on save.
                 if (value)
-                    MinSize = RecalculateMinimalSize().GetValueOrDefault();
+                {
+                    var minimalSize = RecalculateMinimalSize().GetValueOrDefault();
+                    if (minimalSize != Size.Empty)
+                        MinSize = minimalSize;
+                }
             }
         }
 
