@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Mpl.Run
 {
@@ -871,9 +872,9 @@ namespace Mpl.Run
 		static Token token = Symbol.NewTok("RealCon", "MplMacro", 0);
 
 		/// <summary>
-		/// Parsed with the current culture, and unparsable text leaves 0.0.
+		/// Parsed with the invariant culture, and unparsable text leaves 0.0.
 		/// </summary>
-		public real_constant(String name) : base(Atom.RealTag) { double.TryParse(name, out Value); }
+		public real_constant(String name) : base(Atom.RealTag) { double.TryParse(name, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Value); }
 		public real_constant(double v) : base(Atom.RealTag) { Value = v; }
 
 		public static Token NewTok(double v, uint tag)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 namespace Mpl.Run
 {
     // SAppend - expressions of the form (append e1 tail) where e1 is not null (see SList)
@@ -662,9 +663,9 @@ namespace Mpl.Run
         public double Field1;
         private static Tok token = Sym.NewTok("RealCon", "MplMacro", 0);
         /// <summary>
-        /// As with integers, unparsable text gives 0.0 without an error.
+        /// Parsed with the invariant culture; as with integers, unparsable text gives 0.0 without an error.
         /// </summary>
-        public real_constant(string name) : base(RealTag) { double.TryParse(name, out Field1); }
+        public real_constant(string name) : base(RealTag) { double.TryParse(name, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Field1); }
         public real_constant(double v) : base(RealTag) { Field1 = v; }
         public static Tok NewTok(double v,uint tag) { return new Tok(new real_constant(v), tag); }
         public static Tok NewTok(string nm,uint tag) { return new Tok(new real_constant(nm), tag); }
