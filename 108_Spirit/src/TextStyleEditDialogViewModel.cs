@@ -90,8 +90,8 @@ namespace Spirit
             if (action == StyleActionTypeEnum.Change)
             {
                 // When changing a style, its own name is removed from the list. For example,
-                // removing "B," from ",A,B," gives ",A,".
-                textStyleNames = textStyleNames.Replace(_textStyle.Name + TextStyleNamesSeparator, string.Empty);
+                // replacing ",B," with "," in ",A,B," gives ",A,".
+                textStyleNames = textStyleNames.Replace(TextStyleNamesSeparator + _textStyle.Name + TextStyleNamesSeparator, TextStyleNamesSeparator);
             }
             else if (action == StyleActionTypeEnum.New)
             {
