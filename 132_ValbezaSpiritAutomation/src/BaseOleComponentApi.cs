@@ -66,7 +66,7 @@ namespace Valbeza.SpiritAutomation
 
 
 		/// <summary>
-		/// If the OBC is inactive, this function activates it in place. Else, it de-activates the OBC. 
+		/// If the OBC is inactive, this function activates it out of place. Else, it de-activates the OBC. 
 		/// </summary>
 		public void ToggleActivate()
 		{

@@ -5,15 +5,12 @@ using Valbeza.Controls.Core.Serialization;
 namespace Valbeza.SpiritAutomation
 {
     /// <summary>
-    /// Static holder for the application version, read once in the static constructor through a
-    /// serialization helper set up for writing.
+    /// Static holder for the application and serialization (format) versions, read once in the
+    /// static constructor through a serialization helper set up for writing.
     /// </summary>
     public class PrimeSerializer
     {
         private static string _appVersion;
-        /// <summary>
-        /// Never assigned here, so it reads as null.
-        /// </summary>
         private static string _serializationVersion;
 
         static PrimeSerializer()
@@ -21,6 +18,7 @@ namespace Valbeza.SpiritAutomation
             var serializationHelper = new SerializationHelper();
             serializationHelper.InitializeForWrite(string.Empty);
             _appVersion = serializationHelper.AppVersion.ToString();
+            _serializationVersion = serializationHelper.FormatVersion.ToString();
         }
 
         /// <summary>
