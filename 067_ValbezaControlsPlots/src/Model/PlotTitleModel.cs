@@ -125,8 +125,8 @@ namespace Valbeza.Controls.Plots.Model
         private XmlNode GetXmlNode(string wsNameSpace)
         {
             XmlDocument doc = new XmlDocument();
-            // X-axis titles are written as plotTitle and every other title type as axisLabel.
-            string tag = TitleType == PlotTitleType.XAxis ? "plotTitle" : "axisLabel";
+            // The main plot title is written as plotTitle and the axis titles as axisLabel.
+            string tag = TitleType == PlotTitleType.Plot ? "plotTitle" : "axisLabel";
             XmlElement element = doc.CreateElement(tag, wsNameSpace);
             element.SetAttribute("display", XmlConvert.ToString(ShowTitle));
             element.SetAttribute("show-border", XmlConvert.ToString(ShowBorder));
