@@ -296,7 +296,12 @@ namespace Valbeza.Calculation
         {
             // Callbacks can arrive for handles that were already removed, or for engine-internal
             // regions. Those are ignored.
-            _handleToICalculatableMap.TryGetValue(handle, out ICalculatable calculatable);
+            ICalculatable calculatable;
+            lock (_handleToICalculatableMap)
+            {
+                _handleToICalculatableMap.TryGetValue(handle, out calculatable);
+            }
+
             if (calculatable == null)
             {
                 return;
@@ -317,7 +322,13 @@ namespace Valbeza.Calculation
                     dispatchedEngineCallbackHandler.SetCalculatingStatus((CalculatingStatus)status);
                     break;
                 case NodeStatus.NOTIFY:
-                    dispatchedEngineCallbackHandler.SetResult(handle, _engine, _handleToICalculatableMap);
+                    // The map is also changed on the UI thread while workers run, so it is read
+                    // under its lock here.
+                    lock (_handleToICalculatableMap)
+                    {
+                        dispatchedEngineCallbackHandler.SetResult(handle, _engine, _handleToICalculatableMap);
+                    }
+
                     break;
                 case NodeStatus.CALENDAR_ERROR:
                     dispatchedEngineCallbackHandler.SetSynchronizationStatus(SynchronizationStatus.Unsynchronized);
@@ -662,7 +673,11 @@ namespace Valbeza.Calculation
                 }
             }
 
-            _handleToICalculatableMap.Add(handle, arg);
+            lock (_handleToICalculatableMap)
+            {
+                _handleToICalculatableMap.Add(handle, arg);
+            }
+
             _iCalculatableToHandleMap.Add(arg, new CalculatableMapInfo { engineHandle = handle, container = container });
             // Events are hooked before the children are added, in case a child refers to its
             // parent during its own registration.
@@ -692,7 +707,11 @@ namespace Valbeza.Calculation
 
             int parentHandle = _iCalculatableToHandleMap[parent].engineHandle;
             int handle = _engine.AddChild(parentHandle, "nil", 0, 0);
-            _handleToICalculatableMap.Add(handle, child);
+            lock (_handleToICalculatableMap)
+            {
+                _handleToICalculatableMap.Add(handle, child);
+            }
+
             _iCalculatableToHandleMap.Add(child, new CalculatableMapInfo { engineHandle = handle, container = (ICalculatableContainer)parent });
             HookupCalculatableEvents(child); // MATHCAD-22364 subscribe to events before adding children in case any child refs the parent  
 
@@ -775,7 +794,11 @@ namespace Valbeza.Calculation
             UnregisterDataExchange(GetDataExchangeOwnerRemoved(_iCalculatableToHandleMap[calculatable].container, calculatable));
 
             int handle = _iCalculatableToHandleMap[calculatable].engineHandle;
-            _handleToICalculatableMap.Remove(handle);
+            lock (_handleToICalculatableMap)
+            {
+                _handleToICalculatableMap.Remove(handle);
+            }
+
             _iCalculatableToHandleMap.Remove(calculatable);
             // Only the parent's handle was removed from the engine, yet every descendant is
             // unmapped and marked as deleting here.
