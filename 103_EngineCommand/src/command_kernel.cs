@@ -293,10 +293,10 @@ namespace Engine.Command
         }
 
         /// <summary>
-        /// Every kernel starts with the same shared default document list. Creating, selecting and
-        /// discarding documents change that one list for every kernel still holding it.
+        /// Every kernel starts with its own copy of the default document list, so creating,
+        /// selecting and discarding documents in one kernel leave other kernels untouched.
         /// </summary>
-        private List<VirtualDocument> m_RegisteredDocuments = s_DefaultRegisteredDocuments;
+        private List<VirtualDocument> m_RegisteredDocuments = new List<VirtualDocument>(s_DefaultRegisteredDocuments);
         #endregion
 
         #region initialization
@@ -339,7 +339,8 @@ namespace Engine.Command
         /// <summary>
         /// Order matters. The current document is dropped first, then every registered document is
         /// unloaded, and only then are the list and queue emptied. Clearing the flag lets the next
-        /// Initialize create a fresh first document.
+        /// Initialize create a fresh first document. An open log is closed before the preferences
+        /// (OutPath among them) are reset.
         /// </summary>
         public void Unload()
         {
@@ -349,6 +350,7 @@ namespace Engine.Command
             m_RegisteredDocuments.Clear();
             m_CommandQueue.Clear();
             m_Initialized = false;
+            LogFile = null;
             ResetPreferences();
         }
 

@@ -356,6 +356,78 @@ namespace Engine.Tests
             Assert.Equal(2.0, double.Parse(m_kernel.ToDisplayString(d["%result"], DisplayModeName.String), System.Globalization.CultureInfo.InvariantCulture), 6);
         }
 
+        // Two kernels in one process, as a test beside a tool's own kernel: the second makes its
+        // own first document instead of finding the first kernel's name taken.
+        [Fact]
+        public void SecondKernelMakesItsOwnFirstDocument()
+        {
+            CommandKernel other = new CommandKernel();
+            try
+            {
+                m_kernel.Initialize();
+                Assert.NotNull(other.CurrentDocument);
+                Assert.NotSame(m_kernel.CurrentDocument, other.CurrentDocument);
+            }
+            finally { other.Unload(); }
+        }
+
+        // A log still open when the kernel is unloaded (mcengtest after a script that threw) is
+        // finished and closed there, not left to the finalizer.
+        [Fact]
+        public void UnloadFinishesAnOpenLog()
+        {
+            string log = Path.Combine(m_dir, "script");
+            m_kernel.LogFile = log;
+            m_kernel.Unload();
+            Assert.Null(m_kernel.LogFile);
+            Assert.EndsWith("</html>", System.IO.File.ReadAllText(log + ".html").TrimEnd());
+        }
+
+        // depman's lookup cache: a name whose defining node gave it no value is found as nothing
+        // on the second lookup too, not as that node's dictionary.
+        [Fact]
+        public void DepmanLookupOfAnUnsetNameIsNothingTheSecondTimeToo()
+        {
+            var seen = new ArrayList();
+            var done = new System.Threading.ManualResetEvent(false);
+            var dm = new depman.Depman(0);
+            try
+            {
+                var scope = new DepScope();
+                dm.AddNodeCallback((client, h, status) => { });
+                int a = dm.AddAfterWithDef(0, scope, new DepAction(env => new System.Collections.Hashtable()), null, new[] { "x" }, 1, 1);
+                dm.AddAfter(a, scope, new DepAction(env =>
+                {
+                    seen.Add(env.Lookup("x"));
+                    seen.Add(env.Lookup("x"));
+                    done.Set();
+                    return new System.Collections.Hashtable();
+                }), null, 1, 2);
+                dm.StartWorkers(1);
+                Assert.True(done.WaitOne(5000));
+                Assert.Null(seen[0]);
+                Assert.Null(seen[1]);
+            }
+            finally { dm.StopWorkers(); dm.Dispose(); }
+        }
+
+        class DepScope : depman.Scope
+        {
+            public override depman.Scope Parent { get { return null; } }
+            public override int Id { get { return 1; } }
+        }
+
+        class DepAction : depman.Action
+        {
+            readonly Func<depman.Environment, object> m_run;
+            public DepAction(Func<depman.Environment, object> run) { m_run = run; }
+            public depman.ActionResult Invoke(depman.Environment env, object state) { return new depman.ActionResult(m_run(env), state); }
+            public ICollection GetDefs() { return null; }
+            public bool IsUndefine() { return false; }
+            public bool IsChildOnly() { return false; }
+            public void Dispose() { }
+        }
+
         // The engine's task queue (Engine.Utilities): a task queued before the worker starts still
         // runs, and a task that throws does not end the worker.
         [Fact]

@@ -116,16 +116,19 @@ namespace depman
 
             CCacheKey k = new CCacheKey(ds, m);
 
-            // ContainsKey is used so that a cached null still counts as a hit.
+            // ContainsKey is used so that a cached null still counts as a hit. The raw answer is
+            // cached and filtered below on every call.
             if (CachingEnvThreadStatic.s_cache_deps && m_table.ContainsKey(k))
             {
-                return m_table[k] as IDictionary;
+                d = m_table[k] as IDictionary;
             }
-
-            d = GetDict(ds, m);
-            if (CachingEnvThreadStatic.s_cache_deps)
+            else
             {
-                m_table[k] = d;
+                d = GetDict(ds, m);
+                if (CachingEnvThreadStatic.s_cache_deps)
+                {
+                    m_table[k] = d;
+                }
             }
 
             if (d != null)

@@ -266,13 +266,15 @@ namespace depman {
         data.coop_interrupt_only = false;
       }
     }
-    /// <summary>
-    /// Registration writes to the map without taking the data mutex, unlike the read and remove
-    /// paths.
-    /// </summary>
     public void RegisterThread(int threadId) {
       ThreadData d = new ThreadData();
-      m_thread_map[threadId] = d;
+      m_data_mutex.WaitOne();
+      try {
+        m_thread_map[threadId] = d;
+      }
+      finally {
+        m_data_mutex.ReleaseMutex();
+      }
     }
     public void UnregisterThread(int threadId) {
       clear_thread_data(threadId);
@@ -553,14 +555,16 @@ namespace depman {
 
       // A null result is cached as well, so a missing symbol is looked up only once until do_check
       // clears the table.
+      IDictionary ret;
       if (m_table.ContainsKey(k)) {
-        return m_table[k] as IDictionary;
+        ret = m_table[k] as IDictionary;
       }
-
-      // The raw result is stored even when null is returned below, so do_check compares against
-      // what the lookup actually gave.
-      IDictionary ret = GetDict(ds, m);
-      m_table[k] = ret;
+      else {
+        // The raw result is stored, and filtered below on every call, so do_check compares
+        // against what the lookup actually gave.
+        ret = GetDict(ds, m);
+        m_table[k] = ret;
+      }
       if (ret != null) {
         // A found dictionary is returned only when it holds "%errors", an entry under the symbol's
         // full name, or the name starts with "__region"; in every other case the caller gets null.
