@@ -95,6 +95,8 @@ namespace Spirit
                 {
                     worksheet.DefaultUnitSystem = _currentUnitSystem;
                 }
+
+                _owner.ActiveDocument.IsDirty = true;
             }
         }
 

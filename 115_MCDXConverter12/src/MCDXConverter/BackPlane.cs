@@ -17,9 +17,7 @@ namespace MCDXConverter
     /// <param name="backPlaneType">Type of the back plane.</param>
     public Plot3DBackPlane(BackPlaneType backPlaneType)
     {
-      // The argument is converted implicitly from BackPlaneType to the stored
-      // Mathcad14Plot3DBackPlaneType type.
-      BackPlaneType = backPlaneType;
+      BackPlaneType = (Mathcad14Plot3DBackPlaneType)backPlaneType;
     }
 
     /// <summary>
